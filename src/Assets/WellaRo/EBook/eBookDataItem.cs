@@ -1,0 +1,6 @@
+namespace Assets.WellaRo.EBook
+{
+	class eBookDataItem
+	{
+	}
+}

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using Mirror.Examples.NetworkRoom;
+using UnityEngine;
+
+namespace Assets.WellaRo.Timer
+{
+    public class TimerMa : MonoBehaviour
+    {
+        static private TimerMa instance;
+        List<Timer> timerList;
+        static public TimerMa I
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new TimerMa();
+                }
+                return instance;
+            }
+        }
+        private TimerMa() { }
+
+        //一开始将自己的引用给instance,这句话保证单例只存在1个
+        void Awake()
+        {
+            instance = this;
+            timerList = new List<Timer>();
+        }
+
+        public void AddTimer(Timer t)
+        {
+            timerList.Add(t);
+        }
+
+        void Update()
+        {
+            for (int i = 0; i < timerList.Count; ++i)
+            {
+            }
+        }
+    }
+
+    public class TimerThread
+    {
+        private System.Threading.Thread timerThread;
+        private bool isRunning;
+
+        private int interval;
+
+        public float indexCount = 0;
+
+        Transform player = null;
+
+        public TimerThread(int interval)
+        {
+            this.interval = interval;
+        }
+
+        public void Start()
+        {
+            isRunning = true;
+            timerThread = new System.Threading.Thread(Run);
+            timerThread.Start();
+        }
+
+        public void Stop()
+        {
+            isRunning = false;
+        }
+
+        private void  Run()
+        {
+            while (isRunning)
+            {
+                System.Threading.Thread.Sleep(1000);
+
+                indexCount++;
+
+                if (indexCount % 30 == 0 && LocalData.isMove)
+                {
+                    player = PlayerRolesMaster.Ins.localPlayer;
+                    ToolMgr.Ins.AddIntegralValue((player.GetComponent<MirrorPlayer>().currPlayerState == "Fly") ? "2" : "3");
+                    LocalData.isMove = false;
+
+                    if (player.GetComponent<MirrorPlayer>().currPlayerState == "Fly")
+                    {
+                        Debugger.Log("TimerThread----------------------------------------- User is IsFlyMode ！");
+                    }
+                    if (player.GetComponent<MirrorPlayer>().currPlayerState == "Run")
+                    {
+                        Debugger.Log("TimerThread----------------------------------------- User is Is走路Mode ！");
+                    }
+                }
+                if (indexCount % 1800 == 0)
+                {
+                    ToolMgr.Ins.AddIntegralValue("1 ");
+                }
+
+
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Bullet weapon with no behaviour beyond WarjetWeapon.
+/// </summary>
+public class BulletCtrl : WarjetWeapon
+{
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CarCtrl : MonoBehaviour
+{
+    public GameObject rccpBodyObj;
+    public GameObject centerRareMirrorObj;
+    public GameObject flameThrowerRootObj;
+
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace MS
+{
+    /// <summary>
+    /// Registers itself in Awake instead of searching. Ins is null until the component's Awake has
+    /// run.
+    /// </summary>
+    public class SingletonMono<T> : Entity where T : MonoBehaviour
+    {
+        private static T ins;
+
+        public static T Ins
+        {
+            get { return SingletonMono<T>.ins; }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            // The first instance wins. A later duplicate logs an error but stays alive and
+            // unregistered.
+            if (SingletonMono<T>.ins != null)
+            {
+                Log.Error($"单例 [{typeof(T).Name}] 重复创建", false);
+                return;
+            }
+
+            SingletonMono<T>.ins = this as T;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            // Any instance being destroyed clears the shared reference, including an unregistered
+            // duplicate.
+            if (SingletonMono<T>.ins == null)
+            {
+                Log.Error($"单例 [{typeof(T).Name}] 重复销毁", false);
+                return;
+            }
+
+            SingletonMono<T>.ins = null;
+        }
+    }
+}

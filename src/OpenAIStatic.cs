@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+public class OpenAIStatic:MonoBehaviour
+{
+    public static bool isTaking = false;    //if mic is reading
+    public static bool isWebgl = false;
+    public static bool isRuning = false;
+    public static Animator anim;
+    public static AudioClip recording;
+    public static Vector3 move;
+    public static AudioSource audioSource;
+}

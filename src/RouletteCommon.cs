@@ -1,0 +1,8 @@
+/// <summary>
+/// Currently has no members.
+/// </summary>
+public class RouletteCommon
+{
+
+    
+}

@@ -1,0 +1,14 @@
+using Mapbox.Unity.Location;
+
+using UnityEngine;
+using Mirror;
+/// <summary>
+/// Holds a spawned building's circle area, object name and tile name.
+/// </summary>
+public class SpwanedCustomBuilidng
+{
+    public CircleArea LocalGOCircleArea;
+    public string LocalGameObjName;
+    public string TileName;
+
+}

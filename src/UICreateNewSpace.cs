@@ -1,0 +1,26 @@
+using MS;
+using UnityEngine;
+using UnityEngine.UI;
+using Debugger = MS.Debugger;
+
+
+/// <summary>
+/// Panel whose only behaviour here is closing.
+/// </summary>
+public class UICreateNewSpace : UIBase
+{
+    public Button btnClose;
+
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        btnClose.onClick.AddListener(() =>
+        {
+            AudioMgr.Ins.PlayClickAudio("Close");
+            Close();
+        });
+    }
+
+}

@@ -1,0 +1,19 @@
+using Michsky.UI.ModernUIPack;
+using UnityEngine;
+using UnityEngine.UI;
+
+using HedgehogTeam.EasyTouch;
+using MS;
+
+/// <summary>
+/// Empty panel with no behaviour of its own beyond UIBase.
+/// </summary>
+public class UILottery : UIBase
+{
+    public UILottery()
+    {
+
+    }
+
+
+}

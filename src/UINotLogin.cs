@@ -1,0 +1,9 @@
+using MS;
+
+/// <summary>
+/// No behaviour beyond UIBase.
+/// </summary>
+public class UINotLogin : UIBase
+{
+      
+}

@@ -1,0 +1,55 @@
+using MS;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Wait hint: with null args it shows an empty panel with no icon and no auto-close; with a message
+/// it closes itself after 10 s.
+/// </summary>
+public class UIOperateWaitHint : UIBase
+{
+    public Image imgLoadingIcon;
+    public Text textHintContent;
+
+    private float time = 10f;
+
+    public override void Open(params object[] args)
+    {
+        base.Open(args);
+        if (args == null)
+        {
+            textHintContent.text = "";
+            imgLoadingIcon.gameObject.SetActive(false);
+        }
+        else
+        {
+            imgLoadingIcon.gameObject.SetActive(true);
+            string content = args[0].ToString();
+            textHintContent.text = content;
+            Invoke("DelayCloseUIOperateWaitHint", time);
+        }
+    }
+
+    void DelayCloseUIOperateWaitHint()
+    {
+        Close();
+    }
+
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        // Cancelling here keeps a timer from an earlier Open from closing a later one early.
+        CancelInvoke("DelayCloseUIOperateWaitHint");
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    protected override void Update()
+    {
+        base.Update();
+    }
+
+}
