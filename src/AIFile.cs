@@ -16,8 +16,6 @@ using MS;
 using MS.Network;
 using System.Text.RegularExpressions;
 using MS.Reflection;
-using MS.Event;
-using static UnityEngine.Rendering.VirtualTexturing.Debugging;
 
 
 /// <summary>

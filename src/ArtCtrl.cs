@@ -4,7 +4,7 @@ using MS;
 using MS.Config;
 using Newtonsoft.Json;
 using UnityEngine;
-using Debug = MS.Debugger;
+using Debug = Debugger;
 
 public class ArtCtrl : MonoBehaviour
 {

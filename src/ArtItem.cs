@@ -12,12 +12,10 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using Vector3 = UnityEngine.Vector3;
 using Object = UnityEngine.Object;
-using JetBrains.Annotations;
 using Mapbox.Json;
 using MetaMask;
 using MetaMask.Transports.Unity.UI;
 using Newtonsoft.Json;
-using Siccity.GLTFUtility;
 using UnityEngine.Networking;
 using Math = System.Math;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Mirror;
 using MS;
-using cfg;
 using DG.Tweening;
 using System;
 using UnityEngine.Events;

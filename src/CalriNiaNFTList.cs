@@ -15,9 +15,6 @@ using MetaMask.Unity.Samples;
 
 using Debugger = UnityEngine.Debug;
 using MS;
-using QuickGraphQL;
-using Siccity.GLTFUtility;
-using MetaMask.Samples.Main.Scripts.Utils;
 using System.Linq;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MetaMask.SDK;
 using MetaMask.Unity;
 
 

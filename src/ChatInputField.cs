@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Debug = Drataro.Debugger;
+using Debug = Debugger;
 
 public class ChatInputField : MonoBehaviour
 {

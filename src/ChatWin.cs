@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 using Mirror;
-using Debug = Drataro.Debugger;
+using Debug = Debugger;
 
 public class ChatWin : NetworkBehaviour
 {

@@ -1,5 +1,4 @@
 using Mapbox.Unity.Utilities;
-using Mapbox.Unity.Utilities.DebugTools;
 using Mapbox.Utils;
 using System;
 using System.Net.NetworkInformation;

@@ -13,12 +13,8 @@ using System;
 using Newtonsoft.Json;
 using Unity.Mathematics;
 using GLTFast;
-using UnityEngine.Rendering;
 using http = UnityEngine.Networking;
-using RTEditor;
 using CesiumForUnity;
-using PathologicalGames;
-using UnityEngine.Profiling;
 using Camera = UnityEngine.Camera;
 
 /// <summary>

@@ -3,10 +3,6 @@ using UnityEngine;
 using Mapbox.Unity.MeshGeneration.Data;
 using Mapbox.Unity.MeshGeneration.Modifiers;
 using Newtonsoft.Json;
-using Best.HTTP;
-using Best.HTTP.Request.Authenticators;
-using Global;
-using MC.Core;
 
 /// <summary>
 /// Raises map events; each On* method is a no-op while no handler is subscribed, and handlers run

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
 using MS;
-using Siccity.GLTFUtility;
 using UnityEngine;
 using UnityEngine.UI;
 using YooAsset;

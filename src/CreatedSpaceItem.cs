@@ -3,22 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using CesiumForUnity;
-using MetaMask.Helper;
 using Mirror;
-using Siccity.GLTFUtility;
 using TriLibCore;
-using TriLibCore.Extensions;
 using YooAsset;
 using MS;
 using Newtonsoft.Json;
-using UIShapesKit;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityTimer;
-using Debug = MS.Debugger;
+using Debug = Debugger;
 using Random = UnityEngine.Random;
 
 

@@ -1,10 +1,6 @@
 using UnityEngine;
-using UnityEngine.UIElements;
 using Mirror;
 using MS;
-using MS.Event;
-using EventGroup = MS.Event.Group;
-using EventDefine = MS.Event.Define;
 
 public class CubeCtrl : NetworkBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Firesplash.UnityAssets.SocketIO;
 using UnityEngine;
 using UnityEngine.Networking;
 

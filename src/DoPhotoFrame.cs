@@ -1,4 +1,3 @@
-using Siccity.GLTFUtility;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using ZF.model;
 using UnityEngine;
 using UnityEngine.UI;
-using Siccity.GLTFUtility;
 using System.Net;
 using System.Text;
 using System.Collections;

@@ -7,7 +7,9 @@ using UnityEngine;
 
 public partial class EditorSpaceMgr : Entity
 {
+#if false // skyboxMatsList is built once, in EditorSpaceMgr.cs
     public List<Material> skyboxMatsList = new List<Material>();
+#endif
     public List<Sprite> pictSpritesList = new List<Sprite>();
 
     //===========================================场景相关===========================================

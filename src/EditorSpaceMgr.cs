@@ -13,8 +13,6 @@ using DG.Tweening;
 using UnityEngine.Networking;
 using Battlehub.RTHandles;
 using UnityEngine.UI;
-using SimpleJson;
-using UIShapesKit;
 
 /// <summary>
 /// 编辑器初始化场景脚本

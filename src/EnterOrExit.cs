@@ -2,8 +2,6 @@ using UnityEngine;
 using MS;
 using DG.Tweening;
 using Mirror;
-using UnityEngine.Android;
-using Battlehub.RTEditor;
 
 /// <summary>
 /// Teleport zone that shows a bobbing hint turned toward the camera.

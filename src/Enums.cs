@@ -90,11 +90,13 @@ public enum CreatedSpaceStateType
     NearbySpaces,
 }
 
+#if false // built once, in DriveDragonManager_Elvinix.cs
 public enum DragonCameraType
 {
     Free,
     HalfFree,
 }
+#endif
 
 public enum DroneInputType
 {
@@ -582,11 +584,13 @@ public enum VehicleType
     Helicopter,
 }
 
+#if false // built once, in WarjetWeapon.cs
 public enum WarjetWeaponType
 {
     Bullet,
     Missile,
 }
+#endif
 
 public enum WebkitContentMode
 {

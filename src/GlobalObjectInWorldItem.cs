@@ -2,9 +2,6 @@ using Battlehub.RTCommon;
 using Battlehub.RTHandles;
 using UnityEngine;
 using MS;
-using UnityEngine.Rendering;
-using MapMagic;
-using Siccity.GLTFUtility;
 using static PlayerRolesMaster;
 /// <summary>
 /// 全局物体唯一标识信息

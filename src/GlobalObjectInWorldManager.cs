@@ -5,7 +5,6 @@ using MS;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using TriLibCore.Extensions;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MS;
 using UnityEngine;
-using Debug = MS.Debugger;
+using Debug = Debugger;
 //网格模板+网格地板容器
 public class GridTempl_FloorContainer : MonoBehaviour
 {

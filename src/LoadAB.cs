@@ -1,4 +1,3 @@
-using HSVPicker;
 using System;
 using System.Collections;
 using System.Collections.Generic;

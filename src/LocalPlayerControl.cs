@@ -6,7 +6,6 @@ using DG.Tweening;
 using System.Linq;
 using YooAsset;
 using MS;
-using SimpleFramework;
 
 public class LocalPlayerControl : MonoBehaviour
 {

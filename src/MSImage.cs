@@ -1,4 +1,3 @@
-using HSVPicker;
 using System;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,9 +1,7 @@
 using CesiumForUnity;
-using Mapbox.Examples;
 using Mapbox.Unity.MeshGeneration.Data;
 using Mapbox.Unity.Utilities;
 using Mapbox.Utils;
-using Siccity.GLTFUtility;
 using System;
 using System.Collections;
 using System.Collections.Generic;

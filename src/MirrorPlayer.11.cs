@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RockVR.Video;
 using System;
 using DG.Tweening;
 using Unity.Mathematics;
@@ -9,14 +8,7 @@ using MS;
 using TMPro;
 using Mirror;
 using Mirror.RemoteCalls;
-using BestHTTP.SignalRCore.Messages;
-using BestHTTP.SignalRCore;
-using PathologyUtilsNamespace;
-using Networking.Example;
-using static UIShapes;
-using RTEditor;
 using MetaMask.Unity;
-using MetaMask.Models;
 using MetaMask.Transports;
 using MetaMask.Transports.Unity.UI;
 using UnityEngine.Video;
@@ -24,13 +16,8 @@ using static StaticDatasManager;
 using YooAsset;
 using static DetectDownloadProgress;
 using System.Runtime.InteropServices;
-using Michsky.DreamOS;
-using LibVLCSharp;
-using UniFramework.Engine;
 using UnityEngine.SceneManagement;
 using RenderHeads.Media.AVProVideo;
-using RetroFPSFramework;
-using static UnityEngine.GraphicsBuffer;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using RTG;
-using SevenZip;
 using Mirror;
 using Dorsalin;
 using TriLibCore;
@@ -13,7 +11,6 @@ using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using CesiumForUnity;
 using Unity.Mathematics;
-using Siccity.GLTFUtility;
 using YoutubePlayer;
 
 

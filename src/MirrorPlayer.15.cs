@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using Newtonsoft.Json;
 using Cysharp.Threading.Tasks;
 using System.Linq;
-using UIShapes;
 
 public partial class MirrorPlayer : NetworkBehaviour
 {

@@ -14,10 +14,7 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using UnityEngine.UIElements;
-using UnityEngine.Rendering.Universal;
 using Object = UnityEngine.Object;
-using glTFast;
 using MagicaCloth2;
 using Mapbox.Map;
 using MetaMask;
@@ -26,12 +23,7 @@ using YooAsset;
 using Photon.Voice.Unity;
 using MS;
 using Photon.Pun;
-using Agora.Rtc;
-using Vuplex.WebView.Internal;
 using Photon.Voice;
-using Unity.XR.CoreUtils;
-using VolumetricAudio;
-using UniFramework.Utility;
 using static ClothManager;
 
 #region Mirror第一人称控制

@@ -1,5 +1,3 @@
-using AOT;
-using AVProVideo;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,11 +19,9 @@ using Newtonsoft.Json.Linq;
 using Photon.Pun;
 using Photon.Voice.Unity;
 using MS;
-using Sirenix.Utilities;
 using TMPro;
 using Unity.Mathematics;
 using UnityEngine.SceneManagement;
-using VideoPlayer = AVProVideo.VideoPlayer;
 using Mapbox.Unity.MeshGeneration.Factories;
 
 public partial class MirrorPlayer : NetworkBehaviour

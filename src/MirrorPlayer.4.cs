@@ -1,8 +1,6 @@
 using UnityEngine;
 using Mirror;
 using UnityEngine.UI;
-using UnityEngine.AI;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.EventSystems;
 using Battlehub.RTCommon;
 using DG.Tweening;

@@ -1,12 +1,9 @@
-using Boxophobic.StyledGizmo;
 using ThirdPersonCamera;
-using DVTools;
 using Mirror;
 using MS;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CustomArtes;
 using CesiumForUnity;
 using LorriRo;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Mirror;
 using MS;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Video;

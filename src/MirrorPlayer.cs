@@ -6,22 +6,16 @@ using Mirror;
 using UnityEngine;
 using UnityEngine.UI;
 using AYellowpaper.SerializedCollections;
-using BestHTTP.SignalRCore.Messages;
 using MetaMask;
 using MetaMask.Transports;
 using MetaMask.Transports.Unity.UI;
 using MetaMask.Unity;
 using MS;
-using UniFramework.Event;
 using UnityEngine.Events;
-using UnityEngine.InputSystem.UI;
-using DG.Tweening.Plugins.Core.PathCore;
 using Random = UnityEngine.Random;
-using HUSTLE;
 using Unity.Mathematics;
 using System;
 using YooAsset;
-using Unity.Collections;
 
 public partial class MirrorPlayer : NetworkBehaviour
 {

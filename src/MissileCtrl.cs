@@ -1,5 +1,4 @@
 using UnityEngine;
-using RayFire;
 
 /// <summary>
 /// Missile weapon that adds a smoke trail on spawn.

@@ -1,10 +1,8 @@
 using Mirror;
-using ParadoxNotion.Design;
 using Photon.Pun;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using YooAsset;

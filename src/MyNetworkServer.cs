@@ -6,7 +6,6 @@ using UnityEngine.Networking;
 
 using MS;
 using Mirror;
-using MS.Utility;
 
 public class MyNetworkServer : NetworkBehaviour
 {

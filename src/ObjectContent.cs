@@ -15,15 +15,12 @@ using DG.Tweening;
 using Mapbox.Json;
 using Mapbox.Json.Linq;
 using MS;
-using Siccity.GLTFUtility;
 using TriLibCore;
-using UIShapes.Sample;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using YooAsset;
-using Debugger = MS.Debugger;
 
 public class ObjectContent : MonoBehaviour
 {

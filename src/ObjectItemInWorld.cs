@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using System;
 using System.Collections.Generic;
 using Mirror;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 
 public class OpenAIStatic:MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using MS.EventSystems;
-using UnityEngine.InputSystem;
 using UnityEngine.Networking;
 
 public class OutsideButtonManager : MonoBehaviour

@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using MS;
-using MS.Event;
 
 public class PersonalGradeInfo
 {

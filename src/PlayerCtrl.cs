@@ -1,4 +1,3 @@
-using BestHTTP.SocketIO;
 using DG.Tweening;
 using Mirror;
 using MS;

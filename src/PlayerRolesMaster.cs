@@ -1,5 +1,4 @@
 using MS;
-using Network;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,11 +10,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using YooAsset;
 using Mapbox.Utils;
-using BestHTTP.SocketIO;
-using MS.Utility;
 using NWH.Common.SceneManagement;
 using ThirdPersonCamera;
-using ICSharpCode.SharpZipLib.Zip;
 using Cysharp.Threading.Tasks;
 using GLTFast;
 using Newtonsoft.Json;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Mirror;
-using RayFire;
 using UnityEngine.UI;
-using MarchingBytes;
-using NullSave.GDTK.Randomization;
 
 /// <summary>
 /// Networked player vehicle that toggles between wheeled driving and hovering by reconfiguring the

@@ -154,6 +154,7 @@ public class ProductListContent : MonoBehaviour
 
 }
 
+#if false // MusicModel is built once, in ServerData.cs
 /// <summary>
 /// A row model shared by music and cart lists; the cart uses only the id, name and length fields.
 /// </summary>
@@ -165,3 +166,4 @@ public class MusicModel
     public string MusicURL;
     public string MusicPicURL;
 }
+#endif

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using MC.Core;
 using Mapbox.Unity.Map;
 using Mapbox.Utils;
 using Mapbox.CheapRulerCs;
 using Newtonsoft.Json;
-using Global;
-using Mapbox.VectorTile;
-using Best.HTTP;
-using Best.HTTP.Request.Authenticators;
-using Mapbox.Directions;
 using TMPro;
 using UnityEngine.UI;
 

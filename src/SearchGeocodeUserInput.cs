@@ -1,5 +1,4 @@
 using AtmosphericHeightFog;
-using BestHTTP.WebSocket.Extensions;
 using CesiumForUnity;
 using DG.Tweening;
 using MS;

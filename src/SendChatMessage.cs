@@ -5,7 +5,7 @@ using UnityEngine;
 using Mirror;
 using MS;
 
-using Debug = Drataro.Debugger;
+using Debug = Debugger;
 
 public class SendChatMessage : NetworkBehaviour
 {

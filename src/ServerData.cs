@@ -3,11 +3,9 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using MS;
-using MS.Event;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using ZXing;
 using Debug = UnityEngine.Debug;
 using System.Runtime.Serialization.Formatters.Binary;
 

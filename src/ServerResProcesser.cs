@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
 using Mapbox.Utils;
-using SimpleJSON;
 using Mapbox.Unity;
-using Firesplash.UnityAssets.SocketIO;
 
 public class ServerResProcesser
 {

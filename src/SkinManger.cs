@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirror;
 using MS;
-using MS.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using Mirror;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using MS;

@@ -12,9 +12,7 @@ using File = System.IO.File;
 using Path = System.IO.Path;
 using FileInfo = System.IO.FileInfo;
 using GLTFast;
-using UniFramework.Event;
 using Newtonsoft.Json.Linq;
-using ME;
 using MS;
 
 public class SpaceGoData : MonoBehaviour

@@ -1,12 +1,10 @@
 using UnityEngine;
 
-using Battlehub.SplitJoin;
 
 using Mirror;
 
 using Photon.Pun;
 using Photon.Realtime;
-using Photon.Voice.PUN;
 using Photon.Voice.Unity;
 
 using UnityEngine.SceneManagement;

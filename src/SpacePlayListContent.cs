@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using YooAsset;
-using VHSpace;
 
 /// <summary>
 /// Fills its own children with one SpacePlayItem per music track of the space the local player is

@@ -1,15 +1,9 @@
 using UnityEngine;
 using NWH.Common.SceneManagement;
-using DrariNia.Actors.Avatars;
 using Mirror;
 using MS;
 using Mapbox.Unity.Map;
 using ThirdPersonCamera;
-using NWH.VehiclePhysics;
-using Mirror.Examples.Pickup;
-using Npc.People.Scripts;
-using Siccity.GLTFUtility;
-using MS.UI;
 using UnityEngine.UI;
 
 public class SwitchPlayer : MonoBehaviour

@@ -2,7 +2,6 @@ using MS;
 using Battlehub.RTCommon;
 using CesiumForUnity;
 using Cysharp.Threading.Tasks;
-using Dummiesman;
 using DG.Tweening;
 using Mirror;
 using Newtonsoft.Json;
@@ -18,15 +17,12 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using YooAsset;
-using static UnityEngine.GraphicsBuffer;
 
 using MetaMask.Transports.Unity.UI;
 using TriLibCore.General;
 
 using Unity.Mathematics;
-using evm.net.Models;
 using MetaMask;
-using NAudio.CoreAudioApi;
 using Application = UnityEngine.Application;
 using AssetBundle = UnityEngine.AssetBundle;
 using Ease = DG.Tweening.Ease;

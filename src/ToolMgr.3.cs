@@ -10,15 +10,12 @@ using UnityEngine.Networking;
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using System.Net;
-using Net;
 using YooAsset;
 using TriLibCore.Utils;
-using UnityEngine.Rendering;
 using Mirror;
 using Photon.Pun;
 using UnityEngine.SceneManagement;
 using System.Linq;
-using Battlehub.Dispatcher;
 
 public partial class ToolMgr : MS.Entity
 {

@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
 using System.Net.Http;
-using Siccity.GLTFUtility;
 using Debug = UnityEngine.Debug;
 using System.Runtime.InteropServices;
 using MS;
@@ -992,6 +991,7 @@ public partial class ToolMgr : MS.Entity
         }
     }
 
+#if false // MP3 is built once, in ToolMgr.7.cs
     //MP3信息
     public struct MP3
     {
@@ -1000,6 +1000,7 @@ public partial class ToolMgr : MS.Entity
         public int minutes;
         public int seconds;
     }
+#endif
 
     //帧结构
     public struct Mp3Frame

@@ -69,8 +69,7 @@ public partial class ToolMgr : MS.Entity
     /// <returns></returns>
     public IEnumerator IEABLikes(string id, Action<string> ABLikesCallBack, Action ABLikesErrorCallBack)
     {
-        ServerSpaceDataRequester serverSpaceDataRequester = new();
-        yield return StartCoroutine(serverSpaceDataRequester.ABLikes(id, ABLikesCallBack, ABLikesErrorCallBack));
+        yield return StartCoroutine(ABLikes(id, ABLikesErrorCallBack, ABLikesCallBack));
     }
 
     /// <summary>
@@ -91,8 +90,7 @@ public partial class ToolMgr : MS.Entity
     /// <returns></returns>
     public IEnumerator IEABViews(string id, Action<string> ABViewsCallBack, Action ABViewsErrorCallBack)
     {
-        ServerSpaceDataRequester serverSpaceDataRequester = new();
-        yield return StartCoroutine(serverSpaceDataRequester.ABViews(id, ABViewsCallBack, ABViewsErrorCallBack));
+        yield return StartCoroutine(ABViews(id, ABViewsErrorCallBack, ABViewsCallBack));
     }
 
     /// <summary>
@@ -113,8 +111,7 @@ public partial class ToolMgr : MS.Entity
     /// <returns></returns>
     public IEnumerator IECheckWhetherLikeAB(string id, Action<string, bool> CheckWhetherLikeABCallBack, Action CheckWhetherLikeABErrorCallBack)
     {
-        ServerSpaceDataRequester serverSpaceDataRequester = new();
-        yield return StartCoroutine(serverSpaceDataRequester.CheckWhetherLikeAB(id, CheckWhetherLikeABCallBack, CheckWhetherLikeABErrorCallBack));
+        yield return StartCoroutine(CheckWhetherLikeAB(id, CheckWhetherLikeABErrorCallBack, CheckWhetherLikeABCallBack));
     }
 
 

@@ -8,11 +8,9 @@ using TriLibCore.General;
 using TriLibCore.Mappers;
 using TriLibCore.Utils;
 using DG.Tweening;
-using Battlehub.RTEditor;
 using Battlehub.RTHandles;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using cfg;
 using MS;
 
 public partial class ToolMgr : Entity
@@ -67,6 +65,7 @@ public partial class ToolMgr : Entity
             this.seconds = 0;
         }
     }
+#if false // Mp3Frame is built once, in ToolMgr.4.cs
     private struct Mp3Frame
     {
         public int version;          //MPEG1=1 or MEPG2=2 bit in Mp3Frame Header
@@ -87,6 +86,7 @@ public partial class ToolMgr : Entity
             return frameSize;
         }
     }
+#endif
 
     public float doubleclickSpeed_ModelView = 0.3f;
     public bool GetOneTouchBegin(out Touch touch)
@@ -623,6 +623,7 @@ public partial class ToolMgr : Entity
         }
     }
 
+#if false // DeleteMusicById and GetMusicList are built once, in ToolMgr.5.cs
     public IEnumerator DeleteMusicById(string musicId, Action DeleteMusicByIdCallBack)
     {
         var baseUrl = "https://www.calrinia.example/api/v1/game/music";
@@ -716,4 +717,5 @@ public partial class ToolMgr : Entity
             uwr.Dispose();
         }
     }
+#endif
 }

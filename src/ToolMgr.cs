@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Mirror;
 using RenderHeads.Media.AVProVideo;
-using Siccity.GLTFUtility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,13 +1,9 @@
 using DG.Tweening;
 using MS;
-using CalriNiaServer;
-using NetWorkHelper;
 using Newtonsoft.Json.Linq;
-using Siccity.GLTFUtility;
 using System;
 using System.Threading.Tasks;
 using TMPro;
-using UIShapesDemos;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using MS;
-using Debugger = MS.Debugger;
 
 /// <summary>
 /// Dialog that copies one of the user's spaces under a new name and description.

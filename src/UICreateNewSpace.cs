@@ -1,7 +1,6 @@
 using MS;
 using UnityEngine;
 using UnityEngine.UI;
-using Debugger = MS.Debugger;
 
 
 /// <summary>

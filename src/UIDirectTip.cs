@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using YooAsset;
-using CalriNiaServer;
 using System;
 
 public class UIDirectTip : UIBase

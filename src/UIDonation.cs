@@ -1,6 +1,5 @@
 using DG.Tweening;
 using MS;
-using CalriNiaServer;
 using NWH.Common.SceneManagement;
 using System;
 using UnityEngine;

@@ -1,8 +1,6 @@
-using Michsky.UI.ModernUIPack;
 using UnityEngine;
 using UnityEngine.UI;
 
-using HedgehogTeam.EasyTouch;
 using MS;
 
 /// <summary>

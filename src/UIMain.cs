@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Battlehub.RTHandles;
-using Battlehub.UIControls;
 using UnityEngine.EventSystems;
 using Battlehub.RTCommon;
 using MS;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using G;
 using MS;
 using UnityEngine;
 using UnityEngine.UI;

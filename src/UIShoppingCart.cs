@@ -8,15 +8,12 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using log4net.Repository.Hierarchy;
 using Mapbox.Json.Linq;
 using MetaMask;
 using MetaMask.Transports.Unity.UI;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 #pragma warning disable 0612
 public class UIShoppingCart : MS.UIBase

@@ -1,12 +1,9 @@
 using MS;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.Collections;
-using ServerData;
-using UnityEngine.Rendering;
 using System;
 
 

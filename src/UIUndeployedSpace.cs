@@ -1,5 +1,4 @@
 using MS;
-using Unity.XR.CoreUtils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;

@@ -9,7 +9,6 @@ using System.Collections.Specialized;
 using System.Net;
 using System.Threading.Tasks;
 using UnityEngine.EventSystems;
-using BestHTTP.Extensions;
 using System.Linq;
 using MS;
 using Newtonsoft.Json;

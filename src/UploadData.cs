@@ -1,4 +1,3 @@
-using MS.Utility;
 using UnityEngine;
 
 //上传文件的数据

@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using BestHTTP.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TriLibCore;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
 using MS;
-using MS.Event;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

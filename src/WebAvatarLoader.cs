@@ -1,19 +1,10 @@
 using UnityEngine;
 using UnityEngine.Events;
-using DrariNia.Actors.Avatars;
 using TriLibCore;
 using UnityEngine.Networking;
 using NWH.Common.SceneManagement;
-using Cinemachine;
-using VRFramework.Manager;
-using MS.UI;
 using MS;
 using Mirror;
-using Mirror.Examples.NetRooms;
-using Siccity.GLTFUtility;
-using Mono.CSharp;
-using UnityEngine.TextCore.LowLevel;
-using NWH.DWP2.ShipWakeParticles;
 using Beebyte.Obfuscator;
 using GLTFast;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vuplex.WebView;
 
 /// <summary>
 /// Plain settings holder: transparency and the WKWebView flag default to on, and zoom defaults to

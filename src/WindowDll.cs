@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
-using SFB;
 using UnityEngine;
-using HSVPicker;
 using YooAsset;
 
 /// <summary>

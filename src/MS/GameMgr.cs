@@ -6,7 +6,6 @@ using System.Linq;
 using AYellowpaper.SerializedCollections;
 using CesiumForUnity;
 using Cysharp.Threading.Tasks;
-using DigitalOpus.MB.Core;
 using DG.Tweening;
 using Dorsalin;
 using Mirror;
@@ -16,12 +15,9 @@ using TriLibCore.Interfaces;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
-using UnityEngine.UIElements;
 using UnityEngine.Video;
 using YooAsset;
-using DeviceType = MS.LocalData.DeviceType;
 
 namespace MS
 {

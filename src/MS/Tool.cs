@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using GameDataEditor;
-using Hermes;
 using Newtonsoft.Json;
 using UnityEngine;
 using Object = UnityEngine.Object;

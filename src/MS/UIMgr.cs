@@ -178,7 +178,7 @@ namespace MS
         }
 
         #region 2D 3D
-        public void Open2DUI(UIType type, object[] args = null)
+        public void Open2DUI(UIType type, params object[] args)
         {
             if (!dictOpened.ContainsKey(type))
             {
@@ -193,7 +193,7 @@ namespace MS
             }
         }
 
-        public void Open3DUI(UIType type, Vector3 pos, object[] args = null)
+        public void Open3DUI(UIType type, Vector3 pos = default, params object[] args)
         {
             if (!dictOpened.ContainsKey(type))
             {

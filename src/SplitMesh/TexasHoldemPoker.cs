@@ -89,19 +89,23 @@ namespace SplitMesh
         Knock
     }
 
+#if false // built once, in TexasHoldemPoker/CroupierControl.cs
     public enum DealPlayerCard
     {
         GameNotStarted,
         GameDealCard,
         GameDealOver,
     }
+#endif
 
+#if false // built once, in TexasHoldemPoker/CroupierControl.cs
     public enum DealPublicCard
     {
         GameNotStarted,
         GameDealCard,
         GameDealOver,
     }
+#endif
 
     public enum ExitAction
     {

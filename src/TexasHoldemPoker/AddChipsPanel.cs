@@ -1,7 +1,4 @@
-using API.GameServer.Game.Room;
 using Cysharp.Threading.Tasks;
-using Page.PokerTexasPage;
-using Page.RoomPage;
 using TexasHoldemPoker;
 using UnityEngine;
 using UnityEngine.UI;

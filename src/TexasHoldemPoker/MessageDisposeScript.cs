@@ -3,8 +3,6 @@ using TexasHoldemPoker;
 using UnityEngine;
 using TexasHoldemPoker;
 using System.Threading.Tasks;
-using TexasHoldemPoker.TexasFunction;
-using TexasTools;
 using UnityEngine.SceneManagement;
 using BestHTTP;
 using AldeVel.Cl;

@@ -108,7 +108,7 @@ namespace TexasHoldemPoker
         /// </summary>
         /// <param name="_card"></param>
         /// <returns></returns>
-        public async Task<GameObject> TakeOutCard(Pocker_Down_GameSpace.Card _card)
+        public async Task<GameObject> TakeOutCard(Card _card)
         {
             Debug.Log(_card);
             if (_card == null)

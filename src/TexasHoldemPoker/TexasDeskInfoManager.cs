@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
-using Page.GamePage;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

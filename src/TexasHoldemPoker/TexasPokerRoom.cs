@@ -1,5 +1,4 @@
 using cfg;
-using LoadManager;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -7,7 +7,6 @@ using WheelOfFortune.Wheel;
 using WheelOfFortune.Manager;
 using WheelOfFortune.Model;
 using DG.Tweening;
-using Boomlagoon.JSON;
 using System.Collections;
 using TMPro;
 using System;

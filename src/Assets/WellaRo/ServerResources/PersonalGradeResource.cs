@@ -1,6 +1,3 @@
-using Assets.WellaRo.Persistences;
-using Assets.WellaRo.Serialization;
-using Assets.WellaRo.Tools;
 using Cysharp.Threading.Tasks;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;

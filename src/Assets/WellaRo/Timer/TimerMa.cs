@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirror.Examples.NetworkRoom;
 using UnityEngine;
 
 namespace Assets.WellaRo.Timer
@@ -7,7 +6,7 @@ namespace Assets.WellaRo.Timer
     public class TimerMa : MonoBehaviour
     {
         static private TimerMa instance;
-        List<Timer> timerList;
+        List<TimerThread> timerList;
         static public TimerMa I
         {
             get
@@ -25,10 +24,10 @@ namespace Assets.WellaRo.Timer
         void Awake()
         {
             instance = this;
-            timerList = new List<Timer>();
+            timerList = new List<TimerThread>();
         }
 
-        public void AddTimer(Timer t)
+        public void AddTimer(TimerThread t)
         {
             timerList.Add(t);
         }

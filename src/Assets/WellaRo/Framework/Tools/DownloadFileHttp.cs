@@ -1,5 +1,3 @@
-using Assets.WellaRo.Persistences;
-using Assets.WellaRo.Tools;
 using System;
 using System.Collections;
 using UnityEngine;

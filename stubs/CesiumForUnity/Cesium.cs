@@ -1,0 +1,250 @@
+// Stand-in for Cesium for Unity (CesiumForUnity, not available here): only the members this project calls.
+// The conversions between longitude/latitude/height, earth-centred earth-fixed (ECEF) coordinates and the
+// georeference's local East-Up-North frame are real WGS84 math; tiles are neither streamed nor drawn.
+using System;
+using System.Collections.Generic;
+using Unity.Mathematics;
+using UnityEngine;
+
+namespace CesiumForUnity
+{
+    public static class CesiumWgs84Ellipsoid
+    {
+        const double A = 6378137.0;
+        const double F = 1.0 / 298.257223563;
+        const double B = A * (1 - F);
+        const double E2 = F * (2 - F);
+        const double Deg = Math.PI / 180.0;
+
+        // x longitude and y latitude in degrees, z height above the ellipsoid in metres.
+        public static double3 LongitudeLatitudeHeightToEarthCenteredEarthFixed(double3 lonLatHeight)
+        {
+            double lon = lonLatHeight.x * Deg, lat = lonLatHeight.y * Deg, h = lonLatHeight.z;
+            double sinLat = Math.Sin(lat), cosLat = Math.Cos(lat);
+            double n = A / Math.Sqrt(1 - E2 * sinLat * sinLat);
+            return new double3((n + h) * cosLat * Math.Cos(lon), (n + h) * cosLat * Math.Sin(lon), (n * (1 - E2) + h) * sinLat);
+        }
+
+        public static double3 EarthCenteredEarthFixedToLongitudeLatitudeHeight(double3 ecef)
+        {
+            double x = ecef.x, y = ecef.y, z = ecef.z;
+            double p = Math.Sqrt(x * x + y * y);
+            double lon = Math.Atan2(y, x);
+            if (p < 1e-9)
+                return new double3(lon / Deg, z >= 0 ? 90 : -90, Math.Abs(z) - B);
+            double lat = Math.Atan2(z, p * (1 - E2));
+            double h = 0;
+            for (int i = 0; i < 10; i++)
+            {
+                double sinLat = Math.Sin(lat);
+                double n = A / Math.Sqrt(1 - E2 * sinLat * sinLat);
+                h = p / Math.Cos(lat) - n;
+                double next = Math.Atan2(z, p * (1 - E2 * n / (n + h)));
+                if (Math.Abs(next - lat) < 1e-14) { lat = next; break; }
+                lat = next;
+            }
+            return new double3(lon / Deg, lat / Deg, h);
+        }
+
+        // Columns of the local frame at a point: east, up (ellipsoid normal), north, in ECEF.
+        internal static void EastUpNorth(double3 lonLatHeight, out double3 east, out double3 up, out double3 north)
+        {
+            double lon = lonLatHeight.x * Deg, lat = lonLatHeight.y * Deg;
+            double sLon = Math.Sin(lon), cLon = Math.Cos(lon), sLat = Math.Sin(lat), cLat = Math.Cos(lat);
+            east = new double3(-sLon, cLon, 0);
+            up = new double3(cLat * cLon, cLat * sLon, sLat);
+            north = new double3(-sLat * cLon, -sLat * sLon, cLat);
+        }
+    }
+
+    public enum CesiumGeoreferenceOriginAuthority { LongitudeLatitudeHeight, EarthCenteredEarthFixed }
+
+    // Unity coordinates of the georeference: x east, y up, z north, metres scaled by 1/scale, origin at the
+    // georeference's origin. They are positions in the georeference's own frame, as Cesium defines them.
+    public class CesiumGeoreference : MonoBehaviour
+    {
+        double _longitude, _latitude, _height;
+        public CesiumGeoreferenceOriginAuthority originAuthority { get; private set; }
+        public double longitude { get => _longitude; set { _longitude = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
+        public double latitude { get => _latitude; set { _latitude = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
+        public double height { get => _height; set { _height = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
+        public double scale { get; set; } = 1;
+
+        public double ecefX => Origin.x;
+        public double ecefY => Origin.y;
+        public double ecefZ => Origin.z;
+
+        double3 Origin => CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(_longitude, _latitude, _height));
+
+        public void SetOriginLongitudeLatitudeHeight(double longitude, double latitude, double height)
+        {
+            _longitude = longitude; _latitude = latitude; _height = height;
+            originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight;
+        }
+
+        public void SetOriginEarthCenteredEarthFixed(double x, double y, double z)
+        {
+            var llh = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(new double3(x, y, z));
+            _longitude = llh.x; _latitude = llh.y; _height = llh.z;
+            originAuthority = CesiumGeoreferenceOriginAuthority.EarthCenteredEarthFixed;
+        }
+
+        public double3 TransformEarthCenteredEarthFixedPositionToUnity(double3 earthCenteredEarthFixed)
+        {
+            CesiumWgs84Ellipsoid.EastUpNorth(new double3(_longitude, _latitude, _height), out var e, out var u, out var n);
+            var o = Origin;
+            double dx = earthCenteredEarthFixed.x - o.x, dy = earthCenteredEarthFixed.y - o.y, dz = earthCenteredEarthFixed.z - o.z;
+            return new double3(Dot(e, dx, dy, dz) / scale, Dot(u, dx, dy, dz) / scale, Dot(n, dx, dy, dz) / scale);
+        }
+
+        public double3 TransformUnityPositionToEarthCenteredEarthFixed(double3 unityPosition)
+        {
+            CesiumWgs84Ellipsoid.EastUpNorth(new double3(_longitude, _latitude, _height), out var e, out var u, out var n);
+            var o = Origin;
+            double x = unityPosition.x * scale, y = unityPosition.y * scale, z = unityPosition.z * scale;
+            return new double3(o.x + e.x * x + u.x * y + n.x * z, o.y + e.y * x + u.y * y + n.y * z, o.z + e.z * x + u.z * y + n.z * z);
+        }
+
+        // A direction in the georeference's frame turned into world space.
+        public Vector3 TransformDirection(Vector3 direction) => transform.TransformDirection(direction);
+
+        static double Dot(double3 a, double x, double y, double z) => a.x * x + a.y * y + a.z * z;
+    }
+
+    // Keeps the globe position of its GameObject. Setting a position moves the transform to the matching
+    // place of the parent georeference; a transform moved by the game is read back when the position is read.
+    public class CesiumGlobeAnchor : MonoBehaviour
+    {
+        double3 _ecef;
+        bool _hasPosition;
+        Vector3 _lastPosition;
+
+        public bool detectTransformChanges { get; set; } = true;
+        public bool adjustOrientationForGlobeWhenMoving { get; set; } = true;
+        public quaternion rotationEastUpNorth { get; set; } = new quaternion(0f, 0f, 0f, 1f);
+        public double3 scaleEastUpNorth { get; set; } = new double3(1, 1, 1);
+
+        public double3 positionGlobeFixed
+        {
+            get { Sync(); return _ecef; }
+            set { _ecef = value; _hasPosition = true; MoveTransform(); }
+        }
+
+        public double3 longitudeLatitudeHeight
+        {
+            get => CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(positionGlobeFixed);
+            set => positionGlobeFixed = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(value);
+        }
+
+        CesiumGeoreference Georeference => GetComponentInParent<CesiumGeoreference>();
+
+        public void Sync()
+        {
+            var geo = Georeference;
+            if (geo == null) return;
+            var p = transform.localPosition;
+            if (!_hasPosition || (detectTransformChanges && p != _lastPosition))
+            {
+                _ecef = geo.TransformUnityPositionToEarthCenteredEarthFixed(new double3(p.x, p.y, p.z));
+                _hasPosition = true;
+                _lastPosition = p;
+            }
+        }
+
+        void MoveTransform()
+        {
+            var geo = Georeference;
+            if (geo == null) return;
+            var u = geo.TransformEarthCenteredEarthFixedPositionToUnity(_ecef);
+            transform.localPosition = _lastPosition = new Vector3((float)u.x, (float)u.y, (float)u.z);
+        }
+    }
+
+    public class Cesium3DTile
+    {
+        public Bounds bounds { get; internal set; }
+    }
+
+    public abstract class CesiumTileExcluder : MonoBehaviour
+    {
+        protected virtual void OnEnable() => GetComponent<Cesium3DTileset>()?.excluders.Add(this);
+        protected virtual void OnDisable() => GetComponent<Cesium3DTileset>()?.excluders.Remove(this);
+        public abstract bool ShouldExclude(Cesium3DTile tile);
+    }
+
+    // Keeps its settings; no tile is requested, so OnTileGameObjectCreated is never raised.
+    public class Cesium3DTileset : MonoBehaviour
+    {
+        internal readonly List<CesiumTileExcluder> excluders = new List<CesiumTileExcluder>();
+        public string url { get; set; } = "";
+        public long ionAssetID { get; set; }
+        public string ionAccessToken { get; set; } = "";
+        public float maximumScreenSpaceError { get; set; } = 16;
+        public long maximumCachedBytes { get; set; } = 512 * 1024 * 1024;
+        public event Action<GameObject> OnTileGameObjectCreated;
+    }
+
+    public class CesiumCameraController : MonoBehaviour
+    {
+        public bool enableMovement { get; set; } = true;
+        public bool enableRotation { get; set; } = true;
+    }
+
+    // Flies its GameObject's globe anchor to a destination over flightDuration seconds of game time.
+    public class CesiumFlyToController : MonoBehaviour
+    {
+        public delegate void CompletedFlightDelegate();
+        public delegate void InterruptedFlightDelegate();
+        public event CompletedFlightDelegate OnFlightComplete;
+        public event InterruptedFlightDelegate OnFlightInterrupted;
+
+        public double flightDuration { get; set; } = 5;
+        public bool flying => _flying;
+
+        bool _flying;
+        double _elapsed;
+        double3 _from, _to;
+
+        public void FlyToLocationLongitudeLatitudeHeight(double3 destination, float yawAtDestination, float pitchAtDestination, bool canInterruptByMoving = true)
+        {
+            var anchor = GetComponent<CesiumGlobeAnchor>();
+            if (anchor == null) return;
+            _from = anchor.positionGlobeFixed;
+            _to = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(destination);
+            _elapsed = 0;
+            _flying = true;
+        }
+
+        public void FlyToLocationEarthCenteredEarthFixed(double3 destination, float yawAtDestination, float pitchAtDestination, bool canInterruptByMoving = true)
+            => FlyToLocationLongitudeLatitudeHeight(CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(destination), yawAtDestination, pitchAtDestination, canInterruptByMoving);
+
+        public void InterruptFlight()
+        {
+            if (!_flying) return;
+            _flying = false;
+            OnFlightInterrupted?.Invoke();
+        }
+
+        void Update()
+        {
+            if (!_flying) return;
+            var anchor = GetComponent<CesiumGlobeAnchor>();
+            _elapsed += Time.deltaTime;
+            double t = flightDuration <= 0 ? 1 : Math.Min(1, _elapsed / flightDuration);
+            if (anchor != null)
+            {
+                // Along the great circle: the straight line between the ends, lifted to the interpolated height.
+                var p = new double3(_from.x + (_to.x - _from.x) * t, _from.y + (_to.y - _from.y) * t, _from.z + (_to.z - _from.z) * t);
+                var a = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(_from);
+                var b = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(_to);
+                var llh = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(p);
+                anchor.longitudeLatitudeHeight = new double3(llh.x, llh.y, a.z + (b.z - a.z) * t);
+            }
+            if (t >= 1)
+            {
+                _flying = false;
+                OnFlightComplete?.Invoke();
+            }
+        }
+    }
+}

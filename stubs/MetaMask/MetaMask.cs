@@ -1,0 +1,151 @@
+// Stand-in for the MetaMask Unity SDK and its evm.net contract layer (MetaMask.*, evm.net; not available here):
+// only the members this project calls. The wallet is not connected until the user approves the connection in
+// the MetaMask app, which cannot happen here: Connect() leaves a pending request, the addresses stay empty, and
+// contract calls, which need a connected wallet, fail.
+using System;
+using System.Numerics;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace evm.net
+{
+    public interface IContract
+    {
+        string Address { get; }
+    }
+}
+
+namespace MetaMask
+{
+    public class MetaMaskWallet
+    {
+        public bool IsConnected { get; private set; }
+        public bool IsConnecting { get; private set; }
+        public string SelectedAddress { get; private set; } = string.Empty;
+        public string ConnectedAddress => SelectedAddress;
+        public event EventHandler WalletDisconnected;
+
+        // The request waits for the user's approval in the MetaMask app.
+        public void Connect()
+        {
+            if (!IsConnected) IsConnecting = true;
+        }
+
+        public void Disconnect()
+        {
+            bool was = IsConnected;
+            IsConnected = IsConnecting = false;
+            SelectedAddress = string.Empty;
+            if (was) WalletDisconnected?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void EndSession() => Disconnect();
+
+        internal void EnsureConnected()
+        {
+            if (!IsConnected) throw new InvalidOperationException("MetaMask wallet is not connected");
+        }
+    }
+}
+
+namespace MetaMask.Unity
+{
+    public class MetaMaskUnity : MonoBehaviour
+    {
+        static MetaMaskUnity instance;
+        public static MetaMaskUnity Instance => instance;
+
+        public MetaMask.MetaMaskWallet Wallet { get; } = new MetaMask.MetaMaskWallet();
+
+        void Awake() { instance = this; }
+
+        public void Connect() => Wallet.Connect();
+        public void Disconnect() => Wallet.Disconnect();
+        public void EndSession() => Wallet.EndSession();
+    }
+
+    public class MetaMaskUIController : MonoBehaviour
+    {
+        public bool enableResultModal = true;
+    }
+}
+
+namespace MetaMask.Unity.Utils
+{
+    // Keeps a coroutine waiting until the task has finished.
+    public class WaitForTask<T> : CustomYieldInstruction
+    {
+        public Task<T> Task { get; }
+        public WaitForTask(Task<T> task) { Task = task; }
+        public override bool keepWaiting => !Task.IsCompleted;
+    }
+}
+
+namespace MetaMask.Transports.Unity.UI
+{
+    public class MetaMaskUnityUIHandler : MonoBehaviour
+    {
+        public void OnMetaMaskDisconnected()
+        {
+            MetaMask.Unity.MetaMaskUnity.Instance?.Wallet.Disconnect();
+        }
+    }
+}
+
+namespace MetaMask.Contracts
+{
+    public interface ERC721 : evm.net.IContract
+    {
+        Task<BigInteger> BalanceOf(string owner);
+        Task<BigInteger> TokenOfOwnerByIndex(string owner, BigInteger index);
+        Task<string> TokenURI(BigInteger tokenId);
+    }
+
+    public interface ERC1155 : evm.net.IContract
+    {
+    }
+}
+
+namespace MetaMask.Unity.Contracts
+{
+    // Contract calls go through the connected wallet's provider; with no wallet connected they fail.
+    public abstract class ScriptableContract : ScriptableObject, evm.net.IContract
+    {
+        public string address;
+        public string Address => address;
+
+        protected Task<T> Call<T>()
+        {
+            var wallet = MetaMask.Unity.MetaMaskUnity.Instance?.Wallet;
+            try
+            {
+                if (wallet == null) throw new InvalidOperationException("MetaMaskUnity is not in the scene");
+                wallet.EnsureConnected();
+                throw new InvalidOperationException("No Ethereum provider is reachable");
+            }
+            catch (Exception e) { return Task.FromException<T>(e); }
+        }
+    }
+
+    public class ScriptableERC721 : ScriptableContract, MetaMask.Contracts.ERC721
+    {
+        public Task<BigInteger> BalanceOf(string owner) => Call<BigInteger>();
+        public Task<BigInteger> TokenOfOwnerByIndex(string owner, BigInteger index) => Call<BigInteger>();
+        public Task<string> TokenURI(BigInteger tokenId) => Call<string>();
+    }
+
+    public class ScriptableERC1155 : ScriptableContract, MetaMask.Contracts.ERC1155
+    {
+    }
+}
+
+namespace MetaMask.Unity.Samples
+{
+    // The SDK sample's panel for one token: it keeps the contract and token it shows.
+    public class NFTPanel : MonoBehaviour
+    {
+        public MetaMask.Contracts.ERC721 CurrentNFT { get; set; }
+        public BigInteger TokenId { get; set; }
+        public bool IsERC721 { get; set; } = true;
+    }
+}

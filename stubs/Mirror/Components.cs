@@ -1,0 +1,17 @@
+// Stand-in for Mirror's NetworkAnimator and NetworkTransformReliable (Mirror is not available
+// here): the components keep the animator and target the project sets; nothing is sent.
+using UnityEngine;
+
+namespace Mirror
+{
+    public class NetworkAnimator : NetworkBehaviour
+    {
+        public bool clientAuthority;
+        public Animator animator;
+    }
+
+    public class NetworkTransformReliable : NetworkBehaviour
+    {
+        public Transform target;
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Native File Browser package (NativeFileBrowser, not available here): only the members this
+// project calls. There is no desktop here to show a dialog, so the dialog ends as if the user cancelled it.
+namespace NativeFileBrowser
+{
+    public struct ExtensionFilter
+    {
+        public string Name;
+        public string[] Extensions;
+
+        public ExtensionFilter(string filterName, params string[] filterExtensions)
+        {
+            Name = filterName;
+            Extensions = filterExtensions;
+        }
+    }
+
+    public static class StandaloneFileBrowser
+    {
+        public static string[] OpenFilePanel(string title, ExtensionFilter[] extensions, bool multiselect) => new string[0];
+    }
+}

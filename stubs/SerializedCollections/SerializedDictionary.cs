@@ -1,0 +1,10 @@
+// Stand-in for AYellowpaper's SerializedCollections (not available here): the inspector-serialisable
+// dictionary is a plain Dictionary.
+using System.Collections.Generic;
+
+namespace AYellowpaper.SerializedCollections
+{
+    public class SerializedDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+    }
+}
