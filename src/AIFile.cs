@@ -13,9 +13,7 @@ using System.Runtime.InteropServices;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using MS;
-using MS.Network;
 using System.Text.RegularExpressions;
-using MS.Reflection;
 
 
 /// <summary>

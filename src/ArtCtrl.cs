@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using MS;
-using MS.Config;
 using Newtonsoft.Json;
 using UnityEngine;
 using Debug = Debugger;

@@ -1,6 +1,5 @@
 using Mirror;
 using MS;
-using MS.DStructure;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -13,7 +13,6 @@ using MetaMask.Unity.Utils;
 using MetaMask.Unity;
 using MetaMask.Unity.Samples;
 
-using Debugger = UnityEngine.Debug;
 using MS;
 using System.Linq;
 

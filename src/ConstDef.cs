@@ -65,6 +65,8 @@ public class ConstDef
 
     //判断是否运行全局物体NPC逻辑的最低距离
     public const float ExtendValue = 30f;
+    //飞行模式下（空间外）低于此高度会被抬到此高度之上
+    public const float setSpaceHeight = 50f;
     public static bool IsEnterFortuneWheelSpace = false;
     public static bool IsEnterFortuneWheelSpaceWalkMode = false;
     public const string GoogleAPIKey = "YOUR_GOOGLE_API_KEY";

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Mapbox.Unity;
 using Mapbox.Unity.Utilities;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -446,7 +446,7 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 
 		lon = newSpaceData.posX;
 		lat = newSpaceData.posY;
-		height = newSpaceData.posZ;
+		this.height = newSpaceData.posZ;
 		if (createdSpaceStateType == CreatedSpaceStateType.Other)
 		{
 			rightBottomBtnsObj.SetActive(false);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Drataro;
 
 public class DroneBtnInput : MonoBehaviour,IPointerDownHandler, IPointerUpHandler
 {

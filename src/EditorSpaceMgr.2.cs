@@ -574,13 +574,13 @@ public partial class EditorSpaceMgr : Entity
         {
             BasePropCart item = data.basePropCarts[i];
             //如果没有购买则使用免费版
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             // The string fields are parsed into Vector3 values, and each value initialised just
             // above is only a placeholder overwritten by the out parameter.
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;
@@ -622,11 +622,11 @@ public partial class EditorSpaceMgr : Entity
         for (int i = 0; i < data.imgDatas.Length; i++)
         {
             ImgData item = data.imgDatas[i];
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;
@@ -643,11 +643,11 @@ public partial class EditorSpaceMgr : Entity
         for (int i = 0; i < data.videoDatas.Length; i++)
         {
             VideoData item = data.videoDatas[i];
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;
@@ -661,11 +661,11 @@ public partial class EditorSpaceMgr : Entity
         for (int i = 0; i < data.videoConferenceDatas.Length; i++)
         {
             var item = data.videoConferenceDatas[i];
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;
@@ -679,11 +679,11 @@ public partial class EditorSpaceMgr : Entity
         for (int i = 0; i < data.radioStationDatas.Length; i++)
         {
             var item = data.radioStationDatas[i];
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;
@@ -696,11 +696,11 @@ public partial class EditorSpaceMgr : Entity
         for (int i = 0; i < data.drawBoardDatas.Length; i++)
         {
             var item = data.drawBoardDatas[i];
-            var v3 = item.localPosition;
+            var v3 = Vector3.zero;
             DataTypeTran.StringToV3(item.localPosition, out v3);
-            var v3scale = item.localScale;
+            var v3scale = Vector3.one;
             DataTypeTran.StringToV3(item.localScale, out v3scale);
-            var v3euler = item.localEulerAngle;
+            var v3euler = Vector3.zero;
             DataTypeTran.StringToV3(item.localEulerAngle, out v3euler);
             Vector3 localPosition = v3;
             Vector3 localScale = v3scale;

@@ -29,6 +29,7 @@ public enum ArtType
     EDescription,
     AddArtEBook,
     PhotoBooth,
+    Art,
 }
 
 public enum BezierControlPointMode
@@ -88,6 +89,7 @@ public enum CreatedSpaceStateType
     MyDeployed,
     MyUndeployed,
     NearbySpaces,
+    Other,
 }
 
 #if false // built once, in DriveDragonManager_Elvinix.cs
@@ -274,6 +276,13 @@ public enum ObjectType
     ThreeDLibrary,
     ArtEBook,
     PhotoBooth,
+    ObjectProp,
+    ImgAsset,
+    VideoAsset,
+    VideoMeeting,
+    RadioStation,
+    DrawBoardsEditor,
+    Photo,
 }
 
 public enum PictureTyp
@@ -329,6 +338,7 @@ public enum PlayerCMD
     Dance6,
     Up,
     Down,
+    BroadCastMsg,
 }
 
 public enum QualityLevel
@@ -572,6 +582,7 @@ public enum UploadFileType
     Art,
     ObjectPict,
     CustomImg,
+    Default,
 }
 
 public enum VehicleType

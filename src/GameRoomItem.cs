@@ -9,7 +9,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using AtmosphericHeightFog;
-using C4IT.Utilities;
 using CesiumForUnity;
 using DG.Tweening;
 using Mapbox.Json.Linq;

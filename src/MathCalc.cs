@@ -602,7 +602,7 @@ public class MathCalc
     /// Builds the ground from the bounds list stored for the space id instead of from renderers.
     /// The ground is placed at the space's world y and dropped 0.2 in local y.
     /// </summary>
-    public static float[] AddGroundToSpace(string spaceId, GameObject space, bool isEdit)
+    public static float[] AddGroundToSpace(string spaceId, GameObject space, bool isEdit = false)
     {
         // Hashtable returns null for a missing key, so an unknown id ends here instead of
         // throwing.

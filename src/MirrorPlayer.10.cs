@@ -437,6 +437,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         Debugger.Log("Player left space success!");
     }
 
+#if false // CmdSetPlayerState and CmdSetPlayerSitPos are built once, in MirrorPlayer.12.cs
     /// <summary>
     /// 玩家状态
     /// </summary>
@@ -454,6 +455,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     private void CmdSetPlayerSitPos(Vector3 sitPos)
     {
     }
+#endif
 
 
     private void OnCollisionEnter(Collision collision)

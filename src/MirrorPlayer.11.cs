@@ -12,9 +12,7 @@ using MetaMask.Unity;
 using MetaMask.Transports;
 using MetaMask.Transports.Unity.UI;
 using UnityEngine.Video;
-using static StaticDatasManager;
 using YooAsset;
-using static DetectDownloadProgress;
 using System.Runtime.InteropServices;
 using UnityEngine.SceneManagement;
 using RenderHeads.Media.AVProVideo;
@@ -84,6 +82,13 @@ public partial class MirrorPlayer : NetworkBehaviour
     #region 播放背景音乐
     ServerCurrPlayingMusicInfo info = new();
     # endregion
+
+    // The sync var hooks as delegates, set by the constructor below, used by the NetworkX setters.
+    private Action<string, string> _Mirror_SyncVarHookDelegate_playerNameAndSkinCode;
+    private Action<string, string> _Mirror_SyncVarHookDelegate_avatarSkin;
+    private Action<string, string> _Mirror_SyncVarHookDelegate_playerCurrState;
+    private Action<string, string> _Mirror_SyncVarHookDelegate_spaceId;
+    private Action<Vector3, Vector3> _Mirror_SyncVarHookDelegate_currSpacePos;
 
     public MirrorPlayer()
     {

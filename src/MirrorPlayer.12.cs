@@ -116,6 +116,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         networkIdentity.AssignClientAuthority(networkConnectionToClient);
     }
 
+#if false // RpcCreateSpaceAllObjs and CmdDownloadSpaceAllMusics are built once, in MirrorPlayer.8.cs
     //客户端创建场景
     [ClientRpc]
     public void RpcCreateSpaceAllObjs(GameObject space, TemplateData data)
@@ -130,6 +131,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         DownloadSpaceAllMusics();
     }
+#endif
 
     //服务端同步所有音乐剪辑
     [Command]

@@ -3,6 +3,7 @@ using Mirror.RemoteCalls;
 using UnityEngine;
 
 public partial class MirrorPlayer : NetworkBehaviour {
+#if false // the 21 [SyncVar] fields are built once, in MirrorPlayer.cs and MirrorPlayer.11.cs (with the hooks that exist)
 	/// <summary>
 	/// The hook runs on clients when this value changes, including when a new client first receives
 	/// the initial state.
@@ -52,6 +53,7 @@ public partial class MirrorPlayer : NetworkBehaviour {
     /// </summary>
     [SyncVar(hook = nameof(SetCurrPosition))] public Vector3 currSpacePos;
     #endregion
+#endif
 
     /// <summary>
     /// Each remote call is registered by its full signature text. If a method is renamed or its
@@ -120,6 +122,109 @@ public partial class MirrorPlayer : NetworkBehaviour {
         // This is registered as a client call even though its name does not begin with Rpc. The
         // signature text must still match the method exactly.
         RemoteProcedureCalls.RegisterRpc(typeof(MirrorPlayer), "System.Void MirrorPlayer::SendPlayerStateToClient(System.String)", InvokeUserCode_SendPlayerStateToClient__String);
+    }
+
+    // The invokers registered above that MirrorPlayer.11.cs does not hold: each reads the arguments in
+    // the call's order and runs the call (a NetworkConnectionToClient argument is the sender).
+    protected static void InvokeUserCode_CmdCreateAirplane__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdCreateAirplane called on client."); return; }
+        ((MirrorPlayer)obj).CmdCreateAirplane(reader.ReadString());
+    }
+    protected static void InvokeUserCode_CmdShowOrHideCurrSitPoint__Boolean(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdShowOrHideCurrSitPoint called on client."); return; }
+        ((MirrorPlayer)obj).CmdShowOrHideCurrSitPoint(reader.ReadBool());
+    }
+    protected static void InvokeUserCode_CmdHideSitPointObj(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdHideSitPointObj called on client."); return; }
+        ((MirrorPlayer)obj).CmdHideSitPointObj();
+    }
+    protected static void InvokeUserCode_CmdSetSpaceAuthority__NetworkIdentity__NetworkConnectionToClient(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdSetSpaceAuthority called on client."); return; }
+        ((MirrorPlayer)obj).CmdSetSpaceAuthority(reader.ReadNetworkIdentity(), senderConnection);
+    }
+    protected static void InvokeUserCode_CmdDownloadSpaceAllMusics(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdDownloadSpaceAllMusics called on client."); return; }
+        ((MirrorPlayer)obj).CmdDownloadSpaceAllMusics();
+    }
+    protected static void InvokeUserCode_CmdSetMusicClips(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdSetMusicClips called on client."); return; }
+        ((MirrorPlayer)obj).CmdSetMusicClips();
+    }
+    protected static void InvokeUserCode_CmdUpdateSpaceId__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdUpdateSpaceId called on client."); return; }
+        ((MirrorPlayer)obj).CmdUpdateSpaceId(reader.ReadString());
+    }
+    protected static void InvokeUserCode_CmdSpaceId__GameObject__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdSpaceId called on client."); return; }
+        ((MirrorPlayer)obj).CmdSpaceId(reader.ReadGameObject(), reader.ReadString());
+    }
+    protected static void InvokeUserCode_FireballAttack__Vector3(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command FireballAttack called on client."); return; }
+        ((MirrorPlayer)obj).FireballAttack(reader.ReadVector3());
+    }
+    protected static void InvokeUserCode_SwitchPlayerState__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command SwitchPlayerState called on client."); return; }
+        ((MirrorPlayer)obj).SwitchPlayerState(reader.ReadString());
+    }
+    protected static void InvokeUserCode_CmdSetPlayerState__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdSetPlayerState called on client."); return; }
+        ((MirrorPlayer)obj).CmdSetPlayerState(reader.ReadString());
+    }
+    protected static void InvokeUserCode_CmdSetPlayerSitPos__Vector3(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkServer.active) { Debug.LogError("Command CmdSetPlayerSitPos called on client."); return; }
+        ((MirrorPlayer)obj).CmdSetPlayerSitPos(reader.ReadVector3());
+    }
+    protected static void InvokeUserCode_RpcPlayDriveHelicopterAnim(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcPlayDriveHelicopterAnim called on server."); return; }
+        ((MirrorPlayer)obj).UserCode_RpcPlayDriveHelicopterAnim();
+    }
+    protected static void InvokeUserCode_RpcCreateAirplane__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcCreateAirplane called on server."); return; }
+        ((MirrorPlayer)obj).RpcCreateAirplane(reader.ReadString());
+    }
+    protected static void InvokeUserCode_RpcShowOrHideCurrSitPoint__Boolean(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcShowOrHideCurrSitPoint called on server."); return; }
+        ((MirrorPlayer)obj).RpcShowOrHideCurrSitPoint(reader.ReadBool());
+    }
+    protected static void InvokeUserCode_RpcHideSitPointObj(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcHideSitPointObj called on server."); return; }
+        ((MirrorPlayer)obj).RpcHideSitPointObj();
+    }
+    protected static void InvokeUserCode_RpcCreateSpaceAllObjs__GameObject__TemplateData(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcCreateSpaceAllObjs called on server."); return; }
+        ((MirrorPlayer)obj).RpcCreateSpaceAllObjs(reader.ReadGameObject(), reader.Read<TemplateData>());
+    }
+    protected static void InvokeUserCode_RpcSetMusicClips(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcSetMusicClips called on server."); return; }
+        ((MirrorPlayer)obj).RpcSetMusicClips();
+    }
+    protected static void InvokeUserCode_RpcUpdateSpaceLikesAndViewsInfo__GameObject__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC RpcUpdateSpaceLikesAndViewsInfo called on server."); return; }
+        ((MirrorPlayer)obj).RpcUpdateSpaceLikesAndViewsInfo(reader.ReadGameObject(), reader.ReadString());
+    }
+    protected static void InvokeUserCode_SendPlayerStateToClient__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+    {
+        if (!NetworkClient.active) { Debug.LogError("RPC SendPlayerStateToClient called on server."); return; }
+        ((MirrorPlayer)obj).SendPlayerStateToClient(reader.ReadString());
     }
 
 	/// <summary>
@@ -204,10 +309,10 @@ public partial class MirrorPlayer : NetworkBehaviour {
 			// Fields with a hook pass it here so a new value can run it on the client. Fields
 			// given null change quietly, and any visuals that depend on them must read them
 			// directly.
-			GeneratedSyncVarDeserialize(ref playerNameAndSkinCode, SetPlayerNameAndSkinCodeTxt, reader.ReadString());
+			GeneratedSyncVarDeserialize(ref playerNameAndSkinCode, SyncPlayerNameAndSkinCode, reader.ReadString());
             GeneratedSyncVarDeserialize(ref playerAnimState, null, reader.ReadString());
             GeneratedSyncVarDeserialize(ref playerSitPos, null, reader.ReadVector3());
-            GeneratedSyncVarDeserialize(ref avatarSkin, SetMaterial, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref avatarSkin, ProcessAvatarSkin, reader.ReadString());
 			GeneratedSyncVarDeserialize(ref serverUserId, null, reader.ReadString());
 			GeneratedSyncVarDeserialize(ref serverSessionId, null, reader.ReadString());
 			GeneratedSyncVarDeserialize(ref isEnterSpace, null, reader.ReadBool());
@@ -222,9 +327,9 @@ public partial class MirrorPlayer : NetworkBehaviour {
 			GeneratedSyncVarDeserialize(ref isEndDragSpace, null, reader.ReadBool());
 			GeneratedSyncVarDeserialize(ref isPlayDanceAnim, null, reader.ReadBool());
 			GeneratedSyncVarDeserialize(ref isSitDown, null, reader.ReadBool());
-            GeneratedSyncVarDeserialize(ref playerCurrState, SetPlayerState, reader.ReadString());
-            GeneratedSyncVarDeserialize(ref spaceId, SetCurrSpaceId, reader.ReadString());
-            GeneratedSyncVarDeserialize(ref currSpacePos, SetCurrPosition, reader.ReadVector3());
+            GeneratedSyncVarDeserialize(ref playerCurrState, SyncPlayerCurrState, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref spaceId, SyncSpaceId, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref currSpacePos, SyncSpacePos, reader.ReadVector3());
             // This return stops the reader from reading a mask that was never written.
             return;
 		}
@@ -234,10 +339,10 @@ public partial class MirrorPlayer : NetworkBehaviour {
 		// the wrong bytes.
 		long dirty = (long)reader.ReadVarULong(); 
 		// Each bit value here must equal the bit used for the same field in SerializeSyncVars.
-		if ((dirty & 1L) != 0L) { GeneratedSyncVarDeserialize(ref playerNameAndSkinCode, SetPlayerNameAndSkinCodeTxt, reader.ReadString()); }
+		if ((dirty & 1L) != 0L) { GeneratedSyncVarDeserialize(ref playerNameAndSkinCode, SyncPlayerNameAndSkinCode, reader.ReadString()); }
         if ((dirty & 2L) != 0L) { GeneratedSyncVarDeserialize(ref playerAnimState, null, reader.ReadString()); }
         if ((dirty & 4L) != 0L) { GeneratedSyncVarDeserialize(ref playerSitPos, null, reader.ReadVector3()); }
-        if ((dirty & 8L) != 0L) { GeneratedSyncVarDeserialize(ref avatarSkin, SetMaterial, reader.ReadString()); }
+        if ((dirty & 8L) != 0L) { GeneratedSyncVarDeserialize(ref avatarSkin, ProcessAvatarSkin, reader.ReadString()); }
 		if ((dirty & 16L) != 0L) { GeneratedSyncVarDeserialize(ref serverUserId, null, reader.ReadString()); }
 		if ((dirty & 32L) != 0L) { GeneratedSyncVarDeserialize(ref serverSessionId, null, reader.ReadString()); }
 		if ((dirty & 64L) != 0L) { GeneratedSyncVarDeserialize(ref isEnterSpace, null, reader.ReadBool()); }
@@ -252,8 +357,8 @@ public partial class MirrorPlayer : NetworkBehaviour {
 		if ((dirty & 32768L) != 0L) { GeneratedSyncVarDeserialize(ref isEndDragSpace, null, reader.ReadBool()); }
 		if ((dirty & 65536L) != 0L) { GeneratedSyncVarDeserialize(ref isPlayDanceAnim, null, reader.ReadBool()); }
 		if ((dirty & 131072L) != 0L) { GeneratedSyncVarDeserialize(ref isSitDown, null, reader.ReadBool()); }
-        if ((dirty & 262144L) != 0L) { GeneratedSyncVarDeserialize(ref playerCurrState, SetPlayerState, reader.ReadString()); }
-        if ((dirty & 524288L) != 0L) { GeneratedSyncVarDeserialize(ref spaceId, SetCurrSpaceId, reader.ReadString()); }
-        if ((dirty & 1048576L) != 0L) { GeneratedSyncVarDeserialize(ref currSpacePos, SetCurrPosition, reader.ReadVector3()); }
+        if ((dirty & 262144L) != 0L) { GeneratedSyncVarDeserialize(ref playerCurrState, SyncPlayerCurrState, reader.ReadString()); }
+        if ((dirty & 524288L) != 0L) { GeneratedSyncVarDeserialize(ref spaceId, SyncSpaceId, reader.ReadString()); }
+        if ((dirty & 1048576L) != 0L) { GeneratedSyncVarDeserialize(ref currSpacePos, SyncSpacePos, reader.ReadVector3()); }
     }
 }

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using CesiumForUnity;
 using Unity.Mathematics;
 using YoutubePlayer;
+using MS;
 
 
 public partial class MirrorPlayer : NetworkBehaviour
@@ -131,6 +132,24 @@ public partial class MirrorPlayer : NetworkBehaviour
                 {
                 }
             }
+        }
+
+        // MirrorPlayer.cs's part of Start: remote players rebuild their vehicle body and turn off the front camera.
+        if (!isLocalPlayer)
+        {
+            if (currPlayerState.Contains("Warjet"))
+            {
+                var currAirplaneName = playerVehicleController.currAirplaneName;
+                InitAirplane(currAirplaneName);
+            }
+
+            if (currPlayerState.Contains("Car"))
+            {
+                var currCarName = playerVehicleController.currCarName;
+                InitCar(currCarName);
+            }
+            camPlayerFront.targetTexture = null;
+            camPlayerFront.gameObject.SetActive(false);
         }
     }
 
@@ -285,6 +304,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     private float tempOrbitRadius = 0;
     private bool hasZoomByScroll;
 
+#if false // Update is built once, in MirrorPlayer.4.cs (its body does this part too)
     private void Update()
     {
         // Camera references are taken from PlayerCoordinates again on every frame.
@@ -330,6 +350,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         // instances that are not local.
         CheckInput();
     }
+#endif
 
     private void VelDampTimeSettingAniForRootRotationFix()
     {

@@ -455,7 +455,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         Texture img = null;
         Dictionary<string, UnityEngine.Object> assetObjsDict = MS.AssetMgr.Ins.assetObjsDict;
-        string eBookPath = eBookObjData.path;
+        string eBookPath = eBookObjData.url;
         UnityWebRequest www_1 = UnityWebRequest.Get(eBookPath);
         www_1.certificateHandler = new WebRequestCertHandle();
         www_1.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");

@@ -24,7 +24,6 @@ using Photon.Voice.Unity;
 using MS;
 using Photon.Pun;
 using Photon.Voice;
-using static ClothManager;
 
 #region Mirror第一人称控制
 public partial class MirrorPlayer : NetworkBehaviour
@@ -635,6 +634,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     }
 
+#if false // IsPathInsideFolder is built once, in MirrorPlayer.15.cs
     /// <summary>
     /// Both paths go through Path.GetFullPath, so any ".." segments are resolved before comparing.
     /// The base gets exactly one trailing separator, so a folder "/x/bob" does not match a file
@@ -646,5 +646,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         string fullPath = Path.GetFullPath(path);
         return fullPath.StartsWith(basePath, StringComparison.Ordinal);
     }
+#endif
 }
 #endregion Mirror第一人称控制

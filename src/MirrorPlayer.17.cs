@@ -7,6 +7,7 @@ using UnityEngine.Networking;
 
 public partial class MirrorPlayer
 {
+#if false // IsPathInsideFolder is built once, in MirrorPlayer.15.cs
     /// <summary>
     /// Returns true only when path resolves under folder. A separator is appended to the base so
     /// that a sibling folder sharing the prefix fails: with folder "/c/a" the base is "/c/a/", so
@@ -19,6 +20,7 @@ public partial class MirrorPlayer
         string full = Path.GetFullPath(path);
         return full.StartsWith(baseFull, StringComparison.OrdinalIgnoreCase);
     }
+#endif
     /// <summary>
     /// 分别下载电子书url每页的图片
     /// </summary>

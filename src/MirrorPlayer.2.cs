@@ -511,7 +511,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
     private IEnumerator BindSinglePhotoBooth(EBookObjData eBookObjData, GameObject parentObj)
     {
-        string fileId = eBookObjData.fileId;
+        string fileId = eBookObjData.fileID;
         if (!GameMgr.Ins.objsInWorldDict.ContainsKey(fileId))
         {
             string ReadyPlayerMeAvatarAssetName = "PhotoBoothPrefab";
@@ -561,7 +561,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     
     private IEnumerator BindSingleEBook(EBookObjData eBookObjData, GameObject parentObj, string coordinate)
     {
-        string fileId = eBookObjData.fileId;
+        string fileId = eBookObjData.fileID;
         if (!GameMgr.Ins.objsInWorldDict.ContainsKey(fileId))
         {
             string ReadyPlayerMeAvatarAssetName = "DingZhiShu";

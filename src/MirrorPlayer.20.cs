@@ -16,11 +16,12 @@ using YooAsset;
 
 public partial class MirrorPlayer : NetworkBehaviour
 {
-    IEnumerator CreateSpaceAllObjs()
+    // The coroutine that CreateSpaceAllObjs, RpcCreateSpaceAllObjs and the around-space loader start
+    // as IECreateSpaceAllObjs(space, data) (it stood here as CreateSpaceAllObjs() reading this.data).
+    IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data)
     {
         yield return new WaitForSeconds(0.2f);
         var assetObjsDict = AssetMgr.Ins.assetObjsDict;
-        var data = this.data;
         var artDatasList = data.art;
         var pictDatasList = data.picture;           //画框
         var spaceObjDatasList = data.spaceObj;      //点击行为的环境对象家具系统的 

@@ -503,6 +503,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         resetObj.GetComponent<CarCtrl>().flameThrowerRootObj.SetActive(false);
     }
 
+#if false // CmdCreateAirplane and RpcCreateAirplane are built once, in MirrorPlayer.12.cs
     [Command]
     public void CmdCreateAirplane(string airplaneName)
     {
@@ -514,6 +515,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         StartCoroutine(IECreateAirplane(airplaneName));
     }
+#endif
     #endregion
     /// <summary>
     /// This rebuilds the body only if no child already has this name. The body keeps its asset
@@ -609,6 +611,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         bodyObj.transform.localScale = Vector3.one;
     }
 
+#if false // CmdShowOrHideCurrSitPoint, RpcShowOrHideCurrSitPoint, CmdHideSitPointObj and RpcHideSitPointObj are built once, in MirrorPlayer.12.cs
     [Command]
     void CmdShowOrHideCurrSitPoint(bool isShow)
     {
@@ -649,6 +652,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         HideSitPointObj();
     }
+#endif
 
     void HideSitPointObj()
     {

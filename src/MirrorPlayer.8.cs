@@ -117,6 +117,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         NetworkIdentity identity = space.GetComponent<NetworkIdentity>();
         CmdSetSpaceAuthority(identity, connectionToClient);
     }
+#if false // CmdSetSpaceAuthority is built once, in MirrorPlayer.12.cs
     [Command]
     void CmdSetSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
     {
@@ -126,6 +127,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         }
         networkIdentity.AssignClientAuthority(networkConnectionToClient);
     }
+#endif
 
     void RemoveSpaceAuthority(GameObject space)
     {
@@ -353,6 +355,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         dict = musicAudioClipsDict;
         LocalData.currSpaceMusicAudioClipsDict = musicAudioClipsDict;
     }
+#if false // CmdSetMusicClips and RpcSetMusicClips are built once, in MirrorPlayer.12.cs
     [Command]
     void CmdSetMusicClips()
     {
@@ -363,6 +366,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         SetMusicClips();
     }
+#endif
     IEnumerator IECreateSpaceLikesAndViews(GameObject space)
     {
         Dictionary<string, UnityEngine.Object> assetObjsDict = AssetMgr.Ins.assetObjsDict;
@@ -454,6 +458,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
 
 
+#if false // CmdUpdateSpaceId, CmdSpaceId and RpcUpdateSpaceLikesAndViewsInfo are built once, in MirrorPlayer.12.cs
     [Command]
     void CmdUpdateSpaceId(string spaceId)
     {
@@ -471,4 +476,5 @@ public partial class MirrorPlayer : NetworkBehaviour
         NewSpaceData newSpaceData = dict[spaceId];
         StartCoroutine(IECreateAroundSpaceLikesAndViews(newSpaceData, space));
     }
+#endif
 }

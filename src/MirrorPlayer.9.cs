@@ -226,10 +226,12 @@ public partial class MirrorPlayer : NetworkBehaviour
     #endregion 
 
     #region 火球攻击
+#if false // FireballAttack is built once, in MirrorPlayer.12.cs
     [Command]
     void FireballAttack(Vector3 hitInfoPoint)
     {
     }
+#endif
 
     IEnumerator ClientFireballAttack(float delay, Vector3 hitPoint)
     {
@@ -256,6 +258,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     #endregion
 
     #region 玩家状态同步
+#if false // SwitchPlayerState and SendPlayerStateToClient are built once, in MirrorPlayer.12.cs
     [Command]
     void SwitchPlayerState(string playerStateName)
     {
@@ -265,6 +268,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     void SendPlayerStateToClient(string gameObjectName)
     {
     }
+#endif
     #endregion
 
     #region 进入空间

@@ -153,6 +153,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     public float currHeight;
     public Camera camPlayerFront;
 
+#if false // Start is built once, in MirrorPlayer.14.cs (its body does this part too)
     private void Start()
     {
         if (!isLocalPlayer)
@@ -173,6 +174,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         }
 
     }
+#endif
 
     private float currShow50MetersUIAnimaTipTime;
     private bool isStart50MetersUIAnimaTip;

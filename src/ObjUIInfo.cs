@@ -100,7 +100,7 @@ public class ObjUIInfo : MonoBehaviour
                 if (MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIMain>() != null)
                 {
                     UIMain uiMain = MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIMain>();
-                    if (uiMain.playMode == PlayMapsMode.Relocate)
+                    if (uiMain.playMode == PlayMapsMode.Edit)
                     {
                         if (targetObj != null)
                         {

@@ -154,6 +154,17 @@ public class ObjectCtrl : MonoBehaviour
     }
 
     //空间库
+    /// <summary>
+    /// 大世界里本地生成的物体（艺术品、电子书、拍照亭）：物体 id、所属玩家、名称和描述
+    /// </summary>
+    public void SetLocalInfo(string id, string userId, string name, string describe)
+    {
+        fileID = id;
+        userID = userId;
+        spaceObjName = name;
+        this.describe = describe;
+    }
+
     public void SetThreeDLibraryInfo(string objInWorldId, string userId, string spaceId, string id, string fileName, string fileSize, string objName, string describe, string url, string seo, ObjectType objectType)
     {
         this.objInWorldId = objInWorldId;

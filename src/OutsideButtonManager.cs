@@ -2,7 +2,6 @@ using MS;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using MS.EventSystems;
 using UnityEngine.Networking;
 
 public class OutsideButtonManager : MonoBehaviour

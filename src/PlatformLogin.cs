@@ -284,7 +284,7 @@ public class PlatformLogin : MonoBehaviour
                 Debugger.Log("loginInfo.data.id=====" + loginInfo.data.id);
                 errorInfoText.text = "";
                 errorInfoText.gameObject.SetActive(false);
-                string status = loginInfo.status;
+                int status = loginInfo.status;
                 LoginData data1 = loginInfo.data;
                 string message = loginInfo.message;
                 LoginBtn.enabled = false;
@@ -430,7 +430,7 @@ public class PlatformLogin : MonoBehaviour
                 TexasHoldemPoker.GameInfoManager.PlayerModel = "https://models.readyplayer.me/" + GameMgr.Ins.currSkinName + ".glb";
                 Debugger.Log("Server avatar skin:" + GameStart.AvatarSkin);
 
-                if(ConstDef.loginType==LoginType.Normal)
+                if(ConstDef.loginType==LoginType.PlatformLogin)
                 {
                     PlayerPrefs.SetString(NetData.playerNamePre, inputUserName.text);
                     PlayerPrefs.SetString(NetData.passwordPre, inputPassword.text);

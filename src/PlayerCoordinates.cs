@@ -24,6 +24,15 @@ public class PlayerCoordinates : MonoBehaviour
 {
     public static PlayerCoordinates Ins { get; set; }
 
+    /// <summary>地图缩放比例，行走的步长随之缩放（1 为原始比例）</summary>
+    public float mapScale = 1f;
+    /// <summary>场景里的站立、第一人称、第三人称摄像机，MirrorPlayer 每帧从这里取</summary>
+    public GameObject standCam;
+    public GameObject firstPersonCam;
+    public GameObject thirdPersonCam;
+    /// <summary>大世界里玩家放置的物体（艺术品等）的父物体</summary>
+    public GameObject mirrorPlayerParent;
+
     public double3 CurrentCoordinates { get; set; }
 
     public double3 CurrentECEF { get; set; }

@@ -968,7 +968,7 @@ public class PlayerGameController : NetworkBehaviour
         }
 
         //0923
-        PlayerRolesMaster localPlayer = PlayerRolesMaster.Ins.localPlayer;
+        Transform localPlayer = PlayerRolesMaster.Ins.localPlayer;
         string localUserCamp = localPlayer.GetComponent<PlayerGameController>().campName;
 
         BattlePlayers needBattlePlayer = null;
@@ -1069,7 +1069,7 @@ public class PlayerGameController : NetworkBehaviour
         }
 
         //0923
-        PlayerRolesMaster localPlayer = PlayerRolesMaster.Ins.localPlayer;
+        Transform localPlayer = PlayerRolesMaster.Ins.localPlayer;
         string localUserCamp = localPlayer.GetComponent<PlayerGameController>().campName;
 
         Transform needBattlePlayerTf = BattleMgr.Ins.transform;
@@ -1126,7 +1126,7 @@ public class PlayerGameController : NetworkBehaviour
             return;
         }
 
-        PlayerRolesMaster localPlayer = PlayerRolesMaster.Ins.localPlayer;
+        Transform localPlayer = PlayerRolesMaster.Ins.localPlayer;
         string localUserCamp = localPlayer.GetComponent<PlayerGameController>().campName;
 
         BattleRanking needBattleRanking = null;
@@ -1175,4 +1175,76 @@ public class PlayerGameController : NetworkBehaviour
             }
         }
     }
+    #region SyncVar 属性（Mirror weaver 生成的形式：改值时标记脏位，主机模式下立即调用 hook）
+    public string NetworkplayerName { get { return playerName; } set { GeneratedSyncVarSetter(value, ref playerName, 0x1UL, OnPlayerNameChanged); } }
+    public float NetworkplayerHp { get { return playerHp; } set { GeneratedSyncVarSetter(value, ref playerHp, 0x2UL, OnPlayerHpChanged); } }
+    public string NetworkcampName { get { return campName; } set { GeneratedSyncVarSetter(value, ref campName, 0x4UL, OnCampNameChanged); } }
+    public bool NetworkisPlayGame { get { return isPlayGame; } set { GeneratedSyncVarSetter(value, ref isPlayGame, 0x8UL, OnBoolPlayGameChanged); } }
+    public string NetworkbattlePlayerName_Camp { get { return battlePlayerName_Camp; } set { GeneratedSyncVarSetter(value, ref battlePlayerName_Camp, 0x10UL, OnBattlePlayerName_CampChanged); } }
+    public int NetworkkillCount { get { return killCount; } set { GeneratedSyncVarSetter(value, ref killCount, 0x20UL, OnKillCountChanged); } }
+    public int NetworkdeathCount { get { return deathCount; } set { GeneratedSyncVarSetter(value, ref deathCount, 0x40UL, OnDeathCountChanged); } }
+    public int NetworkassistCount { get { return assistCount; } set { GeneratedSyncVarSetter(value, ref assistCount, 0x80UL, OnAssistCountChanged); } }
+    public BattlePlayerData NetworkbattlePlayerData { get { return battlePlayerData; } set { GeneratedSyncVarSetter(value, ref battlePlayerData, 0x100UL, null); } }
+
+    public override bool Weaved()
+    {
+        return true;
+    }
+
+    public override void SerializeSyncVars(NetworkWriter writer, bool forceAll)
+    {
+        base.SerializeSyncVars(writer, forceAll);
+        if (forceAll)
+        {
+            writer.WriteString(playerName);
+            writer.WriteFloat(playerHp);
+            writer.WriteString(campName);
+            writer.WriteBool(isPlayGame);
+            writer.WriteString(battlePlayerName_Camp);
+            writer.WriteVarInt(killCount);
+            writer.WriteVarInt(deathCount);
+            writer.WriteVarInt(assistCount);
+            writer.Write(battlePlayerData);
+            return;
+        }
+        writer.WriteVarULong(syncVarDirtyBits);
+        if ((syncVarDirtyBits & 0x1UL) != 0L) { writer.WriteString(playerName); }
+        if ((syncVarDirtyBits & 0x2UL) != 0L) { writer.WriteFloat(playerHp); }
+        if ((syncVarDirtyBits & 0x4UL) != 0L) { writer.WriteString(campName); }
+        if ((syncVarDirtyBits & 0x8UL) != 0L) { writer.WriteBool(isPlayGame); }
+        if ((syncVarDirtyBits & 0x10UL) != 0L) { writer.WriteString(battlePlayerName_Camp); }
+        if ((syncVarDirtyBits & 0x20UL) != 0L) { writer.WriteVarInt(killCount); }
+        if ((syncVarDirtyBits & 0x40UL) != 0L) { writer.WriteVarInt(deathCount); }
+        if ((syncVarDirtyBits & 0x80UL) != 0L) { writer.WriteVarInt(assistCount); }
+        if ((syncVarDirtyBits & 0x100UL) != 0L) { writer.Write(battlePlayerData); }
+    }
+
+    public override void DeserializeSyncVars(NetworkReader reader, bool initialState)
+    {
+        base.DeserializeSyncVars(reader, initialState);
+        if (initialState)
+        {
+            GeneratedSyncVarDeserialize(ref playerName, OnPlayerNameChanged, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref playerHp, OnPlayerHpChanged, reader.ReadFloat());
+            GeneratedSyncVarDeserialize(ref campName, OnCampNameChanged, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref isPlayGame, OnBoolPlayGameChanged, reader.ReadBool());
+            GeneratedSyncVarDeserialize(ref battlePlayerName_Camp, OnBattlePlayerName_CampChanged, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref killCount, OnKillCountChanged, reader.ReadVarInt());
+            GeneratedSyncVarDeserialize(ref deathCount, OnDeathCountChanged, reader.ReadVarInt());
+            GeneratedSyncVarDeserialize(ref assistCount, OnAssistCountChanged, reader.ReadVarInt());
+            GeneratedSyncVarDeserialize(ref battlePlayerData, null, reader.Read<BattlePlayerData>());
+            return;
+        }
+        ulong dirty = reader.ReadVarULong();
+        if ((dirty & 0x1UL) != 0L) { GeneratedSyncVarDeserialize(ref playerName, OnPlayerNameChanged, reader.ReadString()); }
+        if ((dirty & 0x2UL) != 0L) { GeneratedSyncVarDeserialize(ref playerHp, OnPlayerHpChanged, reader.ReadFloat()); }
+        if ((dirty & 0x4UL) != 0L) { GeneratedSyncVarDeserialize(ref campName, OnCampNameChanged, reader.ReadString()); }
+        if ((dirty & 0x8UL) != 0L) { GeneratedSyncVarDeserialize(ref isPlayGame, OnBoolPlayGameChanged, reader.ReadBool()); }
+        if ((dirty & 0x10UL) != 0L) { GeneratedSyncVarDeserialize(ref battlePlayerName_Camp, OnBattlePlayerName_CampChanged, reader.ReadString()); }
+        if ((dirty & 0x20UL) != 0L) { GeneratedSyncVarDeserialize(ref killCount, OnKillCountChanged, reader.ReadVarInt()); }
+        if ((dirty & 0x40UL) != 0L) { GeneratedSyncVarDeserialize(ref deathCount, OnDeathCountChanged, reader.ReadVarInt()); }
+        if ((dirty & 0x80UL) != 0L) { GeneratedSyncVarDeserialize(ref assistCount, OnAssistCountChanged, reader.ReadVarInt()); }
+        if ((dirty & 0x100UL) != 0L) { GeneratedSyncVarDeserialize(ref battlePlayerData, null, reader.Read<BattlePlayerData>()); }
+    }
+    #endregion
 }

@@ -2006,7 +2006,7 @@ public class PlayerRolesMaster : MonoBehaviour
                     return;
                 }
             }
-            else if (commandMsg.cmd == PlayerCMD.ChatMessage)
+            else if (commandMsg.cmd == PlayerCMD.Chat)
             {
                 // The raw message text, not the parsed value, is passed to chat listeners through
                 // the shared infoArgs instance, which is reused for every message.

@@ -14,7 +14,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Debugger = UnityEngine.Debug;
 
 /// <summary>
 /// One row of the cart or order list. Each Init overload fills a different list style; the row

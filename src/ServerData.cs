@@ -205,6 +205,21 @@ public class MusicModel
     public string MusicExtensions { get => musicExtensions; set => musicExtensions = value; }
     public string Url { get => url; set => url = value; }
 
+    /// <summary>
+    /// Reads one entry of the server's music list; its keys are the field names, as Newtonsoft
+    /// maps them. A missing key leaves the value null.
+    /// </summary>
+    public static MusicModel ToModel(Utility.JSONObject json)
+    {
+        MusicModel model = new MusicModel();
+        model.musicId = json["musicId"]?.ToString();
+        model.musicName = json["musicName"]?.ToString();
+        model.musicLength = json["musicLength"]?.ToString();
+        model.musicExtensions = json["musicExtensions"]?.ToString();
+        model.url = json["url"]?.ToString();
+        return model;
+    }
+
     public override string ToString()
     {
         return "MusicModel: " + musicId + "  " + musicName + "  " + musicLength;

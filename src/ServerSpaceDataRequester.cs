@@ -1456,6 +1456,130 @@ public class ServerSpaceDataRequester
         webRequest.Dispose();
         webRequest = null;
     }
+    /// <summary>
+    /// 下载玩家头像（Ready Player Me 的头像图片），回调请求结果和生成的 Sprite（失败时为 null）
+    /// </summary>
+    public IEnumerator SetPlayerIconSprite(string skinCode, Action<UnityWebRequest.Result, Sprite> SetPlayerIconSpriteCallBack)
+    {
+        string url = "https://models.readyplayer.me/" + skinCode + ".jpg";
+        UnityWebRequest webRequest = UnityWebRequestTexture.GetTexture(url);
+        webRequest.certificateHandler = new WebRequestCertHandle();
+        yield return webRequest.SendWebRequest();
+        Sprite sprite = null;
+        try
+        {
+            if (webRequest.result != UnityWebRequest.Result.Success)
+            {
+                Debugger.Log("SetPlayerIconSprite error:" + webRequest.error);
+            }
+            else
+            {
+                Texture2D texture = DownloadHandlerTexture.GetContent(webRequest);
+                sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            }
+        }
+        catch (Exception e)
+        {
+            Debugger.LogException(e);
+        }
+        SetPlayerIconSpriteCallBack(webRequest.result, sprite);
+        webRequest.Dispose();
+        webRequest = null;
+    }
+
+    /// <summary>
+    /// 获取个人积分，成功时回调返回的 json（PersonalGradeInfo），失败时回调错误信息
+    /// </summary>
+    public IEnumerator GetPersonalGrade(Action<string> GetPersonalGradeCallBack, Action<string> GetPersonalGradeErrorCallBack)
+    {
+        string url = "https://www.calrinia.example/api/v1/game/editor/integral/getUserGrade?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
+        Debugger.Log("GetPersonalGrade:" + "https://www.calrinia.example/api/v1/game/editor/integral/getUserGrade?userId=" + GameStart.CurrentUserId);
+        UnityWebRequest webRequest = UnityWebRequest.PostWwwForm(url, string.Empty);
+        webRequest.certificateHandler = new WebRequestCertHandle();
+        webRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+        webRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+        webRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+        webRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+        webRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+        webRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+        webRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+
+        yield return webRequest.SendWebRequest();
+        try
+        {
+            if (webRequest.result != UnityWebRequest.Result.Success)
+            {
+                GetPersonalGradeErrorCallBack(webRequest.error);
+            }
+            else
+            {
+                string respText = webRequest.downloadHandler.text;
+                Debugger.Log("GetPersonalGrade===========" + respText);
+                if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
+                {
+                    GetPersonalGradeCallBack(respText);
+                }
+                else
+                {
+                    GetPersonalGradeErrorCallBack(respText);
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            Debugger.LogException(e);
+        }
+        webRequest.Dispose();
+        webRequest = null;
+    }
+
+    /// <summary>
+    /// 上传玩家皮肤名
+    /// </summary>
+    public IEnumerator UploadPlayerSkinName(string skinName, Action UploadPlayerSkinNameCallBack, Action UploadPlayerSkinNameErrorCallBack)
+    {
+        string url = "https://www.calrinia.example/api/v1/user/updateSkin?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&skin=" + skinName;
+        Debugger.Log("UploadPlayerSkinName:" + "https://www.calrinia.example/api/v1/user/updateSkin?userId=" + GameStart.CurrentUserId + "&skin=" + skinName);
+        UnityWebRequest webRequest = UnityWebRequest.PostWwwForm(url, string.Empty);
+        webRequest.certificateHandler = new WebRequestCertHandle();
+        webRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+        webRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+        webRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+        webRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+        webRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+        webRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+        webRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+
+        yield return webRequest.SendWebRequest();
+        try
+        {
+            if (webRequest.result != UnityWebRequest.Result.Success)
+            {
+                Debugger.Log("UploadPlayerSkinName error:" + webRequest.error);
+                UploadPlayerSkinNameErrorCallBack();
+            }
+            else
+            {
+                string respText = webRequest.downloadHandler.text;
+                Debugger.Log("UploadPlayerSkinName===========" + respText);
+                if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
+                {
+                    UploadPlayerSkinNameCallBack();
+                }
+                else
+                {
+                    UploadPlayerSkinNameErrorCallBack();
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            Debugger.LogException(e);
+        }
+        webRequest.Dispose();
+        webRequest = null;
+    }
+
     public void OnVisitSpaceDataResouceEnd(InfomationEventArgs infoArgs)
     {
         if (VisitSpaceDataResouceEnd != null)

@@ -1,6 +1,7 @@
 using Mapbox.Unity.Map;
 using Mapbox.Utils;
 using UnityEngine;
+using MS;
 
 public class SpaceMapPosPage : MonoBehaviour
 {

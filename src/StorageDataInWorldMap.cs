@@ -27,6 +27,10 @@ public class SingleObjectInWorld
     public string describe;
     public float scale;
     /// <summary>
+    /// 是否隐藏：0 时生成为 3D 库物体；1 时不生成，但 Photo 类型的照片生成为拍照亭
+    /// </summary>
+    public int isHidden;
+    /// <summary>
     /// These nested members are created at construction, so they are never null unless a
     /// deserializer overwrites them.
     /// </summary>

@@ -43,6 +43,13 @@ public class TemplateData
     public SpaceSpawnTreasureConfiguration normalSpaceConfig = new SpaceSpawnTreasureConfiguration();
     public SpaceSpawnTreasureConfiguration partySpaceConfig = new SpaceSpawnTreasureConfiguration();
     public List<EBookObjData> eBookData = new List<EBookObjData>();
+    // 空间的基础道具、图片、视频、会议室、电台、画板（EditorSpaceMgr.IECreateSpaceAllObjs 逐个创建）
+    public BasePropCart[] basePropCarts = new BasePropCart[0];
+    public ImgData[] imgDatas = new ImgData[0];
+    public VideoData[] videoDatas = new VideoData[0];
+    public VideoConferenceData[] videoConferenceDatas = new VideoConferenceData[0];
+    public RadioStationData[] radioStationDatas = new RadioStationData[0];
+    public DrawBoardData[] drawBoardDatas = new DrawBoardData[0];
 }
 
 public class ArtData
@@ -59,6 +66,25 @@ public class ArtData
     public string url;
     public string seo;
     public string productPrice;
+
+    // 大世界里的艺术品（MirrorPlayer.BindSingleArt）：服务器的 id、标题、经纬度和最低高度、缩放、
+    // 画框样式（1~7）、3D 背景类型（0：AR 3D，1：空间 3D，2：普通）、展示方式（0 普通、1 AR、3 空间实体画）
+    public int id;
+    public string title;
+    public double lat;
+    public double lng;
+    public double minHeight;
+    public ScaleData scaleData = new ScaleData();
+    public int artFrameType;
+    public int model3dHasBgType;
+    public int showType;
+}
+
+public class ScaleData
+{
+    public float scaleX = 1f;
+    public float scaleY = 1f;
+    public float scaleZ = 1f;
 }
 
 public class PictureData

@@ -19,6 +19,8 @@ using MS;
 
 public partial class ToolMgr : MS.Entity
 {
+    /// <summary>服务器设置（3D 库查询的地址）</summary>
+    public GameSetting gameSetting = new GameSetting();
 
     public void HttpGet3DLibraryData(string modeltype, int pageNum, Action<string> HttpGet3DLibraryDataCallBack, Action HttpGet3DLibraryDataErrorCallBack)
     {

@@ -299,6 +299,39 @@ public partial class ToolMgr : Entity
             return false;
         }
     }
+    /// <summary>
+    /// 是否刚进入 VR 模式：本地玩家把左右手柄挂到自己身上后复位为 false
+    /// </summary>
+    public static bool IsStartVR = false;
+
+    /// <summary>
+    /// 会议室的砖块节点模型
+    /// </summary>
+    public List<GameObject> meetingRoomBricesNodes = new List<GameObject>();
+
+    /// <summary>
+    /// 设置所有会议室砖块节点模型的透明度（所有子物体的材质颜色 alpha）
+    /// </summary>
+    public void SetAllMeetingRoomBricesNodesModelAlpha(float alpha)
+    {
+        foreach (GameObject node in meetingRoomBricesNodes)
+        {
+            if (node == null)
+            {
+                continue;
+            }
+            foreach (Renderer renderer in node.GetComponentsInChildren<Renderer>(true))
+            {
+                foreach (Material material in renderer.materials)
+                {
+                    Color color = material.color;
+                    color.a = alpha;
+                    material.color = color;
+                }
+            }
+        }
+    }
+
     //改变obj下所有的子物体的层级layerName
     public void ChangeLayer(GameObject obj, int newLayer)
     {

@@ -244,7 +244,7 @@ public class UIMyObjectsInWorld : UIBase
                             string fileID = singleObject.fileID;
                             string displayName = singleObject.displayName;
                             string fileName = singleObject.fileName;
-                            long fileSize = singleObject.fileSize;
+                            ulong fileSize = singleObject.fileSize;
                             string describe = singleObject.describe;
 
                             string localThumbnailDataDir = string.Empty;
@@ -532,7 +532,7 @@ public class UIMyObjectsInWorld : UIBase
 
         GlobalObjectsInWorldNetData globalObjectsInWorldNetData = null;
 
-        if (ObjectInWorldType.OnMap == LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[thisObjCtrl])
+        if (ObjectInWorldType.Deployed == LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[thisObjCtrl])
         {
             try
             {
@@ -709,7 +709,7 @@ public class UIMyObjectsInWorld : UIBase
         {
             ObjectCtrl thisObjCtrl = LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID[objectItemInWorld.globalID];
 
-            if (ObjectInWorldType.OnMap == LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[thisObjCtrl])
+            if (ObjectInWorldType.Deployed == LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[thisObjCtrl])
             {
                 Debugger.Log("被删除物体存在于服务器，需删除服务器数据");
 

@@ -72,7 +72,7 @@ public class UIPhotoBoothDescribe : UIBase
             }
         }
 
-        if (playMapsMode == PlayMapsMode.Build)
+        if (playMapsMode == PlayMapsMode.Edit)
         {
             // Editable when the current user owns the object, or when authorID is set, whoever
             // owns it.

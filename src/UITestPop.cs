@@ -1,3 +1,4 @@
+using MS;
 using UnityEngine;
 using UnityEngine.UI;
 

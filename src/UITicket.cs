@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using TMPro;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Networking;
-using static MS.MobileInterface;
 
 public class UITicket : UIBase
 {

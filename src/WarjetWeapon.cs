@@ -532,4 +532,66 @@ public class WarjetWeapon : NetworkBehaviour
             }
         }
     }
+    #region SyncVar 属性（Mirror weaver 生成的形式：改值时标记脏位）
+    public bool NetworkisStartMove { get { return isStartMove; } set { GeneratedSyncVarSetter(value, ref isStartMove, 0x1UL, null); } }
+    public string NetworkcampName { get { return campName; } set { GeneratedSyncVarSetter(value, ref campName, 0x2UL, null); } }
+    public Transform NetworkshootPlayer { get { return shootPlayer; } set { GeneratedSyncVarSetter(value, ref shootPlayer, 0x4UL, null); } }
+    public Transform NetworkmissileLockedPlayer { get { return missileLockedPlayer; } set { GeneratedSyncVarSetter(value, ref missileLockedPlayer, 0x8UL, null); } }
+    public Transform NetworkbulletLockedPlayer { get { return bulletLockedPlayer; } set { GeneratedSyncVarSetter(value, ref bulletLockedPlayer, 0x10UL, null); } }
+    public Transform Networktarget { get { return target; } set { GeneratedSyncVarSetter(value, ref target, 0x20UL, null); } }
+    public Vector3 NetworkstartEulerAngles { get { return startEulerAngles; } set { GeneratedSyncVarSetter(value, ref startEulerAngles, 0x40UL, null); } }
+
+    public override bool Weaved()
+    {
+        return true;
+    }
+
+    public override void SerializeSyncVars(NetworkWriter writer, bool forceAll)
+    {
+        base.SerializeSyncVars(writer, forceAll);
+        if (forceAll)
+        {
+            writer.WriteBool(isStartMove);
+            writer.WriteString(campName);
+            writer.WriteTransform(shootPlayer);
+            writer.WriteTransform(missileLockedPlayer);
+            writer.WriteTransform(bulletLockedPlayer);
+            writer.WriteTransform(target);
+            writer.WriteVector3(startEulerAngles);
+            return;
+        }
+        writer.WriteVarULong(syncVarDirtyBits);
+        if ((syncVarDirtyBits & 0x1UL) != 0L) { writer.WriteBool(isStartMove); }
+        if ((syncVarDirtyBits & 0x2UL) != 0L) { writer.WriteString(campName); }
+        if ((syncVarDirtyBits & 0x4UL) != 0L) { writer.WriteTransform(shootPlayer); }
+        if ((syncVarDirtyBits & 0x8UL) != 0L) { writer.WriteTransform(missileLockedPlayer); }
+        if ((syncVarDirtyBits & 0x10UL) != 0L) { writer.WriteTransform(bulletLockedPlayer); }
+        if ((syncVarDirtyBits & 0x20UL) != 0L) { writer.WriteTransform(target); }
+        if ((syncVarDirtyBits & 0x40UL) != 0L) { writer.WriteVector3(startEulerAngles); }
+    }
+
+    public override void DeserializeSyncVars(NetworkReader reader, bool initialState)
+    {
+        base.DeserializeSyncVars(reader, initialState);
+        if (initialState)
+        {
+            GeneratedSyncVarDeserialize(ref isStartMove, null, reader.ReadBool());
+            GeneratedSyncVarDeserialize(ref campName, null, reader.ReadString());
+            GeneratedSyncVarDeserialize(ref shootPlayer, null, reader.ReadTransform());
+            GeneratedSyncVarDeserialize(ref missileLockedPlayer, null, reader.ReadTransform());
+            GeneratedSyncVarDeserialize(ref bulletLockedPlayer, null, reader.ReadTransform());
+            GeneratedSyncVarDeserialize(ref target, null, reader.ReadTransform());
+            GeneratedSyncVarDeserialize(ref startEulerAngles, null, reader.ReadVector3());
+            return;
+        }
+        ulong dirty = reader.ReadVarULong();
+        if ((dirty & 0x1UL) != 0L) { GeneratedSyncVarDeserialize(ref isStartMove, null, reader.ReadBool()); }
+        if ((dirty & 0x2UL) != 0L) { GeneratedSyncVarDeserialize(ref campName, null, reader.ReadString()); }
+        if ((dirty & 0x4UL) != 0L) { GeneratedSyncVarDeserialize(ref shootPlayer, null, reader.ReadTransform()); }
+        if ((dirty & 0x8UL) != 0L) { GeneratedSyncVarDeserialize(ref missileLockedPlayer, null, reader.ReadTransform()); }
+        if ((dirty & 0x10UL) != 0L) { GeneratedSyncVarDeserialize(ref bulletLockedPlayer, null, reader.ReadTransform()); }
+        if ((dirty & 0x20UL) != 0L) { GeneratedSyncVarDeserialize(ref target, null, reader.ReadTransform()); }
+        if ((dirty & 0x40UL) != 0L) { GeneratedSyncVarDeserialize(ref startEulerAngles, null, reader.ReadVector3()); }
+    }
+    #endregion
 }

@@ -352,7 +352,7 @@ public class WorldObjectContent : MonoBehaviour
                         string fileID = singleObject.fileID;//表示物体的fileID（若在服务器上可在资源库搜索到，通过这个ID可以下载资源）
                         string displayName = singleObject.displayName;//表示物体的显示名称
                         string fileName = singleObject.fileName;//表示物体的资源文件名称
-                        long fileSize = singleObject.fileSize;//表示物体的资源文件大小
+                        ulong fileSize = singleObject.fileSize;//表示物体的资源文件大小
                         string describe = singleObject.describe;//表示物体的物体描述
                         string objectId = string.Empty;//表示物体的资源库用戶ID
                         string objectName = string.Empty;//表示物体的资源库用戶名称
@@ -774,7 +774,7 @@ public class WorldObjectContent : MonoBehaviour
                         string fileID = singleObject.fileID;//表示物体的fileID（若在服务器上可在资源库搜索到，通过这个ID可以下载资源）
                         string displayName = singleObject.displayName;//表示物体的显示名称
                         string fileName = singleObject.fileName;//表示物体的资源文件名称
-                        long fileSize = singleObject.fileSize;//表示物体的资源文件大小
+                        ulong fileSize = singleObject.fileSize;//表示物体的资源文件大小
                         string describe = singleObject.describe;//表示物体的物体描述
                         string objectId = string.Empty;//表示物体的资源库用戶ID
                         string objectName = string.Empty;//表示物体的资源库用戶名称

@@ -17,9 +17,9 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using YooAsset;
 using CollectionExtensions = System.Collections.Generic.CollectionExtensions;
+using Dorsalin;
 
-namespace Dorsalin
-{
+// A piece of the global MirrorPlayer (it stood as Dorsalin.MirrorPlayer, a class nothing added).
     //角色
     public partial class MirrorPlayer : Mirror.NetworkBehaviour
     {
@@ -852,4 +852,3 @@ namespace Dorsalin
 
         #endregion
     }
-}

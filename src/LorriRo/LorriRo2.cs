@@ -704,7 +704,7 @@ namespace LorriRo
 					positionTarget = Vector3.Lerp(positionTarget, PositionTarget, Time.fixedDeltaTime * DampTarget);
 					Vector3 normalized = base.transform.InverseTransformPoint(positionTarget).normalized;
 					mainRot = Quaternion.LookRotation(positionTarget - base.transform.position);
-					if (type == Type.Plane)
+					if (type == Type.JetFigther)
 					{
 						GetComponent<Rigidbody>().rotation = Quaternion.Lerp(GetComponent<Rigidbody>().rotation, mainRot, RotationSpeed * 0.015f);
 						// Extra pitch and roll toward the local offset of the aim point give the

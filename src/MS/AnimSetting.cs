@@ -44,7 +44,7 @@ namespace MS
             get
             {
                 // With no fade, scale or move set, the wait before AnimEnd is zero.
-                return fadeType == AnimFadeType.FadeNone && scalType == AnimScalType.None && moveType == AnimMoveType.None
+                return fadeType == AnimFadeType.None && scalType == AnimScalType.None && moveType == AnimMoveType.None
                     ? 0
                     : animTime;
             }
@@ -54,7 +54,7 @@ namespace MS
         {
             get
             {
-                return fadeType != AnimFadeType.FadeNone || scalType != AnimScalType.None || moveType != AnimMoveType.None;
+                return fadeType != AnimFadeType.None || scalType != AnimScalType.None || moveType != AnimMoveType.None;
             }
         }
 

@@ -595,7 +595,7 @@ namespace MS
         /// after delayTime seconds. A cached prefab is created at once; otherwise the effect
         /// appears when the load completes.
         /// </summary>
-        public void LoadParticle(string particleName, Transform parent, Vector3 pos, Vector3 scale, bool isNeedDelayDestroy, float delayTime = 0)
+        public void LoadParticle(string particleName, Transform parent, Vector3 pos, Vector3 scale, bool isNeedDelayDestroy = false, float delayTime = 0)
         {
 
                 if (assetObjsDict.ContainsKey(particleName))

@@ -303,7 +303,7 @@ namespace MS
         /// </summary>
         /// <param name="audioName"></param>
         /// <param name="isloop"></param>
-        public void PlayClickAudio(string audioName, bool isloop = false)
+        public void PlayClickAudio(string audioName = "Click", bool isloop = false)
         {
             if (sourceClickAudio.isActiveAndEnabled == false)
             {

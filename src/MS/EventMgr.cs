@@ -66,5 +66,13 @@ namespace MS
                 actionDic?.Invoke(arg0);
             }
         }
+
+        /// <summary>
+        /// 多个参数时打包成 object[] 传给响应（响应按 object[] 解析）
+        /// </summary>
+        public void ExecuteEvent(EventTypes eventTypes, params object[] args)
+        {
+            ExecuteEvent(eventTypes, (object)args);
+        }
     }
 }

@@ -59,6 +59,11 @@ namespace MS
         public SerializedDictionary<string, AssetBundle> assetBundlesDict = new SerializedDictionary<string, AssetBundle>();//保存游戏空间物体AB资源包的字典
 
         public SerializedDictionary<string, DownloadFile> loadingFilesDict = new SerializedDictionary<string, DownloadFile>(); //当前正在加载的图片或者视频列表
+        public SerializedDictionary<string, GameObject> artObjsDict = new SerializedDictionary<string, GameObject>(); //大世界里已创建的艺术品物体（按艺术品 id）
+        public int cacheDayCount = 7; //下载的贴图缓存有效天数，过期后重新下载
+        public int lastSkinIndex; //最近一次换的皮肤序号
+        public int newPlayerIndex; //新玩家的皮肤序号
+        public PlayerAvatarData playerAvatarDataFromServer = new PlayerAvatarData(); //服务器返回的玩家形象数据
 
         public Transform player;
         public MirrorPlayer mirrorPlayer;

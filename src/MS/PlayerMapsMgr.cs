@@ -974,7 +974,7 @@ namespace MS
                                     }
                                 }
                                 //****************修改******************//
-                                if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Position)
+                                if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Edit)
                                 {
                                     if (LocalData.currSelectedObj.GetComponent<GlobalObjectItem>() != null)
                                     {
@@ -1193,7 +1193,7 @@ namespace MS
 
                                 // Text panels open only in Position mode. A repeat click on the
                                 // same text does not reopen them.
-                                if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Position)
+                                if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Edit)
                                 {
                                     if (LocalData.lastSelectedObj != null)
                                     {

@@ -33,7 +33,7 @@ namespace MS
             Trigger.Get(buttonSelf.gameObject).onClick -= ClickSelf;
         }
 
-        public void SetMask(bool show, UIBase ui = null)
+        public void SetMask(bool show = false, UIBase ui = null)
         {
             Show(show);
             if (show && ui != null)

@@ -1,4 +1,3 @@
-using cfg;
 
 namespace TexasHoldemPoker
 {

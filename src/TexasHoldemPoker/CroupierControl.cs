@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Game.UI;
 using Google.Protobuf.Collections;
 using System;
 using System.Collections;
@@ -490,7 +489,7 @@ namespace TexasHoldemPoker
             NextStopAction _nextStopAction = TexasDesk.instance.GetPlayerBotNextStop(GameInfoManager.PlayerId);
             switch (_nextStopAction)
             {
-                case NextStopAction.BotPlayer:
+                case NextStopAction.None:
                     break;
                 case NextStopAction.NestPlayerBot:
                     for (int i = 0; i < TexasDesk.instance.ChairList.Count; i++)

@@ -1,4 +1,3 @@
-using cfg;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -301,7 +301,7 @@ namespace TexasHoldemPoker
         {
 
             // LocalMsg1 stage carries no bet to restore, so last bet stays null.
-            if (GameObjectConfig.GetAtPresentBotAction(joinGameResp.AtPresentBotAction) == AtPresentBotAction.LocalMsg1)
+            if (GameObjectConfig.GetAtPresentBotAction(joinGameResp.AtPresentBotAction) == AtPresentBotAction.None)
             {
                 return;
             }

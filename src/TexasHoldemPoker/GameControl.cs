@@ -188,7 +188,7 @@ namespace TexasHoldemPoker
                             }
                             // Only players whose action is IsSitDown are recorded as holding a
                             // seat.
-                            if (mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].PlayerAction == (int)PlayerGameAction.IsSitDown)
+                            if (mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].PlayerAction == (int)PlayerState.ParticipationGame)
                             {
                                 GameManager.TakenSeatList.Add(mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]]);
                             }

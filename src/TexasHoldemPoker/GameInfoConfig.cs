@@ -1,4 +1,3 @@
-using cfg;
 using Google.Protobuf.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -452,7 +452,7 @@ namespace TexasHoldemPoker
             {
                 return false;
             }
-            if (TexasDesk.instance.GameCrashed != GameCrashed.Normal)
+            if (TexasDesk.instance.GameCrashed != GameCrashed.NormalTermination)
             {
                 return false;
             }

@@ -567,7 +567,7 @@ namespace TexasHoldemPoker {
             
             // Requests settlement once, when the river showdown is at the current stage; the state
             // is set to Request first so later updates do not send the request again.
-            if (TexasDeskInfoManager.GetHaveShowdownAction(AtPresentBotAction.River) == HaveShowdownAction.At_present)
+            if (TexasDeskInfoManager.GetHaveShowdownAction(AtPresentBotAction.River) == HaveShowdownAction.None)
             {
                 TexasDeskInfoManager.HaveShowdownGetGamblingPartyID(HaveShowdownAction.Request);
                 Debugger.Log("123 结算对局id __ : " + GameControl.instance.HandId);

@@ -5,7 +5,6 @@ using TexasHoldemPoker;
 using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 using BestHTTP;
-using AldeVel.Cl;
 using static TexasHoldemPoker.GameInfoConfig;
 
 namespace TexasHoldemPoker
@@ -100,13 +99,13 @@ namespace TexasHoldemPoker
             // action codes trigger a retry step, and every other code is ignored.
             switch (byte.Parse(_serviceResponse.SendCode))
             {
-                case (byte)SocketActionCode.PublicCard:
+                case ActionNum.PublicCard:
                     GameManager.ServicePublicCard();
                     break;
-                case (byte)SocketActionCode.GambleResult:
+                case ActionNum.HaveShowdown:
                     GameManager.ServiceHaveShowdown();
                     break;
-                case (byte)SocketActionCode.GameOverSettlement:
+                case ActionNum.CurrentGameOver:
                     TexasDesk.instance.GameOver();
                     break;
             }
@@ -124,7 +123,7 @@ namespace TexasHoldemPoker
             // with no case below is silently ignored.
             switch (byte.Parse(sendMessage.ErrorResponse.ErrorActionNum))
             {
-                case (byte)SocketActionCode.GameInfo:
+                case ActionNum.JoinRoom:
                     // handid不一致
                     if (sendMessage.ErrorResponse.ErrorLog.Contains("handId not server"))
                     {
@@ -134,7 +133,7 @@ namespace TexasHoldemPoker
                         MessageSendScript.SendData(GameInfoConfig.PlayerInfo);
                     }
                     break;
-                case (byte)SocketActionCode.PleaseExitGame:
+                case ActionNum.PleaseExitGame:
 
                     if (GameControl.instance == null) return;
                     // An empty ErrorMessage carries no hand id or reason, so nothing is done.
@@ -153,7 +152,7 @@ namespace TexasHoldemPoker
                             TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
                             if (GameControl.instance != null) GameControl.instance.HandId = sendMessage.ErrorResponse.ErrorMessage;
                             if (HaveShowdownPanel.instance != null) GameUIManage.DisPanel(PanelName.HaveShowdownPanel);
-                            MessageSendScript.HasAlreadyTakenSeat((int)GetAlreadyTakenSeatAction.ReJoin);
+                            MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.ParticipationGame);
 
                         }
                         else
@@ -176,14 +175,14 @@ namespace TexasHoldemPoker
                         }
                     }
                     break;
-                case (byte)SocketActionCode.APIDecisions:
+                case ActionNum.BottomPour:
                     if (GameInfoManager.PlayerId == sendMessage.UserId)
                     {
                         TexasDesk.instance.AtPresentBotAction = GameObjectConfig.GetAtPresentBotAction(sendMessage.ErrorResponse.ErrorMessage);
                         MessageSendScript.AgainBot();
                     }
                     break;
-                case (byte)SocketActionCode.ErrorExceptionResultFoundByTheBackend:
+                case ActionNum.HasAlreadyTakenSeat:
                     if (GameControl.instance == null) return;
 
 
@@ -217,19 +216,19 @@ namespace TexasHoldemPoker
                         }
                     }
                     break;
-                case (byte)SocketActionCode.ChipInException:
+                case ActionNum.AddChip:
                     if (sendMessage.UserId != GameInfoManager.PlayerId) break;
                     GameUIManage.ShowUIPanel(PanelName.TipsPanel);
                     TipsPanel.instance.Tips = GameTipsTextConfig.GetTipsText(TipsType.AddChipError);
                     break;
-                case (byte)SocketActionCode.ErrorPlayerLogout:
+                case ActionNum.ExitRoom:
                     if (sendMessage.ErrorResponse.ErrorMessage == "needleave")
                     {
                         GameUIManage.DisPanel(mPanelName);
                         GameManager.ExitRoom();
                     }
                     break;
-                case (byte)SocketActionCode.LogoutUser:
+                case ActionNum.PlayerGameAction:
                     Debug.Log("sendMessage.ErrorResponse.ErrorLog          " + sendMessage.ErrorResponse.ErrorLog);
 
                     // The message is matched by exact text. Any change in the server's wording
@@ -396,7 +395,7 @@ namespace TexasHoldemPoker
                     {
                         Debug.Log("_joinGameResp.PlayerInfo[GameInfoManager.PlayerId].PlayerAction   " + sendMessage.JoinGameResp.PlayerInfo[GameInfoManager.PlayerId].PlayerAction);
                         TexasDesk.instance.DecidePlayerSeat(sendMessage.JoinGameResp.PlayerInfo[GameInfoManager.PlayerId]);
-                        MessageSendScript.HasAlreadyTakenSeat((int)GetAlreadyTakenSeatAction.ReJoin);
+                        MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.ParticipationGame);
                     }
                 }
             }
@@ -451,7 +450,7 @@ namespace TexasHoldemPoker
                     switch (GameControl.instance.GameAction)
                     {
                         case GameAction.Game_wait:
-                        case GameAction.Game_start:
+                        case GameAction.Game_Playing:
 
                             TexasDeskInfoManager.InitPublicCardInfoDic(GameControl.instance.HandId);
                             TexasDeskInfoManager.InitPlayerCardInfoDic();
@@ -633,7 +632,7 @@ namespace TexasHoldemPoker
                 TexasDesk.instance.CroupierControl.RemainingTimeOnDisplayBoard = _haveShowdownResp.RemainingTimeOnDisplayBoard;
                 GameManager.GameUserChipUpdate(_haveShowdownResp.UserSettlementResult);
                 TexasDesk.instance.CroupierControl.PublicCard = _haveShowdownResp.PublicCard;
-                await TexasDesk.instance.UpdatePlayerCards(_haveShowdownResp.UserSettlementResult, (int)ReceivingCodeData.SystemClearingStationResult);
+                await TexasDesk.instance.UpdatePlayerCards(_haveShowdownResp.UserSettlementResult, ActionNum.HaveShowdown);
                 await TexasDesk.instance.StartAccont(GetBool(_haveShowdownResp.WhetherShowCards), 2000);
             }
         }
@@ -661,7 +660,7 @@ namespace TexasHoldemPoker
             Chair c_chair = TexasDesk.instance.GetUserChair(_SendMessage.ExitUserResp.UserId);
 
             if (c_chair != null)
-                c_chair.PlayerCardPool.SetLookCardAction(LookCardAction.Over, (int)ReceivingCodeData.DataReceivedFromTheBackEndResult);
+                c_chair.PlayerCardPool.SetLookCardAction(LookCardAction.Over, ActionNum.ExitRoom);
 
             // ExitCauseFailure is matched by exact server strings. Any unrecognised value falls to
             // the default voluntary-withdrawal path.

@@ -360,7 +360,7 @@ namespace TexasHoldemPoker
                 // activates the points.
                 await PlayerBlind(false);
                 //玩家的下注动作---播放
-                mPlayerControl.GameAction = (int)PlayerAction.Bet;
+                mPlayerControl.GameAction = PlayerAnimationType.Call;
                 ChipNumber = mBlindBottomPour.ChipNumber;//玩家有多少筹码
                 UpdatePlayerChip();//更新玩家还有多少筹码并显示数字
             }
@@ -488,7 +488,7 @@ namespace TexasHoldemPoker
                         // This LastBot is filled in but never passed to SetLastBot.
                         LastBot lastBot = new LastBot();
                         lastBot.mPlayerID = mPlayerInfo.UserId;
-                        lastBot.mBotAction = (byte)ButtonPour.Call;
+                        lastBot.mBotAction = (byte)BotAction.Call;
                         lastBot.mCurrentMaxBetAmount = GameInfoManager.RoomBigBlind;
                     }
                     await PlayerBlind(true);
@@ -759,7 +759,7 @@ namespace TexasHoldemPoker
             {
                 mLookCardAction = _lookCardAction;
                 // For the score notice the state is updated but does not advance the deal.
-                if (_actionNum == (byte)PokerApi.MsgId.GameScoreNotice)
+                if (_actionNum == (byte)ActionNum.HaveShowdown)
                 {
                    
                     return;
@@ -831,15 +831,15 @@ namespace TexasHoldemPoker
             switch (_bottomPourResp.SelectType)
             {
                 
-                case (int)ButtonPour.Call:
+                case (int)BotAction.Call:
                     await PlayerBlind(false);
                     GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetGamePlayerMusic(PlayerAction.Call, mPlayerControl.OutfitGender));
-                    mPlayerControl.GameAction = (int)PlayerAction.Bet;
+                    mPlayerControl.GameAction = PlayerAnimationType.Call;
                     break;
-                case (int)ButtonPour.Gage_Amount://加注
+                case (int)BotAction.Raise://加注
                     await PlayerBlind(false);
                     GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetRaiseSoundEffectList(mRaiseSoundEffectAction, mPlayerControl.OutfitGender));
-                    mPlayerControl.GameAction = (int)PlayerAction.Bet;
+                    mPlayerControl.GameAction = PlayerAnimationType.Call;
                     break;
             }
         }
@@ -1223,7 +1223,7 @@ namespace TexasHoldemPoker
                 mBetChipPointList.Clear();
             }
             //底注里面不包含自己，要显示自己
-            if (TexasDesk.instance.AtPresentBotAction == AtPresentBotAction.PreFlop && mPlayerInfo.PlayerAction == (int)PlayerState.Blind)//以回合注意顺序
+            if (TexasDesk.instance.AtPresentBotAction == AtPresentBotAction.PreFlop && mPlayerInfo.PlayerAction == (int)PlayerState.ParticipationGame)//以回合注意顺序
             {
                 mBotChip = mBlindBottomPour.CumulativeBetAmount;
                 ChipNumber = mBlindBottomPour.ChipNumber;
@@ -1397,7 +1397,7 @@ namespace TexasHoldemPoker
                 TexasDesk.instance.AtPresentBotAction = AtPresentBotAction.River;
             }
             mPlayerInfo.IsFold = "yes";
-            mPlayerControl.GameAction = (int)PlayerAction.GiveUp;
+            mPlayerControl.GameAction = PlayerAnimationType.Fold;
             StartCoroutine(CloseNumberText());
         }
 

@@ -677,11 +677,11 @@ namespace TexasHoldemPoker
                             case PlayerState.JoinRoom:
                                 if (GameControl.instance.HandId != string.Empty)
                                 {
-                                    MessageSendScript.HasAlreadyTakenSeat(OperationType.Observing);
+                                    MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.WitnessBattle);
                                 }
                                 else
                                 {
-                                    MessageSendScript.HasAlreadyTakenSeat(OperationType.Participation);
+                                    MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.ParticipationGame);
                                 }
 
                                 break;
@@ -807,7 +807,7 @@ namespace TexasHoldemPoker
                 case PlayerState.ExitGame:
                 case PlayerState.GiveUpGame:
                 case PlayerState.None:
-                case PlayerState.GiveUpHand:
+                case PlayerState.JoinRoom:
                 default:
                     break;
             }
@@ -1102,13 +1102,13 @@ namespace TexasHoldemPoker
                 //判断玩家下注的行为 玩家下小盲
                 switch (_NextStopAction)
                 {
-                    case NextStopAction.SubstituteRequest:
-                    case NextStopAction.RequestShopFly:
+                    case NextStopAction.None:
+                    case NextStopAction.NestPlayerBot:
                         TexasDesk.instance.UpdatePlayerBotQueue();
                         break;
                     case NextStopAction.RequestSettle:
 
-                    case NextStopAction.RequestGreenChips:
+                    case NextStopAction.DealNextCard:
                         {
                             TexasDesk.instance.UpdatePlayerBotQueue();
                             MessageSendScript.RequestCollectChipsRep();

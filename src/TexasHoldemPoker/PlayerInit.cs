@@ -70,7 +70,7 @@ namespace TexasHoldemPoker
                     switch (sitDownAction)
                     {
                         case SitDownAction.None:
-                        case SitDownAction.WaitLeave:
+                        case SitDownAction.No:
                             gameObject.SetActive(false);
                             break;
                         case SitDownAction.Yes:

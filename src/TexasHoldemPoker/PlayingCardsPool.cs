@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using YooAsset;
 using UnityEngine.UI;
 using TMPro;
-using Debug = EvneMex.Debugger;
+using Debug = Debugger;
 
 namespace TexasHoldemPoker
 {

@@ -662,7 +662,7 @@ namespace TexasHoldemPoker
 
             switch (_bottomPourResp.SelectType)
             {
-                case (int)OperationButtonType.FoldButton:
+                case (int)BotAction.Fold:
                     _playerCardPool.FoldCard();
                     if (_bottomPourResp.UserId == GameInfoManager.PlayerId)
                     {
@@ -670,20 +670,20 @@ namespace TexasHoldemPoker
                     }
 
                     break;
-                case (int)OperationButtonType.CallButton:
-                case (int)OperationButtonType.ChipButton:
+                case (int)BotAction.Call:
+                case (int)BotAction.Raise:
                     GameBasePanel.instance.PotNumber = _bottomPourResp.CurrentMainChipNumber;
                     _playerCardPool.SetBottomPourResp(_bottomPourResp);
                     break;
                     ///用户放弃这轮下注
-                case (int)OperationButtonType.PassButton:
+                case (int)BotAction.Check:
                     // A check by the big blind during pre-flop is marked separately, since that is
                     // the only case where that player may pass without calling.
                     if (_playerCardPool.RoleAssignment == RoleAssignment.BigBlind && instance.AtPresentBotAction== AtPresentBotAction.PreFlop)
                     {
                         _playerCardPool.IsCheck = true;
                     }
-                    GameControl.instance.GetPlayerControl(_bottomPourResp.UserId).GameAction = (int)Action.Pass;
+                    GameControl.instance.GetPlayerControl(_bottomPourResp.UserId).GameAction = PlayerAnimationType.Check;
                     break;
             }
 
@@ -783,7 +783,7 @@ namespace TexasHoldemPoker
             }
 
             /// 刷新每个玩家的卡牌信息
-            if (_actionNum==(int)ActionNum.PlayerShowCardsActionNum)
+            if (_actionNum==ActionNum.HaveShowdown)
             {
                 for (int i = 0; i < settleUesrList.Count; i++)
                 {
@@ -820,7 +820,7 @@ namespace TexasHoldemPoker
                         GameControl.instance.GetPlayerControl(mChairList[i].PlayerCardPool.PlayerInfo.UserId)
                             .DrawTakeCard();
                         GameControl.instance.GetPlayerControl(mChairList[i].PlayerCardPool.PlayerInfo.UserId)
-                            .GameAction = (int)Action.DrawTakeCard;
+                            .GameAction = PlayerAnimationType.Draw;
                     }
                 }
             }
@@ -1065,7 +1065,7 @@ namespace TexasHoldemPoker
                     Debugger.Log("texasdesk  _ 732_ 弃牌");
                     _chair.PlayerCardPool.PlayerControl.ExitImmediately = true;
                     GameControl.instance.GetPlayerControl(_chair.PlayerCardPool.PlayerInfo.UserId)
-                        .GameAction = (int)Action.Fold;
+                        .GameAction = PlayerAnimationType.Fold;
                 }
                 else
                 {

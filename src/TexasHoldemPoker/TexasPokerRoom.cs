@@ -1,4 +1,3 @@
-using cfg;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;

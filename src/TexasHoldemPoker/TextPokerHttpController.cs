@@ -112,7 +112,7 @@ namespace TexasHoldemPoker
                 if (!isSuccessDetectNetwork)
                 {
                     App.instance.UpdateNetworkDisconnectionAction(true);
-                    App.instance.HandleNetworkDisconnection();
+                    App.instance.CheckNetworkNetworkDisconnection();
                     _connectionFailCount = 0;
                     return;
                 }
@@ -226,9 +226,9 @@ namespace TexasHoldemPoker
                     TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
                     // The ActionNum is compared as the decimal text of the action byte, matching
                     // how byte.Parse reads it elsewhere.
-                    var isContainsTake = MessageSendScript.mSendMessageQueue.Any(s => s.ActionNum == ((byte)GetSetAction.TakenSeat).ToString());
+                    var isContainsTake = MessageSendScript.mSendMessageQueue.Any(s => s.ActionNum == (ActionNum.HasAlreadyTakenSeat).ToString());
                     if (!isContainsTake)
-                        MessageSendScript.HasAlreadyTakenSeat((int)TakenSeatActionConst.NotExi);
+                        MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.ParticipationGame);
                     App.instance.UpdateNetworkDisconnectionAction(false);
 
                     var pendingCount = MessageSendScript.mSendMessageQueue.Count;
@@ -236,7 +236,7 @@ namespace TexasHoldemPoker
                     {
                         SendMessage sendMsg = MessageSendScript.mSendMessageQueue.Dequeue();
                         // OperationAccount messages are discarded on this path, not requeued.
-                        if (byte.Parse(sendMsg.ActionNum) != (byte)GetSetAction.OperationAccount)
+                        if (byte.Parse(sendMsg.ActionNum) != ActionNum.BottomPour)
                         {
                             Debugger.Log(" MessageSendScript.mSendMessage   " + sendMsg);
                             if (sendMsg != null)
@@ -274,7 +274,7 @@ namespace TexasHoldemPoker
                 var sendMessages = MessageSendScript.mSendMessageQueue.ToList();
                 for (int i = 0; i < sendMessages.Count; i++)
                 {
-                    if (byte.Parse(sendMessages[i].ActionNum) == (byte)GetSetAction.TakenSeat)
+                    if (byte.Parse(sendMessages[i].ActionNum) == ActionNum.HasAlreadyTakenSeat)
                     {
                         // Stepping back one index keeps adjacent TakenSeat entries from being
                         // skipped after a removal.

@@ -1,5 +1,4 @@
 using System;
-using Common.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -30,6 +30,8 @@ public class DroneCamera : MonoBehaviour
     public bool pickedMyDrone;
     public Vector3 positionBehindDrone = new Vector3(0, 2, -4);
     public float currDroneCamRotateX;
+    public float minDroneCamRotateX = -10f;
+    public float maxDroneCamRotateX = 70f;
     public float zScrollValue;
     public float yScrollValue;
     public float zScrollAmountSensitivityTemp;

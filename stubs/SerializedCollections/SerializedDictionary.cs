@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace AYellowpaper.SerializedCollections
 {
+    [System.Serializable]
     public class SerializedDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
     }

@@ -1,7 +1,6 @@
 // Stand-in for Cysharp's UniTask (Cysharp.Threading.Tasks, not available here): UniTask/UniTask<T> over
 // .NET tasks, with `async UniTask` builders; the frame- and time-based waits complete on the player loop
-// (UnityEngine.EngineLoop.Updated). Like UniTask, an await goes on where the awaited work finished (no
-// SynchronizationContext hop), which for these waits is the loop's thread.
+// (UnityEngine.EngineLoop.Updated), and an await goes on there, on the loop's thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,16 +20,16 @@ namespace Cysharp.Threading.Tasks
         public UniTask(Task task) { this.task = task; }
 
         public Task AsTask() => task ?? Task.CompletedTask;
-        public Awaiter GetAwaiter() => new Awaiter(AsTask().ConfigureAwait(false).GetAwaiter());
+        public Awaiter GetAwaiter() => new Awaiter(AsTask());
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
-            readonly ConfiguredTaskAwaitable.ConfiguredTaskAwaiter inner;
-            public Awaiter(ConfiguredTaskAwaitable.ConfiguredTaskAwaiter inner) { this.inner = inner; }
-            public bool IsCompleted => inner.IsCompleted;
-            public void GetResult() => inner.GetResult();
-            public void OnCompleted(Action continuation) => inner.OnCompleted(continuation);
-            public void UnsafeOnCompleted(Action continuation) => inner.UnsafeOnCompleted(continuation);
+            readonly Task task;
+            public Awaiter(Task task) { this.task = task; }
+            public bool IsCompleted => task.IsCompleted;
+            public void GetResult() => task.GetAwaiter().GetResult();
+            public void OnCompleted(Action continuation) => UniTaskExtensions.ContinueInline(task, continuation);
+            public void UnsafeOnCompleted(Action continuation) => UniTaskExtensions.ContinueInline(task, continuation);
         }
 
         public static UniTask CompletedTask => default;
@@ -86,18 +85,18 @@ namespace Cysharp.Threading.Tasks
         public UniTask(T result) { task = Task.FromResult(result); }
 
         public Task<T> AsTask() => task ?? Task.FromResult(default(T));
-        public Awaiter GetAwaiter() => new Awaiter(AsTask().ConfigureAwait(false).GetAwaiter());
+        public Awaiter GetAwaiter() => new Awaiter(AsTask());
 
         public static implicit operator UniTask(UniTask<T> t) => new UniTask(t.AsTask());
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
-            readonly ConfiguredTaskAwaitable<T>.ConfiguredTaskAwaiter inner;
-            public Awaiter(ConfiguredTaskAwaitable<T>.ConfiguredTaskAwaiter inner) { this.inner = inner; }
-            public bool IsCompleted => inner.IsCompleted;
-            public T GetResult() => inner.GetResult();
-            public void OnCompleted(Action continuation) => inner.OnCompleted(continuation);
-            public void UnsafeOnCompleted(Action continuation) => inner.UnsafeOnCompleted(continuation);
+            readonly Task<T> task;
+            public Awaiter(Task<T> task) { this.task = task; }
+            public bool IsCompleted => task.IsCompleted;
+            public T GetResult() => task.GetAwaiter().GetResult();
+            public void OnCompleted(Action continuation) => UniTaskExtensions.ContinueInline(task, continuation);
+            public void UnsafeOnCompleted(Action continuation) => UniTaskExtensions.ContinueInline(task, continuation);
         }
     }
 
@@ -112,6 +111,11 @@ namespace Cysharp.Threading.Tasks
     {
         public static void Forget(this UniTask task) => LogFault(task.AsTask());
         public static void Forget<T>(this UniTask<T> task) => LogFault(task.AsTask());
+
+        // Like UniTask, an await goes on right where the awaited work finished (here: on the loop's
+        // thread), whatever SynchronizationContext is current there.
+        internal static void ContinueInline(Task task, Action continuation)
+            => task.ContinueWith(_ => continuation(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
 
         internal static void LogFault(Task task)
         {
@@ -141,15 +145,17 @@ namespace Cysharp.Threading.Tasks
         public static UniTask.Awaiter GetAwaiter(this AsyncOperation asyncOperation) => asyncOperation.ToUniTask().GetAwaiter();
 
         // Runs a coroutine-style enumerator on the player loop: nested enumerators run in place, a
-        // yielded AsyncOperation is waited for, anything else waits one frame.
+        // yielded AsyncOperation is waited for, WaitForSeconds waits its game time, anything else one frame.
         public static UniTask ToUniTask(this IEnumerator enumerator)
         {
             var stack = new Stack<IEnumerator>();
             stack.Push(enumerator);
             AsyncOperation waiting = null;
+            float seconds = 0f;
             return PlayerLoop.Wait(() =>
             {
                 if (waiting != null && !waiting.isDone) return false;
+                if (seconds > 0f && (seconds -= Time.deltaTime) > 0f) return false;
                 waiting = null;
                 while (stack.Count > 0)
                 {
@@ -157,6 +163,7 @@ namespace Cysharp.Threading.Tasks
                     if (!top.MoveNext()) { stack.Pop(); continue; }
                     if (top.Current is IEnumerator nested) { stack.Push(nested); continue; }
                     waiting = top.Current as AsyncOperation;
+                    seconds = top.Current is WaitForSeconds w ? w.m_Seconds : 0f;
                     return false;
                 }
                 return true;

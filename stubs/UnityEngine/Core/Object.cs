@@ -153,6 +153,35 @@ namespace UnityEngine
 
         internal static bool IsUnitySerialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true));
 
+        // A type Unity does not serialize (a dictionary, a delegate, a SyncList ...) keeps what the copy's constructor made.
+        static bool UnitySerializes(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return UnitySerializes(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return UnitySerializes(t.GetGenericArguments()[0]);
+            return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
+        }
+
+        // Unity's serializer never leaves a serialized field of a new component null: strings are empty, arrays and lists
+        // empty, and [Serializable] classes (UnityEvent among them) made.
+        internal static void FillSerializedDefaults(object o, int depth)
+        {
+            if (depth > 4) return;
+            foreach (var f in CopyableFields(o.GetType()))
+            {
+                var t = f.FieldType;
+                if (IsStandIn(f.DeclaringType) || !IsUnitySerialized(f) || !UnitySerializes(t) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || f.GetValue(o) != null) continue;
+                if (t == typeof(string)) f.SetValue(o, "");
+                else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (!t.IsAbstract && !t.ContainsGenericParameters)
+                {
+                    var v = CreateInstance(t);
+                    if (!(v is IEnumerable)) FillSerializedDefaults(v, depth + 1);
+                    f.SetValue(o, v);
+                }
+            }
+        }
+
         static bool IsStandIn(Type t) { var ns = t.Namespace ?? ""; foreach (var p in s_StandInNamespaces) if (ns == p || ns.StartsWith(p + ".")) return true; return false; }
 
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
@@ -160,7 +189,7 @@ namespace UnityEngine
             foreach (var f in CopyableFields(from.GetType()))
             {
                 var v = f.GetValue(from);
-                if (IsUnitySerialized(f) || IsStandIn(f.DeclaringType)) f.SetValue(to, CopyValue(v, map, 0));
+                if (IsStandIn(f.DeclaringType) || (IsUnitySerialized(f) && UnitySerializes(f.FieldType))) f.SetValue(to, CopyValue(v, map, 0));
                 else if (f.Name.EndsWith("k__BackingField") && (v == null || v is string || v is Object || f.FieldType.IsValueType)) f.SetValue(to, CopyValue(v, map, 0));
             }
         }
@@ -360,6 +389,7 @@ namespace UnityEngine
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            FillSerializedDefaults(c, 0);
             c.m_GameObject = this;
             m_Components.Add(c);
             c.OnAddedToGameObject();

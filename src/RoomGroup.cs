@@ -1,0 +1,6 @@
+/// <summary>
+/// 会议室分组（EditPromissionUI 的当前分组）。Nothing in the code reads its content yet.
+/// </summary>
+public class RoomGroup
+{
+}
