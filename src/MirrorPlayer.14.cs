@@ -162,6 +162,9 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     public PlayerName playerName;
 
+    //玩家模型控制（身上的动作、手持道具的动作）
+    public PlayerModelCrt playerModelCrt;
+
     public bool IsUsingRightHandToTouchObj = false;
 
 
@@ -239,6 +242,14 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     //游标模式下，玩家头部持续跟随玩家鼠标指针的屏幕位置
     public Vector3 lookAtPosFromCursor;
+
+    /// <summary>
+    /// 把视线目标点调到玩家视线的高度，头部平视而不俯仰。
+    /// </summary>
+    public Vector3 AdjustPosition(Vector3 pos)
+    {
+        return new Vector3(pos.x, playerLookAtTarget.position.y, pos.z);
+    }
 
 
     /// <summary>

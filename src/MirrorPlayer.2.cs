@@ -788,6 +788,161 @@ public partial class MirrorPlayer : NetworkBehaviour
         failedCount = 0;
     }
 
+    //ChangeBigWorldArtTexture 连续没有贴上新贴图的次数，到 maxFailedCount 就停止重复调用；BindSingleArt 完成后清零
+    private int failedCount;
+    private const int maxFailedCount = 10;
+    //已贴上的艺术品贴图：艺术品 id -> 贴图的下载时间
+    private Dictionary<string, DateTime> changedArtTexturesDict = new Dictionary<string, DateTime>();
+    //AR 3D 画作的贴图（AR 查看时使用）
+    private Texture2D ar3DPicArtTexture;
+
+    /// <summary>
+    /// 把 TextureMgr 里下载好的艺术品贴图贴到大世界里已生成的对应艺术品上（每张新贴图只贴一次）；
+    /// 由下载完成的回调 InvokeRepeating 调用，连续多次没有可贴的就停止。
+    /// </summary>
+    private void ChangeBigWorldArtTexture()
+    {
+        bool changed = false;
+        foreach (DownloadArtTexture artTexture in TextureMgr.Ins.downLoadTextureContainers.downloadArtTextures)
+        {
+            string id = artTexture.id.ToString();
+            if (!GameMgr.Ins.objsInWorldDict.ContainsKey(id) || GameMgr.Ins.objsInWorldDict[id] == null)
+            {
+                continue;
+            }
+            if (changedArtTexturesDict.TryGetValue(id, out DateTime changedTime) && changedTime == artTexture.updateTime)
+            {
+                continue;
+            }
+            SetBigWorldArtTexture(id, artTexture.currDownloadBase64);
+            changedArtTexturesDict[id] = artTexture.updateTime;
+            changed = true;
+        }
+        if (changed)
+        {
+            failedCount = 0;
+        }
+        else if (++failedCount >= maxFailedCount)
+        {
+            failedCount = 0;
+            CancelInvoke(nameof(ChangeBigWorldArtTexture));
+        }
+    }
+
+    /// <summary>
+    /// 大世界里的照相亭贴图。
+    /// </summary>
+    private void SetBigWorldPhotoBoothTexture(string fileId, string base64)
+    {
+        SetBigWorldObjTexture(fileId, base64, 0.005f);
+    }
+
+    /// <summary>
+    /// 大世界里的电子书封面贴图。
+    /// </summary>
+    private void SetBigWorldEBookTexture(string fileId, string base64)
+    {
+        SetBigWorldObjTexture(fileId, base64, 0.005f);
+    }
+
+    /// <summary>
+    /// 大世界里的艺术品（画）贴图。
+    /// </summary>
+    private void SetBigWorldArtTexture(string artId, string base64)
+    {
+        SetBigWorldObjTexture(artId, base64, 0.005f);
+    }
+
+    /// <summary>
+    /// 空间实体画（showType 3）：有厚度的画。
+    /// </summary>
+    private void SetSpace3DPhysicsPicArtTexture(string artId, string base64)
+    {
+        SetBigWorldObjTexture(artId, base64, 0.05f);
+    }
+
+    /// <summary>
+    /// AR 3D 画作（showType 1）的贴图：AR 查看时用，不贴在大世界的物体上。
+    /// </summary>
+    private void SetAR3DPicArtTexture(string base64)
+    {
+        Texture2D texture = Base64ToTexture(base64);
+        if (texture == null)
+        {
+            return;
+        }
+        if (ar3DPicArtTexture != null)
+        {
+            Destroy(ar3DPicArtTexture);
+        }
+        ar3DPicArtTexture = texture;
+    }
+
+    /// <summary>
+    /// 全局物体的边框颜色：名字含 Frame 或 Border 的子物体，isLight 为 true 时白色，否则黑色。
+    /// </summary>
+    private void SetGlobalObjectBorderColor(GameObject obj, bool isLight)
+    {
+        if (obj == null)
+        {
+            return;
+        }
+        Color borderColor = isLight ? Color.white : Color.black;
+        foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
+        {
+            string childName = renderer.gameObject.name;
+            if (childName.Contains("Frame") || childName.Contains("Border"))
+            {
+                renderer.material.color = borderColor;
+            }
+        }
+    }
+
+    /// <summary>
+    /// 把 Base64 图片贴到 GameMgr.objsInWorldDict 里该 id 物体的画布（第一个子物体）上，并按图片比例调整画布大小。
+    /// </summary>
+    private void SetBigWorldObjTexture(string id, string base64, float thickness)
+    {
+        if (!GameMgr.Ins.objsInWorldDict.ContainsKey(id) || GameMgr.Ins.objsInWorldDict[id] == null)
+        {
+            Debugger.Log("SetBigWorldObjTexture: no object " + id);
+            return;
+        }
+        GameObject obj = GameMgr.Ins.objsInWorldDict[id];
+        Texture2D texture = Base64ToTexture(base64);
+        if (texture == null || obj.transform.childCount == 0)
+        {
+            return;
+        }
+        GameObject canvasObj = obj.transform.GetChild(0).gameObject;
+        MeshRenderer meshRenderer = canvasObj.GetComponent<MeshRenderer>();
+        if (meshRenderer == null)
+        {
+            return;
+        }
+        meshRenderer.material.mainTexture = texture;
+        ToolMgr.Ins.GetObjSize(canvasObj, texture, true, thickness);
+    }
+
+    private static Texture2D Base64ToTexture(string base64)
+    {
+        if (string.IsNullOrEmpty(base64))
+        {
+            return null;
+        }
+        try
+        {
+            Texture2D texture = new Texture2D(2, 2);
+            texture.LoadImage(Convert.FromBase64String(base64));
+            return texture;
+        }
+        catch (Exception e)
+        {
+            Debugger.LogError("Base64ToTexture error:" + e.Message);
+            return null;
+        }
+    }
+
     [Command]
     public void AddNewPlayerLink(string urlLink)
     {

@@ -133,6 +133,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
 
     public PlayerVehicleController playerVehicleController;
+    public PlayerVehicleController playerHelicopterController;
     public WarjetController warjetController;
     public HoverThrusters hoverThrusters;
     public RCCP_CarController rCCP_CarController;

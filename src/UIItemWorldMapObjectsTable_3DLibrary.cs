@@ -184,4 +184,24 @@ public class GameEditorMaterialInfo
     /// 几个看到
     /// </summary>
     public int views;
+    /// <summary>
+    /// json 里的第一个物体（json 是 SingleObjectTemplateDataInWorldMap），第一次读取时解析
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    public SingleObjectInWorld objectInWorld
+    {
+        get
+        {
+            if (_objectInWorld == null && !string.IsNullOrEmpty(json))
+            {
+                SingleObjectTemplateDataInWorldMap data = Newtonsoft.Json.JsonConvert.DeserializeObject<SingleObjectTemplateDataInWorldMap>(json);
+                if (data != null && data.singleObjectsData != null && data.singleObjectsData.Count > 0)
+                {
+                    _objectInWorld = data.singleObjectsData[0];
+                }
+            }
+            return _objectInWorld;
+        }
+    }
+    private SingleObjectInWorld _objectInWorld;
 }

@@ -221,7 +221,7 @@ namespace TriLibCore.General
 {
     public enum PivotPosition { Default, Center, Bottom, Original }
     public enum AlphaMaterialMode { None, Cutout, Transparent, CutoutAndTransparent }
-    public enum FileBufferingMode { Never, Always, SizeBased }
+    public enum FileBufferingMode { Never, Always, SizeBased, Buffer64MB }
     public enum TextureCompressionQuality { NoCompression, Normal, Best }
 }
 

@@ -102,6 +102,13 @@ namespace UnityEngine
         public void SetTrigger(int id) => bools[id] = true;
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
 
+        // A state is known when the controller holds a clip of its name.
+        public bool HasState(int layerIndex, int stateID)
+        {
+            var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
+            if (clips != null) foreach (var c in clips) if (c != null && StringToHash(c.name) == stateID) return true;
+            return false;
+        }
         public void Play(string stateName) => Play(stateName, -1, 0f);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime) { stateNames[StringToHash(ShortName(stateName))] = ShortName(stateName); Enter(StringToHash(ShortName(stateName)), normalizedTime); }

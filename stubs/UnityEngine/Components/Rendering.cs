@@ -72,6 +72,8 @@ namespace UnityEngine
             foreach (var v in verts) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             bounds = new Bounds((min + max) * 0.5f, max - min);
         }
+        // Normals only light the mesh, and nothing is drawn here.
+        public void RecalculateNormals() { }
         internal Mesh Copy() => new Mesh { name = name + " Instance", verts = verts, triangles = triangles, uv = uv, bounds = bounds };
     }
 

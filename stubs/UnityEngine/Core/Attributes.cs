@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
