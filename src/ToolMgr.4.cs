@@ -603,7 +603,7 @@ public partial class ToolMgr : MS.Entity
         fs.Read(ID3V2, 0, 10);
         //表示整个附加标签的大小，包括标签头和所有的标签帧和填充数据的字节总数；
         //这个字节总数不包括任何添加的页脚的大小或者标签头的10个字节的大小
-        int ID3V2_frame_size = (ID3V2[6] & 0x7F) * 2097152 * (ID3V2[7] & 0x7F) * 1024 +
+        int ID3V2_frame_size = (ID3V2[6] & 0x7F) * 2097152 + (ID3V2[7] & 0x7F) * 16384 +
         (ID3V2[8] & 0x7F) * 128 + ID3V2[9];
         //IDV3为mp3的版本信息*************************************************
         string str_TAG = Encoding.Default.GetString(ID3V2, 0, 3);
@@ -631,15 +631,14 @@ public partial class ToolMgr : MS.Entity
             // The same syncsafe size is rebuilt with OR. Each term occupies separate bits, so OR
             // gives the same result as adding. For bytes 00 00 02 01 the tag is 2*128+1 = 257
             // bytes, and audio starts at 257+10.
-            int audio_offset = (FrameHeader[6] & 0x7F) * 2097152 | (FrameHeader[7] & 0x7F) * 1024 | (FrameHeader[8] & 0x7F) * 128 | FrameHeader[9] & 0x7F;
+            int audio_offset = (FrameHeader[6] & 0x7F) * 2097152 | (FrameHeader[7] & 0x7F) * 16384 | (FrameHeader[8] & 0x7F) * 128 | FrameHeader[9] & 0x7F;
             byte[] header = new byte[4];
             fs.Seek(audio_offset + 10, SeekOrigin.Begin);//跳转到FrameHeader
             fs.Read(header, 0, 4);
             fs.Close();
             GetTimeInfo(path, ref MP3, header, audio_offset, fileLieng, musicExtensions);
-            // Minutes get a leading zero only below 11. So 10 minutes shows as "010" and 5 as
-            // "05".
-            tags[4] = MP3.minutes > 10 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
+            // Minutes below 10 get a leading zero, so 5 shows as "05" and 10 as "10".
+            tags[4] = MP3.minutes > 9 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
             tags[5] = MP3.seconds.ToString();
             Debugger.Log("1tags[4]=============" + tags[4]);
             Debugger.Log("1tags[5]=============" + tags[5]);
@@ -651,7 +650,7 @@ public partial class ToolMgr : MS.Entity
             fs.Read(header, 0, 4);
             fs.Close();
             GetTimeInfo(path, ref MP3, header, 0, fileLieng, musicExtensions);
-            tags[4] = MP3.minutes > 10 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
+            tags[4] = MP3.minutes > 9 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
             tags[5] = MP3.seconds.ToString();
             Debugger.Log("2tags[4]=============" + tags[4]);
             Debugger.Log("2tags[5]=============" + tags[5]);

@@ -26,6 +26,11 @@ namespace TexasHoldemPoker
         public const int Call = 12;
 
         /// <summary>
+        /// 全押 13
+        /// </summary>
+        public const int AllIn = 13;
+
+        /// <summary>
         /// 打开底牌，赢家的胜利动作 14
         /// </summary>
         public const int Win = 14;

@@ -825,7 +825,7 @@ namespace TexasHoldemPoker
                 mPlayerAllIn = PlayerAllIn.Yes;
                 await PlayerBlind(false);
                 GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetGamePlayerMusic(PlayerAction.All_In, mPlayerControl.OutfitGender));
-                mPlayerControl.GameAction = (int)PlayerAction.All_In;
+                mPlayerControl.GameAction = PlayerAnimationType.AllIn;
                 return;
             }
             switch (_bottomPourResp.SelectType)

@@ -58,7 +58,14 @@ namespace Mirror
 
         protected internal override void SendBytes(ArraySegment<byte> segment, int channelId)
         {
-            if (isLocal) NetworkClient.OnData(segment);
+            if (isLocal)
+            {
+                // As in Mirror, what the server sends to the host's own client is queued and handled in the next
+                // frame, so the server-side handler that sent it (an authenticator answering, then accepting) ends first.
+                byte[] copy = segment.ToArray();
+                NetworkConnectionToServer target = NetworkClient.connection;
+                EngineLoop.Post(() => { if (target != null && NetworkClient.connection == target) NetworkClient.OnData(new ArraySegment<byte>(copy)); });
+            }
             else if (Transport.active != null) Transport.active.ServerSend(connectionId, segment, channelId);
         }
 

@@ -24,6 +24,9 @@ namespace UnityEngine
 
     public class Object
     {
+        // Unity's Mono runtime carries the legacy code pages (gb2312 ...) that the game reads text with.
+        static Object() => System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
         static int s_NextId;
         internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
         internal static readonly HashSet<GameObject> s_DontDestroy = new HashSet<GameObject>();

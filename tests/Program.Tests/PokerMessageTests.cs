@@ -1,0 +1,99 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using TexasHoldemPoker;
+using UnityEngine;
+using Xunit;
+
+public class PokerMessageTests
+{
+    // MessageSendScript.SendData builds the 100 (join game) SendMessage envelope and hands it to the
+    // poker client's TexasPokerHttpController, which writes it with ToByteArray on its WebSocket. A
+    // loopback listener stands where the poker server would be and receives the bytes.
+    [Fact]
+    public async Task SendDataSendsAJoinGameReqThatTheGeneratedParserReadsBack()
+    {
+        int port;
+        using (var probe = new TcpListener(IPAddress.Loopback, 0)) { probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop(); }
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        Task<byte[]> received = ReceiveOneBinaryMessage(listener);
+
+        // What the scene and the GameInfoConfig asset provide in the game.
+        var config = ScriptableObject.CreateInstance<GameInfoConfig>();
+        JsonUtility.FromJsonOverwrite("{\"mGameCrashedClassList\":[{\"mGameCrashed\":0,\"mbool\":false},{\"mGameCrashed\":1,\"mbool\":true}]}", config);
+        GameInfoConfig.mConfig = config;
+        GameInfoConfig.JoinRoomID = "room-7";
+        GameInfoConfig.HandId = "hand-3";
+        GameInfoManager.Session = "session-1";
+        var sceneObject = new GameObject("PokerScene");
+        sceneObject.SetActive(false);
+        App.instance = sceneObject.AddComponent<App>();
+        typeof(App).GetField("mEamil", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.instance, "player-1"); // App.OnEnable copies GameInfoManager.PlayerId here
+        TexasDesk.instance = sceneObject.AddComponent<TexasDesk>();
+        TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
+
+        var controller = MessageSendScript.Controller;
+        var socket = new BestHTTP.WebSocket.WebSocket(new Uri($"ws://127.0.0.1:{port}/api/v1/lobby/ws/player-1"));
+        try
+        {
+            socket.Open();
+            var clock = Stopwatch.StartNew();
+            while (!socket.IsOpen && clock.Elapsed < TimeSpan.FromSeconds(10)) { EngineLoop.Tick(); Thread.Sleep(5); }
+            Assert.True(socket.IsOpen);
+            controller._webSocket = socket;
+            controller.IsSocketOpened = true;
+
+            var player = new TexasHoldemPoker.PlayerInfo { UserId = "player-1", NikeName = "Ann", PlayerChair = 3, PlayerAction = 2, DragInChip = 500 };
+            MessageSendScript.SendData(player);
+
+            Assert.True(await Task.WhenAny(received, Task.Delay(10000)) == received, "no message reached the listener");
+            SendMessage back = SendMessage.Parser.ParseFrom(await received);
+            Assert.Equal("100", back.ActionNum);
+            Assert.Equal("1", back.HandleNum);
+            Assert.Equal("room-7", back.RoomId);
+            Assert.Equal("player-1", back.UserId);
+            Assert.Equal("hand-3", back.HandId);
+            Assert.Equal("session-1", back.SessionId);
+            JoinGameReq join = back.JoinGameReq; // read by JoinGameReq.Parser inside SendMessage.Parser
+            Assert.True(join.NetworkReconnect);
+            Assert.Equal("player-1", join.PlayerInfo.UserId);
+            Assert.Equal("Ann", join.PlayerInfo.NikeName);
+            Assert.Equal(3, join.PlayerInfo.PlayerChair);
+            Assert.Equal(2, join.PlayerInfo.PlayerAction);
+            Assert.Equal(500, join.PlayerInfo.DragInChip);
+        }
+        finally
+        {
+            controller._webSocket = null;
+            controller.IsSocketOpened = false;
+            socket.Close();
+            App.instance = null;
+            TexasDesk.instance = null;
+            GameInfoConfig.mConfig = null;
+            UnityEngine.Object.DestroyImmediate(sceneObject);
+        }
+    }
+
+    static async Task<byte[]> ReceiveOneBinaryMessage(HttpListener listener)
+    {
+        HttpListenerContext context = await listener.GetContextAsync();
+        WebSocket ws = (await context.AcceptWebSocketAsync(null)).WebSocket;
+        var buffer = new byte[64 * 1024];
+        int count = 0;
+        WebSocketReceiveResult r;
+        do
+        {
+            r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer, count, buffer.Length - count), CancellationToken.None);
+            count += r.Count;
+        } while (!r.EndOfMessage);
+        Assert.Equal(WebSocketMessageType.Binary, r.MessageType);
+        return buffer.AsSpan(0, count).ToArray();
+    }
+}

@@ -1,0 +1,325 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Mapbox.Utils;
+using MS;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The game's calls to its web servers (UnityWebRequest, and the OpenAI/Mapbox clients over it), answered by a local
+// server in the JSON shape the code reads; PROGRAM_SERVER sends every request there with path and query kept.
+public class WebServiceTests : IDisposable
+{
+    // A local HTTP server: answer(path) gives status and body; every request is kept (method, path+query, body).
+    sealed class LocalServer : IDisposable
+    {
+        readonly HttpListener listener = new HttpListener();
+        readonly Func<string, (int, string)> answer;
+        public readonly ConcurrentQueue<(string Method, string Url, string Body)> Requests = new();
+
+        public LocalServer(Func<string, (int, string)> answer)
+        {
+            this.answer = answer;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            Environment.SetEnvironmentVariable("PROGRAM_SERVER", $"http://127.0.0.1:{port}");
+            Task.Run(Serve);
+        }
+
+        async Task Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); } catch { return; }
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                Requests.Enqueue((context.Request.HttpMethod, context.Request.Url.PathAndQuery, body));
+                var (status, text) = answer(context.Request.Url.AbsolutePath);
+                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/json";
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
+            listener.Close();
+        }
+    }
+
+    LocalServer server;
+    readonly List<GameObject> made = new();
+    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, gptKey = GameStart.GptKey, radioUrl = MathCalc.RadioURL;
+    readonly bool isMapbox = GameStart.isMapbox;
+    readonly int leftAICalls = LocalData.LeftAICallTimes;
+    readonly MSChatGPT chatIns = MSChatGPT.Ins;
+    readonly AzureSpeech speechIns = AzureSpeech.Ins;
+    readonly AudioSource chatAudio = OpenAIStatic.audioSource;
+    readonly Google.GoogleSignInConfiguration googleConfig = Google.GoogleSignIn.Configuration;
+
+    public WebServiceTests()
+    {
+        GameStart.CurrentUserId = "7";
+        GameStart.SessionId = "abc";
+    }
+
+    public void Dispose()
+    {
+        foreach (var go in made) Object.DestroyImmediate(go);
+        server?.Dispose();
+        GameStart.CurrentUserId = userId;
+        GameStart.SessionId = sessionId;
+        GameStart.GptKey = gptKey;
+        GameStart.isMapbox = isMapbox;
+        MathCalc.RadioURL = radioUrl;
+        LocalData.LeftAICallTimes = leftAICalls;
+        MSChatGPT.Ins = chatIns;
+        AzureSpeech.Ins = speechIns;
+        OpenAIStatic.audioSource = chatAudio;
+        Google.GoogleSignIn.Configuration = googleConfig;
+    }
+
+    void Serve(Func<string, (int, string)> answer) => server = new LocalServer(answer);
+
+    GameObject Make(string name) { var go = new GameObject(name); made.Add(go); return go; }
+
+    T Ui<T>(string name) where T : Component => Make(name).AddComponent<T>();
+
+    ToolMgr Tools() { Make("ToolMgr").AddComponent<ToolMgr>(); return ToolMgr.Ins; }
+
+    // Ticks the player loop until done() or the time is up (the answers come back from another thread).
+    static bool Until(Func<bool> done, int ms = 10000)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.ElapsedMilliseconds > ms) return false;
+            EngineLoop.Tick();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    [Fact]
+    public void GetMusicListGivesTheCallbackTheServersTracks()
+    {
+        Serve(path => path == "/api/v1/game/music" ? (200, """
+            {"status":200,"message":"ok","data":[
+             {"musicId":"m1","musicName":"Rain","musicLength":"03:10","musicExtensions":"mp3","url":"https://cdn.example/rain.mp3"},
+             {"musicId":"m2","musicName":"Sun","musicLength":"02:00","musicExtensions":"wav","url":"https://cdn.example/sun.wav"}]}
+            """) : (404, ""));
+        List<MusicModel> tracks = null;
+
+        Tools().GetMusicList(list => tracks = list);
+
+        Assert.True(Until(() => tracks != null));
+        Assert.Equal(new[] { "m1", "m2" }, tracks.Select(m => m.MusicId));
+        Assert.Equal("Rain", tracks[0].MusicName);
+        Assert.Equal("https://cdn.example/sun.wav", tracks[1].Url);
+        Assert.Contains("userId=7&sessionId=abc", server.Requests.Single().Url);
+    }
+
+    [Theory]
+    [InlineData(200, true)]
+    [InlineData(500, false)]
+    public void DeleteMusicByIdCallsBackOnlyWhenTheRequestSucceeds(int status, bool calledBack)
+    {
+        Serve(path => path == "/api/v1/game/music/delete" ? (status, $"{{\"status\":{status}}}") : (404, ""));
+        bool called = false;
+
+        Tools().DeleteMusicById("m1", () => called = true);
+
+        Assert.Equal(calledBack, Until(() => called, calledBack ? 10000 : 1500));
+        var request = server.Requests.Single();
+        Assert.Equal("POST", request.Method);
+        Assert.EndsWith("&id=m1", request.Url);
+    }
+
+    [Theory]
+    [InlineData(200, """{"status":200,"message":"ok","data":"12"}""", "12")]
+    [InlineData(200, """{"status":2001,"message":"session expired"}""", "error")]
+    [InlineData(500, "", "error")]
+    public void ABLikesPassesTheNewCountOrCallsTheErrorCallback(int status, string body, string expected)
+    {
+        Serve(path => path == "/api/v1/game/editor/material/like" ? (status, body) : (404, ""));
+        string got = null;
+
+        Tools().ABLikes("mat-9", count => got = count, () => got = "error");
+
+        Assert.True(Until(() => got != null));
+        Assert.Equal(expected, got);
+        Assert.Contains("materialId=mat-9", server.Requests.Single().Url);
+    }
+
+    [Fact]
+    public void ABViewsAndCheckWhetherLikeABPassTheServersData()
+    {
+        Serve(path => path switch
+        {
+            "/api/v1/game/editor/material/view" => (200, """{"status":200,"message":"ok","data":"31"}"""),
+            "/api/v1/game/editor/material/like/check" => (200, """{"status":200,"message":"ok","data":true}"""),
+            _ => (404, "")
+        });
+        string views = null;
+        (string id, bool liked)? check = null;
+        var tools = Tools();
+
+        tools.ABViews("mat-9", v => views = v, () => views = "error");
+        tools.CheckWhetherLikeAB("mat-9", (id, liked) => check = (id, liked), () => check = ("error", false));
+
+        Assert.True(Until(() => views != null && check != null));
+        Assert.Equal("31", views);
+        Assert.Equal(("mat-9", true), check);
+    }
+
+    [Fact]
+    public void GetSpaceDataGivesTheCallbackTheSpaceAndItsDetail()
+    {
+        string detail = Convert.ToBase64String(Encoding.UTF8.GetBytes(
+            """{"ownerName":"Ann","spaceName":"Gallery","art":[],"picture":[],"customImg":[]}"""));
+        Serve(path => path == "/api/v1/game/editor/space" ? (200, $$$"""
+            {"status":200,"message":"ok","data":{"id":5,"spaceId":"sp-1","userId":7,"templateId":3,"name":"Gallery",
+             "posX":"1","posY":"2","posZ":"3","scale":"1","rotaY":"90","status":"1","likes":"4","views":"9",
+             "thumbnail":"https://cdn.example/t.png","spaceDeploy":true,"spaceInit":false,"spaceSeoUrl":"gallery",
+             "country":"FR","address":"Paris","audioUrl":"https://radio.example/live","gameType":2,"detail":"{{{detail}}}"}}
+            """) : (404, ""));
+        NewSpaceData space = null;
+        bool failed = false;
+
+        Tools().GetSpaceData("sp-1", data => space = data, () => failed = true);
+
+        Assert.True(Until(() => space != null || failed));
+        Assert.False(failed);
+        Assert.Equal(("sp-1", 5, 7L, "Gallery", 2, true), (space.spaceId, space.id, space.userId, space.name, space.gameType, space.spaceDeploy));
+        Assert.Equal("Ann", space.detail.ownerName);
+        Assert.Equal("https://radio.example/live", MathCalc.RadioURL);
+    }
+
+    [Theory]
+    [InlineData(200, """{"status":1015,"message":"space not found"}""")]
+    [InlineData(503, "")]
+    public void GetSpaceDataCallsTheErrorCallbackOnARefusalOrAFailedRequest(int status, string body)
+    {
+        Serve(path => path == "/api/v1/game/editor/space" ? (status, body) : (404, ""));
+        bool loaded = false, failed = false;
+
+        Tools().GetSpaceData("sp-1", _ => loaded = true, () => failed = true);
+
+        Assert.True(Until(() => failed));
+        Assert.False(loaded);
+    }
+
+    [Theory]
+    [InlineData(200, true)]
+    [InlineData(404, false)]
+    public void DownloadFileWritesTheBytesAndAFailureLeavesNoFile(int status, bool kept)
+    {
+        Serve(path => path == "/ab/chair.ab" ? (status, "chair-bundle-bytes") : (404, ""));
+        string dir = Path.Combine(Path.GetTempPath(), "webservice-" + Guid.NewGuid().ToString("N"));
+        string file = Path.Combine(dir, "ab", "chair.ab");
+        try
+        {
+            var download = new Dorsalin.DownloadFile("https://cdn.example/ab/chair.ab", file);
+            download.Load();
+
+            Assert.True(Until(() => download.state == Dorsalin.DownloadFile.StateType.End));
+            Assert.Equal(kept, File.Exists(file));
+            if (kept) Assert.Equal("chair-bundle-bytes", File.ReadAllText(file));
+        }
+        finally
+        {
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
+    public void GoogleSignInThatEndsWithoutAUserReportsItAndLeavesTheSessionAlone()
+    {
+        var login = Make("GoogleLogin").AddComponent<MSGoogleLogin>();
+
+        login.OnSignIn();
+        Assert.True(SpinWait.SpinUntil(() => login.statusText?.EndsWith("\nCanceled") == true, 5000));
+        login.OnSignInSilently();
+        Assert.True(SpinWait.SpinUntil(() => login.statusText.Contains("\nGot Error: SignInRequired"), 5000));
+
+        Assert.Equal(("7", "abc"), (GameStart.CurrentUserId, GameStart.SessionId));
+    }
+
+    [Fact]
+    public void ChatSendsTheQuestionWithTheSpacesKnowledgeAndShowsTheAnswer()
+    {
+        Serve(path => path switch
+        {
+            "/v1/embeddings" => (200, """{"object":"list","data":[{"object":"embedding","embedding":[0.25,-0.5],"index":0}]}"""),
+            "/api/v1/game/ai/prompt" => (200, """{"status":"200","message":"ok","data":[{"text":"The gallery opens at nine.","textVector":""}]}"""),
+            "/v1/chat/completions" => (200, """
+                {"id":"c1","object":"chat.completion","choices":[{"index":0,"message":{"role":"assistant","content":" It opens at nine. "},"finish_reason":"stop"}]}
+                """),
+            _ => (404, "")
+        });
+        GameStart.GptKey = "sk-test";
+        var panelObject = Make("UIOpenAI");
+        panelObject.SetActive(false); // the panel only lends its labels here; its buttons belong to the UI prefab
+        var panel = panelObject.AddComponent<UIOpenAI>();
+        panel.inputContent = Ui<InputField>("Input");
+        panel.speaking = Ui<Text>("Speaking");
+        panel.answer = Ui<Text>("Answer");
+        var bot = Make("AIChat");
+        bot.AddComponent<AzureSpeech>().notice = Ui<Text>("Notice");
+        var chat = bot.AddComponent<MSChatGPT>();
+        chat.panel = panel;
+        chat.typeWriter = Ui<TypeWriter>("TypeWriter");
+        chat.youSayMaxLength = 60;
+        chat.historyCount = 10;
+        chat.reponseLength = 200;
+        EngineLoop.Tick();
+
+        panel.inputContent.text = "When does the gallery open?";
+        chat.ClickButtonSendMessage();
+
+        Assert.True(Until(() => panel.answer.text == "It opens at nine."));
+        Assert.Equal("You: When does the gallery open?", panel.speaking.text);
+        string question = server.Requests.Single(r => r.Url == "/v1/chat/completions").Body;
+        Assert.Contains("When does the gallery open?", question);
+        Assert.Contains("The gallery opens at nine.", question);
+    }
+
+    [Fact]
+    public void ReverseGeocodingGivesThePlaceNameTheGameShows()
+    {
+        Serve(path => path == "/geocoding/v5/mapbox.places/2.3522,48.8566.json" ? (200, """
+            {"type":"FeatureCollection","query":[2.3522,48.8566],"features":[{"id":"place.1","type":"Feature","place_type":["place"],
+             "relevance":1,"text":"Paris","place_name":"Paris, France","center":[2.3522,48.8566]}],"attribution":"mapbox"}
+            """) : (404, ""));
+        GameStart.isMapbox = false;
+        Make("EventMgr").AddComponent<EventMgr>();
+        string shown = null;
+        EventMgr.Ins.AddEvent(EventTypes.UpdateLocationInfo, place => shown = (string)place);
+        var coordinates = Make("PlayerCoordinates").AddComponent<PlayerCoordinates>();
+        coordinates.enabled = false; // Start/Update need the globe scene (cameras, georeference, local player); the lookup does not
+
+        coordinates.StartCoroutine(coordinates.HandleUserInput(new Vector2d(48.8566, 2.3522), _ => { }));
+
+        Assert.True(Until(() => shown != null));
+        Assert.Equal("Paris, France", shown);
+        Assert.Equal("Paris, France", coordinates.currLocation);
+    }
+}
