@@ -315,53 +315,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     private float tempOrbitRadius = 0;
     private bool hasZoomByScroll;
 
-#if false // Update is built once, in MirrorPlayer.4.cs (its body does this part too)
-    private void Update()
-    {
-        // Camera references are taken from PlayerCoordinates again on every frame.
-        standCam = PlayerCoordinates.Ins.standCam;
-        firstPersonCam = PlayerCoordinates.Ins.firstPersonCam;
-        thirdPersonCam = PlayerCoordinates.Ins.thirdPersonCam;
-        theCam = Camera.current.transform;
-        if (isLocal)
-        {
-            CheckInput();
-
-
-            //进入vr模式
-            if (ToolMgr.IsStartVR)
-            {
-                var left = LocalData.LeftHand;
-                var right = LocalData.RightHand;
-                left.transform.SetParent(PlayersInScene.mine.playerLookAtTarget.transform.Find("LeftController"));
-                right.transform.SetParent(PlayersInScene.mine.playerLookAtTarget.transform.Find("RightController"));
-                left.transform.localPosition = Vector3.zero;
-                left.transform.localRotation = Quaternion.Euler(Vector3.zero);
-                right.transform.localPosition = Vector3.zero;
-                right.transform.localRotation = Quaternion.Euler(Vector3.zero);
-                ToolMgr.IsStartVR = false;
-            }
-
-
-            if (isLocal)
-            {
-                // Only the local player pushes the synced motion item onto its own model.
-                SyncServerMotionsAniComponentOnPlayer();
-            }
-        }
-
-        //开启角色旋转动画修正
-        if (IsOwner)
-            if (ani != null)
-            {
-                VelDampTimeSettingAniForRootRotationFix();
-            }
-
-        // Called a second time here, after the local block, so canControl is also refreshed on
-        // instances that are not local.
-        CheckInput();
-    }
-#endif
 
     private void VelDampTimeSettingAniForRootRotationFix()
     {

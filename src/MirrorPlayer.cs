@@ -154,28 +154,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     public float currHeight;
     public Camera camPlayerFront;
 
-#if false // Start is built once, in MirrorPlayer.14.cs (its body does this part too)
-    private void Start()
-    {
-        if (!isLocalPlayer)
-        {
-            if (currPlayerState.Contains("Warjet"))
-            {
-                var currAirplaneName = playerVehicleController.currAirplaneName;
-                InitAirplane(currAirplaneName);
-            }
-
-            if (currPlayerState.Contains("Car"))
-            {
-                var currCarName = playerVehicleController.currCarName;
-                InitCar(currCarName);
-            }
-            camPlayerFront.targetTexture = null;
-            camPlayerFront.gameObject.SetActive(false);
-        }
-
-    }
-#endif
 
     private float currShow50MetersUIAnimaTipTime;
     private bool isStart50MetersUIAnimaTip;

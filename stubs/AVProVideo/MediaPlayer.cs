@@ -20,15 +20,12 @@ namespace RenderHeads.Media.AVProVideo
     public interface IMediaInfo
     {
         double GetDuration();
-        int GetVideoWidth();
-        int GetVideoHeight();
     }
 
     public class MediaPlayer : MonoBehaviour
     {
         public string m_VideoPath;
         public MediaPathType m_VideoLocation;
-        public bool m_AutoStart = true;
 
         public bool IsOpen { get; private set; }
         public bool IsPlaying { get; private set; }

@@ -6,7 +6,6 @@ namespace BestHTTP.JSON.LitJson
     {
         public static T ToObject<T>(string json) => global::LitJson.JsonMapper.ToObject<T>(json);
         public static JsonData ToObject(string json) => new JsonData(global::LitJson.JsonMapper.ToObject(json));
-        public static string ToJson(object obj) => global::LitJson.JsonMapper.ToJson(obj);
     }
 
     public class JsonData
@@ -15,10 +14,6 @@ namespace BestHTTP.JSON.LitJson
         internal JsonData(global::LitJson.JsonData inner) { this.inner = inner; }
 
         public JsonData this[string key] => inner[key] == null ? null : new JsonData(inner[key]);
-        public JsonData this[int index] => inner[index] == null ? null : new JsonData(inner[index]);
-        public int Count => inner.Count;
-        public bool ContainsKey(string key) => inner.ContainsKey(key);
-        public string ToJson() => inner.ToJson();
         public override string ToString() => inner.ToString();
     }
 }

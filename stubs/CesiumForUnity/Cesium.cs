@@ -57,37 +57,14 @@ namespace CesiumForUnity
         }
     }
 
-    public enum CesiumGeoreferenceOriginAuthority { LongitudeLatitudeHeight, EarthCenteredEarthFixed }
-
     // Unity coordinates of the georeference: x east, y up, z north, metres scaled by 1/scale, origin at the
     // georeference's origin. They are positions in the georeference's own frame, as Cesium defines them.
     public class CesiumGeoreference : MonoBehaviour
     {
         double _longitude, _latitude, _height;
-        public CesiumGeoreferenceOriginAuthority originAuthority { get; private set; }
-        public double longitude { get => _longitude; set { _longitude = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
-        public double latitude { get => _latitude; set { _latitude = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
-        public double height { get => _height; set { _height = value; originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight; } }
         public double scale { get; set; } = 1;
 
-        public double ecefX => Origin.x;
-        public double ecefY => Origin.y;
-        public double ecefZ => Origin.z;
-
         double3 Origin => CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(_longitude, _latitude, _height));
-
-        public void SetOriginLongitudeLatitudeHeight(double longitude, double latitude, double height)
-        {
-            _longitude = longitude; _latitude = latitude; _height = height;
-            originAuthority = CesiumGeoreferenceOriginAuthority.LongitudeLatitudeHeight;
-        }
-
-        public void SetOriginEarthCenteredEarthFixed(double x, double y, double z)
-        {
-            var llh = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(new double3(x, y, z));
-            _longitude = llh.x; _latitude = llh.y; _height = llh.z;
-            originAuthority = CesiumGeoreferenceOriginAuthority.EarthCenteredEarthFixed;
-        }
 
         public double3 TransformEarthCenteredEarthFixedPositionToUnity(double3 earthCenteredEarthFixed)
         {
@@ -120,7 +97,6 @@ namespace CesiumForUnity
         Vector3 _lastPosition;
 
         public bool detectTransformChanges { get; set; } = true;
-        public bool adjustOrientationForGlobeWhenMoving { get; set; } = true;
         public quaternion rotationEastUpNorth { get; set; } = new quaternion(0f, 0f, 0f, 1f);
         public double3 scaleEastUpNorth { get; set; } = new double3(1, 1, 1);
 
@@ -177,8 +153,6 @@ namespace CesiumForUnity
     {
         internal readonly List<CesiumTileExcluder> excluders = new List<CesiumTileExcluder>();
         public string url { get; set; } = "";
-        public long ionAssetID { get; set; }
-        public string ionAccessToken { get; set; } = "";
         public float maximumScreenSpaceError { get; set; } = 16;
         public long maximumCachedBytes { get; set; } = 512 * 1024 * 1024;
         public event Action<GameObject> OnTileGameObjectCreated;
@@ -194,12 +168,9 @@ namespace CesiumForUnity
     public class CesiumFlyToController : MonoBehaviour
     {
         public delegate void CompletedFlightDelegate();
-        public delegate void InterruptedFlightDelegate();
         public event CompletedFlightDelegate OnFlightComplete;
-        public event InterruptedFlightDelegate OnFlightInterrupted;
 
         public double flightDuration { get; set; } = 5;
-        public bool flying => _flying;
 
         bool _flying;
         double _elapsed;
@@ -213,16 +184,6 @@ namespace CesiumForUnity
             _to = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(destination);
             _elapsed = 0;
             _flying = true;
-        }
-
-        public void FlyToLocationEarthCenteredEarthFixed(double3 destination, float yawAtDestination, float pitchAtDestination, bool canInterruptByMoving = true)
-            => FlyToLocationLongitudeLatitudeHeight(CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(destination), yawAtDestination, pitchAtDestination, canInterruptByMoving);
-
-        public void InterruptFlight()
-        {
-            if (!_flying) return;
-            _flying = false;
-            OnFlightInterrupted?.Invoke();
         }
 
         void Update()

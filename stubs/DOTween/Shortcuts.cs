@@ -234,31 +234,13 @@ namespace DG.Tweening
             if (t != null) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
             return t;
         }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t != null && !t.started) { t.delay = delay; t.delayLeft = delay; }
-            return t;
-        }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.independent = isIndependentUpdate; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.started) t.relative = isRelative; return t; }
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween { if (t != null && !t.started) t.speedBased = isSpeedBased; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
     {
         public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
-        public static void Complete(this Tween t) => t?.DoComplete();
-        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
-        public static T Play<T>(this T t) where T : Tween { if (t != null && !t.killed) t.playing = true; return t; }
-        public static void Restart(this Tween t) => t?.DoRestart();
-        public static bool IsActive(this Tween t) => t != null && !t.killed;
-        public static bool IsPlaying(this Tween t) => t != null && !t.killed && t.playing && !t.completed;
     }
 }

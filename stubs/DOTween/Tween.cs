@@ -31,7 +31,7 @@ namespace DG.Tweening
         public object id;
         public TweenCallback onComplete, onUpdate, onStart, onKill;
 
-        internal float duration, delay, elapsed, delayLeft;
+        internal float duration, elapsed, delayLeft;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
@@ -112,25 +112,6 @@ namespace DG.Tweening
             playing = false;
             TweenManager.Remove(this);
             onKill?.Invoke();
-        }
-
-        internal void DoRestart()
-        {
-            if (killed) return;
-            if (started) Goto(0);
-            elapsed = 0;
-            completed = false;
-            delayLeft = delay;
-            playing = true;
-        }
-
-        internal void DoComplete()
-        {
-            if (killed || completed) return;
-            if (!started) Start();
-            completed = true;
-            Goto(loops < 0 ? duration : duration * loops);
-            Finish();
         }
 
         internal bool TargetGone => target is UnityEngine.Object o && o == null;

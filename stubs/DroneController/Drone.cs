@@ -20,8 +20,6 @@ public class DroneMovement : MonoBehaviour
     {
         if (isDown) pressed.Add(inputType); else pressed.Remove(inputType);
     }
-
-    public bool IsPressed(DroneInputType inputType) => pressed.Contains(inputType);
 }
 
 public class DroneCamera : MonoBehaviour

@@ -53,12 +53,6 @@ public class INIParser
     public string ReadValue(string sectionName, string key, string defaultValue)
         => sections.TryGetValue(sectionName, out var s) && s.TryGetValue(key, out var v) ? v : defaultValue;
 
-    public void WriteValue(string sectionName, string key, string value)
-    {
-        Section(sectionName)[key] = value;
-        modified = true;
-    }
-
     public void Close()
     {
         if (modified && path != null) File.WriteAllText(path, ToString());

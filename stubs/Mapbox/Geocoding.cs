@@ -84,32 +84,22 @@ namespace Mapbox.Geocoding
 
     public class Feature
     {
-        [JsonProperty("id")] public string Id { get; set; }
-        [JsonProperty("type")] public string Type { get; set; }
-        [JsonProperty("place_type")] public List<string> PlaceType { get; set; }
-        [JsonProperty("relevance")] public double Relevance { get; set; }
-        [JsonProperty("properties")] public Dictionary<string, object> Properties { get; set; }
         [JsonProperty("text")] public string Text { get; set; }
         [JsonProperty("place_name")] public string PlaceName { get; set; }
         [JsonProperty("center")][JsonConverter(typeof(LonLatToVector2dConverter))] public Vector2d Center { get; set; }
-        [JsonProperty("address", NullValueHandling = NullValueHandling.Ignore)] public string Address { get; set; }
     }
 
     public abstract class GeocodeResponse
     {
-        [JsonProperty("type")] public string Type { get; set; }
         [JsonProperty("features")] public List<Feature> Features { get; set; }
-        [JsonProperty("attribution")] public string Attribution { get; set; }
     }
 
     public class ForwardGeocodeResponse : GeocodeResponse
     {
-        [JsonProperty("query")] public List<string> Query { get; set; }
     }
 
     public class ReverseGeocodeResponse : GeocodeResponse
     {
-        [JsonProperty("query")] public List<double> Query { get; set; }
     }
 
     // The callback receives the parsed answer, or null when the request or the parse failed.

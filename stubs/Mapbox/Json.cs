@@ -51,8 +51,6 @@ namespace Mapbox.Json.Linq
             NL.JArray a => new JArray(a),
             _ => new JValue(t),
         };
-
-        public virtual JToken this[object key] => Wrap(Inner[key]);
         public override string ToString() => Inner.ToString();
         public IEnumerator<JToken> GetEnumerator() => Inner.Children().Select(Wrap).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -70,8 +68,6 @@ namespace Mapbox.Json.Linq
 
         public static JObject Parse(string json) => new JObject(NL.JObject.Parse(json));
         public JToken this[string propertyName] => Wrap(Obj[propertyName]);
-        public int Count => Obj.Count;
-        public bool ContainsKey(string propertyName) => Obj.ContainsKey(propertyName);
     }
 
     public class JArray : JToken
@@ -80,7 +76,6 @@ namespace Mapbox.Json.Linq
         NL.JArray Arr => (NL.JArray)Inner;
 
         public static JArray Parse(string json) => new JArray(NL.JArray.Parse(json));
-        public JToken this[int index] => Wrap(Arr[index]);
         public int Count => Arr.Count;
     }
 }

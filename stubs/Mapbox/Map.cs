@@ -14,8 +14,6 @@ namespace Mapbox.Map
         public readonly int X;
         public readonly int Y;
 
-        public CanonicalTileId(int z, int x, int y) { Z = z; X = x; Y = y; }
-
         public bool Equals(CanonicalTileId o) => Z == o.Z && X == o.X && Y == o.Y;
         public override bool Equals(object obj) => obj is CanonicalTileId o && Equals(o);
         public override int GetHashCode() => HashCode.Combine(Z, X, Y);
@@ -33,16 +31,9 @@ namespace Mapbox.Map
 
         public UnwrappedTileId(int z, int x, int y) { Z = z; X = x; Y = y; }
 
-        public CanonicalTileId Canonical
-        {
-            get { int n = 1 << Z; return new CanonicalTileId(Z, ((X % n) + n) % n, Y); }
-        }
-
         public bool Equals(UnwrappedTileId o) => Z == o.Z && X == o.X && Y == o.Y;
         public override bool Equals(object obj) => obj is UnwrappedTileId o && Equals(o);
         public override int GetHashCode() => HashCode.Combine(Z, X, Y);
-        public static bool operator ==(UnwrappedTileId a, UnwrappedTileId b) => a.Equals(b);
-        public static bool operator !=(UnwrappedTileId a, UnwrappedTileId b) => !a.Equals(b);
         public override string ToString() => Z + "/" + X + "/" + Y;
     }
 
@@ -90,8 +81,6 @@ namespace Mapbox.Map
                 callback?.Invoke();
             }, 10, Id, tilesetId);
         }
-
-        public void Cancel() => Request?.Cancel();
     }
 
     public class RasterTile : Tile
@@ -138,9 +127,5 @@ namespace Mapbox.Platform.Cache
 {
     public class CacheItem
     {
-        public byte[] Data;
-        public string ETag;
-        public DateTime? LastModified;
-        public long AddedToCacheTicksUtc;
     }
 }

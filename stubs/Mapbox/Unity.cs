@@ -74,7 +74,6 @@ namespace Mapbox.Unity.Utilities
     public static class VectorExtensions
     {
         public static Vector2 ToVector2xz(this Vector3 v) => new Vector2(v.x, v.z);
-        public static Vector3 ToVector3xz(this Vector2 v) => new Vector3(v.x, 0, v.y);
         public static Vector3 ToVector3xz(this Vector2d v) => new Vector3((float)v.x, 0, (float)v.y);
 
         // latLon holds (latitude, longitude); the result is the world xz position relative to refPoint (Mercator metres).
@@ -152,10 +151,8 @@ namespace Mapbox.Unity.Map
 
     public class Style
     {
-        public string Name;
         public string Id;
         public string Modified;
-        public string UserName;
     }
 
     public class AbstractMapVisualizer
@@ -249,43 +246,24 @@ namespace Mapbox.Unity.MeshGeneration.Data
     public class UnityTile : MonoBehaviour
     {
         readonly List<Tile> _tiles = new List<Tile>();
-
-        public UnwrappedTileId UnwrappedTileId { get; private set; }
         public CanonicalTileId CanonicalTileId { get; private set; }
         public RectD Rect { get; private set; }
         public float TileScale { get; private set; }
-        public IReadOnlyList<Tile> Tiles => _tiles;
-
-        public void Initialize(UnwrappedTileId tileId, float scale)
-        {
-            UnwrappedTileId = tileId;
-            CanonicalTileId = tileId.Canonical;
-            Rect = Conversions.TileBounds(tileId);
-            TileScale = scale;
-            _tiles.Clear();
-        }
 
         public void AddTile(Tile tile) => _tiles.Add(tile);
     }
 
     public class VectorFeatureUnity
     {
-        public Dictionary<string, object> Properties = new Dictionary<string, object>();
-        public List<List<Vector3>> Points = new List<List<Vector3>>();
     }
 
     public class MeshData
     {
-        public List<Vector3> Vertices = new List<Vector3>();
-        public List<Vector3> Normals = new List<Vector3>();
-        public List<List<int>> Triangles = new List<List<int>>();
-        public List<List<Vector2>> UV = new List<List<Vector2>>();
     }
 
     public class VectorEntity
     {
         public GameObject GameObject;
-        public VectorFeatureUnity Feature;
     }
 
     public class AtlasInfo : ScriptableObject { }
@@ -302,7 +280,6 @@ namespace Mapbox.Unity.MeshGeneration.Modifiers
 
     public class MeshModifier : ScriptableObject
     {
-        public bool Active = true;
         public virtual void Initialize() { }
         public virtual void Run(VectorFeatureUnity feature, MeshData md, UnityTile tile = null) { }
     }

@@ -20,15 +20,7 @@ namespace Mapbox.Utils
         public double magnitude => Math.Sqrt(x * x + y * y);
 
         public static double Distance(Vector2d a, Vector2d b) => (a - b).magnitude;
-
-        public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.x + b.x, a.y + b.y);
         public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.x - b.x, a.y - b.y);
-        public static Vector2d operator -(Vector2d a) => new Vector2d(-a.x, -a.y);
-        public static Vector2d operator *(Vector2d a, double d) => new Vector2d(a.x * d, a.y * d);
-        public static Vector2d operator *(double d, Vector2d a) => new Vector2d(a.x * d, a.y * d);
-        public static Vector2d operator /(Vector2d a, double d) => new Vector2d(a.x / d, a.y / d);
-        public static bool operator ==(Vector2d a, Vector2d b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2d a, Vector2d b) => !(a == b);
 
         public bool Equals(Vector2d other) => x.Equals(other.x) && y.Equals(other.y);
         public override bool Equals(object obj) => obj is Vector2d v && Equals(v);
@@ -42,10 +34,6 @@ namespace Mapbox.Utils
     [Serializable]
     public struct Vector2dBounds
     {
-        public Vector2d SouthWest;
-        public Vector2d NorthEast;
-
-        public Vector2dBounds(Vector2d sw, Vector2d ne) { SouthWest = sw; NorthEast = ne; }
     }
 
     // A rectangle in Web-Mercator metres.

@@ -11,7 +11,6 @@ namespace evm.net
 {
     public interface IContract
     {
-        string Address { get; }
     }
 }
 
@@ -60,7 +59,6 @@ namespace MetaMask.Unity
         void Awake() { instance = this; }
 
         public void Connect() => Wallet.Connect();
-        public void Disconnect() => Wallet.Disconnect();
         public void EndSession() => Wallet.EndSession();
     }
 
@@ -96,13 +94,6 @@ namespace MetaMask.Contracts
 {
     public interface ERC721 : evm.net.IContract
     {
-        Task<BigInteger> BalanceOf(string owner);
-        Task<BigInteger> TokenOfOwnerByIndex(string owner, BigInteger index);
-        Task<string> TokenURI(BigInteger tokenId);
-    }
-
-    public interface ERC1155 : evm.net.IContract
-    {
     }
 }
 
@@ -134,7 +125,7 @@ namespace MetaMask.Unity.Contracts
         public Task<string> TokenURI(BigInteger tokenId) => Call<string>();
     }
 
-    public class ScriptableERC1155 : ScriptableContract, MetaMask.Contracts.ERC1155
+    public class ScriptableERC1155 : ScriptableContract
     {
     }
 }

@@ -14,32 +14,16 @@ namespace Mirror
     [AttributeUsage(AttributeTargets.Method)]
     public class CommandAttribute : Attribute
     {
-        public int channel = Channels.Reliable;
         public bool requiresAuthority = true;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute
     {
-        public int channel = Channels.Reliable;
-        public bool includeOwner = true;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class TargetRpcAttribute : Attribute
     {
-        public int channel = Channels.Reliable;
     }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerCallbackAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientCallbackAttribute : Attribute { }
 }

@@ -6,7 +6,6 @@ namespace Mirror
 {
     public class NetworkAnimator : NetworkBehaviour
     {
-        public bool clientAuthority;
         public Animator animator;
     }
 

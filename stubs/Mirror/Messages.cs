@@ -10,7 +10,6 @@ namespace Mirror
     public static class Channels
     {
         public const int Reliable = 0;
-        public const int Unreliable = 1;
     }
 
     public static class NetworkMessages

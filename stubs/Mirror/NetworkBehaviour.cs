@@ -7,14 +7,9 @@ using UnityEngine;
 
 namespace Mirror
 {
-    public enum SyncMode { Observers, Owner }
-    public enum SyncDirection { ServerToClient, ClientToServer }
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
-        public SyncDirection syncDirection = SyncDirection.ServerToClient;
-        public SyncMode syncMode = SyncMode.Observers;
-        public float syncInterval = 0.1f;
 
         // Runtime state: not copied by Instantiate.
         [field: NonSerialized] public ulong syncVarDirtyBits { get; protected set; }
@@ -39,14 +34,9 @@ namespace Mirror
 
         public uint netId => netIdentity != null ? netIdentity.netId : 0;
         public bool isServer => netIdentity != null && netIdentity.isServer;
-        public bool isClient => netIdentity != null && netIdentity.isClient;
         public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
         public bool isOwned => netIdentity != null && netIdentity.isOwned;
-        public bool hasAuthority => isOwned;
         public NetworkConnectionToClient connectionToClient => netIdentity != null ? netIdentity.connectionToClient : null;
-        public NetworkConnection connectionToServer => netIdentity != null ? netIdentity.connectionToServer : null;
 
         public virtual bool Weaved() => false;
 
@@ -61,8 +51,6 @@ namespace Mirror
 
         public void SetSyncVarDirtyBit(ulong dirtyBit) => syncVarDirtyBits |= dirtyBit;
 
-        public bool IsDirty() => (syncVarDirtyBits | syncObjectDirtyBits) != 0UL;
-
         public void ClearAllDirtyBits()
         {
             syncVarDirtyBits = 0UL;
@@ -76,34 +64,6 @@ namespace Mirror
             int index = syncObjects.Count;
             syncObjects.Add(syncObject);
             syncObject.OnDirty = () => syncObjectDirtyBits |= 1UL << index;
-        }
-
-        // The state of this component: sync objects first, then sync vars (all of them for the
-        // initial state, else only the dirty ones).
-        public virtual void OnSerialize(NetworkWriter writer, bool initialState)
-        {
-            if (initialState)
-                foreach (SyncObject syncObject in syncObjects) syncObject.OnSerializeAll(writer);
-            else
-            {
-                writer.WriteVarULong(syncObjectDirtyBits);
-                for (int i = 0; i < syncObjects.Count; i++)
-                    if ((syncObjectDirtyBits & (1UL << i)) != 0) syncObjects[i].OnSerializeAll(writer);
-            }
-            SerializeSyncVars(writer, initialState);
-        }
-
-        public virtual void OnDeserialize(NetworkReader reader, bool initialState)
-        {
-            if (initialState)
-                foreach (SyncObject syncObject in syncObjects) syncObject.OnDeserializeAll(reader);
-            else
-            {
-                ulong dirty = reader.ReadVarULong();
-                for (int i = 0; i < syncObjects.Count; i++)
-                    if ((dirty & (1UL << i)) != 0) syncObjects[i].OnDeserializeAll(reader);
-            }
-            DeserializeSyncVars(reader, initialState);
         }
 
         public virtual void SerializeSyncVars(NetworkWriter writer, bool forceAll) { }

@@ -14,13 +14,11 @@ namespace Mirror
     {
         public static ConnectState connectState { get; private set; } = ConnectState.None;
         public static bool active => connectState == ConnectState.Connecting || connectState == ConnectState.Connected;
-        public static bool isConnecting => connectState == ConnectState.Connecting;
         public static bool isConnected => connectState == ConnectState.Connected;
         public static bool activeHost => connection != null && connection.isLocal;
         public static bool ready { get; internal set; }
         public static NetworkConnectionToServer connection { get; private set; }
         public static NetworkIdentity localPlayer { get; internal set; }
-        public static string serverIp => connection?.address;
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
         public static readonly Dictionary<uint, GameObject> prefabs = new Dictionary<uint, GameObject>();
 

@@ -25,8 +25,6 @@ namespace Mirror
             lastMessageTime = NetworkTime.localTime;
         }
 
-        public abstract string address { get; }
-
         public void Send<T>(T message, int channelId = Channels.Reliable) where T : struct, NetworkMessage
         {
             NetworkWriter writer = new NetworkWriter();
@@ -53,8 +51,6 @@ namespace Mirror
             this.isLocal = isLocal;
             clientAddress = isLocal ? "localhost" : Transport.active != null ? Transport.active.ServerGetClientAddress(networkConnectionId) : "";
         }
-
-        public override string address => clientAddress;
 
         protected internal override void SendBytes(ArraySegment<byte> segment, int channelId)
         {
@@ -88,8 +84,6 @@ namespace Mirror
             this.isLocal = isLocal;
             serverAddress = address;
         }
-
-        public override string address => serverAddress;
 
         protected internal override void SendBytes(ArraySegment<byte> segment, int channelId)
         {

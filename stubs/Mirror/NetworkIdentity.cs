@@ -9,19 +9,13 @@ namespace Mirror
     [DisallowMultipleComponent]
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        public ulong sceneId;
-        public bool serverOnly;
         [field: NonSerialized] public uint netId { get; internal set; }
         public uint assetId { get; internal set; }
         [field: NonSerialized] public bool isServer { get; internal set; }
         [field: NonSerialized] public bool isClient { get; internal set; }
         [field: NonSerialized] public bool isOwned { get; internal set; }
         public bool isLocalPlayer => ReferenceEquals(NetworkClient.localPlayer, this);
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
-        public bool hasAuthority => isOwned;
         [field: NonSerialized] public NetworkConnectionToClient connectionToClient { get; internal set; }
-        public NetworkConnection connectionToServer => isClient ? NetworkClient.connection : null;
         [NonSerialized] public readonly Dictionary<int, NetworkConnectionToClient> observers = new Dictionary<int, NetworkConnectionToClient>();
 
         // Runtime state: not copied by Instantiate.

@@ -18,10 +18,6 @@ namespace Mirror
         public static int startPositionIndex;
 
         public bool dontDestroyOnLoad = true;
-        public bool runInBackground = true;
-        public int sendRate = 60;
-        public string offlineScene = "";
-        public string onlineScene = "";
         public Transport transport;
         public string networkAddress = "localhost";
         public int maxConnections = 100;
@@ -32,8 +28,6 @@ namespace Mirror
         public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         public NetworkManagerMode mode { get; private set; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
-        public int numPlayers => NetworkServer.connections.Count(kv => kv.Value.identity != null);
 
         public virtual void Awake() => InitializeSingleton();
 

@@ -228,14 +228,5 @@ namespace Mirror
             for (int i = 0; i < count; i++) list.Add(reader.Read<T>());
             return list;
         }
-        public static T[] ReadArray<T>(this NetworkReader reader)
-        {
-            int count = reader.ReadVarInt();
-            if (count < 0) return null;
-            if (count > reader.Remaining) throw new EndOfStreamException($"Array of {count} elements is longer than the {reader.Remaining} bytes left.");
-            T[] array = new T[count];
-            for (int i = 0; i < count; i++) array[i] = reader.Read<T>();
-            return array;
-        }
     }
 }

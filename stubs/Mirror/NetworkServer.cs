@@ -73,13 +73,6 @@ namespace Mirror
 
         public static void UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(NetworkMessages.GetId<T>());
 
-        public static void SendToAll<T>(T message, int channelId = Channels.Reliable, bool sendToReadyOnly = false) where T : struct, NetworkMessage
-        {
-            if (!active) { Debug.LogWarning("Can not send using NetworkServer.SendToAll<T>(T msg) because NetworkServer is not active"); return; }
-            foreach (NetworkConnectionToClient conn in connections.Values.ToList())
-                if (!sendToReadyOnly || conn.isReady) conn.Send(message, channelId);
-        }
-
         internal static void SetLocalConnection(NetworkConnectionToClient conn)
         {
             if (localConnection != null) { Debug.LogError("Local connection already exists"); return; }
@@ -174,14 +167,6 @@ namespace Mirror
             }
         }
 
-        public static void UnSpawn(GameObject obj)
-        {
-            NetworkIdentity identity = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            if (identity == null || identity.netId == 0) return;
-            Forget(identity);
-            identity.ClearState();
-        }
-
         public static void Destroy(GameObject obj)
         {
             if (obj == null) return;
@@ -215,30 +200,6 @@ namespace Mirror
             if (conn.isLocal) NetworkClient.localPlayer = identity;
             if (!conn.isReady) SetClientReady(conn);
             Spawn(player, conn);
-            return true;
-        }
-
-        public static bool ReplacePlayerForConnection(NetworkConnectionToClient conn, GameObject player, bool keepAuthority = false)
-        {
-            NetworkIdentity identity = player != null ? player.GetComponent<NetworkIdentity>() : null;
-            if (identity == null) { Debug.LogError($"ReplacePlayer: playerGameObject has no NetworkIdentity. Please add a NetworkIdentity to {player}"); return false; }
-            if (identity.connectionToClient != null && identity.connectionToClient != conn) { Debug.LogError($"Cannot replace player for connection. New player is already owned by a different connection{player}"); return false; }
-            NetworkIdentity previous = conn.identity;
-            conn.identity = identity;
-            identity.connectionToClient = conn;
-            conn.owned.Add(identity);
-            if (conn.isLocal)
-            {
-                NetworkClient.localPlayer = identity;
-                if (previous != null && previous.startedLocalPlayer)
-                {
-                    previous.startedLocalPlayer = false;
-                    previous.ForEachBehaviour(b => b.OnStopLocalPlayer());
-                }
-            }
-            if (identity.netId == 0) Spawn(player, conn);
-            else if (conn.isLocal) NetworkClient.HostSpawn(identity);
-            if (previous != null && !keepAuthority) previous.RemoveClientAuthority();
             return true;
         }
     }

@@ -18,8 +18,6 @@ namespace Mirror
         byte[] buffer = new byte[256];
         public int Position;
 
-        public void Reset() => Position = 0;
-
         internal Span<byte> Take(int count)
         {
             if (Position + count > buffer.Length)
@@ -207,12 +205,6 @@ namespace Mirror
             if (list == null) { writer.WriteVarInt(-1); return; }
             writer.WriteVarInt(list.Count);
             foreach (T item in list) writer.Write(item);
-        }
-        public static void WriteArray<T>(this NetworkWriter writer, T[] array)
-        {
-            if (array == null) { writer.WriteVarInt(-1); return; }
-            writer.WriteVarInt(array.Length);
-            foreach (T item in array) writer.Write(item);
         }
     }
 }

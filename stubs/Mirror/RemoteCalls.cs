@@ -40,22 +40,5 @@ namespace Mirror.RemoteCalls
 
         public static ushort RegisterRpc(Type componentType, string functionFullName, RemoteCallDelegate func) =>
             Register(componentType, functionFullName, RemoteCallType.ClientRpc, func, false);
-
-        public static void RemoveDelegate(ushort hash) => remoteCallDelegates.Remove(hash);
-
-        public static bool CommandRequiresAuthority(ushort cmdHash) =>
-            remoteCallDelegates.TryGetValue(cmdHash, out Invoker invoker) && invoker.cmdRequiresAuthority;
-
-        public static string GetFunctionMethodName(ushort functionHash) =>
-            remoteCallDelegates.TryGetValue(functionHash, out Invoker invoker) ? invoker.name : "";
-
-        public static bool Invoke(ushort functionHash, RemoteCallType remoteCallType, NetworkReader reader, NetworkBehaviour component, NetworkConnectionToClient senderConnection = null)
-        {
-            if (!remoteCallDelegates.TryGetValue(functionHash, out Invoker invoker) || invoker.callType != remoteCallType
-                || component == null || !invoker.componentType.IsInstanceOfType(component))
-                return false;
-            invoker.function(component, reader, senderConnection);
-            return true;
-        }
     }
 }

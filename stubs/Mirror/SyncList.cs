@@ -9,8 +9,6 @@ namespace Mirror
     public abstract class SyncObject
     {
         public Action OnDirty;
-        public abstract void OnSerializeAll(NetworkWriter writer);
-        public abstract void OnDeserializeAll(NetworkReader reader);
         public virtual void ClearChanges() { }
     }
 
@@ -24,7 +22,6 @@ namespace Mirror
         readonly IEqualityComparer<T> comparer = EqualityComparer<T>.Default;
 
         public SyncList() => objects = new List<T>();
-        public SyncList(IEqualityComparer<T> comparer) : this() => this.comparer = comparer ?? EqualityComparer<T>.Default;
 
         public int Count => objects.Count;
         public bool IsReadOnly => false;
@@ -51,11 +48,6 @@ namespace Mirror
         {
             objects.Add(item);
             Changed(Operation.OP_ADD, objects.Count - 1, default, item);
-        }
-
-        public void AddRange(IEnumerable<T> range)
-        {
-            foreach (T item in range) Add(item);
         }
 
         public void Insert(int index, T item)
@@ -94,28 +86,7 @@ namespace Mirror
 
         public bool Contains(T item) => IndexOf(item) >= 0;
         public void CopyTo(T[] array, int index) => objects.CopyTo(array, index);
-        public List<T>.Enumerator GetEnumerator() => objects.GetEnumerator();
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => objects.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => objects.GetEnumerator();
-
-        public override void OnSerializeAll(NetworkWriter writer)
-        {
-            writer.WriteVarInt(objects.Count);
-            foreach (T item in objects) writer.Write(item);
-        }
-
-        // The received content replaces the list; listeners hear it as a clear followed by adds.
-        public override void OnDeserializeAll(NetworkReader reader)
-        {
-            int count = reader.ReadVarInt();
-            objects.Clear();
-            Callback?.Invoke(Operation.OP_CLEAR, 0, default, default);
-            for (int i = 0; i < count; i++)
-            {
-                T item = reader.Read<T>();
-                objects.Add(item);
-                Callback?.Invoke(Operation.OP_ADD, i, default, item);
-            }
-        }
     }
 }

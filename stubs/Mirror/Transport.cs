@@ -25,26 +25,19 @@ namespace Mirror
 
         [NonSerialized] protected bool serverActive, clientConnected;
         [NonSerialized] protected string clientAddress;
-
-        public virtual bool Available() => true;
-        public virtual bool ClientConnected() => clientConnected;
         public virtual void ClientConnect(string address) => clientAddress = address;
         public virtual void ClientSend(ArraySegment<byte> segment, int channelId = Channels.Reliable) { }
         public virtual void ClientDisconnect() => clientConnected = false;
-        public virtual bool ServerActive() => serverActive;
         public virtual void ServerStart() => serverActive = true;
         public virtual void ServerSend(int connectionId, ArraySegment<byte> segment, int channelId = Channels.Reliable) { }
         public virtual void ServerDisconnect(int connectionId) { }
         public virtual string ServerGetClientAddress(int connectionId) => "";
         public virtual void ServerStop() => serverActive = false;
-        public virtual void Shutdown() { serverActive = false; clientConnected = false; }
     }
 
     public static class NetworkTime
     {
         static readonly Stopwatch stopwatch = Stopwatch.StartNew();
         public static double localTime => stopwatch.Elapsed.TotalSeconds;
-        public static double time => localTime;
-        public static double rtt => 0;
     }
 }

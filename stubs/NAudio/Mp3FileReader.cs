@@ -13,8 +13,6 @@ namespace NAudio.Wave
         readonly MemoryStream pcm = new MemoryStream();
         readonly WaveFormat format;
 
-        public Mp3FileReader(string mp3FileName) : this(File.OpenRead(mp3FileName), true) { }
-
         public Mp3FileReader(Stream inputStream) : this(inputStream, false) { }
 
         Mp3FileReader(Stream inputStream, bool ownStream)

@@ -87,9 +87,6 @@ namespace OpenAI
         public Task<CreateChatCompletionResponse> CreateChatCompletion(CreateChatCompletionRequest request) =>
             Dispatch<CreateChatCompletionResponse>(BasePath + "/chat/completions", UnityWebRequest.kHttpVerbPOST, request);
 
-        public Task<CreateEmbeddingsResponse> CreateEmbeddings(CreateEmbeddingsRequest request) =>
-            Dispatch<CreateEmbeddingsResponse>(BasePath + "/embeddings", UnityWebRequest.kHttpVerbPOST, request);
-
         public Task<FineTuneResponse> CreateFineTune(CreateFineTuneRequest request) =>
             Dispatch<FineTuneResponse>(BasePath + "/fine_tuning/jobs", UnityWebRequest.kHttpVerbPOST, request);
 

@@ -36,10 +36,7 @@ namespace Photon.Realtime
 
     public class AppSettings
     {
-        public string AppIdRealtime;
         public string AppIdVoice;
-        public string AppVersion;
-        public string FixedRegion;
     }
 
     public class LoadBalancingClient
@@ -61,8 +58,6 @@ namespace Photon.Realtime
                 StateChanged?.Invoke(previous, value);
             }
         }
-
-        public bool IsConnected => state != ClientState.PeerCreated && state != ClientState.Disconnected;
 
         // No Photon server is reachable here: the attempt is made and fails on the next frame.
         public bool ConnectUsingSettings(AppSettings settings)

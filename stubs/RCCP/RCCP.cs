@@ -65,8 +65,6 @@ public class RCCP_Audio : RCCP_Component
     [System.Serializable]
     public class EngineSound
     {
-        public AudioClip audioClip;
-        public float minVolume;
         public float maxVolume = 1f;
     }
 

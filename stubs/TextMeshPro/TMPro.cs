@@ -19,7 +19,7 @@ namespace TMPro
 
     public class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable, ISubmitHandler
+    public class TMP_InputField : Selectable
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
@@ -32,7 +32,6 @@ namespace TMPro
         public bool isFocused { get; private set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool sendCallback)
         {
@@ -56,11 +55,5 @@ namespace TMPro
 
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (isFocused) DeactivateInputField();
-            else ActivateInputField();
-        }
     }
 }

@@ -18,7 +18,6 @@ namespace TriLibCore
     public interface IContextualizedError
     {
         Exception GetInnerException();
-        object GetContext();
     }
 
     public class ContextualizedError<T> : Exception, IContextualizedError
@@ -26,7 +25,6 @@ namespace TriLibCore
         public T Context { get; }
         public ContextualizedError(Exception innerException, T context) : base(innerException.Message, innerException) { Context = context; }
         public Exception GetInnerException() => InnerException;
-        public object GetContext() => Context;
         public override string ToString() => InnerException.ToString();
     }
 

@@ -33,7 +33,6 @@ namespace Cysharp.Threading.Tasks
         }
 
         public static UniTask CompletedTask => default;
-        public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(Task.FromResult(value));
 
         // Waits the given time of game time (Time.deltaTime), or of real time when ignoreTimeScale.
         public static UniTask Delay(int millisecondsDelay, bool ignoreTimeScale = false, CancellationToken cancellationToken = default)
@@ -42,38 +41,11 @@ namespace Cysharp.Threading.Tasks
             return PlayerLoop.Wait(() => (left -= ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) <= 0f, cancellationToken);
         }
 
-        public static UniTask Delay(TimeSpan delayTimeSpan, bool ignoreTimeScale = false, CancellationToken cancellationToken = default)
-            => Delay((int)delayTimeSpan.TotalMilliseconds, ignoreTimeScale, cancellationToken);
-
         public static UniTask Yield(CancellationToken cancellationToken = default) => PlayerLoop.Wait(() => true, cancellationToken);
         public static UniTask NextFrame(CancellationToken cancellationToken = default) => PlayerLoop.Wait(() => true, cancellationToken);
 
-        public static UniTask DelayFrame(int delayFrameCount, CancellationToken cancellationToken = default)
-        {
-            int left = delayFrameCount;
-            return PlayerLoop.Wait(() => --left <= 0, cancellationToken);
-        }
-
         public static UniTask WaitUntil(Func<bool> predicate, CancellationToken cancellationToken = default)
             => predicate() ? CompletedTask : PlayerLoop.Wait(predicate, cancellationToken);
-
-        public static UniTask WaitWhile(Func<bool> predicate, CancellationToken cancellationToken = default)
-            => WaitUntil(() => !predicate(), cancellationToken);
-
-        public static UniTask WhenAll(params UniTask[] tasks) => WhenAll((IEnumerable<UniTask>)tasks);
-        public static UniTask WhenAll(IEnumerable<UniTask> tasks)
-        {
-            var list = new List<Task>();
-            foreach (var t in tasks) list.Add(t.AsTask());
-            return new UniTask(Task.WhenAll(list));
-        }
-
-        public static async UniTask<T[]> WhenAll<T>(params UniTask<T>[] tasks)
-        {
-            var results = new T[tasks.Length];
-            for (int i = 0; i < tasks.Length; i++) results[i] = await tasks[i];
-            return results;
-        }
     }
 
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder<>))]
@@ -82,12 +54,9 @@ namespace Cysharp.Threading.Tasks
         readonly Task<T> task;
 
         public UniTask(Task<T> task) { this.task = task; }
-        public UniTask(T result) { task = Task.FromResult(result); }
 
         public Task<T> AsTask() => task ?? Task.FromResult(default(T));
         public Awaiter GetAwaiter() => new Awaiter(AsTask());
-
-        public static implicit operator UniTask(UniTask<T> t) => new UniTask(t.AsTask());
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
         {
@@ -100,17 +69,9 @@ namespace Cysharp.Threading.Tasks
         }
     }
 
-    // `async UniTaskVoid` methods: run like async void, but an exception is logged instead of thrown.
-    [AsyncMethodBuilder(typeof(AsyncUniTaskVoidMethodBuilder))]
-    public readonly struct UniTaskVoid
-    {
-        public void Forget() { }
-    }
-
     public static class UniTaskExtensions
     {
         public static void Forget(this UniTask task) => LogFault(task.AsTask());
-        public static void Forget<T>(this UniTask<T> task) => LogFault(task.AsTask());
 
         // Like UniTask, an await goes on right where the awaited work finished (here: on the loop's
         // thread), whatever SynchronizationContext is current there.
@@ -246,22 +207,6 @@ namespace Cysharp.Threading.Tasks.CompilerServices
         public void SetStateMachine(IAsyncStateMachine stateMachine) => inner.SetStateMachine(stateMachine);
         public void SetResult(T result) => inner.SetResult(result);
         public void SetException(Exception exception) => inner.SetException(exception);
-        public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => inner.AwaitOnCompleted(ref awaiter, ref stateMachine);
-        public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => inner.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
-    }
-
-    public struct AsyncUniTaskVoidMethodBuilder
-    {
-        AsyncTaskMethodBuilder inner;
-
-        public static AsyncUniTaskVoidMethodBuilder Create() => new AsyncUniTaskVoidMethodBuilder { inner = AsyncTaskMethodBuilder.Create() };
-        public UniTaskVoid Task => default;
-        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => inner.Start(ref stateMachine);
-        public void SetStateMachine(IAsyncStateMachine stateMachine) => inner.SetStateMachine(stateMachine);
-        public void SetResult() { }
-        public void SetException(Exception exception) => UniTaskExtensions.Log(exception);
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine => inner.AwaitOnCompleted(ref awaiter, ref stateMachine);
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)

@@ -17,13 +17,7 @@ namespace Unity.Mathematics
 
         public static implicit operator double3(double v) => new double3(v);
         public static explicit operator float3(double3 v) => new float3((float)v.x, (float)v.y, (float)v.z);
-        public static implicit operator double3(float3 v) => new double3(v.x, v.y, v.z);
-
-        public static double3 operator +(double3 a, double3 b) => new double3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static double3 operator -(double3 a, double3 b) => new double3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static double3 operator *(double3 a, double3 b) => new double3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static double3 operator /(double3 a, double3 b) => new double3(a.x / b.x, a.y / b.y, a.z / b.z);
-        public static double3 operator -(double3 a) => new double3(-a.x, -a.y, -a.z);
 
         public bool Equals(double3 o) => x == o.x && y == o.y && z == o.z;
         public override bool Equals(object o) => o is double3 d && Equals(d);
@@ -36,19 +30,8 @@ namespace Unity.Mathematics
     {
         public float x, y, z;
 
-        public static readonly float3 zero = default;
-
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public float3(float v) { x = y = z = v; }
-
-        public static implicit operator float3(float v) => new float3(v);
         public static implicit operator Vector3(float3 v) => new Vector3(v.x, v.y, v.z);
-        public static implicit operator float3(Vector3 v) => new float3(v.x, v.y, v.z);
-
-        public static float3 operator +(float3 a, float3 b) => new float3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static float3 operator -(float3 a, float3 b) => new float3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static float3 operator *(float3 a, float3 b) => new float3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float3 operator -(float3 a) => new float3(-a.x, -a.y, -a.z);
 
         public bool Equals(float3 o) => x == o.x && y == o.y && z == o.z;
         public override bool Equals(object o) => o is float3 f && Equals(f);
@@ -62,12 +45,7 @@ namespace Unity.Mathematics
         public float x, y;
 
         public float2(float x, float y) { this.x = x; this.y = y; }
-
-        public static implicit operator Vector2(float2 v) => new Vector2(v.x, v.y);
         public static implicit operator float2(Vector2 v) => new float2(v.x, v.y);
-
-        public static float2 operator +(float2 a, float2 b) => new float2(a.x + b.x, a.y + b.y);
-        public static float2 operator -(float2 a, float2 b) => new float2(a.x - b.x, a.y - b.y);
 
         public bool Equals(float2 o) => x == o.x && y == o.y;
         public override bool Equals(object o) => o is float2 f && Equals(f);
@@ -88,19 +66,12 @@ namespace Unity.Mathematics
     {
         public float4 value;
 
-        public static readonly quaternion identity = new quaternion(0f, 0f, 0f, 1f);
-
         public quaternion(float x, float y, float z, float w) { value = new float4(x, y, z, w); }
-        public quaternion(float4 value) { this.value = value; }
-
-        public static implicit operator Quaternion(quaternion q) => new Quaternion(q.value.x, q.value.y, q.value.z, q.value.w);
-        public static implicit operator quaternion(Quaternion q) => new quaternion(q.x, q.y, q.z, q.w);
     }
 
     public static class math
     {
         public static double length(double3 v) => Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
-        public static float length(float3 v) => MathF.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
         public static float length(float2 v) => MathF.Sqrt(v.x * v.x + v.y * v.y);
     }
 }

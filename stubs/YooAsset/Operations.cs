@@ -21,7 +21,6 @@ namespace YooAsset
         public float Progress { get; private set; }
         public bool IsDone => Status == EOperationStatus.Succeed || Status == EOperationStatus.Failed;
         public Task Task => tcs.Task;
-        public TaskAwaiter GetAwaiter() => ((Task)tcs.Task).GetAwaiter();
 
         public event Action<AsyncOperationBase> Completed
         {
@@ -66,8 +65,6 @@ namespace YooAsset
 
     public class DownloadErrorData
     {
-        public string PackageName;
-        public string FileName;
         public string ErrorInfo;
     }
 
@@ -76,8 +73,6 @@ namespace YooAsset
     {
         public int TotalDownloadCount => 0;
         public long TotalDownloadBytes => 0;
-        public int CurrentDownloadCount { get; private set; }
-        public long CurrentDownloadBytes { get; private set; }
         public Action<DownloadErrorData> DownloadErrorCallback { get; set; }
 
         public void BeginDownload()
@@ -95,8 +90,6 @@ namespace YooAsset
         internal abstract void OnCompleted();
 
         public EOperationStatus Status => op.Status;
-        public string LastError => op.Error;
-        public float Progress => op.Progress;
         public bool IsDone => op.IsDone;
         public bool IsValid => !released;
         public Task Task => op.Task;
@@ -120,8 +113,6 @@ namespace YooAsset
             get => IsValid ? asset : null;
             internal set => asset = value;
         }
-
-        public TAsset GetAssetObject<TAsset>() where TAsset : UnityEngine.Object => AssetObject as TAsset;
 
         public GameObject InstantiateSync()
             => AssetObject is GameObject go ? UnityEngine.Object.Instantiate(go) : null;
@@ -151,13 +142,6 @@ namespace YooAsset
         {
             add { if (IsDone) value?.Invoke(this); else completed += value; }
             remove { completed -= value; }
-        }
-
-        // Lets a load started with suspendLoad activate its scene.
-        public bool UnSuspend()
-        {
-            if (load != null) load.allowSceneActivation = true;
-            return true;
         }
 
         internal override void OnCompleted() { var c = completed; completed = null; c?.Invoke(this); }

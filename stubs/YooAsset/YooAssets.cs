@@ -202,8 +202,6 @@ namespace YooAsset
 
         public static AssetHandle LoadAssetAsync(string location, uint priority = 0) => Default.LoadAssetAsync(location, priority);
 
-        public static AssetHandle LoadAssetAsync(string location, Type type) => Default.LoadAssetAsync(location, type);
-
         public static SceneHandle LoadSceneAsync(string location, LoadSceneMode sceneMode = LoadSceneMode.Single, LocalPhysicsMode physicsMode = LocalPhysicsMode.None, bool suspendLoad = false, uint priority = 0)
             => Default.LoadSceneAsync(location, sceneMode, physicsMode, suspendLoad, priority);
 

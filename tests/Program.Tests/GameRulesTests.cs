@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using WheelOfFortune.Model;
@@ -107,56 +102,6 @@ public class GameRulesTests
 
     // ---- the music list (ToolMgr.GetMusicList: Utility.JSON and MusicModel.ToModel) ----
 
-    // Answers every request with one JSON body, as the music server would; PROGRAM_SERVER points the game at it.
-    sealed class JsonServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        public readonly List<string> Requests = new List<string>();
-
-        public JsonServer(string body)
-        {
-            int port;
-            using (var probe = new TcpListener(IPAddress.Loopback, 0)) { probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop(); }
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", $"http://127.0.0.1:{port}");
-            Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = await listener.GetContextAsync(); } catch { return; }
-                    lock (Requests) Requests.Add(ctx.Request.Url.PathAndQuery);
-                    byte[] bytes = Encoding.UTF8.GetBytes(body);
-                    ctx.Response.ContentType = "application/json";
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            });
-        }
-
-        public int Count { get { lock (Requests) return Requests.Count; } }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
-            listener.Close();
-        }
-    }
-
-    // Ticks the player loop in real time until done, or false after ms milliseconds.
-    static bool TickUntil(Func<bool> done, int ms = 5000)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.ElapsedMilliseconds > ms) return false;
-            EngineLoop.Tick();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
     // A "200" reply's data entries become MusicModels (numbers as text, a key the entry lacks stays null);
     // any other status gives the caller no list.
     [Theory]
@@ -164,7 +109,7 @@ public class GameRulesTests
     [InlineData("500", false)]
     public void GetMusicListTurnsA200ReplyIntoMusicModels(string status, bool listed)
     {
-        using var server = new JsonServer("{\"status\":\"" + status + "\",\"message\":\"ok\",\"data\":[" +
+        using var server = new LocalServer("{\"status\":\"" + status + "\",\"message\":\"ok\",\"data\":[" +
             "{\"musicId\":7,\"musicName\":\"晴天\",\"musicLength\":\"04:29\",\"musicExtensions\":\"mp3\",\"url\":\"http://files.example/7.mp3\"}," +
             "{\"musicId\":8,\"musicName\":\"Rain\"}]}");
         var go = new GameObject("ToolMgr");
@@ -172,9 +117,9 @@ public class GameRulesTests
         {
             List<MusicModel> models = null;
             go.AddComponent<ToolMgr>().GetMusicList(list => models = list);
-            Assert.True(TickUntil(() => server.Count == 1));
-            Assert.Equal(listed, TickUntil(() => models != null, listed ? 5000 : 500));
-            Assert.Equal($"/api/v1/game/music?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&pageNumber=1&pageSize=1000", server.Requests[0]);
+            Assert.True(Frames.TickUntil(() => server.Requests.Count == 1));
+            Assert.Equal(listed, Frames.TickUntil(() => models != null, listed ? 5000 : 500));
+            Assert.Equal($"/api/v1/game/music?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&pageNumber=1&pageSize=1000", server.Requests.First().Url);
             if (!listed) return;
             Assert.Equal(new[] { "7", "8" }, models.Select(m => m.MusicId));
             Assert.Equal(("晴天", "04:29", "mp3", "http://files.example/7.mp3"), (models[0].MusicName, models[0].MusicLength, models[0].MusicExtensions, models[0].Url));
@@ -283,7 +228,7 @@ public class GameRulesTests
             players[2].killCount = 9;
             EngineLoop.Post(() => panel.UpdateBattleRankingItemInfo(players[2]));
 
-            Assert.True(TickUntil(() => content.transform.GetChild(0).name == "C"));
+            Assert.True(Frames.TickUntil(() => content.transform.GetChild(0).name == "C"));
             var rows = Enumerable.Range(0, 3).Select(i => content.transform.GetChild(i).GetComponent<BattleRankingItem>()).ToArray();
             Assert.Equal(new[] { "C", "B", "A" }, rows.Select(r => r.name));
             Assert.Equal(new[] { "1st", "2nd", "3rd" }, rows.Select(r => r.txtTopThree.text));

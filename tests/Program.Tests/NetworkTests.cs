@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Reflection;
@@ -51,7 +48,7 @@ public class NetworkTests
             ChatAuthenticator.Ins.SetPlayerNameAndSkinCode("Ann_Skin2_2024");
             MyNetworkManager.Ins.SetHostname("127.0.0.1");
             MyNetworkManager.Ins.StartHost();
-            Pump(() => NetworkServer.localConnection.identity != null); // the answer reaches the host's client next frame
+            Assert.True(Frames.TickUntil(() => NetworkServer.localConnection.identity != null)); // the answer reaches the host's client next frame
 
             NetworkConnectionToClient host = NetworkServer.localConnection;
             Assert.True(NetworkServer.activeHost && host.isAuthenticated && NetworkClient.isConnected);
@@ -71,8 +68,9 @@ public class NetworkTests
 
             Assert.False(NetworkServer.active || NetworkClient.active || manager.isClientConnected || manager.isServerConnected);
             Assert.Empty(ChatAuthenticator.playerNamesAndSkinCodes);
-            Pump(() => !backend.Requests.IsEmpty && player == null); // the player goes with the connection, at the end of the frame
-            Assert.Equal("POST /api/v1/game/editor/space/left?userId=u-7&sessionId=s-9", Assert.Single(backend.Requests));
+            Assert.True(Frames.TickUntil(() => !backend.Requests.IsEmpty && player == null)); // the player goes with the connection, at the end of the frame
+            var left = Assert.Single(backend.Requests);
+            Assert.Equal("POST /api/v1/game/editor/space/left?userId=u-7&sessionId=s-9", left.Method + " " + left.Url);
         }
         finally
         {
@@ -111,7 +109,7 @@ public class NetworkTests
             Assert.False(copy.isAuthenticated);
             Assert.Null(copy.authenticationData);
             Assert.Empty(transport.Dropped);
-            Pump(() => transport.Dropped.Count == 2);
+            Assert.True(Frames.TickUntil(() => transport.Dropped.Count == 2));
             Assert.Equal(new[] { 2, 3 }, transport.Dropped.OrderBy(id => id));
             Assert.Equal(new[] { 1 }, NetworkServer.connections.Keys);
             Assert.Contains("Ann_Skin2_2024", ChatAuthenticator.playerNamesAndSkinCodes); // a refused client frees nothing
@@ -335,7 +333,7 @@ public class NetworkTests
         Scene editorScene = SceneManager.CreateScene("EditorSpace"), mapScene = SceneManager.CreateScene("PlayerMaps");
         var serverObject = new GameObject("WebSocketServer");
         var server = serverObject.AddComponent<MyWebSocketServer>();
-        server.port = FreePort();
+        server.port = LocalServer.FreePort();
         server.onMessage.AddListener(server.onMessageReceived);
         WebSocketServer.WebSocketConnection closed = null;
         server.onClose.AddListener(connection => closed = connection);
@@ -356,7 +354,7 @@ public class NetworkTests
 
             await client.CloseAsync(WebSocketCloseStatus.NormalClosure, "bye", new CancellationTokenSource(10000).Token);
             Assert.Equal(WebSocketCloseStatus.NormalClosure, client.CloseStatus);
-            Pump(() => closed != null);
+            Assert.True(Frames.TickUntil(() => closed != null));
             server.SendMessageToClient("nobody left"); // the closed connection is gone
         }
         finally
@@ -376,7 +374,7 @@ public class NetworkTests
     {
         var serverObject = new GameObject("WebSocketServer");
         var server = serverObject.AddComponent<MyWebSocketServer>();
-        server.port = FreePort();
+        server.port = LocalServer.FreePort();
         int opened = 0;
         server.onOpen.AddListener(_ => opened++);
         try
@@ -403,7 +401,7 @@ public class NetworkTests
         await client.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
         var buffer = new byte[4096];
         Task<WebSocketReceiveResult> receive = client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-        Pump(() => receive.IsCompleted);
+        Assert.True(Frames.TickUntil(() => receive.IsCompleted));
         WebSocketReceiveResult result = await receive;
         Assert.True(result.EndOfMessage && result.MessageType == WebSocketMessageType.Text);
         return Encoding.UTF8.GetString(buffer, 0, result.Count);
@@ -466,57 +464,6 @@ public class NetworkTests
     }
 
     // ---- local helpers ----
-
-    static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
-    // Ticks the player loop until done() or 10 s.
-    static void Pump(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10)) { EngineLoop.Tick(); Thread.Sleep(2); }
-        Assert.True(done(), "timed out");
-    }
-
-    // The game's backend on a local port (PROGRAM_SERVER): records "METHOD path?query" and answers with the given JSON.
-    sealed class LocalServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
-
-        public LocalServer(string json)
-        {
-            int port = FreePort();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", $"http://127.0.0.1:{port}");
-            Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = await listener.GetContextAsync(); } catch { return; }
-                    Requests.Enqueue(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery);
-                    byte[] body = Encoding.UTF8.GetBytes(json);
-                    context.Response.ContentType = "application/json";
-                    context.Response.OutputStream.Write(body);
-                    context.Response.Close();
-                }
-            });
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
-            listener.Close();
-        }
-    }
 
     // The clients of a dedicated server, or the server of a client, as the transport hands them to Mirror: the test
     // raises the transport's On... callbacks and reads what Mirror sent.

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Reflection;
 using System.Text;
@@ -16,57 +13,22 @@ using Object = UnityEngine.Object;
 
 public class PokerGameTests
 {
-    // The poker server on loopback: PROGRAM_SERVER sends the client's wss://.../api/v1/lobby/ws/<player> here, and
-    // the server trades SendMessage envelopes (binary protobuf) with it.
-    sealed class PokerServer : IDisposable
+    // The poker server is a LocalWebSocketServer: PROGRAM_SERVER sends the client's wss://.../api/v1/lobby/ws/<player>
+    // there, and the server trades SendMessage envelopes (binary protobuf) with it.
+
+    // The client's first words on a new link: OnOpen asks for the player's settings (120) at login.
+    static Task<WebSocket> AcceptLogin(LocalWebSocketServer server) => Task.Run(async () => { var ws = await server.Accept(); await Receive(ws, "120"); return ws; });
+
+    static Task Send(WebSocket ws, SendMessage message) =>
+        ws.SendAsync(message.ToByteArray(), WebSocketMessageType.Binary, true, CancellationToken.None);
+
+    // The next message with this action number; the others are read past.
+    static async Task<SendMessage> Receive(WebSocket ws, string actionNum)
     {
-        readonly HttpListener listener = new HttpListener();
-        public string LastPath;
-
-        public PokerServer()
+        while (true)
         {
-            int port;
-            using (var probe = new TcpListener(IPAddress.Loopback, 0)) { probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop(); }
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", $"http://127.0.0.1:{port}");
-        }
-
-        public async Task<WebSocket> Accept()
-        {
-            HttpListenerContext context = await listener.GetContextAsync();
-            LastPath = context.Request.Url.AbsolutePath;
-            return (await context.AcceptWebSocketAsync(null)).WebSocket;
-        }
-
-        // The client's first words on a new link: OnOpen asks for the player's settings (120) at login.
-        public Task<WebSocket> AcceptLogin() => Task.Run(async () => { var ws = await Accept(); await Receive(ws, "120"); return ws; });
-
-        public static Task Send(WebSocket ws, SendMessage message) =>
-            ws.SendAsync(message.ToByteArray(), WebSocketMessageType.Binary, true, CancellationToken.None);
-
-        // The next message with this action number; the others are read past.
-        public static async Task<SendMessage> Receive(WebSocket ws, string actionNum)
-        {
-            var buffer = new byte[64 * 1024];
-            while (true)
-            {
-                int count = 0;
-                WebSocketReceiveResult r;
-                do
-                {
-                    r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer, count, buffer.Length - count), CancellationToken.None);
-                    count += r.Count;
-                } while (!r.EndOfMessage);
-                SendMessage message = SendMessage.Parser.ParseFrom(buffer, 0, count);
-                if (message.ActionNum == actionNum) return message;
-            }
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
-            listener.Close();
+            SendMessage message = SendMessage.Parser.ParseFrom((await LocalWebSocketServer.Receive(ws)).Data);
+            if (message.ActionNum == actionNum) return message;
         }
     }
 
@@ -112,9 +74,9 @@ public class PokerGameTests
         }
 
         // What App.OnEnable does at the start of the game; returns the server's side once the client has logged in.
-        public WebSocket Connect(PokerServer server)
+        public WebSocket Connect(LocalWebSocketServer server)
         {
-            Task<WebSocket> accepted = server.AcceptLogin();
+            Task<WebSocket> accepted = AcceptLogin(server);
             MessageSendScript.RegisterGame();
             return Await(accepted);
         }
@@ -145,17 +107,10 @@ public class PokerGameTests
     static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
-    // Ticks the player loop in real time (the game's awaits and socket callbacks come back on it) until done.
-    static void Pump(Func<bool> done, double seconds = 10)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds) { EngineLoop.Tick(0.01f); Thread.Sleep(10); }
-        Assert.True(done(), "timed out");
-    }
-
+    // The task's result, ticking the player loop in step with the clock (the game's awaits and socket callbacks come back on it).
     static T Await<T>(Task<T> task)
     {
-        Pump(() => task.IsCompleted);
+        Assert.True(Frames.TickUntil(() => task.IsCompleted, inStep: true));
         return task.GetAwaiter().GetResult();
     }
 
@@ -164,15 +119,15 @@ public class PokerGameTests
     [Fact]
     public void AStaleHandErrorMakesTheClientRejoinWithTheServersHandId()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
         WebSocket ws = table.Connect(server);
 
         SendMessage rejoin = Await(Task.Run(async () =>
         {
-            await PokerServer.Send(ws, new SendMessage { HandleNum = "1", ActionNum = "255", UserId = "player-1",
+            await Send(ws, new SendMessage { HandleNum = "1", ActionNum = "255", UserId = "player-1",
                 ErrorResponse = new ErrorResponse { ErrorActionNum = "100", ErrorLog = "handId not server", ErrorMessage = "hand-9" } });
-            return await PokerServer.Receive(ws, "100");
+            return await Receive(ws, "100");
         }));
 
         Assert.Equal("hand-9", rejoin.HandId);
@@ -186,7 +141,7 @@ public class PokerGameTests
     [Fact]
     public void PublicCardsOfAnotherHandMakeTheClientTakeThatHandAndAskForTheNextRound()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
         WebSocket ws = table.Connect(server);
         GameManager.GamePlayerDis["player-1"] = GameInfoConfig.PlayerInfo; // seated, as the join response leaves it
@@ -194,8 +149,8 @@ public class PokerGameTests
 
         SendMessage request = Await(Task.Run(async () =>
         {
-            await PokerServer.Send(ws, new SendMessage { HandleNum = "1", ActionNum = "108", HandId = "hand-2", PublicCardResp = new PublicCardResp { HandId = "hand-2" } });
-            return await PokerServer.Receive(ws, "108");
+            await Send(ws, new SendMessage { HandleNum = "1", ActionNum = "108", HandId = "hand-2", PublicCardResp = new PublicCardResp { HandId = "hand-2" } });
+            return await Receive(ws, "108");
         }));
 
         Assert.Equal("hand-2", GameControl.instance.HandId);
@@ -208,16 +163,16 @@ public class PokerGameTests
     [Fact]
     public void AGlobalControlFromTheServerIsAnsweredWithAHeartbeat()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
         WebSocket ws = table.Connect(server);
         GameManager.GamePlayerDis["player-1"] = GameInfoConfig.PlayerInfo;
 
         SendMessage beat = Await(Task.Run(async () =>
         {
-            await PokerServer.Send(ws, new SendMessage { HandleNum = "1", ActionNum = "123", HandId = "0",
+            await Send(ws, new SendMessage { HandleNum = "1", ActionNum = "123", HandId = "0",
                 GlobalControlResp = new GlobalControlResp { GlobalControl = new GlobalControl() } });
-            return await PokerServer.Receive(ws, "114");
+            return await Receive(ws, "114");
         }));
 
         Assert.Equal("player-1", beat.UserId);
@@ -230,7 +185,7 @@ public class PokerGameTests
     [Fact]
     public void BetMessagesOfAnEndedHandAreDropped()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
         WebSocket ws = table.Connect(server);
         GameControl.instance.HandId = "hand-2";
@@ -238,7 +193,7 @@ public class PokerGameTests
         _ = MessageSendScript.Controller.SendMsg(new SendMessage { HandleNum = "1", ActionNum = "107", HandId = "hand-1" });
         _ = MessageSendScript.Controller.SendMsg(new SendMessage { HandleNum = "1", ActionNum = "107", HandId = "hand-2" });
 
-        Assert.Equal("hand-2", Await(PokerServer.Receive(ws, "107")).HandId);
+        Assert.Equal("hand-2", Await(Receive(ws, "107")).HandId);
     }
 
     // Error path: when the server drops the socket, NetworkDisconnection marks the link broken, drops the messages
@@ -246,7 +201,7 @@ public class PokerGameTests
     [Fact]
     public void ADroppedSocketIsReportedAndTheClientReconnects()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
         var panel = new GameObject("DisconnectionNetwork");
         PanelNameConfig.panelConfig = ScriptableObject.CreateInstance<PanelNameConfig>();
@@ -254,15 +209,15 @@ public class PokerGameTests
         try
         {
             WebSocket first = table.Connect(server);
-            Pump(() => App.instance.NetworkDisconnectionGetAction); // the watcher is armed once the link is normal and idle
+            Assert.True(Frames.TickUntil(() => App.instance.NetworkDisconnectionGetAction, inStep: true)); // the watcher is armed once the link is normal and idle
             MessageSendScript.mSendMessageQueue.Enqueue(new SendMessage { HandleNum = "1", ActionNum = "106", HandId = "hand-1" });
 
             Task<WebSocket> second = Task.Run(async () =>
             {
                 await first.CloseAsync(WebSocketCloseStatus.EndpointUnavailable, "restart", CancellationToken.None);
-                return await server.AcceptLogin();
+                return await AcceptLogin(server);
             });
-            Pump(() => table.Receiver.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkBroken);
+            Assert.True(Frames.TickUntil(() => table.Receiver.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkBroken, inStep: true));
             Assert.Equal(PlayerNetworkAction.LinkBroken, App.instance.PlayerNetworkAction);
             Assert.False(MessageSendScript.Controller.IsSocketOpened);
             Assert.Empty(MessageSendScript.mSendMessageQueue);
@@ -270,7 +225,7 @@ public class PokerGameTests
 
             Await(second);
             Assert.Equal("/api/v1/lobby/ws/player-1", server.LastPath);
-            Pump(() => table.Receiver.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkNormal && MessageSendScript.Controller.IsSocketOpened);
+            Assert.True(Frames.TickUntil(() => table.Receiver.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkNormal && MessageSendScript.Controller.IsSocketOpened, inStep: true));
         }
         finally
         {
@@ -286,12 +241,12 @@ public class PokerGameTests
     [Fact]
     public void TheHeartbeatReportsADeadLinkOnlyAfterTheServerFallsSilent()
     {
-        using var server = new PokerServer();
+        using var server = new LocalWebSocketServer();
         Task<WebSocket> accepted = server.Accept();
         var socket = new BestHTTP.WebSocket.WebSocket(new Uri("wss://www.poker-server.example/api/v1/lobby/ws/player-1"));
         socket.Open();
         WebSocket ws = Await(accepted);
-        Pump(() => socket.IsOpen);
+        Assert.True(Frames.TickUntil(() => socket.IsOpen, inStep: true));
         var heartbeat = new WebSocketHeartbeatManager(socket) { HeartbeatIntervalMs = 50, HeartbeatTimeoutMs = 500 };
         var dead = new TaskCompletionSource();
         heartbeat.OnHeartbeatDisconnect += () => dead.TrySetResult();
@@ -306,10 +261,10 @@ public class PokerGameTests
                     await Task.Delay(100);
                 }
             });
-            Pump(() => talking.IsCompleted);
+            Assert.True(Frames.TickUntil(() => talking.IsCompleted, inStep: true));
             Assert.False(dead.Task.IsCompleted);
 
-            Pump(() => dead.Task.IsCompleted, 3);
+            Assert.True(Frames.TickUntil(() => dead.Task.IsCompleted, 3000, inStep: true));
         }
         finally
         {

@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using TexasHoldemPoker;
 using UnityEngine;
@@ -18,12 +14,8 @@ public class PokerMessageTests
     [Fact]
     public async Task SendDataSendsAJoinGameReqThatTheGeneratedParserReadsBack()
     {
-        int port;
-        using (var probe = new TcpListener(IPAddress.Loopback, 0)) { probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop(); }
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        Task<byte[]> received = ReceiveOneBinaryMessage(listener);
+        using var server = new LocalWebSocketServer();
+        Task<(byte[] Data, WebSocketMessageType Type)> received = Task.Run(async () => await LocalWebSocketServer.Receive(await server.Accept()));
 
         // What the scene and the GameInfoConfig asset provide in the game.
         var config = ScriptableObject.CreateInstance<GameInfoConfig>();
@@ -40,13 +32,11 @@ public class PokerMessageTests
         TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
 
         var controller = MessageSendScript.Controller;
-        var socket = new BestHTTP.WebSocket.WebSocket(new Uri($"ws://127.0.0.1:{port}/api/v1/lobby/ws/player-1"));
+        var socket = new BestHTTP.WebSocket.WebSocket(new Uri($"ws://127.0.0.1:{server.Port}/api/v1/lobby/ws/player-1"));
         try
         {
             socket.Open();
-            var clock = Stopwatch.StartNew();
-            while (!socket.IsOpen && clock.Elapsed < TimeSpan.FromSeconds(10)) { EngineLoop.Tick(); Thread.Sleep(5); }
-            Assert.True(socket.IsOpen);
+            Assert.True(Frames.TickUntil(() => socket.IsOpen));
             controller._webSocket = socket;
             controller.IsSocketOpened = true;
 
@@ -54,7 +44,8 @@ public class PokerMessageTests
             MessageSendScript.SendData(player);
 
             Assert.True(await Task.WhenAny(received, Task.Delay(10000)) == received, "no message reached the listener");
-            SendMessage back = SendMessage.Parser.ParseFrom(await received);
+            Assert.Equal(WebSocketMessageType.Binary, (await received).Type);
+            SendMessage back = SendMessage.Parser.ParseFrom((await received).Data);
             Assert.Equal("100", back.ActionNum);
             Assert.Equal("1", back.HandleNum);
             Assert.Equal("room-7", back.RoomId);
@@ -79,21 +70,5 @@ public class PokerMessageTests
             GameInfoConfig.mConfig = null;
             UnityEngine.Object.DestroyImmediate(sceneObject);
         }
-    }
-
-    static async Task<byte[]> ReceiveOneBinaryMessage(HttpListener listener)
-    {
-        HttpListenerContext context = await listener.GetContextAsync();
-        WebSocket ws = (await context.AcceptWebSocketAsync(null)).WebSocket;
-        var buffer = new byte[64 * 1024];
-        int count = 0;
-        WebSocketReceiveResult r;
-        do
-        {
-            r = await ws.ReceiveAsync(new ArraySegment<byte>(buffer, count, buffer.Length - count), CancellationToken.None);
-            count += r.Count;
-        } while (!r.EndOfMessage);
-        Assert.Equal(WebSocketMessageType.Binary, r.MessageType);
-        return buffer.AsSpan(0, count).ToArray();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using MS;
@@ -62,8 +61,7 @@ namespace StartupAndUi
             logger.SetActive(false);
             AddStartup();
 
-            var clock = Stopwatch.StartNew();
-            while (Framework.Ins == null && clock.Elapsed < TimeSpan.FromSeconds(20)) { EngineLoop.Tick(); System.Threading.Thread.Sleep(1); }
+            Frames.TickUntil(() => Framework.Ins != null, 20000);
 
             Assert.NotNull(Framework.Ins);
             Assert.Equal("Framework", Framework.Ins.gameObject.name);

@@ -1,14 +1,9 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using Mapbox.Utils;
 using MS;
 using UnityEngine;
@@ -20,51 +15,6 @@ using Object = UnityEngine.Object;
 // server in the JSON shape the code reads; PROGRAM_SERVER sends every request there with path and query kept.
 public class WebServiceTests : IDisposable
 {
-    // A local HTTP server: answer(path) gives status and body; every request is kept (method, path+query, body).
-    sealed class LocalServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        readonly Func<string, (int, string)> answer;
-        public readonly ConcurrentQueue<(string Method, string Url, string Body)> Requests = new();
-
-        public LocalServer(Func<string, (int, string)> answer)
-        {
-            this.answer = answer;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", $"http://127.0.0.1:{port}");
-            Task.Run(Serve);
-        }
-
-        async Task Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); } catch { return; }
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                Requests.Enqueue((context.Request.HttpMethod, context.Request.Url.PathAndQuery, body));
-                var (status, text) = answer(context.Request.Url.AbsolutePath);
-                byte[] bytes = Encoding.UTF8.GetBytes(text);
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
-            listener.Close();
-        }
-    }
-
     LocalServer server;
     readonly List<GameObject> made = new();
     readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, gptKey = GameStart.GptKey, radioUrl = MathCalc.RadioURL;
@@ -105,38 +55,6 @@ public class WebServiceTests : IDisposable
 
     ToolMgr Tools() { Make("ToolMgr").AddComponent<ToolMgr>(); return ToolMgr.Ins; }
 
-    // Ticks the player loop until done() or the time is up (the answers come back from another thread).
-    static bool Until(Func<bool> done, int ms = 10000)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.ElapsedMilliseconds > ms) return false;
-            EngineLoop.Tick();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
-    [Fact]
-    public void GetMusicListGivesTheCallbackTheServersTracks()
-    {
-        Serve(path => path == "/api/v1/game/music" ? (200, """
-            {"status":200,"message":"ok","data":[
-             {"musicId":"m1","musicName":"Rain","musicLength":"03:10","musicExtensions":"mp3","url":"https://cdn.example/rain.mp3"},
-             {"musicId":"m2","musicName":"Sun","musicLength":"02:00","musicExtensions":"wav","url":"https://cdn.example/sun.wav"}]}
-            """) : (404, ""));
-        List<MusicModel> tracks = null;
-
-        Tools().GetMusicList(list => tracks = list);
-
-        Assert.True(Until(() => tracks != null));
-        Assert.Equal(new[] { "m1", "m2" }, tracks.Select(m => m.MusicId));
-        Assert.Equal("Rain", tracks[0].MusicName);
-        Assert.Equal("https://cdn.example/sun.wav", tracks[1].Url);
-        Assert.Contains("userId=7&sessionId=abc", server.Requests.Single().Url);
-    }
-
     [Theory]
     [InlineData(200, true)]
     [InlineData(500, false)]
@@ -147,7 +65,7 @@ public class WebServiceTests : IDisposable
 
         Tools().DeleteMusicById("m1", () => called = true);
 
-        Assert.Equal(calledBack, Until(() => called, calledBack ? 10000 : 1500));
+        Assert.Equal(calledBack, Frames.TickUntil(() => called, calledBack ? 10000 : 1500));
         var request = server.Requests.Single();
         Assert.Equal("POST", request.Method);
         Assert.EndsWith("&id=m1", request.Url);
@@ -164,7 +82,7 @@ public class WebServiceTests : IDisposable
 
         Tools().ABLikes("mat-9", count => got = count, () => got = "error");
 
-        Assert.True(Until(() => got != null));
+        Assert.True(Frames.TickUntil(() => got != null));
         Assert.Equal(expected, got);
         Assert.Contains("materialId=mat-9", server.Requests.Single().Url);
     }
@@ -185,7 +103,7 @@ public class WebServiceTests : IDisposable
         tools.ABViews("mat-9", v => views = v, () => views = "error");
         tools.CheckWhetherLikeAB("mat-9", (id, liked) => check = (id, liked), () => check = ("error", false));
 
-        Assert.True(Until(() => views != null && check != null));
+        Assert.True(Frames.TickUntil(() => views != null && check != null));
         Assert.Equal("31", views);
         Assert.Equal(("mat-9", true), check);
     }
@@ -206,7 +124,7 @@ public class WebServiceTests : IDisposable
 
         Tools().GetSpaceData("sp-1", data => space = data, () => failed = true);
 
-        Assert.True(Until(() => space != null || failed));
+        Assert.True(Frames.TickUntil(() => space != null || failed));
         Assert.False(failed);
         Assert.Equal(("sp-1", 5, 7L, "Gallery", 2, true), (space.spaceId, space.id, space.userId, space.name, space.gameType, space.spaceDeploy));
         Assert.Equal("Ann", space.detail.ownerName);
@@ -223,7 +141,7 @@ public class WebServiceTests : IDisposable
 
         Tools().GetSpaceData("sp-1", _ => loaded = true, () => failed = true);
 
-        Assert.True(Until(() => failed));
+        Assert.True(Frames.TickUntil(() => failed));
         Assert.False(loaded);
     }
 
@@ -240,7 +158,7 @@ public class WebServiceTests : IDisposable
             var download = new Dorsalin.DownloadFile("https://cdn.example/ab/chair.ab", file);
             download.Load();
 
-            Assert.True(Until(() => download.state == Dorsalin.DownloadFile.StateType.End));
+            Assert.True(Frames.TickUntil(() => download.state == Dorsalin.DownloadFile.StateType.End));
             Assert.Equal(kept, File.Exists(file));
             if (kept) Assert.Equal("chair-bundle-bytes", File.ReadAllText(file));
         }
@@ -295,7 +213,7 @@ public class WebServiceTests : IDisposable
         panel.inputContent.text = "When does the gallery open?";
         chat.ClickButtonSendMessage();
 
-        Assert.True(Until(() => panel.answer.text == "It opens at nine."));
+        Assert.True(Frames.TickUntil(() => panel.answer.text == "It opens at nine."));
         Assert.Equal("You: When does the gallery open?", panel.speaking.text);
         string question = server.Requests.Single(r => r.Url == "/v1/chat/completions").Body;
         Assert.Contains("When does the gallery open?", question);
@@ -318,7 +236,7 @@ public class WebServiceTests : IDisposable
 
         coordinates.StartCoroutine(coordinates.HandleUserInput(new Vector2d(48.8566, 2.3522), _ => { }));
 
-        Assert.True(Until(() => shown != null));
+        Assert.True(Frames.TickUntil(() => shown != null));
         Assert.Equal("Paris, France", shown);
         Assert.Equal("Paris, France", coordinates.currLocation);
     }

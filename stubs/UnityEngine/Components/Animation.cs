@@ -86,20 +86,14 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => floats[id] = value;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => floats.TryGetValue(id, out var v) ? v : 0f;
         public void SetInteger(string name, int value) => ints[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => ints[id] = value;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => ints.TryGetValue(id, out var v) ? v : 0;
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => bools[id] = value;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => bools.TryGetValue(id, out var v) && v;
         // A trigger stays set: no state machine consumes it here.
         public void SetTrigger(string name) => bools[StringToHash(name)] = true;
-        public void SetTrigger(int id) => bools[id] = true;
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
 
         // A state is known when the controller holds a clip of its name.

@@ -24,23 +24,13 @@ namespace UnityEngine
         }
 
         public static AssetBundle LoadFromFile(string path) => Open(ReadHead(path), Path.GetFileName(path ?? ""));
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
-        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) => LoadFromFile(path);
         public static AssetBundle LoadFromMemory(byte[] binary) => Open(binary, "");
-        public static AssetBundle LoadFromMemory(byte[] binary, uint crc) => Open(binary, "");
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path);
 
         public string[] GetAllAssetNames() => new string[0];
-        public bool Contains(string name) => false;
-        public Object LoadAsset(string name) => null;
-        public Object LoadAsset(string name, Type type) => null;
         public T LoadAsset<T>(string name) where T : Object => null;
-        public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest(null);
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest(null);
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(null);
         public AssetBundleRequest LoadAllAssetsAsync() => new AssetBundleRequest(new Object[0]);
-        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object => new AssetBundleRequest(new Object[0]);
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 

@@ -45,8 +45,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
 
         float Elapsed() => offset + (Time.time - startTime) * pitch;
         // Playing ends by itself when a non-looping clip has run its length.
@@ -70,12 +68,8 @@ namespace UnityEngine
         }
 
         public void Play() { playing = clip != null; offset = 0; startTime = Time.time; }
-        public void Play(ulong delay) => Play();
         public void Stop() { playing = false; offset = 0; }
         public void Pause() { if (isPlaying) offset = Elapsed(); playing = false; }
-        // One-shots do not change clip or play state.
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class AudioListener : Behaviour
@@ -88,7 +82,6 @@ namespace UnityEngine
     {
         public static string[] devices => new string[0];
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => null;
-        public static void End(string deviceName) { }
     }
 }
 
@@ -98,6 +91,5 @@ namespace UnityEngine.Audio
     {
         [NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
     }
 }

@@ -31,9 +31,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;

@@ -19,7 +19,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -31,7 +30,6 @@ namespace UnityEngine
         public RigidbodyConstraints constraints { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // Impulse and VelocityChange change the kept velocity; continuous forces need the simulation, which does not run.
@@ -56,7 +54,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public PhysicMaterial sharedMaterial { get; set; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         protected virtual Bounds LocalBounds() => new Bounds(Vector3.zero, Vector3.zero);
         public Bounds bounds
         {
@@ -129,8 +126,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -169,18 +164,12 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public Collider collider { get; set; }
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct TreeInstance
     {
         public Vector3 position;
-        public float widthScale, heightScale, rotation;
-        public Color32 color;
     }
     public class DetailPrototype { }
     public class SplatPrototype { }

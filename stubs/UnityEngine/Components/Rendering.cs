@@ -55,7 +55,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) => P.textures[name] = value;
         public Texture GetTexture(string name) => P.textures.TryGetValue(name, out var t) ? t : null;
         public void SetFloat(string name, float value) => P.floats[name] = value;
-        public float GetFloat(string name) => P.floats.TryGetValue(name, out var f) ? f : 0f;
     }
 
     public class Mesh : Object
@@ -97,7 +96,6 @@ namespace UnityEngine
         Material[] shared = new Material[0];
         [NonSerialized] bool instanced; // a copy made by Instantiate makes its own instances again
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
 
         public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set { shared = new[] { value }; instanced = false; } }
         public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = value ?? new Material[0]; instanced = false; } }

@@ -10,7 +10,6 @@ namespace UnityEngine.Video
     {
         public uint width { get; set; }
         public uint height { get; set; }
-        public double length { get; set; }
     }
 
     public class VideoPlayer : Behaviour
@@ -30,7 +29,6 @@ namespace UnityEngine.Video
         public bool isPrepared { get; private set; }
         public double time { get; set; }
         public long frame { get; set; } = -1;
-        public double length => source == VideoSource.VideoClip && clip != null ? clip.length : 0;
         public uint width => source == VideoSource.VideoClip && clip != null ? clip.width : 0;
         public uint height => source == VideoSource.VideoClip && clip != null ? clip.height : 0;
         public Texture texture => renderMode == VideoRenderMode.RenderTexture ? targetTexture : null;

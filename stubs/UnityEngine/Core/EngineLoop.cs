@@ -312,32 +312,19 @@ namespace UnityEngine
     public class Time
     {
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
-        static float s_DeltaTime, s_Time, s_LevelLoadTime;
+        static float s_DeltaTime, s_Time;
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float time => inFixedTimeStep ? fixedTime : s_Time;
-        public static double timeAsDouble => time;
         public static float unscaledTime { get; private set; }
-        public static double unscaledTimeAsDouble => unscaledTime;
         public static float fixedTime { get; private set; }
         public static float fixedUnscaledTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float maximumParticleDeltaTime { get; set; } = 0.03f;
         public static float timeScale { get; set; } = 1f;
-        public static int captureFramerate { get; set; }
-        public static float captureDeltaTime { get; set; }
         public static bool inFixedTimeStep { get; internal set; }
         public static int frameCount => EngineLoop.frameCount;
-        public static int renderedFrameCount => EngineLoop.frameCount;
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_Clock.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
-        public static double timeSinceLevelLoadAsDouble => timeSinceLevelLoad;
-
-        internal static void OnLevelLoaded() => s_LevelLoadTime = s_Time;
         internal static void BeginFrame(float dt)
         {
             dt = Math.Max(0f, dt);
@@ -414,12 +401,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -429,9 +410,7 @@ namespace UnityEngine
         Action<AsyncOperation> m_Completed;
 
         public bool isDone => m_Done;
-        public float progress => m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed
         {
             add

@@ -8,25 +8,13 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Percent = 37, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41, Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47, Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57, Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64, LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96, A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122, LeftCurlyBracket = 123, Pipe = 124, RightCurlyBracket = 125, Tilde = 126, Delete = 127, Keypad0 = 256, Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad5 = 261, Keypad6 = 262, Keypad7 = 263, Keypad8 = 264, Keypad9 = 265, KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269, KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281, F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293, F13 = 294, F14 = 295, F15 = 296, Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308, RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311, RightWindows = 312, AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329, JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333, JoystickButton4 = 334, JoystickButton5 = 335, JoystickButton6 = 336, JoystickButton7 = 337, JoystickButton8 = 338, JoystickButton9 = 339, JoystickButton10 = 340, JoystickButton11 = 341, JoystickButton12 = 342, JoystickButton13 = 343, JoystickButton14 = 344, JoystickButton15 = 345, JoystickButton16 = 346, JoystickButton17 = 347, JoystickButton18 = 348, JoystickButton19 = 349 }
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
     public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
-    public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
-    public enum IMECompositionMode { Auto = 0, On = 1, Off = 2 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
         public TouchType type { get; set; }
-        public float radius { get; set; }
-        public float radiusVariance { get; set; }
-        public float altitudeAngle { get; set; }
-        public float azimuthAngle { get; set; }
     }
 
     public class Input
@@ -37,53 +25,20 @@ namespace UnityEngine
         static Touch[] s_Touches = new Touch[0];
 
         static void Sync() { if (s_StateFrame != Time.frameCount) { s_Down.Clear(); s_Up.Clear(); s_StateFrame = Time.frameCount; } }
-        internal static void Press(KeyCode key) { Sync(); if (s_Held.Add(key)) s_Down.Add(key); }
-        internal static void Release(KeyCode key) { Sync(); if (s_Held.Remove(key)) s_Up.Add(key); }
-        internal static void SetAxis(string axis, float value) => s_Axes[axis] = value;
-        internal static void SetMouse(Vector3 position) => mousePosition = position;
-        internal static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) { Sync(); return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { Sync(); return s_Up.Contains(key); }
-        public static bool GetKey(string name) => TryKey(name, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => TryKey(name, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => TryKey(name, out var k) && GetKeyUp(k);
-        static bool TryKey(string name, out KeyCode k)
-        {
-            k = KeyCode.None;
-            if (string.IsNullOrEmpty(name)) return false;
-            if (name.Length == 1 && char.IsLetterOrDigit(name[0])) return Enum.TryParse(char.IsDigit(name[0]) ? "Alpha" + name : name.ToUpperInvariant(), out k);
-            return Enum.TryParse(name.Replace(" ", ""), true, out k);
-        }
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => Math.Sign(GetAxis(axisName));
-        public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
         public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static void ResetInputAxes() { s_Axes.Clear(); s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
-        public static string[] GetJoystickNames() => new string[0];
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; internal set; }
-        public static bool mousePresent => true;
-        public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown { get { Sync(); return s_Down.Count > 0; } }
-        public static string inputString { get; internal set; } = "";
-        public static string compositionString => "";
-        public static Vector2 compositionCursorPos { get; set; }
-        public static IMECompositionMode imeCompositionMode { get; set; }
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector3 acceleration => Vector3.zero;
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static bool backButtonLeavesApp { get; set; }
     }
 }

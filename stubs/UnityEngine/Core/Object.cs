@@ -17,9 +17,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-    public enum FindObjectsSortMode { None = 0, InstanceID = 1 }
-    public enum FindObjectsInactive { Exclude = 0, Include = 1 }
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
     public class Object
@@ -34,8 +31,6 @@ namespace UnityEngine
         int m_InstanceID;
         string m_Name = "";
         internal bool m_Destroyed;
-
-        internal static IEnumerable<GameObject> AllGameObjects => s_GameObjects.Where(g => !g.m_Destroyed).ToArray();
         internal static IEnumerable<GameObject> RootGameObjects => s_GameObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray();
         internal static bool IsDontDestroyOnLoad(GameObject go) => go != null && s_DontDestroy.Contains(go.transform.root.gameObject);
 
@@ -62,15 +57,10 @@ namespace UnityEngine
 
         // ---- Instantiate ----
         public static Object Instantiate(Object original) => CloneObject(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => CloneObject(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => CloneObject(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => CloneObject(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => CloneObject(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)CloneObject(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)CloneObject(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)CloneObject(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)CloneObject(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)CloneObject(original, parent, true, position, rotation);
 
         static Object CloneObject(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
         {
@@ -234,7 +224,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyNow(obj);
-        public static void DestroyObject(Object obj) => Destroy(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -271,19 +260,9 @@ namespace UnityEngine
             foreach (var so in s_ScriptableObjects.ToArray()) if (!so.m_Destroyed) yield return so;
         }
         public static T FindObjectOfType<T>() where T : Object => AllObjects(false).OfType<T>().FirstOrDefault();
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => AllObjects(includeInactive).OfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => AllObjects(false).FirstOrDefault(type.IsInstanceOfType);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => AllObjects(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public static T[] FindObjectsOfType<T>() where T : Object => AllObjects(false).OfType<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => AllObjects(includeInactive).OfType<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => AllObjects(false).Where(type.IsInstanceOfType).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => AllObjects(includeInactive).Where(type.IsInstanceOfType).ToArray();
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindFirstObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(inactive == FindObjectsInactive.Include);
     }
 
     public sealed class GameObject : Object
@@ -320,7 +299,6 @@ namespace UnityEngine
                 return !m_Destroyed;
             }
         }
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool isStatic { get; set; }
         public int layer { get; set; }
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
@@ -420,13 +398,7 @@ namespace UnityEngine
         internal static bool Live(Component c) => c != null && !c.m_Destroyed;
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t && Live(c)) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c) && Live(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in m_Components) if (Live(c) && (c.GetType().Name == type || c.GetType().FullName == type)) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
         public T[] GetComponents<T>() => m_Components.Where(Live).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type type) => m_Components.Where(c => Live(c) && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents(Type type, List<Component> results) { results.Clear(); results.AddRange(GetComponents(type)); }
 
         IEnumerable<Component> Descendants(bool includeInactive)
         {
@@ -446,39 +418,10 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => Descendants(includeInactive).OfType<T>().FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => Descendants(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).OfType<T>().ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).Where(type.IsInstanceOfType).ToArray();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => Ancestors(includeInactive).OfType<T>().FirstOrDefault();
-        public Component GetComponentInParent(Type type) => Ancestors(false).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => Ancestors(includeInactive).OfType<T>().ToArray();
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => Ancestors(includeInactive).Where(type.IsInstanceOfType).ToArray();
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool found = false;
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb && Live(mb) && EngineLoop.CallByName(mb, methodName, value)) found = true;
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in Descendants(true).ToArray()) if (c is MonoBehaviour mb) EngineLoop.CallByName(mb, methodName, parameter);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in Ancestors(true).ToArray()) if (c is MonoBehaviour mb) EngineLoop.CallByName(mb, methodName, value);
-        }
 
         // ---- finding ----
         public static GameObject Find(string name)
@@ -536,33 +479,12 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_GameObject != null ? m_GameObject.GetComponent<T>() : default;
-        public Component GetComponent(Type type) => m_GameObject?.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject?.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInParent(includeInactive, results);
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInParent(type, includeInactive);
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -582,11 +504,7 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_EnabledState;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal readonly List<EngineLoop.Invocation> m_Invokes = new List<EngineLoop.Invocation>();
-
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
         System.Threading.CancellationTokenSource m_DestroyCts;
-        public System.Threading.CancellationToken destroyCancellationToken => (m_DestroyCts ??= new System.Threading.CancellationTokenSource()).Token;
         internal override void OnDestroyed() { m_DestroyCts?.Cancel(); }
 
         public static void print(object message) => Debug.Log(message);
@@ -631,7 +549,6 @@ namespace UnityEngine
             if (m_Destroyed || !m_GameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!"); return null; }
             return EngineLoop.StartCoroutine(this, r, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
         public void StopCoroutine(IEnumerator routine) { foreach (var c in m_Coroutines.ToArray()) if (c.m_Root == routine) c.Stop(); }
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in m_Coroutines.ToArray()) if (c.m_MethodName == methodName) c.Stop(); }
@@ -642,20 +559,12 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => m_Invokes.Add(new EngineLoop.Invocation { method = methodName, time = Time.time + Math.Max(0f, time), repeat = Math.Max(0.0001f, repeatRate) });
         public void CancelInvoke() => m_Invokes.Clear();
         public void CancelInvoke(string methodName) => m_Invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => m_Invokes.Count > 0;
-        public bool IsInvoking(string methodName) => m_Invokes.Exists(i => i.method == methodName);
     }
 
     public class ScriptableObject : Object
     {
         public ScriptableObject() { }
         internal void InitInstance() { EngineLoop.CallMagic(this, "Awake"); EngineLoop.CallMagic(this, "OnEnable"); }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null)
-                    ?? typeof(ScriptableObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == className);
-            return t == null ? null : CreateInstance(t);
-        }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -665,6 +574,5 @@ namespace UnityEngine
             return so;
         }
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public void SetDirty() { }
     }
 }

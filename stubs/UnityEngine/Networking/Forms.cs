@@ -22,13 +22,9 @@ namespace UnityEngine.Networking
         readonly string type;
 
         public MultipartFormDataSection(string name, byte[] data, string contentType) { this.name = name; bytes = data; type = contentType; }
-        public MultipartFormDataSection(string name, byte[] data) : this(name, data, null) { }
-        public MultipartFormDataSection(byte[] data) : this(null, data, null) { }
         public MultipartFormDataSection(string name, string data, Encoding encoding, string contentType)
             : this(name, (encoding ?? Encoding.UTF8).GetBytes(data ?? ""), contentType ?? "text/plain; charset=" + (encoding ?? Encoding.UTF8).WebName) { }
-        public MultipartFormDataSection(string name, string data, string contentType) : this(name, data, Encoding.UTF8, contentType) { }
         public MultipartFormDataSection(string name, string data) : this(name, data, Encoding.UTF8, null) { }
-        public MultipartFormDataSection(string data) : this(null, data, Encoding.UTF8, null) { }
 
         public string sectionName => name;
         public byte[] sectionData => bytes;
@@ -50,10 +46,6 @@ namespace UnityEngine.Networking
             file = string.IsNullOrEmpty(fileName) ? "file.dat" : fileName;
             type = string.IsNullOrEmpty(contentType) ? "application/octet-stream" : contentType;
         }
-        public MultipartFormFileSection(byte[] data) : this(null, data, null, null) { }
-        public MultipartFormFileSection(string fileName, byte[] data) : this(null, data, fileName, null) { }
-        public MultipartFormFileSection(string name, string data, Encoding dataEncoding, string fileName)
-            : this(name, (dataEncoding ?? Encoding.UTF8).GetBytes(data ?? ""), fileName, "text/plain; charset=" + (dataEncoding ?? Encoding.UTF8).WebName) { }
 
         public string sectionName => name;
         public byte[] sectionData => bytes;
@@ -64,54 +56,6 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    // Urlencoded while it holds only text fields; multipart/form-data once a binary field is added.
-    public class WWWForm
-    {
-        readonly List<(string name, byte[] data, string fileName, string mimeType)> fields = new List<(string, byte[], string, string)>();
-        readonly byte[] boundary = UnityWebRequest.GenerateBoundary();
-        bool multipart;
-
-        public void AddField(string fieldName, string value) => AddField(fieldName, value, Encoding.UTF8);
-        public void AddField(string fieldName, string value, Encoding e) =>
-            fields.Add((fieldName, (e ?? Encoding.UTF8).GetBytes(value ?? ""), null, "text/plain; charset=\"" + (e ?? Encoding.UTF8).WebName + "\""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-
-        public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, null);
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            multipart = true;
-            fields.Add((fieldName, contents ?? Array.Empty<byte>(), fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-        }
-
-        public Dictionary<string, string> headers => new Dictionary<string, string>
-        {
-            ["Content-Type"] = multipart
-                ? "multipart/form-data; boundary=\"" + Encoding.ASCII.GetString(boundary) + "\""
-                : "application/x-www-form-urlencoded"
-        };
-
-        public byte[] data
-        {
-            get
-            {
-                if (!multipart)
-                {
-                    var sb = new StringBuilder();
-                    foreach (var f in fields)
-                    {
-                        if (sb.Length > 0) sb.Append('&');
-                        sb.Append(UnityWebRequest.EscapeURL(f.name)).Append('=').Append(UnityWebRequest.EscapeURL(Encoding.UTF8.GetString(f.data)));
-                    }
-                    return Encoding.UTF8.GetBytes(sb.ToString());
-                }
-                var sections = new List<IMultipartFormSection>();
-                foreach (var f in fields)
-                    sections.Add(f.fileName == null ? new MultipartFormDataSection(f.name, f.data, f.mimeType) : new MultipartFormFileSection(f.name, f.data, f.fileName, f.mimeType));
-                return UnityWebRequest.SerializeFormSections(sections, boundary);
-            }
-        }
-    }
 
     // The legacy WWW: a request that starts when built and that a coroutine yields until it is done. file:// URLs are read at once.
     public class WWW : CustomYieldInstruction, IDisposable
@@ -123,8 +67,6 @@ namespace UnityEngine
         Texture2D tex;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form?.data, form?.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             address = url;
@@ -139,15 +81,10 @@ namespace UnityEngine
             if (headers != null) foreach (var h in headers) request.SetRequestHeader(h.Key, h.Value);
             request.SendWebRequest();
         }
-
-        public string url => address;
         public bool isDone => request == null || request.isDone;
         public override bool keepWaiting => !isDone;
-        public float progress => request == null ? 1f : request.downloadProgress;
         public string error => request == null ? localError : (request.isDone && request.result != UnityWebRequest.Result.Success ? request.error : null);
         public byte[] bytes => request == null ? localBytes : (request.isDone ? request.downloadHandler.data ?? Array.Empty<byte>() : Array.Empty<byte>());
-        public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => request?.GetResponseHeaders() ?? new Dictionary<string, string>();
 
         public Texture2D texture
         {

@@ -55,7 +55,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) => Handler<DownloadHandlerBuffer>(www).text;
     }
 
     public sealed class DownloadHandlerFile : DownloadHandler
@@ -128,10 +127,8 @@ namespace UnityEngine.Networking
         AudioClip clip;
 
         public DownloadHandlerAudioClip(string url, AudioType audioType) { this.url = url; this.audioType = audioType; }
-        public DownloadHandlerAudioClip(Uri uri, AudioType audioType) : this(uri?.AbsoluteUri, audioType) { }
 
         public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
         public AudioClip audioClip => clip;
 
         internal override bool ProcessContent(UnityWebRequest request)
@@ -184,7 +181,6 @@ namespace UnityEngine.Networking
         AssetBundle bundle;
 
         public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
 
         public AssetBundle assetBundle => bundle;
 
@@ -203,7 +199,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
         public virtual void Dispose() { }
     }
 
@@ -224,14 +219,12 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetTexture(string uri) => GetTexture(uri, false);
         public static UnityWebRequest GetTexture(string uri, bool nonReadable) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
-        public static UnityWebRequest GetTexture(Uri uri) => GetTexture(uri.AbsoluteUri, false);
     }
 
     public static class UnityWebRequestMultimedia
     {
         public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
-        public static UnityWebRequest GetAudioClip(Uri uri, AudioType audioType) => GetAudioClip(uri.AbsoluteUri, audioType);
     }
 
     public static class UnityWebRequestAssetBundle
@@ -239,8 +232,5 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetAssetBundle(string uri) => GetAssetBundle(uri, 0u);
         public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) =>
-            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
-        public static UnityWebRequest GetAssetBundle(Uri uri) => GetAssetBundle(uri.AbsoluteUri, 0u);
     }
 }

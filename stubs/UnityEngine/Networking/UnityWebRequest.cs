@@ -30,7 +30,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         static readonly HttpRequestOptionsKey<UnityWebRequest> OwnerKey = new HttpRequestOptionsKey<UnityWebRequest>("UnityWebRequest");
@@ -74,12 +73,9 @@ namespace UnityEngine.Networking
         long received;
 
         public string url { get; set; }
-        public Uri uri { get => string.IsNullOrEmpty(url) ? null : new Uri(url); set => url = value?.AbsoluteUri; }
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
         public bool useHttpContinue { get; set; } = true;
-        public bool chunkedTransfer { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public CertificateHandler certificateHandler { get; set; }
@@ -93,7 +89,6 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public bool isModifiable => operation == null;
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref received);
         public ulong uploadedBytes { get; private set; }
         public float downloadProgress
@@ -105,33 +100,21 @@ namespace UnityEngine.Networking
                 return total > 0 ? Math.Min(1f, (float)Interlocked.Read(ref received) / total) : 0f;
             }
         }
-        public float uploadProgress => isDone || uploadedBytes > 0 ? 1f : 0f;
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { this.uri = uri; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(Uri uri, string method) { this.uri = uri; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
         }
-        public UnityWebRequest(Uri uri, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-            : this(uri?.AbsoluteUri, method, downloadHandler, uploadHandler) { }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => Get(uri.AbsoluteUri);
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Delete(Uri uri) => Delete(uri.AbsoluteUri);
         public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Head(Uri uri) => Head(uri.AbsoluteUri);
 
         public static UnityWebRequest Put(string uri, byte[] bodyData) =>
             new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        public static UnityWebRequest Put(Uri uri, byte[] bodyData) => Put(uri.AbsoluteUri, bodyData);
-        public static UnityWebRequest Put(Uri uri, string bodyData) => Put(uri.AbsoluteUri, bodyData);
 
         const string FormUrlEncoded = "application/x-www-form-urlencoded";
 
@@ -143,33 +126,6 @@ namespace UnityEngine.Networking
                 request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(EscapeURL(form))) { contentType = FormUrlEncoded };
             return request;
         }
-        public static UnityWebRequest PostWwwForm(Uri uri, string form) => PostWwwForm(uri.AbsoluteUri, form);
-        public static UnityWebRequest Post(string uri, string postData) => PostWwwForm(uri, postData);
-        public static UnityWebRequest Post(Uri uri, string postData) => PostWwwForm(uri.AbsoluteUri, postData);
-
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-            if (!string.IsNullOrEmpty(postData))
-                request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType };
-            else if (!string.IsNullOrEmpty(contentType))
-                request.SetRequestHeader("Content-Type", contentType);
-            return request;
-        }
-        public static UnityWebRequest Post(Uri uri, string postData, string contentType) => Post(uri.AbsoluteUri, postData, contentType);
-
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-            if (formData != null)
-            {
-                byte[] data = formData.data;
-                if (data.Length > 0) request.uploadHandler = new UploadHandlerRaw(data);
-                foreach (var header in formData.headers) request.SetRequestHeader(header.Key, header.Value);
-            }
-            return request;
-        }
-        public static UnityWebRequest Post(Uri uri, WWWForm formData) => Post(uri.AbsoluteUri, formData);
 
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
         {
@@ -178,7 +134,6 @@ namespace UnityEngine.Networking
             if (data.Length > 0) request.uploadHandler = new UploadHandlerRaw(data) { contentType = FormUrlEncoded };
             return request;
         }
-        public static UnityWebRequest Post(Uri uri, Dictionary<string, string> formFields) => Post(uri.AbsoluteUri, formFields);
 
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections) =>
             Post(uri, multipartFormSections, GenerateBoundary());
@@ -192,8 +147,6 @@ namespace UnityEngine.Networking
             };
             return request;
         }
-        public static UnityWebRequest Post(Uri uri, List<IMultipartFormSection> multipartFormSections) =>
-            Post(uri.AbsoluteUri, multipartFormSections);
 
         public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
         public static string EscapeURL(string s, Encoding e)
@@ -210,8 +163,6 @@ namespace UnityEngine.Networking
             }
             return sb.ToString();
         }
-        public static string UnEscapeURL(string s) => UnEscapeURL(s, Encoding.UTF8);
-        public static string UnEscapeURL(string s, Encoding e) => s == null ? null : WebUtility.UrlDecode(s);
 
         public static byte[] GenerateBoundary()
         {
@@ -264,11 +215,8 @@ namespace UnityEngine.Networking
             if (value == null) throw new ArgumentException("Cannot set a request header with a null value");
             requestHeaders[name] = value;
         }
-        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : "";
         public string GetResponseHeader(string name) =>
             responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() =>
-            responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders, StringComparer.OrdinalIgnoreCase);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

@@ -24,11 +24,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal AsyncOperationHandle(AddressableOperation<TObject> op) { this.op = op; }
 
         public TObject Result => op != null ? op.result : default;
-        public AsyncOperationStatus Status => op?.status ?? AsyncOperationStatus.None;
         public bool IsDone => op == null || op.done;
-        public float PercentComplete => IsDone ? 1f : 0f;
-        public Exception OperationException => op?.exception;
-        public bool IsValid() => op != null;
 
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
@@ -65,24 +61,11 @@ namespace UnityEngine.AddressableAssets
         Object asset;
 
         public AssetReference() { }
-        public AssetReference(string guid) { AssetGUID = guid ?? ""; }
 
         public string AssetGUID { get; private set; } = "";
-        public virtual object RuntimeKey => AssetGUID;
-        public Object Asset => asset;
-        public virtual Object editorAsset => asset;
-        public virtual bool SetEditorAsset(Object value) { asset = value; return true; }
-        public virtual bool RuntimeKeyIsValid() => !string.IsNullOrEmpty(AssetGUID);
 
         public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false) =>
             Later(() => (GameObject)Object.Instantiate(Prefab(), parent, instantiateInWorldSpace));
-        public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Vector3 position, Quaternion rotation, Transform parent = null) =>
-            Later(() => (GameObject)Object.Instantiate(Prefab(), position, rotation, parent));
-        public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>() =>
-            Later(() => asset is TObject t ? t : throw new InvalidOperationException("No asset of type " + typeof(TObject).Name + " for key " + AssetGUID));
-
-        public virtual void ReleaseAsset() { }
-        public virtual bool ReleaseInstance(GameObject obj) { if (obj != null) Object.Destroy(obj); return obj != null; }
 
         GameObject Prefab() => asset as GameObject ?? throw new InvalidOperationException("No content catalog: cannot load key " + AssetGUID);
 

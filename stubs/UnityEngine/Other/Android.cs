@@ -11,13 +11,7 @@ namespace UnityEngine
         internal readonly string className;
 
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
-        public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T Get<T>(string fieldName) => default;
-        public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) => default;
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }
 

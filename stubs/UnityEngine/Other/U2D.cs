@@ -9,8 +9,6 @@ namespace UnityEngine.U2D
         internal readonly List<Sprite> sprites = new List<Sprite>();
 
         public int spriteCount => sprites.Count;
-        public bool isVariant => false;
-        public string tag => name;
 
         public int GetSprites(Sprite[] sprites)
         {
@@ -18,7 +16,5 @@ namespace UnityEngine.U2D
             for (int i = 0; i < n; i++) sprites[i] = this.sprites[i];
             return n;
         }
-        public Sprite GetSprite(string name) => sprites.Find(s => s != null && (s.name == name || s.name == name + "(Clone)"));
-        public bool CanBindTo(Sprite sprite) => sprites.Contains(sprite);
     }
 }

@@ -15,14 +15,6 @@ namespace UnityEngine.SceneManagement
     [Flags]
     public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
 
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode;
-        public LocalPhysicsMode localPhysicsMode;
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; localPhysicsMode = LocalPhysicsMode.None; }
-        public LoadSceneParameters(LoadSceneMode mode, LocalPhysicsMode physicsMode) { loadSceneMode = mode; localPhysicsMode = physicsMode; }
-    }
-
     public struct Scene : IEquatable<Scene>
     {
         internal readonly int handle;
@@ -31,12 +23,7 @@ namespace UnityEngine.SceneManagement
         SceneManager.SceneData Data => SceneManager.Get(handle);
 
         public string name => Data?.name;
-        public string path => Data?.path;
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded ?? false;
-        public bool isDirty => false;
-        public bool isSubScene { get; set; }
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => Data?.loaded ?? false;
 
         public GameObject[] GetRootGameObjects()
@@ -54,8 +41,6 @@ namespace UnityEngine.SceneManagement
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override string ToString() => name ?? "";
     }
 
@@ -116,12 +101,6 @@ namespace UnityEngine.SceneManagement
             return buildScenes.Count - 1;
         }
 
-        internal static string NameOfIndex(int index)
-        {
-            if (index < 0) throw new ArgumentException("Scene index out of range: " + index);
-            return index < buildScenes.Count ? buildScenes[index] : "Scene" + index;
-        }
-
         // Objects made since the last sweep belong to the scene that was active meanwhile (Unity puts new objects in the active scene).
         static void Sweep()
         {
@@ -143,8 +122,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { int n = 0; foreach (var s in scenes) if (s.loaded) n++; return n; } }
-        public static int sceneCountInBuildSettings => buildScenes.Count;
-        public static int loadedSceneCount => sceneCount;
 
         public static Scene GetActiveScene() => new Scene(active?.handle ?? 0);
 
@@ -160,32 +137,11 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            int i = 0;
-            foreach (var s in scenes)
-                if (s.loaded && i++ == index) return new Scene(s.handle);
-            throw new ArgumentException("Invalid scene index " + index);
-        }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (var s in scenes)
                 if (s.loaded && (s.name == name || s.path == name || s.path == "Assets/" + name + ".unity")) return new Scene(s.handle);
             return default;
-        }
-        public static Scene GetSceneByPath(string scenePath) => GetSceneByName(scenePath);
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in scenes) if (s.loaded && s.buildIndex == buildIndex) return new Scene(s.handle);
-            return default;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            var data = Get(scene.handle);
-            if (go == null || data == null) return;
-            owner.AddOrUpdate(go, data);
         }
 
         public static Scene CreateScene(string sceneName) => CreateScene(sceneName, default);
@@ -201,26 +157,11 @@ namespace UnityEngine.SceneManagement
 
         // Synchronous load: like Unity, it takes effect at the start of the next frame.
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOfIndex(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOfIndex(sceneBuildIndex), mode);
-        public static Scene LoadScene(int sceneBuildIndex, LoadSceneParameters parameters) => LoadScene(NameOfIndex(sceneBuildIndex), parameters);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             var data = NewScene(sceneName);
             EngineLoop.Post(() => Activate(data, mode));
         }
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters)
-        {
-            var data = NewScene(sceneName);
-            EngineLoop.Post(() => Activate(data, parameters.loadSceneMode));
-            return new Scene(data.handle);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOfIndex(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOfIndex(sceneBuildIndex), mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneParameters parameters) => LoadSceneAsync(NameOfIndex(sceneBuildIndex), parameters.loadSceneMode);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) => LoadSceneAsync(sceneName, parameters.loadSceneMode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var data = NewScene(sceneName);
@@ -238,9 +179,6 @@ namespace UnityEngine.SceneManagement
             EngineLoop.Updated += step;
             return op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var data = Get(scene.handle);
@@ -291,22 +229,5 @@ namespace UnityEngine.SceneManagement
 
     public struct CreateSceneParameters
     {
-        public LocalPhysicsMode localPhysicsMode;
-        public CreateSceneParameters(LocalPhysicsMode physicsMode) { localPhysicsMode = physicsMode; }
-    }
-
-    public static class SceneUtility
-    {
-        public static string GetScenePathByBuildIndex(int buildIndex)
-        {
-            if (buildIndex < 0) return "";
-            var s = SceneManager.GetSceneByBuildIndex(buildIndex);
-            return s.IsValid() ? s.path : "Assets/Scenes/" + SceneManager.NameOfIndex(buildIndex) + ".unity";
-        }
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            var s = SceneManager.GetSceneByName(scenePath);
-            return s.IsValid() ? s.buildIndex : -1;
-        }
     }
 }
