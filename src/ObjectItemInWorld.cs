@@ -77,8 +77,8 @@ public class ObjectItemInWorld : MonoBehaviour
     public void DestroySlef()
     {
         // The row is removed from the content dictionary before it is destroyed so the dictionary
-        // never holds a destroyed row.
-        if (worldObjectContent.objectItemInWorldsDict.ContainsKey(globalID))
+        // never holds a destroyed row. Rows of UIMyObjectsInWorld belong to no content (null).
+        if (worldObjectContent != null && worldObjectContent.objectItemInWorldsDict.ContainsKey(globalID))
         {
             worldObjectContent.objectItemInWorldsDict.Remove(globalID); // 在物体管理界面中显示的需要从字典中清除
         }

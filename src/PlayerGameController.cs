@@ -413,10 +413,10 @@ public class PlayerGameController : NetworkBehaviour
         //0802
         if (isDeath == true) return;
 
-        NetworkplayerHp = playerHp - damage;
-
         //0927
         this.attackPlayerObjId = attackPlayerObjId;
+
+        NetworkplayerHp = playerHp - damage;
     }
 
     [Command]

@@ -140,6 +140,9 @@ public class UITicketPayInfo : UIBase
         Debugger.Log("windowPay  start !");
 
         payInvokeGUID = System.Guid.NewGuid().ToString();
+        // A new order gets its own status checks (the panel is kept and reused for the next ticket).
+        isPayEnd = false;
+        payInfoIndex = 0;
         try
         {
             var ServerUrl = "https://www.metaspace.example/api/v1/game/ticket/client/payWindow?buyerId=" + GameStart.CurrentUserId+ "&sessionId=" + GameStart.SessionId+ "&payInvokeGUID=" + payInvokeGUID+ "&spaceId=" + spaceId+ "&ticketType=" + payTicketType+ "&payMethod=" + payMethod+ "&platform=" + platform + "&amountDollar="+ ticketPrice;

@@ -61,12 +61,14 @@ namespace WebSocketServer
 
         void ListenForClients()
         {
-            while (true)
+            // StopServer clears the field from the main thread; this thread keeps the listener it started with.
+            TcpListener started = listener;
+            while (started != null)
             {
                 TcpClient client;
                 try
                 {
-                    client = listener.AcceptTcpClient();
+                    client = started.AcceptTcpClient();
                 }
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }

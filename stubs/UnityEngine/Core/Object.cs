@@ -99,6 +99,7 @@ namespace UnityEngine
                 if (c is Transform || c.m_Destroyed) continue;
                 var nc = (Component)CreateInstance(c.GetType());
                 nc.m_GameObject = go;
+                if (c is Behaviour b) ((Behaviour)nc).m_Enabled = b.enabled;
                 go.m_Components.Add(nc);
                 if (nc is MonoBehaviour mb) EngineLoop.Register(mb);
                 map[c] = nc;
@@ -489,7 +490,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool m_Enabled = true;
+        internal bool m_Enabled = true;
         public bool enabled
         {
             get => m_Enabled;
