@@ -8,10 +8,26 @@ using NLayer;
 
 namespace NAudio.Wave
 {
-    public class Mp3FileReader : WaveStream
+    // The decoded 16-bit PCM both readers hand out, kept in memory.
+    public abstract class PcmMemoryStream : WaveStream
     {
-        readonly MemoryStream pcm = new MemoryStream();
-        readonly WaveFormat format;
+        protected readonly MemoryStream pcm = new MemoryStream();
+        protected WaveFormat format;
+
+        public override WaveFormat WaveFormat => format;
+        public override long Length => pcm.Length;
+        public override long Position { get => pcm.Position; set => pcm.Position = Math.Max(0, Math.Min(value, pcm.Length)); }
+        public override int Read(byte[] buffer, int offset, int count) => pcm.Read(buffer, offset, count);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) pcm.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    public class Mp3FileReader : PcmMemoryStream
+    {
 
         public Mp3FileReader(Stream inputStream) : this(inputStream, false) { }
 
@@ -34,23 +50,10 @@ namespace NAudio.Wave
             }
             pcm.Position = 0;
         }
-
-        public override WaveFormat WaveFormat => format;
-        public override long Length => pcm.Length;
-        public override long Position { get => pcm.Position; set => pcm.Position = Math.Max(0, Math.Min(value, pcm.Length)); }
-        public override int Read(byte[] buffer, int offset, int count) => pcm.Read(buffer, offset, count);
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) pcm.Dispose();
-            base.Dispose(disposing);
-        }
     }
 
-    public class WaveFormatConversionStream : WaveStream
+    public class WaveFormatConversionStream : PcmMemoryStream
     {
-        readonly MemoryStream pcm = new MemoryStream();
-        readonly WaveFormat format;
 
         // PCM comes back as it is; 32-bit IEEE float is converted to 16-bit PCM. Other encodings need a codec not present here.
         public static WaveStream CreatePcmStream(WaveStream sourceStream)
@@ -80,17 +83,6 @@ namespace NAudio.Wave
                 }
             }
             pcm.Position = 0;
-        }
-
-        public override WaveFormat WaveFormat => format;
-        public override long Length => pcm.Length;
-        public override long Position { get => pcm.Position; set => pcm.Position = Math.Max(0, Math.Min(value, pcm.Length)); }
-        public override int Read(byte[] buffer, int offset, int count) => pcm.Read(buffer, offset, count);
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) pcm.Dispose();
-            base.Dispose(disposing);
         }
     }
 }

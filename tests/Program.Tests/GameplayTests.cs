@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using YooAsset;
 using Object = UnityEngine.Object;
 
 // Vehicles, battles and mini-games. Each test builds the part of the scene its job needs, as the game's scene holds it:
@@ -28,14 +27,7 @@ public class GameplayTests : IDisposable
     public GameplayTests()
     {
         prefabs.SetActive(false);
-        YooAssets.Initialize();
-        var package = YooAssets.TryGetPackage(LocalData.yooAssetPackageName) ?? YooAssets.CreatePackage(LocalData.yooAssetPackageName);
-        YooAssets.SetDefaultPackage(package);
-        if (package.InitializeStatus != EOperationStatus.Succeed)
-        {
-            var op = package.InitializeAsync(new OfflinePlayModeParameters());
-            EngineLoop.RunUntil(() => op.IsDone, 10);
-        }
+        TestFramework.InitPackage();
 
         cam = Make("Main Camera").AddComponent<Camera>();
         cam.tag = "MainCamera";
@@ -47,15 +39,7 @@ public class GameplayTests : IDisposable
 
         var fw = Make("Framework");
         fw.SetActive(false);
-        Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(fw.transform); return t; }
-        var maskLayer = Layer("LayerMask2D");
-        var mask = new GameObject("UIMask");
-        mask.transform.SetParent(maskLayer);
-        mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-        ui = fw.AddComponent<UIMgr>();
-        foreach (var (field, name) in new[] { ("layerMain2D", "LayerMain2D"), ("layarPops2D", "LayerPops2D"), ("layarMask2D", null),
-            ("layarPrior2D", "LayerPrior2D"), ("layerRayMask2D", "LayerRayMask2D"), ("layerRoot3D", "Root3D") })
-            typeof(UIMgr).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(ui, name == null ? maskLayer : Layer(name));
+        ui = TestFramework.AddUIMgr(fw);
         fw.AddComponent<AssetMgr>();
         fw.AddComponent<ToolMgr>();
         fw.SetActive(true);

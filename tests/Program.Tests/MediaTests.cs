@@ -10,7 +10,6 @@ using MS;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using YooAsset;
 using YoutubePlayer;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -31,28 +30,13 @@ namespace Media
 
         public MediaTests()
         {
-            YooAssets.Initialize();   // as Startup.InitPackage: AssetMgr preloads through the default package
-            var assets = YooAssets.TryGetPackage(LocalData.yooAssetPackageName) ?? YooAssets.CreatePackage(LocalData.yooAssetPackageName);
-            YooAssets.SetDefaultPackage(assets);
-            if (assets.InitializeStatus != EOperationStatus.Succeed)
-            {
-                var op = assets.InitializeAsync(new OfflinePlayModeParameters());
-                EngineLoop.RunUntil(() => op.IsDone, 10);
-            }
+            TestFramework.InitPackage();   // as Startup.InitPackage: AssetMgr preloads through the default package
             package.SetActive(false);
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<AudioListener>();
             fw.SetActive(false);
-            Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(fw.transform); return t; }
-            var maskLayer = Layer("LayerMask2D");
-            var mask = new GameObject("UIMask");
-            mask.transform.SetParent(maskLayer);
-            mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-            var ui = fw.AddComponent<UIMgr>();
-            foreach (var (field, layer) in new[] { ("layerMain2D", Layer("LayerMain2D")), ("layarPops2D", Layer("LayerPops2D")), ("layarMask2D", maskLayer),
-                ("layarPrior2D", Layer("LayerPrior2D")), ("layerRayMask2D", Layer("LayerRayMask2D")), ("layerRoot3D", Layer("Root3D")) })
-                typeof(UIMgr).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(ui, layer);
+            TestFramework.AddUIMgr(fw);
             fw.AddComponent<AssetMgr>(); fw.AddComponent<ToolMgr>(); fw.AddComponent<EventMgr>();
             for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>().enabled = i != 1;   // click sounds off: their clips are not part of this
             fw.AddComponent<AudioMgr>();

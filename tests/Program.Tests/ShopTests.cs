@@ -45,15 +45,7 @@ public class ShopTests : IDisposable
         camera.AddComponent<AudioListener>();
 
         fw.SetActive(false);
-        Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(fw.transform); return t; }
-        var maskLayer = Layer("LayerMask2D");
-        var mask = new GameObject("UIMask");
-        mask.transform.SetParent(maskLayer);
-        mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-        var ui = fw.AddComponent<UIMgr>();
-        foreach (var (field, layer) in new[] { ("layerMain2D", Layer("LayerMain2D")), ("layarPops2D", Layer("LayerPops2D")), ("layarMask2D", maskLayer),
-            ("layarPrior2D", Layer("LayerPrior2D")), ("layerRayMask2D", Layer("LayerRayMask2D")), ("layerRoot3D", Layer("Root3D")) })
-            typeof(UIMgr).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(ui, layer);
+        TestFramework.AddUIMgr(fw);
         fw.AddComponent<AssetMgr>();
         for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>();
         fw.AddComponent<AudioMgr>();

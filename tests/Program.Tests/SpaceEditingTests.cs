@@ -35,27 +35,12 @@ namespace SpaceEditing
         {
             Directory.CreateDirectory(dir);
             GameStart.CurrentUserId = "t-edit";
-            YooAsset.YooAssets.Initialize();   // as Startup.InitPackage
-            var package = YooAsset.YooAssets.TryGetPackage(LocalData.yooAssetPackageName) ?? YooAsset.YooAssets.CreatePackage(LocalData.yooAssetPackageName);
-            YooAsset.YooAssets.SetDefaultPackage(package);
-            if (package.InitializeStatus != YooAsset.EOperationStatus.Succeed)
-            {
-                var op = package.InitializeAsync(new YooAsset.OfflinePlayModeParameters());
-                EngineLoop.RunUntil(() => op.IsDone, 10);
-            }
+            TestFramework.InitPackage();   // as Startup.InitPackage
             prefabs.SetActive(false);   // prefab assets never wake; Instantiate makes the live copies
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             fw.SetActive(false);
-            Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(fw.transform); return t; }
-            var maskLayer = Layer("LayerMask2D");
-            var mask = new GameObject("UIMask");
-            mask.transform.SetParent(maskLayer);
-            mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-            var ui = fw.AddComponent<UIMgr>();
-            foreach (var (field, layer) in new[] { ("layerMain2D", Layer("LayerMain2D")), ("layarPops2D", Layer("LayerPops2D")), ("layarMask2D", maskLayer),
-                ("layarPrior2D", Layer("LayerPrior2D")), ("layerRayMask2D", Layer("LayerRayMask2D")), ("layerRoot3D", Layer("Root3D")) })
-                typeof(UIMgr).GetField(field, All).SetValue(ui, layer);
+            TestFramework.AddUIMgr(fw);
             for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>();   // BGM, click, specific, uploaded
             fw.AddComponent<AudioMgr>(); fw.AddComponent<AssetMgr>(); fw.AddComponent<EventMgr>(); fw.AddComponent<SceneMgr>(); fw.AddComponent<ToolMgr>();
             fw.SetActive(true);

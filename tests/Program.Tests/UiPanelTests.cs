@@ -19,25 +19,10 @@ namespace StartupAndUi
 
         public UiPanelTests()
         {
-            YooAssets.Initialize();   // as Startup.InitPackage
-            var package = YooAssets.TryGetPackage(LocalData.yooAssetPackageName) ?? YooAssets.CreatePackage(LocalData.yooAssetPackageName);
-            YooAssets.SetDefaultPackage(package);
-            if (package.InitializeStatus != EOperationStatus.Succeed)
-            {
-                var op = package.InitializeAsync(new OfflinePlayModeParameters());
-                EngineLoop.RunUntil(() => op.IsDone, 10);
-            }
+            TestFramework.InitPackage();   // as Startup.InitPackage
 
             fw.SetActive(false);
-            Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(fw.transform); return t; }
-            var maskLayer = Layer("LayerMask2D");
-            var mask = new GameObject("UIMask");
-            mask.transform.SetParent(maskLayer);
-            mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-            ui = fw.AddComponent<UIMgr>();
-            foreach (var (field, layer) in new[] { ("layerMain2D", main = Layer("LayerMain2D")), ("layarPops2D", pops = Layer("LayerPops2D")),
-                ("layarMask2D", maskLayer), ("layarPrior2D", Layer("LayerPrior2D")), ("layerRayMask2D", Layer("LayerRayMask2D")), ("layerRoot3D", Layer("Root3D")) })
-                typeof(UIMgr).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(ui, layer);
+            ui = TestFramework.AddUIMgr(fw, out main, out pops);
             fw.AddComponent<AssetMgr>();
             fw.SetActive(true);
         }

@@ -13,7 +13,6 @@ using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using YooAsset;
 using Object = UnityEngine.Object;
 
 // The world map: the Cesium globe (the stand-in does real WGS84 math), the objects players place in the world and
@@ -198,22 +197,10 @@ public class WorldMapTests : IDisposable
     // the map scene's managers, and the prefabs of the tip and the wait hint that the save opens.
     UIMgr Framework()
     {
-        YooAssets.Initialize();   // as Startup.InitPackage
-        var package = YooAssets.TryGetPackage(LocalData.yooAssetPackageName) ?? YooAssets.CreatePackage(LocalData.yooAssetPackageName);
-        YooAssets.SetDefaultPackage(package);
-        if (package.InitializeStatus != EOperationStatus.Succeed)
-        {
-            var op = package.InitializeAsync(new OfflinePlayModeParameters());
-            EngineLoop.RunUntil(() => op.IsDone, 10);
-        }
+        TestFramework.InitPackage();   // as Startup.InitPackage
         var fw = Make("Framework");
         fw.SetActive(false);
-        var mask = Make("UIMask", Make("LayerMask2D", fw.transform).transform);
-        mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-        var ui = fw.AddComponent<UIMgr>();
-        foreach (var (field, layer) in new[] { ("layerMain2D", "LayerMain2D"), ("layarPops2D", "LayerPops2D"), ("layarMask2D", "LayerMask2D"),
-            ("layarPrior2D", "LayerPrior2D"), ("layerRayMask2D", "LayerRayMask2D"), ("layerRoot3D", "Root3D") })
-            typeof(UIMgr).GetField(field, Any).SetValue(ui, fw.transform.Find(layer) ?? Make(layer, fw.transform).transform);
+        var ui = TestFramework.AddUIMgr(fw);
         fw.AddComponent<AssetMgr>();
         fw.SetActive(true);
 
