@@ -11,13 +11,15 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 // The game's servers on a free loopback port: PROGRAM_SERVER sends every request of UnityWebRequest, BestHTTP and the
-// OpenAI/Mapbox clients here (path and query kept) while the server lives; Dispose clears it.
+// OpenAI/Mapbox clients here (path and query kept) while the server lives; Dispose puts back the value it had (the
+// game-server stand-in's address when the tests run with its settings).
 class LocalServer : IDisposable
 {
     protected readonly HttpListener listener = new HttpListener();
     public readonly int Port = FreePort();
     // Every request answered: method, path+query, body.
     public readonly ConcurrentQueue<(string Method, string Url, string Body)> Requests = new();
+    readonly string programServer = Environment.GetEnvironmentVariable("PROGRAM_SERVER");
 
     protected LocalServer()
     {
@@ -61,7 +63,7 @@ class LocalServer : IDisposable
 
     public void Dispose()
     {
-        Environment.SetEnvironmentVariable("PROGRAM_SERVER", null);
+        Environment.SetEnvironmentVariable("PROGRAM_SERVER", programServer);
         listener.Close();
     }
 }
