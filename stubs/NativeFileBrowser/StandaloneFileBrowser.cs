@@ -1,5 +1,6 @@
 // Stand-in for the Native File Browser package (NativeFileBrowser, not available here): only the members this
-// project calls. There is no desktop here to show a dialog, so the dialog ends as if the user cancelled it.
+// project calls. There is no desktop here to show a dialog: it answers with the file chosen beforehand
+// (FileDialogChoice), or ends as if the user cancelled it.
 namespace NativeFileBrowser
 {
     public struct ExtensionFilter
@@ -16,6 +17,10 @@ namespace NativeFileBrowser
 
     public static class StandaloneFileBrowser
     {
-        public static string[] OpenFilePanel(string title, ExtensionFilter[] extensions, bool multiselect) => new string[0];
+        public static string[] OpenFilePanel(string title, ExtensionFilter[] extensions, bool multiselect)
+        {
+            string path = FileDialogChoice.Take();
+            return path == null ? new string[0] : new[] { path };
+        }
     }
 }

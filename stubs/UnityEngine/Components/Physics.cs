@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (UnityEngine: Rigidbody, colliders, Physics queries, CharacterController, Terrain;
-// not available here): only the members this project calls. Bodies keep their state; nothing is simulated,
-// and the queries find nothing because no physics scene exists.
+// not available here): only the members this project calls. Bodies keep their state; nothing is simulated (no forces,
+// gravity or response). Colliders are their world bounds (axis-aligned boxes): the ray queries test those, and once a
+// frame EngineLoop calls Physics.SendContacts, which sends the trigger and collision messages as Unity does.
 using System;
 using System.Collections.Generic;
 
@@ -60,12 +61,23 @@ namespace UnityEngine
             get
             {
                 Bounds lb = LocalBounds();
-                Vector3 c = lb.center, e = lb.extents;
-                var b = new Bounds(transform.TransformPoint(c), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(c + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-                return b;
+                Vector3 e = lb.extents;
+                var m = transform.localToWorldMatrix;
+                // The box of the turned and scaled local box: each world half-extent sums the local ones along that row.
+                return new Bounds(m.MultiplyPoint3x4(lb.center), 2f * new Vector3(
+                    Math.Abs(m.m00) * e.x + Math.Abs(m.m01) * e.y + Math.Abs(m.m02) * e.z,
+                    Math.Abs(m.m10) * e.x + Math.Abs(m.m11) * e.y + Math.Abs(m.m12) * e.z,
+                    Math.Abs(m.m20) * e.x + Math.Abs(m.m21) * e.y + Math.Abs(m.m22) * e.z));
             }
+        }
+        // In the physics scene: enabled, on an active object.
+        internal bool Live => !m_Destroyed && enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
+        // The Rigidbody the collider belongs to: on its object or a parent's.
+        internal Rigidbody Body()
+        {
+            for (var t = transform; t != null; t = t.m_Parent)
+                foreach (var c in t.m_GameObject.m_Components) if (c is Rigidbody rb && !rb.m_Destroyed) return rb;
+            return null;
         }
     }
 
@@ -126,22 +138,154 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
 
-    // No physics scene exists here, so every query finds nothing.
+    // The queries test the world bounds of the live colliders. As in Unity: a layer mask picks the colliders' layers (by
+    // default all but "Ignore Raycast"), triggers are hit, and a collider the ray starts inside is not hit.
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => new RaycastHit[0];
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = default; return false; }
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Raycast(origin, direction, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            bool found = false;
+            foreach (var hit in Hits(origin, direction, maxDistance, layerMask))
+                if (!found || hit.distance < hitInfo.distance) { hitInfo = hit; found = true; }
+            return found;
+        }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => Hits(ray.origin, ray.direction, maxDistance, layerMask).ToArray();
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) => Raycast(start, end - start, out hitInfo, (end - start).magnitude, DefaultRaycastLayers);
+
+        // The live colliders of the scene's objects (not of prefab assets, which are outside the scene).
+        static List<Collider> LiveColliders()
+        {
+            var list = new List<Collider>();
+            foreach (var go in Object.s_GameObjects)
+                foreach (var c in go.m_Components)
+                    if (c is Collider collider && collider.Live) list.Add(collider);
+            return list;
+        }
+
+        static List<RaycastHit> Hits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            Vector3 d = direction.normalized;
+            if (d == Vector3.zero) return hits;
+            foreach (var c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                Bounds b = c.bounds;
+                float enter = 0f, exit = float.PositiveInfinity;
+                Vector3 normal = Vector3.zero;
+                if (!Slab(origin.x, d.x, b.min.x, b.max.x, Vector3.right, ref enter, ref exit, ref normal)
+                    || !Slab(origin.y, d.y, b.min.y, b.max.y, Vector3.up, ref enter, ref exit, ref normal)
+                    || !Slab(origin.z, d.z, b.min.z, b.max.z, Vector3.forward, ref enter, ref exit, ref normal)
+                    || normal == Vector3.zero || enter > maxDistance) continue;   // no normal: the ray starts inside
+                hits.Add(new RaycastHit { collider = c, distance = enter, point = origin + d * enter, normal = normal });
+            }
+            return hits;
+        }
+
+        // Narrows [enter, exit] to where the ray is between min and max on one axis; the face it enters last gives the normal.
+        static bool Slab(float o, float d, float min, float max, Vector3 axis, ref float enter, ref float exit, ref Vector3 normal)
+        {
+            if (Math.Abs(d) < 1e-9f) return o >= min && o <= max;
+            float t0 = (min - o) / d, t1 = (max - o) / d;
+            if (t0 > t1) (t0, t1) = (t1, t0);
+            if (t0 > enter) { enter = t0; normal = d > 0 ? -axis : axis; }
+            exit = Math.Min(exit, t1);
+            return enter <= exit;
+        }
+
+        // ---- contacts: once a frame (EngineLoop.Tick, after the fixed steps) ----
+        sealed class Contact { public bool trigger; public bool seen; }
+        static readonly Dictionary<(Collider, Collider), Contact> s_Contacts = new Dictionary<(Collider, Collider), Contact>();
+
+        // Two live colliders whose bounds overlap are in contact when one of them has a Rigidbody (triggers: or is a
+        // CharacterController), and they are not parts of one body. Messages go to the behaviours (enabled or not, as in
+        // Unity) of each collider's object and of its Rigidbody's object: OnTriggerEnter/Stay/Exit(other collider) when
+        // either is a trigger, else OnCollisionEnter/Stay/Exit(Collision). A contact whose collider is disabled, deactivated
+        // or destroyed ends without Exit.
+        internal static void SendContacts()
+        {
+            var all = LiveColliders();
+            int n = all.Count;
+            var min = new Vector3[n];
+            var max = new Vector3[n];
+            var bodies = new Rigidbody[n];
+            var moving = new List<int>();
+            for (int i = 0; i < n; i++)
+            {
+                Bounds b = all[i].bounds;
+                (min[i], max[i]) = (b.min, b.max);
+                bodies[i] = all[i].Body();
+                if ((object)bodies[i] != null || all[i] is CharacterController) moving.Add(i);
+            }
+            foreach (var c in s_Contacts.Values) c.seen = false;
+            var events = new List<(string, Collider, Collider)>();
+            var isMoving = new bool[n];
+            foreach (int i in moving) isMoving[i] = true;
+            foreach (int i in moving)
+                for (int j = 0; j < n; j++)
+                {
+                    if (j == i || isMoving[j] && j < i || (object)bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])
+                        || min[i].x > max[j].x || max[i].x < min[j].x || min[i].y > max[j].y || max[i].y < min[j].y || min[i].z > max[j].z || max[i].z < min[j].z) continue;
+                    Collider a = all[i], b = all[j];
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && (object)bodies[i] == null && (object)bodies[j] == null) continue;
+                    var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
+                    if (s_Contacts.TryGetValue(key, out var contact)) { contact.seen = true; events.Add((contact.trigger ? "OnTriggerStay" : "OnCollisionStay", key.Item1, key.Item2)); }
+                    else { s_Contacts[key] = new Contact { trigger = trigger, seen = true }; events.Add((trigger ? "OnTriggerEnter" : "OnCollisionEnter", key.Item1, key.Item2)); }
+                }
+            foreach (var pair in new List<KeyValuePair<(Collider, Collider), Contact>>(s_Contacts))
+            {
+                if (pair.Value.seen) continue;
+                s_Contacts.Remove(pair.Key);
+                if (pair.Key.Item1.Live && pair.Key.Item2.Live)
+                    events.Add((pair.Value.trigger ? "OnTriggerExit" : "OnCollisionExit", pair.Key.Item1, pair.Key.Item2));
+            }
+            foreach (var (message, a, b) in events)
+            {
+                Send(message, a, b);
+                Send(message, b, a);
+            }
+        }
+
+        static void Send(string message, Collider self, Collider other)
+        {
+            if (self.m_Destroyed || other.m_Destroyed) return;
+            object arg = other;
+            if (message.StartsWith("OnCollision"))
+            {
+                Bounds s = self.bounds, o = other.bounds;
+                Vector3 lo = Vector3.Max(s.min, o.min), hi = Vector3.Min(s.max, o.max), depth = hi - lo, gap = s.center - o.center;
+                // The contact normal points from the other collider to this one along the axis of least overlap.
+                Vector3 normal = depth.x <= depth.y && depth.x <= depth.z ? new Vector3(gap.x < 0 ? -1 : 1, 0, 0)
+                    : depth.y <= depth.z ? new Vector3(0, gap.y < 0 ? -1 : 1, 0) : new Vector3(0, 0, gap.z < 0 ? -1 : 1);
+                Rigidbody mine = self.Body(), theirs = other.Body();
+                arg = new Collision
+                {
+                    collider = other,
+                    contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f, normal = normal } },
+                    relativeVelocity = (theirs != null ? theirs.velocity : Vector3.zero) - (mine != null ? mine.velocity : Vector3.zero)
+                };
+            }
+            var body = self.Body();
+            foreach (var go in body != null && body.gameObject != self.gameObject ? new[] { self.gameObject, body.gameObject } : new[] { self.gameObject })
+                foreach (var c in go.m_Components.ToArray())
+                    if (c is MonoBehaviour mb && !mb.m_Destroyed) EngineLoop.SendMessage(mb, message, arg);
+        }
     }
 
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }

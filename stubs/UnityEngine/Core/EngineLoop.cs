@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop (not available here): a start program or a test ticks it frame by frame.
 // Also Time, Coroutine and the yield instructions, AsyncOperation.
-// Frame order of Tick: posted actions, Start of new behaviours, FixedUpdate steps (+WaitForFixedUpdate), Update,
+// Frame order of Tick: posted actions, Start of new behaviours, FixedUpdate steps (+WaitForFixedUpdate), contacts, Update,
 // Invoke/InvokeRepeating, coroutines, Updated event, LateUpdate, end-of-frame coroutines, Destroy of the frame.
 // While Tick runs, SynchronizationContext.Current posts to the loop (like Unity's), so awaits in the game code come back on it.
 using System;
@@ -68,6 +68,7 @@ namespace UnityEngine
                     finally { Time.inFixedTimeStep = false; }
                 }
                 if (s_FixedAccumulator > Time.fixedDeltaTime) s_FixedAccumulator = 0f;
+                Physics.SendContacts();
                 CallAll("Update");
                 RunInvokes();
                 ResumeCoroutines(WaitKind.Frame);
@@ -211,6 +212,16 @@ namespace UnityEngine
             var ps = m.GetParameters();
             Invoke(mb, m, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
             return true;
+        }
+
+        // Calls a message method taking one argument or none (OnTriggerEnter, OnCollisionEnter ...) on a behaviour, enabled or not.
+        static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
+        internal static void SendMessage(MonoBehaviour mb, string name, object arg)
+        {
+            MethodInfo m;
+            lock (s_Messages)
+                if (!s_Messages.TryGetValue((mb.GetType(), name), out m)) s_Messages[(mb.GetType(), name)] = m = FindMethod(mb.GetType(), name, 1);
+            if (m != null) Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { arg });
         }
 
         // Calls a magic method (OnApplicationQuit, OnApplicationPause ...) on every live behaviour.

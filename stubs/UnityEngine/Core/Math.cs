@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine math types (not available here): Mathf, vectors, Quaternion, Matrix4x4, Color, Rect, Bounds, Ray, Plane, LayerMask.
 using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -291,7 +292,11 @@ namespace UnityEngine
             var r = q * Vector3.right; var u = q * Vector3.up; var f = q * Vector3.forward;
             return new Matrix4x4(new Vector4(r.x, r.y, r.z, 0), new Vector4(u.x, u.y, u.z, 0), new Vector4(f.x, f.y, f.z, 0), new Vector4(0, 0, 0, 1));
         }
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Vector3 r = q * Vector3.right * s.x, u = q * Vector3.up * s.y, f = q * Vector3.forward * s.z;
+            return new Matrix4x4(new Vector4(r.x, r.y, r.z, 0), new Vector4(u.x, u.y, u.z, 0), new Vector4(f.x, f.y, f.z, 0), new Vector4(pos.x, pos.y, pos.z, 1));
+        }
         public Matrix4x4 inverse => Inverse(this);
         public static Matrix4x4 Inverse(Matrix4x4 m)
         {
@@ -309,10 +314,12 @@ namespace UnityEngine
         }
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
         public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+        // The fields lie in the order of the index (row + column * 4).
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             var r = new Matrix4x4();
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) { float s = 0; for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j]; r[i, j] = s; }
+            Span<float> pa = MemoryMarshal.CreateSpan(ref a.m00, 16), pb = MemoryMarshal.CreateSpan(ref b.m00, 16), pr = MemoryMarshal.CreateSpan(ref r.m00, 16);
+            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) { float s = 0; for (int k = 0; k < 4; k++) s += pa[i + k * 4] * pb[k + j * 4]; pr[i + j * 4] = s; }
             return r;
         }
         public bool Equals(Matrix4x4 o) { for (int i = 0; i < 16; i++) if (this[i] != o[i]) return false; return true; }

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using MS;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Jobs that the engine starts with a contact or a ray, and jobs that start with a file dialog. The scene parts: the main
+// camera, AudioMgr (sound off), the Framework's UIMgr and AssetMgr with the panels as prefabs, the player's object
+// (LocalPlayerControl with its Animator, Rigidbody and collider) and what it walks into, the PlayerRolesMaster. The player loop sends the
+// contact messages; FileDialogChoice is the user's pick in the next dialog.
+public class ContactAndDialogTests : IDisposable
+{
+    readonly List<GameObject> made = new List<GameObject>();
+    readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
+    readonly GameObject spaceObj = LocalData.currEnterSpaceObj, elevator = LocalData.currEnterElevetorObj;
+    string file;
+
+    public ContactAndDialogTests()
+    {
+        prefabs.SetActive(false);
+        TestFramework.InitPackage();
+        var cam = Make("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        var audio = Make("AudioMgr");
+        for (int i = 0; i < 4; i++) audio.AddComponent<AudioSource>();
+        audio.AddComponent<AudioMgr>().Open = false;
+        var fw = Make("Framework");
+        fw.SetActive(false);
+        TestFramework.AddUIMgr(fw);
+        fw.AddComponent<AssetMgr>();
+        fw.SetActive(true);
+        Panel<UIOperateWaitHint>();
+        Panel<UIEnterWaterArea>();
+        Panel<UIElevatorControl>();
+    }
+
+    public void Dispose()
+    {
+        foreach (var go in made.AsEnumerable().Reverse()) Object.DestroyImmediate(go);
+        Object.DestroyImmediate(prefabs);
+        EngineLoop.Tick();
+        (LocalData.currEnterSpaceObj, LocalData.currEnterElevetorObj) = (spaceObj, elevator);
+        (LocalData.isCurrSpaceAdministrators, LocalData.isOtherInterac, LocalData.isCanCtrlUser) = (false, false, true);
+        if (file != null) File.Delete(file);
+    }
+
+    GameObject Make(string name, Transform parent = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false); else made.Add(go);
+        return go;
+    }
+
+    // A panel prefab as the package holds it, cached by AssetMgr under its name; each unset widget a child carrying it.
+    void Panel<T>() where T : UIBase
+    {
+        var go = Make(typeof(T).Name, prefabs.transform);
+        go.AddComponent<RectTransform>();
+        var panel = go.AddComponent<T>();
+        typeof(UIBase).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, Enum.Parse<UIType>(typeof(T).Name));
+        foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace.StartsWith("UnityEngine") && f.GetValue(panel) is null)
+                f.SetValue(panel, Make(f.Name, go.transform).AddComponent(f.FieldType));
+        AssetMgr.Ins.assetObjsDict[typeof(T).Name] = go;
+    }
+
+    static bool IsOpen<T>() where T : UIBase => UIMgr.Ins.GetUI<T>() is T ui && ui.IsOpen;
+
+    // The player's object as the scene holds it: LocalPlayerControl with its Animator and Rigidbody, the capsule on the
+    // root or a child; "none" has no Rigidbody, "controller" a CharacterController instead of both.
+    GameObject Player(string kind)
+    {
+        var player = Make("Player");
+        player.SetActive(false);
+        var control = player.AddComponent<LocalPlayerControl>();
+        control.m_animator = player.AddComponent<Animator>();
+        if (kind == "controller") player.AddComponent<CharacterController>();
+        else
+        {
+            if (kind != "none") player.AddComponent<Rigidbody>();
+            var capsule = (kind == "child" ? Make("Body", player.transform) : player).AddComponent<CapsuleCollider>();
+            capsule.enabled = kind != "disabled";
+        }
+        player.transform.position = new Vector3(0f, 1f, -10f);
+        player.SetActive(true);
+        return player;
+    }
+
+    GameObject Box(string name, string tag, Vector3 at, Vector3 size, bool trigger = false)
+    {
+        var go = Make(name);
+        go.tag = tag;
+        go.transform.position = at;
+        var box = go.AddComponent<BoxCollider>();
+        (box.size, box.isTrigger) = (size, trigger);
+        return go;
+    }
+
+    // One metre a frame along z, then a few frames standing there.
+    static void Walk(GameObject player, float z)
+    {
+        var p = player.transform.position;
+        for (float at = p.z; at != z; player.transform.position = new Vector3(p.x, p.y, at), EngineLoop.Tick())
+            at = z > at ? Math.Min(z, at + 1f) : Math.Max(z, at - 1f);
+        EngineLoop.Run(3);
+    }
+
+    // Walking onto a lake (a collider tagged "Water") opens the panel that offers the underwater area, and the lake's
+    // surface grounds the player; walking off it closes the panel.
+    [Fact]
+    public void WalkingIntoWaterOpensTheWaterPanelAndLeavingClosesIt()
+    {
+        Box("Lake", "Water", new Vector3(0f, -1f, 10f), new Vector3(10f, 2f, 10f));
+        var player = Player("body");
+        EngineLoop.Run(3);
+        Assert.False(IsOpen<UIEnterWaterArea>());
+
+        Walk(player, 10f);
+        Assert.True(IsOpen<UIEnterWaterArea>());
+        Assert.True(player.GetComponent<LocalPlayerControl>().m_isGrounded);
+
+        Walk(player, 30f);
+        Assert.False(IsOpen<UIEnterWaterArea>());
+    }
+
+    // Unity's contact rules: a trigger gives OnTriggerEnter (the elevator), another collider OnCollisionEnter (the
+    // lake); collisions need a Rigidbody, triggers a Rigidbody or a CharacterController; a collider on a child reports
+    // to its Rigidbody's object; a disabled collider touches nothing.
+    [Theory]
+    [InlineData("body", "Elevetor", true, "elevator")]
+    [InlineData("body", "Water", true, "none")]
+    [InlineData("none", "Water", false, "none")]
+    [InlineData("none", "Elevetor", true, "none")]
+    [InlineData("child", "Water", false, "water")]
+    [InlineData("disabled", "Water", false, "none")]
+    [InlineData("controller", "Elevetor", true, "elevator")]
+    [InlineData("controller", "Water", false, "none")]
+    public void ContactsReachThePlayerAsUnitySendsThem(string kind, string tag, bool trigger, string opened)
+    {
+        var target = Box("Target", tag, new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f), trigger);
+        LocalData.currEnterElevetorObj = null;
+        var player = Player(kind);
+
+        Walk(player, 10f);
+
+        Assert.Equal(opened == "water", IsOpen<UIEnterWaterArea>());
+        Assert.Equal(opened == "elevator", IsOpen<UIElevatorControl>());
+        Assert.Equal(opened == "elevator" ? target : null, LocalData.currEnterElevetorObj);
+    }
+
+    // CommonFunction.IsOnWaterLayer casts down from 100 above the player: the nearest collider under it decides, a
+    // trigger counts, the "Ignore Raycast" layer and inactive objects are not seen.
+    [Theory]
+    [InlineData("", true)]
+    [InlineData("bridge", false)]
+    [InlineData("trigger", true)]
+    [InlineData("ignore", false)]
+    [InlineData("inactive", false)]
+    public void OnlyTheNearestSeenColliderUnderThePlayerTellsIfItIsWater(string scene, bool onWater)
+    {
+        var water = Box("Water", "Untagged", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f), scene == "trigger");
+        if (scene == "bridge") Box("Bridge", "Untagged", new Vector3(0f, 3f, 0f), new Vector3(2f, 0.5f, 20f));
+        if (scene == "ignore") water.layer = 2;
+        if (scene == "inactive") water.SetActive(false);
+        var player = Make("Player");
+
+        Assert.Equal(onWater, CommonFunction.IsOnWaterLayer(player.transform));
+    }
+
+    // Adding a training file in a space the user administers: the file chosen in the dialog is embedded (its text to the
+    // embeddings API) and the text, its vector and the file's name go to the space's AI training upload.
+    [Fact]
+    public void AChosenTrainingFileIsEmbeddedAndUploaded()
+    {
+        using var server = new LocalServer(path => (200, path == "/v1/embeddings"
+            ? "{\"object\":\"list\",\"data\":[{\"object\":\"embedding\",\"index\":0,\"embedding\":[0.25,-0.5]}]}"
+            : "{\"status\":\"200\",\"message\":\"ok\",\"data\":null}"));
+        file = Path.Combine(Path.GetTempPath(), "guide-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
+        File.WriteAllText(file, "Visitors may touch the red statue.");
+        var space = Make("Space");
+        space.SetActive(false);
+        space.AddComponent<SpaceTemplate>().spaceId = "space-7";
+        LocalData.currEnterSpaceObj = space;
+        LocalData.isCurrSpaceAdministrators = true;
+        Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>().enabled = false;   // no local player is built here
+        var item = Make("CustomFileItem");
+        item.SetActive(false);
+        var aiFile = item.AddComponent<AIFile>();
+        aiFile.addFileIcon = Make("Icon", item.transform).AddComponent<Image>();
+        aiFile.addFileIcon.gameObject.AddComponent<Button>();
+        item.SetActive(true);
+
+        FileDialogChoice.Set(file);
+        aiFile.addFileIcon.GetComponent<Button>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+
+        Assert.True(Frames.TickUntil(() => server.Requests.Count == 2));
+        var (embedMethod, embedUrl, embedBody) = server.Requests.First();
+        Assert.Equal(("POST", "/v1/embeddings"), (embedMethod, embedUrl));
+        Assert.Contains("\"input\":\"Visitors may touch the red statue.\"", embedBody);
+        var (method, url, body) = server.Requests.Last();
+        Assert.Equal(("POST", "/api/v1/game/ai/train"), (method, url));
+        var sent = JsonUtility.FromJson<TrainingVectorData>(body);
+        Assert.Equal((long.Parse(GameStart.CurrentUserId), "Visitors may touch the red statue.", "space-7", Path.GetFileName(file)), (sent.userId, sent.text, sent.spaceId, sent.fileName));
+        Assert.Equal(new[] { 0.25f, -0.5f }, sent.textVector);
+    }
+}
