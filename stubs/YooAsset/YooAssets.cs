@@ -1,6 +1,8 @@
 // Stand-in for YooAsset (not available here): packages initialise over a local folder with nothing to
-// download; a loaded GameObject asset is a placeholder GameObject named after the asset that carries the
-// project's MonoBehaviour of that name (prefab names equal class names); scenes load through SceneManager.
+// download; a loaded GameObject asset is built from its prefab data file in the package folder
+// (<AssetName>.prefab.json, see PrefabData.cs), else it is a placeholder GameObject named after the asset
+// that carries the project's MonoBehaviour of that name (prefab names equal class names); either way the
+// generic fill gives it its unset references. Scenes load through SceneManager.
 // Every operation completes on the player loop (EngineLoop.Post).
 using System;
 using System.Collections.Generic;
@@ -144,7 +146,7 @@ namespace YooAsset
             {
                 string key = type.FullName + ":" + location;
                 if (!assets.TryGetValue(key, out var asset) || asset == null)
-                    assets[key] = asset = AssetFactory.Create(location, type);
+                    assets[key] = asset = AssetFactory.Create(location, type, PackageRoot);
                 handle.AssetObject = asset;
             }, null, () => handle.AssetObject == null ? $"Failed to load asset {location}" : null);
             return handle;
@@ -209,9 +211,9 @@ namespace YooAsset
             => Default.CreateResourceDownloader(downloadingMaxNumber, failedTryAgain);
     }
 
-    // Makes the stand-in assets: a GameObject (with a RectTransform, which UI panels need and which is a
-    // Transform for the rest) carrying the project's MonoBehaviour of the asset's name, or an empty object
-    // of the asked type.
+    // Makes the stand-in assets: the prefab of the asset's data file, or a GameObject (with a RectTransform,
+    // which UI panels need and which is a Transform for the rest) carrying the project's MonoBehaviour of the
+    // asset's name, or an empty object of the asked type.
     internal static class AssetFactory
     {
         static Dictionary<string, Type> behaviours;
@@ -225,23 +227,11 @@ namespace YooAsset
             return name;
         }
 
-        internal static UnityEngine.Object Create(string location, Type type)
+        internal static UnityEngine.Object Create(string location, Type type, string root)
         {
             string name = AssetName(location);
             if (type == typeof(GameObject) || type == typeof(UnityEngine.Object))
-            {
-                // Like a prefab asset: active, outside the scene (Find does not see it), and its behaviour
-                // never wakes; Instantiate makes the live copies, which get Awake/OnEnable/Start.
-                var go = new GameObject(name, new RectTransform(), false);
-                var behaviour = Behaviour(name);
-                if (behaviour != null)
-                {
-                    go.m_ActiveSelf = false;
-                    go.AddComponent(behaviour);
-                    go.m_ActiveSelf = true;
-                }
-                return go;
-            }
+                return PrefabData.Load(Path.Combine(root, name + ".prefab.json"), name) ?? Placeholder(name);
             if (type.IsAbstract || !typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
             try
             {
@@ -250,6 +240,22 @@ namespace YooAsset
                 return asset;
             }
             catch (MissingMethodException) { return null; }
+        }
+
+        // Like a prefab asset: active, outside the scene (Find does not see it), and its behaviours never
+        // wake; Instantiate makes the live copies, which get Awake/OnEnable/Start.
+        internal static GameObject Placeholder(string name)
+        {
+            var go = new GameObject(name, new RectTransform(), false);
+            var behaviour = Behaviour(name);
+            if (behaviour != null)
+            {
+                go.m_ActiveSelf = false;
+                go.AddComponent(behaviour);
+                PrefabData.Fill(go, name);
+                go.m_ActiveSelf = true;
+            }
+            return go;
         }
 
         static Type Behaviour(string name)

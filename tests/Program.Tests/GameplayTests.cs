@@ -11,7 +11,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // Vehicles, battles and mini-games. Each test builds the part of the scene its job needs, as the game's scene holds it:
-// the main camera, AudioMgr (sound switched off, so clicks stay silent), the Framework's UIMgr and AssetMgr, the
+// the main camera, the shipped Framework prefab (AudioMgr's sound switched off, so clicks stay silent), the
 // PlayerRolesMaster with the local player, BattleMgr with its bullets container and the MissileLauncher.
 public class GameplayTests : IDisposable
 {
@@ -28,21 +28,16 @@ public class GameplayTests : IDisposable
     {
         prefabs.SetActive(false);
         TestFramework.InitPackage();
+        // The player loop keeps the physics time left over from earlier tests; these tests count physics steps from zero.
+        typeof(EngineLoop).GetField("s_FixedAccumulator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 
         cam = Make("Main Camera").AddComponent<Camera>();
         cam.tag = "MainCamera";
         cam.gameObject.AddComponent<CamFollowPlayer>();
         cam.gameObject.AddComponent<CamFollowWeapon>();
-        var audio = Make("AudioMgr");
-        for (int i = 0; i < 4; i++) audio.AddComponent<AudioSource>();
-        audio.AddComponent<AudioMgr>().Open = false;
-
-        var fw = Make("Framework");
-        fw.SetActive(false);
-        ui = TestFramework.AddUIMgr(fw);
-        fw.AddComponent<AssetMgr>();
-        fw.AddComponent<ToolMgr>();
-        fw.SetActive(true);
+        made.Add(TestFramework.Load());
+        ui = UIMgr.Ins;
+        AudioMgr.Ins.Open = false;
 
         // The master with a socket already open (GameStart's own start reads the page URL, which is not part of this).
         var start = Make("GameStart");
@@ -510,11 +505,6 @@ public class GameplayTests : IDisposable
         AssetMgr.Ins.assetObjsDict[type.ToString()] = p;
     }
 
-    B Side<B>(string name, Transform parent) where B : BattlePlayers => With<B>(Make(name, parent), b =>
-    {
-        (b.txtKillSum, b.txtPlayersCount, b.iconsContentTf) = (NewText("Kills", b.transform), NewText("Count", b.transform), Make("Icons", b.transform).transform);
-    });
-
     // The local player's warjet spawned by a host (the game is its own Mirror server) at height 500, with the panels
     // and assets an offline "Air battle" uses; the battle screen is opened as the game list does, which starts the battle.
     Jet OfflineBattle()
@@ -529,16 +519,9 @@ public class GameplayTests : IDisposable
         var item = Prefab("BattlePlayerItem");
         With<BattlePlayerItem>(item, b => (b.imgIcon, b.txtPlayerName, b.txtPlayerLivesCount) = (Make("Icon", item.transform).AddComponent<Image>(), NewText("Name", item.transform), NewText("Lives", item.transform)));
         AssetMgr.Ins.assetObjsDict["BattlePlayerItem"] = item;
-        Panel<UIPlayGame>(UIType.UIPlayGame, UILayer.Main2D, p =>
-        {
-            (p.btnQuitGame, p.btnBattleRanking, p.imgNationalFlag) = (NewButton("Quit", p.transform), NewButton("Ranking", p.transform), Make("Flag", p.transform).AddComponent<Image>());
-            (p.txtCountdown, p.textCreateEnmeyHint) = (NewText("Countdown", p.transform), NewText("Hint", p.transform));
-            p.createEnemyCountDownObj = Make("CreateEnemy", p.transform);
-            p.textCreateEnemyCountDown = NewText("CreateEnemyCountdown", p.createEnemyCountDownObj.transform);
-            (p.ourSidePlayers, p.enemyPlayers) = (Side<OurSidePlayers>("OurSide", p.transform), Side<EnemyPlayers>("Enemies", p.transform));
-        });
-        Panel<UIContinueOrQuitOfflineBattle>(UIType.UIContinueOrQuitOfflineBattle, UILayer.Pops2D, p => (p.btnYes, p.btnNo) = (NewButton("Yes", p.transform), NewButton("No", p.transform)));
-        Panel<UIMissionFailed>(UIType.UIMissionFailed, UILayer.Pops2D, p => (p.btnYes, p.btnNo) = (NewButton("Yes", p.transform), NewButton("No", p.transform)));
+        Panel<UIPlayGame>(UIType.UIPlayGame, UILayer.Main2D, p => TestFramework.Fill(p));
+        Panel<UIContinueOrQuitOfflineBattle>(UIType.UIContinueOrQuitOfflineBattle, UILayer.Pops2D, p => TestFramework.Fill(p));
+        Panel<UIMissionFailed>(UIType.UIMissionFailed, UILayer.Pops2D, p => TestFramework.Fill(p));
         var route = Make("Waypoints");
         route.tag = "Enemy"; // the enemies' flight AI finds its route by this tag
         foreach (var corner in new[] { new Vector3(1000f, 0f, 1000f), new Vector3(-1000f, 0f, 1000f), new Vector3(-1000f, 0f, -1000f), new Vector3(1000f, 0f, -1000f) })
@@ -893,15 +876,6 @@ public class GameplayTests : IDisposable
         try
         {
             CommonRoulette.totalDollars = "15";
-            Panel<UIAnimTip2D>(UIType.UIAnimTip2D, UILayer.Pops2D, p =>
-            {
-                p.itemPrefab = Make("Item", p.transform);
-                With<UITipItem>(p.itemPrefab, i =>
-                {
-                    i.canvas = p.itemPrefab.AddComponent<CanvasGroup>();
-                    (i.textTopTip, i.textBottomTip) = (NewText("Top", p.itemPrefab.transform), NewText("Bottom", p.itemPrefab.transform));
-                });
-            });
             var panel = With<UIRouletteCarryChips>(Make("UIRouletteCarryChips"), p =>
             {
                 (p.btnSave, p.btnCancel) = (NewButton("Save", p.transform), NewButton("Cancel", p.transform));

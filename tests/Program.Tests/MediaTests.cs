@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using MS;
@@ -16,13 +15,13 @@ using Object = UnityEngine.Object;
 
 namespace Media
 {
-    // Music, radio and video in a space. The scene parts the media panels run in, as the Framework prefab holds them:
-    // UIMgr (layers, UIMask), AssetMgr (panel prefabs cached by name), ToolMgr, EventMgr and AudioMgr (BGM, click,
-    // specific and uploaded sources; the main camera's listener). No local player is in the scene, so the panels' player
+    // Music, radio and video in a space, on the shipped Framework prefab's managers: UIMgr, AssetMgr (panel prefabs built
+    // here are cached by name), ToolMgr, EventMgr and AudioMgr (BGM, click, specific and uploaded sources; the main camera's
+    // listener). No local player is in the scene, so the panels' player
     // lock lines (PlayerRolesMaster.Ins.localPlayer) log a NullReferenceException, as Unity would, after their work.
     public class MediaTests : IDisposable
     {
-        readonly GameObject fw = new GameObject("Framework"), cam = new GameObject("Main Camera"), package = new GameObject("Package");
+        readonly GameObject fw, cam = new GameObject("Main Camera"), package = new GameObject("Package");
         readonly List<GameObject> made = new List<GameObject>();
         readonly List<string> trackIds = new List<string>();
         LocalServer server;
@@ -35,17 +34,8 @@ namespace Media
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<AudioListener>();
-            fw.SetActive(false);
-            TestFramework.AddUIMgr(fw);
-            fw.AddComponent<AssetMgr>(); fw.AddComponent<ToolMgr>(); fw.AddComponent<EventMgr>();
-            for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>().enabled = i != 1;   // click sounds off: their clips are not part of this
-            fw.AddComponent<AudioMgr>();
-            fw.SetActive(true);
-
-            var tip = Panel<UIAnimTip2D>(UILayer.Pops2D);
-            tip.itemPrefab = Child<UITipItem>(tip, "Item").gameObject;
-            Wire(tip.itemPrefab.GetComponent<UITipItem>());
-            Wire(Panel<UIOperateWaitHint>(UILayer.Pops2D));
+            fw = TestFramework.Load();
+            AudioMgr.Ins.GetComponents<AudioSource>()[1].enabled = false;   // click sounds off: their clips are not part of this
         }
 
         public void Dispose()
@@ -87,7 +77,6 @@ namespace Media
         T Panel<T>(UILayer layer = UILayer.Main2D) where T : UIBase
         {
             var panel = Prefab<T>(typeof(T).Name);
-            typeof(UIBase).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, Enum.Parse<UIType>(typeof(T).Name));
             panel.Layer = layer;
             return panel;
         }
@@ -99,23 +88,6 @@ namespace Media
             go.transform.SetParent(parent.transform);
             go.AddComponent<RectTransform>();
             return go.AddComponent(type);
-        }
-
-        // The prefab's remaining inspector references: each unset UnityEngine component a child carrying it (a button
-        // with its image), each unset GameObject a child.
-        static void Wire(Component c)
-        {
-            foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(c) is Object o && o != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child<RectTransform>(c, f.Name).gameObject);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace.StartsWith("UnityEngine"))
-                {
-                    var part = Child(c, f.Name, f.FieldType);
-                    if (part is Button) part.gameObject.AddComponent<Image>();
-                    f.SetValue(c, part);
-                }
-            }
         }
 
         static T Open<T>(UIType type, params object[] args) where T : UIBase
@@ -208,10 +180,10 @@ namespace Media
             panel.playListContent = Child<PlayListContent>(panel, "PlayList");
             panel.playListContent.toggleGroup = panel.playListContent.gameObject.AddComponent<ToggleGroup>();
             panel.playListObj = panel.playListContent.gameObject;
-            Wire(panel);
+            TestFramework.Fill(panel);
             var row = Prefab<PlayItem>("PlayItem");
             row.togglePlay = row.gameObject.AddComponent<Toggle>();
-            Wire(row);
+            TestFramework.Fill(row);
             var opened = Open<UIPlayMusic>(UIType.UIPlayMusic);
             Assert.True(Frames.TickUntil(() => opened.playListContent.playItemsList.Count == 2));
             return (opened, a, b);
@@ -328,10 +300,10 @@ namespace Media
             {
                 var settings = Panel<UISettings>();
                 settings.bGMListContent = Child<ToggleGroup>(settings, "BGMList").transform;
-                Wire(settings);
+                TestFramework.Fill(settings);
                 var row = Prefab<BGMItem>("BGMItem");
                 row.togglePlay = row.gameObject.AddComponent<Toggle>();
-                Wire(row);
+                TestFramework.Fill(row);
                 var panel = Open<UISettings>(UIType.UISettings);
                 var bgm = AudioMgr.Ins.sourceBGM;
                 Assert.True(Frames.TickUntil(() => bgm.isPlaying));
@@ -351,7 +323,7 @@ namespace Media
         {
             Constant.musicRadioSourceQ.Clear();
             Constant.musicByteSourceQ.Clear();
-            Wire(Panel<UIRadioStationControl>());
+            TestFramework.Fill(Panel<UIRadioStationControl>());
             return Open<UIRadioStationControl>(UIType.UIRadioStationControl);
         }
 
@@ -407,7 +379,7 @@ namespace Media
                 var prefab = Panel<UIPlaySpaceRadio>();
                 prefab.btnRadioSwitch = Child<Button>(prefab, "Switch");
                 Child<Text>(prefab.btnRadioSwitch, "Label");
-                Wire(prefab);
+                TestFramework.Fill(prefab);
                 var radio = Open<UIPlaySpaceRadio>(UIType.UIPlaySpaceRadio, "sp-1");
                 Assert.True(Frames.TickUntil(() => !string.IsNullOrEmpty(radio.currRadioUrl)));
                 Assert.Equal($"/api/v1/game/editor/space?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&spaceId=sp-1", station.Requests.First().Url);
@@ -440,7 +412,7 @@ namespace Media
             var viewer = Panel<UIPlayChatMediaMessage>();
             viewer.rawImgVideoPlayer = Child<RawImage>(viewer, "Player");
             viewer.rawImgVideoPlayer.gameObject.AddComponent<VideoPlayer>();
-            Wire(viewer);
+            TestFramework.Fill(viewer);
             var message = new GameObject("MediaMessage");
             made.Add(message);
             message.SetActive(false);
@@ -485,7 +457,7 @@ namespace Media
         [InlineData(1920, 1080, false, 0, 0)]
         public void UIPlayMediaFitsTheVideoIntoTheViewer(int width, int height, bool selected, int w, int h)
         {
-            Wire(Panel<UIPlayMedia>());
+            TestFramework.Fill(Panel<UIPlayMedia>());
             var screen = new GameObject("Screen");
             made.Add(screen);
             var frame = new RenderTexture(width, height, 0);
@@ -514,7 +486,7 @@ namespace Media
             panel.videoRenderTexture = video.targetTexture = new RenderTexture(1280, 720, 0);
             video.renderMode = VideoRenderMode.RenderTexture;
             panel.spriteYoutubeLogo = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
-            Wire(panel);
+            TestFramework.Fill(panel);
             var opened = Open<UISearchYoutubeVideoByUrl>(UIType.UISearchYoutubeVideoByUrl);
             opened.inputYoutubeUrl.text = link;
             opened.btnSearch.onClick.Invoke();

@@ -21,7 +21,7 @@ using Object = UnityEngine.Object;
 // PROGRAM_SERVER and are not reached here.
 public class ShopTests : IDisposable
 {
-    readonly GameObject fw = new GameObject("Framework"), prefabs = new GameObject("Prefabs");
+    readonly GameObject fw, prefabs = new GameObject("Prefabs");
     readonly List<GameObject> made = new();
     LocalServer server;
     readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, spaceId = LocalData.currSpaceId;
@@ -44,16 +44,8 @@ public class ShopTests : IDisposable
         camera.AddComponent<Camera>();
         camera.AddComponent<AudioListener>();
 
-        fw.SetActive(false);
-        TestFramework.AddUIMgr(fw);
-        fw.AddComponent<AssetMgr>();
-        for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>();
-        fw.AddComponent<AudioMgr>();
-        fw.SetActive(true);
+        fw = TestFramework.Load();
         AudioMgr.Ins.Open = false;   // sound off: click sounds load nothing
-
-        var tip = Prefab<UIAnimTip2D>();
-        Wire(tip.itemPrefab.AddComponent<UITipItem>());
     }
 
     public void Dispose()
@@ -77,26 +69,13 @@ public class ShopTests : IDisposable
 
     GameObject Make(string name) { var go = new GameObject(name); made.Add(go); return go; }
 
-    // The prefab's widgets as the editor wires them: each unset widget field gets a child of its own.
-    static T Wire<T>(T owner) where T : Component
-    {
-        foreach (var f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            if (f.GetValue(owner) != null || f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract)) continue;
-            var child = new GameObject(f.Name);
-            child.transform.SetParent(owner.transform);
-            f.SetValue(owner, f.FieldType == typeof(GameObject) ? child : child.AddComponent(f.FieldType));
-        }
-        return owner;
-    }
-
     // A panel prefab (a pop), loaded by AssetMgr from its cache under the panel's name.
     T Prefab<T>() where T : UIBase
     {
         var go = new GameObject(typeof(T).Name);
         go.AddComponent<RectTransform>();
         go.transform.SetParent(prefabs.transform);
-        var panel = Wire(go.AddComponent<T>());
+        var panel = TestFramework.Fill(go.AddComponent<T>());
         panel.Layer = UILayer.Pops2D;
         AssetMgr.Ins.assetObjsDict[typeof(T).Name] = go;
         return panel;
@@ -138,7 +117,7 @@ public class ShopTests : IDisposable
     {
         var row = new GameObject("ProductItem1");
         row.transform.SetParent(prefabs.transform);
-        Prefab<UISpaceOfProduct>().productItem1Prefab = Wire(row.AddComponent<ProductItem>()).gameObject;
+        Prefab<UISpaceOfProduct>().productItem1Prefab = TestFramework.Fill(row.AddComponent<ProductItem>()).gameObject;
         return Open<UISpaceOfProduct>(UIType.UISpaceOfProduct);
     }
 
@@ -418,7 +397,7 @@ public class ShopTests : IDisposable
         go.SetActive(false);
         var list = go.AddComponent<CalriNiaNFTList>();
         list._metaMask = metaMask;
-        return Wire(list);
+        return TestFramework.Fill(list);
     }
 
     [Fact]

@@ -11,13 +11,13 @@ using Object = UnityEngine.Object;
 
 namespace SpaceEditing
 {
-    // Creating and editing spaces and placing 3D models, on the managers the EditorSpace scene holds: UIMgr (layers, mask),
-    // AssetMgr (its cache stands for the package's prefabs), EventMgr, SceneMgr, AudioMgr, ToolMgr, a main camera, and the
-    // scene's PlayerRolesMaster before any local player exists.
+    // Creating and editing spaces and placing 3D models, on the shipped Framework prefab's managers (UIMgr, AssetMgr whose
+    // cache holds the prefabs built here, EventMgr, SceneMgr, AudioMgr, ToolMgr), with what the EditorSpace scene holds:
+    // a main camera, and the scene's PlayerRolesMaster before any local player exists.
     public class SpaceEditingTests : IDisposable
     {
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        readonly GameObject fw = new GameObject("Framework"), prefabs = new GameObject("Prefabs"), cam = new GameObject("Main Camera");
+        readonly GameObject fw, prefabs = new GameObject("Prefabs"), cam = new GameObject("Main Camera");
         readonly List<GameObject> made = new();
         readonly string dir = Path.Combine(Path.GetTempPath(), "t-edit-" + Guid.NewGuid().ToString("N"));
         readonly string userId = GameStart.CurrentUserId, radioUrl = MathCalc.RadioURL, editName = LocalData.currEditSpaceName, spaceName = LocalData.currSpaceName;
@@ -39,11 +39,7 @@ namespace SpaceEditing
             prefabs.SetActive(false);   // prefab assets never wake; Instantiate makes the live copies
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
-            fw.SetActive(false);
-            TestFramework.AddUIMgr(fw);
-            for (int i = 0; i < 4; i++) fw.AddComponent<AudioSource>();   // BGM, click, specific, uploaded
-            fw.AddComponent<AudioMgr>(); fw.AddComponent<AssetMgr>(); fw.AddComponent<EventMgr>(); fw.AddComponent<SceneMgr>(); fw.AddComponent<ToolMgr>();
-            fw.SetActive(true);
+            fw = TestFramework.Load();
             var players = Make("PlayerRolesMaster");
             players.SetActive(false);   // its Awake opens the game's socket; only its (empty) localPlayer is read here
             typeof(Singleton<PlayerRolesMaster>).GetField("ins", All).SetValue(null, players.AddComponent<PlayerRolesMaster>());
@@ -92,30 +88,9 @@ namespace SpaceEditing
             go.transform.SetParent(prefabs.transform, false);
             go.AddComponent<RectTransform>();
             var root = go.AddComponent<T>();
-            if (root is UIBase panel)
-                typeof(UIBase).GetField("type", All).SetValue(panel, Enum.Parse<UIType>(name));
-            if (root is UIBase || unset.Length > 0) Fill(root, unset);
+            if (root is UIBase || unset.Length > 0) TestFramework.Fill(root, unset);
             AssetMgr.Ins.assetObjsDict[name] = go;
             return root;
-        }
-
-        // Every unset GameObject/Component field (and those of the game's components made for it) gets a child of the field's name,
-        // carrying an icon image as the editor's buttons and toggles do.
-        static void Fill(Component c, string[] unset, int depth = 0)
-        {
-            foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                var t = f.FieldType;
-                bool component = typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
-                if (unset.Contains(f.Name) || f.GetValue(c) is Object o && o != null || !(component || t == typeof(GameObject))) continue;
-                var child = new GameObject(f.Name);
-                child.transform.SetParent(c.transform, false);
-                new GameObject("Icon").AddComponent<Image>().transform.SetParent(child.transform, false);
-                if (t == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                var made = child.AddComponent(t);
-                f.SetValue(c, made);
-                if (depth == 0 && t.Assembly == c.GetType().Assembly && t.Namespace?.StartsWith("UnityEngine") != true) Fill(made, unset, 1);
-            }
         }
 
         T Open<T>(UIType type, params object[] args) where T : UIBase
@@ -458,8 +433,6 @@ namespace SpaceEditing
                 "/api/v1/game/editor/material/download" => (200, "thumbnail"),
                 _ => (404, "")
             });
-            Prefab<UIOperateWaitHint>("UIOperateWaitHint");
-            Prefab<UIAnimTip2D>("UIAnimTip2D");
             Prefab<ObjectItem>("ObjectItem", "player", "mirrorPlayer", "obj", "abPrefab").imgObjectIcon.gameObject.AddComponent<Button>();
             var module = Prefab<UIObjectModule>("UIObjectModule", "uIObjectPictContent", "eBookListContent", "baseMapsContent", "currThreeDLibraryContent");
             module.objectTypeToggles = new[] { "Pictures", "Stuff" }.Select(n => { var t = new GameObject(n).AddComponent<Toggle>(); t.transform.SetParent(module.transform, false); return t; }).ToArray();
@@ -473,7 +446,7 @@ namespace SpaceEditing
             module.objectContentObjs = new[] { content };
             var helper = new GameObject("PageBar").AddComponent<ListHelper_CreateSpace>();
             helper.transform.SetParent(module.transform, false);
-            Fill(helper, Array.Empty<string>());
+            TestFramework.Fill(helper);
             helper.refreshPanel.SetActive(false);
 
             var stuff = Open<UIObjectModule>(UIType.UIObjectModule).objectContentObjs[0].transform;

@@ -2,48 +2,43 @@ using System;
 using System.IO;
 using System.Reflection;
 using MS;
+using Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace StartupAndUi
 {
-    // MS.Startup as the start scene holds it: a status Text under a panel, the logger object, ticked by the player loop.
+    // The start scene "Login" as the start program builds it (MS.Startup with its status text, logger and reporter objects),
+    // ticked by the player loop: Startup reads config.txt, runs the YooAsset chain and instantiates the shipped Framework
+    // prefab, whose GameMgr opens UILogin.
     public class StartupTests : IDisposable
     {
-        readonly GameObject panel = new GameObject("CheckPanel"), logger = new GameObject("Logger"), reporter = new GameObject("Reporter");
-        readonly GameObject go = new GameObject("Startup");
-        readonly Text info;
-        readonly string spaceId = GameStart.CurrentSpaceId;
+        readonly string spaceId = GameStart.CurrentSpaceId, loginWindow = PlayerPrefs.GetString(LocalData.childLoginWinName, nameof(SelectLoginType));
         readonly bool showLog = Debugger.isShowLog, teleport = LocalData.isGoogleMapsTeleport;
         static string ConfigPath => Application.streamingAssetsPath + "/config.txt";
         readonly string config = File.ReadAllText(ConfigPath);
 
-        public StartupTests()
+        // The scene loads (at the next frame), then its objects are built as the player builds them.
+        static Startup OpenLoginScene()
         {
-            var text = new GameObject("TextInfo");
-            text.transform.SetParent(panel.transform);
-            info = text.AddComponent<Text>();
-            reporter.SetActive(false);
-        }
-
-        Startup AddStartup()
-        {
-            var s = go.AddComponent<Startup>();   // Awake: deep link handling
-            s.textInfo = info;
-            s.loggerObj = logger;
-            s.reporterObj = reporter;
-            return s;
+            SceneManager.LoadScene("Login");
+            EngineLoop.Tick();
+            SceneBuilders.Build("Login");
+            return Startup.Ins;
         }
 
         // Stands in for the OS handing the app a link (Unity raises Application.deepLinkActivated).
-        static void ActivateDeepLink(string url) =>
-            typeof(Application).GetMethod("ActivateDeepLink", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { url });
+        static void ActivateDeepLink(string url) => Application.ActivateDeepLink(url);
 
         public void Dispose()
         {
-            foreach (var o in new[] { go, panel, logger, reporter, Framework.Ins ? Framework.Ins.gameObject : null })
+            foreach (var o in new[] { Startup.Ins ? Startup.Ins.gameObject : null, Framework.Ins ? Framework.Ins.gameObject : null })
                 if (o != null) UnityEngine.Object.DestroyImmediate(o);
+            SceneManager.LoadScene("Startup");   // the Login scene's objects go
+            EngineLoop.Tick();
             Startup.Ins = null;
             typeof(Application).GetField("deepLinkActivated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             ActivateDeepLink("");
@@ -51,25 +46,68 @@ namespace StartupAndUi
             GameStart.CurrentSpaceId = spaceId;
             Debugger.isShowLog = showLog;
             LocalData.isGoogleMapsTeleport = teleport;
+            PlayerPrefs.SetString(LocalData.childLoginWinName, loginWindow);
         }
 
+        static UILogin LoginPanel()
+        {
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() != null, 20000));
+            return UIMgr.Ins.GetUI<UILogin>();
+        }
+
+        static void Click(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+
         [Fact]
-        public void StartupReadsConfigThenRunsTheYooAssetChainToTheFramework()
+        public void StartupGoesThroughTheFrameworkPrefabToTheLoginPanel()
         {
             Debugger.isShowLog = false;
             LocalData.isGoogleMapsTeleport = false;
-            logger.SetActive(false);
-            AddStartup();
+            NetData.serverAnswerQuestList = new System.Collections.Generic.List<QustionAnswer>();
+            var startup = OpenLoginScene();
+            startup.loggerObj.SetActive(false);
+            var info = startup.textInfo;
 
-            Frames.TickUntil(() => Framework.Ins != null, 20000);
+            var login = LoginPanel();
 
-            Assert.NotNull(Framework.Ins);
             Assert.Equal("Framework", Framework.Ins.gameObject.name);
+            Assert.Equal("Smile", GameMgr.Ins.emojiConfigDict["smile"]);   // Resources/emoji, read by GameMgr's Awake
+            Assert.True(Frames.TickUntil(() => NetData.serverAnswerQuestList.Count > 0));   // StreamingAssets/QAResource.json
             Assert.True(Debugger.isShowLog);               // shipped config.txt: [Debug] Log=true
-            Assert.True(logger.activeSelf);
+            Assert.True(startup.loggerObj.activeSelf);
             Assert.True(LocalData.isGoogleMapsTeleport);   // [TeleportMethod] GoogleMapsTeleport=true
             Assert.Equal("Clean up unused cache files.", info.text);
-            Assert.False(panel.activeSelf);                // no UICheckRes: the status panel is hidden
+            Assert.False(info.transform.parent.gameObject.activeSelf);   // no UICheckRes: the status panel is hidden
+            Assert.True(login.IsOpen);
+            Assert.Same(UIMgr.Ins.LayerMain, login.transform.parent);
+            Assert.Equal(UIType.UILogin, UIMgr.Ins.CurrUI);
+            Assert.True(login.selectLoginTypeObj.activeInHierarchy);
+            Assert.False(login.transform.Find(nameof(PlatformLogin)).gameObject.activeSelf);
+        }
+
+        // The platform login refuses an empty email or password with the game's own tip, and the form stays usable.
+        [Theory]
+        [InlineData("", "", "Email and password are empty. Please enter email and password and log in again.")]
+        [InlineData("", "secret", "Email is empty, please enter email and log in again.")]
+        [InlineData("a@b.example", "", "Password is empty, please enter the password and log in again.")]
+        public void PlatformLoginRefusesAnEmptyField(string email, string password, string tip)
+        {
+            OpenLoginScene();
+            var login = LoginPanel();
+            Click(login.selectLoginTypeObj.GetComponent<SelectLoginType>().btnPlatformLogin);
+            var form = login.GetComponentInChildren<PlatformLogin>();
+            Assert.False(login.selectLoginTypeObj.activeSelf);
+            EngineLoop.Tick();   // Start
+
+            form.inputUserName.text = email;
+            form.inputPassword.text = password;
+            Click(form.LoginBtn);
+
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>() != null));
+            var shown = UIMgr.Ins.GetUI<UIAnimTip2D>();
+            Assert.Equal(tip, shown.tip);
+            Assert.Same(UIMgr.Ins.LayerPops, shown.transform.parent);
+            Assert.True(form.LoginBtn.enabled && form.inputUserName.interactable && form.inputPassword.interactable);
+            Assert.Equal(nameof(PlatformLogin), PlayerPrefs.GetString(LocalData.childLoginWinName));
         }
 
         // Before: logging on (logger shown), GoogleMapsTeleport off. Only "true"/"false" act; missing keys read as Log=false, Teleport=true.
@@ -83,12 +121,12 @@ namespace StartupAndUi
             File.WriteAllText(ConfigPath, text);
             Debugger.isShowLog = true;
             LocalData.isGoogleMapsTeleport = false;
-            reporter.SetActive(reporterActive);
-            AddStartup();
+            var startup = OpenLoginScene();
+            startup.reporterObj.SetActive(reporterActive);
             EngineLoop.Tick();   // Start
 
             Assert.Equal(showLog, Debugger.isShowLog);
-            Assert.Equal(loggerShown, logger.activeSelf);
+            Assert.Equal(loggerShown, startup.loggerObj.activeSelf);
             Assert.Equal(teleport, LocalData.isGoogleMapsTeleport);
         }
 
@@ -96,7 +134,7 @@ namespace StartupAndUi
         public void LaunchLinkGivesTheSpaceId()
         {
             ActivateDeepLink("calrinia://open?space=450213");
-            var s = AddStartup();
+            var s = OpenLoginScene();
 
             Assert.Equal("calrinia://open?space=450213", s.deeplinkURL);
             Assert.Equal("mylandmetaverse:450213", GameStart.CurrentSpaceId);
@@ -109,7 +147,7 @@ namespace StartupAndUi
         [InlineData("calrinia://open", "before")]
         public void LaterLinkRules(string url, string expected)
         {
-            var s = AddStartup();
+            var s = OpenLoginScene();
             GameStart.CurrentSpaceId = "before";
             ActivateDeepLink(url);
 

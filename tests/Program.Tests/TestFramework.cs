@@ -1,13 +1,12 @@
-using System.Reflection;
+using System.Collections.Generic;
 using MS;
 using UnityEngine;
-using UnityEngine.UI;
 using YooAsset;
 
-// The parts of the Framework prefab that several test classes build the same way.
+// The Framework prefab as MS.Startup loads it, for the test classes whose jobs run on its managers.
 static class TestFramework
 {
-    // As Startup.InitPackage: the default YooAsset package (AssetMgr preloads and panels load through it), initialised offline.
+    // As Startup.InitPackage: the default YooAsset package (the prefabs and panels load through it), initialised offline.
     public static void InitPackage()
     {
         YooAssets.Initialize();
@@ -20,21 +19,23 @@ static class TestFramework
         }
     }
 
-    public static UIMgr AddUIMgr(GameObject framework) => AddUIMgr(framework, out _, out _);
-
-    // UIMgr on the (inactive) framework object with its layer roots as the prefab's inspector sets them, the UIMask
-    // (Image, Button, UIMask) under the mask layer; main and pops are the layers the panels open under.
-    public static UIMgr AddUIMgr(GameObject framework, out Transform main, out Transform pops)
+    // The shipped Framework prefab instantiated as Startup does: its managers wake (AudioMgr takes the main camera's
+    // listener, so the scene's camera comes first).
+    public static GameObject Load()
     {
-        Transform Layer(string name) { var t = new GameObject(name).transform; t.SetParent(framework.transform); return t; }
-        var maskLayer = Layer("LayerMask2D");
-        var mask = new GameObject("UIMask");
-        mask.transform.SetParent(maskLayer);
-        mask.AddComponent<Image>(); mask.AddComponent<Button>(); mask.AddComponent<UIMask>();
-        var ui = framework.AddComponent<UIMgr>();
-        foreach (var (field, layer) in new[] { ("layerMain2D", main = Layer("LayerMain2D")), ("layarPops2D", pops = Layer("LayerPops2D")),
-            ("layarMask2D", maskLayer), ("layarPrior2D", Layer("LayerPrior2D")), ("layerRayMask2D", Layer("LayerRayMask2D")), ("layerRoot3D", Layer("Root3D")) })
-            typeof(UIMgr).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(ui, layer);
-        return ui;
+        InitPackage();
+        var handle = YooAssets.LoadAssetAsync<GameObject>("Framework");
+        EngineLoop.RunUntil(() => handle.IsDone, 10);
+        var framework = Object.Instantiate((GameObject)handle.AssetObject, Vector3.zero, Quaternion.identity);
+        framework.name = "Framework";
+        return framework;
+    }
+
+    // A prefab built by a test for a panel whose data file is not written yet: the YooAsset stand-in's fill gives it the
+    // references it leaves unset, as for a loaded prefab (unset: fields its data would leave empty).
+    public static T Fill<T>(T prefab, params string[] unset) where T : Component
+    {
+        PrefabData.Fill(prefab.gameObject, prefab.name, new Dictionary<object, HashSet<string>> { [prefab] = new HashSet<string>(unset) });
+        return prefab;
     }
 }

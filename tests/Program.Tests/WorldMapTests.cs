@@ -193,32 +193,13 @@ public class WorldMapTests : IDisposable
 
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    // The Framework prefab's managers as its inspector sets them (UIMgr with its layer roots and the UIMask, AssetMgr),
-    // the map scene's managers, and the prefabs of the tip and the wait hint that the save opens.
+    // The shipped Framework prefab (sound off) and the runtime scene component the map scene holds beside it.
     UIMgr Framework()
     {
-        TestFramework.InitPackage();   // as Startup.InitPackage
-        var fw = Make("Framework");
-        fw.SetActive(false);
-        var ui = TestFramework.AddUIMgr(fw);
-        fw.AddComponent<AssetMgr>();
-        fw.SetActive(true);
-
-        var tip = Prefab<UIAnimTip2D>(UIType.UIAnimTip2D, UILayer.Pops2D);
-        var item = Make("Item", tip.transform).AddComponent<UITipItem>();
-        (item.canvas, item.textBottomTip, item.textTopTip) = (item.gameObject.AddComponent<CanvasGroup>(), Make("Bottom", item.transform).AddComponent<Text>(), Make("Top", item.transform).AddComponent<Text>());
-        tip.itemPrefab = item.gameObject;
-        var hint = Prefab<UIOperateWaitHint>(UIType.UIOperateWaitHint, UILayer.Pops2D);
-        (hint.imgLoadingIcon, hint.textHintContent) = (Make("Icon", hint.transform).AddComponent<Image>(), Make("Hint", hint.transform).AddComponent<Text>());
-
-        var audio = Make("AudioMgr");
-        for (int i = 0; i < 4; i++) audio.AddComponent<AudioSource>().enabled = false;   // sound off
-        audio.AddComponent<AudioMgr>();
-        Make("GameMgr").AddComponent<GameMgr>().enabled = false;   // its start-up belongs to the login scene
-        Make("ToolMgr").AddComponent<ToolMgr>();
-        Make("SceneMgr").AddComponent<SceneMgr>();
+        made.Add(TestFramework.Load());
+        foreach (var source in AudioMgr.Ins.GetComponents<AudioSource>()) source.enabled = false;   // sound off
         Make("RuntimeSceneComponent").AddComponent<Battlehub.RTHandles.RuntimeSceneComponent>();
-        return ui;
+        return UIMgr.Ins;
     }
 
     T Prefab<T>(UIType type, UILayer layer) where T : UIBase
@@ -233,17 +214,6 @@ public class WorldMapTests : IDisposable
         return panel;
     }
 
-    // A panel's controls as its prefab holds them: every unset public control field gets its own child.
-    void Controls(MonoBehaviour panel)
-    {
-        foreach (var f in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            if (f.GetValue(panel) == null && (typeof(Selectable).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject)))
-            {
-                var go = Make(f.Name, panel.transform);
-                f.SetValue(panel, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
-            }
-    }
-
     static Dictionary<string, string> Form(string body) { var q = HttpUtility.ParseQueryString(body); return q.AllKeys.ToDictionary(k => k, k => q[k]); }
 
     const string Record = """{"status":"200","message":"ok","data":{"id":"g-1","userId":"7","materialId":"f-9","coordinate":"0,0,0","status":"1"}}""";
@@ -256,7 +226,6 @@ public class WorldMapTests : IDisposable
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
         Framework();
-        Make("EventMgr").AddComponent<EventMgr>();
         Manager();
         return geo;
     }
@@ -304,7 +273,7 @@ public class WorldMapTests : IDisposable
         GameStart.isMapbox = mapbox;
         var ctrl = Chair(geo, mapbox, owner);
         var info = Make("ObjectInfo").AddComponent<ObjectInfo>();
-        Controls(info);
+        TestFramework.Fill(info);
         (info.sliderPosX.minValue, info.sliderPosX.maxValue, info.sliderPosY.minValue, info.sliderPosY.maxValue) = (-100f, 100f, -100f, 100f);
         (info.sliderPosZ.minValue, info.sliderPosZ.maxValue, info.sliderRotate.maxValue, info.sliderScale.maxValue) = (-100f, 100f, 360f, 10f);
         info.SetCurrSelectedObj(ctrl.gameObject);
@@ -488,7 +457,7 @@ public class WorldMapTests : IDisposable
     UIMyObjectsInWorld OpenMyObjects()
     {
         var panel = Prefab<UIMyObjectsInWorld>(UIType.UIMyObjectsInWorld, UILayer.Main2D);
-        Controls(panel);
+        TestFramework.Fill(panel);
         panel.systemAssetIconsContainer.AddComponent<ReferenceCollector>();
         (panel.content, panel.pageIndexDisplay) = (Make("Content", panel.transform).AddComponent<RectTransform>(), Make("Page", panel.transform).AddComponent<Text>());
         (panel.photoBoothPic, panel.worldObjectType) = (new Texture2D(2, 2), WorldObjectType.MyObejcts);

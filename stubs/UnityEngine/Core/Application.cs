@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine statics (not available here): Application, Debug, PlayerPrefs, Resources, Random, Screen, Input, Cursor, SystemInfo.
+// Resources.Load reads the files under Resources/ beside the program (see Resources below).
 // Paths live next to the program (AppContext.BaseDirectory): Data/, StreamingAssets/, PersistentData/ (or $PROGRAM_DATA), TemporaryCache/.
 // absoluteURL starts as $PROGRAM_URL (the link the program was opened with); OpenURL records into Application.OpenedUrls; PROGRAM_LOG=0 silences Debug.
 using System;
@@ -196,11 +197,61 @@ namespace UnityEngine
         public Object asset { get; internal set; }
     }
 
-    // There are no built-in assets here: Load finds nothing and returns null, as Unity does for a missing path.
+    // The Resources folders of the game are files under Resources/ beside the program (the repository's Resources/,
+    // copied to the build). Load("a/b") finds Resources/a/b.<extension>: a TextAsset is the file's text; a ScriptableObject
+    // a new instance with its fields from a/b.json (JsonUtility); a GameObject the prefab of a/b.prefab.json (the
+    // YooAsset stand-in's prefab data format), else a placeholder carrying the behaviour of its name; textures and
+    // sprites blank placeholders (no pictures are shipped). Anything else, or a missing text/data file, is null, as Unity
+    // gives for a missing path. An asset is loaded once and then handed out again, as in Unity.
     public class Resources
     {
-        public static T Load<T>(string path) where T : Object => null;
-        public static ResourceRequest LoadAsync(string path) => Done(new ResourceRequest());
+        static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type type)
+        {
+            string key = type.FullName + ":" + path;
+            lock (s_Loaded)
+            {
+                if (!s_Loaded.TryGetValue(key, out var asset) || asset == null)
+                {
+                    asset = Find(path, type);
+                    if (asset != null) s_Loaded[key] = asset;
+                }
+                return asset;
+            }
+        }
+
+        static Object Find(string path, Type type)
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path ?? "");
+            string name = Path.GetFileName(file), dir = Path.GetDirectoryName(file);
+            string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").Where(f => Path.GetFileName(f).IndexOf('.') == name.Length).OrderBy(f => f).ToArray() : new string[0];
+            string prefab = files.FirstOrDefault(f => f.EndsWith(".prefab.json"));
+            if (type == typeof(GameObject) || type == typeof(Object) && prefab != null)
+                return (prefab != null ? YooAsset.PrefabData.Load(prefab, name) : null) ?? YooAsset.AssetFactory.Placeholder(name);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                string json = files.FirstOrDefault(f => f.EndsWith(".json") && f != prefab);
+                if (json == null || type.IsAbstract) return null;
+                var so = ScriptableObject.CreateInstance(type);
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
+                so.name = name;
+                return so;
+            }
+            if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
+            if (type == typeof(Sprite))
+            {
+                var sprite = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+                sprite.name = name;
+                return sprite;
+            }
+            if ((type == typeof(TextAsset) || type == typeof(Object)) && files.Length > 0)
+                return new TextAsset(File.ReadAllText(files[0])) { name = name };
+            return null;
+        }
+
+        public static ResourceRequest LoadAsync(string path) => Done(new ResourceRequest { asset = Load(path, typeof(Object)) });
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => Done(new AsyncOperation());
         static T Done<T>(T op) where T : AsyncOperation { op.Finish(); return op; }

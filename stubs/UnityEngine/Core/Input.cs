@@ -1,7 +1,13 @@
 // Stand-in for Unity's UnityEngine.Input (not available here): there is no keyboard, mouse or touch screen, so nothing is pressed
-// unless the loop's owner sets the state (internal Press/Release/SetMouse/SetTouches), which is kept frame by frame.
+// unless the loop's owner sets the state (internal Press/Release/SetMouse), which is kept frame by frame: a key pressed between
+// two frames is down (GetKeyDown) in the next frame only and held (GetKey) until released.
+// The start program and the tests are the loop's owners: they see these internals.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Start")]
+[assembly: InternalsVisibleTo("Program.Tests")]
 
 namespace UnityEngine
 {
@@ -24,7 +30,21 @@ namespace UnityEngine
         static int s_StateFrame;
         static Touch[] s_Touches = new Touch[0];
 
-        static void Sync() { if (s_StateFrame != Time.frameCount) { s_Down.Clear(); s_Up.Clear(); s_StateFrame = Time.frameCount; } }
+        static readonly HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>(), s_NextUp = new HashSet<KeyCode>();
+        static int s_NextFrame;
+
+        static void Sync()
+        {
+            int frame = Time.frameCount;
+            if (s_StateFrame == frame) return;
+            s_Down.Clear(); s_Up.Clear(); s_StateFrame = frame;
+            if (frame == s_NextFrame) { s_Down.UnionWith(s_NextDown); s_Up.UnionWith(s_NextUp); }
+            if (frame >= s_NextFrame) { s_NextDown.Clear(); s_NextUp.Clear(); }
+        }
+
+        internal static void Press(KeyCode key) { Sync(); if (s_Held.Add(key)) { s_NextDown.Add(key); s_NextFrame = Time.frameCount + 1; } }
+        internal static void Release(KeyCode key) { Sync(); if (s_Held.Remove(key)) { s_NextUp.Add(key); s_NextFrame = Time.frameCount + 1; } }
+        internal static void SetMouse(Vector3 position) { mousePosition = position; }
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) { Sync(); return s_Down.Contains(key); }

@@ -127,7 +127,7 @@ namespace UnityEngine
         }
 
         // Fields below the engine's own base classes are copied as Unity serializes them (public or [SerializeField], deep for
-        // lists, arrays and [Serializable] classes); the other fields of stand-in types (UnityEngine, TMPro ...) and auto-property
+        // lists, arrays, [Serializable] dictionaries and classes); the other fields of stand-in types (UnityEngine, TMPro ...) and auto-property
         // backing fields are copied member-wise. References into the original hierarchy are re-pointed onto the copy.
         static readonly Dictionary<Type, FieldInfo[]> s_FieldCache = new Dictionary<Type, FieldInfo[]>();
         static readonly string[] s_StandInNamespaces = { "UnityEngine", "TMPro", "Mirror", "DG.Tweening" };
@@ -206,6 +206,12 @@ namespace UnityEngine
                 var nl = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) nl.Add(CopyValue(e, map, depth + 1));
                 return nl;
+            }
+            if (v is IDictionary d && t.IsDefined(typeof(SerializableAttribute), false))
+            {
+                var nd = (IDictionary)CreateInstance(t);
+                foreach (DictionaryEntry e in d) nd[CopyValue(e.Key, map, depth + 1)] = CopyValue(e.Value, map, depth + 1);
+                return nd;
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable))
             {
