@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 // (HTTPS_PROXY, SSL_CERT_FILE), exported before the test process starts (.ci/run does it).
 public class AccountTests : IDisposable
 {
-    readonly GameObject framework = new GameObject("Framework");
+    readonly GameObject framework;
     readonly UIMgr ui;
     PlatformLogin login;
     readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, username = GameStart.username, skin = GameStart.skin,
@@ -23,18 +23,12 @@ public class AccountTests : IDisposable
     {
         Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
             "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
-        TestFramework.InitPackage();
-        framework.SetActive(false);
-        ui = TestFramework.AddUIMgr(framework);
-        framework.AddComponent<AssetMgr>();
-        framework.AddComponent<ToolMgr>();
-        framework.AddComponent<GameMgr>().enabled = false;   // its start-up belongs to the login scene
-        framework.SetActive(true);
+        framework = TestFramework.Load();
+        ui = UIMgr.Ins;
     }
 
     public void Dispose()
     {
-        if (login != null) Object.DestroyImmediate(login.gameObject);
         Object.DestroyImmediate(framework);
         PlayerPrefs.SetString(NetData.playerNamePre, savedEmail);
         PlayerPrefs.SetString(NetData.passwordPre, savedPassword);
@@ -43,34 +37,15 @@ public class AccountTests : IDisposable
         (GameStart.grade, GameStart.integral, GameStart.exp) = (grade, integral, exp);
     }
 
-    // The login window of the UILogin panel: the return button, then the tab-ordered email, password and login
-    // button, then the error text.
+    // The login window of the shipped UILogin panel.
     PlatformLogin LoginWindow()
     {
         ui.Open2DUI(UIType.UILogin);
         EngineLoop.RunUntil(() => ui.GetUI<UILogin>() != null, 60);
-        var window = new GameObject(nameof(PlatformLogin));
-        window.SetActive(false);
-        window.transform.SetParent(ui.GetUI<UILogin>().transform);
-        window.AddComponent<CanvasGroup>();
-        T Child<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go.AddComponent<T>();
-        }
-        var platform = window.AddComponent<PlatformLogin>();
-        platform.btnReturn = Child<Button>("BtnReturn", window.transform);
-        var fields = new GameObject("Login").transform;
-        fields.SetParent(window.transform);
-        platform.inputUserName = Child<InputField>("InputUserName", fields);
-        platform.inputPassword = Child<InputField>("InputPassword", fields);
-        platform.LoginBtn = Child<Button>("LoginBtn", fields);
-        platform.Login_HostBtn = Child<Button>("Login_HostBtn", window.transform);
-        platform.errorInfoText = Child<Text>("ErrorInfo", window.transform);
-        window.SetActive(true);
+        login = ui.GetUI<UILogin>().transform.Find(nameof(PlatformLogin)).GetComponent<PlatformLogin>();
+        login.gameObject.SetActive(true);
         EngineLoop.Tick();
-        return login = platform;
+        return login;
     }
 
     // The seeded account signs in: the reply's user fills the statics, and the grade call that follows (a

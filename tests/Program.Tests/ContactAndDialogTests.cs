@@ -28,14 +28,9 @@ public class ContactAndDialogTests : IDisposable
         var cam = Make("Main Camera");
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
-        var audio = Make("AudioMgr");
-        for (int i = 0; i < 4; i++) audio.AddComponent<AudioSource>();
-        audio.AddComponent<AudioMgr>().Open = false;
-        var fw = Make("Framework");
-        fw.SetActive(false);
-        TestFramework.AddUIMgr(fw);
-        fw.AddComponent<AssetMgr>();
-        fw.SetActive(true);
+        cam.AddComponent<AudioListener>();
+        made.Add(TestFramework.Load());
+        AudioMgr.Ins.Open = false;
         Panel<UIOperateWaitHint>();
         Panel<UIEnterWaterArea>();
         Panel<UIElevatorControl>();
