@@ -45,13 +45,11 @@ public class UILoading : UIBase
     {
         base.OnDisable();
         currLoadingTime = 0f;
-        // isFirstLoading is cleared just before it is tested, so this branch never sets
-        // isOtherLoading.
-        isFirstLoading = false;
         if (isFirstLoading)
         {
             isOtherLoading = true;
         }
+        isFirstLoading = false;
     }
 
     public void Init()

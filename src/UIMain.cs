@@ -384,7 +384,7 @@ public class UIMain : UIBase
         btnHome.onClick.AddListener(() =>
         {
             AudioMgr.Ins.PlayClickAudio();
-            SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIQuitGame);
+            SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIQuitGame, new object[] { GameData.currRoomData.gameName + "" });
         });
 
 

@@ -175,6 +175,7 @@ namespace MS
                 skinName = skinName.Split(";")[0];
             }
             currSkinName = skinName;
+            playerAvatarDataFromServer.isFemale = femaleSkinNames.Contains(skinName);
         }
         
         public Avatar GetPlayerAvatar(string skinName)

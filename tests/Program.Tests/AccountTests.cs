@@ -1,82 +1,218 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
 using System.Reflection;
+using System.Text;
+using Battlehub.RTHandles;
+using Google;
 using MS;
+using Newtonsoft.Json.Linq;
+using Start;
+using TexasHoldemPoker;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The platform login against the game-server stand-in (stubs/GameServer): PlatformLogin posts to the host written in
-// the code with HttpWebRequest and a strict certificate check, which reaches the stand-in only through its settings
-// (HTTPS_PROXY, SSL_CERT_FILE), exported before the test process starts (.ci/run does it).
-public class AccountTests : IDisposable
+// The start scene "Login" as the start program builds it (start/Scenes/Login.cs), a person's clicks on its panels, and
+// the objects of the map scene that the menu uses (TreasureMgr, RuntimeSceneComponent; the map scene's builder is
+// another job's). Logins go to the game-server stand-in through its settings (PROGRAM_SERVER, HTTPS_PROXY,
+// SSL_CERT_FILE), exported before the test process starts (.ci/run does it). The statics and PlayerPrefs a login sets
+// are put back afterwards (and saved: a visitor's first login saves PlayerPrefs).
+sealed class LoginScene : IDisposable
 {
-    readonly GameObject framework;
-    readonly UIMgr ui;
-    PlatformLogin login;
-    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, username = GameStart.username, skin = GameStart.skin,
-        grade = GameStart.grade, integral = GameStart.integral, exp = GameStart.exp;
-    readonly string savedEmail = PlayerPrefs.GetString(NetData.playerNamePre), savedPassword = PlayerPrefs.GetString(NetData.passwordPre),
-        loginWindow = PlayerPrefs.GetString(LocalData.childLoginWinName, nameof(SelectLoginType));
+    static readonly FieldInfo[] statics = new[] { typeof(GameStart), typeof(GameInfoManager), typeof(LocalData), typeof(ConstDef) }
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsInitOnly && !f.IsLiteral).ToArray();
+    readonly object[] saved = statics.Select(f => f.GetValue(null)).ToArray();
+    static readonly string[] prefKeys = { NetData.playerNamePre, NetData.passwordPre, LocalData.currCustomBGMInfoPre };
+    readonly string[] prefs = prefKeys.Select(k => PlayerPrefs.GetString(k)).ToArray();
+    readonly string loginWindow = PlayerPrefs.GetString(LocalData.childLoginWinName, nameof(SelectLoginType));
+    public UILogin Panel { get; private set; }
 
-    public AccountTests()
+    public LoginScene()
     {
         Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
             "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
-        framework = TestFramework.Load();
-        ui = UIMgr.Ins;
+        PlayerPrefs.SetString(LocalData.childLoginWinName, nameof(SelectLoginType));
+        SceneManager.sceneLoaded += MapScene;
+        Start();
+    }
+
+    void Start()
+    {
+        SceneManager.LoadScene("Login");
+        EngineLoop.Tick();
+        SceneBuilders.Build("Login");
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() is UILogin p && p.IsOpen, 20000));
+        Panel = UIMgr.Ins.GetUI<UILogin>();
+    }
+
+    static void Quit()
+    {
+        foreach (var o in new[] { Startup.Ins ? Startup.Ins.gameObject : null, Framework.Ins ? Framework.Ins.gameObject : null })
+            if (o != null) Object.DestroyImmediate(o);
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Tick();
+        Startup.Ins = null;
+    }
+
+    // The player quits and starts the program again.
+    public void Restart()
+    {
+        Quit();
+        Start();
+    }
+
+    static void MapScene(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name != "PlayerMaps") return;
+        new GameObject("TreasureMgr").AddComponent<TreasureMgr>();
+        new GameObject("RuntimeSceneComponent").AddComponent<RuntimeSceneComponent>();
     }
 
     public void Dispose()
     {
-        Object.DestroyImmediate(framework);
-        PlayerPrefs.SetString(NetData.playerNamePre, savedEmail);
-        PlayerPrefs.SetString(NetData.passwordPre, savedPassword);
+        SceneManager.sceneLoaded -= MapScene;
+        Quit();
+        for (int i = 0; i < statics.Length; i++) statics[i].SetValue(null, saved[i]);
+        for (int i = 0; i < prefKeys.Length; i++) PlayerPrefs.SetString(prefKeys[i], prefs[i]);
         PlayerPrefs.SetString(LocalData.childLoginWinName, loginWindow);
-        (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.skin) = (userId, sessionId, username, skin);
-        (GameStart.grade, GameStart.integral, GameStart.exp) = (grade, integral, exp);
+        PlayerPrefs.Save();
     }
 
-    // The login window of the shipped UILogin panel.
-    PlatformLogin LoginWindow()
+    public SelectLoginType Select => Panel.selectLoginTypeObj.GetComponent<SelectLoginType>();
+    public PlatformLogin Form => Panel.GetComponentInChildren<PlatformLogin>(true);
+
+    public static void Click(Component target) => ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject,
+        new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, (h, d) => h.OnPointerClick((PointerEventData)d));
+
+    // The platform login window filled in as a person does it.
+    public void PlatformLogin(string email, string password)
     {
-        ui.Open2DUI(UIType.UILogin);
-        EngineLoop.RunUntil(() => ui.GetUI<UILogin>() != null, 60);
-        login = ui.GetUI<UILogin>().transform.Find(nameof(PlatformLogin)).GetComponent<PlatformLogin>();
-        login.gameObject.SetActive(true);
-        EngineLoop.Tick();
-        return login;
+        Click(Select.btnPlatformLogin);
+        EngineLoop.Tick();   // Start
+        Form.inputUserName.text = email;
+        Form.inputPassword.text = password;
+        Click(Form.LoginBtn);
     }
 
-    // The seeded account signs in: the reply's user fills the statics, and the grade call that follows (a
-    // UnityWebRequest with the new session) brings the account's grade. A wrong password or an unknown email shows
-    // the code's error text and signs nobody in.
-    [Theory]
-    [InlineData("player@example.com", "player-pass", "Login succeed! Please wait for resource loading.......")]
-    [InlineData("player@example.com", "wrong-pass", "Password is incorrect ")]
-    [InlineData("nobody@example.com", "player-pass", "Email does not exist ")]
-    public void PlatformLoginSignsInTheSeededAccountThroughTheStandIn(string email, string password, string shown)
+    // After a sign-in: UIMain open and the map scene loaded.
+    public UIMain Menu()
     {
-        GameStart.CurrentUserId = GameStart.SessionId = GameStart.grade = null;
-        var window = LoginWindow();
-        window.inputUserName.text = email;
-        window.inputPassword.text = password;
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMain>() is UIMain m && m.IsOpen && SceneManager.GetActiveScene().name == "PlayerMaps"));
+        return UIMgr.Ins.GetUI<UIMain>();
+    }
 
-        typeof(PlatformLogin).GetMethod("Login", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
-        EngineLoop.Tick();
+    // The stand-in's own account of a login (its reply's data), asked directly.
+    public static JToken Account(string email, string password)
+    {
+        using var http = new HttpClient();
+        var reply = http.PostAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") + "/calrinia/game/login",
+            new StringContent(new JObject { ["email"] = email, ["password"] = password }.ToString(), Encoding.UTF8, "application/json")).Result;
+        return JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"];
+    }
+}
 
-        Assert.Equal(shown, window.errorInfoText.text);
-        bool signedIn = password == "player-pass" && email == "player@example.com";
-        Assert.Equal(signedIn, window.isLoginSuccess);
-        if (!signedIn)
-        {
-            Assert.Null(GameStart.SessionId);
-            Assert.True(window.LoginBtn.enabled);
-            return;
-        }
+public class AccountTests : IDisposable
+{
+    readonly LoginScene login = new LoginScene();
+
+    public void Dispose() => login.Dispose();
+
+    // The seeded account signs in: GameStart's and GameInfoManager's statics from the reply, a point added and the grade
+    // read with the new session, UILoading and UIMain open, the map scene loads; the next start shows the saved login.
+    [Fact]
+    public void PlatformLoginSignsInTheSeededAccount()
+    {
+        login.PlatformLogin("player@example.com", "player-pass");
+        login.Menu();
+
         Assert.Equal(("10001", "Player One", "121.5645"), (GameStart.CurrentUserId, GameStart.username, GameStart.longitude));
         Assert.False(string.IsNullOrEmpty(GameStart.SessionId));
+        Assert.Equal(("10001", GameStart.SessionId, "Player One"), (GameInfoManager.PlayerId, GameInfoManager.Session, GameInfoManager.NikeName));
+        Assert.True(login.Form.isLoginSuccess);
+        Assert.True(UIMgr.Ins.GetUI<UILoading>().IsOpen);
         Assert.True(Frames.TickUntil(() => GameStart.grade != null));
-        Assert.True(int.Parse(GameStart.integral) >= 12);
+        Assert.True(int.Parse(GameStart.integral) > 12);
+
+        login.Restart();
+        Assert.True(login.Form.gameObject.activeSelf);
+        Assert.Equal(("player@example.com", "player-pass"), (login.Form.inputUserName.text, login.Form.inputPassword.text));
+    }
+
+    // The server's refusals show the code's texts and sign nobody in (an empty field: StartupTests).
+    [Theory]
+    [InlineData("player@example.com", "wrong-pass", "Password is incorrect ")]
+    [InlineData("nobody@example.com", "player-pass", "Email does not exist ")]
+    public void PlatformLoginShowsTheRefusal(string email, string password, string shown)
+    {
+        GameStart.SessionId = null;
+        login.PlatformLogin(email, password);
+
+        Assert.Equal(shown, login.Form.errorInfoText.text);
+        Assert.False(login.Form.isLoginSuccess);
+        Assert.Null(GameStart.SessionId);
+        Assert.True(login.Form.LoginBtn.enabled && login.Form.inputUserName.interactable);
+    }
+
+    // The visitor button signs in as <GuestId>@visitor.vst (the stand-in registers it), keeps the id, saves no login.
+    [Fact]
+    public void VisitorSignsInWithItsGuestId()
+    {
+        PlayerPrefs.SetString(NetData.playerNamePre, "");
+        LoginScene.Click(login.Select.btnVisitor);
+        login.Menu();
+
+        string guestId = PlayerPrefs.GetString("GuestId");
+        Assert.Equal(guestId + "@visitor.vst", login.Form.inputUserName.text);
+        Assert.Equal(LoginScene.Account(guestId + "@visitor.vst", "888888")["id"].ToString(), GameStart.CurrentUserId);
+        Assert.Equal("", PlayerPrefs.GetString(NetData.playerNamePre));
+    }
+
+    // The sign-in plugin answers as for a user who has not signed in: the code's cancelled path, nobody signed in.
+    [Fact]
+    public void GoogleSignInEndsCancelled()
+    {
+        GameStart.SessionId = null;
+        LoginScene.Click(login.Select.btnGoogleLogin);
+
+        Assert.True(Frames.TickUntil(() => login.Select.googleLogin.statusText.EndsWith("Canceled")));
+        Assert.Null(GameStart.SessionId);
+        Assert.True(login.Panel.IsOpen);
+    }
+
+    // A user the plugin vouched for: ServerResRequester.LoginServer posts to /app/game/thirdlogin, the reply signs in.
+    [Fact]
+    public void GoogleUserSignsInThroughThirdLogin()
+    {
+        login.Select.googleLogin.loginServie(new GoogleSignInUser { Email = "g.user@example.com", DisplayName = "G User", UserId = "g-1" });
+
+        Assert.Equal("G User", GameStart.username);
+        Assert.False(string.IsNullOrEmpty(GameStart.CurrentUserId) || string.IsNullOrEmpty(GameStart.SessionId));
+        Assert.True(Frames.TickUntil(() => SceneManager.GetActiveScene().name == "PlayerMaps" && UIMgr.Ins.GetUI<UILoading>() != null));
+    }
+
+    // The avatar chosen on the login panel, or else the server's (DefaultAvatar_Male for one without Male/Female), is
+    // the player's skin, sent to the server when it differs, and decides isFemale.
+    [Theory]
+    [InlineData("AthleticGirl_Female", null, "AthleticGirl_Female", true)]
+    [InlineData(null, "model@example.com", "DefaultAvatar_Male", false)]
+    public void AvatarChoiceIsThePlayersSkin(string chosen, string email, string skin, bool isFemale)
+    {
+        if (chosen != null)
+            LoginScene.Click(login.Panel.transform.Find("PlayerAvatars/" + chosen).GetComponent<PlayerAvatarItem>().togglePlayerAvatar);
+        if (email == null)
+        {
+            PlayerPrefs.SetString("GuestId", Guid.NewGuid().ToString());
+            LoginScene.Click(login.Select.btnVisitor);
+        }
+        else login.PlatformLogin(email, "model-pass");
+        login.Menu();
+
+        Assert.Equal(GameStart.CurrentUserId + ";" + skin, GameStart.AvatarSkin);
+        Assert.Equal(isFemale, GameMgr.Ins.playerAvatarDataFromServer.isFemale);
+        Assert.True(Frames.TickUntil(() => LoginScene.Account(email ?? PlayerPrefs.GetString("GuestId") + "@visitor.vst", email == null ? "888888" : "model-pass")["skin"].ToString() == skin));
     }
 }

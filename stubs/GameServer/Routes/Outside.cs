@@ -197,7 +197,7 @@ public static class Outside
 
     // MPEG-1 Layer III frames, 128 kbit/s, 44.1 kHz, mono, whose side information is all zero: each decodes to 1152
     // silent samples. No served package encodes MP3 (NLayer only decodes), so the frames are written here.
-    static byte[] SilentMp3(int seconds)
+    internal static byte[] SilentMp3(int seconds)
     {
         var mp3 = new MemoryStream();
         int frames = seconds * 44100 / 1152;
