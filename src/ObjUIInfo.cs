@@ -379,7 +379,9 @@ public class ObjUIInfo : MonoBehaviour
             LocalData.currSelectedVideoMat = targetObj.transform.GetChild(0).GetComponent<MeshRenderer>().material;
         }
 
-        MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia, objectType.ToString());
+        // As UIContainer3D opens it: the player, the type and the texture shown.
+        VideoPlayer videoPlayer = targetObj.transform.GetChild(0).GetComponent<VideoPlayer>();
+        MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia, videoPlayer, objectType.ToString(), videoPlayer != null ? videoPlayer.texture : targetObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture);
     }
 
     /// <summary>

@@ -206,17 +206,19 @@ public class MusicModel
     public string Url { get => url; set => url = value; }
 
     /// <summary>
-    /// Reads one entry of the server's music list; its keys are the field names, as Newtonsoft
-    /// maps them. A missing key leaves the value null.
+    /// Reads one entry of the server's music list, a music record as ServerCurrPlayingMusicData
+    /// holds it (id, name, fileName, path, duration); the extension is the fileName's. A missing
+    /// key leaves the value null.
     /// </summary>
     public static MusicModel ToModel(Utility.JSONObject json)
     {
         MusicModel model = new MusicModel();
-        model.musicId = json["musicId"]?.ToString();
-        model.musicName = json["musicName"]?.ToString();
-        model.musicLength = json["musicLength"]?.ToString();
-        model.musicExtensions = json["musicExtensions"]?.ToString();
-        model.url = json["url"]?.ToString();
+        model.musicId = json["id"]?.ToString();
+        model.musicName = json["name"]?.ToString();
+        model.musicLength = json["duration"]?.ToString();
+        string fileName = json["fileName"]?.ToString();
+        model.musicExtensions = fileName?.Substring(fileName.LastIndexOf('.') + 1);
+        model.url = json["path"]?.ToString();
         return model;
     }
 

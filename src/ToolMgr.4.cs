@@ -383,7 +383,7 @@ public partial class ToolMgr : MS.Entity
         Debugger.Log("updateMusic   1.2   ");
 
         UIMgr.Ins.Close(UIType.UIOperateWaitHint);
-        if (LocalDialog.GetOpenFileName(dlg))
+        if (LocalDialog.GetOpenFileName(ref dlg))
         {
             List<string> selectedFilesList = new List<string>();
             Debugger.Log("updateMusic   1.3   ");

@@ -452,8 +452,8 @@ namespace MS
                                         }
                                     }
                                     
-                                    // The UI opens even when neither branch matched, and then gets
-                                    // a null player, an empty type and a null texture.
+                                    // The viewer opens only when a branch found the media's type.
+                                    if (currMediaType != "")
                                     SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia ,currVideoPlayer, currMediaType, mainTexture);
                                 }
                             }
@@ -524,6 +524,7 @@ namespace MS
                                     }
                                 }
                                 
+                                if (currMediaType != "")
                                 SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia ,currVideoPlayer, currMediaType, mainTexture);
                             }
                         }

@@ -1,25 +1,22 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using MS;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs that the engine starts with a contact or a ray, and jobs that start with a file dialog. The scene parts: the main
+// Jobs that the engine starts with a contact or a ray. The scene parts: the main
 // camera, AudioMgr (sound off), the Framework's UIMgr and AssetMgr with the panels as prefabs, the player's object
 // (LocalPlayerControl with its Animator, Rigidbody and collider) and what it walks into, the PlayerRolesMaster. The player loop sends the
-// contact messages; FileDialogChoice is the user's pick in the next dialog.
+// contact messages.
 public class ContactAndDialogTests : IDisposable
 {
     readonly List<GameObject> made = new List<GameObject>();
     readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
     readonly GameObject spaceObj = LocalData.currEnterSpaceObj, elevator = LocalData.currEnterElevetorObj;
-    string file;
 
     public ContactAndDialogTests()
     {
@@ -43,7 +40,6 @@ public class ContactAndDialogTests : IDisposable
         EngineLoop.Tick();
         (LocalData.currEnterSpaceObj, LocalData.currEnterElevetorObj) = (spaceObj, elevator);
         (LocalData.isCurrSpaceAdministrators, LocalData.isOtherInterac, LocalData.isCanCtrlUser) = (false, false, true);
-        if (file != null) File.Delete(file);
     }
 
     GameObject Make(string name, Transform parent = null)
@@ -167,42 +163,5 @@ public class ContactAndDialogTests : IDisposable
         var player = Make("Player");
 
         Assert.Equal(onWater, CommonFunction.IsOnWaterLayer(player.transform));
-    }
-
-    // Adding a training file in a space the user administers: the file chosen in the dialog is embedded (its text to the
-    // embeddings API) and the text, its vector and the file's name go to the space's AI training upload.
-    [Fact]
-    public void AChosenTrainingFileIsEmbeddedAndUploaded()
-    {
-        using var server = new LocalServer(path => (200, path == "/v1/embeddings"
-            ? "{\"object\":\"list\",\"data\":[{\"object\":\"embedding\",\"index\":0,\"embedding\":[0.25,-0.5]}]}"
-            : "{\"status\":\"200\",\"message\":\"ok\",\"data\":null}"));
-        file = Path.Combine(Path.GetTempPath(), "guide-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
-        File.WriteAllText(file, "Visitors may touch the red statue.");
-        var space = Make("Space");
-        space.SetActive(false);
-        space.AddComponent<SpaceTemplate>().spaceId = "space-7";
-        LocalData.currEnterSpaceObj = space;
-        LocalData.isCurrSpaceAdministrators = true;
-        Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>().enabled = false;   // no local player is built here
-        var item = Make("CustomFileItem");
-        item.SetActive(false);
-        var aiFile = item.AddComponent<AIFile>();
-        aiFile.addFileIcon = Make("Icon", item.transform).AddComponent<Image>();
-        aiFile.addFileIcon.gameObject.AddComponent<Button>();
-        item.SetActive(true);
-
-        FileDialogChoice.Set(file);
-        aiFile.addFileIcon.GetComponent<Button>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-
-        Assert.True(Frames.TickUntil(() => server.Requests.Count == 2));
-        var (embedMethod, embedUrl, embedBody) = server.Requests.First();
-        Assert.Equal(("POST", "/v1/embeddings"), (embedMethod, embedUrl));
-        Assert.Contains("\"input\":\"Visitors may touch the red statue.\"", embedBody);
-        var (method, url, body) = server.Requests.Last();
-        Assert.Equal(("POST", "/api/v1/game/ai/train"), (method, url));
-        var sent = JsonUtility.FromJson<TrainingVectorData>(body);
-        Assert.Equal((long.Parse(GameStart.CurrentUserId), "Visitors may touch the red statue.", "space-7", Path.GetFileName(file)), (sent.userId, sent.text, sent.spaceId, sent.fileName));
-        Assert.Equal(new[] { 0.25f, -0.5f }, sent.textVector);
     }
 }

@@ -102,16 +102,16 @@ public class GameRulesTests
 
     // ---- the music list (ToolMgr.GetMusicList: Utility.JSON and MusicModel.ToModel) ----
 
-    // A "200" reply's data entries become MusicModels (numbers as text, a key the entry lacks stays null);
-    // any other status gives the caller no list.
+    // A "200" reply's data entries, music records (id, name, fileName, path, duration), become MusicModels (numbers as
+    // text, the extension from the file name, a key the entry lacks stays null); any other status gives the caller no list.
     [Theory]
     [InlineData("200", true)]
     [InlineData("500", false)]
     public void GetMusicListTurnsA200ReplyIntoMusicModels(string status, bool listed)
     {
         using var server = new LocalServer("{\"status\":\"" + status + "\",\"message\":\"ok\",\"data\":[" +
-            "{\"musicId\":7,\"musicName\":\"晴天\",\"musicLength\":\"04:29\",\"musicExtensions\":\"mp3\",\"url\":\"http://files.example/7.mp3\"}," +
-            "{\"musicId\":8,\"musicName\":\"Rain\"}]}");
+            "{\"id\":7,\"name\":\"晴天\",\"duration\":\"04:29\",\"fileName\":\"qing.tian.mp3\",\"path\":\"music/7.mp3\"}," +
+            "{\"id\":8,\"name\":\"Rain\"}]}");
         var go = new GameObject("ToolMgr");
         try
         {
@@ -122,8 +122,8 @@ public class GameRulesTests
             Assert.Equal($"/api/v1/game/music?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&pageNumber=1&pageSize=1000", server.Requests.First().Url);
             if (!listed) return;
             Assert.Equal(new[] { "7", "8" }, models.Select(m => m.MusicId));
-            Assert.Equal(("晴天", "04:29", "mp3", "http://files.example/7.mp3"), (models[0].MusicName, models[0].MusicLength, models[0].MusicExtensions, models[0].Url));
-            Assert.Equal(("Rain", null, null), (models[1].MusicName, models[1].MusicLength, models[1].Url));
+            Assert.Equal(("晴天", "04:29", "mp3", "music/7.mp3"), (models[0].MusicName, models[0].MusicLength, models[0].MusicExtensions, models[0].Url));
+            Assert.Equal(("Rain", null, null, null), (models[1].MusicName, models[1].MusicLength, models[1].MusicExtensions, models[1].Url));
         }
         finally { Object.DestroyImmediate(go); }
     }

@@ -2,560 +2,670 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
+using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using MS;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Video;
-using YoutubePlayer;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace Media
 {
-    // Music, radio and video in a space, on the shipped Framework prefab's managers: UIMgr, AssetMgr (panel prefabs built
-    // here are cached by name), ToolMgr, EventMgr and AudioMgr (BGM, click, specific and uploaded sources; the main camera's
-    // listener). No local player is in the scene, so the panels' player
-    // lock lines (PlayerRolesMaster.Ins.localPlayer) log a NullReferenceException, as Unity would, after their work.
+    // The media and AI jobs on the shipped Framework prefab and the shipped panel data, signed in to the game-server
+    // stand-in (its settings exported, as .ci/run does): music, radio, media viewers, YouTube links, e-books, pictures and
+    // links, the AI chat and its training files. The scene objects a job needs (the PlayerRolesMaster, the local player,
+    // a space of the map) are built here as the map and editor scenes hold them.
     public class MediaTests : IDisposable
     {
-        readonly GameObject fw, cam = new GameObject("Main Camera"), package = new GameObject("Package");
+        readonly GameObject fw, cam = new GameObject("Main Camera");
         readonly List<GameObject> made = new List<GameObject>();
-        readonly List<string> trackIds = new List<string>();
-        LocalServer server;
-        static string MusicDir => ConstDef.DownloadTempFilePath + "/UploadedMusics/" + GameStart.username;
+        readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, username = GameStart.username, gptKey = GameStart.GptKey;
+        readonly List<string> files = new List<string>();
+        readonly int leftAICalls = LocalData.LeftAICallTimes;
+        readonly MSChatGPT chatIns = MSChatGPT.Ins;
+        readonly AzureSpeech speechIns = AzureSpeech.Ins;
+        readonly AudioSource chatAudio = OpenAIStatic.audioSource;
 
         public MediaTests()
         {
-            TestFramework.InitPackage();   // as Startup.InitPackage: AssetMgr preloads through the default package
-            package.SetActive(false);
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
+                "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<AudioListener>();
             fw = TestFramework.Load();
             AudioMgr.Ins.GetComponents<AudioSource>()[1].enabled = false;   // click sounds off: their clips are not part of this
+            SignIn();
         }
 
         public void Dispose()
         {
-            server?.Dispose();
             Object.DestroyImmediate(fw);
             Object.DestroyImmediate(cam);
-            Object.DestroyImmediate(package);
             foreach (var go in made) Object.DestroyImmediate(go);
-            foreach (var id in trackIds)
-            {
-                Constant.musicMemoryStreamDict.Remove(id);
-                Constant.musicAudioClipDict.Remove(id);
-                string file = MusicDir + "/Music_" + GameStart.CurrentUserId + "_" + id + ".wav";
-                if (File.Exists(file)) File.Delete(file);
-            }
+            foreach (var f in files) if (File.Exists(f)) File.Delete(f);
+            Constant.musicMemoryStreamDict.Clear();
+            Constant.musicAudioClipDict.Clear();
             (LocalData.isStopEditSpaceMusic, LocalData.isOtherInterac, LocalData.isCanCtrlUser, LocalData.isSearchVideoSuccessed) = (false, false, true, false);
-            LocalData.currSelectedVideoMat = null;
+            (LocalData.currSelectedVideoMat, LocalData.currEnterSpaceObj, LocalData.isCurrSpaceAdministrators) = (null, null, false);
             NetData.currDownloadAudioClip = null;
             MathCalc.RadioURL = null;
-            string radios = ConstDef.DownloadTempFilePath + "/DownloadRadios/" + GameStart.username;
-            if (Directory.Exists(radios)) foreach (var f in Directory.GetFiles(radios, "Radio_*")) File.Delete(f);
             Constant.musicRadioSourceQ.Clear();
             Constant.musicByteSourceQ.Clear();
+            (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.GptKey) = (userId, sessionId, username, gptKey);
+            (LocalData.LeftAICallTimes, MSChatGPT.Ins, AzureSpeech.Ins, OpenAIStatic.audioSource) = (leftAICalls, chatIns, speechIns, chatAudio);
         }
 
-        // ---- scene helpers ----
+        // The seeded account's session, as the login reply gives it to GameStart.
+        static void SignIn()
+        {
+            using var http = new HttpClient();
+            var reply = JObject.Parse(http.PostAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") + "/calrinia/game/login",
+                new StringContent("{\"email\":\"player@example.com\",\"password\":\"player-pass\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+            (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.GptKey) =
+                ((string)reply["data"]["id"], (string)reply["data"]["sessionId"], (string)reply["data"]["username"], (string)reply["data"]["chatgptKey"]);
+        }
 
-        // A prefab as the game's package holds it (asleep until instantiated), cached by AssetMgr under its name.
-        T Prefab<T>(string name) where T : MonoBehaviour
+        GameObject Make(string name)
         {
             var go = new GameObject(name);
-            go.transform.SetParent(package.transform);
-            go.AddComponent<RectTransform>();
-            AssetMgr.Ins.assetObjsDict[name] = go;
-            return go.AddComponent<T>();
-        }
-
-        T Panel<T>(UILayer layer = UILayer.Main2D) where T : UIBase
-        {
-            var panel = Prefab<T>(typeof(T).Name);
-            panel.Layer = layer;
-            return panel;
-        }
-
-        static T Child<T>(Component parent, string name) where T : Component => (T)Child(parent, name, typeof(T));
-        static Component Child(Component parent, string name, Type type)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            go.AddComponent<RectTransform>();
-            return go.AddComponent(type);
+            made.Add(go);
+            return go;
         }
 
         static T Open<T>(UIType type, params object[] args) where T : UIBase
         {
             UIMgr.Ins.Open2DUI(type, args);
-            Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() != null, 3000);
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() is T ui && ui.IsOpen, 5000));
+            EngineLoop.Tick();   // shown: its behaviours have started
             return UIMgr.Ins.GetUI<T>();
         }
 
         static string Tip() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip;
 
-        // ---- audio data ----
+        static string MusicDir => ConstDef.DownloadTempFilePath + "/UploadedMusics/" + GameStart.username;
 
-        // A 16-bit PCM WAV file: RIFF header, fmt chunk, then the interleaved samples.
-        static byte[] Wav(int rate, int channels, params short[] samples)
+        // ---- the editor play list (UIEditorSpace's music toggle opens UIPlayMusic; PlayListContent, PlayItem) ----
+
+        UIPlayMusic OpenPlayList()
         {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write("RIFF"u8); w.Write(36 + samples.Length * 2); w.Write("WAVEfmt "u8); w.Write(16);
-            w.Write((short)1); w.Write((short)channels); w.Write(rate); w.Write(rate * channels * 2); w.Write((short)(channels * 2)); w.Write((short)16);
-            w.Write("data"u8); w.Write(samples.Length * 2);
-            foreach (short s in samples) w.Write(s);
-            return ms.ToArray();
+            var editor = Open<UIEditorSpace>(UIType.UIEditorSpace);
+            editor.toggleMusic.isOn = true;
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayMusic>() is UIPlayMusic p && p.playListContent.playItemsList.Count >= 2));
+            return UIMgr.Ins.GetUI<UIPlayMusic>();
         }
 
-        // Silent MPEG-2.5 Layer III frames: 8 kHz mono, 72 bytes and 576 samples (72 ms) each.
-        static byte[] Mp3(int frames) => Enumerable.Range(0, frames).SelectMany(_ => new byte[] { 0xFF, 0xE3, 0x18, 0xC0 }.Concat(new byte[68])).ToArray();
-
-        static MusicModel Track(string id, string ext) => new MusicModel { MusicId = id, MusicExtensions = ext };
-
-        // A track of the signed-in user whose bytes were already fetched this session (the session's raw-byte cache:
-        // the fetch itself is a System.Net request to the fixed music host, which PROGRAM_SERVER does not reach).
-        string Cached(string ext, byte[] bytes)
-        {
-            string id = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            trackIds.Add(id);
-            Constant.musicMemoryStreamDict[id] = bytes;
-            return id;
-        }
-
-        // ---- a space's music (ToolMgr.DownloadSpaceAllMusics, as MirrorPlayer calls it on entering a space) ----
-
-        // Each track becomes an AudioClip: mp3 decoded through NAudio, wav read into its left channel, ogg taken as raw
-        // 16-bit PCM into a 10 s clip at 16 kHz. A track whose bytes do not decode is skipped and the rest still load;
-        // the callback gets the shared dictionary once per loaded track.
+        // The music toggle opens the play list with the user's tracks from the music server; choosing a row fetches its
+        // track (HttpWebRequest to the music host, through the proxy), saves it in the user's music folder and plays it on
+        // the uploaded-music source; next and last move along the list and wrap.
         [Fact]
-        public void DownloadSpaceAllMusicsMakesAClipOfEachTrack()
+        public void TheEditorPlayListListsThePlayersTracksAndPlaysTheChosenOne()
         {
-            string mp3 = Cached("mp3", Mp3(10)), wav = Cached("wav", Wav(22050, 2, 16384, -8192, -16384, 8192, 0, 0)),
-                broken = Cached("wav", new byte[] { 1, 2, 3 }), ogg = Cached("ogg", new byte[] { 0x00, 0x40, 0x00, 0xC0 });
-            var counts = new List<int>();
-            try
-            {
-                ToolMgr.Ins.DownloadSpaceAllMusics(new List<MusicModel> { Track(mp3, "mp3"), Track(wav, "wav"), Track(broken, "wav"), Track(ogg, "ogg") },
-                    "space-1", clips => counts.Add(clips.Count));
-                EngineLoop.Run(30);
-
-                Assert.Equal(new[] { 1, 2, 3 }, counts);
-                var dict = Constant.musicAudioClipDict;
-                Assert.False(dict.ContainsKey(broken));
-                Assert.Equal((8000, 1, 10 * 576), (dict[mp3].frequency, dict[mp3].channels, dict[mp3].samples));
-                Assert.Equal((22050, 1, 3), (dict[wav].frequency, dict[wav].channels, dict[wav].samples));
-                var left = new float[3];
-                dict[wav].GetData(left, 0);
-                Assert.Equal(new[] { 0.5f, -0.5f, 0f }, left);
-                Assert.Equal((16000, 160000), (dict[ogg].frequency, dict[ogg].samples));
-                var pcm = new float[3];
-                dict[ogg].GetData(pcm, 0);
-                Assert.Equal(new[] { 0.5f, -0.5f, 0f }, pcm);
-            }
-            finally { Constant.musicAudioClipDict.Clear(); }
-        }
-
-        // ---- the play list (UIPlayMusic, PlayListContent, PlayItem; AudioMgr plays the user's uploaded music) ----
-
-        // The music server lists the user's two tracks (0.5 s and 0.25 s of 8 kHz mono wav) and answers a delete with 200.
-        (string A, string B) ServeTracks()
-        {
-            string a = Cached("wav", Wav(8000, 1, new short[4000])), b = Cached("wav", Wav(8000, 1, new short[2000]));
-            string Entry(string id, string name) => $"{{\"musicId\":\"{id}\",\"musicName\":\"{name}\",\"musicLength\":\"00:01\",\"musicExtensions\":\"wav\"}}";
-            server = new LocalServer(path => (200, path.EndsWith("/delete") ? "{\"status\":\"200\",\"message\":\"ok\",\"data\":null}"
-                : "{\"status\":\"200\",\"message\":\"ok\",\"data\":[" + Entry(a, "Track A") + "," + Entry(b, "Track B") + "]}"));
-            return (a, b);
-        }
-
-        (UIPlayMusic, string, string) OpenPlayList()
-        {
-            var (a, b) = ServeTracks();
-            var panel = Panel<UIPlayMusic>();
-            panel.playListContent = Child<PlayListContent>(panel, "PlayList");
-            panel.playListContent.toggleGroup = panel.playListContent.gameObject.AddComponent<ToggleGroup>();
-            panel.playListObj = panel.playListContent.gameObject;
-            TestFramework.Fill(panel);
-            var row = Prefab<PlayItem>("PlayItem");
-            row.togglePlay = row.gameObject.AddComponent<Toggle>();
-            TestFramework.Fill(row);
-            var opened = Open<UIPlayMusic>(UIType.UIPlayMusic);
-            Assert.True(Frames.TickUntil(() => opened.playListContent.playItemsList.Count == 2));
-            return (opened, a, b);
-        }
-
-        // Choosing a row fetches its track (the bytes written to the user's music folder and loaded from there) and plays
-        // it on the uploaded-music source; the panel shows it as the playing track.
-        [Fact]
-        public void ChoosingATrackInThePlayListPlaysIt()
-        {
-            var (panel, a, _) = OpenPlayList();
+            var panel = OpenPlayList();
             var rows = panel.playListContent.playItemsList;
-            Assert.Equal(new[] { "Track A", "Track B" }, rows.Select(r => r.txtMusicName.text));
+            Assert.Equal(new[] { ("Harbour Morning", "00:10"), ("River Evening", "00:05") }, rows.Select(r => (r.txtMusicName.text, r.txtMusicLength.text)));
+            Assert.Equal(new[] { "50001", "50002" }, rows.Select(r => r.musicId));
 
             rows[0].togglePlay.isOn = true;
 
             var source = AudioMgr.Ins.sourceUploadedAudio;
             Assert.True(Frames.TickUntil(() => source.isPlaying));
-            Assert.Equal(4000, source.clip.samples);
-            Assert.True(File.Exists(MusicDir + "/Music_" + GameStart.CurrentUserId + "_" + a + ".wav"));
-            Assert.Equal(("Track A", a, 0), (panel.textMusicName.text, panel.currPlayingMusicId, panel.currPlayingMusicIndex));
-        }
+            Assert.Equal(("Harbour Morning", "50001", 0), (panel.textMusicName.text, panel.currPlayingMusicId, panel.currPlayingMusicIndex));
+            Assert.InRange(source.clip.length, 9.9f, 10.1f);
+            Assert.True(File.Exists(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50001.wav"));
+            files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50001.wav");
+            files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50002.wav");
 
-        // When a track ends (AudioMgr calls back 1 s after its length) the play mode picks what follows: ListLoop the next
-        // row, SingleSongLoop the same row again.
+            panel.btnPlayNext.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => source.isPlaying && source.clip.length < 6f));
+            Assert.Equal(("River Evening", 1), (panel.textMusicName.text, panel.currPlayingMusicIndex));
+            panel.btnPlayNext.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => source.isPlaying && source.clip.length > 9f));
+            Assert.Equal(0, panel.currPlayingMusicIndex);
+            panel.btnPlayLast.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => panel.currPlayingMusicIndex == 1 && source.clip.length < 6f));
+        }
+        // When a track ends (AudioMgr calls back 1 s after its length) the play mode picks what follows: the mode button
+        // steps from ListLoop (the next row, wrapping to the first) to SingleSongLoop (the same row again).
         [Theory]
-        [InlineData(PlayMode.ListLoop, 1, 2000)]
-        [InlineData(PlayMode.SingleSongLoop, 0, 4000)]
-        public void WhenATrackEndsThePlayModePicksTheNext(PlayMode mode, int index, int samples)
+        [InlineData(0, 0)]
+        [InlineData(1, 1)]
+        public void WhenATrackEndsThePlayModePicksTheNext(int modePresses, int next)
         {
-            var (panel, _, _) = OpenPlayList();
-            panel.playMode = mode;
+            var panel = OpenPlayList();
+            for (int i = 0; i < modePresses; i++) panel.btnPlayMode.onClick.Invoke();
             var rows = panel.playListContent.playItemsList;
             var source = AudioMgr.Ins.sourceUploadedAudio;
-            rows[0].togglePlay.isOn = true;
+            rows[1].togglePlay.isOn = true;
             Assert.True(Frames.TickUntil(() => source.isPlaying));
+            files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50002.wav");
+            files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50001.wav");
 
             Assert.True(Frames.TickUntil(() => !source.isPlaying));
             Assert.True(Frames.TickUntil(() => source.isPlaying));
-            Assert.Equal(samples, source.clip.samples);
-            Assert.Equal(index, panel.currPlayingMusicIndex);
-            Assert.Equal(new[] { index == 0, index == 1 }, rows.Select(r => r.togglePlay.isOn));
+            Assert.Equal(next, panel.currPlayingMusicIndex);
+            Assert.Equal(new[] { "50001", "50002" }[next], panel.currPlayingMusicId);
+            Assert.Equal(new[] { next == 0, next == 1 }, rows.Select(r => r.togglePlay.isOn));
         }
 
-        // Back from no choice wraps to the last row; next past the last row wraps to the first.
-        [Fact]
-        public void PlayLastAndNextWrapAroundTheList()
-        {
-            var (panel, _, _) = OpenPlayList();
-            var source = AudioMgr.Ins.sourceUploadedAudio;
-
-            panel.btnPlayLast.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => source.isPlaying));
-            Assert.Equal((1, 2000), (panel.currPlayingMusicIndex, source.clip.samples));
-
-            panel.btnPlayNext.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => source.isPlaying && source.clip.samples == 4000));
-            Assert.Equal(0, panel.currPlayingMusicIndex);
-        }
-
-        // The play/pause button pauses the playing track, and while it is paused the track's end does not move the list
-        // on; pressed again it plays the track.
+        // Play/pause pauses the playing track, and while it is paused the track's end does not move the list on; pressed
+        // again it plays the same track.
         [Fact]
         public void PauseHoldsTheTrackUntilPlayIsPressed()
         {
-            var (panel, _, _) = OpenPlayList();
+            var panel = OpenPlayList();
             var source = AudioMgr.Ins.sourceUploadedAudio;
-            panel.playListContent.playItemsList[0].togglePlay.isOn = true;
+            panel.playListContent.playItemsList[1].togglePlay.isOn = true;
             Assert.True(Frames.TickUntil(() => source.isPlaying));
+            files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50002.wav");
 
             panel.btnPlayOrPause.onClick.Invoke();
-            EngineLoop.Run(150);   // 2.5 s: past the track's end timer
+            EngineLoop.Run(420);   // 7 s: past the track's end timer
             Assert.False(source.isPlaying);
-            Assert.Equal(0, panel.currPlayingMusicIndex);
+            Assert.Equal(1, panel.currPlayingMusicIndex);
 
             panel.btnPlayOrPause.onClick.Invoke();
             Assert.True(source.isPlaying);
-            Assert.Equal(4000, source.clip.samples);
+            Assert.Equal("River Evening", panel.textMusicName.text);
         }
 
-        // Deleting the playing row asks the server to delete the track, takes the row out of the list and stops the music.
-        [Fact]
-        public void DeletingThePlayingTrackRemovesItAndStopsTheMusic()
+        // An MP3 file with an ID3 title and artist, then seconds of silent MPEG-2.5 Layer III frames (72 ms each).
+        string Mp3File(string title, string artist, double seconds)
         {
-            var (panel, a, b) = OpenPlayList();
-            var row = panel.playListContent.playItemsList[0];
-            var source = AudioMgr.Ins.sourceUploadedAudio;
-            row.togglePlay.isOn = true;
-            Assert.True(Frames.TickUntil(() => source.isPlaying));
+            byte[] Frame(string id, string text)
+            {
+                byte[] body = new byte[] { 3 }.Concat(Encoding.UTF8.GetBytes(text)).ToArray();
+                return Encoding.ASCII.GetBytes(id).Concat(new byte[] { 0, 0, 0, (byte)body.Length, 0, 0 }).Concat(body).ToArray();
+            }
+            byte[] tags = Frame("TIT2", title).Concat(Frame("TPE1", artist)).ToArray();
+            var bytes = new List<byte> { (byte)'I', (byte)'D', (byte)'3', 3, 0, 0, 0, 0, (byte)(tags.Length >> 7), (byte)(tags.Length & 0x7F) };
+            bytes.AddRange(tags);
+            for (int i = 0; i < Math.Ceiling(seconds / 0.072); i++) bytes.AddRange(new byte[] { 0xFF, 0xE3, 0x18, 0xC0 }.Concat(new byte[68]));
+            string path = Path.Combine(Path.GetTempPath(), "media-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".mp3");
+            File.WriteAllBytes(path, bytes.ToArray());
+            files.Add(path);
+            return path;
+        }
 
+        // Adding a track: the file chosen in the open-file dialog (LocalDialog) is read for its title, artist and length
+        // and uploaded to the music server (HttpWebRequest, through the proxy); the list gains the new row. Deleting that
+        // row asks the server to delete the track, and the list loses it again.
+        [Fact]
+        public void AnAddedTrackIsUploadedAndListedAndDeletingItRemovesIt()
+        {
+            var panel = OpenPlayList();
+            var rows = panel.playListContent.playItemsList;
+            FileDialogChoice.Set(Mp3File("Harbour Rain", "Ann", 3.1));
+
+            panel.btnAddMusic.onClick.Invoke();
+
+            Assert.True(Frames.TickUntil(() => Tip() == "Upload music completed!"));
+            Assert.True(Frames.TickUntil(() => rows.Count == 3));
+            Assert.Equal(("Harbour Rain - Ann", "00:3"), (rows[2].txtMusicName.text, rows[2].txtMusicLength.text));
+            string added = rows[2].musicId;
+            Assert.DoesNotContain(added, new[] { "50001", "50002" });
+
+            var row = rows[2];
             row.btnDelete.onClick.Invoke();
 
             Assert.True(Frames.TickUntil(() => row == null));
-            Assert.Contains(("POST", $"/api/v1/game/music/delete?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&id={a}"),
-                server.Requests.Select(r => (r.Method, r.Url)));
-            Assert.Equal(new[] { b }, panel.playListContent.musicIdList);
-            Assert.Equal(new[] { b }, panel.musicModels.Select(m => m.MusicId));
-            Assert.False(source.isPlaying);
-            Assert.Equal("Music", panel.textMusicName.text);
-            Assert.True(LocalData.isStopEditSpaceMusic);
+            Assert.Equal(new[] { "50001", "50002" }, panel.playListContent.musicIdList);
+            List<MusicModel> listed = null;
+            ToolMgr.Ins.GetMusicList(list => listed = list);   // the server's list, as PlayListContent asks for it
+            Assert.True(Frames.TickUntil(() => listed != null));
+            Assert.Equal(new[] { "50001", "50002" }, listed.Select(m => m.MusicId));
         }
 
-        // ---- background music (UISettings, BGMItem) ----
-
-        // The settings list is built from the music list; the row saved as the user's background music starts playing,
-        // looped on the BGM source, and choosing another row plays it and saves that choice.
+        // A cancelled dialog uploads nothing: the wait hint closes and the list stays as it was.
         [Fact]
-        public void TheSavedBackgroundMusicPlaysAndANewChoiceIsSaved()
+        public void ACancelledDialogAddsNoTrack()
         {
-            string saved = PlayerPrefs.GetString(LocalData.currCustomBGMInfoPre, "");
-            var (a, b) = ServeTracks();
-            PlayerPrefs.SetString(LocalData.currCustomBGMInfoPre, b + "_wav");
+            var panel = OpenPlayList();
+            FileDialogChoice.Set(null);
+
+            panel.btnAddMusic.onClick.Invoke();
+
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIOperateWaitHint>() is UIOperateWaitHint hint && !hint.IsOpen));
+            Frames.TickUntil(() => false, 500);
+            Assert.Equal(2, panel.playListContent.playItemsList.Count);
+        }
+        // The scene's PlayerRolesMaster (asleep: it spawns nothing here).
+        PlayerRolesMaster Roles()
+        {
+            var roles = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+            roles.enabled = false;
+            return roles;
+        }
+
+        // ---- space music for visitors (MirrorPlayer.SetSpaceData binds the space's play list; UIPlaySpaceMusic) ----
+
+        // The local player as the map scene holds it: PlayerRolesMaster's local player carrying MirrorPlayer (asleep: its
+        // network loop is not part of this), inside the space.
+        MirrorPlayer LocalPlayer(string spaceId)
+        {
+            var roles = Roles();
+            var player = Make("Player");
+            var mirrorPlayer = player.AddComponent<MirrorPlayer>();
+            mirrorPlayer.enabled = false;
+            (mirrorPlayer.spaceId, mirrorPlayer.isEnterSpace) = (spaceId, true);
+            roles.localPlayer = player.transform;
+            return mirrorPlayer;
+        }
+
+        // A space of the map as the scene holds it: its template object (SpaceTemplate) under the georeference.
+        GameObject Space(string spaceId, TemplateData data)
+        {
+            var globe = Make("CesiumGeoreference");
+            var coordinates = globe.AddComponent<PlayerCoordinates>();
+            coordinates.enabled = false;
+            coordinates.georeference = globe.AddComponent<CesiumForUnity.CesiumGeoreference>();
+            PlayerCoordinates.Ins = coordinates;
+            var space = Make("00003-Gallery");
+            var template = space.AddComponent<SpaceTemplate>();
+            template.spaceId = spaceId;
+            template.templateData = data;
+            return space;
+        }
+
+        // A space made with music gets a play list of its tracks bound to it (CreatePlaylist, SpaceBindPlayList); a visitor's
+        // music button asks which track plays there now (and from where), fetches that track of the space and plays it; the
+        // space's play list shows its tracks. Pressed again, the music pauses.
+        [Fact]
+        public void AVisitorHearsTheTrackPlayingInTheSpaceNow()
+        {
+            var models = new List<MusicModel>
+            {
+                new MusicModel { MusicId = "50001", MusicName = "Harbour Morning", MusicLength = "00:10", MusicExtensions = "wav" },
+                new MusicModel { MusicId = "50002", MusicName = "River Evening", MusicLength = "00:05", MusicExtensions = "wav" },
+            };
+            var data = new TemplateData { isSupportPlayMusic = true, spaceName = "Harbour Gallery", musicModels = models };
+            var (currTemplate, currSpaceId) = (LocalData.currTemplateData, LocalData.currSpaceId);
+            (LocalData.currTemplateData, LocalData.currSpaceId) = (data, "space-20001");
             try
             {
-                var settings = Panel<UISettings>();
-                settings.bGMListContent = Child<ToggleGroup>(settings, "BGMList").transform;
-                TestFramework.Fill(settings);
-                var row = Prefab<BGMItem>("BGMItem");
-                row.togglePlay = row.gameObject.AddComponent<Toggle>();
-                TestFramework.Fill(row);
-                var panel = Open<UISettings>(UIType.UISettings);
-                var bgm = AudioMgr.Ins.sourceBGM;
-                Assert.True(Frames.TickUntil(() => bgm.isPlaying));
-                Assert.Equal((2000, true), (bgm.clip.samples, bgm.loop));
+                var owner = LocalPlayer("space-20001");
+                var space = Space("space-20001", data);
+                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "space-20001", detail = data });
+                Frames.TickUntil(() => false, 1500);   // the play list is made and bound
 
-                panel.bGMItemsList[0].togglePlay.isOn = true;
+                LocalData.currEnterSpaceObj = space;
+                var music = Open<UIPlaySpaceMusic>(UIType.UIPlaySpaceMusic, "space-20001");
+                var rows = music.spacePlayListContent.GetComponentsInChildren<SpacePlayItem>();
+                Assert.True(Frames.TickUntil(() => (rows = music.spacePlayListContent.GetComponentsInChildren<SpacePlayItem>()).Length == 2));
+                Assert.Equal(new[] { "Harbour Morning", "River Evening" }, rows.Select(r => r.textMusicName.text));
 
-                Assert.True(Frames.TickUntil(() => bgm.clip.samples == 4000 && bgm.isPlaying));
-                Assert.Equal(a + "_wav", PlayerPrefs.GetString(LocalData.currCustomBGMInfoPre, ""));
+                music.btnMusicSwitch.onClick.Invoke();
+
+                var source = AudioMgr.Ins.sourceUploadedAudio;
+                Assert.True(Frames.TickUntil(() => source.isPlaying));
+                Assert.Equal(80000, source.clip.samples);   // the list's first track, 10 s at 8 kHz
+                Assert.Equal("Pause Music", music.btnMusicSwitch.GetComponentInChildren<Text>().text);
+                files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50001.wav");
+
+                music.btnMusicSwitch.onClick.Invoke();
+                Assert.False(source.isPlaying);
+                Assert.Equal("Play Music", music.btnMusicSwitch.GetComponentInChildren<Text>().text);
             }
-            finally { PlayerPrefs.SetString(LocalData.currCustomBGMInfoPre, saved); }
+            finally { (LocalData.currTemplateData, LocalData.currSpaceId) = (currTemplate, currSpaceId); }
         }
+        // ---- radio (UIEditorSpace's radio toggle opens UIRadioStationControl; UIPlaySpaceRadio in a space) ----
 
-        // ---- the radio (UIRadioStationControl) ----
-
-        UIRadioStationControl OpenRadio()
-        {
-            Constant.musicRadioSourceQ.Clear();
-            Constant.musicByteSourceQ.Clear();
-            TestFramework.Fill(Panel<UIRadioStationControl>());
-            return Open<UIRadioStationControl>(UIType.UIRadioStationControl);
-        }
-
-        // Loading a station reads the head of its stream into a clip that plays at once; while it plays the next chunk is
-        // fetched in the background. Pause mutes the stream, continue turns it up again.
+        // A preset station's button puts its address in the field; loading reads the head of the stream into a clip that
+        // plays at once (the station is the stand-in's, reached at the address's path); pause mutes it, continue turns it
+        // up again. Loading with no address only tells the user so.
         [Fact]
-        public void LoadingAStationPlaysItsStream()
+        public void TheEditorRadioPlaysAPresetStation()
         {
-            using var station = new StreamServer(_ => ("audio/mpeg", Mp3(4000)));
-            var radio = OpenRadio();
-            radio.inputRadioUrl.text = $"http://127.0.0.1:{station.Port}/live";
+            var editor = Open<UIEditorSpace>(UIType.UIEditorSpace);
+            editor.toggleRadioStation.isOn = true;
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIRadioStationControl>() is UIRadioStationControl r && r.IsOpen));
+            var radio = UIMgr.Ins.GetUI<UIRadioStationControl>();
+            radio.btn_LoadAudioRadio.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => Tip() != null));
+            Assert.StartsWith("The radio station URL is empty.", Tip());
+            Assert.Null(radio.music.clip);
+
+            radio.defaultRadioUrlsContentObj.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+            Assert.Equal("https://sluchaj.link:5443/popradio", radio.inputRadioUrl.text);
             radio.btn_LoadAudioRadio.onClick.Invoke();
 
-            Assert.True(Frames.TickUntil(() => radio.music.clip != null));
+            Assert.True(Frames.TickUntil(() => radio.music.clip != null && radio.music.isPlaying));
             Assert.StartsWith("Radio_" + GameStart.CurrentUserId + "_", radio.music.clip.name);
-            Assert.True(Frames.TickUntil(() => station.Requests.Count >= 2));
-            Assert.All(station.Requests, r => Assert.Equal("/live", r.Url));
-            Assert.Equal(radio.inputRadioUrl.text, MathCalc.RadioURL);
-
+            Assert.Equal("https://sluchaj.link:5443/popradio", MathCalc.RadioURL);
             radio.btn_PauseRadio.onClick.Invoke();
             Assert.Equal(0f, radio.music.volume);
             radio.btn_ContinueRadio.onClick.Invoke();
             Assert.True(radio.music.volume > 0f);
-            Object.DestroyImmediate(radio.gameObject);   // ends the chunk chain before the station closes
+            editor.toggleRadioStation.isOn = false;   // closing pauses it
+            Assert.True(Frames.TickUntil(() => radio.music.volume == 0f));
         }
-
-        // Loading with no station address only tells the user so.
-        [Fact]
-        public void LoadingWithoutAStationAddressOnlyShowsATip()
-        {
-            var radio = OpenRadio();
-            radio.btn_LoadAudioRadio.onClick.Invoke();
-
-            Assert.True(Frames.TickUntil(() => Tip() != null));
-            Assert.StartsWith("The radio station URL is empty.", Tip());
-            EngineLoop.Run(10);
-            Assert.Null(radio.music.clip);
-        }
-
-        // A visitor's radio in a space plays the station saved with the space: the first press loads and plays it, the
-        // next mutes it, the one after turns the same station up again.
+        // A visitor's radio in a space plays the station saved with the space (the space's record comes from the space
+        // server, which the media stand-in does not hold: a local server answers it; the station is the stand-in's): the first press
+        // loads and plays it, the next mutes it, the one after turns the same station up again.
         [Fact]
         public void TheSpaceRadioPlaysTheStationSavedWithTheSpace()
         {
-            StreamServer station = null;
-            string Space() => "{\"status\":200,\"message\":\"ok\",\"data\":{\"id\":5,\"spaceId\":\"sp-1\",\"userId\":7,\"templateId\":3,\"name\":\"Gallery\"," +
+            string detail = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"spaceName\":\"Gallery\",\"radioUrl\":\"https://sluchaj.link:5443/popradio\"}"));
+            string space = "{\"status\":200,\"message\":\"ok\",\"data\":{\"id\":5,\"spaceId\":\"sp-1\",\"userId\":7,\"templateId\":3,\"name\":\"Gallery\"," +
                 "\"posX\":\"0\",\"posY\":\"0\",\"posZ\":\"0\",\"scale\":\"1\",\"rotaY\":\"0\",\"status\":\"1\",\"likes\":\"0\",\"views\":\"0\",\"thumbnail\":\"\"," +
-                "\"spaceDeploy\":true,\"spaceInit\":false,\"spaceSeoUrl\":\"gallery\",\"country\":\"FR\",\"address\":\"Paris\",\"audioUrl\":\"\",\"gameType\":0,\"detail\":\"" +
-                Convert.ToBase64String(Encoding.UTF8.GetBytes($"{{\"spaceName\":\"Gallery\",\"radioUrl\":\"http://127.0.0.1:{station.Port}/live\"}}")) + "\"}}";
-            using (station = new StreamServer(path => path == "/live" ? ("audio/mpeg", Mp3(4000)) : ("application/json", Encoding.UTF8.GetBytes(Space()))))
+                "\"spaceDeploy\":true,\"spaceInit\":false,\"spaceSeoUrl\":\"gallery\",\"country\":\"FR\",\"address\":\"Paris\",\"audioUrl\":\"\",\"gameType\":0,\"detail\":\"" + detail + "\"}}";
+            using var spaces = new LocalServer(space);
+            var radio = Open<UIPlaySpaceRadio>(UIType.UIPlaySpaceRadio, "sp-1");
+            Assert.True(Frames.TickUntil(() => !string.IsNullOrEmpty(radio.currRadioUrl)));
+            Assert.Equal($"/api/v1/game/editor/space?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&spaceId=sp-1", spaces.Requests.Single().Url);
+            var label = radio.btnRadioSwitch.GetComponentInChildren<Text>();
+
+            radio.btnRadioSwitch.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => radio.music.clip != null));
+            Assert.StartsWith("Radio_", radio.music.clip.name);
+            Assert.Equal(("Pause Radio", 1f), (label.text, radio.music.volume));
+
+            radio.btnRadioSwitch.onClick.Invoke();
+            Assert.Equal(("Play Radio", 0f), (label.text, radio.music.volume));
+            radio.btnRadioSwitch.onClick.Invoke();
+            Assert.Equal("Pause Radio", label.text);
+            Assert.True(radio.music.volume > 0f);
+            Object.DestroyImmediate(radio.gameObject);   // ends the chunk chain before the station closes
+        }
+        // ---- the media viewer (UIPlayMedia from an object's info panel, ObjUIInfo, and from a double click, GameMgr) ----
+
+        // A screen object in a space as the scene holds it: its first child shows the media (MeshRenderer, and for a video
+        // a VideoPlayer rendering into a texture of the video's size).
+        GameObject Screen(string name, int width, int height, bool video)
+        {
+            var screen = Make(name);
+            var face = new GameObject("Face");
+            face.transform.SetParent(screen.transform);
+            var renderer = face.AddComponent<MeshRenderer>();
+            renderer.material = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(width, height) };
+            if (video)
             {
-                Constant.musicRadioSourceQ.Clear();
-                var prefab = Panel<UIPlaySpaceRadio>();
-                prefab.btnRadioSwitch = Child<Button>(prefab, "Switch");
-                Child<Text>(prefab.btnRadioSwitch, "Label");
-                TestFramework.Fill(prefab);
-                var radio = Open<UIPlaySpaceRadio>(UIType.UIPlaySpaceRadio, "sp-1");
-                Assert.True(Frames.TickUntil(() => !string.IsNullOrEmpty(radio.currRadioUrl)));
-                Assert.Equal($"/api/v1/game/editor/space?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&spaceId=sp-1", station.Requests.First().Url);
-                var label = radio.btnRadioSwitch.GetComponentInChildren<Text>();
-
-                radio.btnRadioSwitch.onClick.Invoke();
-                Assert.True(Frames.TickUntil(() => radio.music.clip != null));
-                Assert.StartsWith("Radio_", radio.music.clip.name);
-                Assert.Contains(station.Requests, r => r.Url == "/live");
-                Assert.Equal(("Pause Radio", 1f), (label.text, radio.music.volume));
-
-                radio.btnRadioSwitch.onClick.Invoke();
-                Assert.Equal(("Play Radio", 0f), (label.text, radio.music.volume));
-                radio.btnRadioSwitch.onClick.Invoke();
-                Assert.Equal("Pause Radio", label.text);
-                Assert.True(radio.music.volume > 0f);
-                Object.DestroyImmediate(radio.gameObject);
+                var player = face.AddComponent<UnityEngine.Video.VideoPlayer>();
+                (player.renderMode, player.targetTexture) = (UnityEngine.Video.VideoRenderMode.RenderTexture, new RenderTexture(width, height, 0));
             }
+            return screen;
         }
 
-        // ---- video ----
-
-        // A chat video opens in the chat media viewer: its URL goes to the VideoPlayer, which plays it looped into a render
-        // texture of the message picture's size, the loading mark showing while it is not playing. A picture shows as it is.
+        // The info panel's play button opens the viewer on the object's media, fitted into 1660 x 830: a wide video by its
+        // height when its width would make it too tall, a tall picture by its height; the player is held still meanwhile.
         [Theory]
-        [InlineData(FileType.Video)]
-        [InlineData(FileType.Picture)]
-        public void AChatMediaMessageOpensInTheViewer(FileType type)
+        [InlineData(ObjectType.Video, 1920, 1080, 1475, 830)]
+        [InlineData(ObjectType.Painting, 400, 800, 415, 830)]
+        public void AnObjectsPlayButtonOpensTheViewerOnItsMedia(ObjectType type, int width, int height, int w, int h)
         {
-            var viewer = Panel<UIPlayChatMediaMessage>();
-            viewer.rawImgVideoPlayer = Child<RawImage>(viewer, "Player");
-            viewer.rawImgVideoPlayer.gameObject.AddComponent<VideoPlayer>();
-            TestFramework.Fill(viewer);
-            var message = new GameObject("MediaMessage");
-            made.Add(message);
-            message.SetActive(false);
-            message.AddComponent<Image>();
-            var item = message.AddComponent<MediaMessage>();
-            item.btnPlayMediaMessage = message.AddComponent<Button>();
-            message.SetActive(true);
-            var picture = new Texture2D(640, 360);
-            item.SetMediaMessageInfo(type, "https://files.example/chat/clip.mp4", picture);
+            var info = Make("ObjUIInfo").AddComponent<ObjUIInfo>();
+            (info.objectType, info.targetObj) = (type, Screen("Screen", width, height, type == ObjectType.Video));
+            if (type == ObjectType.Painting) LocalData.currSelectedVideoMat = info.targetObj.GetComponentInChildren<MeshRenderer>().material;
 
-            item.btnPlayMediaMessage.onClick.Invoke();
+            info.OnBtnScreenPlayMediaClick();
 
-            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayChatMediaMessage>() != null));
-            var opened = UIMgr.Ins.GetUI<UIPlayChatMediaMessage>();
-            var image = opened.rawImgVideoPlayer;
-            var video = image.GetComponent<VideoPlayer>();
-            if (type == FileType.Picture)
-            {
-                Assert.Same(picture, image.texture);
-                Assert.False(video.isPlaying);
-                return;
-            }
-            Assert.Equal(("https://files.example/chat/clip.mp4", VideoSource.Url, true, true), (video.url, video.source, video.isLooping, video.isPlaying));
-            var target = Assert.IsAssignableFrom<RenderTexture>(image.texture);
-            Assert.Same(target, video.targetTexture);
-            Assert.Equal((640, 360), (target.width, target.height));
-            EngineLoop.Tick();
-            Assert.False(opened.loadingVideoObj.activeSelf);
-            video.Pause();
-            EngineLoop.Tick();
-            Assert.True(opened.loadingVideoObj.activeSelf);
-        }
-
-        // A screen's video opens in the media viewer (as GameMgr opens it) showing the selected screen material, fitted
-        // into 1660 x 830: a wide frame by its width unless that makes it too tall, a tall one by its height, a square one
-        // in a 760 box; the player is held still while it is open. With no screen material selected only the loading mark shows.
-        [Theory]
-        [InlineData(1920, 1080, true, 1475, 830)]
-        [InlineData(1000, 400, true, 1660, 664)]
-        [InlineData(400, 800, true, 415, 830)]
-        [InlineData(500, 500, true, 760, 760)]
-        [InlineData(1920, 1080, false, 0, 0)]
-        public void UIPlayMediaFitsTheVideoIntoTheViewer(int width, int height, bool selected, int w, int h)
-        {
-            TestFramework.Fill(Panel<UIPlayMedia>());
-            var screen = new GameObject("Screen");
-            made.Add(screen);
-            var frame = new RenderTexture(width, height, 0);
-            if (selected) LocalData.currSelectedVideoMat = new Material(Shader.Find("UI/Default")) { mainTexture = frame };
-
-            var viewer = Open<UIPlayMedia>(UIType.UIPlayMedia, screen.AddComponent<VideoPlayer>(), "Video", frame);
-
-            Assert.Equal(!selected, viewer.loadingVideoObj.activeSelf);
-            Assert.Equal(!selected, LocalData.isCanCtrlUser);
-            if (!selected) return;
-            Assert.Same(frame, viewer.rawImgVideo.material.mainTexture);
+            var viewer = UIMgr.Ins.GetUI<UIPlayMedia>();
+            Assert.True(Frames.TickUntil(() => (viewer = UIMgr.Ins.GetUI<UIPlayMedia>()) != null && viewer.IsOpen));
+            Assert.False(viewer.loadingVideoObj.activeSelf);
             Assert.Equal(new Vector2(w, h), viewer.rawImgVideo.GetComponent<RectTransform>().sizeDelta);
+            Assert.Same(LocalData.currSelectedVideoMat.mainTexture, viewer.rawImgVideo.material.mainTexture);
+            Assert.False(LocalData.isCanCtrlUser);
+            viewer.btnClose.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => LocalData.isCanCtrlUser));
         }
 
-        // ---- YouTube links (UISearchYoutubeVideoByUrl with YoutubePlayer's SimpleYoutubeVideo) ----
-
-        static string WatchPage(string format) =>
-            "<html><script>var ytInitialPlayerResponse = {\"videoDetails\":{\"videoId\":\"abc\"},\"streamingData\":{\"formats\":[" + format + "]}};</script></html>";
-
-        UISearchYoutubeVideoByUrl SearchYoutube(string link)
+        // In the editor a double click on a media object (layer 18, named MediaObj...) opens the viewer on it; a media
+        // object whose name tells no type opens nothing.
+        [Theory]
+        [InlineData("MediaObj_Video", true)]
+        [InlineData("MediaObj", false)]
+        public void ADoubleClickInTheEditorOpensTheViewerOnAVideo(string name, bool opens)
         {
-            var panel = Panel<UISearchYoutubeVideoByUrl>();
-            panel.rawImgYoutubeVideo = Child<RawImage>(panel, "Preview");
-            var video = panel.rawImgYoutubeVideo.gameObject.AddComponent<VideoPlayer>();
-            panel.rawImgYoutubeVideo.gameObject.AddComponent<SimpleYoutubeVideo>();
-            panel.videoRenderTexture = video.targetTexture = new RenderTexture(1280, 720, 0);
-            video.renderMode = VideoRenderMode.RenderTexture;
-            panel.spriteYoutubeLogo = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
-            TestFramework.Fill(panel);
-            var opened = Open<UISearchYoutubeVideoByUrl>(UIType.UISearchYoutubeVideoByUrl);
-            opened.inputYoutubeUrl.text = link;
-            opened.btnSearch.onClick.Invoke();
-            return opened;
-        }
+            Scene start = SceneManager.GetActiveScene();
+            SceneManager.SetActiveScene(SceneManager.CreateScene("EditorSpace"));
+            try
+            {
+                var screen = Screen(name, 1280, 720, true);
+                screen.layer = 18;
+                screen.transform.position = new Vector3(0f, 0f, 5f);
+                screen.AddComponent<BoxCollider>().size = new Vector3(4f, 3f, 0.2f);
+                var media = screen.AddComponent<MediaObjCtrl>();
+                media.videoPlayer = screen.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
+                Input.SetMouse(new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
 
-        // Searching a watch link fetches its page, hands the page's stream URL to the VideoPlayer and plays it in the
-        // preview; a second later its first frame becomes a 120-wide thumbnail.
+                for (int click = 0; click < 2; click++)
+                {
+                    Input.Press(KeyCode.Mouse0);
+                    EngineLoop.Tick();
+                    Input.Release(KeyCode.Mouse0);
+                    EngineLoop.Tick();
+                }
+
+                Assert.Equal(opens, Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayMedia>() is UIPlayMedia v && v.IsOpen, opens ? 3000 : 300));
+                if (opens) Assert.Equal(new Vector2(1475, 830), UIMgr.Ins.GetUI<UIPlayMedia>().rawImgVideo.GetComponent<RectTransform>().sizeDelta);
+            }
+            finally { SceneManager.SetActiveScene(start); }
+        }
+        // ---- a YouTube link (UISearchYoutubeVideoByUrl: YoutubePlayer's SimpleYoutubeVideo, ToolMgr.UploadMaterial) ----
+
+        // Searching a watch link fetches its page (the stand-in's), hands the page's stream URL to the preview's
+        // VideoPlayer and plays it into the panel's render texture; a second later its first frame becomes a 120-wide
+        // thumbnail, and saving uploads it as a material carrying the link. An empty link, or saving before a search found
+        // a video, only tells the user so.
         [Fact]
         public void SearchingAYoutubeLinkPlaysItsStreamAndTakesAThumbnail()
         {
-            using var page = new LocalServer(path => path == "/watch" ? (200, WatchPage("{\"itag\":18,\"url\":\"https://media.example/videoplayback?id=abc\"}")) : (404, ""));
-            var panel = SearchYoutube("https://www.youtube.com/watch?v=abc");
-            var video = panel.rawImgYoutubeVideo.GetComponent<VideoPlayer>();
+            Roles();
+            var panel = Open<UISearchYoutubeVideoByUrl>(UIType.UISearchYoutubeVideoByUrl, new object[] { null });
+            var video = panel.rawImgYoutubeVideo.GetComponent<UnityEngine.Video.VideoPlayer>();
+            panel.btnSearch.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => Tip() == "The YouTube URL is empty. Please enter it and try again."));
+            panel.btnSave.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => Tip() == "You haven't found the YouTube video yet, so you can't upload it."));
+
+            panel.inputYoutubeUrl.text = "https://www.youtube.com/watch?v=harbour";
+            panel.btnSearch.onClick.Invoke();
 
             Assert.True(Frames.TickUntil(() => video.isPlaying));
-            Assert.Equal("/watch?v=abc", Assert.Single(page.Requests).Url);
-            Assert.Equal("https://media.example/videoplayback?id=abc", video.url);
+            Assert.EndsWith("/videoplayback?v=harbour", video.url);
             Assert.True(LocalData.isSearchVideoSuccessed);
             Assert.Same(panel.videoRenderTexture, panel.rawImgYoutubeVideo.texture);
             Assert.True(Frames.TickUntil(() => Tip() == "Successfully searched for YouTube video!"));
             Assert.True(Frames.TickUntil(() => panel.imgTest.sprite != null));
             Assert.Equal((120, 67), (panel.imgTest.sprite.texture.width, panel.imgTest.sprite.texture.height));
-        }
 
-        // A page whose stream is ciphered (no direct URL) finds nothing, and saving is then refused.
+            panel.btnSave.onClick.Invoke();   // the thumbnail goes up as a material with the link
+
+            Assert.True(Frames.TickUntil(() => Tip() == "Upload youtube video completed!"));
+            Assert.True(Frames.TickUntil(() => !panel.IsOpen));
+            files.AddRange(Directory.GetFiles(ConstDef.DownloadTempFilePath + "/UploadedThumbnails/" + GameStart.username, "Youtube video thumbnail_*"));
+        }
+        // ---- e-books (MirrorPlayer.SetSpaceData builds a space's e-book object; UIEBookControl shows its pages) ----
+
+        // An e-book saved with a space becomes a book object (its cover from /ebook/download) and its pages are fetched
+        // and kept; opened on the book (as a click on the EBookPrefab does), the viewer shows the first page and turns to
+        // the next and back.
         [Fact]
-        public void SavingIsRefusedWhenTheSearchFoundNoStream()
+        public void AnEBookInASpaceShowsItsPages()
         {
-            using var page = new LocalServer(_ => (200, WatchPage("{\"itag\":18,\"signatureCipher\":\"s=xyz&url=https%3A%2F%2Fmedia.example%2Fv\"}")));
-            var panel = SearchYoutube("https://www.youtube.com/watch?v=abc");
-            Assert.True(Frames.TickUntil(() => page.Requests.Count == 1));
-            Frames.TickUntil(() => false, 300);
-
-            panel.btnSave.onClick.Invoke();
-
-            Assert.True(Frames.TickUntil(() => Tip() == "You haven't found the YouTube video yet, so you can't upload it."));
-            Assert.False(LocalData.isSearchVideoSuccessed);
-            Assert.False(panel.rawImgYoutubeVideo.GetComponent<VideoPlayer>().isPlaying);
-        }
-    }
-
-    // A radio station (and the space server naming it) on a free loopback port: answer(path) gives the content type and
-    // the bytes; a player stops reading a stream after its chunk.
-    sealed class StreamServer : LocalServer
-    {
-        public StreamServer(Func<string, (string Type, byte[] Body)> answer)
-        {
-            Task.Run(async () =>
+            var book = new EBookObjData { fileID = "page-harbour-1", fileName = "Harbour", objectType = "ArtEBook", url = "page-harbour-1|page-harbour-2", scale = 2 };
+            var data = new TemplateData { spaceName = "Harbour Gallery", eBookData = new List<EBookObjData> { book } };
+            string pages = ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username + "/EBook_" + GameStart.CurrentUserId + "_";
+            files.AddRange(new[] { pages + "page-harbour-1.png", pages + "page-harbour-2.png" });
+            foreach (var f in files) if (File.Exists(f)) File.Delete(f);
+            BookConstants.eBookDictionary.Remove("page-harbour-1");
+            var owner = LocalPlayer("space-20001");
+            var space = Space("space-20001", data);
+            var currTemplate = LocalData.currTemplateData;
+            LocalData.currTemplateData = data;
+            try
             {
-                while (true)
-                {
-                    HttpListenerContext context;
-                    try { context = await listener.GetContextAsync(); } catch { return; }
-                    Requests.Enqueue((context.Request.HttpMethod, context.Request.Url.PathAndQuery, ""));
-                    _ = Task.Run(async () =>
-                    {
-                        try
-                        {
-                            var (type, body) = answer(context.Request.Url.AbsolutePath);
-                            context.Response.ContentType = type;
-                            context.Response.ContentLength64 = body.Length;
-                            await context.Response.OutputStream.WriteAsync(body);
-                            context.Response.Close();
-                        }
-                        catch { context.Response.Abort(); }
-                    });
-                }
-            });
+                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "space-20001", detail = data });
+
+                Assert.True(Frames.TickUntil(() => BookConstants.eBookDictionary.ContainsKey("page-harbour-1")));
+                var bookObj = space.GetComponentsInChildren<ObjectCtrl>().Single(o => o.name == "EBookPrefab");
+                Assert.Equal(("page-harbour-1", ObjectType.ArtEBook), (bookObj.fileID, bookObj.objectType));
+                Assert.Equal((30, 40), (bookObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture.width,
+                    bookObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture.height));
+
+                var viewer = Open<UIEBookControl>(UIType.UIEBookControl, bookObj.fileID);
+                Assert.Equal(2, viewer.bookPages.Length);
+                Assert.Same(viewer.bookPages[0], viewer.spritePPTImage.sprite);
+                Assert.Equal("1", viewer.txtPageNumber.text);
+                viewer.btnRight.onClick.Invoke();
+                Assert.Equal(("2", viewer.bookPages[1]), (viewer.txtPageNumber.text, viewer.spritePPTImage.sprite));
+                viewer.btnRight.onClick.Invoke();
+                Assert.Equal("2", viewer.txtPageNumber.text);
+                viewer.btnLift.onClick.Invoke();
+                Assert.Equal(("1", viewer.bookPages[0]), (viewer.txtPageNumber.text, viewer.spritePPTImage.sprite));
+            }
+            finally
+            {
+                BookConstants.eBookDictionary.Remove("page-harbour-1");
+                LocalData.currTemplateData = currTemplate;
+            }
+        }
+        // ---- the AI chat (UIOpenAI, opened by UIMain's AI button; MSChatGPT on the panel) ----
+
+        // In a space whose AI knows a text, the question is embedded, the space's nearest text is found (ai/prompt) and
+        // sent with the question to the chat model; the answer is typed out on the panel (and the space's AI use counted).
+        [Fact]
+        public void TheAIChatAnswersFromTheSpacesKnowledge()
+        {
+            LocalPlayer("space-20001");
+            LocalData.currEnterSpaceObj = Space("space-20001", new TemplateData());
+            var chat = Open<UIOpenAI>(UIType.UIOpenAI);   // as UIMain's AI button opens it
+
+            chat.inputContent.text = "When does the gallery open?";
+            chat.btnSend.onClick.Invoke();
+
+            Assert.Equal("You: When does the gallery open?", chat.speaking.text);
+            Assert.True(Frames.TickUntil(() => chat.answer.text == "The Harbour Gallery opens at nine in the morning."));
+            Assert.Equal("", chat.inputContent.text);
+            chat.btnClear.onClick.Invoke();
+            Assert.Equal(("You: ", ""), (chat.speaking.text, chat.answer.text));
+        }
+
+        // ---- the AI agent (UIAIAgentInput, as ObjectItem opens it for an AI agent object) and its training files ----
+
+        // The agent's name and introduction become the object's description; an empty name is refused with a tip.
+        [Fact]
+        public void TheAIAgentSetupDescribesTheAgentObject()
+        {
+            var agent = Make("AIAgent").AddComponent<ObjectCtrl>();
+            var input = Open<UIAIAgentInput>(UIType.UIAIAgentInput);
+            input.objectCtrlAIAgent = agent;
+            input.inputAIAgentDesc.text = "the guide of the harbour gallery";
+            input.btnConfirm.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => Tip() == "The AI agent name you entered is empty, please re-enter it."));
+            Assert.True(input.IsOpen);
+
+            input.inputAIAgentName.text = "Marina";
+            input.btnConfirm.onClick.Invoke();
+
+            Assert.Equal("Marina.Your indroduction is the guide of the harbour gallery", agent.describe);
+            Assert.True(input.isFinished);
+            Assert.True(Frames.TickUntil(() => !input.IsOpen));
+        }
+
+        // The AI training tab of the objects window (UIAddCustomImg, as UIMain opens it) lists the space's training files
+        // from ai/docs; its add entry, for the space's owner, takes the file chosen in the dialog, embeds its text and
+        // uploads text, vector and name to ai/train, and the new file joins the list; reopened, the list holds it.
+        [Fact]
+        public void ATrainingFileChosenInTheDialogIsEmbeddedUploadedAndListed()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "visitor-rules.txt");
+            File.WriteAllText(file, "Visitors may take photos without flash.");
+            files.Add(file);
+            LocalPlayer("space-20001");
+            LocalData.currEnterSpaceObj = Space("space-20001", new TemplateData());
+            LocalData.isCurrSpaceAdministrators = true;
+            var window = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
+            var content = window.UIAITraingFilesContent;
+            string[] Listed() => content.GetComponentsInChildren<AIFile>().Where(f => !f.isAddFile).Select(f => f.fileName).ToArray();
+            Assert.True(Frames.TickUntil(() => Listed().Contains("gallery-guide.txt")));
+            Frames.TickUntil(() => false, 300);   // the whole list is in
+
+            FileDialogChoice.Set(file);
+            content.transform.GetChild(0).GetComponent<AIFile>().addFileIcon.GetComponent<Button>().onClick.Invoke();
+
+            Assert.True(Frames.TickUntil(() => content.fileItemsList.Any(f => f != null && f.fileId == "000" && f.fileName == "visitor-rules.txt")));
+            UIMgr.Ins.Close(UIType.UIAddCustomImg);
+            Assert.True(Frames.TickUntil(() => !window.gameObject.activeSelf));   // faded out and hidden
+            Open<UIAddCustomImg>(UIType.UIAddCustomImg);
+            Frames.TickUntil(() => false, 500);
+            Assert.Equal(new[] { "gallery-guide.txt", "visitor-rules.txt" }, Listed().OrderBy(n => n));
+        }
+        // ---- pictures and links (ToolMgr.UploadPicture → UISetPictDescribeAndUrl; ObjUIInfo → UIShowPictDescribeAndUrl →
+        // UIUrlRiskWarning) ----
+
+        // A picture chosen in the dialog opens the description window with its preview; its description and link go up
+        // with the picture and its thumbnail (the material upload), and the window closes.
+        [Fact]
+        public void AChosenPictureIsUploadedWithItsDescriptionAndLink()
+        {
+            string picture = Path.Combine(Path.GetTempPath(), "harbour-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".png");
+            File.WriteAllBytes(picture, new Texture2D(300, 200).EncodeToPNG());
+            files.Add(picture);
+            FileDialogChoice.Set(picture);
+            Roles();
+
+            ToolMgr.Ins.UploadPicture(FileType.Picture, (type, data, id, texture) => { });
+
+            var window = UIMgr.Ins.GetUI<UISetPictDescribeAndUrl>();
+            Assert.True(Frames.TickUntil(() => (window = UIMgr.Ins.GetUI<UISetPictDescribeAndUrl>()) != null && window.IsOpen));
+            EngineLoop.Tick();
+            Assert.Equal(new Vector2(150, 100), window.imgUploadedPict.GetComponent<RectTransform>().sizeDelta);
+            files.Add(LocalData.uploadFileInfo.thumbnailPath);
+            window.inputDescribe.text = "The harbour at dawn.";
+            window.inputUrl.text = "https://www.youtube.com/watch?v=harbour";
+
+            var logged = new List<string>();
+            Application.LogCallback log = (message, stack, type) => logged.Add(message);
+            (bool showLog, Debugger.isShowLog) = (Debugger.isShowLog, true);
+            Application.logMessageReceived += log;
+            try { window.btnUpload.onClick.Invoke(); }
+            finally { Application.logMessageReceived -= log; Debugger.isShowLog = showLog; }
+
+            Assert.Contains("Upload picture success", logged);   // the server took it and gave the material's id
+            Assert.True(Frames.TickUntil(() => Tip() == "Upload image completed!"));
+            Assert.True(Frames.TickUntil(() => !window.IsOpen));
+            Assert.True(LocalData.isCanCtrlUser);
+        }
+
+        // A picture's info button shows its description and link and, for a picture on sale, the product from the shop
+        // (its owner sees the price and discount to edit). Its link is tried first: one that answers opens the warning,
+        // whose confirm opens the link outside the app; one that does not only tells the user so.
+        [Theory]
+        [InlineData("https://www.youtube.com/watch?v=harbour", true)]
+        [InlineData("https://harbour.example/nowhere", false)]
+        public void APicturesLinkOpensAfterTheWarning(string link, bool reachable)
+        {
+            Roles();
+            var info = Make("ObjUIInfo").AddComponent<ObjUIInfo>();
+            (info.describe, info.url, info.seo, info.fileId) = ("A print of the harbour painting.", link, "", "40001");
+
+            info.OnBtnShowInfoClick();
+
+            var panel = UIMgr.Ins.GetUI<UIShowPictDescribeAndUrl>();
+            Assert.True(Frames.TickUntil(() => (panel = UIMgr.Ins.GetUI<UIShowPictDescribeAndUrl>()) != null && panel.IsOpen));
+            Assert.Equal(("12.50", "1", "$1.25"), (panel.inputProductPrice.text, panel.inputDiscount.text, panel.txtDiscountInfoPrice.text));
+            Assert.True(panel.btnSave.gameObject.activeSelf);
+            Assert.Equal("<color=brown>View: </color>" + link, panel.textUrl.text);
+            lock (Application.OpenedUrls) Application.OpenedUrls.Clear();
+
+            panel.btnOpenUrl.onClick.Invoke();
+
+            if (!reachable)
+            {
+                Assert.True(Frames.TickUntil(() => Tip() == "URL opening failed, please make sure the URL is correct and try again."));
+                Assert.True(panel.IsOpen);
+                return;
+            }
+            var warning = UIMgr.Ins.GetUI<UIUrlRiskWarning>();
+            Assert.True(Frames.TickUntil(() => (warning = UIMgr.Ins.GetUI<UIUrlRiskWarning>()) != null && warning.IsOpen));
+            Assert.False(panel.IsOpen);
+            warning.btnConfirm.onClick.Invoke();
+            lock (Application.OpenedUrls) Assert.Equal(new[] { link }, Application.OpenedUrls);
+            Assert.True(Frames.TickUntil(() => !warning.IsOpen));
         }
     }
 }

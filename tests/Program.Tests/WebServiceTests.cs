@@ -17,12 +17,8 @@ public class WebServiceTests : IDisposable
 {
     LocalServer server;
     readonly List<GameObject> made = new();
-    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, gptKey = GameStart.GptKey, radioUrl = MathCalc.RadioURL;
+    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, radioUrl = MathCalc.RadioURL;
     readonly bool isMapbox = GameStart.isMapbox;
-    readonly int leftAICalls = LocalData.LeftAICallTimes;
-    readonly MSChatGPT chatIns = MSChatGPT.Ins;
-    readonly AzureSpeech speechIns = AzureSpeech.Ins;
-    readonly AudioSource chatAudio = OpenAIStatic.audioSource;
     readonly Google.GoogleSignInConfiguration googleConfig = Google.GoogleSignIn.Configuration;
 
     public WebServiceTests()
@@ -37,13 +33,8 @@ public class WebServiceTests : IDisposable
         server?.Dispose();
         GameStart.CurrentUserId = userId;
         GameStart.SessionId = sessionId;
-        GameStart.GptKey = gptKey;
         GameStart.isMapbox = isMapbox;
         MathCalc.RadioURL = radioUrl;
-        LocalData.LeftAICallTimes = leftAICalls;
-        MSChatGPT.Ins = chatIns;
-        AzureSpeech.Ins = speechIns;
-        OpenAIStatic.audioSource = chatAudio;
         Google.GoogleSignIn.Configuration = googleConfig;
     }
 
@@ -179,45 +170,6 @@ public class WebServiceTests : IDisposable
         Assert.True(SpinWait.SpinUntil(() => login.statusText.Contains("\nGot Error: SignInRequired"), 5000));
 
         Assert.Equal(("7", "abc"), (GameStart.CurrentUserId, GameStart.SessionId));
-    }
-
-    [Fact]
-    public void ChatSendsTheQuestionWithTheSpacesKnowledgeAndShowsTheAnswer()
-    {
-        Serve(path => path switch
-        {
-            "/v1/embeddings" => (200, """{"object":"list","data":[{"object":"embedding","embedding":[0.25,-0.5],"index":0}]}"""),
-            "/api/v1/game/ai/prompt" => (200, """{"status":"200","message":"ok","data":[{"text":"The gallery opens at nine.","textVector":""}]}"""),
-            "/v1/chat/completions" => (200, """
-                {"id":"c1","object":"chat.completion","choices":[{"index":0,"message":{"role":"assistant","content":" It opens at nine. "},"finish_reason":"stop"}]}
-                """),
-            _ => (404, "")
-        });
-        GameStart.GptKey = "sk-test";
-        var panelObject = Make("UIOpenAI");
-        panelObject.SetActive(false); // the panel only lends its labels here; its buttons belong to the UI prefab
-        var panel = panelObject.AddComponent<UIOpenAI>();
-        panel.inputContent = Ui<InputField>("Input");
-        panel.speaking = Ui<Text>("Speaking");
-        panel.answer = Ui<Text>("Answer");
-        var bot = Make("AIChat");
-        bot.AddComponent<AzureSpeech>().notice = Ui<Text>("Notice");
-        var chat = bot.AddComponent<MSChatGPT>();
-        chat.panel = panel;
-        chat.typeWriter = Ui<TypeWriter>("TypeWriter");
-        chat.youSayMaxLength = 60;
-        chat.historyCount = 10;
-        chat.reponseLength = 200;
-        EngineLoop.Tick();
-
-        panel.inputContent.text = "When does the gallery open?";
-        chat.ClickButtonSendMessage();
-
-        Assert.True(Frames.TickUntil(() => panel.answer.text == "It opens at nine."));
-        Assert.Equal("You: When does the gallery open?", panel.speaking.text);
-        string question = server.Requests.Single(r => r.Url == "/v1/chat/completions").Body;
-        Assert.Contains("When does the gallery open?", question);
-        Assert.Contains("The gallery opens at nine.", question);
     }
 
     [Fact]

@@ -141,7 +141,7 @@ public static class Outside
     static IEnumerable<string> Tokens(string text) => Words.Matches(text.ToLowerInvariant()).Select(m => m.Value);
 
     // Hashed word counts (FNV-1a of each word into Dimensions buckets), scaled to length 1.
-    static float[] Embed(string text)
+    internal static float[] Embed(string text)
     {
         var vector = new float[Dimensions];
         foreach (string word in Tokens(text))
