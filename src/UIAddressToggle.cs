@@ -69,7 +69,7 @@ public class UIAddressToggle : MonoBehaviour
         try
         {
             string serverUrl = url;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls
                 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             // Certificates are accepted only when the TLS handshake reports no policy errors.
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);

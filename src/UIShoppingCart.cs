@@ -1055,7 +1055,7 @@ public class UIShoppingCart : MS.UIBase
         try
         {
             Debugger.Log("saveSelectAddressUUID  start !");
-            List<UIAddressToggle> toggleList = new List<UIAddressToggle>(addressSeleteObj.transform.GetComponentsInChildren<UIAddressToggle>());
+            List<UIAddressToggle> toggleList = new List<UIAddressToggle>(addressSeleteObj.transform.GetComponentsInChildren<UIAddressToggle>(true));   // the list is hidden before it is read (btnSaveSelectAddress)
             string addressUUID = string.Empty;
             Debugger.Log("saveSelectAddressUUID  toggleList.cout:" + toggleList.Count);
             // The first toggle that is on wins. If none is on, addressUUID stays empty, the labels

@@ -1,5 +1,5 @@
 // The player's screen and input in text (nothing is drawn here): typed lines act on the UI as a person's clicks and keys
-// would. `show` prints the open panels with their shown texts, input fields, buttons and toggles, each by its path
+// would. `show` prints the open panels with their shown texts, input fields, buttons, toggles and lists, each by its path
 // (panel/child/...); a PATH is such a path, or a scene object's path (GameObject.Find). A command is a static method of
 // this class marked [Command("name", "arguments")]; more commands go in more files of this partial class.
 using System;
@@ -62,6 +62,7 @@ namespace Start
             if (go.GetComponent<InputField>() is InputField input) Line("input", path, Quote(input.text), input.interactable);
             else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpInput) Line("input", path, Quote(tmpInput.text), tmpInput.interactable);
             else if (go.GetComponent<Toggle>() is Toggle toggle) Line("toggle", path, toggle.isOn ? " = on" : " = off", toggle.interactable);
+            else if (go.GetComponent<Dropdown>() is Dropdown list) Line("list", path, Quote(list.options.Count > 0 ? list.options[list.value].text : ""), list.interactable);
             else if (go.GetComponent<Button>() is Button button) Line("button", path, "", button.interactable);
             else if (go.GetComponent<Text>() is Text text) Line("text", path, Quote(text.text), true);
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmpText) Line("text", path, Quote(tmpText.text), true);

@@ -114,7 +114,7 @@ namespace MS
 
         public static NewSpaceData currNewSpaceData;
         public static NewSpaceData currReEditNewSpaceData;
-        public static TemplateData currTemplateData;
+        public static TemplateData currTemplateData = new TemplateData();   // a visitor entering a space fills its lists (MirrorPlayer.PlayerEnterSpace)
         public static ResumeData currEditSpaceResumeData;
         public static List<TemplateData> templatesDataList = new List<TemplateData>();
 

@@ -1,94 +1,117 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
-using System.Threading;
+using System.Text;
 using MetaMask.Transports.Unity.UI;
 using MetaMask.Unity;
+using Mirror;
 using MS;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using JObject = Mapbox.Json.Linq.JObject;
 using Object = UnityEngine.Object;
 
-// The shop: products of a space, the add-to-cart panel, tickets, tips, the wallet's NFTs. Panels open as the game opens
-// them (UIMgr.Open2DUI with its args; the prefab cached in AssetMgr, its widgets wired as in the editor); UnityWebRequest
-// calls are answered by a local server. The calls made with HttpWebRequest over https with a strict certificate check
-// (cart add/list/update, the ticket check and ticket data, the donation query, UIShoppingCart's Awake) cannot be sent to
-// PROGRAM_SERVER and are not reached here.
+// The shop and wallet jobs against the game-server stand-in (stubs/GameServer): the space's products, adding to the cart
+// (a product row, a 3D model, a picture), the cart and checkout, addresses, orders, the owner's donation and ticket
+// terms, a ticket to enter a space, tips and donations, the wallet's NFTs. Panels open as the game opens them (UIMgr with
+// the shipped prefab data); the calls made with HttpWebRequest to the hosts written in the code reach the stand-in
+// through its proxy settings, exported before the test process starts (.ci/run). Each buyer is a new visitor account,
+// so carts and addresses start empty; the seeded owner (player@example.com) holds the products and the order history.
+// No payment is ever made: the stand-in answers "waiting" until the code gives up, unless a test sets its "paid" flag.
 public class ShopTests : IDisposable
 {
-    readonly GameObject fw, prefabs = new GameObject("Prefabs");
+    static readonly HttpClient Http = new HttpClient();
+    static readonly List<string> OpenedUrls = (List<string>)typeof(Application).GetField("OpenedUrls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    readonly GameObject fw;
     readonly List<GameObject> made = new();
-    LocalServer server;
-    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, spaceId = LocalData.currSpaceId;
+    readonly string userId = GameStart.CurrentUserId, sessionId = GameStart.SessionId, username = GameStart.username, spaceId = LocalData.currSpaceId;
     readonly TemplateData template = LocalData.currTemplateData;
     readonly Dictionary<string, SpaceProduct> products = new(Constant.productDict);
-    readonly bool isDonation = Constant.isDonationBtn, otherInterac = LocalData.isOtherInterac, canCtrlUser = LocalData.isCanCtrlUser;
+    readonly bool isDonation = Constant.isDonationBtn;
     readonly CalriNiaNFTCollection nfts = NetData.calriNiaNFTCollection;
-    readonly Dictionary<FieldInfo, object> ticketSettings = typeof(LocalDataOther).GetFields(BindingFlags.Public | BindingFlags.Static)
-        .Where(f => !f.IsInitOnly && !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
-    static readonly List<string> OpenedUrls = (List<string>)typeof(Application).GetField("OpenedUrls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    readonly Dictionary<FieldInfo, object> terms = typeof(LocalDataOther).GetFields(BindingFlags.Public | BindingFlags.Static).ToDictionary(f => f, f => f.GetValue(null));
+    NetworkManager host;
 
     public ShopTests()
     {
-        GameStart.CurrentUserId = "7";
-        GameStart.SessionId = "abc";
-        LocalData.currSpaceId = "sp-1";
-        prefabs.SetActive(false);   // assets: not in the scene, copies start active
+        Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
+            "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
         var camera = Make("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<AudioListener>();
-
         fw = TestFramework.Load();
         AudioMgr.Ins.Open = false;   // sound off: click sounds load nothing
+        var master = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();   // the map scene's, with no local player here
+        master.enabled = false;
+        Constant.addressClipDict.Clear();
     }
 
     public void Dispose()
     {
-        foreach (var go in made.Append(fw).Append(prefabs)) Object.DestroyImmediate(go);
-        server?.Dispose();
-        GameStart.CurrentUserId = userId;
-        GameStart.SessionId = sessionId;
-        LocalData.currSpaceId = spaceId;
+        if (host != null) { host.StopHost(); NetworkClient.Shutdown(); Transport.active = null; }
+        foreach (var go in made.Append(fw)) Object.DestroyImmediate(go);
+        foreach (var left in Object.FindObjectsOfType<Transform>(true).Where(t => t != null && t.parent == null && t.name is "ModelViewCamera" or "ModelViewPivot" or "CameraLookCenter"))
+            Object.DestroyImmediate(left.gameObject);   // the model viewer's, moved out of the panel
+        Flag("paid", "0");
+        (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, LocalData.currSpaceId) = (userId, sessionId, username, spaceId);
         LocalData.currTemplateData = template;
         Constant.productDict.Clear();
         foreach (var p in products) Constant.productDict.Add(p.Key, p.Value);
+        Constant.addressClipDict.Clear();
         Constant.isDonationBtn = isDonation;
-        LocalData.isOtherInterac = otherInterac;
-        LocalData.isCanCtrlUser = canCtrlUser;
         NetData.calriNiaNFTCollection = nfts;
-        foreach (var s in ticketSettings) s.Key.SetValue(null, s.Value);
+        foreach (var t in terms) t.Key.SetValue(null, t.Value);
     }
-
-    void Serve(Func<string, (int, string)> answer) => server = new LocalServer(answer);
 
     GameObject Make(string name) { var go = new GameObject(name); made.Add(go); return go; }
 
-    // A panel prefab (a pop), loaded by AssetMgr from its cache under the panel's name.
-    T Prefab<T>() where T : UIBase
+    // ---- the stand-in ----
+
+    static JObject Call(string pathAndQuery, string body = "", bool get = false)
     {
-        var go = new GameObject(typeof(T).Name);
-        go.AddComponent<RectTransform>();
-        go.transform.SetParent(prefabs.transform);
-        var panel = TestFramework.Fill(go.AddComponent<T>());
-        panel.Layer = UILayer.Pops2D;
-        AssetMgr.Ins.assetObjsDict[typeof(T).Name] = go;
-        return panel;
+        string url = Environment.GetEnvironmentVariable("PROGRAM_SERVER") + pathAndQuery;
+        using var reply = get ? Http.GetAsync(url).Result : Http.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json")).Result;
+        string text = reply.Content.ReadAsStringAsync().Result;
+        return text.StartsWith("{") ? JObject.Parse(text) : null;
     }
+
+    static void Flag(string name, string value) => Call("/test/flags/" + name, value);
+
+    // Signs in as PlatformLogin does and keeps the reply's user in GameStart.
+    static void SignIn(string email, string password)
+    {
+        var data = Call("/calrinia/game/login", new JObject { ["email"] = email, ["password"] = password }.ToString())["data"];
+        (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username) = ((string)data["id"], (string)data["sessionId"], (string)data["username"]);
+    }
+
+    static void Owner() => SignIn("player@example.com", "player-pass");
+
+    static void Buyer() => SignIn(Guid.NewGuid().ToString("N") + "@visitor.vst", "visitor-pass");
+
+    static string Me => "buyerId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
+
+    static JArray Cart() => (JArray)Call("/api/v1/shopping/cart/list?" + Me)["data"];
+
+    static JArray Addresses() => (JArray)Call("/api/v1/game/mailing/list?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId, get: true)["data"];
+
+    // ---- the game ----
 
     static T Open<T>(UIType type, params object[] args) where T : UIBase
     {
         UIMgr.Ins.Open2DUI(type, args);
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() != null, 2000));
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() is T ui && ui.IsOpen, 5000));
         return UIMgr.Ins.GetUI<T>();
     }
 
     static string Tip() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip;
+
+    static bool TipShows(string tip) => Frames.TickUntil(() => Tip() == tip, 5000);
 
     static void Enter(InputField field, string text) { field.text = text; field.onEndEdit.Invoke(text); }
 
@@ -100,139 +123,193 @@ public class ShopTests : IDisposable
         return Frames.TickUntil(() => done);
     }
 
-    static string PayStatus(string status) => $$$"""{"status":200,"message":"ok","data":{"payStatus":"{{{status}}}"}}""";
+    // The one pay window opened since: the page's address (in the browser, which this machine lacks).
+    static string PayWindow(int before) => OpenedUrls.Skip(before).Single();
 
-    // ---- space products ----
-
-    static string ProductJson(int id, string name, string price) =>
-        $$"""{"id":{{id}},"creatorId":9,"type":1,"materialId":{{id}},"unitPrice":"{{price}}","productName":"{{name}}","discount":"8","uuid":"u-{{id}}"}""";
-
-    static List<ProductItem> Rows(UISpaceOfProduct panel)
+    // The payment is polled every 3 s; frames of 1 s let the code's checks (79 while unpaid) pass quickly, up to the tip
+    // that ends it.
+    static bool PaymentEnds(string tip)
     {
-        var list = panel.productPayListItemObj.transform;
-        return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<ProductItem>()).ToList();
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Tip() != tip && clock.ElapsedMilliseconds < 60000) { EngineLoop.Tick(1f); System.Threading.Thread.Sleep(1); }
+        return Tip() == tip;
     }
 
-    UISpaceOfProduct OpenSpaceProducts()
+    static List<ProductItem> Rows(GameObject list)
     {
-        var row = new GameObject("ProductItem1");
-        row.transform.SetParent(prefabs.transform);
-        Prefab<UISpaceOfProduct>().productItem1Prefab = TestFramework.Fill(row.AddComponent<ProductItem>()).gameObject;
-        return Open<UISpaceOfProduct>(UIType.UISpaceOfProduct);
+        EngineLoop.Tick();   // rows taken away go at the end of the frame
+        return Enumerable.Range(0, list.transform.childCount).Select(i => list.transform.GetChild(i).GetComponent<ProductItem>()).ToList();
+    }
+
+    // The seeded products, as UIMain loads them (ServerSpaceDataRequester.GetSpaceProductsData).
+    static void LoadProducts()
+    {
+        bool ready = false;
+        Assert.True(Run(new ServerSpaceDataRequester().GetSpaceProductsData(new SpaceFiles(), (f, ok) => ready = ok)));
+        Assert.True(ready);
+    }
+
+    // ---- a space's products ----
+
+    // Entering the seeded gallery leaves its pictures and objects in LocalData.currTemplateData (MirrorPlayer.PlayerEnterSpace);
+    // the products panel lists those on sale once each, ten a page.
+    [Fact]
+    public void TheSpacesProductsAreListedOnceEachTenAPage()
+    {
+        Buyer();
+        LoadProducts();
+        Assert.Equal(12, Constant.productDict.Count);
+        LocalData.currTemplateData = new TemplateData { picture = { new PictureData { pictureID = "40001" }, new PictureData { pictureID = "40002" } } };
+        foreach (var id in Enumerable.Range(40003, 10).Append(40001).Append(99999))   // 40001 again; 99999 not for sale
+            LocalData.currTemplateData.spaceObj.Add(new SpaceObjData { fileID = id.ToString() });
+
+        var panel = Open<UISpaceOfProduct>(UIType.UISpaceOfProduct);
+
+        var rows = Rows(panel.productPayListItemObj);
+        Assert.Equal("1/2", panel.txtPage.text);
+        Assert.Equal(10, rows.Count);
+        Assert.Equal(("Harbour Print", "$12.50", "product-30001"), (rows[0].txtProductName.text, rows[0].txtProductPrice.text, rows[0].productUUID));
+        Assert.Equal("Lighthouse Print", rows[1].txtProductName.text);
+        panel.btnNextPage.onClick.Invoke();
+        Assert.Equal(new[] { "Net Basket", "Stage Ticket Poster" }, Rows(panel.productPayListItemObj).Select(r => r.txtProductName.text));
+        Assert.Equal("2/2", panel.txtPage.text);
+        panel.btnNextPage.onClick.Invoke();   // no third page
+        Assert.Equal("2/2", panel.txtPage.text);
     }
 
     [Fact]
-    public void TheSpacesProductsComeFromTheServerAndAreListedOnceEach()
+    public void TheProductListIsKeptWhenTheSessionIsRefused()
     {
-        Serve(path => path == "/api/v1/game/product/listProducts"
-            ? (200, $$"""{"status":200,"message":"ok","data":[{{ProductJson(101, "Vase", "20")}},{{ProductJson(102, "Lamp", "12.5")}},{{ProductJson(103, "Rug", "40")}}]}""")
-            : (404, ""));
-        var files = new SpaceFiles();
-        bool ready = false;
-
-        Assert.True(Run(new ServerSpaceDataRequester().GetSpaceProductsData(files, (f, ok) => ready = ok && f == files)));
-        Assert.True(ready);
-        Assert.Equal(new[] { "101", "102", "103" }, Constant.productDict.Keys);   // keyed by materialId
-        Assert.Contains("userId=7&sessionId=abc", server.Requests.Single().Url);
-
-        LocalData.currTemplateData = new TemplateData
-        {
-            art = { new ArtData { artID = "102" } },
-            picture = { new PictureData { pictureID = "101" }, new PictureData { pictureID = "999" } },   // 999: not for sale
-            spaceObj = { new SpaceObjData { fileID = "102" } },                                            // 102 again
-        };
-        var panel = OpenSpaceProducts();
-
-        var rows = Rows(panel);
-        Assert.Equal(new[] { "Lamp", "Vase" }, rows.Select(r => r.txtProductName.text));
-        Assert.Equal(new[] { "$12.5", "$20" }, rows.Select(r => r.txtProductPrice.text));
-        Assert.Equal(new[] { "u-102", "u-101" }, rows.Select(r => r.productUUID));
-        Assert.Equal("1/1", panel.txtPage.text);
-    }
-
-    [Theory]
-    [InlineData(200, """{"status":2001,"message":"session expired"}""")]
-    [InlineData(500, "")]
-    public void TheProductListIsKeptWhenTheServerRefuses(int status, string body)
-    {
+        Buyer();
         Constant.productDict.Clear();
-        Constant.productDict["101"] = new SpaceProduct { materialId = 101, productName = "Vase" };
-        Serve(_ => (status, body));
+        Constant.productDict["1"] = new SpaceProduct { materialId = 1, productName = "Kept" };
+        GameStart.SessionId = "expired";
         bool called = false;
 
         Assert.True(Run(new ServerSpaceDataRequester().GetSpaceProductsData(new SpaceFiles(), (f, ok) => called = true)));
 
         Assert.False(called);
-        Assert.Equal("Vase", Assert.Single(Constant.productDict.Values).productName);
+        Assert.Equal("Kept", Assert.Single(Constant.productDict.Values).productName);
+    }
+
+    // ---- adding to the cart ----
+
+    // Ticking a product row puts one in the cart (cart/query, then add); unticking unselects the line (update
+    // bChecked=0); ticking again finds it there and selects it again without a second line.
+    [Fact]
+    public void ARowOfTheSpacesProductsPutsItInTheCart()
+    {
+        Buyer();
+        LoadProducts();
+        LocalData.currTemplateData = new TemplateData { spaceObj = { new SpaceObjData { fileID = "40006" } } };
+        var row = Assert.Single(Rows(Open<UISpaceOfProduct>(UIType.UISpaceOfProduct).productPayListItemObj));
+
+        row.toggleIsSelect.isOn = true;
+        Assert.True(TipShows("Successfully  to add to shopping cart."));
+        var line = Assert.Single(Cart());
+        Assert.Equal(("product-30006", "Seagull Figure", "1", "1"), ((string)line["productUUID"], (string)line["productName"], (string)line["amount"], (string)line["bchecked"]));
+
+        row.toggleIsSelect.isOn = false;
+        Assert.Equal("0", (string)Assert.Single(Cart())["bchecked"]);
+        row.toggleIsSelect.isOn = true;
+        Assert.Equal(("1", "1"), ((string)Assert.Single(Cart())["amount"], (string)Cart()[0]["bchecked"]));
+    }
+
+    // A placed model as the space holds it: its material, its owner.
+    GameObject Model(string fileId, string ownerId)
+    {
+        var model = Make("Model " + fileId);
+        model.SetActive(false);
+        var ctrl = model.AddComponent<ObjectCtrl>();
+        (ctrl.fileID, ctrl.objectType, ctrl.describe) = (fileId, ObjectType.Stuff, "A model in the gallery");
+        model.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        model.AddComponent<SpaceObjectItem>().Init("space-20001", ownerId);
+        model.SetActive(true);
+        return model;
+    }
+
+    // As ToolMgr opens the viewer on a clicked model: its product button shows when the material is on sale
+    // (getProductInfo) and opens the cart panel for it.
+    static AddModelToShoppingCart ViewProduct(GameObject model) => BuyFrom(Open<ModelViewPanel>(UIType.ModelViewPanel, model, (Action)(() => ToolMgr.Ins.canModelView = true)));
+
+    static AddModelToShoppingCart BuyFrom(ModelViewPanel view)
+    {
+        Assert.True(view.productBtn.gameObject.activeSelf);
+        view.productBtn.onClick.Invoke();
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<AddModelToShoppingCart>() is AddModelToShoppingCart ui && ui.IsOpen, 5000));
+        return UIMgr.Ins.GetUI<AddModelToShoppingCart>();
     }
 
     [Fact]
-    public void SpaceProductsArePagedTenAtATime()
+    public void AVisitorBuysAModelOfTheSpaceIntoTheCart()
     {
-        Constant.productDict.Clear();
-        LocalData.currTemplateData = new TemplateData();
-        for (int i = 0; i < 25; i++)
-        {
-            Constant.productDict[$"{i}"] = new SpaceProduct { materialId = i, productName = $"P{i}", unitPrice = "1", uuid = $"u{i}" };
-            LocalData.currTemplateData.spaceObj.Add(new SpaceObjData { fileID = $"{i}" });
-        }
-        var panel = OpenSpaceProducts();
-        string Page(Button button = null)
-        {
-            button?.onClick.Invoke();
-            EngineLoop.Tick();   // the old rows go at the end of the frame
-            var names = Rows(panel).Select(r => r.txtProductName.text).ToList();
-            return $"{panel.txtPage.text} {names.First()}..{names.Last()} ({names.Count})";
-        }
+        Buyer();
+        var cart = ViewProduct(Model("40003", "10001"));
+        Assert.True(cart.buyBtn.gameObject.activeSelf);
+        Assert.Equal(("48.00", "8", "38.4"), (cart.productPrice_Others.text, cart.discount_Others.text, cart.paidPrice.text));
 
-        Assert.Equal("1/3 P0..P9 (10)", Page());
-        Assert.Equal("1/3 P0..P9 (10)", Page(panel.btnLastPage));
-        Assert.Equal("2/3 P10..P19 (10)", Page(panel.btnNextPage));
-        Assert.Equal("3/3 P20..P24 (5)", Page(panel.btnNextPage));
-        Assert.Equal("3/3 P20..P24 (5)", Page(panel.btnNextPage));
-        Assert.Equal("2/3 P10..P19 (10)", Page(panel.btnLastPage));
+        Enter(cart.amountInputfiled, "2");
+        Assert.Equal("76.8", cart.paidPrice.text);
+        cart.buyBtn.onClick.Invoke();
+
+        Assert.True(TipShows("Added to your shopping cart"));
+        Assert.False(cart.IsOpen);
+        Assert.True(UIMgr.Ins.GetUI<ModelViewPanel>().IsOpen);   // the viewer is opened again on the model
+        var line = Assert.Single(Cart());
+        Assert.Equal(("product-30003", "2", "38.4"), ((string)line["productUUID"], (string)line["amount"], (string)line["unitPrice"]));
+
+        BuyFrom(UIMgr.Ins.GetUI<ModelViewPanel>()).buyBtn.onClick.Invoke();   // one more
+        Assert.Equal("3", (string)Assert.Single(Cart())["amount"]);
     }
 
-    // ---- add to cart ----
-
-    static JObject Product(string price, string discount) => JObject.Parse(
-        $$"""{"uuid":"u-101","productName":"Vase","unitPrice":"{{price}}","discount":"{{discount}}","virtualProd":"0","materialId":"101","materialDesc":"blue"}""");
-
-    AddModelToShoppingCart OpenCart(string ownerId, JObject product)
+    [Fact]
+    public void TheOwnerOfAModelSavesItsPriceAndDiscount()
     {
-        Prefab<AddModelToShoppingCart>();
-        return Open<AddModelToShoppingCart>(UIType.AddModelToShoppingCart, ownerId, "101", product, Make("Vase"));
+        Owner();
+        var cart = ViewProduct(Model("40004", "10001"));
+        Assert.True(cart.saveBtn.gameObject.activeSelf);
+        Assert.False(cart.buyBtn.gameObject.activeSelf);
+        Assert.Equal(("9.90", "0", "9.9"), (cart.productPrice_Self.text, cart.discount_Self.text, cart.paidPrice.text));
+        try
+        {
+            Enter(cart.productPrice_Self, "12");
+            Enter(cart.discount_Self, "5");
+            Assert.Equal("6", cart.paidPrice.text);
+            cart.saveBtn.onClick.Invoke();
+
+            Assert.True(TipShows(" Update product info successful ."));
+            var product = Call("/api/v1/game/product/getProductInfo?userId=10001&sessionId=" + GameStart.SessionId + "&materialId=40004")["data"];
+            Assert.Equal(("12", "5"), ((string)product["unitPrice"], (string)product["discount"]));
+        }
+        finally { Call("/api/v1/game/product/client/update?userId=10001&sessionId=" + GameStart.SessionId + "&uuid=product-30004&unitPrice=9.90&discount=0&materialId=40004"); }
     }
 
+    static JToken Product(string price, string discount) => JObject.Parse(
+        $$"""{"uuid":"product-30003","productName":"Fishing Boat Model","unitPrice":"{{price}}","discount":"{{discount}}","virtualProd":"1","materialId":"40003","materialDesc":"A boat"}""");
+
+    // The discount is out of 10: none (0) and 10 or more pay the full price; at least one is bought.
     [Theory]
     [InlineData("8", "40", "120")]
-    [InlineData("0", "50", "150")]    // no discount set: full price
-    [InlineData("12", "50", "150")]   // 10 or more: full price
+    [InlineData("0", "50", "150")]
+    [InlineData("12", "50", "150")]
     public void ABuyerSeesTheDiscountedPriceOfTheAmountChosen(string discount, string paidForOne, string paidForThree)
     {
-        var cart = OpenCart("9", Product("50", discount));
+        Buyer();
+        var cart = Open<AddModelToShoppingCart>(UIType.AddModelToShoppingCart, "10001", "40003", Mapbox.Json.Linq.JObject.Parse(Product("50", discount).ToString()), Make("Model"));
 
-        Assert.True(cart.buyBtn.gameObject.activeSelf);
-        Assert.False(cart.saveBtn.gameObject.activeSelf);
-        Assert.False(cart.productPrice_Self.gameObject.activeSelf);
-        Assert.Equal(("50", discount, "1", paidForOne), (cart.productPrice_Others.text, cart.discount_Others.text, cart.amountInputfiled.text, cart.paidPrice.text));
+        Assert.Equal(paidForOne, cart.paidPrice.text);
         Enter(cart.amountInputfiled, "3");
         Assert.Equal(paidForThree, cart.paidPrice.text);
-        Enter(cart.amountInputfiled, "0");   // at least one
+        Enter(cart.amountInputfiled, "0");
         Assert.Equal(("1", paidForOne), (cart.amountInputfiled.text, cart.paidPrice.text));
     }
 
     [Fact]
-    public void TheOwnerEditsPriceAndDiscountWithinTheirBounds()
+    public void TheOwnersPriceAndDiscountAreKeptWithinTheirBounds()
     {
-        var cart = OpenCart("7", Product("50", "8"));
+        Owner();
+        var cart = Open<AddModelToShoppingCart>(UIType.AddModelToShoppingCart, "10001", "40003", Mapbox.Json.Linq.JObject.Parse(Product("50", "8").ToString()), Make("Model"));
 
-        Assert.False(cart.buyBtn.gameObject.activeSelf);
-        Assert.True(cart.saveBtn.gameObject.activeSelf);
-        Assert.False(cart.amountObj.activeSelf);
-        Assert.Equal(("50", "8", "40"), (cart.productPrice_Self.text, cart.discount_Self.text, cart.paidPrice.text));
-        Enter(cart.discount_Self, "5");
-        Assert.Equal("25", cart.paidPrice.text);
         Enter(cart.discount_Self, "12");
         Assert.Equal(("10", "50"), (cart.discount_Self.text, cart.paidPrice.text));
         Enter(cart.discount_Self, "-1");
@@ -241,153 +318,355 @@ public class ShopTests : IDisposable
         Assert.Equal(("0", "0"), (cart.productPrice_Self.text, cart.paidPrice.text));
     }
 
-    // ---- tickets ----
-
-    [Theory]
-    [InlineData("", "", "", false)]
-    [InlineData("", "", "Welcome", true)]
-    public void TheOwnersTicketSettingsAreKeptUnlessHeightPriceAndDescriptionAreAllEmpty(string height, string price, string description, bool kept)
+    // The info button of a picture on sale (ObjUIInfo) opens its panel with the product (getProductInfo): a visitor
+    // buys an amount of it.
+    [Fact]
+    public void AVisitorBuysAPictureIntoTheCart()
     {
-        Prefab<UITicket>();
-        var form = Open<UITicket>(UIType.UITicket);
-        (string, string, string, string, string, string, string, bool) Settings() => (LocalDataOther.spaceHeight, LocalDataOther.ticketPrice,
-            LocalDataOther.monthlyTicket, LocalDataOther.seasonTicket, LocalDataOther.anualTicket, LocalDataOther.ifetimeTicke, LocalDataOther.descriptionOfDonation, LocalDataOther.isEnable);
-        var before = Settings();
-        foreach (var (field, text) in new[] { (form.txtSpaceHeight, height), (form.txtTicket, price), (form.txtMonthlyTicket, "12"), (form.txtSeasonTicket, "30"),
-            (form.txtAnualTicket, "100"), (form.txtLifetimeTicket, "500"), (form.txtDescription, description) })
+        Buyer();
+        var info = Make("PictureInfo").AddComponent<ObjUIInfo>();
+        info.enabled = false;   // its placing in front of the picture is not part of this
+        (info.spaceId, info.fileId, info.describe, info.url, info.seo) = ("", "40002", "The lighthouse at dusk", "", "");
+
+        info.OnBtnShowInfoClick();
+
+        var panel = Open<UIShowPictDescribeAndUrl>(UIType.UIShowPictDescribeAndUrl);
+        Assert.True(panel.btnBuyProduct.gameObject.activeInHierarchy);
+        Assert.False(panel.btnSave.gameObject.activeSelf);
+        Assert.Equal(("$15.00", "1"), (panel.txtDiscountInfoPrice.text, panel.textAmount.text));
+        panel.textAmount.text = "3";
+        panel.btnBuyProduct.onClick.Invoke();
+
+        Assert.True(TipShows("Successfully  to add to shopping cart."));
+        Assert.False(panel.IsOpen);
+        var line = Assert.Single(Cart());
+        Assert.Equal(("product-30002", "3"), ((string)line["productUUID"], (string)line["amount"]));
+    }
+
+    // ---- the cart, addresses and checkout ----
+
+    static string SaveAddress(string country, string state, string city) => (string)Call("/api/v1/game/mailing/client/save?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId
+        + "&countryName=" + country + "&city=" + city + "&postcode=110&street=7%20Xinyi%20Road&mobilePhone=0912345678&recipientUserName=Ann%20Lee&state=" + state)["data"];
+
+    // The cart lists the buyer's lines with the shipping fee (express 15, regular 5) and the first address; placing the
+    // order opens the pay window and polls its status: unpaid, the panel ends with the code's failure message.
+    [Theory]
+    [InlineData(false, " Payment failed !")]
+    [InlineData(true, " Payment successful !")]   // only a test's own flag says so
+    public void CheckoutOpensThePayWindowAndEndsAsThePaymentServerSays(bool paid, string ending)
+    {
+        Buyer();
+        Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30001&amount=2&bChecked=1");   // 10 after the discount
+        Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30005&amount=1&bChecked=1");
+        string address = SaveAddress("TW", "Taipei", "Taipei");
+        Flag("paid", paid ? "1" : "0");
+
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        var rows = Rows(cart.productPayListItemObj);
+        Assert.Equal(new[] { ("Harbour Print", "$10", "2"), ("Old Map Poster", "$7", "1") }, rows.Select(r => (r.txtProductName.text, r.txtProductPrice.text, r.txtproductAmount.text)));
+        Assert.Equal(("$42.00", " 7 Xinyi Road Taipei Taipei 110 TW"), (cart.textPayTotalPrice.text, cart.textPayAddress.text));
+        cart.payOrdinaryExpressToggle.isOn = true;
+        Assert.Equal("$32.00", cart.textPayTotalPrice.text);
+        int before = OpenedUrls.Count;
+
+        cart.btnPayBuy.onClick.Invoke();
+
+        var page = PayWindow(before);
+        Assert.Contains("/api/v1/game/pay/client/payWindow?" + Me + "&payInvokeGUID=", page);
+        Assert.EndsWith("&expressType=1&addressUUID=" + address + "&payMethod=2&platform=1", page);
+        Assert.True(PaymentEnds(ending));
+        Assert.False(cart.IsOpen);
+    }
+
+    // A cart row's + and - change its amount at the server (never below one) and the total to pay; its delete button
+    // takes the line out of the cart.
+    [Fact]
+    public void ACartRowsAmountChangesOrTheRowIsDeleted()
+    {
+        Buyer();
+        Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30002&amount=1&bChecked=1");
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        var row = Assert.Single(Rows(cart.productPayListItemObj));
+        Assert.Equal("$30.00", cart.textPayTotalPrice.text);   // 15 and the express fee
+
+        row.btnAddPrd.onClick.Invoke();
+        Assert.Equal(("2", "$45.00", "2"), (row.txtproductAmount.text, cart.textPayTotalPrice.text, (string)Cart()[0]["amount"]));
+        row.btnRedPrd.onClick.Invoke();
+        row.btnRedPrd.onClick.Invoke();
+        Assert.Equal(("1", "$30.00", "1"), (row.txtproductAmount.text, cart.textPayTotalPrice.text, (string)Cart()[0]["amount"]));
+        row.btnDelete.onClick.Invoke();
+        Assert.Empty(Cart());
+        Assert.Empty(Rows(cart.productPayListItemObj));
+    }
+
+    [Fact]
+    public void AnAddressIsSavedSelectedAndDeleted()
+    {
+        Buyer();
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        Assert.Equal("No address ! Please add .", cart.textPayAddress.text);
+        int before = OpenedUrls.Count;
+        cart.btnPayBuy.onClick.Invoke();
+        Assert.True(TipShows(" Address is null or  no select  !"));
+        Assert.Equal(before, OpenedUrls.Count);
+
+        cart.btnPaySelectAddress.onClick.Invoke();   // no address yet: the form
+        Assert.True(cart.addressInfoObj.activeInHierarchy);
+        cart.nameInput.text = "Ann Lee";
+        cart.phoneNumberInput.text = "0912345678";
+        cart.stateDropdown.value = cart.stateDropdown.options.FindIndex(o => o.text == "FR");
+        Assert.True(cart.stateOtherInput.gameObject.activeSelf);
+        cart.stateOtherInput.text = "Ile-de-France";
+        cart.streetNumberInput.text = "5 Avenue Anatole";
+        cart.postalCodeInput.text = "75007";
+        cart.btnAddAndSelectAddress.onClick.Invoke();   // no city
+        Assert.True(TipShows("The Information cannot be empty !"));
+        Assert.Empty((JArray)Addresses());
+
+        cart.btnPaySelectAddress.onClick.Invoke();
+        cart.cityInput.text = "Paris";
+        cart.btnAddAndSelectAddress.onClick.Invoke();
+        Assert.Equal((" 5 Avenue Anatole Paris Ile-de-France 75007 FR", " Ann Lee 0912345678 "), (cart.textPayAddress.text, cart.textPayNameAndPhone.text));
+        SaveAddress("US", "Texas", "Austin");   // a second one, saved elsewhere
+
+        cart.Close();
+        cart = Open<UIShoppingCart>(UIType.UIShoppingCart);   // both listed; the first is the one in use
+        cart.btnPaySelectAddress.onClick.Invoke();
+        EngineLoop.Tick();
+        var toggles = cart.addressSeleteObj.GetComponentsInChildren<UIAddressToggle>();
+        Assert.Equal(2, toggles.Length);
+        toggles[1].toggle.isOn = true;
+        cart.btnSaveSelectAddress.onClick.Invoke();
+        Assert.Equal(" 7 Xinyi Road Austin Texas 110 US", cart.textPayAddress.text);
+
+        cart.btnPaySelectAddress.onClick.Invoke();
+        toggles[0].btnDeleteAddress.onClick.Invoke();
+        EngineLoop.Tick();
+        Assert.Single(cart.addressSeleteObj.GetComponentsInChildren<UIAddressToggle>());
+        Assert.Equal("Austin", (string)Assert.Single(Addresses())["city"]);
+        Assert.Equal(toggles[1].guidValue, Assert.Single(Constant.addressClipDict.Keys));
+    }
+
+    // ---- order history (UIMain shows no button for it: btnShippingRecord is hidden in UIMain.Awake, so the panel is
+    // opened as that button's listener opens it) ----
+
+    [Fact]
+    public void TheOrderHistoryListsTheBuyersOrdersByStatus()
+    {
+        Owner();
+        var record = Open<UIShippingRecord>(UIType.UIShippingRecord);
+        string Shown() => string.Join(", ", Rows(record.shippingProductListObj).Select(r => $"{r.txtProductName.text} {r.txtProductPrice.text} x{r.txtproductAmount.text}{(r.btnDownload.gameObject.activeSelf ? " (download)" : "")}"));
+
+        Assert.Equal("Old Map Poster $7 x3 (download), Harbour Print $10 x1 (download), Fishing Boat Model $38.4 x2", Shown());   // newest first
+        Assert.Equal("1/1", record.txtPage.text);
+        record.btnPaidList.onClick.Invoke();
+        Assert.Equal("Harbour Print $10 x1 (download), Fishing Boat Model $38.4 x2", Shown());
+        record.btnPendingList.onClick.Invoke();
+        Assert.Equal("Old Map Poster $7 x3 (download)", Shown());
+        record.btnCancelledList.onClick.Invoke();
+        Assert.Equal("", Shown());
+    }
+
+    // A row's download asks for a folder and fetches the material; the seeded products' materials are not files held by
+    // the stand-in, so it ends with the code's failure tip and leaves no file behind.
+    [Fact]
+    public void AnOrderRowsDownloadThatFailsLeavesNoFile()
+    {
+        Owner();
+        var record = Open<UIShippingRecord>(UIType.UIShippingRecord);
+        var row = Rows(record.shippingProductListObj).First(r => r.txtProductName.text == "Harbour Print");
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        FileDialogChoice.Set(folder);
+
+        row.btnDownload.onClick.Invoke();
+
+        Assert.True(TipShows("Downloading  assets  failed !"));
+        Assert.Empty(Directory.GetFiles(folder));
+    }
+
+    // ---- the owner's donation and ticket terms ----
+
+    // UIEditorSpace's toggles open the forms; what they keep (LocalDataOther) is sent when the space is saved
+    // (ToolMgr.HttpUploadSpaceData calls SavaDonationData and SavaTicketData with the new space's id), and visitors get it back.
+    [Fact]
+    public void TheOwnersDonationAndTicketTermsAreSavedWithTheSpace()
+    {
+        Owner();
+        string space = "space-" + Guid.NewGuid().ToString("N");
+        var donation = Open<UIDonation>(UIType.UIDonation);
+        Assert.Equal(new[] { "Charity", "Environment", "Animal Welfare", "Organization", "Emergency or Disaster Relief", "Scholarships and Grants", "Arts and Culture" }, donation.donationDropdown.options.Select(o => o.text));
+        donation.txtName.text = "Harbour Lights";
+        donation.txtRaiseFund.text = "800";
+        donation.donationDropdown.value = 1;
+        donation.txtEndTime.text = "2027-06-30";
+        donation.txtDescription.text = "New lamps for the pier";
+        donation.btnSubmit.onClick.Invoke();
+        Assert.False(donation.IsOpen);
+
+        var ticket = Open<UITicket>(UIType.UITicket);
+        foreach (var (field, text) in new[] { (ticket.txtSpaceHeight, "20"), (ticket.txtTicket, "3"), (ticket.txtMonthlyTicket, "12"), (ticket.txtSeasonTicket, "30"),
+            (ticket.txtAnualTicket, "100"), (ticket.txtLifetimeTicket, "500"), (ticket.txtDescription, "Welcome") })
             field.text = text;
-        form.isEnableToggle.isOn = true;
+        ticket.btnSubmit.onClick.Invoke();
+        Assert.False(ticket.IsOpen);
 
-        form.btnSubmit.onClick.Invoke();
+        ToolMgr.Ins.SavaDonationData(space);
+        ToolMgr.Ins.SavaTicketData(space);
 
-        Assert.Equal(!kept, form.IsOpen);
-        Assert.Equal(kept ? (height, price, "12", "30", "100", "500", description, true) : before, Settings());
-        if (!kept) Assert.True(Frames.TickUntil(() => Tip() == "The Information cannot be empty !"));
-    }
-
-    UITicketPayInfo OpenTicketPayment()
-    {
-        Prefab<UITicketPayInfo>();
-        // As MirrorPlayer opens it for an unpaid ticketed space: the space's ticket, its object and its id.
-        return Open<UITicketPayInfo>(UIType.UITicketPayInfo,
-            new TicketModel { Description = "Gallery entry", DayTicket = "5", MonthTicket = "12.5", SeasonTicket = "30" }, Make("Space"), "sp-1");
-    }
-
-    [Fact]
-    public void ATicketIsPaidWhenTheServerConfirmsThePayment()
-    {
-        var statuses = new Queue<string>(new[] { "1", "3" });   // pending, then paid
-        Serve(path => path == "/api/v1/game/pay/client/payStatus" ? (200, PayStatus(statuses.Dequeue())) : (404, ""));
-        var pay = OpenTicketPayment();
-        Assert.Equal(("Gallery entry", "$5.00"), (pay.textDescription.text, pay.textPriceValue.text));
-        pay.monthTicketToggle.isOn = true;
-        Assert.Equal("$12.5", pay.textPriceValue.text);
-        int opened = OpenedUrls.Count;
-
-        pay.btnPayNow.onClick.Invoke();
-
-        var page = OpenedUrls.Skip(opened).Single();
-        Assert.Contains("/api/v1/game/ticket/client/payWindow?buyerId=7&sessionId=abc&payInvokeGUID=", page);
-        Assert.EndsWith("&spaceId=sp-1&ticketType=2&payMethod=2&platform=1&amountDollar=12.5", page);
-        Assert.True(Frames.TickUntil(() => Tip() == " Payment successful !"));
-        Assert.False(pay.IsOpen);
-        string guid = page.Split("payInvokeGUID=")[1].Split('&')[0];
-        Assert.All(server.Requests, r => Assert.EndsWith("buyerId=7&sessionId=abc&payInvokeGUID=" + guid, r.Url));
-        Assert.Equal(2, server.Requests.Count);
-    }
-
-    [Fact]
-    public void ASecondTicketIsCheckedWithTheServerAgainAfterAPaidOne()
-    {
-        Serve(_ => (200, PayStatus("3")));
-        var pay = OpenTicketPayment();
-        pay.btnPayNow.onClick.Invoke();
-        Assert.True(Frames.TickUntil(() => !pay.IsOpen));
-
-        Assert.Same(pay, OpenTicketPayment());   // the panel is kept and opened again for the next space
-        pay.btnPayNow.onClick.Invoke();
-
-        Assert.True(Frames.TickUntil(() => !pay.IsOpen && server.Requests.Count == 2));
-        Assert.Equal(" Payment successful !", Tip());
+        var terms = ToolMgr.Ins.GetTicketData(space);
+        Assert.Equal(("20", "3", "12", "30", "100", "500", "Welcome"), (terms.SpaceHeight, terms.DayTicket, terms.MonthTicket, terms.SeasonTicket, terms.AnualTicket, terms.LifetimeTicke, terms.Description));
+        LocalData.currSpaceId = space;
+        Constant.isDonationBtn = true;
+        var shown = Open<UITipsAndDonation>(UIType.UITipsAndDonation);
+        Assert.Equal(("Harbour Lights", "$800.00", "$0.00"), (shown.textName.text, shown.textTargetAmount.text, shown.textAlreadyAmount.text));
+        Assert.Equal("2", (string)Call("/api/v1/game/donate/client/query?userId=10001&sessionId=" + GameStart.SessionId + "&spaceId=" + space)["data"]["donateType"]);
     }
 
     [Theory]
-    [InlineData(200, " Payment failed !", false)]   // payStatus 5: cancelled
-    [InlineData(500, null, true)]                   // no answer: nothing is granted and polling stops
-    public void AnUnconfirmedTicketPaymentIsNeverReportedPaid(int status, string tip, bool stillOpen)
+    [InlineData(typeof(UIDonation))]
+    [InlineData(typeof(UITicket))]
+    public void EmptyTermsAreNotKept(Type form)
     {
-        Serve(_ => (status, status == 200 ? PayStatus("5") : ""));
-        var pay = OpenTicketPayment();
+        Owner();
+        var before = terms.ToDictionary(t => t.Key, t => t.Key.GetValue(null));
+        UIBase panel = form == typeof(UIDonation) ? Open<UIDonation>(UIType.UIDonation) : Open<UITicket>(UIType.UITicket);
 
+        (panel is UIDonation d ? d.btnSubmit : ((UITicket)panel).btnSubmit).onClick.Invoke();
+
+        Assert.True(TipShows("The Information cannot be empty !"));
+        Assert.True(panel.IsOpen);
+        Assert.All(before, t => Assert.Equal(t.Value, t.Key.GetValue(null)));
+    }
+
+    // ---- a ticket to enter a space ----
+
+    // The local player (host mode) touches the seeded ticketed space: without a valid ticket the pay panel opens with the
+    // space's ticket and its pay window; the payment stays unpaid and the space closed (its collider solid) until the
+    // player gives up. With the test's paid flag the ticket is valid and the space opens (its collider a trigger).
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TouchingATicketedSpaceAsksForItsTicket(bool paid)
+    {
+        Buyer();
+        Flag("paid", paid ? "1" : "0");
+        var net = Make("NetworkManager");
+        net.SetActive(false);
+        host = net.AddComponent<NetworkManager>();
+        (host.autoCreatePlayer, host.dontDestroyOnLoad) = (false, false);
+        net.SetActive(true);
+        host.StartHost();
+        var player = Make("Player");
+        player.AddComponent<NetworkIdentity>();
+        player.AddComponent<MirrorPlayer>().enabled = false;   // only its contact with the space is used here
+        player.AddComponent<CapsuleCollider>();
+        player.AddComponent<Rigidbody>();
+        NetworkServer.AddPlayerForConnection(NetworkServer.localConnection, player);
+        Assert.True(Frames.TickUntil(() => player.GetComponent<MirrorPlayer>().isLocalPlayer));
+
+        var space = Make("River Stage");
+        space.SetActive(false);
+        space.tag = "Space";
+        var box = space.AddComponent<BoxCollider>();
+        box.size = new Vector3(20f, 20f, 20f);
+        var template = space.AddComponent<SpaceTemplate>();
+        (template.spaceId, template.isSupportTicket, template.newSpaceData) = ("space-20002", true, new NewSpaceData { spaceId = "space-20002", userId = 10001 });
+        int before = OpenedUrls.Count;
+        space.SetActive(true);   // the player stands at its door
+
+        if (paid)
+        {
+            Assert.True(Frames.TickUntil(() => box.isTrigger));
+            Assert.Null(UIMgr.Ins.GetUI<UITicketPayInfo>());
+            return;
+        }
+        var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo);
+        Assert.Equal(("Evening concerts by the river: one ticket a visit.", "$4.00"), (pay.textDescription.text, pay.textPriceValue.text));
+        pay.monthTicketToggle.isOn = true;
+        Assert.Equal("$20.00", pay.textPriceValue.text);
         pay.btnPayNow.onClick.Invoke();
 
-        Assert.True(Frames.TickUntil(() => server.Requests.Count == 1));
-        Assert.False(Frames.TickUntil(() => server.Requests.Count > 1, 1500));   // no further check
-        Assert.Equal(tip, Tip());
-        Assert.Equal(stillOpen, pay.IsOpen);
+        var page = PayWindow(before);
+        Assert.Contains("/api/v1/game/ticket/client/payWindow?" + Me + "&payInvokeGUID=", page);
+        Assert.EndsWith("&spaceId=space-20002&ticketType=2&payMethod=2&platform=1&amountDollar=20.00", page);
+        Assert.True(TipShows(" Payment in !"));   // the first check: unpaid
+        Assert.False(box.isTrigger);
+        pay.btnClose.onClick.Invoke();
+        EngineLoop.Run(300);
+        Assert.False(box.isTrigger);
     }
 
+    // The pay panel is kept and opened again for the next ticketed space: that payment is checked anew.
     [Fact]
-    public void APaymentThatStaysPendingIsReportedFailedAfter79Checks()
+    public void ATicketPaidOnceIsCheckedAgainForTheNextSpace()
     {
-        Serve(_ => (200, PayStatus("1")));
-        var pay = OpenTicketPayment();
+        Buyer();
+        Flag("paid", "1");
+        UITicketPayInfo Pay(string space)
+        {
+            var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo, ToolMgr.Ins.GetTicketData("space-20002"), Make(space), space);   // as MirrorPlayer opens it
+            pay.btnPayNow.onClick.Invoke();
+            Assert.True(PaymentEnds(" Payment successful !"));
+            UIMgr.Ins.GetUI<UIAnimTip2D>().tip = null;
+            return pay;
+        }
 
-        pay.btnPayNow.onClick.Invoke();
-
-        var clock = Stopwatch.StartNew();
-        while (Tip() != " Payment failed !" && clock.ElapsedMilliseconds < 30000) { EngineLoop.Tick(1f); Thread.Sleep(1); }   // 1 s frames
-        Assert.Equal(" Payment failed !", Tip());
-        Assert.False(pay.IsOpen);
-        Assert.Equal(79, server.Requests.Count);
+        Assert.Same(Pay("space-20002"), Pay("space-20002"));
     }
 
-    // ---- tips (Constant.isDonationBtn false) ----
+    // ---- tips and donations (UIMain's tips and donation buttons set Constant.isDonationBtn) ----
 
-    UITipsAndDonation OpenTips()
+    [Theory]
+    [InlineData(false, "/api/v1/game/tip/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=space-20002")]
+    [InlineData(true, "/api/v1/game/donate/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=space-20002&message=Bravo%21")]
+    public void ATipOrADonationOpensItsPayWindowAndStaysUnpaid(bool donation, string window, string end)
     {
-        Constant.isDonationBtn = false;
-        Prefab<UITipsAndDonation>();
-        return Open<UITipsAndDonation>(UIType.UITipsAndDonation);
-    }
+        Buyer();
+        LocalData.currSpaceId = "space-20002";
+        Constant.isDonationBtn = donation;
+        var panel = Open<UITipsAndDonation>(UIType.UITipsAndDonation);
+        Assert.Equal((!donation, donation), (panel.tipsObj.activeSelf, panel.donationObj.activeSelf));
+        int before = OpenedUrls.Count;
+        if (donation)
+        {
+            Assert.Equal(("Keep the River Stage playing", "$5000.00", "$0.00", GameStart.username), (panel.textName.text, panel.textTargetAmount.text, panel.textAlreadyAmount.text, panel.textDonor.text));
+            panel.donationAmountInput.text = "5";
+            panel.leavingMessageInput.text = "Bravo!";
+            panel.btnPaymentDonation.onClick.Invoke();
+        }
+        else
+        {
+            panel.tipsAmountInput.text = "5";
+            panel.btnPaymentTips.onClick.Invoke();
+        }
 
-    [Fact]
-    public void ATipOpensThePaymentPageAndIsConfirmedByTheServer()
-    {
-        Serve(path => path == "/api/v1/game/pay/client/payStatus" ? (200, PayStatus("3")) : (404, ""));
-        var tips = OpenTips();
-        Assert.True(tips.tipsObj.activeSelf);
-        Assert.False(tips.donationObj.activeSelf);
-        int opened = OpenedUrls.Count;
-
-        tips.tipsAmountInput.text = "5";
-        tips.btnPaymentTips.onClick.Invoke();
-
-        var page = OpenedUrls.Skip(opened).Single();
-        Assert.Contains("/api/v1/game/tip/client/payWindow?buyerId=7&sessionId=abc&payInvokeGUID=", page);
-        Assert.EndsWith("&amountDollar=5&payMethod=2&platform=1&spaceId=sp-1", page);
-        Assert.True(Frames.TickUntil(() => Tip() == " Payment successful !"));
-        Assert.False(tips.IsOpen);
-        Assert.EndsWith("payInvokeGUID=" + page.Split("payInvokeGUID=")[1].Split('&')[0], server.Requests.Single().Url);
+        var page = PayWindow(before);
+        Assert.Contains(window + Me + "&payInvokeGUID=", page);
+        Assert.EndsWith(end, page);
+        Assert.True(TipShows(" Payment in !"));   // checked every 3 s, unpaid (the code gives up after 79 checks, as checkout shows)
+        (donation ? panel.btnDonationClose : panel.btnTipsClose).onClick.Invoke();
+        Assert.False(panel.IsOpen);
     }
 
     [Theory]
     [InlineData("", "The Information cannot be empty !")]
     [InlineData("0.5", "The minimum amount is $1.")]
-    public void ATipWithoutAValidAmountOpensNoPaymentPage(string amount, string tip)
+    public void ATipWithoutAValidAmountOpensNoPayWindow(string amount, string tip)
     {
-        var tips = OpenTips();
-        int opened = OpenedUrls.Count;
+        Buyer();
+        Constant.isDonationBtn = false;
+        var tips = Open<UITipsAndDonation>(UIType.UITipsAndDonation);
+        int before = OpenedUrls.Count;
 
         tips.tipsAmountInput.text = amount;
         tips.btnPaymentTips.onClick.Invoke();
 
-        Assert.True(Frames.TickUntil(() => Tip() == tip));
-        Assert.Equal(opened, OpenedUrls.Count);
+        Assert.True(TipShows(tip));
+        Assert.Equal(before, OpenedUrls.Count);
         Assert.True(tips.IsOpen);
     }
 
-    // ---- NFTs and the wallet (the MetaMask wallet is never connected here) ----
+    // ---- the wallet's NFTs (the MetaMask wallet is never connected here) ----
 
     CalriNiaNFTList NftList(out MetaMaskUnity metaMask)
     {
@@ -397,15 +676,14 @@ public class ShopTests : IDisposable
         go.SetActive(false);
         var list = go.AddComponent<CalriNiaNFTList>();
         list._metaMask = metaMask;
-        return TestFramework.Fill(list);
+        list._controller = go.AddComponent<MetaMaskUIController>();
+        return list;
     }
 
+    // OpenSea's list of a wallet (through the stand-in, which knows no NFTs) becomes the game's collection.
     [Fact]
-    public void TheNFTsOfAnAccountAreReadFromOpenSeaWithNameImageAndBuyUrl()
+    public void TheNFTsOfAWalletAreReadFromOpenSea()
     {
-        Serve(path => path == "/api/v2/chain/matic/account/0xabc/nfts"
-            ? (200, """{"nfts":[{"identifier":"7","collection":"suns","name":"Sun","image_url":"https://img.example/sun.png","opensea_url":"https://opensea.io/assets/matic/0x1/7"}],"next":""}""")
-            : (400, """{"errors":["Invalid address"]}"""));
         var list = NftList(out _);
         list.gameObject.SetActive(true);
         CalriNiaNFTCollection got = null;
@@ -413,26 +691,24 @@ public class ShopTests : IDisposable
         list.StartCoroutine(list.GeNFTContracts("https://api.opensea.io/api/v2/chain/matic/account/0xabc/nfts", c => got = c));
 
         Assert.True(Frames.TickUntil(() => got != null));
-        var nft = Assert.Single(got.nfts);
-        Assert.Equal(("Sun", "https://img.example/sun.png", "https://opensea.io/assets/matic/0x1/7"), (nft.name, nft.image_url, nft.OpenSeaNFTBuyUrl));
+        Assert.Empty(got.nfts);
         Assert.Same(got, NetData.calriNiaNFTCollection);
     }
 
-    [Theory]
-    [InlineData(400, """{"errors":["Invalid address"]}""")]
-    [InlineData(200, "<html>busy</html>")]
-    public void WithNoConnectedWalletTheNFTListEndsTheWalletSessionAndPassesNothing(int status, string body)
+    // With no connected wallet the list asks OpenSea for an empty address, is refused, ends the wallet session and
+    // passes nothing on.
+    [Fact]
+    public void WithNoConnectedWalletTheNFTListEndsTheWalletSessionAndPassesNothing()
     {
-        Serve(_ => (status, body));
         var list = NftList(out var metaMask);
         var before = NetData.calriNiaNFTCollection;
-        MetaMaskController.Ins.Connect();   // as an NFT item does: the request waits for the MetaMask app
-        Assert.False(metaMask.Wallet.IsConnected);
+        MetaMaskController.Ins.Connect();   // as the NFT tab's add button does: the request waits for the MetaMask app
+        Assert.True(metaMask.Wallet.IsConnecting);
 
-        list.gameObject.SetActive(true);    // the list is shown: it fetches the wallet's NFTs
+        list.gameObject.SetActive(true);
 
         Assert.True(Frames.TickUntil(() => !metaMask.Wallet.IsConnecting));
-        Assert.Equal("/api/v2/chain/matic/account//nfts", server.Requests.Single().Url);   // no address to ask for
+        Assert.False(metaMask.Wallet.IsConnected);
         Assert.Same(before, NetData.calriNiaNFTCollection);
         Assert.False(list._controller.enableResultModal);
     }
