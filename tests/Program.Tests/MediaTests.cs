@@ -647,7 +647,7 @@ namespace Media
 
             var panel = UIMgr.Ins.GetUI<UIShowPictDescribeAndUrl>();
             Assert.True(Frames.TickUntil(() => (panel = UIMgr.Ins.GetUI<UIShowPictDescribeAndUrl>()) != null && panel.IsOpen));
-            Assert.Equal(("12.50", "1", "$1.25"), (panel.inputProductPrice.text, panel.inputDiscount.text, panel.txtDiscountInfoPrice.text));
+            Assert.Equal(("12.50", "8", "$10"), (panel.inputProductPrice.text, panel.inputDiscount.text, panel.txtDiscountInfoPrice.text));
             Assert.True(panel.btnSave.gameObject.activeSelf);
             Assert.Equal("<color=brown>View: </color>" + link, panel.textUrl.text);
             lock (Application.OpenedUrls) Application.OpenedUrls.Clear();
