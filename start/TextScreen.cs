@@ -54,6 +54,16 @@ namespace Start
                 Console.WriteLine(panel.name + " (" + panel.Layer + ")");
                 Widgets(panel.transform, panel.name);
             }
+            // A scene's own canvas (not the UI manager's, e.g. the poker table's): its widgets by their scene paths.
+            foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>())
+            {
+                var t = canvas.transform;
+                if (canvas.GetComponentInParent<UIMgr>() != null || t.parent != null && t.parent.GetComponentInParent<Canvas>() != null) continue;
+                string path = t.name;
+                for (var p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+                Console.WriteLine(path + " (canvas)");
+                Widgets(t, path);
+            }
         }
 
         static void Widgets(Transform t, string path)
@@ -65,6 +75,7 @@ namespace Start
             else if (go.GetComponent<Button>() is Button button) Line("button", path, "", button.interactable);
             else if (go.GetComponent<Text>() is Text text) Line("text", path, Quote(text.text), true);
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmpText) Line("text", path, Quote(tmpText.text), true);
+            else if (go.GetComponent<Image>() is Image image && image.sprite != null) Line("image", path, " = " + image.sprite.name, true);
             foreach (Transform child in t)
                 if (child.gameObject.activeSelf) Widgets(child, path + "/" + child.name);
         }

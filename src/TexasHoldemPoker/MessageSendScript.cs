@@ -57,6 +57,8 @@ namespace TexasHoldemPoker
         //1.11  登出
         public static void UnRegisterGame()
         {
+            App.instance.UpdateNetworkDisconnectionAction(false);
+            mController.CloseSocket();
             mController._webSocket = null;
             mController.IsSocketOpened = false;
             GameUIManage.CloseAllPanel();

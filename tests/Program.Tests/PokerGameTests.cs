@@ -33,7 +33,7 @@ public class PokerGameTests
     }
 
     // The "Texas Poker" scene as far as these jobs reach: App with its disconnection watcher, the receive and dispose
-    // scripts, GameControl, the desk and its croupier, and the config assets with what the code reads from them.
+    // scripts, GameControl, the desk and its croupier; the config assets are the shipped ones (Resources/Config).
     sealed class PokerTable : IDisposable
     {
         public readonly GameObject Scene = new GameObject("Texas Poker"); // inactive: App and desk are wired as the scene has them
@@ -42,15 +42,6 @@ public class PokerGameTests
 
         public PokerTable()
         {
-            var info = ScriptableObject.CreateInstance<GameInfoConfig>();
-            JsonUtility.FromJsonOverwrite("{\"mDataBoolList\":[{\"mString\":\"yes\",\"mBool\":true},{\"mString\":\"no\",\"mBool\":false}]," +
-                "\"mGameCrashedClassList\":[{\"mGameCrashed\":0,\"mbool\":false},{\"mGameCrashed\":1,\"mbool\":true}]}", info);
-            GameInfoConfig.mConfig = info;
-            var objects = ScriptableObject.CreateInstance<GameObjectConfig>();
-            JsonUtility.FromJsonOverwrite("{\"mGameBotActionList\":[{\"mBotName\":\"PreFlop\",\"mAtPresentBotAction\":1},{\"mBotName\":\"Flop\",\"mAtPresentBotAction\":2}," +
-                "{\"mBotName\":\"Turn\",\"mAtPresentBotAction\":3},{\"mBotName\":\"River\",\"mAtPresentBotAction\":4}],\"mGameStageInfoList\":[]," +
-                "\"mCroupierAnimatorNameClassList\":[{\"mAnimationName\":\"Idle\",\"mCroupierAction\":1}]}", objects);
-            GameObjectConfig.mConfig = objects;
             GameInfoManager.PlayerId = "player-1";
             GameInfoManager.Session = "session-1";
             GameInfoConfig.JoinRoomID = "room-7";
@@ -96,8 +87,6 @@ public class PokerGameTests
             App.instance = null;
             TexasDesk.instance = null;
             GameMusicSystem.instance = null;
-            GameInfoConfig.mConfig = null;
-            GameObjectConfig.mConfig = null;
             GameInfoManager.SetResp = null;
             GameInfoManager.PlayerId = null;
             GameInfoManager.Session = null;
@@ -203,9 +192,6 @@ public class PokerGameTests
     {
         using var server = new LocalWebSocketServer();
         using var table = new PokerTable();
-        var panel = new GameObject("DisconnectionNetwork");
-        PanelNameConfig.panelConfig = ScriptableObject.CreateInstance<PanelNameConfig>();
-        PanelNameConfig.panelConfig.PanelConfigList = new List<PanelName_Obj> { new PanelName_Obj { Name = PanelName.DisconnectionNetwork, Obj_Type = new PanelObj_Type { PanelObj = panel, Type = PanelType.Pop } } };
         try
         {
             WebSocket first = table.Connect(server);
@@ -221,7 +207,7 @@ public class PokerGameTests
             Assert.Equal(PlayerNetworkAction.LinkBroken, App.instance.PlayerNetworkAction);
             Assert.False(MessageSendScript.Controller.IsSocketOpened);
             Assert.Empty(MessageSendScript.mSendMessageQueue);
-            Assert.NotNull(GameObject.Find("DisconnectionNetwork(Clone)"));
+            Assert.NotNull(GameObject.Find("DisconnectionNetworkPanel(Clone)"));
 
             Await(second);
             Assert.Equal("/api/v1/lobby/ws/player-1", server.LastPath);
@@ -230,8 +216,6 @@ public class PokerGameTests
         finally
         {
             GameUIManage.DisPanel(PanelName.DisconnectionNetwork);
-            PanelNameConfig.panelConfig = null;
-            Object.DestroyImmediate(panel);
             EngineLoop.Tick();
         }
     }

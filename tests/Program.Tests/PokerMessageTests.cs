@@ -17,10 +17,7 @@ public class PokerMessageTests
         using var server = new LocalWebSocketServer();
         Task<(byte[] Data, WebSocketMessageType Type)> received = Task.Run(async () => await LocalWebSocketServer.Receive(await server.Accept()));
 
-        // What the scene and the GameInfoConfig asset provide in the game.
-        var config = ScriptableObject.CreateInstance<GameInfoConfig>();
-        JsonUtility.FromJsonOverwrite("{\"mGameCrashedClassList\":[{\"mGameCrashed\":0,\"mbool\":false},{\"mGameCrashed\":1,\"mbool\":true}]}", config);
-        GameInfoConfig.mConfig = config;
+        // What the scene provides in the game (the GameInfoConfig asset is the shipped one).
         GameInfoConfig.JoinRoomID = "room-7";
         GameInfoConfig.HandId = "hand-3";
         GameInfoManager.Session = "session-1";
@@ -67,7 +64,6 @@ public class PokerMessageTests
             socket.Close();
             App.instance = null;
             TexasDesk.instance = null;
-            GameInfoConfig.mConfig = null;
             UnityEngine.Object.DestroyImmediate(sceneObject);
         }
     }

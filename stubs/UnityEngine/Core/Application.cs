@@ -73,7 +73,10 @@ namespace UnityEngine
         {
             if (QuitRequested) return;
             var w = wantsToQuit;
-            if (w != null) foreach (Func<bool> f in w.GetInvocationList()) if (!f()) return;
+            var previous = System.Threading.SynchronizationContext.Current;   // the handlers run on the player loop's thread, as in Unity
+            System.Threading.SynchronizationContext.SetSynchronizationContext(EngineLoop.Context);
+            try { if (w != null) foreach (Func<bool> f in w.GetInvocationList()) if (!f()) return; }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(previous); }
             QuitRequested = true; ExitCode = exitCode;
             EngineLoop.Broadcast("OnApplicationQuit");
             quitting?.Invoke();
@@ -201,8 +204,11 @@ namespace UnityEngine
     // copied to the build). Load("a/b") finds Resources/a/b.<extension>: a TextAsset is the file's text; a ScriptableObject
     // a new instance with its fields from a/b.json (JsonUtility); a GameObject the prefab of a/b.prefab.json (the
     // YooAsset stand-in's prefab data format), else a placeholder carrying the behaviour of its name; textures and
-    // sprites blank placeholders (no pictures are shipped). Anything else, or a missing text/data file, is null, as Unity
-    // gives for a missing path. An asset is loaded once and then handed out again, as in Unity.
+    // sprites blank placeholders (no pictures are shipped), an animation clip a placeholder of that name (its length is
+    // the controller's). In a ScriptableObject's data a field of an asset type (a prefab, a component of one, a sprite, a
+    // clip; also in lists and [Serializable] classes) names the asset by its Resources path, as the editor keeps the
+    // reference. Anything else, or a missing text/data file, is null, as Unity gives for a missing path. An asset is
+    // loaded once and then handed out again, as in Unity.
     public class Resources
     {
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
@@ -235,10 +241,13 @@ namespace UnityEngine
                 string json = files.FirstOrDefault(f => f.EndsWith(".json") && f != prefab);
                 if (json == null || type.IsAbstract) return null;
                 var so = ScriptableObject.CreateInstance(type);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
+                string text = File.ReadAllText(json);
+                JsonUtility.FromJsonOverwrite(text, so);
+                References(so, Newtonsoft.Json.Linq.JToken.Parse(text));
                 so.name = name;
                 return so;
             }
+            if (type == typeof(AnimationClip)) return new AnimationClip { name = name };
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
             if (type == typeof(Sprite))
             {
@@ -249,6 +258,33 @@ namespace UnityEngine
             if ((type == typeof(TextAsset) || type == typeof(Object)) && files.Length > 0)
                 return new TextAsset(File.ReadAllText(files[0])) { name = name };
             return null;
+        }
+
+        // The asset-typed fields of a ScriptableObject's data (JsonUtility leaves them unset) get the assets their paths name.
+        static void References(object target, Newtonsoft.Json.Linq.JToken data)
+        {
+            if (target == null || !(data is Newtonsoft.Json.Linq.JObject values)) return;
+            for (var t = target.GetType(); t != null && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (!Object.IsUnitySerialized(f) || !values.TryGetValue(f.Name, out var value)) continue;
+                    if (typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(target, Asset(value, f.FieldType));
+                    else if (f.GetValue(target) is System.Collections.IList list && value is Newtonsoft.Json.Linq.JArray items)
+                    {
+                        var element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments().FirstOrDefault();
+                        for (int i = 0; i < list.Count && i < items.Count; i++)
+                            if (element != null && typeof(Object).IsAssignableFrom(element)) list[i] = Asset(items[i], element);
+                            else References(list[i], items[i]);
+                    }
+                    else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false)) References(f.GetValue(target), value);
+                }
+        }
+
+        static Object Asset(Newtonsoft.Json.Linq.JToken path, Type type)
+        {
+            if (path.Type != Newtonsoft.Json.Linq.JTokenType.String) return null;
+            if (typeof(Component).IsAssignableFrom(type)) return (Load((string)path, typeof(GameObject)) as GameObject)?.GetComponent(type);
+            return Load((string)path, type);
         }
 
         public static ResourceRequest LoadAsync(string path) => Done(new ResourceRequest { asset = Load(path, typeof(Object)) });

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (not available here): only the members this project calls.
 // Scene content is not written: a scene is a name and the root GameObjects created while it was active.
-// Loading in Single mode destroys every root object that is not DontDestroyOnLoad and raises the events.
+// Loading in Single mode destroys every root object that is not DontDestroyOnLoad and raises the events; the objects
+// made while an added scene loads (its builder's) belong to that scene.
 // No build-settings list exists: index 0 is the start scene "Startup", names get the next index on first use,
 // and an unknown index n is "Scene<n>".
 using System;
@@ -201,8 +202,14 @@ namespace UnityEngine.SceneManagement
             {
                 active = data;
                 activeSceneChanged?.Invoke(old, new Scene(data.handle));
+                sceneLoaded?.Invoke(new Scene(data.handle), mode);
+                return;
             }
-            sceneLoaded?.Invoke(new Scene(data.handle), mode);
+            // An added scene's own objects (made by its builder, the first handler) belong to it; the active scene stays.
+            var keep = active;
+            active = data;
+            try { sceneLoaded?.Invoke(new Scene(data.handle), mode); }
+            finally { Sweep(); active = keep; }
         }
 
         static void Unload(SceneData data)
