@@ -29,6 +29,7 @@ Menu.Map(app, store);
 Media.Map(app, store);
 Media.MapBorrowed(app, store);
 Shop.Map(app, store);
+Poker.Map(app, store);
 
 // Test-only: a test's own call sets a flag (body = value) that an area reads from store.TestFlags. The game never
 // calls this path, so a run keeps every flag unset (payments unpaid, tickets not valid).
