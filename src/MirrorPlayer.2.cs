@@ -488,6 +488,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             return;
         }
 
+        StartCoroutine("IEGetMyObjectsData");
         StartCoroutine("GenerateObjectsInWorld");
     }
     private IEnumerator GenerateObjectsInWorld()
@@ -946,7 +947,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     [Command]
     public void AddNewPlayerLink(string urlLink)
     {
-        playerNameAndSkinCode = urlLink;
+        UserCode_AddNewPlayerLink__String(urlLink);
     }
 
     [Command(requiresAuthority = false)]

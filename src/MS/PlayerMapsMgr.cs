@@ -437,6 +437,7 @@ namespace MS
                     // Once loading ends, the game is marked initialized and any open loading
                     // screen is closed.
                     MathCalc.IsGameInitilized = true;
+                    _isInitialized = true;
 
                     if (SingletonMono<UIMgr>.Ins.GetUI<UILoading>() != null)
                     {
@@ -1741,7 +1742,8 @@ namespace MS
                 return;
             }
 
-            string messageData = GameStart.CurrentSpaceId;
+            // Startup (deep link, start argument) and MyWebSocketServer store the id under these prefixes.
+            string messageData = System.Text.RegularExpressions.Regex.Replace(GameStart.CurrentSpaceId, "mylandmetaverse:|[Cc]alriniaMetaverse:", "DalroNia:");
             if (messageData.Contains("DalroNia:"))
             {
                 messageData = messageData.Replace("DalroNia:", "");

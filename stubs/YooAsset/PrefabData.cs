@@ -8,6 +8,7 @@
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
 // carrying that component (a Button with its Image; a behaviour the fill adds is filled one level down), and a UIBase
 // with no type takes the UIType of the asset's name.
+// A field of another asset type (a texture, a sprite ...) takes the asset's name: Resources.Load of it (blank pictures).
 // The asset is asleep (outside the scene; its behaviours never wake): Instantiate makes the live copies.
 using System;
 using System.Collections;
@@ -122,6 +123,7 @@ namespace YooAsset
         {
             if (token.Type == JTokenType.Null) return null;
             if (IsReference(type)) return Find(root, (string)token, type);
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Resources.Load((string)token, type);
             var element = ElementType(type);
             if (element != null && IsReference(element))
             {

@@ -158,15 +158,17 @@ public static class Outside
     // Places whose name or address holds the query, or whose name the query holds.
     static List<JsonObject> Matches(Store store, string query)
     {
-        string q = query.Trim().ToLowerInvariant();
+        string q = Squeeze(query);   // spacing ignored, as the game's Google path sends the address without spaces
         if (q.Length == 0) return new();
         lock (store.Gate)
             return store.Table("places").OfType<JsonObject>().Where(p =>
             {
-                string name = ((string)p["name"]).ToLowerInvariant(), address = ((string)p["address"]).ToLowerInvariant();
+                string name = Squeeze((string)p["name"]), address = Squeeze((string)p["address"]);
                 return name.Contains(q) || address.Contains(q) || q.Contains(name);
             }).ToList();
     }
+
+    static string Squeeze(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c))).ToLowerInvariant();
 
     // The place nearest to "lat,lng" within NearKm (none when farther or unreadable).
     static List<JsonObject> Nearest(Store store, string latlng)

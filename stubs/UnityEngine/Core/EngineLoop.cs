@@ -142,7 +142,8 @@ namespace UnityEngine
         // ---- destroy ----
         internal static void ScheduleDestroy(Object obj, float delay)
         {
-            lock (s_PendingDestroy) s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, delay)));
+            // Without a delay the object goes at the end of this frame, even when Destroy is called in a fixed step.
+            lock (s_PendingDestroy) s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, delay > 0f ? Time.time + delay : float.NegativeInfinity));
         }
         static void RunDestroys()
         {
