@@ -23,6 +23,7 @@ var app = builder.Build();
 
 // The routes of each area (Routes/<Area>.cs, a static Map(app, store)); an area adds its line here. A path no area
 // maps is a 404.
+app.UseWebSockets();   // the poker server's and the game's sockets
 Account.Map(app, store);
 Outside.Map(app, store);
 Menu.Map(app, store);
@@ -30,6 +31,7 @@ Media.Map(app, store);
 Media.MapBorrowed(app, store);
 Shop.Map(app, store);
 Poker.Map(app, store);
+WorldMap.Map(app, store);
 
 // Test-only: a test's own call sets a flag (body = value) that an area reads from store.TestFlags. The game never
 // calls this path, so a run keeps every flag unset (payments unpaid, tickets not valid).

@@ -3,7 +3,7 @@
 // per GameObject: name, active, tag, layer, components (type + inspector fields), children. A field of a GameObject or
 // Component type (or a list/array of them) takes the path of an object inside the prefab ("" = the root, "A/B" below it);
 // a Component field gets that object's component of the field's type; null leaves it unset. A field of an asset type
-// (Sprite, Texture2D, RenderTexture ...) takes {"name", "width", "height"}: a blank asset, the same one for the same name
+// (Sprite, Texture2D, RenderTexture ...) takes its name or {"name", "width", "height"}: a blank asset, the same one for the same name
 // in the prefab. Other fields take the JSON value (a JSON object fills a [Serializable] class field by field). Then the
 // generic fill: every behaviour's still-unset
 // serialized reference (public or [SerializeField] field of a GameObject/Component type, also inside [Serializable]
@@ -125,12 +125,12 @@ namespace YooAsset
         static object Value(JToken token, Type type, GameObject root)
         {
             if (token.Type == JTokenType.Null) return null;
-            if (IsAsset(type)) return Asset((JObject)token, type);
+            if (IsAsset(type)) return Asset(token, type);
             if (IsReference(type)) return Find(root, (string)token, type);
             var element = ElementType(type);
             if (element != null && (IsReference(element) || IsAsset(element)))
             {
-                var items = ((JArray)token).Select(t => IsAsset(element) ? Asset((JObject)t, element) : Find(root, (string)t, element)).ToList();
+                var items = ((JArray)token).Select(t => IsAsset(element) ? Asset(t, element) : Find(root, (string)t, element)).ToList();
                 if (type.IsArray) { var a = Array.CreateInstance(element, items.Count); for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i); return a; }
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var i in items) list.Add(i);
@@ -139,12 +139,13 @@ namespace YooAsset
             return token.ToObject(type);
         }
 
-        // An asset the prefab refers to (texture, render texture, sprite, material ...): a JSON object with its name and, for
-        // textures and sprites, width and height; the same name in one prefab is the same asset.
+        // An asset the prefab refers to (texture, render texture, sprite, material ...): its name, or a JSON object with its
+        // name and, for textures and sprites, width and height; the same name in one prefab is the same asset.
         static bool IsAsset(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t) && !IsReference(t);
 
-        static UnityEngine.Object Asset(JObject data, Type type)
+        static UnityEngine.Object Asset(JToken token, Type type)
         {
+            var data = token as JObject ?? new JObject { ["name"] = token };
             string name = (string)data["name"] ?? type.Name;
             if (assets.TryGetValue(name, out var asset)) return asset;
             int w = (int?)data["width"] ?? 1, h = (int?)data["height"] ?? 1;

@@ -20,7 +20,6 @@ public static class Poker
     public static void Map(WebApplication app, Store store)
     {
         var table = new PokerTable(store);
-        app.UseWebSockets();
         app.Map("/api/v1/lobby/ws/{userId}", async (HttpContext context, string userId) =>
         {
             if (!context.WebSockets.IsWebSocketRequest) return Results.BadRequest();
