@@ -126,6 +126,7 @@ namespace UnityEngine
                 {
                     var w = type == LogType.Log ? Console.Out : Console.Error;
                     w.WriteLine(type == LogType.Log ? msg : "[" + type + "] " + msg);
+                    if (type == LogType.Exception && stack.Length > 0) w.WriteLine(stack.Split('\n')[0].TrimEnd());   // where it was thrown, as the player log shows
                 }
                 Application.RaiseLog(msg, stack, type);
             }
