@@ -109,7 +109,7 @@ public class ChatWin : NetworkBehaviour
         if (!string.IsNullOrWhiteSpace(chatMessage.text))
         {
             Debug.Log(chatMessage.text);
-            CmdSend(chatMessage.text.Trim());
+            CmdSend(chatMessage.text.Trim(), NetworkServer.localConnection); // host mode: the sender is the host's own connection
             chatMessage.text = string.Empty;
             chatMessage.ActivateInputField();
             Debug.Log(chatMessage.text);

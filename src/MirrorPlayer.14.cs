@@ -315,6 +315,54 @@ public partial class MirrorPlayer : NetworkBehaviour
     private float tempOrbitRadius = 0;
     private bool hasZoomByScroll;
 
+    private void Update()
+    {
+        // MirrorPlayer.4.cs's part: its early returns (remote players, loading) end only that part.
+        UpdatePlayerCtrl();
+
+        // Camera references are taken from PlayerCoordinates again on every frame.
+        standCam = PlayerCoordinates.Ins.standCam;
+        firstPersonCam = PlayerCoordinates.Ins.firstPersonCam;
+        thirdPersonCam = PlayerCoordinates.Ins.thirdPersonCam;
+        theCam = Camera.current.transform;
+        if (isLocal)
+        {
+            CheckInput();
+
+
+            //进入vr模式
+            if (ToolMgr.IsStartVR)
+            {
+                var left = LocalData.LeftHand;
+                var right = LocalData.RightHand;
+                left.transform.SetParent(PlayersInScene.mine.playerLookAtTarget.transform.Find("LeftController"));
+                right.transform.SetParent(PlayersInScene.mine.playerLookAtTarget.transform.Find("RightController"));
+                left.transform.localPosition = Vector3.zero;
+                left.transform.localRotation = Quaternion.Euler(Vector3.zero);
+                right.transform.localPosition = Vector3.zero;
+                right.transform.localRotation = Quaternion.Euler(Vector3.zero);
+                ToolMgr.IsStartVR = false;
+            }
+
+
+            if (isLocal)
+            {
+                // Only the local player pushes the synced motion item onto its own model.
+                SyncServerMotionsAniComponentOnPlayer();
+            }
+        }
+
+        //开启角色旋转动画修正
+        if (isOwned)
+            if (ani != null)
+            {
+                VelDampTimeSettingAniForRootRotationFix();
+            }
+
+        // Called a second time here, after the local block, so canControl is also refreshed on
+        // instances that are not local.
+        CheckInput();
+    }
 
     private void VelDampTimeSettingAniForRootRotationFix()
     {

@@ -946,13 +946,13 @@ public partial class MirrorPlayer : NetworkBehaviour
     [Command]
     public void AddNewPlayerLink(string urlLink)
     {
-        playerNameAndSkinCode = urlLink;
+        UserCode_AddNewPlayerLink__String(urlLink);
     }
 
     [Command(requiresAuthority = false)]
     public void ChangeSkin(string skin)
     {
-        playerNameAndSkinCode = skin;
+        UserCode_ChangeSkin__String(skin);
         Debugger.Log("GameMgr.Ins.newPlayerIndex======" + GameMgr.Ins.lastSkinIndex);
         GameMgr.Ins.newPlayerIndex = GameMgr.Ins.lastSkinIndex + 1;
     }

@@ -182,6 +182,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     public override void OnStartLocalPlayer()
     {
+        isLocal = true;
         ClearAllObjsInWorld();
 
         SearchGeocodeUserInput.Ins.FlyToPlaceEvent += Ins_FlyToPlaceEvent1;

@@ -1,6 +1,7 @@
 // The start scene "Login" (GameMgr opens UILogin only there; Trasinational and UIUpgrade load it again): the objects it holds
 // for MS.Startup: the Startup object with its inspector values (the status text under its panel, the logger and the
-// reporter objects, the offline YooAsset play mode, the role flags), the main camera with the AudioListener, the EventSystem.
+// reporter objects, the offline YooAsset play mode, the role flags), the main camera with the AudioListener, the EventSystem,
+// GameStart (DontDestroyOnLoad; its Awake gives the placeholder user id that the login replaces).
 // Role: host by default (the game's server and its local player in one process: Mirror's weaver is not rebuilt, so a
 // second process cannot join); PROGRAM_ROLE=server or PROGRAM_ROLE=client sets that flag instead.
 using System;
@@ -21,6 +22,7 @@ namespace Start.Scenes
             camera.AddComponent<Camera>();
             camera.AddComponent<AudioListener>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            new GameObject("GameStart").AddComponent<GameStart>();   // kept across scenes: the start settings, the game's socket
 
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<Canvas>();

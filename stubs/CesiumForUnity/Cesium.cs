@@ -82,6 +82,19 @@ namespace CesiumForUnity
             return new double3(o.x + e.x * x + u.x * y + n.x * z, o.y + e.y * x + u.y * y + n.y * z, o.z + e.z * x + u.z * y + n.z * z);
         }
 
+        // Moves the origin to a globe place (CesiumOriginShift); the anchored objects under it keep their globe places, so
+        // their transforms move.
+        internal void SetOriginEarthCenteredEarthFixed(double3 earthCenteredEarthFixed)
+        {
+            var llh = CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(earthCenteredEarthFixed);
+            if (llh.x == _longitude && llh.y == _latitude && llh.z == _height) return;
+            var anchors = GetComponentsInChildren<CesiumGlobeAnchor>(true);
+            var kept = new double3[anchors.Length];
+            for (int i = 0; i < anchors.Length; i++) kept[i] = anchors[i].positionGlobeFixed;
+            (_longitude, _latitude, _height) = (llh.x, llh.y, llh.z);
+            for (int i = 0; i < anchors.Length; i++) anchors[i].positionGlobeFixed = kept[i];
+        }
+
         // A direction in the georeference's frame turned into world space.
         public Vector3 TransformDirection(Vector3 direction) => transform.TransformDirection(direction);
 
@@ -103,7 +116,7 @@ namespace CesiumForUnity
         public double3 positionGlobeFixed
         {
             get { Sync(); return _ecef; }
-            set { _ecef = value; _hasPosition = true; MoveTransform(); }
+            set { _ecef = value; _hasPosition = true; GetComponent<CesiumOriginShift>()?.Follow(value); MoveTransform(); }
         }
 
         public double3 longitudeLatitudeHeight
@@ -133,6 +146,29 @@ namespace CesiumForUnity
             if (geo == null) return;
             var u = geo.TransformEarthCenteredEarthFixedPositionToUnity(_ecef);
             transform.localPosition = _lastPosition = new Vector3((float)u.x, (float)u.y, (float)u.z);
+        }
+    }
+
+    // Keeps the georeference's origin at its object's globe place (the dynamic camera): the origin follows the object
+    // whenever its globe place is set (a flight, a teleport), and after a frame in which the object was moved farther than
+    // distance metres from it (0: any move). The scene's georeference when the object is not under one (a camera taken
+    // off it for a flight).
+    public class CesiumOriginShift : MonoBehaviour
+    {
+        public double distance { get; set; }
+
+        CesiumGeoreference Georeference => GetComponentInParent<CesiumGeoreference>() ?? FindObjectOfType<CesiumGeoreference>();
+
+        internal void Follow(double3 place) => Georeference?.SetOriginEarthCenteredEarthFixed(place);
+
+        void LateUpdate()
+        {
+            var anchor = GetComponent<CesiumGlobeAnchor>();
+            var georeference = Georeference;
+            if (anchor == null || georeference == null) return;
+            var place = anchor.positionGlobeFixed;
+            if (math.length(place - georeference.TransformUnityPositionToEarthCenteredEarthFixed(new double3(0, 0, 0))) > distance)
+                georeference.SetOriginEarthCenteredEarthFixed(place);
         }
     }
 

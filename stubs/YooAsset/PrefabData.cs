@@ -3,7 +3,8 @@
 // per GameObject: name, active, tag, layer, components (type + inspector fields), children. A field of a GameObject or
 // Component type (or a list/array of them) takes the path of an object inside the prefab ("" = the root, "A/B" below it);
 // a Component field gets that object's component of the field's type; null leaves it unset. Other fields take the JSON
-// value (a JSON object fills a [Serializable] class field by field). Then the generic fill: every behaviour's still-unset
+// value (a JSON object fills a [Serializable] class field by field, or a dictionary entry by entry; a sprite or texture
+// takes its name: a blank placeholder of that name). Then the generic fill: every behaviour's still-unset
 // serialized reference (public or [SerializeField] field of a GameObject/Component type, also inside [Serializable]
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
 // carrying that component (a Button with its Image; a behaviour the fill adds is filled one level down), and a UIBase
@@ -90,7 +91,7 @@ namespace YooAsset
                 if (type == null) { Debug.LogError($"Prefab data: {target.GetType().Name} has no field {p.Name}"); continue; }
                 try
                 {
-                    if (p.Value is JObject nested && !IsReference(type) && !type.IsValueType)
+                    if (p.Value is JObject nested && !IsReference(type) && !type.IsValueType && !typeof(IDictionary).IsAssignableFrom(type))
                     {
                         var value = get(target) ?? Activator.CreateInstance(type, true);
                         Apply(value, nested, root, given);
@@ -118,14 +119,34 @@ namespace YooAsset
 
         static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
+        // A sprite or texture field takes the asset's name: a blank placeholder of that name (no pictures are shipped).
+        static bool IsAsset(Type t) => t == typeof(Sprite) || typeof(Texture).IsAssignableFrom(t);
+
+        static object Asset(string name, Type type)
+        {
+            var texture = new Texture2D(1, 1) { name = name };
+            if (type != typeof(Sprite)) return texture;
+            var sprite = Sprite.Create(texture, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
         static object Value(JToken token, Type type, GameObject root)
         {
             if (token.Type == JTokenType.Null) return null;
             if (IsReference(type)) return Find(root, (string)token, type);
-            var element = ElementType(type);
-            if (element != null && IsReference(element))
+            if (IsAsset(type)) return Asset((string)token, type);
+            if (typeof(IDictionary).IsAssignableFrom(type) && token is JObject entries)
             {
-                var items = ((JArray)token).Select(t => Find(root, (string)t, element)).ToList();
+                var dictionary = (IDictionary)Activator.CreateInstance(type);
+                var kv = type.GetGenericArguments();
+                foreach (var e in entries.Properties()) dictionary[Convert.ChangeType(e.Name, kv[0])] = Value(e.Value, kv[1], root);
+                return dictionary;
+            }
+            var element = ElementType(type);
+            if (element != null && (IsReference(element) || IsAsset(element)))
+            {
+                var items = ((JArray)token).Select(t => IsAsset(element) ? Asset((string)t, element) : Find(root, (string)t, element)).ToList();
                 if (type.IsArray) { var a = Array.CreateInstance(element, items.Count); for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i); return a; }
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var i in items) list.Add(i);

@@ -9,160 +9,235 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirror;
+using MS;
 using Newtonsoft.Json;
+using Photon.Realtime;
+using Photon.Voice.Unity.UtilityScripts;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
+// Multiplayer runs in host mode (Mirror's weaver is not rebuilt, so a second process cannot join): the map scene's
+// PlayerMapsMgr starts the host, and the jobs run from the scene's objects and the shipped panels (MapHost below).
 public class NetworkTests
 {
-    // ---- hosting and authentication ----
+    // ---- joining the map: the host, the local player, its link and skin ----
 
-    // PlayerMapsMgr.IEStartupGame: the authenticator gets "name_skin_time", the manager the host name, then StartHost.
-    // The host's own client authenticates through ChatAuthenticator, gets ready and asks for its player; the server
-    // spawns the player prefab (MirrorPlayer + PlayerGameController) for the host connection and MirrorPlayer.OnStartServer
-    // names it from authenticationData. StopHost: MyNetworkManager.OnServerDisconnect frees the name and has
-    // MyNetworkServer (a scene object) tell the backend that the player left the space.
+    // PlayerMapsMgr.IEStartupGame gives ChatAuthenticator "name_skin_time" and starts the host; the host's client
+    // authenticates, the server spawns the shipped player prefab for it and names it from authenticationData, and
+    // OnStartLocalPlayer runs on it.
     [Fact]
-    public void StartHostSpawnsTheNamedPlayerForTheHostAndStopHostFreesTheNameAndReportsTheLeave()
+    public void EnteringTheMapStartsTheHostAndSpawnsTheNamedLocalPlayer()
     {
-        using var backend = new LocalServer("{\"status\":200,\"message\":\"success\"}");
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false); // stands for the asset folder: not part of the scene
-        MirrorPlayer prefab = NewPlayer(prefabs.transform);
-        prefab.gameObject.AddComponent<PlayerGameController>();
-        prefab.gameObject.AddComponent<NetworkIdentity>();
-        var scene = new GameObject("NetworkScene");
-        scene.AddComponent<NetworkIdentity>();
-        scene.AddComponent<MyNetworkServer>();
-        scene.AddComponent<BattleMgr>().enabled = false; // no battle running
-        var managerObject = new GameObject("NetworkManager");
-        var manager = managerObject.AddComponent<MyNetworkManager>();
-        manager.authenticator = managerObject.AddComponent<ChatAuthenticator>();
-        manager.playerPrefab = prefab.gameObject;
-        MirrorPlayer player = null;
-        try
-        {
-            ChatAuthenticator.Ins.SetPlayerNameAndSkinCode("Ann_Skin2_2024");
-            MyNetworkManager.Ins.SetHostname("127.0.0.1");
-            MyNetworkManager.Ins.StartHost();
-            Assert.True(Frames.TickUntil(() => NetworkServer.localConnection.identity != null)); // the answer reaches the host's client next frame
-
-            NetworkConnectionToClient host = NetworkServer.localConnection;
-            Assert.True(NetworkServer.activeHost && host.isAuthenticated && NetworkClient.isConnected);
-            Assert.True(manager.isServerConnected && manager.isClientConnected);
-            Assert.Equal("Ann_Skin2_2024", host.authenticationData);
-            Assert.Contains("Ann_Skin2_2024", ChatAuthenticator.playerNamesAndSkinCodes);
-            player = host.identity.GetComponent<MirrorPlayer>();
-            Assert.NotSame(prefab, player);
-            Assert.True(player.isLocalPlayer && player.isServer);
-            Assert.Equal("Ann_Skin2_2024", player.playerNameAndSkinCode);
-            Assert.Equal("Ann", player.playerNameTf.GetComponent<TextMesh>().text); // the hook ran at once on the host
-            Assert.Equal("Ann", player.GetComponent<PlayerGameController>().playerName);
-
-            player.NetworkserverUserId = "u-7"; // what the local player's CmdSetUserId / CmdSetSessionId store
-            player.NetworkserverSessionId = "s-9";
-            MyNetworkManager.Ins.StopHost();
-
-            Assert.False(NetworkServer.active || NetworkClient.active || manager.isClientConnected || manager.isServerConnected);
-            Assert.Empty(ChatAuthenticator.playerNamesAndSkinCodes);
-            Assert.True(Frames.TickUntil(() => !backend.Requests.IsEmpty && player == null)); // the player goes with the connection, at the end of the frame
-            var left = Assert.Single(backend.Requests);
-            Assert.Equal("POST /api/v1/game/editor/space/left?userId=u-7&sessionId=s-9", left.Method + " " + left.Url);
-        }
-        finally
-        {
-            if (NetworkServer.active || NetworkClient.active) manager.StopHost();
-            NetworkClient.Shutdown();
-            foreach (Object o in new Object[] { player == null ? null : player.gameObject, managerObject, scene, prefabs }) Object.DestroyImmediate(o);
-            ChatAuthenticator.playerNamesAndSkinCodes.Clear();
-            MyNetworkServer.Ins = null;
-            BattleMgr.Ins = null;
-            Transport.active = null;
-        }
+        using var map = new MapHost();
+        NetworkConnectionToClient host = NetworkServer.localConnection;
+        Assert.True(NetworkServer.activeHost && host.isAuthenticated && MyNetworkManager.Ins.isClientConnected);
+        string name = (string)host.authenticationData;
+        Assert.StartsWith("Player One_DefaultAvatar_Male_", name);
+        Assert.Contains(name, ChatAuthenticator.playerNamesAndSkinCodes);
+        MirrorPlayer player = map.Player;
+        Assert.Same(host.identity.gameObject, player.gameObject);
+        Assert.NotSame(MyNetworkManager.Ins.playerPrefab, player.gameObject);
+        Assert.True(player.isLocalPlayer && player.isServer);
+        Assert.Same(player.transform, PlayerRolesMaster.Ins.localPlayer);   // OnStartLocalPlayer ran
+        Assert.Equal("Player One", player.playerNameTf.GetComponentInChildren<TextMesh>(true).text);
     }
 
-    // A dedicated server (StartServer) with clients coming through the transport: a free name is accepted (100) and kept
-    // in authenticationData; the same name from a second client, or an empty one, is refused (200) and that client is
-    // dropped a second later, after the refusal went out; when the first client leaves, its name is free again.
+    // OnStartLocalPlayer sends AddNewPlayerLink("<userId;skin>;netId"): the link joins playerList (whose callback loads
+    // the avatar), the name stays; the loaded avatar calls ChangeSkin with the same link, which goes into avatarSkin.
     [Fact]
-    public void ATakenNameIsRefusedAndDroppedAndALeavingClientFreesItsName()
+    public void TheLocalPlayersLinkIsListedAndItsSkinSetWhileItsNameStays()
     {
-        var managerObject = new GameObject("NetworkManager");
-        var transport = managerObject.AddComponent<LoopTransport>();
-        var manager = managerObject.AddComponent<MyNetworkManager>();
-        manager.authenticator = managerObject.AddComponent<ChatAuthenticator>();
-        try
-        {
-            manager.StartServer();
-            NetworkConnectionToClient ann = Authenticate(transport, 1, "Ann_Skin2_2024");
-            NetworkConnectionToClient copy = Authenticate(transport, 2, "Ann_Skin2_2024");
-            Authenticate(transport, 3, "");
-
-            Assert.Equal((100, "Success"), Response(transport, 1));
-            Assert.True(ann.isAuthenticated);
-            Assert.Equal("Ann_Skin2_2024", ann.authenticationData);
-            Assert.Equal((200, "Username already in use...try again"), Response(transport, 2));
-            Assert.Equal(200, Response(transport, 3).code);
-            Assert.False(copy.isAuthenticated);
-            Assert.Null(copy.authenticationData);
-            Assert.Empty(transport.Dropped);
-            Assert.True(Frames.TickUntil(() => transport.Dropped.Count == 2));
-            Assert.Equal(new[] { 2, 3 }, transport.Dropped.OrderBy(id => id));
-            Assert.Equal(new[] { 1 }, NetworkServer.connections.Keys);
-            Assert.Contains("Ann_Skin2_2024", ChatAuthenticator.playerNamesAndSkinCodes); // a refused client frees nothing
-
-            transport.OnServerDisconnected(1);
-            Authenticate(transport, 4, "Ann_Skin2_2024");
-            Assert.Equal(100, Response(transport, 4).code);
-        }
-        finally
-        {
-            manager.StopServer();
-            Object.DestroyImmediate(managerObject);
-            ChatAuthenticator.playerNamesAndSkinCodes.Clear();
-            Transport.active = null;
-        }
+        using var map = new MapHost();
+        MirrorPlayer player = map.Player;
+        string link = GameStart.AvatarSkin + ";" + player.netId;
+        Assert.Equal("10001;DefaultAvatar_Male;" + player.netId, link);
+        Assert.Equal(new[] { link }, player.playerList);
+        Assert.Equal(NetworkServer.localConnection.authenticationData, player.playerNameAndSkinCode);
+        Assert.Equal(link, player.avatarSkin);
+        Assert.NotNull(player.currentRunPlayer);   // the avatar the list's callback loaded
     }
 
-    // The client half (StartClient): once connected it sends the name set by SetPlayerNameAndSkinCode; a 100 answer
-    // makes it authenticated and connected (ready, asking for its player), any other code disconnects it.
+    // OnStartLocalPlayer marks the player as the local one (isLocal), so its Start registers it as PlayersInScene.mine.
+    [Fact]
+    public void TheLocalPlayerIsMarkedLocalAndRegisteredAsMine()
+    {
+        using var map = new MapHost();
+        Assert.True(map.Player.isLocal);
+        Assert.Same(map.Player, PlayersInScene.mine);
+    }
+
+    // ChatAuthenticator refuses an empty name or one a player already holds (200): the host's own client is dropped at
+    // once, the server drops its connection a second later; the names held stay as they were.
     [Theory]
-    [InlineData(100, true)]
-    [InlineData(200, false)]
-    public void TheClientSendsItsNameAndFollowsTheServersAnswer(byte code, bool connected)
+    [InlineData("")]
+    [InlineData("Ann_Skin2_2024")]
+    public void AnEmptyOrTakenNameIsRefusedAndTheHostsClientDropped(string name)
     {
         var managerObject = new GameObject("NetworkManager");
-        var transport = managerObject.AddComponent<LoopTransport>();
         var manager = managerObject.AddComponent<MyNetworkManager>();
-        var authenticator = managerObject.AddComponent<ChatAuthenticator>();
-        manager.authenticator = authenticator;
+        manager.authenticator = managerObject.AddComponent<ChatAuthenticator>();
+        ChatAuthenticator.playerNamesAndSkinCodes.Add("Ann_Skin2_2024");   // a player who holds that name
         try
         {
-            authenticator.SetPlayerNameAndSkinCode("Ann_Skin2_2024");
-            manager.StartClient();
-            transport.OnClientConnected();
-            var request = new NetworkReader(Assert.Single(transport.ClientSent));
-            Assert.Equal(NetworkMessages.GetId<ChatAuthenticator.AuthRequestMessage>(), request.ReadUShort());
-            Assert.Equal("Ann_Skin2_2024", request.Read<ChatAuthenticator.AuthRequestMessage>().authUserNameAndSkinCode);
-
-            var answer = new NetworkWriter();
-            NetworkMessages.Pack(new ChatAuthenticator.AuthResponseMessage { code = code, message = "answer" }, answer);
-            transport.OnClientDataReceived(answer.ToArraySegment(), Channels.Reliable);
-
-            Assert.Equal(connected, manager.isClientConnected);
-            Assert.Equal(connected, NetworkClient.isConnected);
-            Assert.Equal(connected ? 3 : 1, transport.ClientSent.Count); // + ReadyMessage and AddPlayerMessage
+            ChatAuthenticator.Ins.SetPlayerNameAndSkinCode(name);
+            manager.StartHost();
+            NetworkConnectionToClient host = NetworkServer.localConnection;
+            Assert.True(Frames.TickUntil(() => !NetworkClient.active));
+            Assert.False(host.isAuthenticated || manager.isClientConnected);
+            Assert.Null(host.authenticationData);
+            Assert.True(Frames.TickUntil(() => NetworkServer.connections.Count == 0));
+            Assert.Equal(new[] { "Ann_Skin2_2024" }, ChatAuthenticator.playerNamesAndSkinCodes);
         }
         finally
         {
-            manager.StopClient();
+            manager.StopHost();
             NetworkClient.Shutdown();
             Object.DestroyImmediate(managerObject);
+            ChatAuthenticator.playerNamesAndSkinCodes.Clear();
             Transport.active = null;
         }
+    }
+
+    // When the map goes, PlayerMapsMgr.OnDisable stops the host: MyNetworkManager.OnServerDisconnect frees the player's
+    // name and MyNetworkServer tells the space server (the stand-in) that the signed-in player left.
+    [Fact]
+    public void StoppingTheHostFreesTheNameAndReportsTheLeave()
+    {
+        using var map = new MapHost();
+        var log = new List<string>();
+        Application.LogCallback listen = (message, stack, type) => log.Add(message);
+        Application.logMessageReceived += listen;
+        try
+        {
+            MyNetworkManager.Ins.StopHost();
+            Assert.Empty(ChatAuthenticator.playerNamesAndSkinCodes);
+            Assert.Contains($"(Server) PlayerLeftSpace:https://www.game-space.example/api/v1/game/editor/space/left?userId=10001&sessionId={GameStart.SessionId}", log);
+            Assert.True(Frames.TickUntil(() => log.Contains("(Server) Player left space success!")));
+        }
+        finally
+        {
+            Application.logMessageReceived -= listen;
+        }
+    }
+
+    // ---- chat, emoji, dance, voice, lottery ----
+
+    // A message typed into UIChat and sent goes up as SendChatMessage's command and comes back as its RPC: the history
+    // shows it under the player's name (rich text defused), a ChatMessageItem joins the container, the input is emptied
+    // and, the window being folded, UIMain's reminder counts it; opening the window (UIMain's chat button) clears it.
+    [Fact]
+    public void AChatMessageReachesTheHistoryAnItemAndTheReminder()
+    {
+        using var map = new MapHost();
+        UIChat chat = UIMgr.Ins.GetUI<UIChat>();
+        UIMain main = UIMgr.Ins.GetUI<UIMain>();
+        chat.chatMessage.text = "hello <b>all</b>";
+        chat.btnSendMessage.onClick.Invoke();
+
+        Assert.Equal("", chat.chatMessage.text);
+        Assert.True(Frames.TickUntil(() => chat.container.GetComponentInChildren<ChatMessageItem>() != null));
+        string shown = "<color=cyan>Player One:</color> hello <\u200Bb>all<\u200B/b>";
+        Assert.Equal(shown + "\n", chat.chatHistory.text);
+        Assert.Equal(shown, chat.container.GetComponentInChildren<ChatMessageItem>().txtMessageBottom.text);
+        Assert.True(main.imgMessageReminder.gameObject.activeSelf);
+        Assert.Equal("1", main.imgMessageReminder.GetComponentInChildren<Text>().text);
+
+        main.btnChat.onClick.Invoke();
+        Assert.False(main.imgMessageReminder.gameObject.activeSelf);
+    }
+
+    // GameMgr reads the emoji names from Resources/emoji.txt; UIChat makes an EmojiItem per emoji sprite; the emoji
+    // button opens the picker and an item writes its text into the message and closes the picker.
+    [Fact]
+    public void AnEmojiFromThePickerGoesIntoTheMessage()
+    {
+        using var game = new MapHost(enterMap: false);
+        Assert.Equal("Smile", GameMgr.Ins.emojiConfigDict["smile"]);
+        UIMgr.Ins.Open2DUI(UIType.UIChat);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIChat>() != null && UIMgr.Ins.GetUI<UIChat>().emojiItemsDict.Count == GameMgr.Ins.emojiSpritesList.Count));
+        UIChat chat = UIMgr.Ins.GetUI<UIChat>();
+        chat.btnSendEmoji.onClick.Invoke();
+        Assert.True(chat.emojiWinObj.activeSelf);
+
+        chat.emojiItemsDict["smile"].GetComponent<EmojiItem>().btnEmoji.onClick.Invoke();
+        Assert.Equal("Smile", chat.chatMessage.text);
+        Assert.False(chat.emojiWinObj.activeSelf);
+    }
+
+    // On its feet in walking mode, the player opens the dance list from UIMain; a dance toggled on plays through
+    // NetPlayerControl.PlayDanceAnim (the player's animation state and dance sync vars, control locked); closing the list stops it and
+    // gives control back.
+    [Fact]
+    public void ADanceFromTheListPlaysAndClosingTheListStopsIt()
+    {
+        using var map = new MapHost();
+        MirrorPlayer player = map.Player;
+        player.SwitchToWalkMode();
+        var ground = new GameObject("Ground");   // the ground the map's tiles give (not drawn here), under the player's feet
+        ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+        ground.transform.position = player.capsuleCollider.bounds.min - Vector3.up * 0.45f;
+        try
+        {
+            NetPlayerControl control = player.GetComponent<NetPlayerControl>();
+            Assert.True(Frames.TickUntil(() => control.m_isGrounded));
+            UIMgr.Ins.GetUI<UIMain>().btnPlayDanceAnim.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayDanceAnim>() != null));
+            UIPlayDanceAnim dances = UIMgr.Ins.GetUI<UIPlayDanceAnim>();
+
+            dances.danceListContentObj.transform.Find("SambaDancing").GetComponent<Toggle>().isOn = true;
+            Assert.Equal("Samba Dancing", player.playerAnimState);
+            Assert.True(player.isPlayDanceAnim && LocalData.isPlayDanceAnim && !player.isCanCtrlUser);
+            Assert.Equal("Samba Dancing", dances.lastDanceAnimName);
+
+            dances.btnClose.onClick.Invoke();
+            EngineLoop.Run(60);
+            Assert.Equal("", player.playerAnimState);
+            Assert.False(player.isPlayDanceAnim || LocalData.isPlayDanceAnim);
+            Assert.True(player.isCanCtrlUser);
+        }
+        finally
+        {
+            Object.DestroyImmediate(ground);
+        }
+    }
+
+    // A space with voice meetings opens UIVoiceConference with its id (MirrorPlayer entering it); the panel's switch
+    // asks the scene's ConnectAndJoin to join that room. The Photon cloud is not reachable here: the client goes busy,
+    // then back to Disconnected, and the switch offers to connect again.
+    [Fact]
+    public void TheVoiceSwitchAsksConnectAndJoinForTheSpacesRoom()
+    {
+        using var map = new MapHost();
+        UIMgr.Ins.Open2DUI(UIType.UIVoiceConference, "space-20001");
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIVoiceConference>() != null));
+        UIVoiceConference voice = UIMgr.Ins.GetUI<UIVoiceConference>();
+        Text switchText = voice.btnVoiceSwitch.GetComponentInChildren<Text>();
+
+        voice.btnVoiceSwitch.onClick.Invoke();
+        Assert.Equal("space-20001", ConnectAndJoin.Ins.RoomName);
+        Assert.Equal(ClientState.ConnectingToNameServer, ConnectAndJoin.Ins.voiceConnection.ClientState);
+        Assert.Equal(("Voice Busy", false), (switchText.text, voice.btnVoiceSwitch.interactable));
+
+        EngineLoop.Tick();
+        Assert.Equal("Voice: Disconnected", voice.textVoiceState.text);
+        Assert.Equal(("Voice Connect", true), (switchText.text, voice.btnVoiceSwitch.interactable));
+    }
+
+    // MyNetworkServer's timer (MaxDetectLotteryTime of config.txt, 30 s) asks the space server for a lottery winner
+    // (ToolMgr.DetectLottery, /editor/space/lottery); the stand-in announces its seeded draw, and RpcSetLotteryData
+    // keeps the winner's name and opens UILottery.
+    [Fact]
+    public void TheServersLotteryCheckAnnouncesTheWinner()
+    {
+        using var map = new MapHost();
+        NetData.winningLotteryPlayerName = null;
+        for (int second = 0; second <= 30; second++) EngineLoop.Tick(1f);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UILottery>() != null));
+        Assert.Equal("Player One", NetData.winningLotteryPlayerName);
     }
 
     // ---- MirrorPlayer sync vars ----
@@ -176,11 +251,11 @@ public class NetworkTests
         ("isEnterSpace", true), ("isCanDoubleClick", false), ("isRotateAroundPlayer", false), ("isOtherInterac", true),
         ("isCanCtrlUser", false), ("currPlayerState", "Fly"), ("isLoading", false), ("isStartDetectPlayerPos", true),
         ("isCanSwitchPlayerState", false), ("isEndDragSpace", true), ("isPlayDanceAnim", true), ("isSitDown", true),
-        ("playerCurrState", "PlayerRun"), ("spaceId", "space-5"), ("currSpacePos", new Vector3(-4, 5.5f, 6)),
+        ("playerCurrState", "DriveDragon"), ("spaceId", "space-5"), ("currSpacePos", new Vector3(-4, 5.5f, 6)),
     };
 
     // The initial state (forceAll) written by one player and read by another carries every sync var, and the
-    // receiver's hooks run: the name tag shows the name, the run form is shown with the tag moved onto it.
+    // receiver's hooks run: the name tag shows the name, the dragon form is shown with the tag moved onto it.
     [Fact]
     public void TheFullStateCarriesEverySyncVarIntoAnotherPlayerAndRunsItsHooks()
     {
@@ -197,11 +272,11 @@ public class NetworkTests
 
             Assert.Equal(0, reader.Remaining);
             foreach (var (name, value) in SyncState) Assert.True(Equals(value, Get(receiver, name)), name);
-            Assert.Equal("Ann", receiver.playerNameTf.GetComponent<TextMesh>().text);
-            Transform run = receiver.transform.Find("PlayerRun");
-            Assert.True(run.gameObject.activeSelf);
+            Assert.Equal("Ann", receiver.playerNameTf.GetComponentInChildren<TextMesh>(true).text);
+            Transform dragon = receiver.transform.Find("DriveDragon");
+            Assert.True(dragon.gameObject.activeSelf);
             Assert.False(receiver.transform.Find("PlayerFly").gameObject.activeSelf);
-            Assert.Same(run, receiver.playerNameTf.parent);
+            Assert.Same(dragon, receiver.playerNameTf.parent);
         }
         finally
         {
@@ -254,24 +329,13 @@ public class NetworkTests
     static void Set(MirrorPlayer player, string name, object value) => typeof(MirrorPlayer).GetProperty("Network" + name).SetValue(player, value);
     static object Get(MirrorPlayer player, string name) => typeof(MirrorPlayer).GetField(name).GetValue(player);
 
-    // The parts of the player prefab that the sync var hooks touch: the fly and run forms, the name tag (on the fly form,
-    // the form a player starts in), the collider and the animators.
-    static MirrorPlayer NewPlayer(Transform parent = null)
+    // The shipped player prefab as MyNetworkManager spawns it (here outside a network session).
+    static MirrorPlayer NewPlayer()
     {
-        var body = new GameObject("Player");
-        body.transform.SetParent(parent);
-        var fly = new GameObject("PlayerFly");
-        fly.transform.SetParent(body.transform);
-        new GameObject("PlayerRun").transform.SetParent(body.transform);
-        var nameTag = new GameObject("PlayerName");
-        nameTag.transform.SetParent(fly.transform);
-        nameTag.AddComponent<TextMesh>();
-        body.AddComponent<Animator>();
-        body.AddComponent<NetworkAnimator>();
-        var player = body.AddComponent<MirrorPlayer>();
-        player.playerNameTf = nameTag.transform;
-        player.capsuleCollider = body.AddComponent<CapsuleCollider>();
-        return player;
+        TestFramework.InitPackage();
+        var handle = YooAsset.YooAssets.LoadAssetAsync<GameObject>("MirrorPlayer");
+        EngineLoop.RunUntil(() => handle.IsDone, 10);
+        return Object.Instantiate((GameObject)handle.AssetObject).GetComponent<MirrorPlayer>();
     }
 
     // ---- messages ----
@@ -407,14 +471,14 @@ public class NetworkTests
         return Encoding.UTF8.GetString(buffer, 0, result.Count);
     }
 
-    // ---- chat ----
+    // ---- Mirror's chat window ----
 
     // ChatWin on a scene object in host mode: starting the host spawns it (OnStartServer forgets old names, OnStartClient
-    // clears the history). CmdSend is called as Mirror calls a command on the server, with the sending connection (the
-    // weaver that fills it in for SendMessage is not here): the message is shown under the name the sender got, trimmed
-    // and with rich-text tags defused, and the history scrolls to the bottom two frames later; a blank one is dropped.
+    // clears the history). A message sent from its input field reaches CmdSend with the host's connection as the sender
+    // (which Mirror's weaver fills in on a server): it is shown under the name that sender got, trimmed and with
+    // rich-text tags defused, and the history scrolls to the bottom two frames later.
     [Fact]
-    public void ChatWinShowsACommandsTrimmedMessageUnderTheSendersNameAndDropsBlankOnes()
+    public void ChatWinShowsASentMessageUnderTheHostConnectionsName()
     {
         var chatObject = new GameObject("Chat");
         chatObject.SetActive(false);
@@ -422,7 +486,7 @@ public class NetworkTests
         var chat = chatObject.AddComponent<ChatWin>();
         var history = UIPart<Text>(chatObject, chat, "chatHistory");
         var scrollbar = UIPart<Scrollbar>(chatObject, chat, "scrollbar");
-        UIPart<InputField>(chatObject, chat, "chatMessage");
+        var input = UIPart<InputField>(chatObject, chat, "chatMessage");
         UIPart<Button>(chatObject, chat, "sendButton");
         chatObject.SetActive(true); // Awake wires the input field and the button
         history.text = "old";
@@ -430,16 +494,17 @@ public class NetworkTests
         var managerObject = new GameObject("NetworkManager");
         var manager = managerObject.AddComponent<MyNetworkManager>();
         manager.autoCreatePlayer = false;
-        MethodInfo cmdSend = typeof(ChatWin).GetMethod("CmdSend", BindingFlags.Instance | BindingFlags.NonPublic);
         try
         {
             manager.StartHost();
             Assert.Equal("", history.text);
 
-            cmdSend.Invoke(chat, new object[] { "  hi <b>all</b>  ", NetworkServer.localConnection });
-            cmdSend.Invoke(chat, new object[] { "   ", NetworkServer.localConnection });
+            input.text = "  hi <b>all</b>  ";
+            chat.SendMessage();
 
+            Assert.Equal(GameStart.username, ChatWin.connNames[NetworkServer.localConnection]);
             Assert.Equal($"<color=blue>{GameStart.username}:</color> hi <\u200Bb>all<\u200B/b>\n", history.text);
+            Assert.Equal("", input.text);
             EngineLoop.Run(2);
             Assert.Equal(0f, scrollbar.value);
         }
@@ -463,35 +528,69 @@ public class NetworkTests
         return component;
     }
 
-    // ---- local helpers ----
+    // ---- the map scene in host mode ----
 
-    // The clients of a dedicated server, or the server of a client, as the transport hands them to Mirror: the test
-    // raises the transport's On... callbacks and reads what Mirror sent.
-    sealed class LoopTransport : Transport
+    // The game as a run reaches the map: the start scene "Login" built by the start program's builder (Startup with the
+    // host role loads the Framework prefab, GameMgr opens UILogin), the seeded account signed in through the stand-in
+    // with the shipped UILogin (PlatformLogin then opens UIMain and loads "PlayerMaps", whose objects the builder makes);
+    // PlayerMapsMgr starts the host from config.txt, and the local player spawns and is dropped at the account's place.
+    // enterMap false stops at the login panel.
+    sealed class MapHost : IDisposable
     {
-        public readonly List<(int connection, byte[] data)> ServerSent = new List<(int, byte[])>();
-        public readonly List<int> Dropped = new List<int>();
-        public readonly List<byte[]> ClientSent = new List<byte[]>();
+        readonly (string, string, string, string, string) account = (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.skin, GameStart.AvatarSkin);
+        // What the login and the map keep in PlayerPrefs (all read with "" as the default, the login window with its own).
+        static readonly string[] prefs = { NetData.playerNamePre, NetData.passwordPre, LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };
+        readonly string[] savedPrefs = prefs.Select(key => PlayerPrefs.GetString(key)).ToArray();
+        readonly string loginWindow = PlayerPrefs.GetString(LocalData.childLoginWinName, nameof(SelectLoginType));
+        readonly bool isHost = LocalData.isHost, isServer = LocalData.isServer, isClient = LocalData.isClient;
+        readonly (string, bool, bool) playerState = (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized);
+        readonly (SearchGeocodeUserInput, PlayerCoordinates, SendChatMessage) scene = (SearchGeocodeUserInput.Ins, PlayerCoordinates.Ins, SendChatMessage.Ins);
+        public readonly MirrorPlayer Player;
 
-        public override void ServerSend(int connectionId, ArraySegment<byte> segment, int channelId = Channels.Reliable) => ServerSent.Add((connectionId, segment.ToArray()));
-        public override void ServerDisconnect(int connectionId) => Dropped.Add(connectionId);
-        public override void ClientSend(ArraySegment<byte> segment, int channelId = Channels.Reliable) => ClientSent.Add(segment.ToArray());
-    }
+        public MapHost(bool enterMap = true)
+        {
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
+                "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
+            SceneManager.sceneLoaded += Build;
+            SceneManager.LoadScene("Login");
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() != null, 20000));
+            if (!enterMap) return;
+            var login = UIMgr.Ins.GetUI<UILogin>().transform.Find(nameof(PlatformLogin)).GetComponent<PlatformLogin>();
+            login.gameObject.SetActive(true);
+            EngineLoop.Tick();
+            login.inputUserName.text = "player@example.com";
+            login.inputPassword.text = "player-pass";
+            login.LoginBtn.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => NetworkServer.localConnection?.identity != null && !LocalData.isLoading, 30000));
+            Player = NetworkServer.localConnection.identity.GetComponent<MirrorPlayer>();
+        }
 
-    static NetworkConnectionToClient Authenticate(LoopTransport transport, int connectionId, string nameAndSkinCode)
-    {
-        transport.OnServerConnected(connectionId);
-        var writer = new NetworkWriter();
-        NetworkMessages.Pack(new ChatAuthenticator.AuthRequestMessage { authUserNameAndSkinCode = nameAndSkinCode }, writer);
-        transport.OnServerDataReceived(connectionId, writer.ToArraySegment(), Channels.Reliable);
-        return NetworkServer.connections[connectionId];
-    }
+        static void Build(Scene scene, LoadSceneMode mode) => Start.SceneBuilders.Build(scene.name);
 
-    static (byte code, string message) Response(LoopTransport transport, int connectionId)
-    {
-        var reader = new NetworkReader(transport.ServerSent.Last(s => s.connection == connectionId).data);
-        Assert.Equal(NetworkMessages.GetId<ChatAuthenticator.AuthResponseMessage>(), reader.ReadUShort());
-        var response = reader.Read<ChatAuthenticator.AuthResponseMessage>();
-        return (response.code, response.message);
+        public void Dispose()
+        {
+            SceneManager.sceneLoaded -= Build;
+            SceneManager.LoadScene("Startup");   // the scene's objects go; PlayerMapsMgr.OnDisable stops the host
+            EngineLoop.Tick();
+            if (NetworkServer.active || NetworkClient.active) NetworkManager.singleton.StopHost();
+            NetworkClient.Shutdown();
+            foreach (var o in new Object[] { NetworkManager.singleton, Startup.Ins, Framework.Ins, GameStart.INSTANCE })
+                if (o != null) Object.DestroyImmediate(((Component)o).gameObject);
+            (Startup.Ins, GameStart.INSTANCE) = (null, null);
+            (SearchGeocodeUserInput.Ins, PlayerCoordinates.Ins, SendChatMessage.Ins) = scene;   // the scene's singletons went with it
+            ChatAuthenticator.playerNamesAndSkinCodes.Clear();
+            PlayersInScene.mine = null;
+            MyNetworkServer.Ins = null;
+            BattleMgr.Ins = null;
+            Transport.active = null;
+            (LocalData.isHost, LocalData.isServer, LocalData.isClient) = (isHost, isServer, isClient);
+            LocalData.isLoading = false;
+            (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized) = playerState;
+            (LocalData.isCanCtrlUser, LocalData.isOtherInterac, LocalData.isPlayDanceAnim) = (true, false, false);
+            LocalData.isFirstLoadPlayerMapsScene = true;
+            (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.skin, GameStart.AvatarSkin) = account;
+            for (int i = 0; i < prefs.Length; i++) PlayerPrefs.SetString(prefs[i], savedPrefs[i]);
+            PlayerPrefs.SetString(LocalData.childLoginWinName, loginWindow);
+        }
     }
 }

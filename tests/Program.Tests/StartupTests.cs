@@ -35,8 +35,9 @@ namespace StartupAndUi
 
         public void Dispose()
         {
-            foreach (var o in new[] { Startup.Ins ? Startup.Ins.gameObject : null, Framework.Ins ? Framework.Ins.gameObject : null })
+            foreach (var o in new[] { Startup.Ins ? Startup.Ins.gameObject : null, Framework.Ins ? Framework.Ins.gameObject : null, GameStart.INSTANCE ? GameStart.INSTANCE.gameObject : null })
                 if (o != null) UnityEngine.Object.DestroyImmediate(o);
+            GameStart.INSTANCE = null;
             SceneManager.LoadScene("Startup");   // the Login scene's objects go
             EngineLoop.Tick();
             Startup.Ins = null;

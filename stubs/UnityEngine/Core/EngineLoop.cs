@@ -140,9 +140,11 @@ namespace UnityEngine
         internal sealed class Invocation { public string method; public float time; public float repeat; }
 
         // ---- destroy ----
+        // Without a delay the object goes at the end of this frame, as in Unity (even when asked from FixedUpdate, where
+        // Time.time is the fixed time, which may be a rounding ahead of the frame's).
         internal static void ScheduleDestroy(Object obj, float delay)
         {
-            lock (s_PendingDestroy) s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, delay)));
+            lock (s_PendingDestroy) s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, delay > 0f ? Time.time + delay : float.NegativeInfinity));
         }
         static void RunDestroys()
         {

@@ -1,0 +1,147 @@
+// The world map scene on the Cesium globe, "PlayerMaps" (PlatformLogin, SkinSelecter and the leave panels load it; a
+// server goes there straight from Login): the objects it holds. The georeference (PlayerMapsMgr.georeferenceObj) with the
+// Google tileset as its first child and the main camera anchored on it (CesiumGlobeAnchor; DroneCamera, CamDroneOverlook
+// and the third-person CameraController/FreeForm that the player modes switch between; it is also PlayerCoordinates'
+// CesiumDynamicCam); PlayerMapsMgr with its voice client (VoiceConnection, Recorder, ConnectAndJoin) and the runtime
+// editor's scene input; PlayerCoordinates with the teleport target point (shown while a teleport has a target);
+// PlayerRolesMaster (the local player's parent and its avatar loader); SearchGeocodeUserInput with its address and
+// "lat,lng" inputs and buttons; GlobalObjectInWorldManager; RuntimeSceneComponent; the Mirror scene objects BattleMgr and
+// MyNetworkServer; TreasureMgr; MyNetworkManager with ChatAuthenticator, whose playerPrefab is the player prefab of the
+// shipped data (StreamingAssets/yoo/WindowsPackage/MirrorPlayer.prefab.json); the EventSystem. CarMgr lives in the
+// Framework prefab (one copy across scenes). PlayerMapsMapBox.cs builds the same with the Mapbox map.
+using System.IO;
+using Battlehub.RTHandles;
+using CesiumForUnity;
+using Mapbox.Unity.Map;
+using MS;
+using Photon.Voice.Unity;
+using Photon.Voice.Unity.UtilityScripts;
+using ThirdPersonCamera;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using YooAsset;
+
+namespace Start.Scenes
+{
+    [Scene("PlayerMaps")]
+    public static class PlayerMaps
+    {
+        public static void Build() => Build(false);
+
+        static GameObject playerPrefab;
+
+        // The player prefab as the scene references it: an asset, built once from its data file.
+        static GameObject PlayerPrefab()
+        {
+            if (playerPrefab == null)
+                playerPrefab = PrefabData.Load(Path.Combine(ResourcePackage.DefaultRoot(LocalData.yooAssetPackageName), "MirrorPlayer.prefab.json"), "MirrorPlayer");
+            return playerPrefab;
+        }
+
+        static GameObject Obj(string name, Transform parent = null)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        // The scene's objects, inactive while their inspector values are set; then they wake in the order listed.
+        internal static void Build(bool mapbox)
+        {
+            var roots = new System.Collections.Generic.List<GameObject>();
+            GameObject Root(string name) { var go = Obj(name); go.SetActive(false); roots.Add(go); return go; }
+
+            var geo = Root("CesiumGeoreference");
+            var georeference = geo.AddComponent<CesiumGeoreference>();
+            var tileset = Obj("Cesium3DTileset", geo.transform).AddComponent<Cesium3DTileset>();
+            var cam = Obj("Main Camera", geo.transform);
+            cam.tag = "MainCamera";
+            var camera = cam.AddComponent<Camera>();
+            cam.AddComponent<AudioListener>();
+            cam.AddComponent<CesiumGlobeAnchor>();
+            cam.AddComponent<CesiumOriginShift>().distance = 10000;
+            cam.AddComponent<CesiumFlyToController>();
+            cam.AddComponent<CesiumCameraController>();
+            cam.AddComponent<DroneCamera>();
+            cam.AddComponent<CamDroneOverlook>().enabled = false;
+            cam.AddComponent<CameraController>().enabled = false;
+            cam.AddComponent<FreeForm>().enabled = false;
+            cam.AddComponent<CamFollowPlayer>().enabled = false;   // the walking mode switches it off
+
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+
+            AbstractMap map = null;
+            if (mapbox)
+            {
+                map = Root("Map").AddComponent<AbstractMap>();
+                Root("SpaceParent").AddComponent<SpaceParentPage>();
+            }
+
+            var coordinates = Root("PlayerCoordinates").AddComponent<PlayerCoordinates>();
+            coordinates.georeference = georeference;
+            coordinates.CesiumDynamicCam = camera;
+            coordinates.transmitTargetPointObj = Obj("TransmitTargetPoint", geo.transform);
+            coordinates.transmitTargetPointObj.AddComponent<CesiumGlobeAnchor>();
+            coordinates.transmitTargetPointObj.SetActive(false);
+
+            var roles = Root("PlayerRolesMaster");
+            var master = roles.AddComponent<PlayerRolesMaster>();
+            master.avatarLoader = roles.AddComponent<ReadyPlayerAvatarLoader>();
+            master.localPlayerPar = Obj("LocalPlayerParent").transform;
+            master.playerCoordinates = coordinates;
+            master.abstractMap = map;
+
+            var search = Root("ForwardGeocoderCanvas");
+            search.AddComponent<Canvas>();
+            var input = search.AddComponent<SearchGeocodeUserInput>();
+            input.inputFieldAddress = Obj("InputFieldAddress", search.transform).AddComponent<InputField>();
+            input.inputFieldCoordinates = Obj("InputFieldCoordinates", search.transform).AddComponent<InputField>();
+            input.btnAddressTeleport = Obj("BtnAddressTeleport", search.transform).AddComponent<Button>();
+            input.btnLatLngTeleport = Obj("BtnLatLngTeleport", search.transform).AddComponent<Button>();
+
+            Root("GlobalObjectInWorldManager").AddComponent<GlobalObjectInWorldManager>();
+            var editor = Root("RuntimeSceneComponent");
+            editor.AddComponent<RuntimeSceneComponent>();
+            var sceneInput = editor.AddComponent<RuntimeSceneInput>();
+
+            var treasure = Root("TreasureMgr").AddComponent<TreasureMgr>();   // its children are the treasure boxes
+            treasure.triggerDetecParObj = Obj("TriggerDetecPar");
+            treasure.coinsParObj = Obj("CoinsPar");
+            treasure.effectParObj = Obj("EffectPar");
+            var battle = Root("BattleMgr");
+            battle.AddComponent<Mirror.NetworkIdentity>();
+            battle.AddComponent<BattleMgr>();
+            var server = Root("MyNetworkServer");
+            server.AddComponent<Mirror.NetworkIdentity>();
+            server.AddComponent<MyNetworkServer>();
+            var chat = Root("SendChatMessage");
+            chat.AddComponent<Mirror.NetworkIdentity>();
+            chat.AddComponent<SendChatMessage>();
+
+            var network = Root("NetworkManager");
+            var manager = network.AddComponent<MyNetworkManager>();
+            manager.authenticator = network.AddComponent<ChatAuthenticator>();
+            manager.playerPrefab = PlayerPrefab();
+
+            var voice = Root("VoiceClient");
+            var voiceConnection = voice.AddComponent<VoiceConnection>();
+            voice.AddComponent<Recorder>();
+            voice.AddComponent<ConnectAndJoin>();
+
+            // The page's socket (address 127.0.0.1, port 8080 as the component has them): a link's space id or place.
+            var links = Root("MyWebSocketServer").AddComponent<MyWebSocketServer>();
+            links.onOpen.AddListener(links.onConnectionOpened);
+            links.onMessage.AddListener(links.onMessageReceived);
+            links.onClose.AddListener(links.onConnectionClosed);
+
+            var maps = Root("PlayerMapsMgr").AddComponent<PlayerMapsMgr>();
+            maps.georeferenceObj = geo;
+            maps.cesium3DTileset = tileset;
+            maps.unityVoiceClient = voiceConnection;
+            maps.runtimeSceneInput = sceneInput;
+
+            foreach (var go in roots) go.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for the game's space server as the Mirror server (the host) calls it (not available here): the lottery
+// check and a player leaving a space. The draws the backend made wait in the "lottery" table, oldest first, until a
+// check announces them; the players in spaces are the "spacePlayers" table (userId, spaceId).
+using System.Text.Json.Nodes;
+
+namespace GameServer.Routes;
+
+public static class Multiplayer
+{
+    public static void Map(WebApplication app, Store store)
+    {
+        // MyNetworkServer's timer (ToolMgr.DetectLottery): the next draw not yet announced, or no winner (empty data).
+        app.MapPost("/api/v1/game/editor/space/lottery", () =>
+        {
+            lock (store.Gate)
+            {
+                var draws = store.Table("lottery");
+                if (draws.Count == 0) return Reply.Ok(new JsonObject());
+                var draw = draws[0];
+                draws.RemoveAt(0);
+                return Reply.Ok(draw);
+            }
+        });
+
+        // MyNetworkServer.PlayerLeftSpace (query userId, sessionId): the player is in no space any more.
+        app.MapPost("/api/v1/game/editor/space/left", (HttpRequest request) =>
+        {
+            var account = store.User(request);
+            if (account == null) return Reply.NotSignedIn();
+            lock (store.Gate)
+            {
+                var players = store.Table("spacePlayers");
+                foreach (var row in players.Where(row => row?["userId"]?.ToString() == account["id"].ToString()).ToList()) players.Remove(row);
+            }
+            return Reply.Ok();
+        });
+    }
+}
