@@ -953,7 +953,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     [Command(requiresAuthority = false)]
     public void ChangeSkin(string skin)
     {
-        playerNameAndSkinCode = skin;
+        UserCode_ChangeSkin__String(skin);
         Debugger.Log("GameMgr.Ins.newPlayerIndex======" + GameMgr.Ins.lastSkinIndex);
         GameMgr.Ins.newPlayerIndex = GameMgr.Ins.lastSkinIndex + 1;
     }

@@ -68,6 +68,7 @@ namespace Start.Scenes
             cam.AddComponent<CamDroneOverlook>().enabled = false;
             cam.AddComponent<CameraController>().enabled = false;
             cam.AddComponent<FreeForm>().enabled = false;
+            cam.AddComponent<CamFollowPlayer>().enabled = false;   // the walking mode switches it off
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
@@ -115,6 +116,9 @@ namespace Start.Scenes
             var server = Root("MyNetworkServer");
             server.AddComponent<Mirror.NetworkIdentity>();
             server.AddComponent<MyNetworkServer>();
+            var chat = Root("SendChatMessage");
+            chat.AddComponent<Mirror.NetworkIdentity>();
+            chat.AddComponent<SendChatMessage>();
 
             var network = Root("NetworkManager");
             var manager = network.AddComponent<MyNetworkManager>();

@@ -4,7 +4,7 @@
 // Component type (or a list/array of them) takes the path of an object inside the prefab ("" = the root, "A/B" below it);
 // a Component field gets that object's component of the field's type; null leaves it unset. A field of an asset type
 // (Sprite, Texture2D, RenderTexture ...) takes its name or {"name", "width", "height"}: a blank asset, the same one for the same name
-// in the prefab. Other fields take the JSON value (a JSON object fills a [Serializable] class field by field). Then the
+// in the prefab. Other fields take the JSON value (a JSON object fills a [Serializable] class field by field, or a dictionary entry by entry). Then the
 // generic fill: every behaviour's still-unset
 // serialized reference (public or [SerializeField] field of a GameObject/Component type, also inside [Serializable]
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
@@ -94,7 +94,7 @@ namespace YooAsset
                 if (type == null) { Debug.LogError($"Prefab data: {target.GetType().Name} has no field {p.Name}"); continue; }
                 try
                 {
-                    if (p.Value is JObject nested && !IsReference(type) && !IsAsset(type) && !type.IsValueType)
+                    if (p.Value is JObject nested && !IsReference(type) && !IsAsset(type) && !type.IsValueType && !typeof(IDictionary).IsAssignableFrom(type))
                     {
                         var value = get(target) ?? Activator.CreateInstance(type, true);
                         Apply(value, nested, root, given);
@@ -127,6 +127,13 @@ namespace YooAsset
             if (token.Type == JTokenType.Null) return null;
             if (IsAsset(type)) return Asset(token, type);
             if (IsReference(type)) return Find(root, (string)token, type);
+            if (typeof(IDictionary).IsAssignableFrom(type) && token is JObject entries)
+            {
+                var dictionary = (IDictionary)Activator.CreateInstance(type);
+                var kv = type.GetGenericArguments();
+                foreach (var e in entries.Properties()) dictionary[Convert.ChangeType(e.Name, kv[0])] = Value(e.Value, kv[1], root);
+                return dictionary;
+            }
             var element = ElementType(type);
             if (element != null && (IsReference(element) || IsAsset(element)))
             {
