@@ -563,7 +563,8 @@ public partial class EditorSpaceMgr : Entity
 
     /// <summary>
     /// Rebuilds saved content one item per frame, in order: base props, images, videos, meeting
-    /// rooms, radio stations, draw boards. isLoadObjFinished is set only after all of them. A null
+    /// rooms, radio stations, draw boards, then what the saves write (art, pictures, objects, 3D
+    /// library, lights, AI roles, texts, e-books). isLoadObjFinished is set only after all of them. A null
     /// array in data throws when its Length is read.
     /// </summary>
     IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data)
@@ -708,6 +709,8 @@ public partial class EditorSpaceMgr : Entity
             ObjectFactory.Ins.CreateObject((int)ObjectType.DrawBoardsEditor, null, drawBoardParent, localPosition, localScale, localEulerAngles, 0, -1, "space", "");
             yield return new WaitForEndOfFrame();
         }
+        //创建保存的艺术品、画框、物件、3D库、灯光、AI角色、文字和电子书（与地图上的空间相同）
+        yield return MirrorPlayer.IECreateSpaceAllObjs(space, data, pictSpritesList, LocalData.isEnterSpace, SearchVideoSuccessedCallBack, spaceObj);
         yield return null;
         LocalData.isLoadObjFinished = true;
     }

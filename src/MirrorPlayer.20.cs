@@ -18,7 +18,11 @@ public partial class MirrorPlayer : NetworkBehaviour
 {
     // The coroutine that CreateSpaceAllObjs, RpcCreateSpaceAllObjs and the around-space loader start
     // as IECreateSpaceAllObjs(space, data) (it stood here as CreateSpaceAllObjs() reading this.data).
-    IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data)
+    IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data) => IECreateSpaceAllObjs(space, data, pictSpritesList, isEnterSpace, SearchVideoSuccessedCallBack, spaceObj);
+
+    // EditorSpaceMgr rebuilds a re-edited space with it too, from its own sprites, video callback and space.
+    internal static IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data, List<Sprite> pictSpritesList, bool isEnterSpace,
+        Action<GameObject> SearchVideoSuccessedCallBack, GameObject spaceObj)
     {
         yield return new WaitForSeconds(0.2f);
         var assetObjsDict = AssetMgr.Ins.assetObjsDict;

@@ -312,6 +312,10 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     private void OnClickAddStuffBtn()
     {
+        if (objectContent == null)
+        {
+            objectContent = transform.parent.GetComponent<ObjectContent>();
+        }
         Action<int, string> CallBack = objectContent.GetUserModel3DData_Stuff;
         MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UploadModel3DPanel_Stuff_Furniture, new object[] { FileType.Model3D_Stuff, CallBack });
     }
@@ -470,6 +474,10 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     private void OnClickAddFurnitureBtn()
     {
+        if (objectContent == null)
+        {
+            objectContent = transform.parent.GetComponent<ObjectContent>();
+        }
         Action<int, string> CallBack = objectContent.GetUserModel3DData_Furniture;
         MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UploadModel3DPanel_Stuff_Furniture, new object[] { FileType.Model3D_Furniture, CallBack });
     }

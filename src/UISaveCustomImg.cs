@@ -40,6 +40,7 @@ public class UISaveCustomImg : UIBase
             SpaceTemplate spaceTemplateScript = LocalData.currEnterSpaceObj.GetComponent<SpaceTemplate>();
             string spaceId = spaceTemplateScript.spaceId;
             ObjectCtrl[] objectCtrl = LocalData.currEnterSpaceObj.GetComponentsInChildren<ObjectCtrl>();
+            spaceTemplateScript.templateData.customImg.Clear();   // 空间里现有的图片即全部：否则载入时的那份仍在，每次保存都多一份
             if (objectCtrl.Length != 0)
             {
                 for (int i = 0; i < objectCtrl.Length; i++)

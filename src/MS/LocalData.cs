@@ -114,7 +114,7 @@ namespace MS
 
         public static NewSpaceData currNewSpaceData;
         public static NewSpaceData currReEditNewSpaceData;
-        public static TemplateData currTemplateData;
+        public static TemplateData currTemplateData = new TemplateData();
         public static ResumeData currEditSpaceResumeData;
         public static List<TemplateData> templatesDataList = new List<TemplateData>();
 

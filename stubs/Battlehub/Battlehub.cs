@@ -28,7 +28,9 @@ namespace Battlehub.RTHandles
 {
     using Battlehub.RTCommon;
 
-    // The scene view of the runtime editor; the last one awakened is Ins. All share one selection.
+    // The scene view of the runtime editor; the last one awakened is Ins. All share one selection. A left click selects
+    // the nearest object under the mouse that is exposed to the editor (the hit collider's object or a parent with
+    // ExposeToEditor), or clears the selection when there is none.
     public class RuntimeSceneComponent : MonoBehaviour
     {
         static readonly RuntimeSelection s_Selection = new RuntimeSelection();
@@ -37,6 +39,18 @@ namespace Battlehub.RTHandles
 
         protected virtual void Awake() { Ins = this; }
         protected virtual void OnDestroy() { if (Ins == this) Ins = null; }
+
+        protected virtual void Update()
+        {
+            if (!Input.GetMouseButtonDown(0) || Camera.main == null) return;
+            GameObject selected = null;
+            foreach (var hit in System.Linq.Enumerable.OrderBy(Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), Mathf.Infinity, ~0), h => h.distance))
+            {
+                var exposed = hit.collider.GetComponentInParent<ExposeToEditor>();
+                if (exposed != null) { selected = exposed.gameObject; break; }
+            }
+            s_Selection.activeGameObject = selected;
+        }
     }
 
     // Turns mouse and keyboard input into scene-view commands; here it only keeps whether it is enabled.

@@ -122,6 +122,8 @@ namespace YooAsset
         {
             if (token.Type == JTokenType.Null) return null;
             if (IsReference(type)) return Find(root, (string)token, type);
+            // another asset (a sprite, a texture, a material): its name, loaded as Resources.Load does
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type) && token.Type == JTokenType.String) return Resources.Load((string)token, type);
             var element = ElementType(type);
             if (element != null && IsReference(element))
             {

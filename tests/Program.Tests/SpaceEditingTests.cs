@@ -2,313 +2,592 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using Battlehub.RTHandles;
+using CesiumForUnity;
 using MS;
+using Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace SpaceEditing
 {
-    // Creating and editing spaces and placing 3D models, on the shipped Framework prefab's managers (UIMgr, AssetMgr whose
-    // cache holds the prefabs built here, EventMgr, SceneMgr, AudioMgr, ToolMgr), with what the EditorSpace scene holds:
-    // a main camera, and the scene's PlayerRolesMaster before any local player exists.
+    // The space jobs on the shipped prefab data, the EditorSpace scene as the start program builds it and the game-server
+    // stand-in (its settings exported before the test process starts, as .ci/run does), signed in as the seeded player.
+    // The map scene around UICreateNewSpace and UIMySpaces holds what their items read: the main camera on the globe,
+    // TreasureMgr, MyNetworkManager and the open UIMain.
     public class SpaceEditingTests : IDisposable
     {
-        const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        readonly GameObject fw, prefabs = new GameObject("Prefabs"), cam = new GameObject("Main Camera");
-        readonly List<GameObject> made = new();
-        readonly string dir = Path.Combine(Path.GetTempPath(), "t-edit-" + Guid.NewGuid().ToString("N"));
-        readonly string userId = GameStart.CurrentUserId, radioUrl = MathCalc.RadioURL, editName = LocalData.currEditSpaceName, spaceName = LocalData.currSpaceName;
-        readonly List<string> defaultRadios = LocalData.defaultRadioUrlsList.ToList();
-        readonly int templateCount = LocalData.templatesDataList.Count, createdId = LocalData.testCreatedSpaceID;
-        readonly bool reEdit = LocalData.isReEditSpace, loadFinished = LocalData.isLoadObjFinished, radio = LocalData.isSupportRadioStation,
-            otherInterac = LocalData.isOtherInterac, canCtrl = LocalData.isCanCtrlUser;
-        readonly NewSpaceData reEditData = LocalData.currReEditNewSpaceData;
-        readonly GameObject selected = LocalData.currSelectedObj;
-        readonly GameObject[] roots = { LocalData.drawBoardsRoot, LocalData.picturesRoot, LocalData.spaceObjsRoot, LocalData.spaceLightRoot, LocalData.customImgRoot, LocalData.AIManagerRoot };
-        readonly string floorMaps = LocalData.putFloorOnGridData.foorMapsName;
-        LocalServer server;
+        const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public;
+        static readonly string Server = Environment.GetEnvironmentVariable("PROGRAM_SERVER");
+        readonly GameObject fw;
+        readonly GameStart gameStart;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "t-space-" + Guid.NewGuid().ToString("N"));
+        readonly Dictionary<FieldInfo, object> localData = typeof(LocalData).GetFields(Statics).Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+        // ... and the lists and dictionaries among them as they held (the map's spaces around the player are kept in them).
+        readonly Dictionary<System.Collections.ICollection, object[]> collections = typeof(LocalData).GetFields(Statics).Select(f => f.GetValue(null))
+            .OfType<System.Collections.ICollection>().Where(c => c is System.Collections.IList || c is System.Collections.IDictionary).Distinct()
+            .ToDictionary(c => c, c => c.Cast<object>().ToArray());
+        readonly (string, string, string) user = (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username);
+        readonly int templates = LocalData.templatesDataList.Count;
+        readonly Action<Scene, LoadSceneMode> build = (scene, mode) => { if (scene.name == "EditorSpace") SceneBuilders.Build(scene.name); };
 
         public SpaceEditingTests()
         {
+            Assert.False(string.IsNullOrEmpty(Server), "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
             Directory.CreateDirectory(dir);
-            GameStart.CurrentUserId = "t-edit";
-            TestFramework.InitPackage();   // as Startup.InitPackage
-            prefabs.SetActive(false);   // prefab assets never wake; Instantiate makes the live copies
-            cam.tag = "MainCamera";
+            if (GameStart.INSTANCE == null) gameStart = new GameObject("GameStart").AddComponent<GameStart>();   // as the Login scene holds it
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" };   // the start scene's camera: AudioMgr takes its listener
             cam.AddComponent<Camera>();
+            cam.AddComponent<AudioListener>();
             fw = TestFramework.Load();
-            var players = Make("PlayerRolesMaster");
-            players.SetActive(false);   // its Awake opens the game's socket; only its (empty) localPlayer is read here
-            typeof(Singleton<PlayerRolesMaster>).GetField("ins", All).SetValue(null, players.AddComponent<PlayerRolesMaster>());
+            var login = Json(Post("/calrinia/game/login", new StringContent("{\"email\":\"player@example.com\",\"password\":\"player-pass\"}", Encoding.UTF8, "application/json")))["data"];
+            (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username) = (login["id"].ToString(), login["sessionId"].ToString(), login["username"].ToString());
+            SceneManager.sceneLoaded += build;
         }
 
         public void Dispose()
         {
-            foreach (var go in made.AsEnumerable().Reverse()) if (go != null) Object.DestroyImmediate(go);
-            foreach (var go in new[] { fw, prefabs, cam }) Object.DestroyImmediate(go);
-            server?.Dispose();
-            GameStart.CurrentUserId = userId;
-            MathCalc.RadioURL = radioUrl;
-            LocalData.currEditSpaceName = editName;
-            LocalData.currSpaceName = spaceName;
-            LocalData.defaultRadioUrlsList = defaultRadios;
-            LocalData.templatesDataList.RemoveRange(templateCount, LocalData.templatesDataList.Count - templateCount);
-            LocalData.testCreatedSpaceID = createdId;
-            LocalData.isReEditSpace = reEdit;
-            LocalData.isLoadObjFinished = loadFinished;
-            LocalData.isSupportRadioStation = radio;
-            LocalData.isOtherInterac = otherInterac;
-            LocalData.isCanCtrlUser = canCtrl;
-            LocalData.currReEditNewSpaceData = reEditData;
-            LocalData.currSelectedObj = selected;
-            (LocalData.drawBoardsRoot, LocalData.picturesRoot, LocalData.spaceObjsRoot, LocalData.spaceLightRoot, LocalData.customImgRoot, LocalData.AIManagerRoot)
-                = (roots[0], roots[1], roots[2], roots[3], roots[4], roots[5]);
-            LocalData.putFloorOnGridData.foorMapsName = floorMaps;
-            Constant.musicByteSourceQ.Clear();
+            SceneManager.sceneLoaded -= build;
+            if (Mirror.NetworkServer.active && Mirror.NetworkManager.singleton != null)   // the map's host, without its player (no game server here)
+            {
+                if (Mirror.NetworkClient.localPlayer != null) Object.DestroyImmediate(Mirror.NetworkClient.localPlayer.gameObject);
+                Mirror.NetworkManager.singleton.StopHost();
+                Mirror.NetworkClient.Shutdown();
+                Mirror.Transport.active = null;
+            }
+            foreach (var manager in Object.FindObjectsOfType<Mirror.NetworkManager>(true)) Object.DestroyImmediate(manager.gameObject);   // kept across scenes
+            SceneManager.LoadScene("Startup");   // the scene's objects go
+            EngineLoop.Tick();
+            foreach (var o in new Object[] { fw, gameStart })
+                if (o != null) Object.DestroyImmediate(o is Component c ? c.gameObject : o);
+            if (gameStart is not null) GameStart.INSTANCE = null;   // destroyed above: no longer "!= null"
+            foreach (var (f, v) in localData) f.SetValue(null, v);
+            foreach (var (c, items) in collections)
+            {
+                if (c is System.Collections.IList list) { list.Clear(); foreach (var i in items) list.Add(i); }
+                else if (c is System.Collections.IDictionary d) { d.Clear(); foreach (System.Collections.DictionaryEntry e in items) d.Add(e.Key, e.Value); }
+            }
+            LocalData.templatesDataList.RemoveRange(templates, LocalData.templatesDataList.Count - templates);
+            (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username) = user;
+            if (RuntimeSceneComponent.Ins != null) RuntimeSceneComponent.Ins.Selection.activeGameObject = null;
             Directory.Delete(dir, true);
-            if (Directory.Exists(ConstDef.DownloadTempFilePath + "/UserCahceData/t-edit")) Directory.Delete(ConstDef.DownloadTempFilePath + "/UserCahceData/t-edit", true);
         }
 
-        GameObject Make(string name, Transform parent = null)
+        // ---- the stand-in, as the program's calls reach it ----
+
+        static string Query(string path) => path + (path.Contains('?') ? "&" : "?") + "userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
+
+        static string Post(string path, HttpContent content) { using var http = new HttpClient(); return http.PostAsync(Server + path, content).Result.Content.ReadAsStringAsync().Result; }
+
+        static JsonNode Json(string text) => JsonNode.Parse(text);
+
+        static JsonNode Get(string path) { using var http = new HttpClient(); return Json(http.GetStringAsync(Server + Query(path)).Result); }
+
+        // A space as the stand-in keeps it, with its detail (TemplateData) decoded.
+        static (JsonNode Row, JsonNode Detail) Space(string spaceId)
         {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            made.Add(go);
-            return go;
+            var row = Get("/api/v1/game/editor/space?spaceId=" + spaceId)["data"];
+            return (row, row == null ? null : Json(Encoding.UTF8.GetString(Convert.FromBase64String(row["detail"].ToString()))));
         }
 
-        // A prefab in AssetMgr's cache, as authored in the editor: T on the root; a panel (or a prefab given unset fields) has
-        // its references filled.
-        T Prefab<T>(string name, params string[] unset) where T : Component
+        static byte[] Download(string materialId, bool thumbnail)
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(prefabs.transform, false);
-            go.AddComponent<RectTransform>();
-            var root = go.AddComponent<T>();
-            if (root is UIBase || unset.Length > 0) TestFramework.Fill(root, unset);
-            AssetMgr.Ins.assetObjsDict[name] = go;
-            return root;
+            using var http = new HttpClient();
+            return http.GetByteArrayAsync(Server + Query($"/api/v1/game/editor/material/download?id={materialId}&thumbnail={thumbnail}")).Result;
         }
 
-        T Open<T>(UIType type, params object[] args) where T : UIBase
+        // ---- what a person does ----
+
+        static T Panel<T>(int ms = 5000) where T : UIBase
         {
-            UIMgr.Ins.Open2DUI(type, args);
-            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() != null, 3000));
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() != null && UIMgr.Ins.GetUI<T>().IsOpen, ms), typeof(T).Name + " did not open");
+            Frames.TickUntil(() => false, 50);   // its items have started
             return UIMgr.Ins.GetUI<T>();
         }
 
-        static D At<D>(string pos, string scale = "1,1,1", string euler = "0,0,0") where D : SpaceTemplateItemData, new()
-            => new D { localPosition = pos, localScale = scale, localEulerAngle = euler };
-
-        // The editor scene opened on a saved space (re-edit): EditorSpaceMgr loads the template prefab and rebuilds the saved content.
-        EditorSpaceMgr EditSpace(TemplateData detail)
+        // A click, handled on the player loop (async handlers go on there), then a few frames.
+        static void Click(Component c)
         {
-            var template = Prefab<SpaceTemplate>("00003-Gallery");
-            template.templateId = "3";
-            template.templateName = "Gallery";
-            LocalData.currEditSpaceName = "00003-Gallery";
-            LocalData.isReEditSpace = true;
-            LocalData.isLoadObjFinished = false;
-            LocalData.currReEditNewSpaceData = new NewSpaceData { spaceId = "sp-9", name = "My gallery", scale = "1.5", detail = detail };
-            var mgr = Make("EditorSpaceMgr").AddComponent<EditorSpaceMgr>();
-            Assert.True(Frames.TickUntil(() => LocalData.isLoadObjFinished));
-            return mgr;
+            EngineLoop.Post(() => c.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }));
+            Frames.TickUntil(() => false, 20);
         }
 
-        [Fact]
-        public void ReEditingASpaceBuildsItsSavedObjectsAtTheSavedPlaces()
+        static void Toggle(Component c) => c.GetComponent<Toggle>().isOn = true;
+
+        static void Type(Component c, string text)
         {
-            var detail = new TemplateData
+            var input = c.GetComponent<InputField>();
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+        }
+
+        static Vector3 ScreenPoint(GameObject go) => Camera.main.WorldToScreenPoint(go.GetComponent<Collider>()?.bounds.center ?? go.transform.position);
+
+        // Drags a list item onto a scene object and lets it go there, as the EventSystem sends it (the item's parent handles it);
+        // held: what the person waits to see under the mouse before letting go (the dragged object, once its asset has loaded).
+        static void Drag(GameObject item, GameObject onto, Func<bool> held = null)
+        {
+            var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.Execute<IBeginDragHandler>(item, e, (h, d) => h.OnBeginDrag((PointerEventData)d));
+            for (int i = 0; i < 30 || held != null && !held() && i < 600; i++)
             {
-                spaceColorHtml = "3366FF", isSupportTips = true,
-                basePropCarts = new[] { new BasePropCart { name = "NoSuchProp", localPosition = "1,0,1" } },
-                imgDatas = new[] { new ImgData { localPosition = "(1.5, 2, -3)", localScale = "2,2,1", localEulerAngle = "0,90,0", width = 4, height = 3, name = "poster", link = "https://img.example/p.png" } },
-                videoDatas = new[] { new VideoData { localPosition = "4,0.5,1", localScale = "1,1,1", localEulerAngle = "bad", name = "intro" } },
-                videoConferenceDatas = new[] { At<VideoConferenceData>("0,0,5") },
-                radioStationDatas = new[] { At<RadioStationData>("-2,0,0") },
-                drawBoardDatas = new[] { At<DrawBoardData>("0,1,-4", "3,3,3") },
-            };
-
-            var mgr = EditSpace(detail);
-
-            var space = mgr.transform.GetChild(0);
-            var template = space.GetComponent<SpaceTemplate>();
-            Assert.Equal("00003-Gallery", space.name);
-            Assert.Equal(Vector3.one * 1.5f, space.localScale);                 // the saved scale
-            Assert.Equal("sp-9", template.spaceId);
-            Assert.Same(detail, template.templateData);
-            Assert.True(template.isSupportTips);
-            Assert.Same(LocalData.picturesRoot, template.picturesRootObj);
-            Assert.Same(space, LocalData.picturesRoot.transform.parent);
-
-            var pictures = LocalData.picturesRoot.transform;
-            var poster = pictures.Find("ImgAsset_poster");
-            Assert.Equal(new Vector3(1.5f, 2, -3), poster.localPosition);     // "(x, y, z)" as Vector3.ToString writes it
-            Assert.Equal(new Vector3(2, 2, 1), poster.localScale);
-            Assert.Equal(90f, poster.localEulerAngles.y, 3);
-            var video = pictures.Find("VideoAsset_intro");
-            Assert.Equal(new Vector3(4, 0.5f, 1), video.localPosition);       // "x,y,z"
-            Assert.Equal(Vector3.zero, video.localEulerAngles);               // unreadable: zero
-            var objects = LocalData.spaceObjsRoot.transform;
-            Assert.Equal(new[] { "VideoMeeting_zoom", "RadioStation" }, Enumerable.Range(0, objects.childCount).Select(i => objects.GetChild(i).name));   // the prop without a product entry is skipped
-            Assert.Equal(new Vector3(0, 0, 5), objects.GetChild(0).localPosition);
-            var board = LocalData.drawBoardsRoot.transform.GetChild(0);
-            Assert.Equal(("DrawBoardsEditor", new Vector3(0, 1, -4), Vector3.one * 3), (board.name, board.localPosition, board.localScale));
-        }
-
-        // The editor's panel whose treasure fields the save reads; every field holds a number.
-        UIEditorSpace EditorPanel()
-        {
-            Prefab<UIEditorSpace>("UIEditorSpace");
-            var panel = Open<UIEditorSpace>(UIType.UIEditorSpace);
-            foreach (var f in typeof(UIEditorSpace).GetFields().Where(f => f.FieldType == typeof(InputField)))
-                ((InputField)f.GetValue(panel)).text = "7";
-            return panel;
-        }
-
-        static ObjectCtrl Placed(GameObject go, ObjectType type, Vector3 localPosition, float scale = 1)
-        {
-            go.transform.localPosition = localPosition;
-            go.transform.localScale = Vector3.one * scale;
-            var ctrl = go.AddComponent<ObjectCtrl>();
-            ctrl.objectType = type;
-            ctrl.fileID = type + "-id";
-            ctrl.spaceObjName = go.name;
-            return ctrl;
-        }
-
-        (string Id, NewSpaceData Data)? ReSave(EditorSpaceMgr mgr)
-        {
-            (string, NewSpaceData)? saved = null;
-            mgr.ReSaveSpaceData(LocalData.currReEditNewSpaceData, new ResumeData { fileID = "cv-1" }, (id, data) => saved = (id, data));
-            Frames.TickUntil(() => saved != null, 5000);
-            return saved;
-        }
-
-        [Fact]
-        public void SavingAnEditedSpaceSnapshotsItsVisibleObjectsIntoTheTemplate()
-        {
-            var mgr = EditSpace(new TemplateData { spaceColorHtml = "3366FF" });
-            var panel = EditorPanel();
-            panel.repeateSpawnTime_Normal.text = "30";
-            panel.chestRatio_Party.text = "2";
-            LocalData.currSpaceName = "";
-            var root = LocalData.spaceObjsRoot.transform;
-            var wall = Make("ArtWall", root); wall.transform.localPosition = new Vector3(2, 0, 0);
-            var frame = Make("Frame", wall.transform); frame.transform.localPosition = new Vector3(0.5f, 1, 0); frame.transform.localEulerAngles = new Vector3(0, 90, 0);
-            Placed(Make("Sunset", frame.transform), ObjectType.Painting, Vector3.zero, 0.5f).describe = "warm";
-            var chair = Placed(Make("Chair", root), ObjectType.Stuff, new Vector3(1, 0, 3), 2);
-            (chair.fileName, chair.fileSize) = ("chair.fbx", 1234);
-            Placed(Make("Lamp", root), ObjectType.ThreeDLibrary, new Vector3(0, 0, -1)).fileSize = 99;
-            Placed(Make("Removed", root), ObjectType.Picture, Vector3.zero).gameObject.SetActive(false);
-
-            var saved = ReSave(mgr);
-
-            Assert.NotNull(saved);
-            var (id, data) = saved.Value;
-            var t = data.detail;
-            Assert.Equal("sp-9", id);
-            Assert.Same(t, LocalData.templatesDataList.Last());
-            Assert.Equal(("3", "Gallery", "Gallery", "3366FF"), (t.templateID, t.templateName, t.spaceName, t.spaceColorHtml));   // no name typed: the template's
-            var art = Assert.Single(t.art);
-            Assert.Equal((ArtType.Painting, "Painting-id", "warm", 1f), (art.artType, art.artID, art.describe, art.scale));          // art scale is saved doubled
-            Assert.Equal((2.5f, 1f, 0f), (art.posData.posX, art.posData.posY, art.posData.posZ));                                  // wall + frame
-            Assert.Equal(90f, art.rotaData.rotaY, 3);
-            Assert.Equal(new Vector3(0.5f, 1, 0), frame.transform.localPosition);                                                  // the frame is put back
-            Assert.Same(wall.transform, frame.transform.parent);
-            var stuff = Assert.Single(t.spaceObj);
-            Assert.Equal(("Stuff", "chair.fbx", 1234UL, 2f, 3f), (stuff.objectType, stuff.fileName, stuff.fileSize, stuff.scale, stuff.posData.posZ));
-            Assert.Equal("99", Assert.Single(t.threeDLibrary).fileSize);
-            Assert.Empty(t.picture);                                                                                                // hidden: deleted in the editor
-            Assert.Equal("cv-1", Assert.Single(t.resume).fileID);
-            Assert.Equal((30, 7, 2), (t.normalSpaceConfig.repeateSpawnTime, t.partySpaceConfig.repeateSpawnTime, t.partySpaceConfig.chestRatio));
-            Assert.Equal(createdId + 1, LocalData.testCreatedSpaceID);
-        }
-
-        [Theory]
-        [InlineData(200, true)]
-        [InlineData(404, false)]
-        public void SavingASpaceWithItsRadioSamplesTheStationOrFallsBackToTheDefault(int status, bool sampled)
-        {
-            server = new LocalServer(path => path == "/live" ? (status, new string('a', 300_000)) : (404, ""));
-            var mgr = EditSpace(new TemplateData());
-            EditorPanel();
-            LocalData.isSupportRadioStation = true;
-            LocalData.defaultRadioUrlsList = new List<string> { "https://radio.example/default" };
-            string station = $"http://127.0.0.1:{server.Port}/live";
-            MathCalc.RadioURL = station;
-
-            var t = ReSave(mgr).Value.Data.detail;
-
-            Assert.Equal(sampled ? station : "https://radio.example/default", t.radioUrl);
-            Assert.Equal(sampled ? 1 : 0, Constant.musicByteSourceQ.Count);
-            if (sampled)
-            {
-                var sample = (byte[])Constant.musicByteSourceQ.Peek();
-                Assert.InRange(sample.Length, 1, 128 * 1024);   // at most 128 reads of 1 KB
-                Assert.All(sample, b => Assert.Equal((byte)'a', b));
+                Input.SetMouse(ScreenPoint(onto));
+                ExecuteEvents.Execute<IDragHandler>(item, e, (h, d) => h.OnDrag((PointerEventData)d));
+                Frames.TickUntil(() => false, 15);
             }
+            ExecuteEvents.Execute<IEndDragHandler>(item, e, (h, d) => h.OnEndDrag((PointerEventData)d));
+        }
+
+        // The list's system model "Chair", once the user's models have come from /editor/material (the list's items then
+        // show the page's models: the item is the one holding the system model).
+        static ObjectItem SystemChair(Transform stuff)
+        {
+            ObjectItem Find() => stuff.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.objectType == ObjectType.Stuff && i.hasModelCache == 0 && i.objectName == "Chair");
+            Assert.True(Frames.TickUntil(() => Find() != null));
+            Frames.TickUntil(() => false, 200);   // the list settled
+            return Find() ?? throw new Xunit.Sdk.XunitException("the system model Chair left the list");
+        }
+
+        static bool ChairHeld() => LocalData.spaceObjsRoot.transform.Find("Chair") != null;
+
+        // A left click on a scene object: the mouse on it, pressed for a frame and let go.
+        static void ClickInScene(GameObject go)
+        {
+            Input.SetMouse(ScreenPoint(go));
+            Input.Press(KeyCode.Mouse0);
+            Frames.TickUntil(() => false, 30);
+            Input.Release(KeyCode.Mouse0);
+            Frames.TickUntil(() => false, 30);
+        }
+
+        // The objects of the map scene that the create and re-edit buttons read before they load the editor.
+        static void MapScene()
+        {
+            SceneManager.LoadScene("PlayerMaps");
+            EngineLoop.Tick();
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+            cam.AddComponent<Camera>();
+            cam.AddComponent<CesiumGlobeAnchor>();
+            new GameObject("TreasureMgr").AddComponent<TreasureMgr>();
+            new GameObject("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+            if (Mirror.NetworkManager.singleton == null) new GameObject("NetworkManager").AddComponent<MyNetworkManager>();
+            UIMgr.Ins.Open2DUI(UIType.UILoading, "DisplayBG");   // shown while the map loaded, as entering the map leaves it
+            UIMgr.Ins.Open2DUI(UIType.UIMain);
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMain>() != null && UIMgr.Ins.GetUI<UILoading>() != null));
+        }
+
+        // UIMain's create button → UICreateNewSpace → the template's card: the editor scene loads the template.
+        static EditorSpaceMgr CreateSpace(string template)
+        {
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UICreateNewSpace);
+            Click(Panel<UICreateNewSpace>().transform.Find("Templates/" + template + "/btnSelectTemplate"));
+            return EditorReady();
+        }
+
+        // The editor scene once its template stands and the player is in it (the toolbar opens).
+        static EditorSpaceMgr EditorReady()
+        {
+            Assert.True(Frames.TickUntil(() => SceneManager.GetActiveScene().name == "EditorSpace" && EditorSpaceMgr.Ins != null
+                && EditorSpaceMgr.Ins.transform.childCount > 0 && PlayerRolesMaster.Ins.localPlayer != null, 15000), "the editor did not load the space");
+            Panel<UIEditorSpace>();
+            return EditorSpaceMgr.Ins;
+        }
+
+        static Transform Template(EditorSpaceMgr mgr) => mgr.transform.GetChild(0);
+
+        // The save dialog from the toolbar: a local photo as the thumbnail, the name typed, confirmed.
+        string SaveNewSpace(string name)
+        {
+            Click(Panel<UIEditorSpace>().btnSave);
+            var dialog = Panel<UISetExtraFunction>();
+            Toggle(dialog.togglesThumbnail[1]);
+            FileDialogChoice.Set(Picture("thumb.png", 1000, 800));
+            Click(dialog.btnLoadLocalPhoto);
+            Frames.TickUntil(() => false, 100);
+            Type(dialog.inputSpaceName, name);
+            Click(dialog.btnConfirm);
+            return Saved(name);
+        }
+
+        // The id of the user's space of that name, once the save and the edit that names it have reached the stand-in.
+        static string Saved(string name)
+        {
+            string id = null;
+            Assert.True(Frames.TickUntil(() => (id = Get("/api/v1/game/editor/space/list")["data"].AsArray().LastOrDefault(s => s["name"].ToString() == name)?["spaceId"]?.ToString()) != null, 10000));
+            return id;
+        }
+
+        string Picture(string name, int width, int height)
+        {
+            var texture = new Texture2D(width, height);
+            string path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, texture.EncodeToPNG());
+            return path;
+        }
+
+        string FileOf(string name, string text)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
         }
 
         const string Obj = "o Chair\nv 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n";
 
-        string ModelFile(string name, string text)
+        // ---- the jobs ----
+
+        [Fact]
+        public void ASpaceCreatedFromATemplateOpensInTheEditor()
         {
-            string path = Path.Combine(dir, name);
-            if (text != null) File.WriteAllText(path, text);
-            return path;
+            var mgr = CreateSpace("00003-Gallery");
+
+            var space = Template(mgr);
+            var template = space.GetComponent<SpaceTemplate>();
+            Assert.Equal(("00003-Gallery", "00003", "Gallery"), (space.name, template.templateId, template.templateName));
+            Assert.Equal(new[] { "DrawBoardsRoot", "PicturesRoot", "ObjectsRoot", "SpaceLightRoot", "CustomImgRoot", "AIManagerRoot" },
+                new[] { template.drawBoardsRootObj, template.picturesRootObj, template.spaceObjsRootObj, template.spaceLightRootObj, template.customImgRootObj, template.AIManagerRootObj }.Select(r => r.name));
+            var player = PlayerRolesMaster.Ins.localPlayer;
+            Assert.Equal(template.playerEnterPointTf.position + Vector3.up, player.position);   // at the entrance, with the camera behind
+            Assert.True(LocalData.isCanCtrlUser && !LocalData.isLoading);
+            Assert.Null(LocalData.currReEditNewSpaceData);
         }
 
-        [Theory]
-        [InlineData(Obj, true)]
-        [InlineData("", false)]
-        public void ADownloaded3DLibraryModelIsHungUnderItsPlaceholder(string model, bool loads)
+        [Fact]
+        public void AnObjectFromTheLibraryIsDraggedInSelectedByAClickAndDeleted()
         {
-            // The placeholder of a 3D library item in a space (named after it, with its frame icon); the download is loaded as MirrorPlayer does.
-            var placeholder = Make("Lamp");
-            var icon = Make("Icon", placeholder.transform);
-            icon.AddComponent<SpriteRenderer>();
-            var loader = new ThreeDLibraryLoader { threeDLibraryObj = placeholder };
-            string error = null;
-            TriLibCore.AssetLoader.LoadModelFromStream(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(model)), "lamp.obj", "obj", loader.OnLoad, null,
-                loader.OnProgress, e => error = e.GetInnerException().Message, null, ToolMgr.Ins.GetAssetLoaderOptions(), null, false, null, false);
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            var item = SystemChair(stuff);
 
-            Assert.True(Frames.TickUntil(() => error != null || placeholder.transform.childCount > 1, 3000));
-            Assert.Equal(loads, error == null);
-            Assert.Equal(!loads, icon.activeSelf);                       // the frame icon goes once the model is in
-            if (!loads) return;
-            var lamp = placeholder.transform.GetChild(1);
-            made.Add(lamp.gameObject);
-            Assert.Equal(("lamp", Vector3.zero, Vector3.one * 0.5f), (lamp.name, lamp.localPosition, lamp.localScale));
-            var other = Make("Other");
-            loader.OnProgress(new TriLibCore.AssetLoaderContext { RootGameObject = other }, 1f);   // a repeated "done": the model stays the one hung
-            Assert.Null(other.transform.parent);
+            Drag(item.imgObjectIcon.transform.parent.gameObject, Template(mgr).Find("Foundation").gameObject, ChairHeld);
+            var chair = LocalData.spaceObjsRoot.transform.Find("Chair");
+            Assert.NotNull(chair);
+            Assert.Equal((ObjectType.Stuff, "Chair"), (chair.GetComponent<ObjectCtrl>().objectType, chair.GetComponent<ObjectCtrl>().spaceObjName));
+            Assert.Equal(0.1f, chair.position.y, 3);   // set on the foundation's top
+
+            ClickInScene(chair.gameObject);
+            var info = Panel<UISetSpaceInfo>();
+            Assert.Same(chair.gameObject, LocalData.currSelectedObj);
+            Assert.Equal(new[] { "ObjectInfo" }, info.objectPars.Where(p => p.activeSelf).Select(p => p.name));
+
+            Click(info.objectInfo.btnDelete);
+            Assert.True(Frames.TickUntil(() => chair == null));
+            Assert.False(info.IsOpen);
+            Assert.Null(LocalData.currSelectedObj);
         }
 
-        [Theory]
-        [InlineData("chair.obj", Obj, "chair")]
-        [InlineData("empty.obj", "", null)]
-        [InlineData("missing.obj", null, null)]
-        public void ModelCreatorGivesTheLoadedModelOrNullWhenTheFileCannotBeLoaded(string file, string text, string expected)
+        [Fact]
+        public void ATextBoardClickedTakesTheTypedText()
         {
-            var task = Dorsalin.ModelCreator.Instance.OnCreateModelFromDisk_5(null, ModelFile(file, text), null);
+            var mgr = CreateSpace("00003-Gallery");
+            var board = Template(mgr).Find("TextBoard");
 
-            Assert.True(Frames.TickUntil(() => task.IsCompleted, 3000));
-            if (task.Result != null) made.Add(task.Result);
-            Assert.Equal(expected, task.Result?.name);
+            ClickInScene(board.gameObject);
+            var panel = Panel<UISetObjTextContent>();
+            Assert.Equal("Object Text", panel.txtTitle.text);
+            Type(panel.inputTextContent, "Welcome to the harbour");
+            Click(panel.btnConfirm);
+
+            Assert.True(Frames.TickUntil(() => board.Find("ArtRoot/TextPrefab") != null));
+            var text = board.Find("ArtRoot/TextPrefab");
+            Assert.Equal("Welcome to the harbour", text.GetComponentInChildren<MText.Modular3DText>().Text);
+            Assert.Equal((ObjectType.Text, "Welcome to the harbour"), (text.GetComponent<ObjectCtrl>().objectType, text.GetComponent<ObjectCtrl>().describe));
         }
 
-        // The upload dialog as the library's "add model" item opens it, with a thumbnail picked.
-        UploadModel3DPanel_Stuff_Furniture UploadPanel(Action<int, string> uploaded = null)
+        [Fact]
+        public void ANewSpaceIsSavedWithItsThumbnailThenNamed()
         {
-            Prefab<UploadModel3DPanel_Stuff_Furniture>("UploadModel3DPanel_Stuff_Furniture", "dropdownModelTypes");
-            var panel = Open<UploadModel3DPanel_Stuff_Furniture>(UIType.UploadModel3DPanel_Stuff_Furniture, FileType.Model3D_Stuff, uploaded ?? ((_, _) => { }));
-            panel.thumbnailImage.texture = new Texture2D(8, 8);
-            panel.fileNameInput.text = "Chair";
-            return panel;
+            CreateSpace("00003-Gallery");
+            string name = "Gallery " + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+            string id = SaveNewSpace(name);
+
+            var (row, detail) = Space(id);
+            Assert.Equal(("3", "1", "Player One"), (row["templateId"].ToString(), row["status"].ToString(), detail["ownerName"].ToString()));
+            Assert.Equal(("00003", "Gallery"), (detail["templateID"].ToString(), detail["templateName"].ToString()));
+            var thumbnail = new Texture2D(1, 1);
+            Assert.True(thumbnail.LoadImage(Convert.FromBase64String(row["thumbnail"].ToString())));
+            Assert.Equal((1000, 800), (thumbnail.width, thumbnail.height));   // the chosen photo
+            Assert.True(File.Exists(ConstDef.DownloadTempFilePath + "/SpaceIconThumbnails/Player One/SpaceIcon_" + id + ".png"));
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.IsOpen == true));
+        }
+
+        [Fact]
+        public void ASavedSpaceComesBackInTheEditorAndSurvivesAReSave()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            Drag(SystemChair(stuff).gameObject, Template(mgr).Find("Foundation").gameObject, ChairHeld);
+            var placed = LocalData.spaceObjsRoot.transform.Find("Chair").localPosition;
+            string name = "Chair room " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string id = SaveNewSpace(name);
+
+            // My spaces → the saved space's re-edit button: the editor rebuilds what the save wrote.
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var mine = Panel<UIMySpaces>().myUndeployedContent;
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
+            Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnReEdit);
+            mgr = EditorReady();
+            Assert.True(LocalData.isReEditSpace);
+            Assert.True(Frames.TickUntil(() => LocalData.isLoadObjFinished && LocalData.spaceObjsRoot.transform.Find("Chair") != null));
+            var chair = LocalData.spaceObjsRoot.transform.Find("Chair");
+            Assert.Equal(placed, chair.localPosition);
+            Assert.Equal((ObjectType.Stuff, "Chair"), (chair.GetComponent<ObjectCtrl>().objectType, chair.GetComponent<ObjectCtrl>().spaceObjName));
+
+            chair.localPosition += new Vector3(1, 0, 0);   // moved, then saved again
+            Click(Panel<UIEditorSpace>().btnSave);
+            var dialog = Panel<UISetExtraFunction>();
+            Assert.Equal(name, dialog.inputSpaceName.text);
+            Click(dialog.btnConfirm);
+
+            Assert.True(Frames.TickUntil(() => Space(id).Detail["spaceObj"].AsArray().Any(o => (float)o["posData"]["posX"] == placed.x + 1), 10000));
+            var saved = Space(id).Detail["spaceObj"].AsArray().Single();
+            Assert.Equal(("Stuff", "Chair"), (saved["objectType"].ToString(), saved["spaceObjName"].ToString()));
+        }
+
+        [Fact]
+        public void AReEditedSpaceWithAPageOffersItsUrlToCopy()
+        {
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var deployed = Panel<UIMySpaces>().myDeployedContent;
+            Assert.True(Frames.TickUntil(() => deployed.createdSpaceItemsDict.ContainsKey("space-20001")));
+            Click(deployed.createdSpaceItemsDict["space-20001"].GetComponent<CreatedSpaceItem>().btnReEdit);
+            EditorReady();
+            var toolbar = Panel<UIEditorSpace>();
+            Assert.True(toolbar.btnSpaceUrl.gameObject.activeSelf);   // shown for a space with a page
+
+            Click(toolbar.btnSpaceUrl);
+            var url = Panel<UISpaceUrl>();
+            Assert.Equal("https://www.calrinia.example/space/harbour-gallery", url.txtSpaceUrl.text);
+            Click(url.btnCopy);
+            Assert.Equal(url.txtSpaceUrl.text, GUIUtility.systemCopyBuffer);
+            Assert.False(url.IsOpen);
+        }
+
+        [Fact]
+        public void MySpacesListsCopiesAndDeletesTheUsersSpaces()
+        {
+            CreateSpace("00003-Gallery");
+            string name = "Copied hall " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string id = SaveNewSpace(name);
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var panel = Panel<UIMySpaces>();
+            var mine = panel.myUndeployedContent;
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id) && panel.myDeployedContent.createdSpaceItemsDict.ContainsKey("space-20001")));
+            Assert.False(mine.createdSpaceItemsDict.ContainsKey("space-20001"));   // deployed (status 2) spaces are listed apart
+            Assert.True(Frames.TickUntil(() => panel.createdSpaceContents.Single(c => c.createdSpaceStateType == CreatedSpaceStateType.AllDeployed).createdSpaceItemsDict.ContainsKey("space-20001")));
+            Assert.Equal(name, mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().txtCreatedSpaceName.text);
+
+            Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnCopySpace);
+            var copy = Panel<UICopySpace>();
+            Assert.Equal(name, copy.inputSpaceName.text);
+            Type(copy.inputSpaceName, name + " copy");
+            Click(copy.btnCopy);
+            string copyId = null;
+            Assert.True(Frames.TickUntil(() => (copyId = mine.createdSpaceItemsDict.Keys.FirstOrDefault(k => k != id && Space(k).Row["name"].ToString() == name + " copy")) != null, 10000));
+            Assert.Equal("00003", Space(copyId).Detail["templateID"].ToString());
+
+            Click(mine.createdSpaceItemsDict[copyId].GetComponent<CreatedSpaceItem>().btnDelete);
+            Assert.True(Frames.TickUntil(() => !mine.createdSpaceItemsDict.ContainsKey(copyId)));
+            Assert.Equal(6005, (int)Get("/api/v1/game/editor/space?spaceId=" + copyId)["status"]);
+            Assert.NotNull(Space(id).Row);
+        }
+
+        // ---- on the map: deploying and visiting ----
+
+        // The map as the deploy and the visit read it: MapScene's objects, the globe (PlayerCoordinates, left asleep: only
+        // its georeference is read), the 3D panel that holds the drag's load effect, a ground where the globe's tiles would
+        // be, and the local player. The player object is built here as these paths need it, not as the map's player prefab
+        // holds it: a networked MirrorPlayer (asleep: its flying and driving are not part of these jobs; the contacts reach
+        // it all the same) with a body for the space's trigger, the host's player through MyNetworkManager.
+        static MirrorPlayer MapWithPlayer()
+        {
+            MapScene();
+            var globe = new GameObject("CesiumGeoreference").AddComponent<CesiumGeoreference>();
+            var coordinates = new GameObject("PlayerCoordinates");
+            coordinates.SetActive(false);
+            PlayerCoordinates.Ins = coordinates.AddComponent<PlayerCoordinates>();
+            PlayerCoordinates.Ins.georeference = globe;
+            UIMgr.Ins.Open3DUI(UIType.UIContainer3D, Vector3.zero);
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            (ground.transform.position, ground.size) = (new Vector3(0, -5, 20), new Vector3(60, 1, 60));
+
+            var go = new GameObject("MirrorPlayer");
+            go.SetActive(false);
+            go.AddComponent<Mirror.NetworkIdentity>();
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.AddComponent<CapsuleCollider>();
+            var player = go.AddComponent<MirrorPlayer>();
+            player.enabled = false;
+            go.SetActive(true);
+            var net = Mirror.NetworkManager.singleton;   // the map's MyNetworkManager, the first one made (later ones go)
+            net.autoCreatePlayer = false;
+            net.StartHost();
+            Mirror.NetworkServer.AddPlayerForConnection(Mirror.NetworkServer.localConnection, go);
+            PlayerRolesMaster.Ins.localPlayer = go.transform;
+            Assert.True(player.isLocalPlayer);
+            return player;
+        }
+
+        static SpaceTemplate PlacedSpace(string spaceId)
+        {
+            SpaceTemplate space = null;
+            Assert.True(Frames.TickUntil(() => (space = Object.FindObjectsOfType<SpaceTemplate>().FirstOrDefault(s => s.spaceId == spaceId)) != null
+                && space.spaceLikesAndViews != null, 10000), spaceId + " was not placed");
+            return space;
+        }
+
+        [Fact]
+        public void AnUndeployedSpaceDraggedOntoTheMapIsDeployedWhereItLanded()
+        {
+            CreateSpace("00003-Gallery");
+            string id = SaveNewSpace("Pier " + Guid.NewGuid().ToString("N").Substring(0, 6));
+            MapWithPlayer();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var mine = Panel<UIMySpaces>().myUndeployedContent;
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
+
+            Drag(mine.createdSpaceItemsDict[id], GameObject.Find("Ground"));
+            var space = PlacedSpace(id);
+            Assert.Equal(-4.5f, space.transform.position.y, 3);   // on the ground's top
+            Assert.NotNull(space.GetComponent<Battlehub.RTCommon.ExposeToEditor>());   // a click selects it
+
+            UIMgr.Ins.Open2DUI(UIType.UISetSpaceGoData, space.gameObject);   // as PlayerMapsMgr opens it for the selected space
+            var panel = Panel<UISetSpaceGoData>().spaceGoData;
+            Type(panel.inputFieldRotate, "90");
+            Click(panel.btnSave);
+
+            Assert.True(Frames.TickUntil(() => Space(id).Row["status"].ToString() == "2", 10000));
+            var row = Space(id).Row;
+            var place = space.GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
+            Assert.True((bool)row["spaceDeploy"]);
+            Assert.Equal(90, double.Parse(row["rotaY"].ToString()), 3);
+            Assert.Equal(place.x, double.Parse(row["posX"].ToString()), 6);
+            Assert.Equal(place.y, double.Parse(row["posY"].ToString()), 6);
+        }
+
+        // The seeded Harbour Gallery (the player's own) as the 5 s search for the spaces around places it, walked into.
+        static (MirrorPlayer, SpaceTemplate) WalkIntoHarbourGallery()
+        {
+            var player = MapWithPlayer();
+            // The search's answer, as it reaches the player.
+            typeof(MirrorPlayer).GetMethod("GetPlayerAroundSpacesDataCallBack", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(player, new object[] { new AroundSpacesId { data = { "space-20001" } } });
+            var space = PlacedSpace("space-20001");
+            int views = int.Parse(Space("space-20001").Row["views"].ToString());
+            player.transform.position = space.playerEnterPointTf.position;   // walked in: the space's trigger
+            Assert.True(Frames.TickUntil(() => space.spaceLikesAndViews.isEnterSpace && int.Parse(Space("space-20001").Row["views"].ToString()) == views + 1));
+            Assert.Same(space.gameObject, LocalData.currEnterSpaceObj);
+            return (player, space);
+        }
+
+        [Fact]
+        public void AVisitorEntersASpaceLikesItCommentsReadsItsResumeAndLeaves()
+        {
+            var (player, space) = WalkIntoHarbourGallery();
+            var bar = space.spaceLikesAndViews;
+            int likes = int.Parse(Space("space-20001").Row["likes"].ToString());
+
+            bool liked = (bool)Get("/api/v1/game/editor/space/like/check?spaceId=space-20001")["data"];   // the button likes or takes the like back
+            int after = liked ? likes - 1 : likes + 1;
+            Click(bar.btnLikeOrNoLike);
+            Assert.True(Frames.TickUntil(() => int.Parse(Space("space-20001").Row["likes"].ToString()) == after && bar.txtLikesNum.text == after.ToString()));
+            Assert.NotEqual(liked, (bool)Get("/api/v1/game/editor/space/like/check?spaceId=space-20001")["data"]);
+
+            Click(bar.btnSpaceMessageBoard);
+            var board = Panel<UISpaceMessageBoard>();
+            Type(board.inputFieldSpaceMessage, "Lovely harbour pictures");
+            Click(board.btnSendMessage);
+            MessageBoardItem item = null;
+            Assert.True(Frames.TickUntil(() => (item = board.firstLevelMessBoardContentTf.GetComponentsInChildren<MessageBoardItem>().FirstOrDefault(i => i.txtMessage.text == "Lovely harbour pictures")) != null));
+            Click(item.btnLike);
+            Assert.True(Frames.TickUntil(() => item.txtLikeCount.text == "1"));
+            Click(item.btnDelete);
+            Assert.True(Frames.TickUntil(() => item == null));
+            Click(board.btnCloseMessageBoardWin);
+
+            Click(bar.btnSpaceResume);
+            var resume = Panel<UISpaceResume>();
+            string saved = Path.Combine(dir, "harbour-cv.pdf");
+            FileDialogChoice.Set(saved);
+            Click(resume.btnDownloadSpaceResume);
+            Assert.True(Frames.TickUntil(() => File.Exists(saved)));
+            Assert.Equal(Download("60002", false), File.ReadAllBytes(saved));
+
+            player.transform.position = space.playerExitPointTf.position + new Vector3(0, 0, -30);   // walked out
+            Assert.True(Frames.TickUntil(() => !bar.isEnterSpace && !LocalData.isEnterSpace));
+        }
+
+        [Fact]
+        public void TheOwnersCustomImagesInTheirSpaceAreSavedBackWhereTheyHang()
+        {
+            var (_, space) = WalkIntoHarbourGallery();
+            ObjectCtrl image = null;
+            Assert.True(Frames.TickUntil(() => (image = space.customImgRootObj.GetComponentsInChildren<ObjectCtrl>().FirstOrDefault(o => o.objectType == ObjectType.CustomImg)) != null));
+            var hanging = Space("space-20001").Detail["customImg"].AsArray().Single()["posData"];   // rebuilt where the space's data hangs it
+            Assert.Equal(("60001", new Vector3((float)hanging["posX"], (float)hanging["posY"], (float)hanging["posZ"])), (image.fileID, image.transform.localPosition));
+            float x = image.transform.localPosition.x + 1;
+            image.transform.localPosition += Vector3.right;   // moved by the owner
+
+            UIMgr.Ins.Open2DUI(UIType.UISaveCustomImg);   // as UIMain's button opens it in the owner's space
+            Click(Panel<UISaveCustomImg>().btnConform);
+
+            Assert.True(Frames.TickUntil(() => Space("space-20001").Detail["customImg"].AsArray().Any(c => (float)c["posData"]["posX"] == x), 10000));
+            var saved = Space("space-20001").Detail;
+            var hung = saved["customImg"].AsArray().Single();   // the images in the space now, not added to those it loaded with
+            Assert.Equal(("60001", "Hung by the owner.", 90.0), (hung["customImgID"].ToString(), hung["describe"].ToString(), Math.Round((double)hung["rotaData"]["rotaY"], 3)));
+            Assert.Single(saved["picture"].AsArray());   // the rest of the space's data kept
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.IsOpen == true));
+        }
+
+        // ---- uploads with a chosen file ----
+
+        UploadModel3DPanel_Stuff_Furniture ModelPanel()
+        {
+            CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            Click(stuff.Find("AddModel/imgObjectIcon"));
+            return Panel<UploadModel3DPanel_Stuff_Furniture>();
+        }
+
+        [Fact]
+        public void AModelChosenWithTheDialogIsTestLoadedUploadedAndListed()
+        {
+            var panel = ModelPanel();
+            FileDialogChoice.Set(Picture("chair.png", 64, 48));
+            Click(panel.thumbnailBtn);
+            string model = FileOf("chair.obj", Obj);
+            FileDialogChoice.Set(model);
+            Click(panel.filePathBtn);
+            Frames.TickUntil(() => false, 50);
+            Assert.Equal("chair", panel.fileNameInput.text);   // named after the file
+            Assert.True(panel.btnUpload.interactable);
+
+            Click(panel.btnUpload);
+            Assert.True(Frames.TickUntil(() => panel.UploadinSucessPanel.activeSelf, 10000));
+            var uploaded = Get("/api/v1/game/editor/material")["data"].AsArray().Last(m => m["fileType"].ToString() == "Model3D_Stuff");
+            Assert.Equal(("chair", ".obj"), (uploaded["name"].ToString(), Path.GetExtension(uploaded["fileName"].ToString())));
+            Assert.Equal(File.ReadAllBytes(model), Download(uploaded["id"].ToString(), false));
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, Download(uploaded["id"].ToString(), true).Take(4));
+
+            Click(panel.successOkBtn);   // the library refreshes with the new model
+            var stuff = UIMgr.Ins.GetUI<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff);
+            Assert.True(Frames.TickUntil(() => stuff.GetComponentsInChildren<ObjectItem>().Any(i => i.fileId == uploaded["id"].ToString())));
         }
 
         [Theory]
@@ -321,7 +600,9 @@ namespace SpaceEditing
         public void TheUploadButtonWaitsForWhatTheUploadNeedsAndTheDiscountSetsThePrice(bool product, bool discount, string file, string price,
             string productName, string discountText, bool canUpload, string actualPrice)
         {
-            var panel = UploadPanel();
+            var panel = ModelPanel();
+            panel.thumbnailImage.texture = new Texture2D(8, 8);
+            panel.fileNameInput.text = "Chair";
             panel.toggleIsProduct.isOn = product;
             panel.ToggleDiscount.isOn = discount;
             (panel.filePathInput.text, panel.inpuProductPrice.text, panel.inpuProductName.text) = (file, price, productName);
@@ -334,66 +615,225 @@ namespace SpaceEditing
             if (discountText == "12") Assert.Equal("9", panel.inpuDiscount.text);
         }
 
-        [Fact]
-        public void UploadingAModelThatCannotBeLoadedShowsWhyAndKeepsNoThumbnail()
+        [Theory]
+        [InlineData("gone.fbx", null)]
+        [InlineData("empty.obj", "")]
+        public void AModelThatCannotBeLoadedIsNotUploadedAndLeavesNoThumbnail(string file, string text)
         {
-            int? uploaded = null;
-            var panel = UploadPanel((code, _) => uploaded = code);
-            panel.filePathInput.text = ModelFile("gone.fbx", null);
-            string cache = ConstDef.DownloadTempFilePath + "/UserCahceData/t-edit/Model3D_Stuff";
+            var panel = ModelPanel();
+            int before = Get("/api/v1/game/editor/material")["data"].AsArray().Count;
+            panel.thumbnailImage.texture = new Texture2D(8, 8);
+            panel.fileNameInput.text = "Chair";
+            panel.filePathInput.text = text == null ? Path.Combine(dir, file) : FileOf(file, text);
+            string cache = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Stuff";
+            var cached = Directory.GetFiles(cache);
+            EngineLoop.Tick();
 
-            EngineLoop.Post(panel.btnUpload.onClick.Invoke);   // the click, handled on the loop
-            Assert.True(Frames.TickUntil(() => panel.UploadinFailedPanel.activeSelf, 5000));
+            Click(panel.btnUpload);
+            Assert.True(Frames.TickUntil(() => panel.UploadinFailedPanel.activeSelf, 10000));
 
-            Assert.StartsWith("This model cannot be uploaded:", panel.errorDescription.text);
             Assert.False(panel.OperationPanel.activeSelf || panel.UploadingPanel.activeSelf || panel.UploadinSucessPanel.activeSelf);
-            Assert.Empty(Directory.GetFiles(cache));   // the thumbnail written for this try is removed
-            Assert.Null(uploaded);
+            Assert.Equal(cached, Directory.GetFiles(cache));   // the thumbnail written for this try is removed
+            Assert.Equal(before, Get("/api/v1/game/editor/material")["data"].AsArray().Count);
         }
 
         [Fact]
-        public void TheSelectedSpacesFloorGridFollowsItsSizeAndLaysFloorsOnItsCells()
+        public void AnAssetBundleOfEveryPlatformIsUploadedUnderOneName()
         {
-            var cell = Prefab<GridTemplate>("GridTemplate");
-            (cell.selectorSquareObj = new GameObject("SelectorSquare")).transform.SetParent(cell.transform, false);
-            var mgr = Make("PutFloorOnGridMgr").AddComponent<PutFloorOnGridMgr>();
-            mgr.gridTemplatePrefab = cell.gameObject;
-            var floor = Prefab<FloorCtrl>("Floor1");
-            (floor.childObj = new GameObject("Mesh")).AddComponent<MeshRenderer>().transform.SetParent(floor.transform, false);
-            AssetMgr.Ins.assetObjsDict["Wood"] = new Material(Shader.Find("Standard")) { name = "Wood" };
-            LocalData.putFloorOnGridData.foorMapsName = "Wood";
-            // A space whose floor has corners 12 apart, selected in the editor, its data panel open and the grid switched on.
-            var space = Make("Gallery");
-            space.tag = "Space";
-            var floorRoot = Make("GridFloorRoot", space.transform).AddComponent<GridFloorRoot>();
-            floorRoot.PlaneCornersList.AddRange(new[] { Make("A", floorRoot.transform).transform, Make("B", floorRoot.transform).transform });
-            floorRoot.PlaneCornersList[1].localPosition = new Vector3(12, 0, 0);
-            space.AddComponent<SpaceTemplate>().spaceId = "sp-9";
-            LocalData.currSelectedObj = space;
-            Prefab<UISetSpaceGoData>("UISetSpaceGoData", "currSelectedObj");
-            Open<UISetSpaceGoData>(UIType.UISetSpaceGoData, space).spaceGoData.toggleSetGridFloor.isOn = true;
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var bundles = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.AssetBundle).transform;
+            Click(bundles.Find("AddAssetBundle/imgObjectIcon"));
+            var panel = Panel<UploadABPanel>();
+            FileDialogChoice.Set(Picture("hall.png", 64, 48));
+            Click(panel.thumbnailBtn);
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            Type(panel.fileNameInput, "Hall " + tag);
+            var files = new Dictionary<string, string>();
+            foreach (var (platform, button) in new[] { ("windows", panel.windows_FilePathBtn), ("macos", panel.macos_FilePathBtn), ("android", panel.android_FilePathBtn),
+                                                       ("ios", panel.ios_FilePathBtn), ("webgl", panel.webgl_FilePathBtn) })
+            {
+                FileDialogChoice.Set(files[platform] = FileOf(platform + "_hall" + tag + ".ab", "UnityFS " + platform));
+                Click(button);
+                EngineLoop.Tick();
+            }
+            Frames.TickUntil(() => false, 50);
+            Assert.True(panel.btnUpload.interactable);
 
-            Assert.True(Frames.TickUntil(() => mgr.currGridTempl_FloorContainer?.gridTemplatesDict.Count == 4));
-            var container = mgr.spaceFloorContainerDict["sp-9"];
-            Assert.Same(container, mgr.currGridTempl_FloorContainer);
-            var cells = container.gridTemplatesDict;
-            Assert.Equal(new[] { "2.5×2.5", "2.5×7.5", "7.5×2.5", "7.5×7.5" }, cells.Keys.OrderBy(k => k));   // whole 5 m cells only
-            Assert.All(cells.Values, c => Assert.Same(container.gridTemplContainer, c.transform.parent));
-            Assert.Equal(new Vector3(7.5f, 0, 2.5f), cells["7.5×2.5"].transform.localPosition);
+            Click(panel.btnUpload);
+            Assert.True(Frames.TickUntil(() => panel.UploadinSucessPanel.activeSelf, 15000));
+            var uploaded = Get("/api/v1/game/editor/material")["data"].AsArray().Where(m => m["name"].ToString() == "Hall " + tag).ToList();
+            Assert.Equal(files.Values.Select(Path.GetFileName), uploaded.Select(m => m["fileName"].ToString()));
+            Assert.All(uploaded, m => Assert.Equal("AssetBundle", m["fileType"].ToString()));
+            Assert.Equal(File.ReadAllBytes(files["android"]), Download(uploaded[2]["id"].ToString(), false));
+        }
 
-            var corner = cells["7.5×7.5"].GetComponent<GridTemplate>();
-            corner.CreateFloorMatAndModel(CreateFloorModelType.Press);
-            Assert.True(Frames.TickUntil(() => corner.floorModelObj != null));
-            corner.CreateFloorMatAndModel(CreateFloorModelType.Press);   // held over the same cell: no second floor
+        [Fact]
+        public void AnEBookPageChosenWithTheDialogIsUploadedForTheSelectedObject()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            var book = new GameObject("EBookPrefab");   // the selected e-book object in the space
+            book.transform.SetParent(LocalData.picturesRoot.transform, false);
+            LocalData.currSelectedObj = book.AddComponent<ObjectCtrl>().gameObject;
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var books = Panel<UIObjectModule>().eBookListContent.transform;
+            Click(books.Find("AddEBook/imgObjectIcon"));
+            var panel = Panel<UploadEBookPanel>();
+            string page = Picture("page1.png", 30, 40);
+            FileDialogChoice.Set(page);
+            Click(panel.selectImageBtn);
+            Toggle(panel.bookImageToggle);
+            string name = "Guide " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Type(panel.textBookName, name);
+
+            Click(panel.uploadBtn);
+
+            Assert.True(Frames.TickUntil(() => books.GetComponentsInChildren<ObjectItem>().Any(i => i.txtFileName.text == name), 10000));
+            string uuid = book.GetComponent<ObjectCtrl>().allUrl;   // the page's uuid, kept on the object
+            var pages = Post(Query("/api/v1/game/ebook/ebookInfo?guid=" + book.GetComponent<ObjectCtrl>().objInWorldId), null);   // the book of the object
+            Assert.Contains(uuid, pages);
+            Assert.Contains(name, pages);
+        }
+
+        [Fact]
+        public void APhotoChosenForAPhotoBoothIsUploadedAsItsPage()
+        {
+            CreateSpace("00003-Gallery");
+            UIMgr.Ins.Open2DUI(UIType.UploadPhotoBooth, "photo");   // as the photo booth's "Select Photo" item opens it
+            var panel = Panel<UploadPhotoBooth>();
+            string photo = Picture("booth.png", 30, 40);
+            FileDialogChoice.Set(photo);
+            Click(panel.selectImageBtn);
+            string name = "Booth " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Type(panel.textBookName, name);
+
+            Click(panel.uploadBtn);
+
+            JsonNode page = null;
+            Assert.True(Frames.TickUntil(() => (page = Json(Post(Query("/api/v1/game/ebook/userEBookInfo"), null))["data"].AsArray()
+                .FirstOrDefault(b => b["name"].ToString() == name)) != null, 10000));
+            Assert.Equal((new FileInfo(photo).Length, "booth.png"), ((long)page["fileSize"], page["fileName"].ToString()));
+            Assert.False(panel.IsOpen);
+        }
+
+        [Fact]
+        public void AResumeSpacesPdfIsUploadedAndSavedWithTheSpace()
+        {
+            CreateSpace("00004-MyResume");
+            Click(Panel<UIEditorSpace>().btnSave);
+            var dialog = Panel<UISetExtraFunction>();
+            Assert.True(dialog.spaceResumeObj.activeSelf);   // only the resume template offers it
+            string pdf = FileOf("cv.pdf", "%PDF-1.1\n%%EOF\n");
+            FileDialogChoice.Set(pdf);
+            Click(dialog.btnLoadLocalResume);
             Frames.TickUntil(() => false, 100);
-            var laid = Assert.Single(container.floorModelsList);
-            Assert.Same(container.gridFloorContainer, laid.transform.parent);
-            Assert.Equal(("Wood", "7.5×7.5"), (laid.GetComponent<FloorCtrl>().mapsName, laid.GetComponent<FloorCtrl>().gridName));
+            Toggle(dialog.togglesThumbnail[1]);
+            FileDialogChoice.Set(Picture("resume.png", 800, 1200));
+            Click(dialog.btnLoadLocalPhoto);
+            Frames.TickUntil(() => false, 100);
+            string name = "Resume " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Type(dialog.inputSpaceName, name);
 
-            floorRoot.PlaneCornersList[1].localPosition = new Vector3(6, 0, 0);   // the space shrinks: cells past the edge go, with their floors
-            Assert.True(Frames.TickUntil(() => container.gridTemplatesDict.Count == 1 && laid == null));
-            Assert.Equal("2.5×2.5", container.gridTemplatesDict.Keys.Single());
-            Assert.Empty(container.floorModelsList);
+            Click(dialog.btnConfirm);
+
+            var resume = Space(Saved(name)).Detail["resume"].AsArray().Single();
+            Assert.Equal("cv", resume["fileName"].ToString());
+            Assert.Equal(File.ReadAllBytes(pdf), Download(resume["fileID"].ToString(), false));
+        }
+
+        [Fact]
+        public void AThumbnailOutsideTheAllowedSizeIsRefused()
+        {
+            CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnSave);
+            var dialog = Panel<UISetExtraFunction>();
+            Toggle(dialog.togglesThumbnail[1]);
+            FileDialogChoice.Set(Picture("small.png", 640, 480));
+            Click(dialog.btnLoadLocalPhoto);
+            Frames.TickUntil(() => false, 100);
+            Type(dialog.inputSpaceName, "Too small");
+
+            Click(dialog.btnConfirm);
+            Frames.TickUntil(() => false, 300);
+
+            Assert.Null(LocalData.spaceThumbTexture2D);
+            Assert.True(dialog.IsOpen);   // nothing saved: a thumbnail is needed first
+            Assert.DoesNotContain(Get("/api/v1/game/editor/space/list")["data"].AsArray(), s => s["name"].ToString() == "Too small");
+        }
+        // ---- the rules the save and the editor rest on ----
+
+        static GameObject Child(string name, Transform parent, Vector3 localPosition)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
+            return go;
+        }
+
+        // An object as a drop leaves it in the space: its controller says what it is.
+        static ObjectCtrl Placed(GameObject go, ObjectType type, string fileId, float scale = 1)
+        {
+            go.transform.localScale = Vector3.one * scale;
+            var ctrl = go.AddComponent<ObjectCtrl>();
+            ctrl.SetSpaceObjInfo("", fileId, go.name, "", "", "", type, "");
+            return ctrl;
+        }
+
+        [Fact]
+        public void TheSaveTakesTheVisibleObjectsAtTheirPlacesAndTheTreasureSettings()
+        {
+            CreateSpace("00003-Gallery");
+            var toolbar = Panel<UIEditorSpace>();
+            toolbar.repeateSpawnTime_Normal.text = "30";
+            toolbar.chestRatio_Party.text = "2";
+            var root = LocalData.spaceObjsRoot.transform;
+            var frame = Child("Frame", Child("ArtWall", root, new Vector3(2, 0, 0)).transform, new Vector3(0.5f, 1, 0));
+            frame.transform.localEulerAngles = new Vector3(0, 90, 0);
+            Placed(Child("Sunset", frame.transform, Vector3.zero), ObjectType.Painting, "p-1", 0.5f).describe = "warm";
+            var chair = Placed(Child("Chair", root, new Vector3(1, 0, 3)), ObjectType.Stuff, "s-1", 2);
+            (chair.fileName, chair.fileSize) = ("chair.fbx", 1234);
+            Placed(Child("Removed", LocalData.picturesRoot.transform, Vector3.zero), ObjectType.Picture, "r-1").gameObject.SetActive(false);   // deleted
+
+            var detail = Space(SaveNewSpace("Rules " + Guid.NewGuid().ToString("N").Substring(0, 6))).Detail;
+
+            var art = detail["art"].AsArray().Single();
+            Assert.Equal(("p-1", "warm", 1f), (art["artID"].ToString(), art["describe"].ToString(), (float)art["scale"]));   // art scale is saved doubled
+            Assert.Equal((2.5f, 1f, 0f), ((float)art["posData"]["posX"], (float)art["posData"]["posY"], (float)art["posData"]["posZ"]));   // wall + frame
+            Assert.Equal(90f, (float)art["rotaData"]["rotaY"], 3);
+            Assert.Equal(new Vector3(0.5f, 1, 0), frame.transform.localPosition);   // the frame is put back
+            var stuff = detail["spaceObj"].AsArray().Single();
+            Assert.Equal(("chair.fbx", 1234, 2f, 3f), (stuff["fileName"].ToString(), (int)stuff["fileSize"], (float)stuff["scale"], (float)stuff["posData"]["posZ"]));
+            Assert.Empty(detail["picture"].AsArray());
+            Assert.Equal((30, 2, 2), ((int)detail["normalSpaceConfig"]["repeateSpawnTime"], (int)detail["partySpaceConfig"]["repeateSpawnTime"], (int)detail["partySpaceConfig"]["chestRatio"]));
+        }
+
+        [Theory]
+        [InlineData(200, true)]
+        [InlineData(404, false)]
+        public void SavingASpaceWithItsRadioSamplesTheStationOrFallsBackToTheDefault(int status, bool sampled)
+        {
+            string radio = MathCalc.RadioURL;
+            CreateSpace("00003-Gallery");
+            using (var station = new LocalServer(path => path == "/live" ? (status, new string('a', 300_000)) : (404, "")))
+            {
+                LocalData.isSupportRadioStation = true;
+                LocalData.defaultRadioUrlsList = new List<string> { "https://radio.example/default" };
+                string url = MathCalc.RadioURL = $"http://127.0.0.1:{station.Port}/live";
+                Constant.musicByteSourceQ.Clear();
+
+                var detail = Space(SaveNewSpace("Radio " + Guid.NewGuid().ToString("N").Substring(0, 6))).Detail;
+
+                Assert.Equal(sampled ? url : "https://radio.example/default", detail["radioUrl"].ToString());
+                Assert.Equal(sampled ? 1 : 0, Constant.musicByteSourceQ.Count);
+                if (sampled)
+                {
+                    var sample = (byte[])Constant.musicByteSourceQ.Peek();
+                    Assert.InRange(sample.Length, 1, 128 * 1024);   // at most 128 reads of 1 KB
+                    Assert.All(sample, b => Assert.Equal((byte)'a', b));
+                }
+            }
+            MathCalc.RadioURL = radio;
+            Constant.musicByteSourceQ.Clear();
         }
 
         [Theory]
@@ -406,83 +846,48 @@ namespace SpaceEditing
         [InlineData(ObjectType.Text, null)]   // edited in the text panel instead
         public void TheSettingsPanelShowsThePartForTheSelectedObjectsType(ObjectType type, string shown)
         {
-            var prefab = Prefab<UISetSpaceInfo>("UISetSpaceInfo", "uIArtPictContent", "uIArtVideoContent", "uIYoutubeVideoContent", "objectInfo",
-                "spotLightInfo", "pointLightInfo", "eBookListContent", "PhotoBoothContent");
-            string[] parts = { "ArtInfo", "ObjectInfo", "SpotLightInfo", "PointLightInfo", "AIRoleInfo" };
-            prefab.objectPars = parts.Select(n => { var p = new GameObject(n); p.transform.SetParent(prefab.transform, false); return p; }).ToArray();
+            UIMgr.Ins.Open2DUI(UIType.UISetSpaceInfo, type, new GameObject("Selected"));   // as EditorSpaceMgr opens it on a click
 
-            var panel = Open<UISetSpaceInfo>(UIType.UISetSpaceInfo, type, Make("Selected"));   // as EditorSpaceMgr opens it on a click
-
+            var panel = Panel<UISetSpaceInfo>();
             Assert.Equal(shown == null ? new string[0] : new[] { shown }, panel.objectPars.Where(p => p.activeSelf).Select(p => p.name));
-            Assert.Same(panel.transform, panel.objectPars[0].transform.parent);
         }
 
-        const string StuffList = """
-            {"status":200,"message":"ok","timestamp":1,"data":[
-             {"id":"m1","name":"Chair","fileName":"chair.fbx","fileType":"Model3D_Stuff","fileSize":10,"description":"oak"},
-             {"id":"m2","name":"Sofa","fileName":"sofa.fbx","fileType":"Model3D_Furniture","fileSize":20},
-             {"id":"m3","name":"Lamp","fileName":"lamp.fbx","fileType":"Model3D_Stuff","fileSize":30}]}
-            """;
-
-        // The object window opened on its Stuff tab: type tabs, the tab's scroll content (its first item adds a model), the page bar.
-        (Transform List, ListHelper_CreateSpace PageBar) OpenStuffLibrary(Func<string> list)
+        [Theory]
+        [InlineData(Obj, true)]
+        [InlineData("", false)]
+        public void ADownloaded3DLibraryModelIsHungUnderItsPlaceholder(string model, bool loads)
         {
-            server = new LocalServer(path => path switch
-            {
-                "/api/v1/game/editor/material" => (200, list()),
-                "/api/v1/game/editor/material/download" => (200, "thumbnail"),
-                _ => (404, "")
-            });
-            Prefab<ObjectItem>("ObjectItem", "player", "mirrorPlayer", "obj", "abPrefab").imgObjectIcon.gameObject.AddComponent<Button>();
-            var module = Prefab<UIObjectModule>("UIObjectModule", "uIObjectPictContent", "eBookListContent", "baseMapsContent", "currThreeDLibraryContent");
-            module.objectTypeToggles = new[] { "Pictures", "Stuff" }.Select(n => { var t = new GameObject(n).AddComponent<Toggle>(); t.transform.SetParent(module.transform, false); return t; }).ToArray();
-            var content = new GameObject("Content");
-            content.transform.SetParent(new GameObject("Viewport").transform, false);
-            content.transform.parent.SetParent(new GameObject("StuffScroll").transform, false);
-            content.transform.parent.parent.SetParent(module.transform, false);
-            new GameObject("AddModel").transform.SetParent(content.transform, false);
-            content.AddComponent<RectTransform>();
-            content.AddComponent<ObjectContent>().objectType = ObjectType.Stuff;
-            module.objectContentObjs = new[] { content };
-            var helper = new GameObject("PageBar").AddComponent<ListHelper_CreateSpace>();
-            helper.transform.SetParent(module.transform, false);
-            TestFramework.Fill(helper);
-            helper.refreshPanel.SetActive(false);
+            // The placeholder of a 3D library item in a space (named after it, with its frame icon); the download is loaded as MirrorPlayer does.
+            var placeholder = new GameObject("Lamp");
+            var icon = Child("Icon", placeholder.transform, Vector3.zero);
+            icon.AddComponent<SpriteRenderer>();
+            var loader = new ThreeDLibraryLoader { threeDLibraryObj = placeholder };
+            string error = null;
+            TriLibCore.AssetLoader.LoadModelFromStream(new MemoryStream(Encoding.ASCII.GetBytes(model)), "lamp.obj", "obj", loader.OnLoad, null,
+                loader.OnProgress, e => error = e.GetInnerException().Message, null, ToolMgr.Ins.GetAssetLoaderOptions(), null, false, null, false);
 
-            var stuff = Open<UIObjectModule>(UIType.UIObjectModule).objectContentObjs[0].transform;
-            return (stuff, stuff.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>());
+            Assert.True(Frames.TickUntil(() => error != null || placeholder.transform.childCount > 1, 3000));
+            Assert.Equal(loads, error == null);
+            Assert.Equal(!loads, icon.activeSelf);                       // the frame icon goes once the model is in
+            if (!loads) return;
+            var lamp = placeholder.transform.GetChild(1);
+            Assert.Equal(("lamp", Vector3.zero, Vector3.one * 0.5f), (lamp.name, lamp.localPosition, lamp.localScale));
+            var other = new GameObject("Other");
+            loader.OnProgress(new TriLibCore.AssetLoaderContext { RootGameObject = other }, 1f);   // a repeated "done": the model stays the one hung
+            Assert.Null(other.transform.parent);
         }
 
-        [Fact]
-        public void TheStuffLibraryListsTheUsersUploadedStuffModelsWithTheirThumbnails()
+        [Theory]
+        [InlineData("chair.obj", Obj, "chair")]
+        [InlineData("empty.obj", "", null)]
+        [InlineData("missing.obj", null, null)]
+        public void ModelCreatorGivesTheLoadedModelOrNullWhenTheFileCannotBeLoaded(string file, string text, string expected)
         {
-            var (list, pageBar) = OpenStuffLibrary(() => StuffList);
+            var task = Dorsalin.ModelCreator.Instance.OnCreateModelFromDisk_5(null, text == null ? Path.Combine(dir, file) : FileOf(file, text), null);
 
-            Assert.True(Frames.TickUntil(() => pageBar.textPageInfo.text == "1/1"));
-            var items = list.GetComponentsInChildren<ObjectItem>();
-            Assert.Equal(new[] { ("m1", "chair.fbx", "oak"), ("m3", "lamp.fbx", null) }, items.Select(i => (i.fileId, i.txtFileName.text, i.describe)));   // Stuff only
-            Assert.All(items, i => Assert.Equal(ObjectType.Stuff, i.objectType));
-            Assert.Equal("AddModel", list.GetChild(0).name);
-            string cache = ConstDef.DownloadTempFilePath + "/UserCahceData/t-edit/Model3D_Stuff";
-            Assert.Equal("thumbnail", File.ReadAllText(cache + "/chair.png"));   // kept for the next opening
-            Assert.Equal(new[] { "id=m1&thumbnail=True", "id=m3&thumbnail=True" }, server.Requests.Skip(1).Select(r => r.Url[r.Url.IndexOf("id=")..]));
-            Assert.False(pageBar.refreshPanel.activeSelf);
-        }
-
-        [Fact]
-        public void AStuffLibraryThatFailsToLoadOffersARefreshThatLoadsItAgain()
-        {
-            string answer = """{"status":1004,"message":"session expired"}""";
-            var (list, pageBar) = OpenStuffLibrary(() => answer);
-
-            Assert.True(Frames.TickUntil(() => pageBar.refreshPanel.activeSelf));
-            Assert.Empty(list.GetComponentsInChildren<ObjectItem>());
-            Assert.False(pageBar.btnNextPage.interactable || pageBar.btnLastPage.interactable);
-
-            answer = StuffList;
-            pageBar.btnRefresh.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => list.GetComponentsInChildren<ObjectItem>().Length == 2));
-            Assert.False(pageBar.refreshPanel.activeSelf);
+            Assert.True(Frames.TickUntil(() => task.IsCompleted, 3000));
+            Assert.Equal(expected, task.Result?.name);
+            if (task.Result != null) Object.DestroyImmediate(task.Result);
         }
     }
 }

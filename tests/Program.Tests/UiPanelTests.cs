@@ -76,19 +76,19 @@ namespace StartupAndUi
         public void MainPanelsFormABackStack()
         {
             var first = Open<UINotLogin>(UIType.UINotLogin);
-            var second = Open<UIPlayerInfo>(UIType.UIPlayerInfo);
-            Assert.Equal(UIType.UIPlayerInfo, ui.CurrUI);
+            var second = Open<UIRaycastMask>(UIType.UIRaycastMask);
+            Assert.Equal(UIType.UIRaycastMask, ui.CurrUI);
             Assert.False(first.IsOpen);                        // lost focus under the new one
 
-            ui.Close(UIType.UIPlayerInfo);                     // Pop: the one underneath comes back
+            ui.Close(UIType.UIRaycastMask);                    // Pop: the one underneath comes back
             Assert.False(second.IsOpen);
             Assert.True(first.IsOpen);
             Assert.Equal(UIType.UINotLogin, ui.CurrUI);
 
-            ui.Open2DUI(UIType.UIPlayerInfo);                  // already loaded: reopened at once, same instance
+            ui.Open2DUI(UIType.UIRaycastMask);                 // already loaded: reopened at once, same instance
             Assert.True(second.IsOpen);
-            Assert.Same(second, ui.GetUI<UIPlayerInfo>());
-            Assert.Equal(UIType.UIPlayerInfo, ui.CurrUI);
+            Assert.Same(second, ui.GetUI<UIRaycastMask>());
+            Assert.Equal(UIType.UIRaycastMask, ui.CurrUI);
 
             ui.CloseAll();
             Assert.False(first.IsOpen);

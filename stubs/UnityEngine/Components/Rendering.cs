@@ -41,6 +41,8 @@ namespace UnityEngine
         Props P => p != null && ReferenceEquals(p.owner, this) ? p : (p = new Props(this, p));
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        // A material asset of a package (YooAsset's asset factory makes one by this constructor).
+        Material() { }
         public Material(Material source)
         {
             shader = source.shader; name = source.name;
