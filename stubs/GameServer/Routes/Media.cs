@@ -3,8 +3,7 @@
 // knowledge of a space (training texts with their vectors, the nearest text to a question's vector, the count of AI
 // answers). Tables: "tracks" (the first commit's music record: id, userId, name, fileName, path, size, duration),
 // "playlists", "spacePlaylists", "ebookPages" (pageUuid, data: the page image in base64), "aiDocs", "spaceCalls".
-// A track's sound is its uploaded bytes; a seeded track has none, so it is a silent WAV file of its duration. MapBorrowed:
-// two routes of other areas (a material upload, a material's product) at a lower route order, see there.
+// A track's sound is its uploaded bytes; a seeded track has none, so it is a silent WAV file of its duration.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
 
@@ -199,47 +198,6 @@ public static class Media
                 return Reply.Ok(calls);
             }
         });
-    }
-
-    // Two routes of other areas that the media jobs end in: a material upload (a picture or a YouTube thumbnail) and a
-    // material's product. They stand after those areas' own routes (order 1): where an area maps the same path, its
-    // route answers and these are never reached.
-    public static void MapBorrowed(WebApplication app, Store store)
-    {
-        // ToolMgr.UploadMaterial: a multipart form (userId, sessionId, name, fileType, description, url; the file and its
-        // thumbnail); data is the new material (UploadFileData: id, materialId, seo, unitPrice).
-        app.MapPost("/api/v1/game/editor/material", async (HttpRequest request) =>
-        {
-            var (form, files) = await Multipart(request);
-            var account = store.User(form.GetValueOrDefault("userId"), form.GetValueOrDefault("sessionId"));
-            if (account == null) return Reply.NotSignedIn();
-            if (files.Count == 0) return Reply.Status(400, "no file");
-            long id = store.NextId();
-            var material = new JsonObject
-            {
-                ["id"] = id.ToString(), ["materialId"] = id.ToString(), ["userId"] = account["id"].DeepClone(), ["name"] = form.GetValueOrDefault("name"),
-                ["fileName"] = Path.GetFileName(files[0].FileName), ["fileType"] = form.GetValueOrDefault("fileType"),
-                ["description"] = form.GetValueOrDefault("description"), ["url"] = form.GetValueOrDefault("url"), ["seo"] = "", ["unitPrice"] = "",
-            };
-            lock (store.Gate) store.Table("materials").Add(material);
-            return Reply.Ok(material);
-        }).WithOrder(1);
-
-        // UIShowPictDescribeAndUrl: ?materialId, the product made of the material as the client reads it (its creator as
-        // userId), or data null when the material is not for sale.
-        app.MapPost("/api/v1/game/product/getProductInfo", (HttpRequest request) =>
-        {
-            if (store.User(request) == null) return Reply.NotSignedIn();
-            var product = store.Find("products", "materialId", request.Query["materialId"]);
-            if (product == null) return Reply.Json(new JsonObject { ["status"] = 200, ["message"] = "success", ["data"] = null });
-            lock (store.Gate)
-            {
-                var data = product.DeepClone().AsObject();
-                data["userId"] = product["creatorId"]?.ToString();
-                data["virtualProd"] = product["virtualProd"]?.ToString() ?? "0";
-                return Reply.Ok(data);
-            }
-        }).WithOrder(1);
     }
 
     // A multipart form as the client's uploads write it: a part may start with a stray boundary line before its headers,

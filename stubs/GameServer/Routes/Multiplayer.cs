@@ -21,18 +21,5 @@ public static class Multiplayer
                 return Reply.Ok(draw);
             }
         });
-
-        // MyNetworkServer.PlayerLeftSpace (query userId, sessionId): the player is in no space any more.
-        app.MapPost("/api/v1/game/editor/space/left", (HttpRequest request) =>
-        {
-            var account = store.User(request);
-            if (account == null) return Reply.NotSignedIn();
-            lock (store.Gate)
-            {
-                var players = store.Table("spacePlayers");
-                foreach (var row in players.Where(row => row?["userId"]?.ToString() == account["id"].ToString()).ToList()) players.Remove(row);
-            }
-            return Reply.Ok();
-        });
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the game's world-map server (not available here): the Google tiles removed around a place ("tiles"
-// table, seeded); the spaces the map looks up (the "spaces" table of the space editor's routes, read only here): those
-// deployed near a place, one by its id; the objects players place in the world ("worldObjects": the record of each
+// table, seeded); the objects players place in the world ("worldObjects": the record of each
 // object, its JSON description and its place "longitude,latitude,height"); and the game's socket (BesttHttpController,
 // ws://.../), which passes each text message a player sends (the space id, the 3 s coordinate report, ...) on to the
 // other connected players. The HTTP calls need a signed-in user (userId and sessionId, in the query or the form).
@@ -131,63 +130,12 @@ public static class WorldMap
             lock (store.Gate) store.Table("worldObjects").Remove(row);
             return Reply.Ok();
         });
-
-        // MirrorPlayer's 5 s search (ServerSpaceDataRequester.GetPlayerAroundSpacesData): ?x=longitude&y=latitude; the
-        // ids of the deployed spaces near there.
-        app.MapGet("/api/v1/game/editor/space/search", (HttpRequest request) =>
-        {
-            if (store.User(request) == null) return Reply.NotSignedIn();
-            double lng = Number(request.Query["x"]), lat = Number(request.Query["y"]);
-            JsonNode[] ids;
-            lock (store.Gate)
-                ids = store.Table("spaces").OfType<JsonObject>()
-                    .Where(s => s["spaceDeploy"]?.ToString() == "true" && Km(lat, lng, Number(s["posY"]), Number(s["posX"])) <= NearKm)
-                    .Select(s => (JsonNode)s["spaceId"]?.ToString()).ToArray();
-            return Reply.Ok(new JsonArray(ids));
-        });
-
-        // One space by its id (?spaceId): UISearchSpace, the spaces around the player, a link's space id. An unknown id
-        // answers 1003.
-        app.MapGet("/api/v1/game/editor/space", (HttpRequest request) =>
-        {
-            if (store.User(request) == null) return Reply.NotSignedIn();
-            var row = store.Find("spaces", "spaceId", request.Query["spaceId"]);
-            if (row == null) return Reply.Status(1003, "space does not exist");
-            lock (store.Gate) return Reply.Ok(SpaceReply(row));
-        });
     }
 
     static IResult WorldObjects(Store store, Func<JsonObject, bool> which)
     {
         lock (store.Gate)
             return Reply.Ok(new JsonArray(store.Table("worldObjects").OfType<JsonObject>().Where(which).Select(o => o.DeepClone()).ToArray()));
-    }
-
-    // A space as ServerSpaceDataRequester.GetSpaceData and MirrorPlayer read it: the row, with "detail" the Base64 of the
-    // space's TemplateData JSON (a row written by the client holds that already; else it is made from the row's own
-    // fields) and its radio as "audioUrl".
-    static JsonObject SpaceReply(JsonObject row)
-    {
-        var space = row.DeepClone().AsObject();
-        string detail = row["detail"]?.ToString() ?? "";
-        if (!IsBase64Json(detail))
-            detail = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(new JsonObject
-            {
-                ["templateID"] = row["templateId"]?.ToString(), ["templateName"] = row["templateName"]?.ToString() ?? "",
-                ["spaceName"] = row["name"]?.ToString(), ["description"] = detail, ["radioUrl"] = row["radioUrl"]?.ToString() ?? "",
-                ["isSupportTips"] = row["isSupportTips"]?.DeepClone(), ["isSupportDonation"] = row["isSupportDonation"]?.DeepClone(),
-                ["isSupportTicket"] = row["isSupportTicket"]?.DeepClone(),
-            }.ToJsonString()));
-        space["detail"] = detail;
-        space["audioUrl"] ??= row["radioUrl"]?.ToString() ?? "";
-        return space;
-    }
-
-    static bool IsBase64Json(string text)
-    {
-        try { return JsonNode.Parse(Convert.FromBase64String(text)) is JsonObject; }
-        catch (FormatException) { return false; }
-        catch (System.Text.Json.JsonException) { return false; }
     }
 
     static double Number(object value) => double.TryParse(value?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : double.NaN;
