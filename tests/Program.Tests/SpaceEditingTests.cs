@@ -34,7 +34,9 @@ namespace SpaceEditing
         // ... and the lists and dictionaries among them as they held (the map's spaces around the player are kept in them).
         readonly Dictionary<System.Collections.ICollection, object[]> collections = typeof(LocalData).GetFields(Statics).Select(f => f.GetValue(null))
             .OfType<System.Collections.ICollection>().Where(c => c is System.Collections.IList || c is System.Collections.IDictionary).Distinct()
-            .ToDictionary(c => c, c => c.Cast<object>().ToArray());
+            .ToDictionary(c => c, c => c is System.Collections.IDictionary d
+                ? d.Keys.Cast<object>().Zip(d.Values.Cast<object>(), (k, v) => (object)new System.Collections.DictionaryEntry(k, v)).ToArray()
+                : c.Cast<object>().ToArray());
         readonly (string, string, string) user = (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username);
         readonly int templates = LocalData.templatesDataList.Count;
         readonly Action<Scene, LoadSceneMode> build = (scene, mode) => { if (scene.name == "EditorSpace") SceneBuilders.Build(scene.name); };

@@ -1,6 +1,7 @@
 // Stand-in for the game's space server as the Mirror server (the host) calls it (not available here): the lottery
 // check and a player leaving a space. The draws the backend made wait in the "lottery" table, oldest first, until a
-// check announces them; the players in spaces are the "spacePlayers" table (userId, spaceId).
+// check announces them (a test's own call may add one: flag "lottery" = the winner's name); the players in spaces are the
+// "spacePlayers" table (userId, spaceId).
 using System.Text.Json.Nodes;
 
 namespace GameServer.Routes;
@@ -15,6 +16,8 @@ public static class Multiplayer
             lock (store.Gate)
             {
                 var draws = store.Table("lottery");
+                if (store.TestFlags.TryRemove("lottery", out string winner))
+                    draws.Insert(0, new JsonObject { ["userId"] = "", ["spaceId"] = "", ["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ["status"] = "1", ["username"] = winner });
                 if (draws.Count == 0) return Reply.Ok(new JsonObject());
                 var draw = draws[0];
                 draws.RemoveAt(0);
