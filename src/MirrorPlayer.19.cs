@@ -72,10 +72,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                                  "&sessionId=" + GameStart.SessionId + "&spaceId=" + aroundSpacesIdList[i];
                     // The id is registered before the request is sent. A second call that runs
                     // while this request is in flight will therefore see the id as known and will
-                    // not fetch it again. The stored object is replaced by the new instance
+                    // not fetch it again. The empty entry is filled with the new instance
                     // further down, but only on the success path.
                     if (!LocalData.allAroundSpacesDict.ContainsKey(aroundSpacesIdList[i]))
-                        LocalData.allAroundSpacesDict.Add(aroundSpacesIdList[i], spaceObj);
+                        LocalData.allAroundSpacesDict.Add(aroundSpacesIdList[i], null);
                     // The id is marked current even if the request later fails. A failed id stays
                     // in allAroundSpacesDict and is never fetched again by this method.
                     if (!LocalData.currAroundSpacesIdList.Contains(aroundSpacesIdList[i]))

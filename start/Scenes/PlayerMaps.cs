@@ -85,6 +85,7 @@ namespace Start.Scenes
             coordinates.transmitTargetPointObj = Obj("TransmitTargetPoint", geo.transform);
             coordinates.transmitTargetPointObj.AddComponent<CesiumGlobeAnchor>();
             coordinates.transmitTargetPointObj.SetActive(false);
+            coordinates.camViewDetectCubeRoot = Obj("CamViewDetectCubeRoot", geo.transform).transform;   // the cubes keep their globe places
 
             var roles = Root("PlayerRolesMaster");
             var master = roles.AddComponent<PlayerRolesMaster>();
