@@ -2070,6 +2070,7 @@ public class BattleMgr : NetworkBehaviour
         SaveLonLatHeightPrefs();
         Camera.main.farClipPlane = 2000f;
         heightFogGlobal.enabled = true;
+        OpenPlayGameUI();
     }
     void SaveLonLatHeightPrefs()
     {

@@ -47,7 +47,7 @@ public class UILeaveWaterArea : UIBase
 
 
                 // GameStart.isMapbox decides which ground scene is loaded.
-                if(GameStart.isMapbox) { MS.SceneMgr.Ins.LoadScene("layerMapsMapBox"); }
+                if(GameStart.isMapbox) { MS.SceneMgr.Ins.LoadScene("PlayerMapsMapBox"); }
                 else { MS.SceneMgr.Ins.LoadScene("PlayerMaps"); }
 
            

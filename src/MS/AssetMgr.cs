@@ -131,21 +131,21 @@ namespace MS
                     Debugger.Log("assetName no======");
                 }
                 // The handle is kept in the field so ReleaseAsset can release it; a newer load
-                // replaces it.
-                assetHandle = YooAssets.LoadAssetAsync<T>(assetName);
+                // replaces it, so this load reads its own handle.
+                AssetHandle handle = assetHandle = YooAssets.LoadAssetAsync<T>(assetName);
                
-                yield return assetHandle;
+                yield return handle;
 
                 T o = null;
-                o = assetHandle.AssetObject as T;
+                o = handle.AssetObject as T;
                 Debugger.Log($"asset=2{o.name}");
                 // Renames the loaded asset to its lookup name so its name matches the cache key.
                 o.name = assetName;
                 if (!assetObjsDict.ContainsKey(assetName))
                 {
-                     assetObjsDict.Add(assetName, assetHandle.AssetObject);
+                     assetObjsDict.Add(assetName, handle.AssetObject);
                 }
-                LoadAssetCompletedCallBack?.Invoke(assetHandle.AssetObject);
+                LoadAssetCompletedCallBack?.Invoke(handle.AssetObject);
             }
 
         }

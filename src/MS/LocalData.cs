@@ -87,7 +87,7 @@ namespace MS
 
         #region 场景与界面
         /// <summary>"GROUND", "EDITORSPACE", "WATER" or "Texas Poker".</summary>
-        public static string currSceneName = "";
+        public static string currSceneName = "GROUND";
         public static UIType currUIType;
         public static int gameType = 0;
         #endregion

@@ -25,6 +25,7 @@ var app = builder.Build();
 // maps is a 404.
 Account.Map(app, store);
 Outside.Map(app, store);
+Games.Map(app, store);
 
 // Test-only: a test's own call sets a flag (body = value) that an area reads from store.TestFlags. The game never
 // calls this path, so a run keeps every flag unset (payments unpaid, tickets not valid).

@@ -2,12 +2,15 @@
 // a plain JSON data file, <AssetName>.prefab.json in the package folder (Resources.Load reads the same format). One object
 // per GameObject: name, active, tag, layer, components (type + inspector fields), children. A field of a GameObject or
 // Component type (or a list/array of them) takes the path of an object inside the prefab ("" = the root, "A/B" below it);
-// a Component field gets that object's component of the field's type; null leaves it unset. Other fields take the JSON
-// value (a JSON object fills a [Serializable] class field by field). Then the generic fill: every behaviour's still-unset
+// a Component field gets that object's component of the field's type; null leaves it unset. A field of an asset type
+// (Sprite, Texture2D, RenderTexture ...) takes its name or {"name", "width", "height"}: a blank asset, the same one for the same name
+// in the prefab. Other fields take the JSON value (a JSON object fills a [Serializable] class field by field, or a dictionary entry by entry). Then the
+// generic fill: every behaviour's still-unset
 // serialized reference (public or [SerializeField] field of a GameObject/Component type, also inside [Serializable]
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
 // carrying that component (a Button with its Image; a behaviour the fill adds is filled one level down), and a UIBase
 // with no type takes the UIType of the asset's name.
+// A list/array item written as a JSON object is filled field by field like a nested object.
 // The asset is asleep (outside the scene; its behaviours never wake): Instantiate makes the live copies.
 using System;
 using System.Collections;
@@ -24,6 +27,7 @@ namespace YooAsset
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static Dictionary<string, Type> components;
+        static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();   // of the prefab being read
 
         // The prefab of the data file, or null when there is none.
         internal static GameObject Load(string file, string assetName)
@@ -33,6 +37,7 @@ namespace YooAsset
             try { data = JObject.Parse(File.ReadAllText(file)); }
             catch (Exception e) { Debug.LogError($"Prefab data {file}: {e.Message}"); return null; }
             var given = new Dictionary<object, HashSet<string>>();
+            assets.Clear();
             var fields = new List<(Component, JObject)>();
             var root = Build(data, null, fields);   // inactive while it is built: nothing wakes
             root.name = assetName;
@@ -90,13 +95,13 @@ namespace YooAsset
                 if (type == null) { Debug.LogError($"Prefab data: {target.GetType().Name} has no field {p.Name}"); continue; }
                 try
                 {
-                    if (p.Value is JObject nested && !IsReference(type) && !type.IsValueType)
+                    if (p.Value is JObject nested && !IsReference(type) && !IsAsset(type) && !type.IsValueType && !typeof(IDictionary).IsAssignableFrom(type))
                     {
                         var value = get(target) ?? Activator.CreateInstance(type, true);
                         Apply(value, nested, root, given);
                         setValue(target, value);
                     }
-                    else setValue(target, Value(p.Value, type, root));
+                    else setValue(target, Value(p.Value, type, root, given));
                 }
                 catch (Exception e) { Debug.LogError($"Prefab data: {target.GetType().Name}.{p.Name}: {e.Message}"); }
             }
@@ -118,20 +123,56 @@ namespace YooAsset
 
         static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
-        static object Value(JToken token, Type type, GameObject root)
+        static object Value(JToken token, Type type, GameObject root, Dictionary<object, HashSet<string>> given)
         {
             if (token.Type == JTokenType.Null) return null;
+            if (IsAsset(type)) return Asset(token, type);
             if (IsReference(type)) return Find(root, (string)token, type);
-            var element = ElementType(type);
-            if (element != null && IsReference(element))
+            if (typeof(IDictionary).IsAssignableFrom(type) && token is JObject entries)
             {
-                var items = ((JArray)token).Select(t => Find(root, (string)t, element)).ToList();
+                var dictionary = (IDictionary)Activator.CreateInstance(type);
+                var kv = type.GetGenericArguments();
+                foreach (var e in entries.Properties()) dictionary[Convert.ChangeType(e.Name, kv[0])] = Value(e.Value, kv[1], root, given);
+                return dictionary;
+            }
+            var element = ElementType(type);
+            bool objects = element != null && !element.IsValueType && !IsAsset(element) && token is JArray array && array.Count > 0 && array.All(t => t is JObject);
+            if (element != null && (IsReference(element) || IsAsset(element) || objects))
+            {
+                var items = ((JArray)token).Select(t => objects ? Item((JObject)t, element, root, given)
+                    : IsAsset(element) ? Asset(t, element) : Find(root, (string)t, element)).ToList();
                 if (type.IsArray) { var a = Array.CreateInstance(element, items.Count); for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i); return a; }
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var i in items) list.Add(i);
                 return list;
             }
             return token.ToObject(type);
+        }
+
+        // A list item written as a JSON object: a new one, filled field by field as a nested object is.
+        static object Item(JObject values, Type type, GameObject root, Dictionary<object, HashSet<string>> given)
+        {
+            var item = Activator.CreateInstance(type, true);
+            Apply(item, values, root, given);
+            return item;
+        }
+
+        // An asset the prefab refers to (texture, render texture, sprite, material ...): its name, or a JSON object with its
+        // name and, for textures and sprites, width and height; the same name in one prefab is the same asset.
+        static bool IsAsset(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t) && !IsReference(t);
+
+        static UnityEngine.Object Asset(JToken token, Type type)
+        {
+            var data = token as JObject ?? new JObject { ["name"] = token };
+            string name = (string)data["name"] ?? type.Name;
+            if (assets.TryGetValue(name, out var asset)) return asset;
+            int w = (int?)data["width"] ?? 1, h = (int?)data["height"] ?? 1;
+            asset = type == typeof(RenderTexture) ? new RenderTexture(w, h, 0)
+                : type == typeof(Sprite) ? Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f))
+                : type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(w, h)
+                : (UnityEngine.Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return assets[name] = asset;
         }
 
         static object Find(GameObject root, string path, Type type)

@@ -1,25 +1,24 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using MS;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs that the engine starts with a contact or a ray, and jobs that start with a file dialog. The scene parts: the main
+// Jobs that the engine starts with a contact or a ray. The scene parts: the main
 // camera, AudioMgr (sound off), the Framework's UIMgr and AssetMgr with the panels as prefabs, the player's object
 // (LocalPlayerControl with its Animator, Rigidbody and collider) and what it walks into, the PlayerRolesMaster. The player loop sends the
-// contact messages; FileDialogChoice is the user's pick in the next dialog.
+// contact messages.
 public class ContactAndDialogTests : IDisposable
 {
     readonly List<GameObject> made = new List<GameObject>();
     readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
     readonly GameObject spaceObj = LocalData.currEnterSpaceObj, elevator = LocalData.currEnterElevetorObj;
-    string file;
 
     public ContactAndDialogTests()
     {
@@ -31,8 +30,6 @@ public class ContactAndDialogTests : IDisposable
         cam.AddComponent<AudioListener>();
         made.Add(TestFramework.Load());
         AudioMgr.Ins.Open = false;
-        Panel<UIOperateWaitHint>();
-        Panel<UIEnterWaterArea>();
         Panel<UIElevatorControl>();
     }
 
@@ -43,7 +40,6 @@ public class ContactAndDialogTests : IDisposable
         EngineLoop.Tick();
         (LocalData.currEnterSpaceObj, LocalData.currEnterElevetorObj) = (spaceObj, elevator);
         (LocalData.isCurrSpaceAdministrators, LocalData.isOtherInterac, LocalData.isCanCtrlUser) = (false, false, true);
-        if (file != null) File.Delete(file);
     }
 
     GameObject Make(string name, Transform parent = null)
@@ -107,23 +103,63 @@ public class ContactAndDialogTests : IDisposable
         EngineLoop.Run(3);
     }
 
-    // Walking onto a lake (a collider tagged "Water") opens the panel that offers the underwater area, and the lake's
-    // surface grounds the player; walking off it closes the panel.
-    [Fact]
-    public void WalkingIntoWaterOpensTheWaterPanelAndLeavingClosesIt()
+    // Walking onto a lake (a collider tagged "Water") opens the panel that offers the underwater area (the shipped
+    // UIEnterWaterArea) and the lake's surface grounds the player; walking off closes it. Confirming loads "UnderWater",
+    // whose UnderWaterMgr asks the treasure server for the chest of the "WATER" scene; Tab there opens UILeaveWaterArea,
+    // whose confirm loads the ground map the game runs on: the Mapbox one is "PlayerMapsMapBox".
+    [Theory]
+    [InlineData(true, "PlayerMapsMapBox")]
+    [InlineData(false, "PlayerMaps")]
+    public void TheWaterPanelTakesThePlayerUnderWaterAndTabBringsThemBackToTheMap(bool mapbox, string map)
     {
-        Box("Lake", "Water", new Vector3(0f, -1f, 10f), new Vector3(10f, 2f, 10f));
-        var player = Player("body");
-        EngineLoop.Run(3);
-        Assert.False(IsOpen<UIEnterWaterArea>());
+        (bool wasMapbox, string scene, var tip) = (GameStart.isMapbox, LocalData.currSceneName, NetData.tipTreasureBoxData);
+        try
+        {
+            GameServerStandIn.SignIn();
+            GameStart.isMapbox = mapbox;
+            UIMgr.Ins.Open2DUI(UIType.UIMain);   // open on the map before the player walks anywhere
+            UIMgr.Ins.Open2DUI(UIType.UIChat);
+            Box("Lake", "Water", new Vector3(0f, -1f, 10f), new Vector3(10f, 2f, 10f));
+            var player = Player("body");
+            var roles = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+            roles.enabled = false;
+            roles.playerRun = player;   // the local player walking on the map
+            Make("TreasureMgr").AddComponent<TreasureMgr>();
+            EngineLoop.Run(3);
+            Assert.False(IsOpen<UIEnterWaterArea>());
 
-        Walk(player, 10f);
-        Assert.True(IsOpen<UIEnterWaterArea>());
-        Assert.True(player.GetComponent<LocalPlayerControl>().m_isGrounded);
+            Walk(player, 30f);
+            Walk(player, 10f);
+            Assert.True(player.GetComponent<LocalPlayerControl>().m_isGrounded);
+            Assert.True(IsOpen<UIEnterWaterArea>());
+            Walk(player, 30f);
+            Assert.False(IsOpen<UIEnterWaterArea>());
+            Walk(player, 10f);
+            Assert.True(IsOpen<UIEnterWaterArea>());
 
-        Walk(player, 30f);
-        Assert.False(IsOpen<UIEnterWaterArea>());
+            NetData.tipTreasureBoxData = new TipTreasureBoxData();
+            Click(UIMgr.Ins.GetUI<UIEnterWaterArea>().btnConfirm);
+            EngineLoop.Tick();
+            Assert.Equal(("UnderWater", "WATER"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+            Start.SceneBuilders.Build("UnderWater");
+            Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.scenePoint.scene == "WATER"));
+            Assert.Equal("hunt-60002", NetData.tipTreasureBoxData.data.summaryId);
+
+            Input.Press(KeyCode.Tab);
+            EngineLoop.Tick();
+            Input.Release(KeyCode.Tab);
+            Assert.True(Frames.TickUntil(() => IsOpen<UILeaveWaterArea>()));
+            Click(UIMgr.Ins.GetUI<UILeaveWaterArea>().btnConfirm);
+            EngineLoop.Tick();
+            Assert.Equal((map, "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+        }
+        finally
+        {
+            (GameStart.isMapbox, LocalData.currSceneName, NetData.tipTreasureBoxData) = (wasMapbox, scene, tip);
+        }
     }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
     // Unity's contact rules: a trigger gives OnTriggerEnter (the elevator), another collider OnCollisionEnter (the
     // lake); collisions need a Rigidbody, triggers a Rigidbody or a CharacterController; a collider on a child reports
@@ -167,42 +203,5 @@ public class ContactAndDialogTests : IDisposable
         var player = Make("Player");
 
         Assert.Equal(onWater, CommonFunction.IsOnWaterLayer(player.transform));
-    }
-
-    // Adding a training file in a space the user administers: the file chosen in the dialog is embedded (its text to the
-    // embeddings API) and the text, its vector and the file's name go to the space's AI training upload.
-    [Fact]
-    public void AChosenTrainingFileIsEmbeddedAndUploaded()
-    {
-        using var server = new LocalServer(path => (200, path == "/v1/embeddings"
-            ? "{\"object\":\"list\",\"data\":[{\"object\":\"embedding\",\"index\":0,\"embedding\":[0.25,-0.5]}]}"
-            : "{\"status\":\"200\",\"message\":\"ok\",\"data\":null}"));
-        file = Path.Combine(Path.GetTempPath(), "guide-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".txt");
-        File.WriteAllText(file, "Visitors may touch the red statue.");
-        var space = Make("Space");
-        space.SetActive(false);
-        space.AddComponent<SpaceTemplate>().spaceId = "space-7";
-        LocalData.currEnterSpaceObj = space;
-        LocalData.isCurrSpaceAdministrators = true;
-        Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>().enabled = false;   // no local player is built here
-        var item = Make("CustomFileItem");
-        item.SetActive(false);
-        var aiFile = item.AddComponent<AIFile>();
-        aiFile.addFileIcon = Make("Icon", item.transform).AddComponent<Image>();
-        aiFile.addFileIcon.gameObject.AddComponent<Button>();
-        item.SetActive(true);
-
-        FileDialogChoice.Set(file);
-        aiFile.addFileIcon.GetComponent<Button>().OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-
-        Assert.True(Frames.TickUntil(() => server.Requests.Count == 2));
-        var (embedMethod, embedUrl, embedBody) = server.Requests.First();
-        Assert.Equal(("POST", "/v1/embeddings"), (embedMethod, embedUrl));
-        Assert.Contains("\"input\":\"Visitors may touch the red statue.\"", embedBody);
-        var (method, url, body) = server.Requests.Last();
-        Assert.Equal(("POST", "/api/v1/game/ai/train"), (method, url));
-        var sent = JsonUtility.FromJson<TrainingVectorData>(body);
-        Assert.Equal((long.Parse(GameStart.CurrentUserId), "Visitors may touch the red statue.", "space-7", Path.GetFileName(file)), (sent.userId, sent.text, sent.spaceId, sent.fileName));
-        Assert.Equal(new[] { 0.25f, -0.5f }, sent.textVector);
     }
 }

@@ -4,63 +4,601 @@ using System.Linq;
 using System.Reflection;
 using Mirror;
 using MS;
+using Start;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using WheelOfFortune.Handler;
+using WheelOfFortune.Wheel;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Vehicles, battles and mini-games. Each test builds the part of the scene its job needs, as the game's scene holds it:
-// the main camera, the shipped Framework prefab (AudioMgr's sound switched off, so clicks stay silent), the
-// PlayerRolesMaster with the local player, BattleMgr with its bullets container and the MissileLauncher.
+// The battles and vehicles as the player reaches them: the start scene "Login" (its builder), the seeded account signed
+// in through the shipped login panel against the game-server stand-in, the map "PlayerMaps" (its builder) with the local
+// player the host spawns from the shipped player prefab. The game list, battle screens, enemy jets, vehicle panels and
+// cars come from the shipped prefab data. The stand-in's physics moves missiles (bullets fly on forces, which it does not
+// simulate) and sends their contacts.
 public class GameplayTests : IDisposable
 {
-    readonly List<Object> made = new List<Object>();
-    readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
-    readonly GameStart savedStart = GameStart.INSTANCE;
-    readonly float savedFixedStep = Time.fixedDeltaTime;
-    readonly Camera cam;
+    readonly GameSession session = new GameSession();
     readonly UIMgr ui;
-    readonly PlayerRolesMaster master;
-    readonly BattleMgr battle;
+    readonly Transform player;
 
     public GameplayTests()
     {
-        prefabs.SetActive(false);
-        TestFramework.InitPackage();
-        // The player loop keeps the physics time left over from earlier tests; these tests count physics steps from zero.
-        typeof(EngineLoop).GetField("s_FixedAccumulator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
-
-        cam = Make("Main Camera").AddComponent<Camera>();
-        cam.tag = "MainCamera";
-        cam.gameObject.AddComponent<CamFollowPlayer>();
-        cam.gameObject.AddComponent<CamFollowWeapon>();
-        made.Add(TestFramework.Load());
+        try { session.EnterMap(); }
+        catch { session.Dispose(); throw; }
         ui = UIMgr.Ins;
+        player = PlayerRolesMaster.Ins.localPlayer;
+    }
+
+    public void Dispose() => session.Dispose();
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+
+    T Panel<T>(int ms = 10000) where T : UIBase
+    {
+        Assert.True(Frames.TickUntil(() => ui.GetUI<T>() is T p && p.IsOpen, ms), typeof(T).Name + " is not open");
+        return ui.GetUI<T>();
+    }
+
+    bool IsOpen<T>() where T : UIBase => ui.GetUI<T>() is T p && p.IsOpen;
+
+    // The game list from UIMain's games button, down to the battle location list or the flags.
+    UIJoinOrCreateGame OpenGame(string room)
+    {
+        Click(Panel<UIMain>().btnPlayGames);
+        var games = Panel<UIJoinOrCreateGame>();
+        Click(games.gameRoomListContentObj.transform.Find(room).GetComponent<GameRoomItem>().btnSelectGameRoom);
+        Click(games.gameListContentObj.GetComponentInChildren<GameItem>().btnSelectGame);
+        return games;
+    }
+
+    static void PickFlag(UIJoinOrCreateGame games, string country)
+    {
+        Assert.True(Frames.TickUntil(() => games.nationFlagListContentObj.GetComponentsInChildren<NationalFlagItem>().Length == 5));
+        Click(games.nationFlagListContentObj.GetComponentsInChildren<NationalFlagItem>().First(f => f.txtCountryName.text == country).btnSelectNationalFlag);
+    }
+
+    EnemyCtrl[] Wave(int count)
+    {
+        Assert.True(Frames.TickUntil(() => BattleMgr.Ins.offlineBattleAliveEnemysDict.Count == count, 20000));
+        return BattleMgr.Ins.offlineBattleAliveEnemysDict.Values.Select(e => e.GetComponent<EnemyCtrl>()).ToArray();
+    }
+
+    // The pilot holds A or D until the jet points at the enemy, then presses M: the missile locks on the enemy in the
+    // crosshair and flies into it.
+    void ShootDown(EnemyCtrl enemy)
+    {
+        float Turn()   // degrees to turn right, seen from above
+        {
+            Vector3 to = enemy.transform.position - player.position;
+            return Mathf.DeltaAngle(Mathf.Atan2(player.forward.x, player.forward.z) * Mathf.Rad2Deg, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+        }
+        for (int frame = 0; Mathf.Abs(Turn()) > 1f && frame < 1200; frame++)
+        {
+            KeyCode key = Turn() > 0 ? KeyCode.D : KeyCode.A;
+            Input.Press(key);
+            EngineLoop.Tick();
+            Input.Release(key);
+        }
+        Assert.True(EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180), "no lock on " + enemy.enemyData.id);
+        GameSession.Key(KeyCode.M);
+        Assert.True(EngineLoop.RunUntil(() => enemy.isDeath, 600), "the missile did not hit " + enemy.enemyData.id);
+        EngineLoop.Run(190);   // the missile cools down (3 s)
+    }
+
+    // The offline air battle from UIMain's games button: room Offline, the game "Air battle", a flag; the player flies the
+    // J31 and UIPlayGame counts down to level 1: 2 enemy J31 (the shipped prefab) of 50 hp. Missiles shoot them down; the
+    // continue prompt comes 3.5 s after the last one, and going on brings level 2: 3 enemies of 75 hp.
+    [Fact]
+    public void OfflineAirBattleBringsAWaveOfEnemyJetsForEachLevel()
+    {
+        var games = OpenGame("Offline");
+        PickFlag(games, "China");
+
+        var play = Panel<UIPlayGame>();
+        Assert.True(IsOpen<UIWarjetController>());
+        Assert.Equal(("Warjet", "China", "Air battle"), (player.GetComponent<MirrorPlayer>().currPlayerState, GameData.currRoomData.countryName, play.gameName));
+        Assert.True(Frames.TickUntil(() => play.createEnemyCountDownObj.activeSelf));
+        Assert.Equal("Creating <color=cyan>1</color> level enemy fighter jets......", play.textCreateEnmeyHint.text);
+
+        EnemyCtrl[] wave = Wave(2);
+        Assert.All(wave, e => Assert.Equal(("J31", 1, 50f), (e.enemyData.name, e.enemyData.level, e.enemyData.hp)));
+        Assert.Equal("2", play.enemyPlayers.txtPlayersCount.text);
+        foreach (var enemy in wave) ShootDown(enemy);
+        Assert.Equal((2, "2"), (player.GetComponent<PlayerGameController>().killCount, play.ourSidePlayers.txtKillSum.text));
+
+        Click(Panel<UIContinueOrQuitOfflineBattle>().btnYes);
+        wave = Wave(3);
+        Assert.All(wave, e => Assert.Equal((2, 75f), (e.enemyData.level, e.enemyData.hp)));
+        Assert.Equal("3", play.enemyPlayers.txtPlayersCount.text);
+    }
+
+    // An enemy fires at the player in its nose's cone; each of its bullets that reaches the jet (the stand-in moves no
+    // bullet: its contact is sent) takes 5 off the player's 100. The hit that ends the last life stops the battle: the
+    // enemies go and UIMissionFailed opens; No brings UIMain back.
+    [Fact]
+    public void EnemyFireOnTheLastLifeFailsTheMission()
+    {
+        PickFlag(OpenGame("Offline"), "Kenya");
+        EnemyCtrl enemy = Wave(2)[0];
+        var pgc = player.GetComponent<PlayerGameController>();
+        pgc.currPlayerLivesCount = 1;   // two lives already lost
+        void Shot()
+        {
+            enemy.ShootBullet();
+            var bullet = enemy.bulletsList.Last().GetComponent<WarjetWeapon>();
+            typeof(WarjetWeapon).GetMethod("OnCollisionEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bullet, new object[] { new Collision
+            {
+                collider = player.GetComponent<Collider>(),
+                contacts = new[] { new ContactPoint { point = player.position, normal = Vector3.up } },
+            } });
+            EngineLoop.Tick();
+        }
+
+        Shot();
+        Assert.Equal(95f, pgc.playerHp);
+        for (int i = 0; i < 19; i++) Shot();
+        Assert.True(pgc.isDeath);
+        Assert.Equal(1, enemy.killCount);
+        Assert.False(BattleMgr.Ins.isStartBattle);
+        Assert.Empty(BattleMgr.Ins.offlineBattleAliveEnemysDict);
+        Click(Panel<UIMissionFailed>().btnNo);
+        Assert.True(Frames.TickUntil(() => IsOpen<UIMain>() && !IsOpen<UIPlayGame>()));
+    }
+
+    // The online team battle: room Online, "Air battle", the battle location Paris (far from Taipei, where the player
+    // stands), a flag. The player joins camp 1 and teleports there: the long flight ends in UIPlayGame, which starts the
+    // 5:30 battle. When the time is up UIBattleRanking opens; closing it offers to continue or quit, and continuing opens
+    // the game list again.
+    [Fact]
+    public void OnlineTeamBattleFliesToItsLocationAndRanksThePlayersWhenTheTimeIsUp()
+    {
+        var games = OpenGame("Online");
+        Click(games.battleLocatListContentObj.transform.Find("Paris").GetComponent<BattleLocationItem>().btnSelectBattleLocation);
+        PickFlag(games, "France");
+        Assert.Equal(("Camp1", "Paris"), (player.GetComponent<PlayerGameController>().campName, BattleMgr.Ins.syncOnlineBattleLocation));
+
+        Assert.True(Frames.TickUntil(() => MathCalc.IsMapFlyFinish == false, 10000));   // the long flight began
+        var play = Panel<UIPlayGame>(20000);
+        Assert.True(MathCalc.IsMapFlyFinish);
+        Assert.True(Frames.TickUntil(() => BattleMgr.Ins.isStartBattle));
+        Assert.Equal("05:30", play.txtCountdown.text);
+        Assert.Equal("Player One_Camp1", Assert.Single(BattleMgr.Ins.onlineBattlePlayerName_CampsList));
+
+        Assert.True(EngineLoop.RunUntil(() => IsOpen<UIBattleRanking>(), 4000, 0.1f));
+        Assert.Equal(("00:00", false), (play.txtCountdown.text, BattleMgr.Ins.isStartBattle));
+        Click(ui.GetUI<UIBattleRanking>().btnClose);
+        Click(Panel<UIContinueOrQuitOnlineBattle>().btnContinue);
+        Assert.Equal("Select the type of game battle", Panel<UIJoinOrCreateGame>().txtTitle.text);
+    }
+
+    // Vehicles from flying: H puts the player in the helicopter (UIHelicopterController); UIMain's vehicle button opens
+    // UISelectVehicle, whose warjet item switches to the J31 (UIWarjetController, its body from the shipped prefab); U
+    // keeps the warjet, H goes back to the helicopter; F flies again with the vehicle panels closed; G walks.
+    [Fact]
+    public void VehicleItemsAndKeysSwitchThePlayerBetweenTheVehiclePanels()
+    {
+        var mirror = player.GetComponent<MirrorPlayer>();
+        Assert.Equal("Fly", mirror.currPlayerState);
+        GameSession.Key(KeyCode.H);
+        Assert.True(Frames.TickUntil(() => IsOpen<UIHelicopterController>()));
+        Assert.Equal("Helicopter", mirror.currPlayerState);
+
+        EngineLoop.Run(30);
+        Click(Panel<UIMain>().btnSelectVehicle);
+        var vehicles = Panel<UISelectVehicle>();
+        Click(vehicles.GetComponentsInChildren<VehicleItem>(true).First(v => v.vehicleType == VehicleType.Warjet).btnSelectVehicle);
+        Assert.True(Frames.TickUntil(() => IsOpen<UIWarjetController>() && mirror.currentDriveWarjet.transform.Find("J31") != null));
+        Assert.Equal("Warjet", mirror.currPlayerState);
+        Assert.False(IsOpen<UIHelicopterController>());
+
+        EngineLoop.Run(30);
+        GameSession.Key(KeyCode.U);
+        EngineLoop.Run(10);
+        Assert.Equal("Warjet", mirror.currPlayerState);
+        GameSession.Key(KeyCode.H);
+        Assert.True(Frames.TickUntil(() => IsOpen<UIHelicopterController>() && !IsOpen<UIWarjetController>()));
+
+        EngineLoop.Run(30);
+        GameSession.Key(KeyCode.F);
+        Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Fly"));
+        Assert.False(IsOpen<UIHelicopterController>());
+        EngineLoop.Run(30);
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
+    }
+
+    // The Hunt2Earn hint: UIMain's task button opens UITreaHuntHint; its New York button teleports the player there by
+    // the place's name (geocoded by the stand-in, a long flight from Taipei), and on arrival the hunt loads its wise man
+    // (the shipped OldMan) round the player.
+    [Fact]
+    public void TheHuntsCityButtonTakesThePlayerToTheCityAndItsWiseMan()
+    {
+        Click(Panel<UIMain>().btnTask);
+        var hint = Panel<UITreaHuntHint>();
+        Click(hint.addressBtns.First(b => b.name == "Btn_New York"));
+        Assert.Equal(("New York America", true), (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan));
+        Assert.True(Frames.TickUntil(() => MathCalc.IsMapFlyFinish == false, 10000));   // the long flight began
+        Assert.True(Frames.TickUntil(() => GameObject.Find("OldMan") != null, 30000));
+    }
+
+    // Car delivery, walking: UIMain's car button, a car toggle and confirm: CarMgr loads the "Sports Car" next to the
+    // player, parked far below while its ground probe (the shipped TriggerDetection) falls from above; the probe's ray has
+    // to hit the ground for 3 s before the car is set down there, and then the confirm button comes back.
+    [Fact]
+    public void ADeliveredCarIsSetDownWhereTheProbesRayHitsTheGround()
+    {
+        var mirror = player.GetComponent<MirrorPlayer>();
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
+        var ground = new GameObject("Terrain");   // the map tile under the player, with its collider
+        ground.transform.position = new Vector3(player.position.x, player.position.y - 3f, player.position.z);
+        ground.AddComponent<BoxCollider>().size = new Vector3(400f, 2f, 400f);
+
+        Click(Panel<UIMain>().btnCar);
+        var select = Panel<UISelectCar>();
+        var toggle = select.carsToggles.First(t => t.name == "Car_Sports Car");
+        toggle.isOn = true;
+        Click(select.btnConfirm);
+        Assert.False(select.btnConfirm.enabled);
+        Assert.True(Frames.TickUntil(() => CarMgr.Ins.transform.Find("Sports Car") != null));
+        Transform car = CarMgr.Ins.transform.Find("Sports Car");
+        Assert.Equal(-100f, car.position.y);
+
+        Assert.True(Frames.TickUntil(() => !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Assert.Equal(player.position.y - 2f, car.position.y, 2);
+        Assert.True(Mathf.Abs(car.position.x - player.position.x) <= 203f && Mathf.Abs(car.position.z - player.position.z) <= 203f);
+        Assert.True(select.btnConfirm.enabled);
+        Assert.False(car.GetComponent<Rigidbody>().isKinematic);
+    }
+}
+
+// The treasure hunt's quiz and chest, a space's coins and chests, the roulette: jobs that live on the map's objects (the
+// main camera with its third-person controls, TreasureMgr, PlayerRolesMaster and the ground under the player) with the
+// Framework prefab, the shipped prefab data and the game-server stand-in. The local player is the walker the map holds:
+// LocalPlayerControl on its body (Animator, Rigidbody, capsule), its MirrorPlayer walking.
+public class TreasureGameTests : IDisposable
+{
+    readonly GameSession session = new GameSession();
+    readonly List<GameObject> made = new List<GameObject>();
+    readonly UIMgr ui;
+    readonly GameObject player;
+
+    public TreasureGameTests()
+    {
+        try { Build(); }
+        catch { Dispose(); throw; }
+        ui = UIMgr.Ins;
+        player = GameObject.Find("Player");
+    }
+
+    void Build()
+    {
+        var cam = Make("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<AudioListener>();
+        cam.AddComponent<ThirdPersonCamera.CameraController>();
+        cam.AddComponent<ThirdPersonCamera.FreeForm>();
+        cam.transform.position = new Vector3(0f, 3f, -6f);
+        Make("GameStart").AddComponent<GameStart>();   // from the Login scene, kept across scenes
+        GameServerStandIn.SignIn();
+        made.Add(TestFramework.Load());
         AudioMgr.Ins.Open = false;
+        var ground = Make("Terrain");   // the map's ground, tagged as the game tags it
+        ground.tag = "Groud";
+        ground.transform.position = new Vector3(0f, -1f, 0f);
+        ground.AddComponent<BoxCollider>().size = new Vector3(600f, 2f, 600f);
 
-        // The master with a socket already open (GameStart's own start reads the page URL, which is not part of this).
-        var start = Make("GameStart");
-        start.SetActive(false);
-        GameStart.INSTANCE = start.AddComponent<GameStart>();
-        GameStart.SetNetWorkingInstance(new BesttHttpController { IsSocketOpened = true });
-        master = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
-        master.enabled = false; // the local player is set by each test instead of being built from the account a second later
-
-        battle = Make("BattleMgr").AddComponent<BattleMgr>();
-        battle.bulletsContainer = Make("Bullets").transform;
-        Make("MissileLauncher").AddComponent<MissileLauncher>();
+        var player = Make("Player");
+        player.SetActive(false);
+        player.tag = "NetPlayer";
+        player.AddComponent<Rigidbody>();
+        player.AddComponent<CapsuleCollider>();
+        player.AddComponent<LocalPlayerControl>().m_animator = player.AddComponent<Animator>();
+        var mirror = player.AddComponent<MirrorPlayer>();
+        mirror.enabled = false;
+        (mirror.currPlayerState, mirror.isLoading, MathCalc.currPlayerState) = ("Run", false, "Run");   // walking, the map loaded
+        player.SetActive(true);
+        LocalData.currPlayer = player.transform;
+        var roles = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+        roles.enabled = false;   // its start-up builds the player from the account; here it is there already
+        (roles.localPlayer, roles.playerRun) = (player.transform, player);
+        var treasure = Make("TreasureMgr");
+        treasure.SetActive(false);
+        var treasureMgr = treasure.AddComponent<TreasureMgr>();
+        (treasureMgr.triggerDetecParObj, treasureMgr.coinsParObj, treasureMgr.effectParObj) = (Make("TriggerDetecPar"), Make("CoinsPar"), Make("EffectPar"));
+        treasure.SetActive(true);
+        UIMgr.Ins.Open2DUI(UIType.UIMain);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMain>() != null));
     }
 
     public void Dispose()
     {
-        StopHost();
-        foreach (var o in made.AsEnumerable().Reverse()) if (o != null) Object.DestroyImmediate(o);
+        foreach (var go in Enumerable.Reverse(made)) if (go != null) Object.DestroyImmediate(go);
+        session.Dispose();
+    }
+
+    GameObject Make(string name)
+    {
+        var go = new GameObject(name);
+        made.Add(go);
+        return go;
+    }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+
+    T Panel<T>(int ms = 10000) where T : UIBase
+    {
+        Assert.True(Frames.TickUntil(() => ui.GetUI<T>() is T p && p.IsOpen, ms), typeof(T).Name + " is not open");
+        return ui.GetUI<T>();
+    }
+
+    // The walker goes to the spot, a metre a frame.
+    void WalkTo(Vector3 to)
+    {
+        to.y = player.transform.position.y;
+        while (Vector3.Distance(player.transform.position, to) > 0.5f)
+        {
+            Vector3 step = to - player.transform.position;
+            player.transform.position += step.magnitude > 1f ? step.normalized : step;
+            EngineLoop.Tick();
+        }
+        EngineLoop.Run(3);
+    }
+
+    // The hunt at a city: its wise man (the shipped OldMan) is loaded round the player and set down by its probe; the
+    // walker reaches him and UIAnswerQuestion opens with a question of the shipped quiz. The right answers earn a key
+    // (the stand-in counts it and UIMain shows it) and the hint of the chest: in New York UINewYorkTreaHunt asks to hunt
+    // there, elsewhere UITeleportTreaHunt offers the chest's place.
+    [Theory]
+    [InlineData("New York America", typeof(UINewYorkTreaHunt))]
+    [InlineData("Athens Greece", typeof(UITeleportTreaHunt))]
+    public void TheWiseMansQuizEarnsAKeyAndTheHintOfAChest(string city, Type hint)
+    {
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text != ""));   // the keys the player holds
+        int keys = int.Parse(ui.GetUI<UIMain>().txtKeysNum.text);
+        (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan) = (city, true);   // arrived by the hint's teleport
+        TreasureMgr.Ins.LoadOldMan();
+        Assert.True(Frames.TickUntil(() => GameObject.Find("OldMan") is GameObject man && !man.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        var oldMan = GameObject.Find("OldMan");
+        Assert.Same(oldMan, LocalData.currTargetObj);
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIDirectTip>() is UIDirectTip tip && tip.IsOpen));
+
+        WalkTo(oldMan.transform.position);
+        var quiz = Panel<UIAnswerQuestion>();
+        Click(quiz.btnReady);
+        var question = quiz.questParObj.GetComponentsInChildren<QuestItem>().Single();
+        var right = NetData.serverAnswerQuestList.Single(q => q.QuestionName == question.txtQuestName.text).RealAnswers;
+        foreach (var toggle in question.questToggles.Where(t => right.Contains(t.name.Substring("Toggle_".Length)))) toggle.isOn = true;
+        Click(question.btnConfirm);
+
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text == (keys + 1).ToString(), 20000));
+        Assert.True(Frames.TickUntil(() => TreasureMgr.Ins.keyObj != null));
+        UIBase Hint() => hint == typeof(UINewYorkTreaHunt) ? ui.GetUI<UINewYorkTreaHunt>() : ui.GetUI<UITeleportTreaHunt>();
+        Assert.True(Frames.TickUntil(() => Hint() is UIBase p && p.IsOpen));
+        Assert.StartsWith("hunt-", NetData.tipTreasureBoxData.data.summaryId);
+        if (hint == typeof(UITeleportTreaHunt))
+            Assert.Contains("Statue of Liberty", ui.GetUI<UITeleportTreaHunt>().txtContent.text);
+    }
+
+    // The hinted chest (the shipped TreasureBoxItem) is hidden by TreasureMgr on the Mapbox map near the player in New
+    // York and set down on the ground by its probe. Reached with a key (one the stand-in counts), UISelectTool's key opens it: the
+    // stand-in gives its treasure (3 gold bars), which rise out of the chest and fly to the player; after the celebration
+    // UIJoinTreaHuntGame offers the next hunt. The stand-in hides a new chest for it.
+    [Fact]
+    public void AChestOpenedWithAKeyGivesTheServersTreasureAndOffersTheNextHunt()
+    {
+        Make("Map").AddComponent<Mapbox.Unity.Map.AbstractMap>();   // the Mapbox scene's map, whose centre places the chest
+        LocalData.currLocationAddress = "New York America";
+        TreasureMgr.Ins.AddPlayerKeysNumber();   // the wise man's key
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
+        TreasureMgr.Ins.GetTreasureInfo();
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text is string k && k != "" && k != "0"));
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
+        string summaryId = NetData.tipTreasureBoxData.data.summaryId;
+
+        TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);   // PlayerMapsMgr.StartCreateTreasBox's call
+        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null));
+        var box = NetData.serverTreasureBoxObj;
+        Assert.True(Frames.TickUntil(() => !box.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Assert.Equal(0f, box.transform.position.y, 3);   // on the ground
+        Assert.True(box.GetComponents<SphereCollider>()[0].enabled);
+
+        WalkTo(box.transform.position);
+        Click(Panel<UISelectTool>().btnKey);
+        Assert.True(Frames.TickUntil(() => NetData.treasure.treasureName == "gold", 20000));
+        Assert.Equal((3, 1), (NetData.treasure.treasureNumber, NetData.treasure.type));
+        var item = box.GetComponent<TreasureBoxItem>();
+        Assert.Equal(3, item.currTeasureList.Count);
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIJoinTreaHuntGame>() is UIJoinTreaHuntGame join && join.IsOpen, 40000));
+        Assert.Equal("Hi, do you want to continue to play Hunt2Earn game?", ui.GetUI<UIJoinTreaHuntGame>().txtContent.text);
+        Assert.Null(NetData.serverTreasureBoxObj);
+
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
+        TreasureMgr.Ins.GetTreasureInfo();
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
+        Assert.NotEqual(summaryId, NetData.tipTreasureBoxData.data.summaryId);
+    }
+
+    // The opened chest shows the reward model of its type (1 gold, 2 silver, 3 diamond, 4 ruby), one copy per treasure
+    // the server gave, the template hidden. With the lid up the copies rise into a row 0.9 apart centred on the reward
+    // spot, turned over.
+    [Theory]
+    [InlineData(3, new[] { -0.9f, 0f, 0.9f })]
+    [InlineData(4, new[] { -1.35f, -0.45f, 0.45f, 1.35f })]
+    public void OpenedChestLaysItsRewardsOutInACentredRow(int count, float[] xs)
+    {
+        NetData.treasure = new Treasure { treasureName = "diamond", treasureNumber = count, type = 3 };
+        NetData.isNullTreasData = false;
+        var handle = YooAsset.YooAssets.LoadAssetAsync<GameObject>("TreasureBoxItem");
+        Assert.True(Frames.TickUntil(() => handle.IsDone));
+        var box = (GameObject)Object.Instantiate(handle.AssetObject);
+        made.Add(box);
+        var item = box.GetComponent<TreasureBoxItem>();
+        Transform rewards = item.treasureParObj.transform;
+
+        item.SetTreasureType(3);
+        Assert.Equal(count, item.currTeasureList.Count);
+        Assert.All(new[] { "Gold", "Silver", "Diamond", "Ruby" }, n => Assert.False(rewards.Find(n).gameObject.activeSelf));
+        Assert.All(item.currTeasureList, c => Assert.True(c.activeSelf && c.transform.parent == rewards));
+
+        item.treasureTargetPos.localPosition = new Vector3(0f, 1.5f, 0f);
+        item.OpenTreaCover();
+        EngineLoop.Run(125); // the lid opens in 1 s, the rewards rise in the next
+        Assert.Equal(xs, item.currTeasureList.Select(c => (float)Math.Round(c.transform.localPosition.x, 3)));
+        Assert.All(item.currTeasureList, c => Assert.Equal((1.5f, 0f), (c.transform.localPosition.y, c.transform.localPosition.z)));
+    }
+
+    // A coin of the hunt (the shipped CoinItem) that the walker touches chases them, closing a fifth of the gap to a
+    // point 0.7 above them every physics step, and shrinks away over 1 s before it is gone; touched again, its shrink
+    // starts over.
+    [Fact]
+    public void CollectedCoinChasesThePlayerAndShrinksAway()
+    {
+        player.transform.position = new Vector3(10f, 0f, 0f);
+        var handle = YooAsset.YooAssets.LoadAssetAsync<GameObject>("CoinItem");
+        Assert.True(Frames.TickUntil(() => handle.IsDone));
+        var coin = (GameObject)Object.Instantiate(handle.AssetObject);
+        var item = coin.GetComponent<CoinItem>();
+        float step = Time.fixedDeltaTime;
+        Time.fixedDeltaTime = 0.05f; // one physics step a frame
+        try
+        {
+            item.StartMoveToPlayer(player.transform);
+            EngineLoop.Run(2, 0.05f);
+            Assert.Equal(3.6f, item.coinChildObj.transform.position.x, 3); // 10 → 8 → 6.4 to go
+            EngineLoop.Run(8, 0.05f);
+            item.StartMoveToPlayer(player.transform);
+            Assert.False(EngineLoop.RunUntil(() => coin == null, 19, 0.05f));
+            Assert.True(EngineLoop.RunUntil(() => coin == null, 3, 0.05f));
+        }
+        finally { Time.fixedDeltaTime = step; }
+    }
+
+    // A space spawns coins and chests on its spawn points (here on nearly every point, all chests: its treasure settings
+    // from the space's data); a chest asks the stand-in for its summary id. 3 s after it appears it opens for the local
+    // player: the stand-in deals its reward, TreatureTipPanel tips it, and the bag (TreasureListPanel from UIMain's
+    // treasure button) counts it.
+    [Fact]
+    public void ChestsOfASpaceOpenForThePlayerAndFillTheBag()
+    {
+        var space = Make("Space");
+        space.SetActive(false);
+        var points = new GameObject("SpawnChestPoints");
+        points.transform.SetParent(space.transform, false);
+        for (int i = 0; i < 3; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
+        points.transform.GetChild(1).localPosition = new Vector3(20f, 0f, 0f);
+        points.transform.GetChild(2).localPosition = new Vector3(40f, 0f, 0f);
+        var template = space.AddComponent<SpaceTemplate>();
+        template.spaceId = "space-20001";
+        template.templateData = new TemplateData();
+        var config = template.templateData.normalSpaceConfig;   // the space's data from the server
+        (config.treasureSpawnRatio, config.treasureSpawnRatio_Min, config.treasureSpawnRatio_Max, config.chestRatio, config.repeateSpawn) = (10, 9, 10, 10, false);
+        space.SetActive(true);
+
+        Assert.True(Frames.TickUntil(() => space.GetComponentsInChildren<ChestItem_Qi>().Length >= 2, 20000));   // 9 to 10 tenths of the 3 points
+        var chest = space.GetComponentsInChildren<ChestItem_Qi>()[0];
+        Assert.False(chest.chestCollider.enabled);
+        Assert.True(Frames.TickUntil(() => chest.chestCollider.enabled, 10000));
+
+        WalkTo(chest.transform.position);
+        var tips = Panel<TreatureTipPanel>();
+        Assert.True(Frames.TickUntil(() => tips.contentTransform.childCount > 0));
+        Assert.True(chest == null);
+        var tip = tips.contentTransform.GetChild(0).GetComponent<TreatureTipItem>();
+        Assert.StartsWith("+", tip.treatureNumber.text);
+
+        Click(ui.GetUI<UIMain>().TreasureListBtn);
+        var bag = Panel<TreasureListPanel>();
+        Assert.True(Frames.TickUntil(() => bag.TreasureListContainer.childCount > 0));
+        Assert.Contains(bag.TreasureListContainer.GetComponentsInChildren<TreasureListItem>(), i => i.treatureIcon.sprite.name == tip.treatureIcon.sprite.name);
+    }
+
+    // Buying roulette chips is a payment. Unpaid (the stand-in's way), the carry-in panel (opened by UICarryChips' confirm)
+    // shows the balances, the buy-in starts no round and the dollars stay. Paid (the test's flag), the round starts with
+    // the amount, UIRoulette's wheel (the Addressables asset WheelSafe, from the shipped prefab data) spins to a slice and
+    // its reward row appears, and the dollars drop by the amount.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void RouletteChipsAreBoughtOnlyWhenPaidAndThenTheWheelSpins(bool paid)
+    {
+        GameServerStandIn.Flag("buyindollar", paid ? "paid" : "");
+        try
+        {
+            ui.Open2DUI(UIType.UICarryChips);   // entering a roulette space (game type 1)
+            Click(Panel<UICarryChips>().btnConfirm);
+            var carry = Panel<UIRouletteCarryChips>();
+            Assert.True(Frames.TickUntil(() => carry.dollars_Text.text != ""));
+            decimal dollars = decimal.Parse(carry.dollars_Text.text, System.Globalization.CultureInfo.InvariantCulture);
+            carry.curryChipsInputField.text = "2";
+            Click(carry.btnSave);
+            var roulette = Panel<UIRoulette>();
+            Assert.Equal(paid ? "2" : "", CommonRoulette.totalDollar);
+            if (paid)
+            {
+                Assert.NotEqual("0", CommonRoulette.gameUuid);
+                var game = roulette.GetComponentInChildren<GameHandler>();
+                Assert.True(Frames.TickUntil(() => game.GetComponentInChildren<WheelHandler>() != null));
+                var wheel = game.GetComponentInChildren<WheelHandler>();
+                Assert.Equal("WheelSafe(Clone)", wheel.name);
+                Click((Button)typeof(GameHandler).GetField("spinButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game));
+                Assert.True(wheel.IsSpinning);
+                Assert.True(Frames.TickUntil(() => game.RewardContainer.transform.childCount > 0, 20000, true));
+                Assert.StartsWith("x", game.RewardContainer.transform.GetChild(0).name);
+            }
+            else Assert.Equal("0", CommonRoulette.gameUuid);
+
+            ui.Close(UIType.UIRoulette);
+            ui.Open2DUI(UIType.UIRouletteCarryChips);
+            Assert.True(Frames.TickUntil(() => carry.dollars_Text.text == (paid ? dollars - 2 : dollars).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+        }
+        finally { GameServerStandIn.Flag("buyindollar", ""); }
+    }
+
+    // The carry-in amount must be a number above zero and no larger than the dollars the player holds (the balance the
+    // stand-in gave): an empty field, or an amount over the limit or not above zero, is refused with a tip (an amount is
+    // reset to the limit) and nothing is bought in.
+    [Theory]
+    [InlineData("", false)]
+    [InlineData("100000", true)]
+    [InlineData("0", true)]
+    [InlineData("-3", true)]
+    public void CarryChipsRefusesAnAmountOutsideTheBalance(string typed, bool resetToLimit)
+    {
+        ui.Open2DUI(UIType.UIRouletteCarryChips);
+        var carry = Panel<UIRouletteCarryChips>();
+        Assert.True(Frames.TickUntil(() => carry.dollars_Text.text != ""));
+        carry.curryChipsInputField.text = typed;
+
+        Click(carry.btnSave);
+        Assert.True(EngineLoop.RunUntil(() => ui.GetUI<UIAnimTip2D>() != null, 10));
+        Assert.Equal(typed == "" ? " The Information cannot be empty ." : " Please provide valid details .", ui.GetUI<UIAnimTip2D>().itemPrefab.GetComponent<UITipItem>().textTopTip.text);
+        Assert.Equal(resetToLimit ? carry.dollars_Text.text : "", carry.curryChipsInputField.text);
+        Assert.Equal("0", CommonRoulette.gameUuid);
+        Assert.Null(ui.GetUI<UIRoulette>());
+    }
+}
+
+// The LorriRo weapon and the die, kits of the scenes: their objects built as a scene holds them.
+public class WeaponAndDiceTests : IDisposable
+{
+    readonly List<Object> made = new List<Object>();
+    readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
+    readonly float savedFixedStep = Time.fixedDeltaTime;
+
+    public WeaponAndDiceTests() => prefabs.SetActive(false);
+
+    public void Dispose()
+    {
+        foreach (var o in Enumerable.Reverse(made)) if (o != null) Object.DestroyImmediate(o);
         Object.DestroyImmediate(prefabs);
-        EngineLoop.Tick(); // ends what was destroyed with a delay
-        GameStart.INSTANCE = savedStart;
+        EngineLoop.Tick();
         Time.fixedDeltaTime = savedFixedStep;
-        BattleMgr.Ins = null;
     }
 
     GameObject Make(string name, Transform parent = null)
@@ -71,621 +609,6 @@ public class GameplayTests : IDisposable
     }
 
     GameObject Prefab(string name) => Make(name, prefabs.transform);
-
-    static T With<T>(GameObject go, Action<T> set) where T : Component
-    {
-        bool active = go.activeSelf;
-        go.SetActive(false); // the inspector values are in place before Awake
-        var c = go.AddComponent<T>();
-        set(c);
-        go.SetActive(active);
-        return c;
-    }
-
-    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
-
-    Button NewButton(string name, Transform parent) => Make(name, parent).AddComponent<Button>();
-    Text NewText(string name, Transform parent) => Make(name, parent).AddComponent<Text>();
-
-    // The engine calls the physics messages (OnCollisionEnter, OnTriggerEnter) by name, private ones of base classes too.
-    static void Send(Component c, string message, object arg)
-    {
-        for (Type t = c.GetType(); t != null; t = t.BaseType)
-        {
-            MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (m != null) { m.Invoke(c, new[] { arg }); return; }
-        }
-        throw new MissingMethodException(c.GetType().Name, message);
-    }
-
-    // ---- driving (UICarController → PlayerVehicleController / DriveCar → RCCP controller) ----
-
-    class Car
-    {
-        public GameObject go, body, flame, mirror;
-        public RCCP_CarController rccp;
-        public HoverThrusters hover;
-        public Rigidbody rb;
-        public CapsuleCollider capsule;
-        public PlayerVehicleController vehicle;
-        public DriveCar drive;
-        public RCCP_WheelCollider[] wheels;
-        public AudioSource engine;
-    }
-
-    // The local player driving a VisionAVTR: the RCCP controller with its engine, audio and two wheels (each with its
-    // skid sound), hover thrusters, the car body with DriveCar, its cabin camera and CarCtrl (mirror, flame thrower).
-    Car LocalCar()
-    {
-        var c = new Car { go = Make("Player") };
-        master.localPlayer = c.go.transform;
-        var audio = Make("Audio", c.go.transform);
-        c.engine = Make("Engine", audio.transform).AddComponent<AudioSource>();
-        c.wheels = new[] { "FL", "FR" }.Select(n =>
-        {
-            var w = Make("Wheel" + n, c.go.transform).AddComponent<RCCP_WheelCollider>();
-            w.skidAudioSource = Make("Skid" + n, audio.transform).AddComponent<AudioSource>();
-            w.wheelModel = Make("Model" + n, w.transform).transform;
-            return w;
-        }).ToArray();
-        audio.AddComponent<RCCP_Audio>().engineSounds = new[] { new RCCP_Audio.EngineSound() };
-        Make("Engine", c.go.transform).AddComponent<RCCP_Engine>();
-        Make("AeroDynamics", c.go.transform).AddComponent<RCCP_AeroDynamics>();
-        c.rccp = c.go.AddComponent<RCCP_CarController>();
-        c.hover = c.go.AddComponent<HoverThrusters>();
-        c.hover.enabled = false;
-        c.rb = c.go.AddComponent<Rigidbody>();
-        c.capsule = c.go.AddComponent<CapsuleCollider>();
-        c.capsule.enabled = false;
-        var orient = Make("CarOrient", c.go.transform);
-        c.body = Make("VisionAVTR", orient.transform);
-        c.flame = Make("FlameThrower", c.body.transform);
-        c.flame.SetActive(false);
-        c.mirror = Make("RearMirror", c.body.transform);
-        c.mirror.SetActive(false);
-        var carCtrl = With<CarCtrl>(Make("Body", c.body.transform), x => { x.flameThrowerRootObj = c.flame; x.centerRareMirrorObj = c.mirror; });
-        var carCam = Make("CarCam", c.body.transform).AddComponent<Camera>();
-        c.drive = With<DriveCar>(c.body, d =>
-        {
-            (d.hoverThrusters, d.rCCP_CarController, d.rigbody, d.capsuleCollider, d.bodyObj, d.carCtrl, d.carCam) = (c.hover, c.rccp, c.rb, c.capsule, c.body, carCtrl, carCam);
-        });
-        var v = c.vehicle = c.go.AddComponent<PlayerVehicleController>();
-        (v.hoverThrusters, v.rCCP_CarController, v.rigbody, v.capsuleCollider, v.carOrientTf, v.driveCar) = (c.hover, c.rccp, c.rb, c.capsule, orient.transform, c.drive);
-        var mirrorPlayer = c.go.AddComponent<MirrorPlayer>();
-        mirrorPlayer.enabled = false; // only its record of the car being driven is used here
-        mirrorPlayer.currentDriveCar = c.body;
-        mirrorPlayer.currPlayerState = "Car";
-        return c;
-    }
-
-    UICarController CarPanel() => With<UICarController>(Make("UICarController"), p =>
-    {
-        (p.btnGround, p.btnHover, p.btnSwitchView, p.btnSwitchSound) = (NewButton("Ground", p.transform), NewButton("Hover", p.transform), NewButton("View", p.transform), NewButton("Sound", p.transform));
-        (p.txtSpeed, p.txtSwitchSound) = (NewText("Speed", p.transform), NewText("SoundText", p.transform));
-    });
-
-    // The hover button lifts the car: RCCP gives up control, the thrusters and the capsule take over on a light body
-    // without gravity, the wheels stop aligning and the flame thrower shows; the ground button puts it back on its
-    // wheels upright. A car in neither state (no control, no thrusters) does not switch.
-    [Fact]
-    public void HoverAndGroundButtonsSwitchTheCarBetweenThrustersAndWheels()
-    {
-        Car car = LocalCar();
-        UICarController panel = CarPanel();
-        car.body.transform.parent.localEulerAngles = new Vector3(0f, 0f, 30f);
-
-        Click(panel.btnHover);
-        Assert.False(car.vehicle.isRunState);
-        Assert.Equal((false, true, true, false), (car.rccp.canControl, car.hover.enabled, car.capsule.enabled, car.rb.useGravity));
-        Assert.Equal((100f, 2f, CollisionDetectionMode.Continuous), (car.rb.mass, car.rb.drag, car.rb.collisionDetectionMode));
-        Assert.False(car.rccp.AeroDynamics.enabled);
-        Assert.All(car.wheels, w => Assert.False(w.alignWheels));
-        Assert.True(car.flame.activeSelf);
-
-        Click(panel.btnGround);
-        Assert.True(car.vehicle.isRunState);
-        Assert.Equal((true, false, false, true), (car.rccp.canControl, car.hover.enabled, car.capsule.enabled, car.rb.useGravity));
-        Assert.Equal((1600f, CollisionDetectionMode.Discrete), (car.rb.mass, car.rb.collisionDetectionMode));
-        Assert.True(car.rccp.AeroDynamics.enabled);
-        Assert.All(car.wheels, w => Assert.True(w.alignWheels));
-        Assert.False(car.flame.activeSelf);
-        Assert.Equal(Vector3.zero, car.body.transform.parent.localEulerAngles);
-
-        car.rccp.canControl = false;
-        Click(panel.btnHover);
-        Assert.True(car.vehicle.isRunState);
-        Assert.False(car.hover.enabled);
-    }
-
-    // Once the panel has found the player's controller it shows the speed rounded to whole km/h; the sound button
-    // mutes the car (RCCP audio off, its sources silenced) and, pressed again, turns the audio and the skid sounds back on.
-    [Fact]
-    public void SoundButtonMutesTheCarAndTheSpeedShowsInWholeKmh()
-    {
-        Car car = LocalCar();
-        UICarController panel = CarPanel();
-        car.rccp.absoluteSpeed = 57.6f;
-
-        Click(panel.btnSwitchSound); // before the controller is found: ignored
-        Assert.True(panel.isOpenCarSound);
-        EngineLoop.Run(3);
-        Assert.Equal("<color=cyan>58</color> KMH", panel.txtSpeed.text);
-
-        Click(panel.btnSwitchSound);
-        Assert.Equal((false, "Turn on sound"), (panel.isOpenCarSound, panel.txtSwitchSound.text));
-        Assert.False(car.rccp.Audio.enabled);
-        Assert.False(car.engine.gameObject.activeSelf);
-        Assert.All(car.wheels, w => Assert.False(w.skidAudioSource.gameObject.activeSelf));
-
-        Click(panel.btnSwitchSound);
-        Assert.Equal((true, "Turn sound off"), (panel.isOpenCarSound, panel.txtSwitchSound.text));
-        Assert.True(car.rccp.Audio.enabled);
-        Assert.All(car.wheels, w => Assert.True(w.skidAudioSource.gameObject.activeSelf));
-    }
-
-    // The view button steps the VisionAVTR's views: cockpit (rear mirror shown, the follow camera handed over to the
-    // cabin camera, whose pose the main camera copies), hood, then back to the follow camera. No view change while the
-    // car can neither drive nor hover.
-    [Fact]
-    public void ViewButtonCyclesCockpitHoodAndFollowCamera()
-    {
-        Car car = LocalCar();
-        UICarController panel = CarPanel();
-        Camera carCam = car.drive.carCam;
-        var follow = cam.GetComponent<CamFollowPlayer>();
-        EngineLoop.Run(2); // DriveCar finds the local player, then its controller
-
-        Click(panel.btnSwitchView);
-        Assert.True(car.mirror.activeSelf && carCam.gameObject.activeSelf);
-        Assert.Equal(new Vector3(-0.22f, 1.1f, 0.14f), carCam.transform.localPosition);
-        Assert.False(follow.enabled);
-        EngineLoop.Tick();
-        Assert.Equal(carCam.transform.position, cam.transform.position);
-
-        Click(panel.btnSwitchView);
-        Assert.False(car.mirror.activeSelf);
-        Assert.Equal(new Vector3(0f, 1.0f, 1.816f), carCam.transform.localPosition);
-
-        Click(panel.btnSwitchView);
-        Assert.False(carCam.gameObject.activeSelf);
-        Assert.True(follow.enabled);
-
-        car.rccp.canControl = false;
-        Click(panel.btnSwitchView);
-        Assert.False(carCam.gameObject.activeSelf || car.mirror.activeSelf);
-    }
-
-    // ---- the warjet, its weapons and the enemies (WarjetController, WarjetWeapon, EnemyCtrl) ----
-
-    class Jet
-    {
-        public GameObject go, driven;
-        public WarjetController warjet;
-        public PlayerGameController pgc;
-        public MirrorPlayer mirrorPlayer;
-    }
-
-    GameObject Weapon<T>(string name, WarjetWeaponType type, float damage = 10f) where T : WarjetWeapon
-    {
-        var p = Prefab(name);
-        p.AddComponent<AudioSource>();
-        p.AddComponent<Rigidbody>();
-        p.AddComponent<BoxCollider>().isTrigger = true;
-        var w = p.AddComponent<T>();
-        (w.warjetWeaponType, w.damage, w.impactPrefab) = (type, damage, Prefab("Impact"));
-        return p;
-    }
-
-    // The local player flying its warjet (the J31 under the player), with guns and missiles at a shoot point 5 ahead.
-    Jet LocalJet(Vector3 position)
-    {
-        var j = new Jet { go = Make("Player") };
-        j.go.tag = "NetPlayer";
-        j.go.transform.position = position;
-        master.localPlayer = j.go.transform;
-        j.mirrorPlayer = j.go.AddComponent<MirrorPlayer>();
-        j.mirrorPlayer.enabled = false; // only its record of the vehicle being driven is used here
-        j.mirrorPlayer.currPlayerState = "Warjet";
-        j.mirrorPlayer.currentDriveWarjet = j.driven = Make("J31", j.go.transform);
-        j.driven.AddComponent<DriveWarjet>();
-        j.mirrorPlayer.currentDriveHelicopter = Make("Helicopter", j.go.transform);
-        j.mirrorPlayer.currentDriveHelicopter.SetActive(false);
-        j.pgc = j.go.AddComponent<PlayerGameController>();
-        j.pgc.CmdSetPlayerHp(100f);
-        j.pgc.NetworkcampName = "Camp1";
-        j.warjet = j.go.AddComponent<WarjetController>();
-        j.warjet.shootPoint = Make("ShootPoint", j.go.transform).transform;
-        j.warjet.shootPoint.localPosition = new Vector3(0f, 0f, 5f);
-        j.warjet.bulletPrefab = Weapon<BulletCtrl>("Bullet", WarjetWeaponType.Bullet);
-        j.warjet.missilePrefab = Weapon<MissileCtrl>("Missile", WarjetWeaponType.Missile, 50f);
-        j.warjet.bulletMuzzleFlarePrefab = Prefab("MuzzleFlare");
-        return j;
-    }
-
-    // The head-up name and hp bar and the map marker that every jet gets from the asset package.
-    void JetUiAssets()
-    {
-        var info = Prefab("PlayerUIInfo");
-        info.AddComponent<RectTransform>();
-        info.AddComponent<CanvasGroup>();
-        With<PlayerUIInfo>(info, p =>
-        {
-            p.rectTf = info.GetComponent<RectTransform>();
-            (p.txtPlayerName, p.imgTargetCrossHair) = (NewText("Name", info.transform), Make("CrossHair", info.transform).AddComponent<Image>());
-            p.playerHpObj = Make("Hp", info.transform);
-            p.imgPlayerHp = Make("HpBar", p.playerHpObj.transform).AddComponent<Image>();
-        });
-        var marker = Prefab("PlayerMapWarjet");
-        With<PlayerMapWarjet>(marker, m => m.SpriRendWarjetIcon = Make("Icon", marker.transform).AddComponent<SpriteRenderer>());
-        AssetMgr.Ins.assetObjsDict["PlayerUIInfo"] = info;
-        AssetMgr.Ins.assetObjsDict["PlayerMapWarjet"] = marker;
-    }
-
-    // The J31 asset an enemy is made from: gun muzzle first child, flare root second, the flight AI, a rigidbody and a
-    // collider on the jet, guns and missiles of 5 damage.
-    GameObject EnemyAsset()
-    {
-        if (AssetMgr.Ins.assetObjsDict.TryGetValue("J31", out var cached)) return (GameObject)cached;
-        JetUiAssets();
-        var go = Prefab("J31");
-        Make("ShootPoint", go.transform).transform.localPosition = new Vector3(0f, 0f, 5f);
-        Make("FlarePoint", go.transform);
-        go.AddComponent<LorriRo.LorriRo2>();
-        go.AddComponent<Rigidbody>();
-        go.AddComponent<BoxCollider>();
-        var enemy = go.AddComponent<EnemyCtrl>();
-        enemy.bulletPrefab = Weapon<BulletCtrl>("EnemyBullet", WarjetWeaponType.Bullet, 5f);
-        enemy.missilePrefab = Weapon<MissileCtrl>("EnemyMissile", WarjetWeaponType.Missile, 5f);
-        enemy.bulletMuzzleFlarePrefab = Prefab("MuzzleFlare");
-        AssetMgr.Ins.assetObjsDict["J31"] = go;
-        return go;
-    }
-
-    // An enemy at the origin facing +z, aimed at the player, its flight AI idle (it keeps its heading).
-    EnemyCtrl Enemy(Transform player)
-    {
-        var go = Object.Instantiate(EnemyAsset());
-        made.Add(go);
-        go.GetComponent<LorriRo.LorriRo2>().enabled = false;
-        go.tag = "Enemy";
-        var enemy = go.GetComponent<EnemyCtrl>();
-        enemy.InitEnemy("00001", "J31", 1, 50f, 5f, 5f, player);
-        return enemy;
-    }
-
-    // The flight panel: missile button with its cooling image, speed slider and readout, view button.
-    FlyVehicleFunction FlyPanel() => With<FlyVehicleFunction>(Make("FlyVehicleFunction"), f =>
-    {
-        (f.btnShootMissile, f.btnSwitchView) = (NewButton("Missile", f.transform), NewButton("View", f.transform));
-        (f.imgCooling, f.textSpeedPercent) = (Make("Cooling", f.transform).AddComponent<Image>(), NewText("Speed", f.transform));
-        f.sliderAdjustSpeed = Make("Slider", f.transform).AddComponent<Slider>();
-    });
-
-    // Holding the machine-gun button fires one bullet every 0.1 s from the shoot point into the battle's bullets
-    // container, each owned by the jet and carrying its camp; only the newest 30 are kept (the oldest is destroyed);
-    // releasing the button stops the fire.
-    [Fact]
-    public void HeldMachineGunButtonFiresEveryTenthOfASecondAndKeepsTheNewest30()
-    {
-        Jet jet = LocalJet(new Vector3(0f, 100f, 0f));
-        var gun = Make("MachineGun").AddComponent<MachineGunBtn>();
-        Time.fixedDeltaTime = 0.05f; // one physics step a frame
-
-        gun.OnPointerDown(new PointerEventData(null));
-        EngineLoop.Run(5, 0.05f);
-        Assert.Equal(3, jet.warjet.bulletsList.Count); // at 0, 0.1 and 0.2 s
-        var first = jet.warjet.bulletsList[0].GetComponent<BulletCtrl>();
-        Assert.Equal((jet.go.transform, "Camp1", true), (first.shootPlayer, first.campName, first.isStartMove));
-        Assert.Equal(new Vector3(0f, 100f, 5f), first.transform.position);
-        Assert.Same(battle.bulletsContainer, first.transform.parent);
-
-        EngineLoop.Run(56, 0.05f); // 31 shots in all
-        Assert.Equal(30, jet.warjet.bulletsList.Count);
-        Assert.True(first == null);
-        Assert.Equal(30, battle.bulletsContainer.childCount);
-
-        gun.OnPointerUp(new PointerEventData(null));
-        EngineLoop.Run(6, 0.05f);
-        Assert.Equal(30, battle.bulletsContainer.childCount);
-    }
-
-    // The missile button fires one missile, which flies ahead at 320 units a second; the button stays off while its
-    // cooling image drains over 2 s, so a second press in that time fires nothing.
-    [Fact]
-    public void MissileButtonFiresOnceThenCoolsDownForTwoSeconds()
-    {
-        Jet jet = LocalJet(Vector3.zero);
-        FlyVehicleFunction panel = FlyPanel();
-
-        Click(panel.btnShootMissile);
-        Click(panel.btnShootMissile);
-        var missile = Assert.Single(jet.warjet.missilesList);
-        Assert.False(panel.btnShootMissile.enabled);
-        EngineLoop.Run(20, 0.05f);
-        Assert.Equal(0.5f, panel.imgCooling.fillAmount, 3);
-        Assert.Equal(5f + 320f, missile.transform.position.z, 1);
-        Assert.False(panel.btnShootMissile.enabled);
-
-        EngineLoop.Run(21, 0.05f);
-        Assert.True(panel.btnShootMissile.enabled);
-        Click(panel.btnShootMissile);
-        Assert.Equal(2, jet.warjet.missilesList.Count);
-    }
-
-    // The speed slider sets the jet's throttle: the jet carries its player forward at that speed, and the panel shows
-    // the share of the top speed as a whole percent.
-    [Fact]
-    public void SpeedSliderFliesTheJetAtTheChosenSpeed()
-    {
-        Jet jet = LocalJet(Vector3.zero);
-        FlyVehicleFunction panel = FlyPanel();
-        panel.sliderAdjustSpeed.maxValue = 150f;
-        panel.sliderAdjustSpeed.value = 75.9f;
-
-        EngineLoop.Run(2); // the panel finds the player, then sets the throttle
-        float z = jet.go.transform.position.z;
-        EngineLoop.Run(20, 0.05f);
-        Assert.Equal("50%", panel.textSpeedPercent.text);
-        Assert.Equal(75.9f, jet.go.transform.position.z - z, 2);
-    }
-
-    // An enemy fires only while the player is within 10 degrees of its nose: a bullet every 0.3 s and a missile after
-    // 3 s of lock, both aimed at the player. Once the player leaves the cone both timers start again.
-    [Fact]
-    public void EnemyFiresBulletsAndMissilesOnlyWhileThePlayerIsInItsCone()
-    {
-        Jet jet = LocalJet(new Vector3(0f, 0f, 100f));
-        EnemyCtrl enemy = Enemy(jet.go.transform);
-
-        EngineLoop.Run(96, 1f / 32f); // 3 s, in exact steps
-        Assert.Equal(9, enemy.bulletsList.Count); // every 10 steps (0.3125 s)
-        var missile = Assert.Single(enemy.missilesList).GetComponent<MissileCtrl>();
-        Assert.Equal((enemy.transform, jet.go.transform), (missile.shootPlayer, missile.missileLockedPlayer));
-        Assert.Same(jet.go.transform, enemy.bulletsList[0].GetComponent<BulletCtrl>().bulletLockedPlayer);
-        Assert.Same(jet.go.transform, enemy.lockPlayer);
-
-        jet.go.transform.position = new Vector3(100f, 0f, 20f);
-        EngineLoop.Run(96, 1f / 32f);
-        Assert.Equal((9, 1), (enemy.bulletsList.Count, enemy.missilesList.Count));
-        Assert.Null(enemy.lockPlayer);
-
-        jet.go.transform.position = new Vector3(0f, 0f, 100f);
-        EngineLoop.Run(9, 1f / 32f);
-        Assert.Equal(9, enemy.bulletsList.Count);
-        EngineLoop.Tick(1f / 32f);
-        Assert.Equal(10, enemy.bulletsList.Count);
-    }
-
-    // A bullet that hits something stops there: its collider goes off, it freezes and vanishes, an impact effect
-    // (5 times its size) is left on what was hit at the contact point for 3.5 s; a second later the spent bullet leaves
-    // its shooter's list, and the bullet object is gone after 5 s.
-    [Fact]
-    public void ABulletStopsWhereItHitsAndLeavesItsShootersList()
-    {
-        Jet jet = LocalJet(new Vector3(100f, 0f, 20f)); // off the enemy's nose: it holds its fire
-        EnemyCtrl enemy = Enemy(jet.go.transform);
-        battle.gameBattleType = GameBattleType.Offline;
-        var wall = Make("Wall").AddComponent<BoxCollider>();
-        enemy.ShootBullet();
-        var bullet = enemy.bulletsList[0].GetComponent<BulletCtrl>();
-
-        Send(bullet, "OnCollisionEnter", new Collision { collider = wall, contacts = new[] { new ContactPoint { point = new Vector3(0f, 0f, 50f), normal = Vector3.back } } });
-        Assert.False(bullet.GetComponent<Collider>().enabled);
-        Assert.Equal(RigidbodyConstraints.FreezeAll, bullet.GetComponent<Rigidbody>().constraints);
-        Assert.Equal(Vector3.zero, bullet.transform.localScale);
-        Transform impact = wall.transform.GetChild(0);
-        Assert.Equal((new Vector3(0f, 0f, 50f), Vector3.one * 5f), (impact.position, impact.localScale));
-
-        float hitAt = Time.time;
-        GameObject spent = bullet.gameObject;
-        Assert.True(EngineLoop.RunUntil(() => bullet == null, 120));
-        Assert.True(Time.time - hitAt >= 1f);
-        Assert.Empty(enemy.bulletsList);
-        Assert.True(spent != null);
-        EngineLoop.Run(180); // 4 s after the hit
-        Assert.Equal(0, wall.transform.childCount);
-        Assert.True(EngineLoop.RunUntil(() => spent == null, 120));
-    }
-
-    // ---- the offline air battle (UIPlayGame → BattleMgr, OfflineBattleData levels, EnemyCtrl) on a host ----
-
-    NetworkManager manager;
-
-    // A panel prefab as the asset package holds it, with its inspector values (type, layer, parts).
-    void Panel<T>(UIType type, UILayer layer, Action<T> set) where T : UIBase
-    {
-        var p = Prefab(type.ToString());
-        p.AddComponent<RectTransform>();
-        With<T>(p, x =>
-        {
-            typeof(UIBase).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(x, type);
-            x.Layer = layer;
-            set(x);
-        });
-        AssetMgr.Ins.assetObjsDict[type.ToString()] = p;
-    }
-
-    // The local player's warjet spawned by a host (the game is its own Mirror server) at height 500, with the panels
-    // and assets an offline "Air battle" uses; the battle screen is opened as the game list does, which starts the battle.
-    Jet OfflineBattle()
-    {
-        Jet jet = LocalJet(new Vector3(0f, 500f, 0f));
-        var nameTag = Make("PlayerName", jet.go.transform);
-        nameTag.AddComponent<TextMesh>();
-        jet.mirrorPlayer.playerNameTf = nameTag.transform;
-        jet.go.AddComponent<Rigidbody>();
-        jet.go.AddComponent<BoxCollider>();
-        EnemyAsset();
-        var item = Prefab("BattlePlayerItem");
-        With<BattlePlayerItem>(item, b => (b.imgIcon, b.txtPlayerName, b.txtPlayerLivesCount) = (Make("Icon", item.transform).AddComponent<Image>(), NewText("Name", item.transform), NewText("Lives", item.transform)));
-        AssetMgr.Ins.assetObjsDict["BattlePlayerItem"] = item;
-        Panel<UIPlayGame>(UIType.UIPlayGame, UILayer.Main2D, p => TestFramework.Fill(p));
-        Panel<UIContinueOrQuitOfflineBattle>(UIType.UIContinueOrQuitOfflineBattle, UILayer.Pops2D, p => TestFramework.Fill(p));
-        Panel<UIMissionFailed>(UIType.UIMissionFailed, UILayer.Pops2D, p => TestFramework.Fill(p));
-        var route = Make("Waypoints");
-        route.tag = "Enemy"; // the enemies' flight AI finds its route by this tag
-        foreach (var corner in new[] { new Vector3(1000f, 0f, 1000f), new Vector3(-1000f, 0f, 1000f), new Vector3(-1000f, 0f, -1000f), new Vector3(1000f, 0f, -1000f) })
-            Make("Waypoint", route.transform).transform.localPosition = corner;
-        battle.waypointsTool = route.AddComponent<LorriRo.WaypointsTool>();
-        route.SetActive(false);
-
-        var net = Make("NetworkManager");
-        net.SetActive(false);
-        manager = net.AddComponent<NetworkManager>();
-        (manager.autoCreatePlayer, manager.dontDestroyOnLoad) = (false, false);
-        net.SetActive(true);
-        manager.StartHost();
-        NetworkServer.localConnection.authenticationData = "Ann_Skin2_2024";
-        jet.go.AddComponent<NetworkIdentity>();
-        NetworkServer.AddPlayerForConnection(NetworkServer.localConnection, jet.go);
-        Assert.True(Frames.TickUntil(() => jet.pgc.playerUIInfoObj != null)); // its name and hp bar come 0.5 s after the spawn
-
-        savedGameName = GameData.currRoomData.gameName;
-        GameData.currRoomData.gameName = "Air battle";
-        battle.gameBattleType = GameBattleType.Offline;
-        ui.Open2DUI(UIType.UIPlayGame);
-        Assert.True(EngineLoop.RunUntil(() => battle.isStartBattle, 120));
-        return jet;
-    }
-
-    string savedGameName;
-
-    void StopHost()
-    {
-        if (manager == null) return;
-        if (NetworkServer.active || NetworkClient.active) manager.StopHost();
-        NetworkClient.Shutdown();
-        Transport.active = null;
-        GameData.currRoomData.gameName = savedGameName;
-    }
-
-    static void Hit(WarjetWeapon weapon, Component target) => Send(weapon, "OnCollisionEnter", new Collision
-    {
-        collider = target.GetComponent<Collider>(),
-        contacts = new[] { new ContactPoint { point = target.transform.position, normal = Vector3.up } },
-    });
-
-    static WarjetWeapon Missile(Jet jet)
-    {
-        jet.warjet.CmdShootMissile();
-        return jet.warjet.missilesList.Last().GetComponent<WarjetWeapon>();
-    }
-
-    // The enemies of the wave being made, once they are there.
-    EnemyCtrl[] NextWave()
-    {
-        Assert.True(EngineLoop.RunUntil(() => battle.offlineBattleAliveEnemysDict.Count > 0, 300));
-        return battle.offlineBattleAliveEnemysDict.Values.Select(e => e.GetComponent<EnemyCtrl>()).ToArray();
-    }
-
-    // Level 1 is announced with a 3 s countdown, then brings 2 enemies of 50 hp, 5 damage and top speed 10 on a
-    // 1400-unit circle round the player. When the last one is shot down the continue prompt opens 3.5 s later; going on
-    // brings level 2: 3 enemies of 75 hp, 6 damage and top speed 15.
-    [Fact]
-    public void OfflineBattleLevelsBringMoreAndTougherEnemiesAfterEachClearedWave()
-    {
-        Jet jet = OfflineBattle();
-        var play = ui.GetUI<UIPlayGame>();
-        EngineLoop.Run(2);
-        Assert.Equal("Creating <color=cyan>1</color> level enemy fighter jets......", play.textCreateEnmeyHint.text);
-        Assert.Equal(("3", Color.red), (play.textCreateEnemyCountDown.text, play.textCreateEnemyCountDown.color));
-
-        EnemyCtrl[] wave = NextWave();
-        Assert.Equal(2, wave.Length);
-        Assert.All(wave, e => Assert.Equal((1, 50f, 5f, 10f), (e.enemyData.level, e.enemyData.hp, e.enemyData.damage, e.GetComponent<LorriRo.LorriRo2>().SpeedMax)));
-        Assert.All(wave, e => Assert.Equal(1400f, Vector3.Distance(jet.go.transform.position, e.transform.position), 2));
-        Assert.Equal("2", play.enemyPlayers.txtPlayersCount.text);
-        Assert.False(play.createEnemyCountDownObj.activeSelf);
-
-        foreach (EnemyCtrl enemy in wave) Hit(Missile(jet), enemy);
-        Assert.Empty(battle.offlineBattleAliveEnemysDict);
-        Assert.Equal(2, jet.pgc.killCount);
-        Assert.False(EngineLoop.RunUntil(() => ui.GetUI<UIContinueOrQuitOfflineBattle>() != null, 200)); // 3.3 s
-        Assert.True(EngineLoop.RunUntil(() => ui.GetUI<UIContinueOrQuitOfflineBattle>() != null, 30));
-
-        Click(ui.GetUI<UIContinueOrQuitOfflineBattle>().btnYes);
-        wave = NextWave();
-        Assert.Equal(3, wave.Length);
-        Assert.All(wave, e => Assert.Equal((2, 75f, 6f, 15f), (e.enemyData.level, e.enemyData.hp, e.enemyData.damage, e.GetComponent<LorriRo.LorriRo2>().SpeedMax)));
-        Assert.Equal("3", play.enemyPlayers.txtPlayersCount.text);
-    }
-
-    // A player's bullet takes its damage off an enemy (its hp bar shows 40 of 50) and turns it to attack. When the last
-    // enemy left has no more hp than a missile does damage, a missile locked on it takes the camera along: the follow
-    // camera hands over, that enemy's bullets go and the jet holds its fire. The hit shoots it down: the wreck gets the
-    // missile's impulse of 50 along its heading, its colliders and hp bar go off and the player's kills count it.
-    [Fact]
-    public void PlayerHitsDamageEnemiesAndTheLastKillIsFollowedByTheCamera()
-    {
-        Jet jet = OfflineBattle();
-        var play = ui.GetUI<UIPlayGame>();
-        EnemyCtrl[] wave = NextWave();
-        EngineLoop.Run(30); // their name and hp bars come 0.3 s after them
-
-        jet.warjet.CmdShootBullet();
-        Hit(jet.warjet.bulletsList.Last().GetComponent<WarjetWeapon>(), wave[0]);
-        Assert.Equal(40f, wave[0].enemyData.hp);
-        Assert.Equal(0.8f, wave[0].playerUIInfo.imgPlayerHp.fillAmount, 3);
-        Assert.Equal(LorriRo.State.Attacking, wave[0].GetComponent<LorriRo.LorriRo2>().info.AIstate);
-        Hit(Missile(jet), wave[0]);
-        Assert.True(wave[0].isDeath);
-        Assert.Equal(("1", "1"), (play.enemyPlayers.txtPlayersCount.text, play.ourSidePlayers.txtKillSum.text));
-
-        EnemyCtrl last = wave[1];
-        last.ShootBullet();
-        jet.warjet.SetMissileLockedPlayer(last.transform); // in the crosshair
-        WarjetWeapon missile = Missile(jet);
-        Assert.True(jet.warjet.isCamFollowWeapon);
-        Assert.False(cam.GetComponent<CamFollowPlayer>().enabled);
-        Assert.Same(missile.transform, cam.GetComponent<CamFollowWeapon>().target);
-        Assert.Empty(last.bulletsList);
-        jet.warjet.CmdShootBullet();
-        Assert.Single(jet.warjet.bulletsList);
-
-        Rigidbody wreck = last.GetComponent<Rigidbody>();
-        Vector3 velocity = wreck.velocity;
-        Hit(missile, last);
-        Assert.True(last.isDeath);
-        Assert.True(Vector3.Distance(missile.transform.forward * 50f / wreck.mass, wreck.velocity - velocity) < 1e-3f);
-        Assert.All(last.GetComponentsInChildren<Collider>(), c => Assert.False(c.enabled));
-        Assert.False(last.playerUIInfo.gameObject.activeSelf);
-        Assert.Equal(2, jet.pgc.killCount);
-        Assert.Empty(battle.offlineBattleAliveEnemysDict);
-    }
-
-    // An enemy's bullet takes its damage off the local player's hp (the bar follows). The shot that brings hp to 0 on
-    // the player's last life ends the battle: the kill goes to the enemy that fired it, the enemies go, the battle stops
-    // and the mission-failed panel opens with the lives full again. A player already down takes no more damage.
-    [Fact]
-    public void EnemyHitsWearThePlayerDownAndLosingTheLastLifeEndsTheBattle()
-    {
-        Jet jet = OfflineBattle();
-        EnemyCtrl[] wave = NextWave();
-        EngineLoop.Run(30); // the enemies take to the air
-        void Shot(EnemyCtrl enemy)
-        {
-            enemy.ShootBullet();
-            Hit(enemy.bulletsList.Last().GetComponent<WarjetWeapon>(), jet.go.transform);
-        }
-
-        Shot(wave[0]);
-        Assert.Equal(95f, jet.pgc.playerHp);
-        Assert.Equal(0.95f, jet.pgc.imgPlayerHp.fillAmount, 3);
-        jet.pgc.currPlayerLivesCount = 1; // two lives already lost
-        for (int i = 0; i < 18; i++) Shot(wave[0]);
-        Assert.Equal(5f, jet.pgc.playerHp);
-        Shot(wave[1]);
-
-        Assert.True(jet.pgc.isDeath);
-        Assert.Equal((0, 1), (wave[0].killCount, wave[1].killCount));
-        Assert.False(battle.isStartBattle);
-        Assert.Empty(battle.offlineBattleAliveEnemysDict);
-        Assert.True(EngineLoop.RunUntil(() => ui.GetUI<UIMissionFailed>() != null, 10));
-        Assert.Equal(3, jet.pgc.currPlayerLivesCount);
-        jet.pgc.CmdTakeDamage(5f, wave[0].enemyData.id);
-        Assert.Equal(0f, jet.pgc.playerHp);
-    }
-    // ---- LorriRo weapons, dice, treasure, coins, chests, roulette ----
 
     // A LorriRo weapon fires only while active, told to fire, with the enemy in range and a target: one projectile aimed
     // at the target every fireInterval, each spending a round; out of ammunition it stops until Reload refills it.
@@ -740,156 +663,99 @@ public class GameplayTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => !dice.isStartDetect, 22, 0.05f));
         Assert.Equal(3, dice.GetUpSide());
     }
+}
 
-    // The opened chest shows the reward model of its type (1 gold, 2 silver, 3 diamond, 4 ruby), one copy per treasure
-    // the server gave, the template hidden. With the lid up the copies rise into a row 0.9 apart centred on the reward
-    // spot, turned over.
-    [Theory]
-    [InlineData(3, new[] { -0.9f, 0f, 0.9f })]
-    [InlineData(4, new[] { -1.35f, -0.45f, 0.45f, 1.35f })]
-    public void OpenedChestLaysItsRewardsOutInACentredRow(int count, float[] xs)
+// The player signed in and on the map as the program gets there, and everything it made gone afterwards: the host
+// stopped, the scenes' and the kept objects destroyed, the statics the jobs change put back (lists and dictionaries with
+// what they held).
+sealed class GameSession : IDisposable
+{
+    static readonly Type[] Statics = { typeof(LocalData), typeof(NetData), typeof(GameStart), typeof(MathCalc), typeof(GameData), typeof(CommonRoulette), typeof(ConstDef) };
+    readonly List<(FieldInfo, object, object[])> saved = Statics.SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => f.GetValue(null) is var v ? (f, v, Items(v)) : default).ToList();
+    static readonly string[] prefKeys = { LocalData.childLoginWinName, NetData.playerNamePre, NetData.passwordPre };   // what the login saves
+    readonly string[] prefs = prefKeys.Select(k => PlayerPrefs.GetString(k, k == LocalData.childLoginWinName ? nameof(SelectLoginType) : "")).ToArray();
+
+    static void Build(Scene scene, LoadSceneMode mode) => SceneBuilders.Build(scene.name);
+
+    static object[] Items(object value)
     {
-        var (treasure, empty) = (NetData.treasure, NetData.isNullTreasData);
-        try
-        {
-            NetData.treasure = new Treasure { treasureName = "diamond", treasureNumber = count, type = 3 };
-            NetData.isNullTreasData = false;
-            var player = Make("Player");
-            master.localPlayer = player.transform;
-            var mirrorPlayer = player.AddComponent<MirrorPlayer>();
-            mirrorPlayer.enabled = false;
-            mirrorPlayer.currPlayerState = "Run";
-            var box = Make("TreasureBox");
-            var rewards = Make("Rewards", box.transform);
-            var templates = new[] { "Gold", "Silver", "Diamond", "Ruby" }.Select(n => Make(n, rewards.transform)).ToArray();
-            var item = With<TreasureBoxItem>(box, b =>
-            {
-                (b.treasureCover, b.treasureParObj, b.treasureTargetPos) = (Make("Lid", box.transform).transform, rewards, Make("Spot", rewards.transform).transform);
-                b.treasureTargetPos.localPosition = new Vector3(0f, 1.5f, 0f);
-                b.particles = new[] { Make("Glow", box.transform), Make("Sparks", box.transform) };
-            });
-
-            item.SetTreasureType(3);
-            Assert.Equal(count, item.currTeasureList.Count);
-            Assert.All(templates, t => Assert.False(t.activeSelf));
-            Assert.All(item.currTeasureList, c => Assert.True(c.activeSelf && c.transform.parent == rewards.transform));
-
-            item.OpenTreaCover();
-            EngineLoop.Run(125); // the lid opens in 1 s, the rewards rise in the next
-            Assert.Equal(xs, item.currTeasureList.Select(c => (float)Math.Round(c.transform.localPosition.x, 3)));
-            Assert.All(item.currTeasureList, c => Assert.Equal((1.5f, 0f), (c.transform.localPosition.y, c.transform.localPosition.z)));
-        }
-        finally { (NetData.treasure, NetData.isNullTreasData) = (treasure, empty); }
+        if (value is System.Collections.IDictionary d) { var items = new List<object>(); var e = d.GetEnumerator(); while (e.MoveNext()) items.Add(e.Entry); return items.ToArray(); }
+        return value is System.Collections.IList l && !l.IsFixedSize ? l.Cast<object>().ToArray() : null;
     }
 
-    // A coin the player touches chases them, closing a fifth of the gap to a point 0.7 above them every physics step, and
-    // shrinks away over 1 s before it is gone; touched again, its shrink starts over.
-    [Fact]
-    public void CollectedCoinChasesThePlayerAndShrinksAway()
+    public GameSession()
     {
-        var player = Make("Player");
-        player.transform.position = new Vector3(10f, 0f, 0f);
-        var coin = Make("Coin");
-        var model = Make("Model", coin.transform);
-        var item = With<CoinItem>(coin, c => c.coinChildObj = model);
-        Time.fixedDeltaTime = 0.05f; // one physics step a frame
-
-        item.StartMoveToPlayer(player.transform);
-        EngineLoop.Run(2, 0.05f);
-        Assert.Equal(3.6f, model.transform.position.x, 3); // 10 → 8 → 6.4 to go
-        EngineLoop.Run(8, 0.05f);
-        item.StartMoveToPlayer(player.transform);
-        Assert.False(EngineLoop.RunUntil(() => coin == null, 19, 0.05f));
-        Assert.True(EngineLoop.RunUntil(() => coin == null, 3, 0.05f));
+        GameServerStandIn.SignIn();   // the stand-in's settings are there
+        SceneManager.sceneLoaded += Build;
     }
 
-    // A chest opens for the local player only, from 3 s after it appears: it hides, asks the server to open it (by its
-    // summary id), shows the reward tip (+3 with the diamond icon), tells its spawner and is gone. A chest the server
-    // will not open shows the "failed" tip with the chest icon instead.
-    [Fact]
-    public void ChestOpensForTheLocalPlayerAndTipsWhatTheServerGave()
+    // The Login scene, the login panel's platform login with the seeded account, the map and the local player on it.
+    public void EnterMap()
     {
-        int opened = 0;
-        using var server = new LocalServer(_ => (200, opened++ == 0
-            ? "{\"status\":\"200\",\"message\":\"ok\",\"data\":{\"treasureName\":\"diamond\",\"treasureNumber\":3,\"type\":3}}"
-            : "{\"status\":\"500\",\"message\":\"no chest\",\"data\":null}"));
-        var sprites = Enumerable.Range(0, 6).Select(i => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero)).ToArray();
-        var tipItem = Prefab("TreatureTipItem");
-        var tipIcon = Make("Icon", tipItem.transform).AddComponent<Image>();
-        With<TreatureTipItem>(tipItem, t => (t.treatureIcon, t.treatureNumber) = (tipIcon, NewText("Number", tipItem.transform)));
-        Panel<TreatureTipPanel>(UIType.TreatureTipPanel, UILayer.Pops2D, p =>
-        {
-            (p.treatureTipItemPrefab, p.contentTransform) = (tipItem, Make("Content", p.transform).AddComponent<RectTransform>());
-            (p.chestIcon, p.coin_Sprite, p.gold_Sprite, p.silver_Sprite, p.diamond_Sprite, p.ruby_Sprite) = (sprites[0], sprites[1], sprites[2], sprites[3], sprites[4], sprites[5]);
-        });
-        var me = Make("Me");
-        me.tag = "NetPlayer";
-        master.localPlayer = me.transform;
-        var other = Make("Other");
-        other.tag = "NetPlayer";
-        var left = new List<Transform>();
-        ChestItem_Qi Chest(string id)
-        {
-            var go = Make("Chest");
-            var chest = With<ChestItem_Qi>(go, c => (c.chestCollider, c.chestMesh, c.chestHolo) = (go.AddComponent<BoxCollider>(), Make("Mesh", go.transform), Make("Holo", go.transform)));
-            chest.chestCollider.enabled = false;
-            chest.Init(id, t => left.Add(t));
-            return chest;
-        }
-
-        ChestItem_Qi first = Chest("s-1");
-        EngineLoop.Run(170);
-        Assert.False(first.chestCollider.enabled);
-        EngineLoop.Run(20);
-        Assert.True(first.chestCollider.enabled);
-        Send(first, "OnTriggerEnter", other.AddComponent<CapsuleCollider>());
-        Assert.True(first.chestMesh.activeSelf);
-        Send(first, "OnTriggerEnter", me.AddComponent<CapsuleCollider>());
-        Assert.False(first.chestMesh.activeSelf || first.chestHolo.activeSelf || first.chestCollider.enabled);
-        Transform firstTransform = first.transform;
-        Assert.True(Frames.TickUntil(() => first == null));
-        Assert.Equal($"/api/v1/space/treasure/open?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&summaryId=s-1", server.Requests.First().Url);
-        var content = ui.GetUI<TreatureTipPanel>().contentTransform;
-        var tip = content.GetChild(0).GetComponent<TreatureTipItem>();
-        Assert.Equal(("+3", sprites[4]), (tip.treatureNumber.text, tip.treatureIcon.sprite));
-        Assert.Equal(new[] { firstTransform }, left);
-
-        ChestItem_Qi second = Chest("s-2");
-        Send(second, "OnTriggerEnter", me.GetComponent<Collider>());
-        Assert.True(Frames.TickUntil(() => second == null));
-        tip = content.GetChild(0).GetComponent<TreatureTipItem>();
-        Assert.Equal(("failed", sprites[0]), (tip.treatureNumber.text, tip.treatureIcon.sprite));
-        Assert.Equal(2, left.Count);
+        SceneManager.LoadScene("Login");
+        EngineLoop.Tick();
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() != null, 20000));
+        AudioMgr.Ins.Open = false;
+        var login = UIMgr.Ins.GetUI<UILogin>().transform.Find(nameof(PlatformLogin)).GetComponent<PlatformLogin>();
+        login.gameObject.SetActive(true);
+        login.inputUserName.text = "player@example.com";
+        login.inputPassword.text = "player-pass";
+        login.LoginBtn.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+        Assert.True(Frames.TickUntil(() => PlayerRolesMaster.Ins != null && PlayerRolesMaster.Ins.localPlayer != null && !LocalData.isLoading, 60000), "the local player is not on the map");
     }
 
-    // The carry-in amount must be a number above zero and no larger than the dollars the player holds (15 until the
-    // server says otherwise): an empty field, or an amount over the limit or not above zero, is refused with a tip (an
-    // amount is reset to the limit) and nothing is bought in.
-    [Theory]
-    [InlineData("", "", " The Information cannot be empty .")]
-    [InlineData("20", "15", " Please provide valid details .")]
-    [InlineData("0", "15", " Please provide valid details .")]
-    [InlineData("-3", "15", " Please provide valid details .")]
-    public void CarryChipsRefusesAnAmountOutsideTheBalance(string typed, string fieldAfter, string tip)
+    // The key is down in the next frame, released after it.
+    public static void Key(KeyCode key)
     {
-        string limit = CommonRoulette.totalDollars, round = CommonRoulette.gameUuid;
-        try
-        {
-            CommonRoulette.totalDollars = "15";
-            var panel = With<UIRouletteCarryChips>(Make("UIRouletteCarryChips"), p =>
-            {
-                (p.btnSave, p.btnCancel) = (NewButton("Save", p.transform), NewButton("Cancel", p.transform));
-                p.curryChipsInputField = Make("Chips", p.transform).AddComponent<InputField>();
-            });
-            panel.curryChipsInputField.text = typed;
+        Input.Press(key);
+        EngineLoop.Tick();
+        Input.Release(key);
+        EngineLoop.Tick();
+    }
 
-            Click(panel.btnSave);
-            Assert.True(EngineLoop.RunUntil(() => ui.GetUI<UIAnimTip2D>() != null, 10));
-            Assert.Equal(tip, ui.GetUI<UIAnimTip2D>().itemPrefab.GetComponent<UITipItem>().textTopTip.text);
-            Assert.Equal(fieldAfter, panel.curryChipsInputField.text);
-            Assert.Equal("0", CommonRoulette.gameUuid);
-            Assert.Null(ui.GetUI<UIRoulette>());
+    public void Dispose()
+    {
+        SceneManager.sceneLoaded -= Build;
+        if (NetworkServer.active || NetworkClient.active) NetworkManager.singleton?.StopHost();
+        NetworkClient.Shutdown();
+        Transport.active = null;
+        SceneManager.LoadScene("Empty");
+        EngineLoop.Tick();
+        foreach (var go in Object.RootGameObjects.ToArray()) Object.DestroyImmediate(go);
+        EngineLoop.Tick();
+        foreach (var (field, value, items) in saved)
+        {
+            field.SetValue(null, value);
+            if (items == null) continue;
+            if (value is System.Collections.IDictionary d) { d.Clear(); foreach (System.Collections.DictionaryEntry e in items) d[e.Key] = e.Value; }
+            else { var l = (System.Collections.IList)value; l.Clear(); foreach (var i in items) l.Add(i); }
         }
-        finally { (CommonRoulette.totalDollars, CommonRoulette.gameUuid) = (limit, round); }
+        for (int i = 0; i < prefKeys.Length; i++) PlayerPrefs.SetString(prefKeys[i], prefs[i]);
+        PlayerPrefs.Save();
+        Startup.Ins = null;
+        GameStart.INSTANCE = null;
+        BattleMgr.Ins = null;
+    }
+}
+
+// The game-server stand-in as the tests reach it (its settings exported, see .ci/run): the seeded account signed in as
+// the login would leave it, and the test-only flags.
+static class GameServerStandIn
+{
+    static string Server => Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? throw new InvalidOperationException("the game-server stand-in's settings are not exported (run the tests through .ci/run)");
+
+    public static void SignIn()
+    {
+        using var http = new System.Net.Http.HttpClient();
+        var reply = http.PostAsync(Server + "/calrinia/game/login", new System.Net.Http.StringContent("{\"email\":\"player@example.com\",\"password\":\"player-pass\"}")).Result;
+        var data = Newtonsoft.Json.Linq.JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"];
+        (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username) = (data["id"].ToString(), data["sessionId"].ToString(), data["username"].ToString());
+    }
+
+    public static void Flag(string name, string value)
+    {
+        using var http = new System.Net.Http.HttpClient();
+        http.PostAsync(Server + "/test/flags/" + name, new System.Net.Http.StringContent(value)).Result.EnsureSuccessStatusCode();
     }
 }

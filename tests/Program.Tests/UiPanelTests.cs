@@ -46,14 +46,14 @@ namespace StartupAndUi
         [Fact]
         public void Open2DUILoadsThePanelThroughAssetMgrAndOpensItOnItsLayer()
         {
-            var panel = Open<UIRaycastMask>(UIType.UIRaycastMask);
+            var panel = Open<UIGameInstruct>(UIType.UIGameInstruct);
 
             Assert.NotNull(panel);
-            Assert.Equal("UIRaycastMask", panel.name);
+            Assert.Equal("UIGameInstruct", panel.name);
             Assert.True(panel.IsOpen);
             Assert.True(panel.gameObject.activeInHierarchy);
             Assert.Same(ui.LayerMain, panel.transform.parent);
-            Assert.Equal(UIType.UIRaycastMask, ui.CurrUI);
+            Assert.Equal(UIType.UIGameInstruct, ui.CurrUI);
             Assert.True(UIMask.Ins.gameObject.activeSelf);   // needMask: the mask is shown under the panel
             Assert.Same(ui.LayerMain, UIMask.Ins.transform.parent);
         }
@@ -76,19 +76,19 @@ namespace StartupAndUi
         public void MainPanelsFormABackStack()
         {
             var first = Open<UINotLogin>(UIType.UINotLogin);
-            var second = Open<UIPlayerInfo>(UIType.UIPlayerInfo);
-            Assert.Equal(UIType.UIPlayerInfo, ui.CurrUI);
+            var second = Open<UIGameInstruct>(UIType.UIGameInstruct);
+            Assert.Equal(UIType.UIGameInstruct, ui.CurrUI);
             Assert.False(first.IsOpen);                        // lost focus under the new one
 
-            ui.Close(UIType.UIPlayerInfo);                     // Pop: the one underneath comes back
+            ui.Close(UIType.UIGameInstruct);                   // Pop: the one underneath comes back
             Assert.False(second.IsOpen);
             Assert.True(first.IsOpen);
             Assert.Equal(UIType.UINotLogin, ui.CurrUI);
 
-            ui.Open2DUI(UIType.UIPlayerInfo);                  // already loaded: reopened at once, same instance
+            ui.Open2DUI(UIType.UIGameInstruct);                // already loaded: reopened at once, same instance
             Assert.True(second.IsOpen);
-            Assert.Same(second, ui.GetUI<UIPlayerInfo>());
-            Assert.Equal(UIType.UIPlayerInfo, ui.CurrUI);
+            Assert.Same(second, ui.GetUI<UIGameInstruct>());
+            Assert.Equal(UIType.UIGameInstruct, ui.CurrUI);
 
             ui.CloseAll();
             Assert.False(first.IsOpen);

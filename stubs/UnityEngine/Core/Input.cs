@@ -52,7 +52,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        // Unity's default input axes, unsmoothed: Horizontal from A/D and the left/right arrows, Vertical from S/W and down/up.
+        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v
+            : axisName == "Horizontal" ? Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow)
+            : axisName == "Vertical" ? Held(KeyCode.W, KeyCode.UpArrow) - Held(KeyCode.S, KeyCode.DownArrow) : 0f;
+        static float Held(KeyCode a, KeyCode b) => s_Held.Contains(a) || s_Held.Contains(b) ? 1f : 0f;
         public static bool GetButtonDown(string buttonName) => false;
 
         public static Vector3 mousePosition { get; private set; }

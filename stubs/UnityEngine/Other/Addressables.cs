@@ -1,6 +1,7 @@
 // Stand-in for Unity's Addressables (UnityEngine.AddressableAssets, UnityEngine.ResourceManagement; not available here): only the members this project calls.
-// There is no content catalog here: an AssetReference instantiates the asset it was given (SetEditorAsset);
-// without one the operation fails, and either way completes on the next frame of the player loop.
+// There is no content catalog here: an AssetReference instantiates the asset it was given, else the prefab its key
+// (AssetGUID, set in the prefab data) names in the default YooAsset package (the shipped prefab data); without either the
+// operation fails. It completes on a later frame of the player loop.
 using System;
 using System.Collections;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -56,6 +57,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
 namespace UnityEngine.AddressableAssets
 {
+    [Serializable]
     public class AssetReference
     {
         Object asset;
@@ -64,10 +66,23 @@ namespace UnityEngine.AddressableAssets
 
         public string AssetGUID { get; private set; } = "";
 
-        public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false) =>
-            Later(() => (GameObject)Object.Instantiate(Prefab(), parent, instantiateInWorldSpace));
+        public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false)
+        {
+            if (asset != null || string.IsNullOrEmpty(AssetGUID))
+                return Later(() => (GameObject)Object.Instantiate(Prefab(), parent, instantiateInWorldSpace));
+            var handle = new AsyncOperationHandle<GameObject>(new AddressableOperation<GameObject>());
+            YooAsset.YooAssets.LoadAssetAsync<GameObject>(AssetGUID).Completed += load =>
+            {
+                GameObject result = null;
+                Exception error = null;
+                try { asset = load.AssetObject; result = (GameObject)Object.Instantiate(Prefab(), parent, instantiateInWorldSpace); }
+                catch (Exception e) { error = e; }
+                handle.Finish(result, error);
+            };
+            return handle;
+        }
 
-        GameObject Prefab() => asset as GameObject ?? throw new InvalidOperationException("No content catalog: cannot load key " + AssetGUID);
+        GameObject Prefab() => asset as GameObject ?? throw new InvalidOperationException("No asset for key " + AssetGUID);
 
         static AsyncOperationHandle<T> Later<T>(Func<T> work)
         {
