@@ -175,6 +175,7 @@ namespace MS
                 skinName = skinName.Split(";")[0];
             }
             currSkinName = skinName;
+            playerAvatarDataFromServer.isFemale = femaleSkinNames.Contains(skinName);
         }
         
         public Avatar GetPlayerAvatar(string skinName)
@@ -452,8 +453,8 @@ namespace MS
                                         }
                                     }
                                     
-                                    // The UI opens even when neither branch matched, and then gets
-                                    // a null player, an empty type and a null texture.
+                                    // The viewer opens only when a branch found the media's type.
+                                    if (currMediaType != "")
                                     SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia ,currVideoPlayer, currMediaType, mainTexture);
                                 }
                             }
@@ -524,6 +525,7 @@ namespace MS
                                     }
                                 }
                                 
+                                if (currMediaType != "")
                                 SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIPlayMedia ,currVideoPlayer, currMediaType, mainTexture);
                             }
                         }

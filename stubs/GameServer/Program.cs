@@ -23,8 +23,16 @@ var app = builder.Build();
 
 // The routes of each area (Routes/<Area>.cs, a static Map(app, store)); an area adds its line here. A path no area
 // maps is a 404.
+app.UseWebSockets();   // the poker server's and the game's sockets
 Account.Map(app, store);
 Outside.Map(app, store);
+Menu.Map(app, store);
+Media.Map(app, store);
+Shop.Map(app, store);
+Poker.Map(app, store);
+WorldMap.Map(app, store);
+Multiplayer.Map(app, store);
+Spaces.Map(app, store);
 Games.Map(app, store);
 
 // Test-only: a test's own call sets a flag (body = value) that an area reads from store.TestFlags. The game never

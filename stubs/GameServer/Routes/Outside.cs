@@ -141,7 +141,7 @@ public static class Outside
     static IEnumerable<string> Tokens(string text) => Words.Matches(text.ToLowerInvariant()).Select(m => m.Value);
 
     // Hashed word counts (FNV-1a of each word into Dimensions buckets), scaled to length 1.
-    static float[] Embed(string text)
+    internal static float[] Embed(string text)
     {
         var vector = new float[Dimensions];
         foreach (string word in Tokens(text))
@@ -158,15 +158,17 @@ public static class Outside
     // Places whose name or address holds the query, or whose name the query holds.
     static List<JsonObject> Matches(Store store, string query)
     {
-        string q = query.Trim().ToLowerInvariant();
+        string q = Squeeze(query);   // spacing ignored, as the game's Google path sends the address without spaces
         if (q.Length == 0) return new();
         lock (store.Gate)
             return store.Table("places").OfType<JsonObject>().Where(p =>
             {
-                string name = ((string)p["name"]).ToLowerInvariant(), address = ((string)p["address"]).ToLowerInvariant();
+                string name = Squeeze((string)p["name"]), address = Squeeze((string)p["address"]);
                 return name.Contains(q) || address.Contains(q) || q.Contains(name);
             }).ToList();
     }
+
+    static string Squeeze(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c))).ToLowerInvariant();
 
     // The place nearest to "lat,lng" within NearKm (none when farther or unreadable).
     static List<JsonObject> Nearest(Store store, string latlng)
@@ -197,7 +199,7 @@ public static class Outside
 
     // MPEG-1 Layer III frames, 128 kbit/s, 44.1 kHz, mono, whose side information is all zero: each decodes to 1152
     // silent samples. No served package encodes MP3 (NLayer only decodes), so the frames are written here.
-    static byte[] SilentMp3(int seconds)
+    internal static byte[] SilentMp3(int seconds)
     {
         var mp3 = new MemoryStream();
         int frames = seconds * 44100 / 1152;
