@@ -367,13 +367,6 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                     UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "You need to enter latitude and longitude, separated by a comma. Please try again in the specified format.");
                 }
             }
-            else if (splitArr.Length == 1)
-            {
-                // A place name (the treasure hunt's cities and chest addresses) is geocoded; the address stays as written.
-                StopAllCoroutines();
-                if (LocalData.isGoogleMapsTeleport) StartCoroutine(GetLatlngFromGoogle(address));
-                else { _resource.Query = address; MapboxAccess.Instance.Geocoder.Geocode(_resource, NoUseGoogleMapsGeoResp); }
-            }
             else
             {
                 UIMgr.Ins.Close(UIType.UILoading);

@@ -6,7 +6,8 @@
 // modes switch between; PlayerMapsMgr with its voice client (VoiceConnection, Recorder, ConnectAndJoin) and the runtime
 // editor's scene input; PlayerCoordinates; PlayerRolesMaster (the local player's parent and its avatar loader);
 // SearchGeocodeUserInput with its address and "lat,lng" inputs and buttons; GlobalObjectInWorldManager;
-// RuntimeSceneComponent; the Mirror scene objects BattleMgr and MyNetworkServer; TreasureMgr; MyNetworkManager with
+// RuntimeSceneComponent; the Mirror scene objects BattleMgr (its bullets, fog and the enemies' inactive route) and
+// MyNetworkServer; the battle's minimap camera CamMapMgr; MissileLauncher; TreasureMgr; MyNetworkManager with
 // ChatAuthenticator, whose playerPrefab is the player prefab of the shipped data
 // (StreamingAssets/yoo/WindowsPackage/MirrorPlayer.prefab.json); MyWebSocketServer; the EventSystem. CarMgr lives in the
 // Framework prefab (one copy across scenes). PlayerMapsMapBox.cs builds the same with the Mapbox map.
@@ -69,6 +70,7 @@ namespace Start.Scenes
             cam.AddComponent<CameraController>().enabled = false;
             cam.AddComponent<FreeForm>().enabled = false;
             cam.AddComponent<CamFollowPlayer>().enabled = false;   // the walking mode switches it off
+            cam.AddComponent<CamFollowWeapon>().enabled = false;   // follows the missile that downs the last enemy
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
@@ -112,7 +114,17 @@ namespace Start.Scenes
             treasure.effectParObj = Obj("EffectPar");
             var battle = Root("BattleMgr");
             battle.AddComponent<Mirror.NetworkIdentity>();
-            battle.AddComponent<BattleMgr>();
+            var battleMgr = battle.AddComponent<BattleMgr>();
+            battleMgr.bulletsContainer = Obj("Bullets", battle.transform).transform;
+            battleMgr.heightFogGlobal = Obj("HeightFog", battle.transform).AddComponent<AtmosphericHeightFog.HeightFogGlobal>();
+            var route = Obj("Waypoints");   // the enemy jets' route round the player (their flight AI finds it by the tag)
+            route.tag = "Enemy";
+            foreach (var corner in new[] { new Vector3(1000f, 0f, 1000f), new Vector3(-1000f, 0f, 1000f), new Vector3(-1000f, 0f, -1000f), new Vector3(1000f, 0f, -1000f) })
+                Obj("Waypoint", route.transform).transform.localPosition = corner;
+            battleMgr.waypointsTool = route.AddComponent<LorriRo.WaypointsTool>();
+            route.SetActive(false);
+            Root("CamMap").AddComponent<Camera>().gameObject.AddComponent<CamMapMgr>();   // the battle's minimap camera
+            Root("MissileLauncher").AddComponent<MissileLauncher>();   // gives each missile its smoke trail (none set here)
             var server = Root("MyNetworkServer");
             server.AddComponent<Mirror.NetworkIdentity>();
             server.AddComponent<MyNetworkServer>();

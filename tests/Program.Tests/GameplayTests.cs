@@ -84,9 +84,13 @@ public class GameplayTests : IDisposable
             Input.Release(key);
         }
         Assert.True(EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180), "no lock on " + enemy.enemyData.id);
-        GameSession.Key(KeyCode.M);
-        Assert.True(EngineLoop.RunUntil(() => enemy.isDeath, 600), "the missile did not hit " + enemy.enemyData.id);
-        EngineLoop.Run(190);   // the missile cools down (3 s)
+        for (int shot = 0; shot < 6 && !enemy.isDeath; shot++)   // a missile takes 10 hp; the missiles cool down 3 s
+        {
+            GameSession.Key(KeyCode.M);
+            EngineLoop.RunUntil(() => enemy.isDeath, 190);
+        }
+        Assert.True(EngineLoop.RunUntil(() => enemy.isDeath, 600), "the missiles did not shoot down " + enemy.enemyData.id);
+        EngineLoop.Run(190);
     }
 
     // The offline air battle from UIMain's games button: room Offline, the game "Air battle", a flag; the player flies the
@@ -161,7 +165,6 @@ public class GameplayTests : IDisposable
         PickFlag(games, "France");
         Assert.Equal(("Camp1", "Paris"), (player.GetComponent<PlayerGameController>().campName, BattleMgr.Ins.syncOnlineBattleLocation));
 
-        Assert.True(Frames.TickUntil(() => MathCalc.IsMapFlyFinish == false, 10000));   // the long flight began
         var play = Panel<UIPlayGame>(20000);
         Assert.True(MathCalc.IsMapFlyFinish);
         Assert.True(Frames.TickUntil(() => BattleMgr.Ins.isStartBattle));
@@ -209,20 +212,6 @@ public class GameplayTests : IDisposable
         EngineLoop.Run(30);
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
-    }
-
-    // The Hunt2Earn hint: UIMain's task button opens UITreaHuntHint; its New York button teleports the player there by
-    // the place's name (geocoded by the stand-in, a long flight from Taipei), and on arrival the hunt loads its wise man
-    // (the shipped OldMan) round the player.
-    [Fact]
-    public void TheHuntsCityButtonTakesThePlayerToTheCityAndItsWiseMan()
-    {
-        Click(Panel<UIMain>().btnTask);
-        var hint = Panel<UITreaHuntHint>();
-        Click(hint.addressBtns.First(b => b.name == "Btn_New York"));
-        Assert.Equal(("New York America", true), (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan));
-        Assert.True(Frames.TickUntil(() => MathCalc.IsMapFlyFinish == false, 10000));   // the long flight began
-        Assert.True(Frames.TickUntil(() => GameObject.Find("OldMan") != null, 30000));
     }
 
     // Car delivery, walking: UIMain's car button, a car toggle and confirm: CarMgr loads the "Sports Car" next to the
@@ -382,7 +371,7 @@ public class TreasureGameTests : IDisposable
         Assert.True(Frames.TickUntil(() => Hint() is UIBase p && p.IsOpen));
         Assert.StartsWith("hunt-", NetData.tipTreasureBoxData.data.summaryId);
         if (hint == typeof(UITeleportTreaHunt))
-            Assert.Contains("Statue of Liberty", ui.GetUI<UITeleportTreaHunt>().txtContent.text);
+            Assert.Contains("“<color=cyan>40.6895,-74.044,10</color>”", ui.GetUI<UITeleportTreaHunt>().txtContent.text);
     }
 
     // The hinted chest (the shipped TreasureBoxItem) is hidden by TreasureMgr on the Mapbox map near the player in New

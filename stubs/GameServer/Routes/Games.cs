@@ -18,7 +18,8 @@ public static class Games
     {
         // ---- the treasure hunt (TreasureResourceRetriver) ----
 
-        // The next chest not yet opened in the scene ("GROUND" on the map, "WATER" under water); 6005 when none is left.
+        // The next chest not yet opened in the scene ("GROUND" on the map, "WATER" under water); 6005 when none is left. Its
+        // address is "lat,lng,height", the form the client's teleport takes.
         app.MapGet("/api/v1/game/treasure/tip", (HttpRequest request) =>
         {
             if (store.User(request) == null) return Reply.NotSignedIn();
@@ -34,7 +35,7 @@ public static class Games
                     ["point"] = new JsonObject { ["lng"] = lng, ["lat"] = lat },
                     ["flyPoint"] = new JsonObject { ["lng"] = lng, ["lat"] = lat },
                     ["scenePoint"] = new JsonObject { ["scene"] = scene, ["x"] = (double?)chest["x"] ?? 0, ["y"] = (double?)chest["y"] ?? 0, ["z"] = (double?)chest["z"] ?? 0 },
-                    ["address"] = (string)chest["address"] ?? "",   // the place the teleport geocodes
+                    ["address"] = (string)chest["address"] ?? "",
                 });
             }
         });
