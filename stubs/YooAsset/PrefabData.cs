@@ -10,6 +10,7 @@
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
 // carrying that component (a Button with its Image; a behaviour the fill adds is filled one level down), and a UIBase
 // with no type takes the UIType of the asset's name.
+// A list/array item written as a JSON object is filled field by field like a nested object.
 // The asset is asleep (outside the scene; its behaviours never wake): Instantiate makes the live copies.
 using System;
 using System.Collections;
@@ -100,7 +101,7 @@ namespace YooAsset
                         Apply(value, nested, root, given);
                         setValue(target, value);
                     }
-                    else setValue(target, Value(p.Value, type, root));
+                    else setValue(target, Value(p.Value, type, root, given));
                 }
                 catch (Exception e) { Debug.LogError($"Prefab data: {target.GetType().Name}.{p.Name}: {e.Message}"); }
             }
@@ -122,7 +123,7 @@ namespace YooAsset
 
         static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
-        static object Value(JToken token, Type type, GameObject root)
+        static object Value(JToken token, Type type, GameObject root, Dictionary<object, HashSet<string>> given)
         {
             if (token.Type == JTokenType.Null) return null;
             if (IsAsset(type)) return Asset(token, type);
@@ -131,19 +132,29 @@ namespace YooAsset
             {
                 var dictionary = (IDictionary)Activator.CreateInstance(type);
                 var kv = type.GetGenericArguments();
-                foreach (var e in entries.Properties()) dictionary[Convert.ChangeType(e.Name, kv[0])] = Value(e.Value, kv[1], root);
+                foreach (var e in entries.Properties()) dictionary[Convert.ChangeType(e.Name, kv[0])] = Value(e.Value, kv[1], root, given);
                 return dictionary;
             }
             var element = ElementType(type);
-            if (element != null && (IsReference(element) || IsAsset(element)))
+            bool objects = element != null && !element.IsValueType && !IsAsset(element) && token is JArray array && array.Count > 0 && array.All(t => t is JObject);
+            if (element != null && (IsReference(element) || IsAsset(element) || objects))
             {
-                var items = ((JArray)token).Select(t => IsAsset(element) ? Asset(t, element) : Find(root, (string)t, element)).ToList();
+                var items = ((JArray)token).Select(t => objects ? Item((JObject)t, element, root, given)
+                    : IsAsset(element) ? Asset(t, element) : Find(root, (string)t, element)).ToList();
                 if (type.IsArray) { var a = Array.CreateInstance(element, items.Count); for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i); return a; }
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var i in items) list.Add(i);
                 return list;
             }
             return token.ToObject(type);
+        }
+
+        // A list item written as a JSON object: a new one, filled field by field as a nested object is.
+        static object Item(JObject values, Type type, GameObject root, Dictionary<object, HashSet<string>> given)
+        {
+            var item = Activator.CreateInstance(type, true);
+            Apply(item, values, root, given);
+            return item;
         }
 
         // An asset the prefab refers to (texture, render texture, sprite, material ...): its name, or a JSON object with its

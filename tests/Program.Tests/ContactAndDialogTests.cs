@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using MS;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -28,8 +30,6 @@ public class ContactAndDialogTests : IDisposable
         cam.AddComponent<AudioListener>();
         made.Add(TestFramework.Load());
         AudioMgr.Ins.Open = false;
-        Panel<UIOperateWaitHint>();
-        Panel<UIEnterWaterArea>();
         Panel<UIElevatorControl>();
     }
 
@@ -103,23 +103,63 @@ public class ContactAndDialogTests : IDisposable
         EngineLoop.Run(3);
     }
 
-    // Walking onto a lake (a collider tagged "Water") opens the panel that offers the underwater area, and the lake's
-    // surface grounds the player; walking off it closes the panel.
-    [Fact]
-    public void WalkingIntoWaterOpensTheWaterPanelAndLeavingClosesIt()
+    // Walking onto a lake (a collider tagged "Water") opens the panel that offers the underwater area (the shipped
+    // UIEnterWaterArea) and the lake's surface grounds the player; walking off closes it. Confirming loads "UnderWater",
+    // whose UnderWaterMgr asks the treasure server for the chest of the "WATER" scene; Tab there opens UILeaveWaterArea,
+    // whose confirm loads the ground map the game runs on: the Mapbox one is "PlayerMapsMapBox".
+    [Theory]
+    [InlineData(true, "PlayerMapsMapBox")]
+    [InlineData(false, "PlayerMaps")]
+    public void TheWaterPanelTakesThePlayerUnderWaterAndTabBringsThemBackToTheMap(bool mapbox, string map)
     {
-        Box("Lake", "Water", new Vector3(0f, -1f, 10f), new Vector3(10f, 2f, 10f));
-        var player = Player("body");
-        EngineLoop.Run(3);
-        Assert.False(IsOpen<UIEnterWaterArea>());
+        (bool wasMapbox, string scene, var tip) = (GameStart.isMapbox, LocalData.currSceneName, NetData.tipTreasureBoxData);
+        try
+        {
+            GameServerStandIn.SignIn();
+            GameStart.isMapbox = mapbox;
+            UIMgr.Ins.Open2DUI(UIType.UIMain);   // open on the map before the player walks anywhere
+            UIMgr.Ins.Open2DUI(UIType.UIChat);
+            Box("Lake", "Water", new Vector3(0f, -1f, 10f), new Vector3(10f, 2f, 10f));
+            var player = Player("body");
+            var roles = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+            roles.enabled = false;
+            roles.playerRun = player;   // the local player walking on the map
+            Make("TreasureMgr").AddComponent<TreasureMgr>();
+            EngineLoop.Run(3);
+            Assert.False(IsOpen<UIEnterWaterArea>());
 
-        Walk(player, 10f);
-        Assert.True(IsOpen<UIEnterWaterArea>());
-        Assert.True(player.GetComponent<LocalPlayerControl>().m_isGrounded);
+            Walk(player, 30f);
+            Walk(player, 10f);
+            Assert.True(player.GetComponent<LocalPlayerControl>().m_isGrounded);
+            Assert.True(IsOpen<UIEnterWaterArea>());
+            Walk(player, 30f);
+            Assert.False(IsOpen<UIEnterWaterArea>());
+            Walk(player, 10f);
+            Assert.True(IsOpen<UIEnterWaterArea>());
 
-        Walk(player, 30f);
-        Assert.False(IsOpen<UIEnterWaterArea>());
+            NetData.tipTreasureBoxData = new TipTreasureBoxData();
+            Click(UIMgr.Ins.GetUI<UIEnterWaterArea>().btnConfirm);
+            EngineLoop.Tick();
+            Assert.Equal(("UnderWater", "WATER"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+            Start.SceneBuilders.Build("UnderWater");
+            Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.scenePoint.scene == "WATER"));
+            Assert.Equal("hunt-60002", NetData.tipTreasureBoxData.data.summaryId);
+
+            Input.Press(KeyCode.Tab);
+            EngineLoop.Tick();
+            Input.Release(KeyCode.Tab);
+            Assert.True(Frames.TickUntil(() => IsOpen<UILeaveWaterArea>()));
+            Click(UIMgr.Ins.GetUI<UILeaveWaterArea>().btnConfirm);
+            EngineLoop.Tick();
+            Assert.Equal((map, "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+        }
+        finally
+        {
+            (GameStart.isMapbox, LocalData.currSceneName, NetData.tipTreasureBoxData) = (wasMapbox, scene, tip);
+        }
     }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
     // Unity's contact rules: a trigger gives OnTriggerEnter (the elevator), another collider OnCollisionEnter (the
     // lake); collisions need a Rigidbody, triggers a Rigidbody or a CharacterController; a collider on a child reports
