@@ -61,6 +61,20 @@ public class NetworkTests
         Assert.NotNull(player.currentRunPlayer);   // the avatar the list's callback loaded
     }
 
+    // The other skins of the login panel's avatar choice load as the running avatar the same way (their skinned mesh on
+    // layer 8).
+    [Theory]
+    [InlineData("ManInT-Shirt_Male")]
+    [InlineData("AthleticGirl_Female")]
+    public void EachChosenSkinLoadsAsTheRunningAvatar(string skin)
+    {
+        using var map = new MapHost();
+        var handle = YooAsset.YooAssets.LoadAssetAsync<GameObject>(skin);
+        EngineLoop.RunUntil(() => handle.IsDone, 10);
+        typeof(MirrorPlayer).GetMethod("LoadAssetCallBack", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(map.Player, new[] { handle.AssetObject });
+        Assert.Equal(8, map.Player.currentRunPlayer.GetComponentInChildren<SkinnedMeshRenderer>(true).gameObject.layer);
+    }
+
     // OnStartLocalPlayer marks the player as the local one (isLocal), so its Start registers it as PlayersInScene.mine.
     [Fact]
     public void TheLocalPlayerIsMarkedLocalAndRegisteredAsMine()
