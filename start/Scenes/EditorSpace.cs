@@ -4,7 +4,8 @@
 // and the transparent-occlusion camera (EditorSpaceMgr.TranspOcclusCam) with its own skybox; EditorSpaceMgr with the
 // skybox of each template (skyboxMatsList, named by the template number) and the runtime editor's scene input;
 // RuntimeSceneComponent (Battlehub's scene view: a click selects); PlayerRolesMaster (its Start opens UIEditorSpace and
-// loads the player's skin, outside the map scenes); TreasureMgr; MyNetworkManager; the EventSystem. CarMgr lives in the
+// loads the player's skin, outside the map scenes); TreasureMgr; MyNetworkManager; GlobalObjectInWorldManager (the leave
+// button sets its flag); the EventSystem. CarMgr lives in the
 // Framework prefab (one copy across scenes).
 using Battlehub.RTHandles;
 using MS;
@@ -56,7 +57,8 @@ namespace Start.Scenes
             master.localPlayerPar = Obj("LocalPlayerParent").transform;
 
             Root("TreasureMgr").AddComponent<TreasureMgr>();
-            Root("NetworkManager").AddComponent<MyNetworkManager>();
+            Root("NetworkManager").AddComponent<MyNetworkManager>().dontDestroyOnLoad = false;   // the map loads its own
+            Root("GlobalObjectInWorldManager").AddComponent<GlobalObjectInWorldManager>();
 
             var mgr = Root("EditorSpaceMgr").AddComponent<EditorSpaceMgr>();
             mgr.TranspOcclusCam = transp;

@@ -122,6 +122,7 @@ namespace Start.Scenes
 
             var network = Root("NetworkManager");
             var manager = network.AddComponent<MyNetworkManager>();
+            manager.dontDestroyOnLoad = false;   // each map load has its own (MyNetworkManager.Ins, ChatAuthenticator.Ins)
             manager.authenticator = network.AddComponent<ChatAuthenticator>();
             manager.playerPrefab = PlayerPrefab();
 
