@@ -23,13 +23,12 @@ namespace Start
             var (item, target) = split;
             // As the EventSystem does, the drag goes to the nearest object up from the pointed one that handles it.
             while (item.transform.parent != null && !item.GetComponents<Component>().Any(c => c is IBeginDragHandler)) item = item.transform.parent.gameObject;
-            var collider = target.GetComponent<Collider>();
-            var camera = Camera.main ?? throw new InvalidOperationException("no main camera");
+            if (Camera.main == null) throw new InvalidOperationException("no main camera");
             var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             ExecuteEvents.Execute<IBeginDragHandler>(item, e, (h, d) => h.OnBeginDrag((PointerEventData)d));
             void DragOn(int left)
             {
-                Input.SetMouse(camera.WorldToScreenPoint(collider != null ? collider.bounds.center : target.transform.position));
+                Input.SetMouse(ScreenPointOf(target));
                 ExecuteEvents.Execute<IDragHandler>(item, e, (h, d) => h.OnDrag((PointerEventData)d));
                 if (left > 0) Player.AfterNextFrame(() => DragOn(left - 1));
                 else ExecuteEvents.Execute<IEndDragHandler>(item, e, (h, d) => h.OnEndDrag((PointerEventData)d));

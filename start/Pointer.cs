@@ -1,7 +1,8 @@
 // The mouse and the file dialogs of the text screen: `point PATH` puts the mouse on a scene object's screen point
-// (through Camera.main, so that the camera's ray hits the object), `press`/`release` a mouse button for the next frame,
-// `file PATH` the file that the next file dialog answers with.
+// (through Camera.main, so that the camera's ray hits the object; a part of it in view when its centre is not),
+// `press`/`release` a mouse button for the next frame, `file PATH` the file that the next file dialog answers with.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -11,11 +12,24 @@ namespace Start
         [Command("point", "PATH")]
         static void Point(string path)
         {
-            var go = Find(path);
-            var collider = go.GetComponent<Collider>();
-            var camera = Camera.main ?? throw new InvalidOperationException("no main camera");
-            Input.SetMouse(camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position));
+            Input.SetMouse(ScreenPointOf(Find(path)));
             Console.WriteLine("  mouse at " + Input.mousePosition);
+        }
+
+        // A scene object's screen point: its centre's, or, when that is off the screen (a ground wider than the view), the
+        // point of the screen whose ray meets the object nearest the camera.
+        static Vector3 ScreenPointOf(GameObject go)
+        {
+            var camera = Camera.main ?? throw new InvalidOperationException("no main camera");
+            var collider = go.GetComponent<Collider>();
+            var p = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            if (collider == null || p.z > 0 && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height) return p;
+            return (from i in Enumerable.Range(1, 19) from j in Enumerable.Range(1, 19)
+                    let s = new Vector3(Screen.width * i / 20f, Screen.height * j / 20f, 0)
+                    from h in Physics.RaycastAll(camera.ScreenPointToRay(s), Mathf.Infinity, ~0)
+                    where h.collider == collider
+                    orderby h.distance
+                    select s).DefaultIfEmpty(p).First();
         }
 
         // BUTTON 0 left, 1 right, 2 middle; COUNT presses in frames close together (2: a double click), the last one held.

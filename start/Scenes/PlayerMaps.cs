@@ -56,6 +56,15 @@ namespace Start.Scenes
             var geo = Root("CesiumGeoreference");
             var georeference = geo.AddComponent<CesiumGeoreference>();
             var tileset = Obj("Cesium3DTileset", geo.transform).AddComponent<Cesium3DTileset>();
+            // The globe's ground is the tileset's tiles (mesh colliders, on the tileset's layer: 3, the ground layer that the
+            // ground probes, the drone's 50 m rule and a space's drop cast onto). No tile is streamed here: a plain stand-in
+            // lets the code run, one flat tile, the globe's surface (height 0) under the georeference's origin (the Cesium
+            // stand-in keeps it there when the origin moves), 40 km wide (the dynamic camera stays within 10 km of it).
+            tileset.gameObject.layer = 3;
+            var tile = Obj("Tile", tileset.transform);
+            tile.layer = 3;
+            var ground = tile.AddComponent<BoxCollider>();
+            (ground.center, ground.size) = (new Vector3(0, -0.5f, 0), new Vector3(40000, 1, 40000));
             var cam = Obj("Main Camera", geo.transform);
             cam.tag = "MainCamera";
             var camera = cam.AddComponent<Camera>();

@@ -93,6 +93,10 @@ namespace CesiumForUnity
             for (int i = 0; i < anchors.Length; i++) kept[i] = anchors[i].positionGlobeFixed;
             (_longitude, _latitude, _height) = (llh.x, llh.y, llh.z);
             for (int i = 0; i < anchors.Length; i++) anchors[i].positionGlobeFixed = kept[i];
+            // A tileset's children stand for its tiles (a scene's plain flat ground): they stay on the globe's surface
+            // (height 0) under the origin.
+            foreach (var tileset in GetComponentsInChildren<Cesium3DTileset>(true))
+                foreach (Transform tile in tileset.transform) tile.localPosition = new Vector3(0, (float)(-_height / scale), 0);
         }
 
         // A direction in the georeference's frame turned into world space.
@@ -184,7 +188,8 @@ namespace CesiumForUnity
         public abstract bool ShouldExclude(Cesium3DTile tile);
     }
 
-    // Keeps its settings; no tile is requested, so OnTileGameObjectCreated is never raised.
+    // Keeps its settings; no tile is requested, so OnTileGameObjectCreated is never raised. Its children, if any, stand for
+    // the streamed tiles (see CesiumGeoreference.SetOriginEarthCenteredEarthFixed).
     public class Cesium3DTileset : MonoBehaviour
     {
         internal readonly List<CesiumTileExcluder> excluders = new List<CesiumTileExcluder>();
