@@ -223,9 +223,7 @@ public class GameplayTests : IDisposable
         var mirror = player.GetComponent<MirrorPlayer>();
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
-        var ground = new GameObject("Terrain");   // the map tile under the player, with its collider
-        ground.transform.position = new Vector3(player.position.x, player.position.y - 3f, player.position.z);
-        ground.AddComponent<BoxCollider>().size = new Vector3(400f, 2f, 400f);
+        float ground = GameObject.Find("CesiumGeoreference/Cesium3DTileset/Tile").GetComponent<Collider>().bounds.max.y;   // the map's tile
 
         Click(Panel<UIMain>().btnCar);
         var select = Panel<UISelectCar>();
@@ -238,7 +236,7 @@ public class GameplayTests : IDisposable
         Assert.Equal(-100f, car.position.y);
 
         Assert.True(Frames.TickUntil(() => !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        Assert.Equal(player.position.y - 2f, car.position.y, 2);
+        Assert.Equal(ground, car.position.y, 2);
         Assert.True(Mathf.Abs(car.position.x - player.position.x) <= 203f && Mathf.Abs(car.position.z - player.position.z) <= 203f);
         Assert.True(select.btnConfirm.enabled);
         Assert.False(car.GetComponent<Rigidbody>().isKinematic);

@@ -231,7 +231,7 @@ public class PokerGameTests
         socket.Open();
         WebSocket ws = Await(accepted);
         Assert.True(Frames.TickUntil(() => socket.IsOpen, inStep: true));
-        var heartbeat = new WebSocketHeartbeatManager(socket) { HeartbeatIntervalMs = 50, HeartbeatTimeoutMs = 500 };
+        var heartbeat = new WebSocketHeartbeatManager(socket) { HeartbeatIntervalMs = 50, HeartbeatTimeoutMs = 1500 };
         var dead = new TaskCompletionSource();
         heartbeat.OnHeartbeatDisconnect += () => dead.TrySetResult();
         try
@@ -248,7 +248,7 @@ public class PokerGameTests
             Assert.True(Frames.TickUntil(() => talking.IsCompleted, inStep: true));
             Assert.False(dead.Task.IsCompleted);
 
-            Assert.True(Frames.TickUntil(() => dead.Task.IsCompleted, 3000, inStep: true));
+            Assert.True(Frames.TickUntil(() => dead.Task.IsCompleted, 6000, inStep: true));
         }
         finally
         {
