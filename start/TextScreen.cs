@@ -92,10 +92,21 @@ namespace Start
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
             var panel = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(p => p.IsOpen && p.name == first);
-            var t = panel == null ? null : slash < 0 ? panel.transform : panel.transform.Find(path.Substring(slash + 1));
+            var t = panel == null ? null : slash < 0 ? panel.transform
+                : Shown(panel.transform, path.Substring(slash + 1).Split('/'), 0) ?? panel.transform.Find(path.Substring(slash + 1));
             var go = t != null ? t.gameObject : GameObject.Find(path);
             if (go == null || !go.activeInHierarchy) throw new ArgumentException("nothing shown at " + path);
             return go;
+        }
+
+        // Of several children of one name, the one shown: active and not scaled to nothing (a hidden space's panel).
+        static Transform Shown(Transform t, string[] names, int i)
+        {
+            if (i == names.Length) return t;
+            foreach (Transform child in t)
+                if (child.name == names[i] && child.gameObject.activeSelf && child.localScale != Vector3.zero && Shown(child, names, i + 1) is Transform found)
+                    return found;
+            return null;
         }
 
         // A left click: pointer down, up, click on the object, as the EventSystem sends them.
