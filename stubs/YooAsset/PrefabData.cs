@@ -4,7 +4,7 @@
 // Component type (or a list/array of them) takes the path of an object inside the prefab ("" = the root, "A/B" below it);
 // a Component field gets that object's component of the field's type; null leaves it unset. A field of an asset type
 // (Sprite, Texture2D, RenderTexture ...) takes its name or {"name", "width", "height"}: a blank asset, the same one for the same name
-// in the prefab. Other fields take the JSON value (a JSON object fills a [Serializable] class field by field, or a dictionary entry by entry). Then the
+// in the prefab (a Mesh named "Cube" is Unity's built-in unit cube). Other fields take the JSON value (a JSON object fills a [Serializable] class field by field, or a dictionary entry by entry). Then the
 // generic fill: every behaviour's still-unset
 // serialized reference (public or [SerializeField] field of a GameObject/Component type, also inside [Serializable]
 // fields such as UIBase.uiSetting; not [HideInInspector] nor named in the data) gets a child named after the field
@@ -170,6 +170,7 @@ namespace YooAsset
             asset = type == typeof(RenderTexture) ? new RenderTexture(w, h, 0)
                 : type == typeof(Sprite) ? Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f))
                 : type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(w, h)
+                : type == typeof(Mesh) ? Mesh.Builtin(name) ?? new Mesh()
                 : (UnityEngine.Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return assets[name] = asset;

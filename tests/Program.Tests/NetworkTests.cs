@@ -138,6 +138,23 @@ public class NetworkTests
         }
     }
 
+    // Leaving the poker table or the space editor loads the map again (SceneMgr.LoadScene("PlayerMaps")): that load's own
+    // network manager and authenticator host again, the host's client authenticates and a new local player spawns.
+    [Fact]
+    public void LoadingTheMapAgainHostsAgainAndSpawnsTheLocalPlayer()
+    {
+        using var map = new MapHost();
+        var first = map.Player.netIdentity;
+
+        SceneMgr.Ins.LoadScene("PlayerMaps");
+
+        Assert.True(Frames.TickUntil(() => NetworkServer.localConnection?.identity is NetworkIdentity player && !ReferenceEquals(player, first), 30000));
+        NetworkConnectionToClient host = NetworkServer.localConnection;
+        Assert.True(NetworkServer.activeHost && host.isAuthenticated);
+        Assert.StartsWith("Player One_DefaultAvatar_Male_", (string)host.authenticationData);   // ChatAuthenticator accepted the name again
+        Assert.Same(host.identity.transform, PlayerRolesMaster.Ins.localPlayer);   // OnStartLocalPlayer ran
+    }
+
     // ---- chat, emoji, dance, voice, lottery ----
 
     // A message typed into UIChat and sent goes up as SendChatMessage's command and comes back as its RPC: the history

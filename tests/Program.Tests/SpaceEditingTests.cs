@@ -486,6 +486,10 @@ namespace SpaceEditing
         static (MirrorPlayer, SpaceTemplate) WalkIntoHarbourGallery()
         {
             var player = MapWithPlayer();
+            // The map's origin follows its camera (CesiumOriginShift), which stands with the player: here 100 m south of the
+            // gallery, looking north at it (a space out of the camera's view is hidden).
+            PlayerCoordinates.Ins.georeference.SetOriginEarthCenteredEarthFixed(
+                CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new Unity.Mathematics.double3(121.5645, 25.0330, 12)));
             // The search's answer, as it reaches the player.
             typeof(MirrorPlayer).GetMethod("GetPlayerAroundSpacesDataCallBack", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(player, new object[] { new AroundSpacesId { data = { "space-20001" } } });
