@@ -103,7 +103,8 @@ public class MainMenuTests : IDisposable
         EngineLoop.Run(20, 0.1f);
 
         Assert.False(loading.IsOpen);
-        Assert.StartsWith("Due to unstable network", UIMgr.Ins.GetUI<UIAnimTip2D>().tip);
+        // The tip's asset loads over frames.
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip?.StartsWith("Due to unstable network") == true));
     }
 
     // An admin in edit mode opens UISaveEditMap: tiles removed with a right double click (CesiumBoxExcluder) are saved

@@ -56,6 +56,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
             Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
                 "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
             Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SSL_CERT_FILE")), "the stand-in's CA is not exported");
+            MathCalc.RemovedTiles.Clear();   // what the entry fetches, not what an earlier test removed (put back after)
             PlayerPrefs.SetString(LocalData.currLongitudePre, TaipeiLng.ToString());
             PlayerPrefs.SetString(LocalData.currLatitudePre, TaipeiLat.ToString());
             PlayerPrefs.SetString(LocalData.currHeightPre, "250");
