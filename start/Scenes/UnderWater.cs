@@ -29,21 +29,16 @@ namespace Start.Scenes
             floor.AddComponent<BoxCollider>().size = new Vector3(200f, 2f, 200f);
 
             var diver = new GameObject("Diver") { tag = "Player" };
-            diver.SetActive(false);   // the inspector values are in place before Awake
             diver.transform.position = new Vector3(0f, -99f, 0f);
             diver.AddComponent<Rigidbody>();
             diver.AddComponent<CapsuleCollider>();
             diver.AddComponent<Animator>();
             diver.AddComponent<UnderWaterController>();
-            diver.SetActive(true);
 
-            var treasures = new GameObject("TreasureMgr");
-            treasures.SetActive(false);
-            var treasureMgr = treasures.AddComponent<TreasureMgr>();
+            var treasureMgr = new GameObject("TreasureMgr").AddComponent<TreasureMgr>();
             treasureMgr.triggerDetecParObj = new GameObject("TriggerDetections");
             treasureMgr.coinsParObj = new GameObject("Coins");
             treasureMgr.effectParObj = new GameObject("Effects");
-            treasures.SetActive(true);
 
             new GameObject("UnderWaterMgr").AddComponent<UnderWaterMgr>();
         }

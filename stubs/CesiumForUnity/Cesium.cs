@@ -183,8 +183,8 @@ namespace CesiumForUnity
 
     public abstract class CesiumTileExcluder : MonoBehaviour
     {
-        protected virtual void OnEnable() => GetComponent<Cesium3DTileset>()?.excluders.Add(this);
-        protected virtual void OnDisable() => GetComponent<Cesium3DTileset>()?.excluders.Remove(this);
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
         public abstract bool ShouldExclude(Cesium3DTile tile);
     }
 
@@ -192,7 +192,6 @@ namespace CesiumForUnity
     // the streamed tiles (see CesiumGeoreference.SetOriginEarthCenteredEarthFixed).
     public class Cesium3DTileset : MonoBehaviour
     {
-        internal readonly List<CesiumTileExcluder> excluders = new List<CesiumTileExcluder>();
         public string url { get; set; } = "";
         public float maximumScreenSpaceError { get; set; } = 16;
         public long maximumCachedBytes { get; set; } = 512 * 1024 * 1024;

@@ -68,6 +68,13 @@ public sealed class Store
     // The signed-in account of a request (query userId and sessionId), or null when they do not match a session.
     public JsonObject User(HttpRequest request) => User(request.Query["userId"], request.Query["sessionId"]);
 
+    // A request's JSON body, or null when it is not JSON.
+    public static async Task<JsonNode> Body(HttpRequest request)
+    {
+        try { return JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()); }
+        catch (JsonException) { return null; }
+    }
+
     public JsonObject User(string userId, string sessionId)
     {
         if (string.IsNullOrEmpty(sessionId) || !sessions.TryGetValue(sessionId, out long id) || id.ToString() != userId) return null;

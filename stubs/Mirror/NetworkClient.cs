@@ -14,7 +14,6 @@ namespace Mirror
     {
         public static ConnectState connectState { get; private set; } = ConnectState.None;
         public static bool active => connectState == ConnectState.Connecting || connectState == ConnectState.Connected;
-        public static bool isConnected => connectState == ConnectState.Connected;
         public static bool activeHost => connection != null && connection.isLocal;
         public static bool ready { get; internal set; }
         public static NetworkConnectionToServer connection { get; private set; }

@@ -16,7 +16,7 @@ public static class Account
         // sign-in with the password it sends.
         app.MapPost("/calrinia/game/login", async (HttpRequest request) =>
         {
-            var body = await Body(request);
+            var body = await Store.Body(request);
             string email = body?["email"]?.ToString().Trim(), password = body?["password"]?.ToString() ?? "";
             var account = store.Find("accounts", "email", email);
             if (account == null && email != null && email.EndsWith("@visitor.vst", StringComparison.OrdinalIgnoreCase))
@@ -30,7 +30,7 @@ public static class Account
         // of that email, made on first use.
         app.MapPost("/app/game/thirdlogin", async (HttpRequest request) =>
         {
-            var body = await Body(request);
+            var body = await Store.Body(request);
             string email = body?["email"]?.ToString();
             if (string.IsNullOrEmpty(email)) return Reply.Status(2004, "Email does not exist");
             var account = store.Find("accounts", "email", email) ?? NewAccount(store, email, null, body["username"]?.ToString() ?? email);
@@ -59,12 +59,6 @@ public static class Account
             lock (store.Gate) account["skin"] = request.Query["skin"].ToString();
             return Reply.Ok();
         });
-    }
-
-    static async Task<JsonNode> Body(HttpRequest request)
-    {
-        try { return JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()); }
-        catch (System.Text.Json.JsonException) { return null; }
     }
 
     static JsonObject NewAccount(Store store, string email, string password, string username)

@@ -213,9 +213,7 @@ public static class Games
         {
             var user = store.User(request);
             if (user == null) return Reply.NotSignedIn();
-            JsonNode body;
-            try { body = JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()); }
-            catch (System.Text.Json.JsonException) { body = null; }
+            var body = await Store.Body(request);
             lock (store.Gate)
             {
                 var round = store.Find("rouletteRounds", "gameUuid", body?["gameUuid"]?.ToString());

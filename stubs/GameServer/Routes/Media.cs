@@ -78,7 +78,7 @@ public static class Media
         // play list's id.
         app.MapPost("/api/v1/game/music/playlist", async (HttpRequest request) =>
         {
-            var body = await Body(request);
+            var body = await Store.Body(request);
             var account = store.User(body?["userId"]?.ToString(), body?["sessionId"]?.ToString());
             if (account == null) return Reply.NotSignedIn();
             var musics = (body["playlistMusics"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
@@ -146,7 +146,7 @@ public static class Media
         // knowledge; a file of the same name in that space is replaced.
         app.MapPost("/api/v1/game/ai/train", async (HttpRequest request) =>
         {
-            var body = await Body(request) as JsonObject;
+            var body = await Store.Body(request) as JsonObject;
             if (store.User(body?["userId"]?.ToString(), body?["sessionId"]?.ToString()) == null) return Reply.NotSignedIn();
             string spaceId = body["spaceId"]?.ToString(), fileName = body["fileName"]?.ToString();
             if (string.IsNullOrEmpty(spaceId) || body["textVector"] is not JsonArray) return Reply.Status(400, "spaceId and textVector are needed");
@@ -172,7 +172,7 @@ public static class Media
         // to the vector (cosine), nearest first (VectorSearchResult).
         app.MapPost("/api/v1/game/ai/prompt", async (HttpRequest request) =>
         {
-            var body = await Body(request);
+            var body = await Store.Body(request);
             if (store.User(body?["userId"]?.ToString(), body?["sessionId"]?.ToString()) == null) return Reply.NotSignedIn();
             var query = Vector(body["searchVector"]);
             int size = Math.Max(1, Int(body["size"]?.ToString(), 1));
@@ -223,12 +223,6 @@ public static class Media
             else if (name.Success) fields[name.Groups[1].Value] = System.Text.Encoding.UTF8.GetString(latin1.GetBytes(content));
         }
         return (fields, files);
-    }
-
-    static async Task<JsonNode> Body(HttpRequest request)
-    {
-        try { return JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()); }
-        catch (System.Text.Json.JsonException) { return null; }
     }
 
     static int Int(string text, int otherwise) => int.TryParse(text, out int n) ? n : otherwise;

@@ -13,9 +13,7 @@ public static class Menu
         {
             var account = store.User(request);
             if (account == null) return Reply.NotSignedIn();
-            JsonNode body;
-            try { body = JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()); }
-            catch (System.Text.Json.JsonException) { body = null; }
+            var body = await Store.Body(request);
             if (body?["entities"] is not JsonArray entities) return Reply.Status(400, "no tiles");
             lock (store.Gate)
                 foreach (var tile in entities.OfType<JsonObject>())

@@ -77,15 +77,9 @@ namespace UnityEngine
         public void RecalculateNormals() { }
         internal Mesh Copy() => new Mesh { name = name + " Instance", verts = verts, triangles = triangles, uv = uv, bounds = bounds };
 
-        // Unity's built-in primitive meshes by name (prefab data naming "Cube"): the unit cube around the origin; else null.
-        internal static Mesh Builtin(string name)
-        {
-            if (name != "Cube") return null;
-            var corners = new Vector3[8];   // corner i: x, y, z from its bits 1, 2, 4
-            for (int i = 0; i < 8; i++) corners[i] = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-            return new Mesh { name = name, vertices = corners,
-                triangles = new[] { 0, 2, 3, 0, 3, 1, 5, 7, 6, 5, 6, 4, 4, 6, 2, 4, 2, 0, 1, 3, 7, 1, 7, 5, 1, 5, 4, 1, 4, 0, 2, 6, 7, 2, 7, 3 } };
-        }
+        // Unity's built-in primitive meshes by name (prefab data naming "Cube"): the unit cube around the origin (its bounds,
+        // all that is read here); else null.
+        internal static Mesh Builtin(string name) => name == "Cube" ? new Mesh { name = name, bounds = new Bounds(Vector3.zero, Vector3.one) } : null;
     }
 
     public class MeshFilter : Component

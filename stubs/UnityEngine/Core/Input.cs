@@ -26,7 +26,6 @@ namespace UnityEngine
     public class Input
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         static int s_StateFrame;
         static Touch[] s_Touches = new Touch[0];
 
@@ -53,8 +52,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         // Unity's default input axes, unsmoothed: Horizontal from A/D and the left/right arrows, Vertical from S/W and down/up.
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v
-            : axisName == "Horizontal" ? Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow)
+        public static float GetAxis(string axisName) => axisName == "Horizontal" ? Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow)
             : axisName == "Vertical" ? Held(KeyCode.W, KeyCode.UpArrow) - Held(KeyCode.S, KeyCode.DownArrow) : 0f;
         static float Held(KeyCode a, KeyCode b) => s_Held.Contains(a) || s_Held.Contains(b) ? 1f : 0f;
         public static bool GetButtonDown(string buttonName) => false;

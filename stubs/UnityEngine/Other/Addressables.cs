@@ -1,7 +1,7 @@
 // Stand-in for Unity's Addressables (UnityEngine.AddressableAssets, UnityEngine.ResourceManagement; not available here): only the members this project calls.
-// There is no content catalog here: an AssetReference instantiates the asset it was given, else the prefab its key
-// (AssetGUID, set in the prefab data) names in the default YooAsset package (the shipped prefab data); without either the
-// operation fails. It completes on a later frame of the player loop.
+// There is no content catalog here: an AssetReference loads the prefab its key (AssetGUID, set in the prefab data) names in
+// the default YooAsset package (the shipped prefab data), once, and instantiates it; without a key the operation fails. It
+// completes on a later frame of the player loop.
 using System;
 using System.Collections;
 using UnityEngine.ResourceManagement.AsyncOperations;
