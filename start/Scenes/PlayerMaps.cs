@@ -80,6 +80,7 @@ namespace Start.Scenes
             cam.AddComponent<FreeForm>().enabled = false;
             cam.AddComponent<CamFollowPlayer>().enabled = false;   // the walking mode switches it off
             cam.AddComponent<CamFollowWeapon>().enabled = false;   // follows the missile that downs the last enemy
+            cam.AddComponent<SetSpacePosCam>().enabled = false;   // UIMain's view buttons orbit a selected space with it
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
