@@ -481,7 +481,7 @@ public class TreasureGameTests : IDisposable
         points.transform.GetChild(1).localPosition = new Vector3(20f, 0f, 0f);
         points.transform.GetChild(2).localPosition = new Vector3(40f, 0f, 0f);
         var template = space.AddComponent<SpaceTemplate>();
-        template.spaceId = "space-20001";
+        template.spaceId = "020001";
         template.templateData = new TemplateData();
         var config = template.templateData.normalSpaceConfig;   // the space's data from the server
         (config.treasureSpawnRatio, config.treasureSpawnRatio_Min, config.treasureSpawnRatio_Max, config.chestRatio, config.repeateSpawn) = (10, 9, 10, 10, false);
@@ -508,7 +508,8 @@ public class TreasureGameTests : IDisposable
     // Buying roulette chips is a payment. Unpaid (the stand-in's way), the carry-in panel (opened by UICarryChips' confirm)
     // shows the balances, the buy-in starts no round and the dollars stay. Paid (the test's flag), the round starts with
     // the amount, UIRoulette's wheel (the Addressables asset WheelSafe, from the shipped prefab data) spins to a slice and
-    // its reward row appears, and the dollars drop by the amount.
+    // its reward row appears; the carry-in panel opened again settles the round before its bet (posted 3 s after the
+    // spin), so the amount comes back whole.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -542,7 +543,7 @@ public class TreasureGameTests : IDisposable
 
             ui.Close(UIType.UIRoulette);
             ui.Open2DUI(UIType.UIRouletteCarryChips);
-            Assert.True(Frames.TickUntil(() => carry.dollars_Text.text == (paid ? dollars - 2 : dollars).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.True(Frames.TickUntil(() => carry.dollars_Text.text == dollars.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
         finally { GameServerStandIn.Flag("buyindollar", ""); }
     }

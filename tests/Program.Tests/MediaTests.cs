@@ -283,16 +283,16 @@ namespace Media
             };
             var data = new TemplateData { isSupportPlayMusic = true, spaceName = "Harbour Gallery", musicModels = models };
             var (currTemplate, currSpaceId) = (LocalData.currTemplateData, LocalData.currSpaceId);
-            (LocalData.currTemplateData, LocalData.currSpaceId) = (data, "space-20001");
+            (LocalData.currTemplateData, LocalData.currSpaceId) = (data, "020001");
             try
             {
-                var owner = LocalPlayer("space-20001");
-                var space = Space("space-20001", data);
-                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "space-20001", detail = data });
+                var owner = LocalPlayer("020001");
+                var space = Space("020001", data);
+                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "020001", detail = data });
                 Frames.TickUntil(() => false, 1500);   // the play list is made and bound
 
                 LocalData.currEnterSpaceObj = space;
-                var music = Open<UIPlaySpaceMusic>(UIType.UIPlaySpaceMusic, "space-20001");
+                var music = Open<UIPlaySpaceMusic>(UIType.UIPlaySpaceMusic, "020001");
                 var rows = music.spacePlayListContent.GetComponentsInChildren<SpacePlayItem>();
                 Assert.True(Frames.TickUntil(() => (rows = music.spacePlayListContent.GetComponentsInChildren<SpacePlayItem>()).Length == 2));
                 Assert.Equal(new[] { "Harbour Morning", "River Evening" }, rows.Select(r => r.textMusicName.text));
@@ -492,13 +492,13 @@ namespace Media
             files.AddRange(new[] { pages + "page-harbour-1.png", pages + "page-harbour-2.png" });
             foreach (var f in files) if (File.Exists(f)) File.Delete(f);
             BookConstants.eBookDictionary.Remove("page-harbour-1");
-            var owner = LocalPlayer("space-20001");
-            var space = Space("space-20001", data);
+            var owner = LocalPlayer("020001");
+            var space = Space("020001", data);
             var currTemplate = LocalData.currTemplateData;
             LocalData.currTemplateData = data;
             try
             {
-                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "space-20001", detail = data });
+                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "020001", detail = data });
 
                 Assert.True(Frames.TickUntil(() => BookConstants.eBookDictionary.ContainsKey("page-harbour-1")));
                 var bookObj = space.GetComponentsInChildren<ObjectCtrl>().Single(o => o.name == "EBookPrefab");
@@ -530,8 +530,8 @@ namespace Media
         [Fact]
         public void TheAIChatAnswersFromTheSpacesKnowledge()
         {
-            LocalPlayer("space-20001");
-            LocalData.currEnterSpaceObj = Space("space-20001", new TemplateData());
+            LocalPlayer("020001");
+            LocalData.currEnterSpaceObj = Space("020001", new TemplateData());
             var chat = Open<UIOpenAI>(UIType.UIOpenAI);   // as UIMain's AI button opens it
 
             chat.inputContent.text = "When does the gallery open?";
@@ -575,8 +575,8 @@ namespace Media
             string file = Path.Combine(Path.GetTempPath(), "visitor-rules.txt");
             File.WriteAllText(file, "Visitors may take photos without flash.");
             files.Add(file);
-            LocalPlayer("space-20001");
-            LocalData.currEnterSpaceObj = Space("space-20001", new TemplateData());
+            LocalPlayer("020001");
+            LocalData.currEnterSpaceObj = Space("020001", new TemplateData());
             LocalData.isCurrSpaceAdministrators = true;
             var window = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
             var content = window.UIAITraingFilesContent;

@@ -243,13 +243,13 @@ public class NetworkTests
     public void TheVoiceSwitchAsksConnectAndJoinForTheSpacesRoom()
     {
         using var map = new MapHost();
-        UIMgr.Ins.Open2DUI(UIType.UIVoiceConference, "space-20001");
+        UIMgr.Ins.Open2DUI(UIType.UIVoiceConference, "020001");
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIVoiceConference>() != null));
         UIVoiceConference voice = UIMgr.Ins.GetUI<UIVoiceConference>();
         Text switchText = voice.btnVoiceSwitch.GetComponentInChildren<Text>();
 
         voice.btnVoiceSwitch.onClick.Invoke();
-        Assert.Equal("space-20001", ConnectAndJoin.Ins.RoomName);
+        Assert.Equal("020001", ConnectAndJoin.Ins.RoomName);
         Assert.Equal(ClientState.ConnectingToNameServer, ConnectAndJoin.Ins.voiceConnection.ClientState);
         Assert.Equal(("Voice Busy", false), (switchText.text, voice.btnVoiceSwitch.interactable));
 

@@ -223,7 +223,7 @@ public class ShopTests : IDisposable
         var ctrl = model.AddComponent<ObjectCtrl>();
         (ctrl.fileID, ctrl.objectType, ctrl.describe) = (fileId, ObjectType.Stuff, "A model in the gallery");
         model.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-        model.AddComponent<SpaceObjectItem>().Init("space-20001", ownerId);
+        model.AddComponent<SpaceObjectItem>().Init("020001", ownerId);
         model.SetActive(true);
         return model;
     }
@@ -570,7 +570,7 @@ public class ShopTests : IDisposable
         var box = space.AddComponent<BoxCollider>();
         box.size = new Vector3(20f, 20f, 20f);
         var template = space.AddComponent<SpaceTemplate>();
-        (template.spaceId, template.isSupportTicket, template.newSpaceData) = ("space-20002", true, new NewSpaceData { spaceId = "space-20002", userId = 10001 });
+        (template.spaceId, template.isSupportTicket, template.newSpaceData) = ("020002", true, new NewSpaceData { spaceId = "020002", userId = 10001 });
         int before = OpenedUrls.Count;
         space.SetActive(true);   // the player stands at its door
 
@@ -588,7 +588,7 @@ public class ShopTests : IDisposable
 
         var page = PayWindow(before);
         Assert.Contains("/api/v1/game/ticket/client/payWindow?" + Me + "&payInvokeGUID=", page);
-        Assert.EndsWith("&spaceId=space-20002&ticketType=2&payMethod=2&platform=1&amountDollar=20.00", page);
+        Assert.EndsWith("&spaceId=020002&ticketType=2&payMethod=2&platform=1&amountDollar=20.00", page);
         Assert.True(TipShows(" Payment in !"));   // the first check: unpaid
         Assert.False(box.isTrigger);
         pay.btnClose.onClick.Invoke();
@@ -604,25 +604,25 @@ public class ShopTests : IDisposable
         Flag("paid", "1");
         UITicketPayInfo Pay(string space)
         {
-            var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo, ToolMgr.Ins.GetTicketData("space-20002"), Make(space), space);   // as MirrorPlayer opens it
+            var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo, ToolMgr.Ins.GetTicketData("020002"), Make(space), space);   // as MirrorPlayer opens it
             pay.btnPayNow.onClick.Invoke();
             Assert.True(PaymentEnds(" Payment successful !"));
             UIMgr.Ins.GetUI<UIAnimTip2D>().tip = null;
             return pay;
         }
 
-        Assert.Same(Pay("space-20002"), Pay("space-20002"));
+        Assert.Same(Pay("020002"), Pay("020002"));
     }
 
     // ---- tips and donations (UIMain's tips and donation buttons set Constant.isDonationBtn) ----
 
     [Theory]
-    [InlineData(false, "/api/v1/game/tip/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=space-20002")]
-    [InlineData(true, "/api/v1/game/donate/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=space-20002&message=Bravo%21")]
+    [InlineData(false, "/api/v1/game/tip/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=020002")]
+    [InlineData(true, "/api/v1/game/donate/client/payWindow?", "&amountDollar=5&payMethod=2&platform=1&spaceId=020002&message=Bravo%21")]
     public void ATipOrADonationOpensItsPayWindowAndStaysUnpaid(bool donation, string window, string end)
     {
         Buyer();
-        LocalData.currSpaceId = "space-20002";
+        LocalData.currSpaceId = "020002";
         Constant.isDonationBtn = donation;
         var panel = Open<UITipsAndDonation>(UIType.UITipsAndDonation);
         Assert.Equal((!donation, donation), (panel.tipsObj.activeSelf, panel.donationObj.activeSelf));

@@ -365,8 +365,8 @@ namespace SpaceEditing
             MapScene();
             UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
             var deployed = Panel<UIMySpaces>().myDeployedContent;
-            Assert.True(Frames.TickUntil(() => deployed.createdSpaceItemsDict.ContainsKey("space-20001")));
-            Click(deployed.createdSpaceItemsDict["space-20001"].GetComponent<CreatedSpaceItem>().btnReEdit);
+            Assert.True(Frames.TickUntil(() => deployed.createdSpaceItemsDict.ContainsKey("020001")));
+            Click(deployed.createdSpaceItemsDict["020001"].GetComponent<CreatedSpaceItem>().btnReEdit);
             EditorReady();
             var toolbar = Panel<UIEditorSpace>();
             Assert.True(toolbar.btnSpaceUrl.gameObject.activeSelf);   // shown for a space with a page
@@ -389,9 +389,9 @@ namespace SpaceEditing
             UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
             var panel = Panel<UIMySpaces>();
             var mine = panel.myUndeployedContent;
-            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id) && panel.myDeployedContent.createdSpaceItemsDict.ContainsKey("space-20001")));
-            Assert.False(mine.createdSpaceItemsDict.ContainsKey("space-20001"));   // deployed (status 2) spaces are listed apart
-            Assert.True(Frames.TickUntil(() => panel.createdSpaceContents.Single(c => c.createdSpaceStateType == CreatedSpaceStateType.AllDeployed).createdSpaceItemsDict.ContainsKey("space-20001")));
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id) && panel.myDeployedContent.createdSpaceItemsDict.ContainsKey("020001")));
+            Assert.False(mine.createdSpaceItemsDict.ContainsKey("020001"));   // deployed (status 2) spaces are listed apart
+            Assert.True(Frames.TickUntil(() => panel.createdSpaceContents.Single(c => c.createdSpaceStateType == CreatedSpaceStateType.AllDeployed).createdSpaceItemsDict.ContainsKey("020001")));
             Assert.Equal(name, mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().txtCreatedSpaceName.text);
 
             Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnCopySpace);
@@ -492,11 +492,11 @@ namespace SpaceEditing
                 CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new Unity.Mathematics.double3(121.5645, 25.0330, 12)));
             // The search's answer, as it reaches the player.
             typeof(MirrorPlayer).GetMethod("GetPlayerAroundSpacesDataCallBack", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(player, new object[] { new AroundSpacesId { data = { "space-20001" } } });
-            var space = PlacedSpace("space-20001");
-            int views = int.Parse(Space("space-20001").Row["views"].ToString());
+                .Invoke(player, new object[] { new AroundSpacesId { data = { "020001" } } });
+            var space = PlacedSpace("020001");
+            int views = int.Parse(Space("020001").Row["views"].ToString());
             player.transform.position = space.playerEnterPointTf.position;   // walked in: the space's trigger
-            Assert.True(Frames.TickUntil(() => space.spaceLikesAndViews.isEnterSpace && int.Parse(Space("space-20001").Row["views"].ToString()) == views + 1));
+            Assert.True(Frames.TickUntil(() => space.spaceLikesAndViews.isEnterSpace && int.Parse(Space("020001").Row["views"].ToString()) == views + 1));
             Assert.Same(space.gameObject, LocalData.currEnterSpaceObj);
             return (player, space);
         }
@@ -506,13 +506,13 @@ namespace SpaceEditing
         {
             var (player, space) = WalkIntoHarbourGallery();
             var bar = space.spaceLikesAndViews;
-            int likes = int.Parse(Space("space-20001").Row["likes"].ToString());
+            int likes = int.Parse(Space("020001").Row["likes"].ToString());
 
-            bool liked = (bool)Get("/api/v1/game/editor/space/like/check?spaceId=space-20001")["data"];   // the button likes or takes the like back
+            bool liked = (bool)Get("/api/v1/game/editor/space/like/check?spaceId=020001")["data"];   // the button likes or takes the like back
             int after = liked ? likes - 1 : likes + 1;
             Click(bar.btnLikeOrNoLike);
-            Assert.True(Frames.TickUntil(() => int.Parse(Space("space-20001").Row["likes"].ToString()) == after && bar.txtLikesNum.text == after.ToString()));
-            Assert.NotEqual(liked, (bool)Get("/api/v1/game/editor/space/like/check?spaceId=space-20001")["data"]);
+            Assert.True(Frames.TickUntil(() => int.Parse(Space("020001").Row["likes"].ToString()) == after && bar.txtLikesNum.text == after.ToString()));
+            Assert.NotEqual(liked, (bool)Get("/api/v1/game/editor/space/like/check?spaceId=020001")["data"]);
 
             Click(bar.btnSpaceMessageBoard);
             var board = Panel<UISpaceMessageBoard>();
@@ -544,7 +544,7 @@ namespace SpaceEditing
             var (_, space) = WalkIntoHarbourGallery();
             ObjectCtrl image = null;
             Assert.True(Frames.TickUntil(() => (image = space.customImgRootObj.GetComponentsInChildren<ObjectCtrl>().FirstOrDefault(o => o.objectType == ObjectType.CustomImg)) != null));
-            var hanging = Space("space-20001").Detail["customImg"].AsArray().Single()["posData"];   // rebuilt where the space's data hangs it
+            var hanging = Space("020001").Detail["customImg"].AsArray().Single()["posData"];   // rebuilt where the space's data hangs it
             Assert.Equal(("60001", new Vector3((float)hanging["posX"], (float)hanging["posY"], (float)hanging["posZ"])), (image.fileID, image.transform.localPosition));
             float x = image.transform.localPosition.x + 1;
             image.transform.localPosition += Vector3.right;   // moved by the owner
@@ -552,8 +552,8 @@ namespace SpaceEditing
             UIMgr.Ins.Open2DUI(UIType.UISaveCustomImg);   // as UIMain's button opens it in the owner's space
             Click(Panel<UISaveCustomImg>().btnConform);
 
-            Assert.True(Frames.TickUntil(() => Space("space-20001").Detail["customImg"].AsArray().Any(c => (float)c["posData"]["posX"] == x), 10000));
-            var saved = Space("space-20001").Detail;
+            Assert.True(Frames.TickUntil(() => Space("020001").Detail["customImg"].AsArray().Any(c => (float)c["posData"]["posX"] == x), 10000));
+            var saved = Space("020001").Detail;
             var hung = saved["customImg"].AsArray().Single();   // the images in the space now, not added to those it loaded with
             Assert.Equal(("60001", "Hung by the owner.", 90.0), (hung["customImgID"].ToString(), hung["describe"].ToString(), Math.Round((double)hung["rotaData"]["rotaY"], 3)));
             Assert.Single(saved["picture"].AsArray());   // the rest of the space's data kept

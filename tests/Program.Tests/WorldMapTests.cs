@@ -260,7 +260,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
     // Searching a space by its id (UIMain's search button, UISearchSpace): a deployed space takes the player there, an
     // unknown id is refused.
     [Theory]
-    [InlineData("space-20002", "Search success!", 2.2945, 48.8584)]
+    [InlineData("020002", "Search success!", 2.2945, 48.8584)]
     [InlineData("no-such-space", "Space ID is incorrect or not exist. Please re-enter it.", double.NaN, double.NaN)]
     public void SearchingASpaceTakesThePlayerToIt(string spaceId, string result, double lng, double lat)
     {
@@ -284,9 +284,9 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
     {
         Teleport("InputFieldCoordinates", "BtnLatLngTeleport", "48.8584,2.2945");
 
-        Assert.True(Frames.TickUntil(() => ArrivedAt(2.2945, 48.8584) && LocalData.allAroundSpacesDict.TryGetValue("space-20002", out var space)
+        Assert.True(Frames.TickUntil(() => ArrivedAt(2.2945, 48.8584) && LocalData.allAroundSpacesDict.TryGetValue("020002", out var space)
             && space != null && space.GetComponent<CesiumGlobeAnchor>() != null, 20000));
-        var place = LocalData.allAroundSpacesDict["space-20002"].GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
+        var place = LocalData.allAroundSpacesDict["020002"].GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
         Assert.Equal((2.2945, 48.8584, 35.0), (Math.Round(place.x, 6), Math.Round(place.y, 6), Math.Round(place.z, 3)));
     }
 

@@ -157,7 +157,9 @@ public static class Games
             return Reply.Ok($"{space["posX"]},{space["posY"]},{space["posZ"]}", "OK");
         });
 
-        // Closes the player's open round, if any (its uuid, else empty).
+        // Settles the player's open round, if any (its uuid, else empty): the chips left go back to the dollars. The chips
+        // are the buy-in, and each stored bet as GameHandler.setChaipsInfo counts it: the stake ("multiple") goes, and
+        // when the number bet on ("bet") is the wheel's ("gameResult") the bet times the stake comes back.
         app.MapPost("/api/v1/roulette/game/roulette/mandatorysettlement", (HttpRequest request) =>
         {
             var user = store.User(request);
@@ -166,7 +168,15 @@ public static class Games
             {
                 var round = store.Table("rouletteRounds").OfType<JsonObject>().FirstOrDefault(r => (long)r["userId"] == (long)user["id"] && r["settled"] == null);
                 if (round == null) return Reply.Ok("");
+                decimal chips = Amount(round["buyindollar"]);
+                foreach (var bet in ((JsonArray)round["bets"]).OfType<JsonObject>())
+                {
+                    decimal number = Amount(bet["bet"]), stake = Amount(bet["multiple"]);
+                    chips = Math.Max(0, chips - stake + (number == Amount(bet["gameResult"]) ? number * stake : 0));
+                }
                 round["settled"] = true;
+                var bag = Bag(store, user);
+                bag["dollar"] = Amount(bag["dollar"]) + chips;
                 return Reply.Ok((string)round["gameUuid"]);
             }
         });
@@ -224,6 +234,9 @@ public static class Games
         });
 
     }
+
+    // A number the client sent or the store holds (text or JSON number); 0 when it is none.
+    static decimal Amount(JsonNode node) => decimal.TryParse(node?.ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal n) ? n : 0;
 
     static bool Opened(JsonObject chest) => chest["opened"] is JsonValue v && v.TryGetValue(out bool b) && b;
 

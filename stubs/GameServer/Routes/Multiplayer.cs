@@ -1,7 +1,7 @@
 // Stand-in for the game's space server as the Mirror server (the host) calls it (not available here): the lottery
-// check and a player leaving a space. The draws the backend made wait in the "lottery" table, oldest first, until a
-// check announces them (a test's own call may add one: flag "lottery" = the winner's name); the players in spaces are the
-// "spacePlayers" table (userId, spaceId).
+// check. The draws the backend made wait in the "lottery" table, oldest first, until a check announces them (a test's
+// own call may add one: flag "lottery" = the winner's name). A player leaving a space (/editor/space/left) is served
+// by the space routes (Spaces.cs).
 using System.Text.Json.Nodes;
 
 namespace GameServer.Routes;

@@ -7,7 +7,8 @@
 // to everyone with the totals and the next step, 108 deals the next public cards, 109 settles the hand (the best
 // five-card hand of seven, or the last player who did not fold), 113 ends it and the next hand starts; 112 leaves the
 // table. The house player checks or calls; a player who lets the turn time run out checks or folds. Every few seconds
-// each link gets the table's state (123), which a seated client answers with 114; 103, 107, 111 and 114 need no answer.
+// each link whose player's state (119) was answered gets the table's state (123), which a seated client answers with
+// 114; 103, 107, 111 and 114 need no answer.
 using System.Net.WebSockets;
 using System.Threading.Channels;
 using Google.Protobuf;
@@ -51,6 +52,7 @@ sealed class PokerTable
     {
         public WebSocket Socket;
         public string RoomId = "";
+        public bool Ready;   // its 119 answered: the client holds its player (GameInfoConfig.PlayerInfo), which 123 reads
         public readonly Channel<byte[]> Out = Channel.CreateUnbounded<byte[]>();   // frames go out in the order they were made
     }
 
@@ -145,7 +147,10 @@ sealed class PokerTable
                 if (store.User(userId, request.SessionId) == null)
                     Reply(userId, request, m => m.ErrorResponse = new ErrorResponse { ErrorActionNum = "119", ErrorMessage = "sessionId IS error, user not login", ErrorLog = "user not login" }, "255");
                 else
+                {
                     Reply(userId, request, m => m.PlayerGameActionResp = new PlayerGameActionResp { UserId = userId });
+                    links[userId].Ready = true;
+                }
                 break;
             case "98":    // a chair is chosen: the player holds it until joining or choosing another
                 ChooseSeat(userId, request.ChooseSeatRep?.PlayerInfo);
@@ -520,14 +525,15 @@ sealed class PokerTable
 
     // ---- the link ----
 
-    // Every 3 s each link gets the table's state (123), so that the client's heartbeat (10 s) sees it alive.
+    // Every 3 s each link whose 119 was answered gets the table's state (123), so that the client's heartbeat (10 s) sees
+    // it alive.
     async Task KeepAlive()
     {
         while (true)
         {
             await Task.Delay(3000);
             lock (gate)
-                foreach (var id in links.Keys.ToList())
+                foreach (var id in links.Where(l => l.Value.Ready).Select(l => l.Key).ToList())
                 {
                     var control = new GlobalControl
                     {

@@ -1,9 +1,9 @@
 // Stand-in for the game's shop server (not available here): the products placed in spaces, the buyer's cart, mailing
 // addresses, the countries shipped to and the shipping fees, orders, payments, space tickets, donations and tips.
 // Tables: "products" (seeded), "carts", "addresses", "orders" (seeded history), "tickets" and "donations" (seeded terms
-// of the ticketed and donation spaces); seed entries "countries", "donationTypes" and "shopFees". No payment can be
-// made here (the pay windows open in a browser, which this machine lacks): every payment stays unpaid and no ticket is
-// valid, unless a test's own call sets the flag "paid" to "1" (POST /test/flags/paid).
+// of the ticketed and donation spaces); seed entries "countries", "donationTypes", "shopFees" and "coinPrices". No
+// payment can be made here (the pay windows open in a browser, which this machine lacks): every payment stays unpaid
+// and no ticket is valid, unless a test's own call sets the flag "paid" to "1" (POST /test/flags/paid).
 using System.Globalization;
 using System.Text.Json.Nodes;
 
@@ -129,8 +129,21 @@ public static class Shop
 
         app.MapPost("/api/v1/shopping/cart/queryExpressFee", (HttpRequest request) => WithBuyer(store, request, _ => Reply.Ok(store.Seed("shopFees"))));
 
-        // The price of the cart in a coin (pay methods 2, 3, 5): no exchange rate can be had here, so no quote.
-        app.MapPost("/api/v1/game/pay/client/app/pricevo", (HttpRequest request) => WithBuyer(store, request, _ => Reply.Ok(JsonValue.Create(""))));
+        // The price of the cart in a coin (payMethod 2 Eth, 3 Matic, 5 MMVR: the seed's "coinPrices", dollars a coin), as
+        // UIShoppingCart totals it in dollars: every line at the price paid for one, and the fee of the expressType (1
+        // regular, 2 express). Another pay method has no quote ("").
+        app.MapPost("/api/v1/game/pay/client/app/pricevo", (HttpRequest request) => WithBuyer(store, request, buyer =>
+        {
+            var coin = store.Seed("coinPrices")?[request.Query["payMethod"].ToString()];
+            if (coin == null) return Reply.Ok(JsonValue.Create(""));
+            lock (store.Gate)
+            {
+                double total = store.Table("carts").OfType<JsonObject>().Where(l => (long)l["buyerId"] == buyer).Sum(l =>
+                    store.Find("products", "uuid", (string)l["productUUID"]) is JsonObject product ? Number(PaidPrice(product)) * (int)l["amount"] : 0);
+                total += Number((string)store.Seed("shopFees")[request.Query["expressType"] == "1" ? "regularFee" : "expressFee"]);
+                return Reply.Ok(new JsonObject { ["exchangeValue"] = Math.Round(total / Number((string)coin), 6).ToString(CultureInfo.InvariantCulture) });
+            }
+        }));
 
         app.MapPost("/api/v1/game/merchant/policy/client/country/init", (HttpRequest request) => WithBuyer(store, request, _ => Reply.Ok(store.Seed("countries"))));
 
@@ -281,6 +294,8 @@ public static class Shop
         if (discount > 0 && discount < 10) price = Math.Round(price * discount / 10, 2);
         return price.ToString(CultureInfo.InvariantCulture);
     }
+
+    static double Number(string text) => double.Parse(text, CultureInfo.InvariantCulture);
 
     static IEnumerable<JsonObject> Orders(Store store, long buyer) => store.Table("orders").OfType<JsonObject>().Where(o => (long)o["buyerId"] == buyer);
 

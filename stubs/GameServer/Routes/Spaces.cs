@@ -48,7 +48,7 @@ public static class Spaces
             lock (store.Gate)
             {
                 long id = store.NextId();
-                var row = new JsonObject { ["id"] = id, ["spaceId"] = "space-" + id, ["userId"] = user["id"].DeepClone(), ["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") };
+                var row = new JsonObject { ["id"] = id, ["spaceId"] = SpaceId(id), ["userId"] = user["id"].DeepClone(), ["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") };
                 foreach (var (name, value) in SpaceFields) row[name] = value.DeepClone();
                 Apply(row, f);
                 row["radioUrl"] = f.GetValueOrDefault("audioUrl", "");
@@ -140,7 +140,7 @@ public static class Spaces
                 if (row == null) return Reply.Status(6005, "space does not exist");
                 var copy = row.DeepClone().AsObject();
                 long id = store.NextId();
-                (copy["id"], copy["spaceId"], copy["status"], copy["spaceDeploy"], copy["likes"], copy["views"]) = (id, "space-" + id, "1", false, "0", "0");
+                (copy["id"], copy["spaceId"], copy["status"], copy["spaceDeploy"], copy["likes"], copy["views"]) = (id, SpaceId(id), "1", false, "0", "0");
                 copy["detail"] = Detail(row);
                 copy["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 store.Table("spaces").Add(copy);
@@ -194,14 +194,14 @@ public static class Spaces
         }));
         app.MapGet(Api + "/space/like/check", (HttpRequest request) => OnSpace(store, request, (user, row) => Like(store, user, row) != null));
 
-        // The comment board: checkcomment lists the top-level comments with their replies (likeStatus: this user's, "2"
-        // liked, "3" disliked, "1" neither); addcomment ?content&skinCode&playerName&commentTime&parentId gives the new id;
-        // deletecomment ?id (the author's, with its replies); commentlike ?id&likeStatus ("2" like, "1" take it back, "3"
-        // dislike, "4" take that back) answers the counts.
+        // The comment board: checkcomment lists the top-level comments (parentId "0", as UISpaceMessageBoard sends it) with
+        // their replies (likeStatus: this user's, "2" liked, "3" disliked, "1" neither); addcomment
+        // ?content&skinCode&playerName&commentTime&parentId gives the new id; deletecomment ?id (the author's, with its
+        // replies); commentlike ?id&likeStatus ("2" like, "1" take it back, "3" dislike, "4" take that back) answers the counts.
         app.MapPost(Api + "/space/checkcomment", (HttpRequest request) => OnSpace(store, request, (user, row) =>
         {
             var all = store.Table("comments").OfType<JsonObject>().Where(c => c["spaceId"].ToString() == row["spaceId"].ToString()).ToList();
-            return new JsonArray(all.Where(c => string.IsNullOrEmpty(c["commentId"]?.ToString())).Select(c =>
+            return new JsonArray(all.Where(c => c["commentId"]?.ToString() is null or "" or "0").Select(c =>
             {
                 var top = Comment(store, user, c);
                 var subs = all.Where(s => s["commentId"]?.ToString() == c["id"].ToString()).Select(s => (JsonNode)Comment(store, user, s)).ToArray();
@@ -344,6 +344,9 @@ public static class Spaces
     }
 
     static IEnumerable<JsonObject> Rows(Store store) => store.Table("spaces").OfType<JsonObject>();
+
+    // A space's id is its row id in six digits, the form a link's space id takes (PlayerMapsMgr.AutoTransferAddress).
+    static string SpaceId(long id) => id.ToString("D6");
 
     static IEnumerable<JsonObject> Pages(Store store) => store.Table("ebookPages").OfType<JsonObject>();
 
