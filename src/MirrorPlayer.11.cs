@@ -617,11 +617,13 @@ public partial class MirrorPlayer : NetworkBehaviour
         ((MirrorPlayer)obj).UserCode_CmdPlayDriveCarAnim();
     }
 
+#if false // UserCode_RpcPlayDriveCarAnim is built once, in MirrorPlayer.7.cs
     protected void UserCode_RpcPlayDriveCarAnim()
     {
         DriveCar driveCar = currentDriveCar.GetComponent<DriveCar>();
         driveCar.clonePlayerObj.GetComponent<Animator>().SetBool("Drive", true);
     }
+#endif
 
     protected static void InvokeUserCode_RpcPlayDriveCarAnim(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
     {

@@ -282,7 +282,9 @@ public partial class MirrorPlayer : NetworkBehaviour
     [ClientRpc]
     public void RpcCreateCar(string carName)
     {
-        StartCoroutine(IECreateCar(carName));
+        NetworkWriter writer = new NetworkWriter();
+        writer.WriteString(carName);
+        SendRPCInternal("System.Void MirrorPlayer::RpcCreateCar(System.String)", 1349686730, writer, 0, true);
     }
 
     /// <summary>
@@ -440,6 +442,11 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     [ClientRpc]
     void RpcPlayDriveCarAnim()
+    {
+        SendRPCInternal("System.Void MirrorPlayer::RpcPlayDriveCarAnim()", -788673327, new NetworkWriter(), 0, true);
+    }
+
+    protected void UserCode_RpcPlayDriveCarAnim()
     {
         // This runs on every client. It needs the car controller to exist on each of them, but
         // IECreateCar adds it only for the local player.

@@ -6,7 +6,7 @@
 // modes switch between; PlayerMapsMgr with its voice client (VoiceConnection, Recorder, ConnectAndJoin) and the runtime
 // editor's scene input; PlayerCoordinates; PlayerRolesMaster (the local player's parent and its avatar loader);
 // SearchGeocodeUserInput with its address and "lat,lng" inputs and buttons; GlobalObjectInWorldManager;
-// RuntimeSceneComponent; the Mirror scene objects BattleMgr (its bullets, fog and the enemies' inactive route) and
+// RuntimeSceneComponent; NWH's CharacterVehicleChanger; the Mirror scene objects BattleMgr (its bullets, fog and the enemies' inactive route) and
 // MyNetworkServer; the battle's minimap camera CamMapMgr; MissileLauncher; TreasureMgr; MyNetworkManager with
 // ChatAuthenticator, whose playerPrefab is the player prefab of the shipped data
 // (StreamingAssets/yoo/WindowsPackage/MirrorPlayer.prefab.json); MyWebSocketServer; the EventSystem. CarMgr lives in the
@@ -119,6 +119,7 @@ namespace Start.Scenes
             editor.AddComponent<RuntimeSceneComponent>();
             var sceneInput = editor.AddComponent<RuntimeSceneInput>();
 
+            Root("CharacterVehicleChanger").AddComponent<NWH.Common.SceneManagement.CharacterVehicleChanger>();
             var treasure = Root("TreasureMgr").AddComponent<TreasureMgr>();   // its children are the treasure boxes
             treasure.triggerDetecParObj = Obj("TriggerDetecPar");
             treasure.coinsParObj = Obj("CoinsPar");

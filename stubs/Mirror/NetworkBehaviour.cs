@@ -66,6 +66,16 @@ namespace Mirror
             syncObject.OnDirty = () => syncObjectDirtyBits |= 1UL << index;
         }
 
+        // Weaver-style [ClientRpc] call: the server sends it to every ready client (the host's own through the local
+        // connection's queue, so it runs in a later update); the client's RpcMessage handler runs the registered invoker.
+        protected void SendRPCInternal(string functionFullName, int functionHashCode, NetworkWriter writer, int channelId, bool includeOwner)
+        {
+            if (!NetworkServer.active) { Debug.LogError($"RPC Function {functionFullName} called without an active server."); return; }
+            RpcMessage message = new RpcMessage { netId = netId, componentIndex = ComponentIndex, functionHash = (ushort)functionHashCode, payload = writer.ToArraySegment() };
+            foreach (NetworkConnectionToClient conn in NetworkServer.connections.Values)
+                if (conn.isReady && (includeOwner || conn != connectionToClient)) conn.Send(message, channelId);
+        }
+
         public virtual void SerializeSyncVars(NetworkWriter writer, bool forceAll) { }
         public virtual void DeserializeSyncVars(NetworkReader reader, bool initialState) { }
 

@@ -29,6 +29,7 @@ namespace Mirror
 
         public static void Connect(string address)
         {
+            RegisterHandler<RpcMessage>(OnRpcMessage);
             Transport transport = Transport.active;
             connection = new NetworkConnectionToServer(false, address);
             connectState = ConnectState.Connecting;
@@ -43,6 +44,7 @@ namespace Mirror
         // Host mode: the client of the server running in this process.
         public static void ConnectHost()
         {
+            RegisterHandler<RpcMessage>(OnRpcMessage);
             connection = new NetworkConnectionToServer(true, "localhost");
             connectState = ConnectState.Connecting;
             NetworkServer.SetLocalConnection(new NetworkConnectionToClient(NetworkConnection.LocalConnectionId, true));
@@ -99,6 +101,15 @@ namespace Mirror
             ushort id = reader.ReadUShort();
             if (handlers.TryGetValue(id, out Action<NetworkReader> handle)) handle(reader);
             else Debug.LogWarning($"NetworkClient: unknown message id: {id}. This can happen if no handler was registered for this message.");
+        }
+
+        // A [ClientRpc] from the server: the registered invoker runs on the spawned object's component.
+        static void OnRpcMessage(RpcMessage message)
+        {
+            if (!spawned.TryGetValue(message.netId, out NetworkIdentity identity) || identity == null) { Debug.LogWarning($"Spawned object not found when handling ClientRpc message [netId={message.netId}]"); return; }
+            NetworkBehaviour[] behaviours = identity.NetworkBehaviours;
+            if (message.componentIndex >= behaviours.Length || !RemoteCalls.RemoteProcedureCalls.Invoke(message.functionHash, RemoteCalls.RemoteCallType.ClientRpc, new NetworkReader(message.payload), behaviours[message.componentIndex]))
+                Debug.LogWarning($"Found no receiver for incoming ClientRpc [{message.functionHash}] on {identity.name}, the server and client should have the same NetworkBehaviour instances [netId={message.netId}].");
         }
 
         public static void RegisterHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>

@@ -36,6 +36,14 @@ namespace Mirror
             if (singleton == this) singleton = null;
         }
 
+        // Quitting the application stops what this manager runs (the host: its client, then its server).
+        public virtual void OnApplicationQuit()
+        {
+            if (mode == NetworkManagerMode.Host) StopHost();
+            else if (mode == NetworkManagerMode.ServerOnly) StopServer();
+            else if (mode == NetworkManagerMode.ClientOnly) StopClient();
+        }
+
         bool InitializeSingleton()
         {
             if (singleton != null && singleton != this)

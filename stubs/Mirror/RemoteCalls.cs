@@ -38,6 +38,14 @@ namespace Mirror.RemoteCalls
         public static ushort RegisterCommand(Type componentType, string functionFullName, RemoteCallDelegate func, bool requiresAuthority) =>
             Register(componentType, functionFullName, RemoteCallType.Command, func, requiresAuthority);
 
+        // Runs the invoker registered under the hash, if it is of that kind and for the component's type.
+        internal static bool Invoke(ushort functionHash, RemoteCallType remoteCallType, NetworkReader reader, NetworkBehaviour component)
+        {
+            if (!remoteCallDelegates.TryGetValue(functionHash, out Invoker invoker) || invoker.callType != remoteCallType || !invoker.componentType.IsInstanceOfType(component)) return false;
+            invoker.function(component, reader, null);
+            return true;
+        }
+
         public static ushort RegisterRpc(Type componentType, string functionFullName, RemoteCallDelegate func) =>
             Register(componentType, functionFullName, RemoteCallType.ClientRpc, func, false);
     }

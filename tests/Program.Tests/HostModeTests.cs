@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirror;
+using MS;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Host mode as the program runs it: the player signed in and on the map (GameSession, GameplayTests.cs), the local player
+// the host spawned from the shipped prefab, the panels and cars of the shipped prefab data.
+public class HostModeTests : IDisposable
+{
+    readonly GameSession session = new GameSession();
+    readonly MirrorPlayer player;
+
+    public HostModeTests()
+    {
+        try { session.EnterMap(); }
+        catch { session.Dispose(); throw; }
+        player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+    }
+
+    public void Dispose() => session.Dispose();
+
+    static T Panel<T>() where T : UIBase
+    {
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<T>() is T p && p.IsOpen), typeof(T).Name + " is not open");
+        return UIMgr.Ins.GetUI<T>();
+    }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+
+    // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
+    // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
+    // in the message handler, so the switch finishes: UICarController opens, CmdCreateCar's RPC builds the car with its
+    // controller, and the panel's keys reach that controller (2: hovering).
+    [Fact]
+    public void DrivingFinishesTheSwitchAndThePanelsKeysReachTheCarController()
+    {
+        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
+        GameSession.Key(KeyCode.Y);
+
+        var panel = Panel<UICarController>();
+        Assert.Equal("DriveCar", player.playerCurrState);
+        Assert.True(Frames.TickUntil(() => player.rCCP_CarController != null && player.currentDriveCar.transform.Find("VisionAVTR") != null));
+        EngineLoop.Run(2);   // the panel finds the controller
+
+        GameSession.Key(KeyCode.Alpha2);
+        Assert.True(player.hoverThrusters.enabled);
+        Assert.False(player.rCCP_CarController.canControl || player.GetComponent<PlayerVehicleController>().isRunState);
+        Assert.True(panel.IsOpen);
+    }
+
+    // A car delivered (UIMain's car button, Sports Car, confirm) is set down a few metres from the walker, out of the
+    // vehicle changer's reach (3 m); walked up to, CarMgr shows "Press V to enter the vehicle." over it, and V gets the walker into it.
+    [Fact]
+    public void WalkingUpToADeliveredCarOffersItAndVEntersIt()
+    {
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run"));
+        Click(Panel<UIMain>().btnCar);
+        var select = Panel<UISelectCar>();
+        select.carsToggles.First(t => t.name == "Car_Sports Car").isOn = true;
+        Click(select.btnConfirm);
+        Assert.True(Frames.TickUntil(() => CarMgr.Ins.transform.Find("Sports Car") is Transform c && !c.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Transform car = CarMgr.Ins.transform.Find("Sports Car");
+        EngineLoop.Run(2);
+        Assert.Null(UIMgr.Ins.GetUI<UIStaticTip3D>());   // out of reach where it was set down
+
+        player.transform.position = car.position + Vector3.left * 2;   // walked up to its side
+        var tip = Panel<UIStaticTip3D>();
+        Assert.Equal("Press V to enter the vehicle.", tip.textTip.text);
+        GameSession.Key(KeyCode.V);
+
+        Assert.False(player.currentRunPlayer.activeSelf);
+        Assert.True(Frames.TickUntil(() => !tip.IsOpen));
+    }
+
+    // `quit` (Application.Quit) stops the host: MyNetworkManager.OnServerDisconnect frees the player's name and
+    // MyNetworkServer tells the space server that the signed-in player left.
+    [Fact]
+    public void QuittingStopsTheHostFreesTheNameAndReportsTheLeave()
+    {
+        string[] places = { LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };   // PlayerCoordinates saves the place on quit
+        string[] saved = places.Select(key => PlayerPrefs.GetString(key)).ToArray();
+        var log = new List<string>();
+        Application.LogCallback listen = (message, stack, type) => log.Add(message);
+        Application.logMessageReceived += listen;
+        try
+        {
+            Application.Quit();
+            Assert.False(NetworkServer.active || NetworkClient.active);
+            Assert.Empty(ChatAuthenticator.playerNamesAndSkinCodes);
+            Assert.Contains($"(Server) PlayerLeftSpace:https://www.game-space.example/api/v1/game/editor/space/left?userId=10001&sessionId={GameStart.SessionId}", log);
+            Assert.True(Frames.TickUntil(() => log.Contains("(Server) Player left space success!")));
+        }
+        finally
+        {
+            Application.logMessageReceived -= listen;
+            typeof(Application).GetProperty("QuitRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            Application.isPlaying = true;
+            for (int i = 0; i < places.Length; i++) PlayerPrefs.SetString(places[i], saved[i]);
+        }
+    }
+}
