@@ -20,6 +20,23 @@ namespace Start
         // Runs the action once the next frame has been played (a key released after the frame that saw it pressed).
         public static void AfterNextFrame(Action action) => afterFrame.Add(action);
 
+        // One frame of the player loop, then the actions waiting for its end, under the loop's synchronization context as
+        // the commands run (TextScreen.Run): what they throw is logged and the game plays on.
+        public static void Frame(float deltaTime)
+        {
+            EngineLoop.Tick(deltaTime);
+            var actions = afterFrame.ToArray();
+            afterFrame.Clear();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(EngineLoop.Context);
+            try
+            {
+                foreach (var a in actions)
+                    try { a(); } catch (Exception e) { UnityEngine.Debug.LogException(e); }
+            }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
         static int Main()
         {
             SceneBuilders.Register();
@@ -46,11 +63,8 @@ namespace Start
                     if (!Application.isPlaying) break;
                 }
                 double now = clock.Elapsed.TotalSeconds;
-                EngineLoop.Tick((float)Math.Min(now - last, 0.1));
+                Frame((float)Math.Min(now - last, 0.1));
                 last = now;
-                var actions = afterFrame.ToArray();
-                afterFrame.Clear();
-                foreach (var a in actions) a();
                 double sleep = last + FrameTime - clock.Elapsed.TotalSeconds;
                 if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
             }

@@ -1,11 +1,15 @@
 // The player's screen and input in text (nothing is drawn here): typed lines act on the UI as a person's clicks and keys
 // would. `show` prints the open panels with their shown texts, input fields, buttons, toggles and lists, each by its path
-// (panel/child/...); a PATH is such a path, or a scene object's path (GameObject.Find). A command is a static method of
-// this class marked [Command("name", "arguments")]; more commands go in more files of this partial class.
+// (panel/child/...; NAME[N] the Nth of the shown objects that share a name under one parent); a PATH is such a path, or a
+// scene object's path. A command is a static method of this class marked [Command("name", "arguments")], run on the player
+// loop's synchronization context; more commands go in more files of this partial class.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
 using MS;
 using TMPro;
 using UnityEngine;
@@ -40,8 +44,13 @@ namespace Start
                 Console.WriteLine("commands: " + string.Join(", ", commands.Select(m => m.GetCustomAttribute<CommandAttribute>()).Select(c => (c.Name + " " + c.Arguments).Trim())));
                 return 0;
             }
+            // As Unity runs input events: on the player loop's synchronization context, so that awaits in a click handler
+            // come back on the loop, and what an async void handler throws is logged there while the game plays on.
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(EngineLoop.Context);
             try { return command.Invoke(null, new object[] { args }) is double wait ? wait : 0; }
             catch (TargetInvocationException e) { Console.WriteLine(name + ": " + e.InnerException.Message); return 0; }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
         }
 
         [Command("show")]
@@ -59,8 +68,8 @@ namespace Start
             {
                 var t = canvas.transform;
                 if (canvas.GetComponentInParent<UIMgr>() != null || t.parent != null && t.parent.GetComponentInParent<Canvas>() != null) continue;
-                string path = t.name;
-                for (var p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+                string path = Segment(t);
+                for (var p = t.parent; p != null; p = p.parent) path = Segment(p) + "/" + path;
                 Console.WriteLine(path + " (canvas)");
                 Widgets(t, path);
             }
@@ -78,8 +87,17 @@ namespace Start
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmpText) Line("text", path, Quote(tmpText.text), true);
             else if (go.GetComponent<Image>() is Image image && image.sprite != null) Line("image", path, " = " + image.sprite.name, true);
             foreach (Transform child in t)
-                if (child.gameObject.activeSelf) Widgets(child, path + "/" + child.name);
+                if (child.gameObject.activeSelf) Widgets(child, path + "/" + Segment(child));
         }
+
+        // The object's name in a path; with its place, [1], [2] ..., among the shown objects that share its name and parent.
+        static string Segment(Transform t)
+        {
+            var same = (t.parent != null ? t.parent.Cast<Transform>() : Roots()).Where(s => s.name == t.name && s.gameObject.activeSelf).ToList();
+            return same.Count < 2 ? t.name : t.name + "[" + (same.IndexOf(t) + 1) + "]";
+        }
+
+        static IEnumerable<Transform> Roots() => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 
         static string Quote(string text) => " = \"" + text + "\"";
 
@@ -89,23 +107,29 @@ namespace Start
         // The object at PATH that is shown: under an open panel (panel/child/...), else in the scene.
         public static GameObject Find(string path)
         {
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            var panel = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(p => p.IsOpen && p.name == first);
-            var t = panel == null ? null : slash < 0 ? panel.transform
-                : Shown(panel.transform, path.Substring(slash + 1).Split('/'), 0) ?? panel.transform.Find(path.Substring(slash + 1));
+            var names = path.Split('/');
+            var panel = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(p => p.IsOpen && p.name == names[0]);
+            var t = panel == null ? Shown(Roots(), names, 0) : names.Length == 1 ? panel.transform
+                : Shown(panel.transform.Cast<Transform>(), names, 1) ?? panel.transform.Find(path.Substring(names[0].Length + 1));
             var go = t != null ? t.gameObject : GameObject.Find(path);
             if (go == null || !go.activeInHierarchy) throw new ArgumentException("nothing shown at " + path);
             return go;
         }
 
-        // Of several children of one name, the one shown: active and not scaled to nothing (a hidden space's panel).
-        static Transform Shown(Transform t, string[] names, int i)
+        // The object at names[i..] from one of these: NAME[N] is the Nth active one of that name (as `show` numbers them);
+        // of several of one plain name, the one shown: active and not scaled to nothing (a hidden space's panel).
+        static Transform Shown(IEnumerable<Transform> level, string[] names, int i)
         {
-            if (i == names.Length) return t;
-            foreach (Transform child in t)
-                if (child.name == names[i] && child.gameObject.activeSelf && child.localScale != Vector3.zero && Shown(child, names, i + 1) is Transform found)
-                    return found;
+            var active = level.Where(c => c.gameObject.activeSelf).ToList();
+            var numbered = Regex.Match(names[i], @"^(.*)\[(\d+)\]$");
+            var candidates = numbered.Success && !active.Any(c => c.name == names[i])
+                ? active.Where(c => c.name == numbered.Groups[1].Value).Skip(int.Parse(numbered.Groups[2].Value) - 1).Take(1)
+                : active.Where(c => c.name == names[i] && c.localScale != Vector3.zero);
+            foreach (var c in candidates)
+            {
+                if (i + 1 == names.Length) return c;
+                if (Shown(c.Cast<Transform>(), names, i + 1) is Transform found) return found;
+            }
             return null;
         }
 
@@ -149,6 +173,27 @@ namespace Start
             var key = Enum.Parse<KeyCode>(name, true);
             Input.Press(key);
             Player.AfterNextFrame(() => Input.Release(key));
+        }
+
+        // Held (Input.GetKey) for SECONDS of the game's time from the next frame on, down (GetKeyDown) in that first frame,
+        // released after the last (GetKeyUp in the frame after). The next command comes at once: keys held together are one
+        // `hold` each; `wait` lets the time pass.
+        [Command("hold", "KEYCODE SECONDS")]
+        static void Hold(string args)
+        {
+            var words = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length != 2) throw new ArgumentException("hold KEYCODE SECONDS");
+            var key = Enum.Parse<KeyCode>(words[0], true);
+            double seconds = double.Parse(words[1], CultureInfo.InvariantCulture), held = 0;
+            Input.Press(key);
+            void Check()
+            {
+                // Each frame that saw it held lasts its deltaTime: released once they last SECONDS together.
+                held += Time.deltaTime;
+                if (held > seconds - 1e-4) Input.Release(key);
+                else Player.AfterNextFrame(Check);
+            }
+            Player.AfterNextFrame(Check);
         }
 
         [Command("wait", "SECONDS")]
