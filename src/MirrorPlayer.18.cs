@@ -144,7 +144,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     {
                                         if (!MS.GameMgr.Ins.threeDLibraryObjsInWorldDict.ContainsKey(dataFromServer[i].id))
                                         {
-                                            StartCoroutine(IEGenerate3DLibraryObjectInWorld(dataFromServer[i].id, dataFromServer[i].id, singleObjectInWorld, objCoordStr));
+                                            StartCoroutine(IERegisterObjectInWorld(dataFromServer[i], IEGenerate3DLibraryObjectInWorld(dataFromServer[i].id, dataFromServer[i].id, singleObjectInWorld, objCoordStr)));
                                         }
                                     }
                                     else if (objectType == ObjectType.PhotoBooth)
@@ -152,7 +152,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         Debugger.Log("objectType == ObjectType.PhotoBooth");
                                         if (!MS.GameMgr.Ins.photoBoothObjsInWorldDict.ContainsKey(dataFromServer[i].id))
                                         {
-                                            StartCoroutine(IEGeneratePhotoBoothObjectInWorld(dataFromServer[i].id, dataFromServer[i].userId, singleObjectInWorld, objCoordStr));
+                                            StartCoroutine(IERegisterObjectInWorld(dataFromServer[i], IEGeneratePhotoBoothObjectInWorld(dataFromServer[i].id, dataFromServer[i].userId, singleObjectInWorld, objCoordStr)));
                                         }
                                     }
                                     else
@@ -1397,6 +1397,21 @@ public partial class MirrorPlayer : NetworkBehaviour
         }
         MS.SingletonMono<MS.UIMgr>.Ins.Close(UIType.UIOperateWaitHint);
         #endregion
+    }
+
+    // A photo booth's or 3D library's record, once its object is made, is registered as a deployed object near the
+    // player, as the Stuff/Furniture/Chair/EBook records are.
+    IEnumerator IERegisterObjectInWorld(GameEditorMaterialInfo item, IEnumerator generate)
+    {
+        yield return StartCoroutine(generate);
+        GameObject obj;
+        if (LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey(item.id) || !MS.GameMgr.Ins.objsInWorldDict.TryGetValue(item.id, out obj) || obj == null)
+            yield break;
+        ObjectCtrl objCtrl = obj.GetComponent<ObjectCtrl>();
+        if (!LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.ContainsKey(objCtrl))
+            LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.Add(objCtrl, ObjectInWorldType.Deployed);
+        LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobals.Add(item, objCtrl);
+        LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.Add(item.id, objCtrl);
     }
 
     #endregion

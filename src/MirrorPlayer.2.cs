@@ -452,9 +452,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                 {
                     colliders[i].isTrigger = true;
                 }
-            if (!GameMgr.Ins.threeDLibraryObjsInWorldDict.ContainsKey(objInWorldId))
+            if (!GameMgr.Ins.photoBoothObjsInWorldDict.ContainsKey(objInWorldId))
             {
-                GameMgr.Ins.threeDLibraryObjsInWorldDict.Add(objInWorldId, photoBoothObj);
+                GameMgr.Ins.photoBoothObjsInWorldDict.Add(objInWorldId, photoBoothObj);
             }
 
             if (!GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId))

@@ -719,7 +719,8 @@ public class SpaceTemplate : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (camViewDetectCubeObj != null)
+        // A cube destroyed before its space (a scene unload destroys both) still leaves GameMgr's lists.
+        if (!ReferenceEquals(camViewDetectCubeObj, null))
         {
             if (GameMgr.Ins.deployedCamViewDetectCubesList.Contains(camViewDetectCubeObj))
             {

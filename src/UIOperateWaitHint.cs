@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Wait hint: with null args it shows an empty panel with no icon and no auto-close; with a message
+/// Wait hint: with no args it shows an empty panel with no icon and no auto-close; with a message
 /// it closes itself after 10 s.
 /// </summary>
 public class UIOperateWaitHint : UIBase
@@ -16,7 +16,7 @@ public class UIOperateWaitHint : UIBase
     public override void Open(params object[] args)
     {
         base.Open(args);
-        if (args == null)
+        if (args == null || args.Length == 0)
         {
             textHintContent.text = "";
             imgLoadingIcon.gameObject.SetActive(false);

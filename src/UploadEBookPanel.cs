@@ -351,7 +351,8 @@ public class UploadEBookPanel : UIBase
             }
             BookConstants.allFileFull = imageFileFulls;
             BookConstants.eBookType = eBookTypes;
-            LocalData.currSelectedObj.GetComponent<ObjectCtrl>().allUrl = imageFileFulls;
+            if (LocalData.currSelectedObj != null)
+                LocalData.currSelectedObj.GetComponent<ObjectCtrl>().allUrl = imageFileFulls;
             if (eBookType == "0" && !string.IsNullOrEmpty(guid))
             {
                 //描述页

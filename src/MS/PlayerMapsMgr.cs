@@ -1456,11 +1456,10 @@ namespace MS
                                 InfomationEventArgs infodest = new InfomationEventArgs("  " + Camera.main.transform.localPosition.x + ", " + Camera.main.transform.localPosition.y + ", " + Camera.main.transform.localPosition.z);        //地图坐标 x,y,z
                                 OnShowUserLocationXYZ(infodest);
 
-                                // Converts the camera's world x/z back to a latitude/longitude
-                                // pair, using the shared Mercator centre and world scale in
-                                // MathCalc. The result is only as right as those two values are
-                                // for the currently loaded map.
-                                destination = new Vector2(Camera.main.transform.position.x, Camera.main.transform.position.z).GetGeoPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
+                                // The camera's globe anchor holds its place on the globe; the
+                                // report carries it as a latitude/longitude pair.
+                                var lngLatHeight = Camera.main.GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
+                                destination = new Vector2d(lngLatHeight.y, lngLatHeight.x);
 
                                 // 更新自己的状态
                                 if (networking.IsSocketOpened)
