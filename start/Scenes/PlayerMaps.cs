@@ -1,7 +1,7 @@
 // The world map scene on the Cesium globe, "PlayerMaps" (PlatformLogin, SkinSelecter and the leave panels load it; a
 // server goes there straight from Login): the objects it holds. The georeference (PlayerMapsMgr.georeferenceObj) with the
-// Google tileset as its first child, the teleport target point, and the main camera: Cesium's dynamic camera
-// (CesiumGlobeAnchor, CesiumOriginShift, CesiumFlyToController, CesiumCameraController; PlayerCoordinates'
+// Google tileset as its first child (its tile excluder), the teleport target point, and the main camera: Cesium's dynamic
+// camera (CesiumGlobeAnchor, CesiumOriginShift, CesiumFlyToController, CesiumCameraController; PlayerCoordinates'
 // CesiumDynamicCam) with DroneCamera, CamDroneOverlook and the third-person CameraController/FreeForm that the player
 // modes switch between; PlayerMapsMgr with its voice client (VoiceConnection, Recorder, ConnectAndJoin) and the runtime
 // editor's scene input; PlayerCoordinates; PlayerRolesMaster (the local player's parent and its avatar loader);
@@ -57,13 +57,18 @@ namespace Start.Scenes
             var geo = Root("CesiumGeoreference");
             var georeference = geo.AddComponent<CesiumGeoreference>();
             var tileset = Obj("Cesium3DTileset", geo.transform).AddComponent<Cesium3DTileset>();
-            // The globe's ground is the tileset's tiles (mesh colliders, on the tileset's layer: 3, the ground layer that the
-            // ground probes, the drone's 50 m rule and a space's drop cast onto). No tile is streamed here: a plain stand-in
-            // lets the code run, one flat tile, the globe's surface (height 0) under the georeference's origin (the Cesium
-            // stand-in keeps it there when the origin moves), 40 km wide (the dynamic camera stays within 10 km of it).
+            tileset.gameObject.AddComponent<CesiumBoxExcluder>();   // a right double click in edit mode removes a tile
+            // The globe's ground is the tileset's tiles (a tile object named by its URL, its mesh with a renderer and a collider,
+            // on the tileset's layer: 3, the ground layer that the ground probes, the drone's 50 m rule and a space's drop cast
+            // onto). No tile is streamed here: a plain stand-in lets the code run, one flat tile, the globe's surface (height 0)
+            // under the georeference's origin (the Cesium stand-in keeps it there when the origin moves), 40 km wide (the
+            // dynamic camera stays within 10 km of it).
             tileset.gameObject.layer = 3;
-            var tile = Obj("Tile", tileset.transform);
+            var tileUrl = Obj("https://tile.googleapis.com/v1/3dtiles/datasets/CgA/files/ground.glb?session=stand-in", tileset.transform);
+            tileUrl.layer = 3;
+            var tile = Obj("Tile", tileUrl.transform);
             tile.layer = 3;
+            tile.AddComponent<MeshRenderer>();
             var ground = tile.AddComponent<BoxCollider>();
             (ground.center, ground.size) = (new Vector3(0, -0.5f, 0), new Vector3(40000, 1, 40000));
             var cam = Obj("Main Camera", geo.transform);

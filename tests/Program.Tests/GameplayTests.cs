@@ -223,7 +223,7 @@ public class GameplayTests : IDisposable
         var mirror = player.GetComponent<MirrorPlayer>();
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
-        float ground = GameObject.Find("CesiumGeoreference/Cesium3DTileset/Tile").GetComponent<Collider>().bounds.max.y;   // the map's tile
+        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // the map's tile
 
         Click(Panel<UIMain>().btnCar);
         var select = Panel<UISelectCar>();
