@@ -545,7 +545,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                             Debugger.Log("OnMouseDown obj.fileID: " + objCtrl.fileID);
                             Debugger.Log("OnMouseDown LocalData.currSpaceId: " + LocalData.currSpaceId);
                             Debugger.Log("OnMouseDown GameStart.CurrentUserId: " + GameStart.CurrentUserId);
-                            Debugger.Log("OnMouseDown LocalData.currNewSpaceData.userId: " + LocalData.currNewSpaceData.userId);
+                            Debugger.Log("OnMouseDown LocalData.currNewSpaceData.userId: " + LocalData.currNewSpaceData?.userId);
 
                             Debugger.Log("OnMouseDown fileID: " + objCtrl.fileID + "  弹出3D方向键");
 

@@ -151,7 +151,7 @@ public class UISetPictDescribeAndUrl : UIBase {
 
 
 
-                    // Local copy of the item used to build the list entry; seo and unitPrice are
+                    // Local copy of the item used to build the list entry; id, seo and unitPrice are
                     // replaced with the server's values after a successful upload.
                     FileData fileData = new FileData();
                     fileData.userId = ulong.Parse(GameStart.CurrentUserId);
@@ -211,6 +211,7 @@ public class UISetPictDescribeAndUrl : UIBase {
                                 } else {
                                         Debugger.Log("  UploadProductMaterial end ! !Constant.productDict  exist   modle !");
                             }
+                                fileData.id = uploadFileData.id;
                                 fileData.seo = uploadFileData.seo;
                                 fileData.unitPrice = uploadFileData.unitPrice;
 
@@ -298,6 +299,7 @@ public class UISetPictDescribeAndUrl : UIBase {
                             if (!string.IsNullOrEmpty(dataValue)) {
                                 UploadFileData uploadFileData = JsonConvert.DeserializeObject<UploadFileData>(dataValue);
 
+                                fileData.id = uploadFileData.id;
                                 fileData.seo = uploadFileData.seo;
                                 fileData.unitPrice = uploadFileData.unitPrice;
 

@@ -5,9 +5,11 @@
 // skybox of each template (skyboxMatsList, named by the template number) and the runtime editor's scene input;
 // RuntimeSceneComponent (Battlehub's scene view: a click selects); PlayerRolesMaster (its Start opens UIEditorSpace and
 // loads the player's skin, outside the map scenes); TreasureMgr; MyNetworkManager; GlobalObjectInWorldManager (the leave
-// button sets its flag); the EventSystem. CarMgr lives in the
+// button sets its flag); the MetaMask wallet (Wallet, which the map scenes hold too); the EventSystem. CarMgr lives in the
 // Framework prefab (one copy across scenes).
 using Battlehub.RTHandles;
+using MetaMask.Transports.Unity.UI;
+using MetaMask.Unity;
 using MS;
 using ThirdPersonCamera;
 using UnityEngine;
@@ -59,6 +61,7 @@ namespace Start.Scenes
             Root("TreasureMgr").AddComponent<TreasureMgr>();
             Root("NetworkManager").AddComponent<MyNetworkManager>().dontDestroyOnLoad = false;   // the map loads its own
             Root("GlobalObjectInWorldManager").AddComponent<GlobalObjectInWorldManager>();
+            Wallet(Root("MetaMask"));
 
             var mgr = Root("EditorSpaceMgr").AddComponent<EditorSpaceMgr>();
             mgr.TranspOcclusCam = transp;
@@ -66,6 +69,22 @@ namespace Start.Scenes
             foreach (var name in Skyboxes) mgr.skyboxMatsList.Add(new Material(Shader.Find("Skybox/6 Sided")) { name = name });
 
             foreach (var go in roots) go.SetActive(true);
+        }
+
+        // The MetaMask wallet as a scene holds it: MetaMaskUnity with MetaMaskController (the NFT entries of the object
+        // library and the art lists connect through it, their NFT tabs end its session), the SDK's connect canvas
+        // (MetaMaskUnityUIHandler, hidden until an NFT entry shows it) and CalriNiaNFTList with the SDK's
+        // MetaMaskUIController, which asks OpenSea for the wallet's NFTs when it wakes.
+        internal static void Wallet(GameObject root)
+        {
+            var metaMask = root.AddComponent<MetaMaskUnity>();
+            root.AddComponent<MetaMaskController>();
+            var canvas = Obj("MetaMaskUI", root.transform);
+            canvas.AddComponent<Canvas>().enabled = false;
+            canvas.AddComponent<MetaMaskUnityUIHandler>();
+            var list = Obj("NFTList", root.transform).AddComponent<CalriNiaNFTList>();
+            list._metaMask = metaMask;
+            list._controller = list.gameObject.AddComponent<MetaMaskUIController>();
         }
     }
 }

@@ -115,6 +115,7 @@ namespace Start.Scenes
             input.btnLatLngTeleport = Obj("BtnLatLngTeleport", search.transform).AddComponent<Button>();
 
             Root("GlobalObjectInWorldManager").AddComponent<GlobalObjectInWorldManager>();
+            EditorSpace.Wallet(Root("MetaMask"));   // the MetaMask wallet (see EditorSpace.Wallet)
             var editor = Root("RuntimeSceneComponent");
             editor.AddComponent<RuntimeSceneComponent>();
             var sceneInput = editor.AddComponent<RuntimeSceneInput>();

@@ -7,7 +7,6 @@ using System.Text;
 using MS;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -15,9 +14,10 @@ using Object = UnityEngine.Object;
 namespace Media
 {
     // The media and AI jobs on the shipped Framework prefab and the shipped panel data, signed in to the game-server
-    // stand-in (its settings exported, as .ci/run does): music, radio, media viewers, YouTube links, e-books, pictures and
-    // links, the AI chat and its training files. The scene objects a job needs (the PlayerRolesMaster, the local player,
-    // a space of the map) are built here as the map and editor scenes hold them.
+    // stand-in (its settings exported, as .ci/run does): music, radio, a picture's links, the AI chat and its training
+    // files. The scene objects a job needs (the PlayerRolesMaster, the local player, a space of the map) are built here as
+    // the map and editor scenes hold them. The media viewer, YouTube links, e-books, picture uploads and the AI agent
+    // run from the user's own entries in EditorShopMediaDataTests.
     public class MediaTests : IDisposable
     {
         readonly GameObject fw, cam = new GameObject("Main Camera");
@@ -370,159 +370,6 @@ namespace Media
             Assert.True(radio.music.volume > 0f);
             Object.DestroyImmediate(radio.gameObject);   // ends the chunk chain before the station closes
         }
-        // ---- the media viewer (UIPlayMedia from an object's info panel, ObjUIInfo, and from a double click, GameMgr) ----
-
-        // A screen object in a space as the scene holds it: its first child shows the media (MeshRenderer, and for a video
-        // a VideoPlayer rendering into a texture of the video's size).
-        GameObject Screen(string name, int width, int height, bool video)
-        {
-            var screen = Make(name);
-            var face = new GameObject("Face");
-            face.transform.SetParent(screen.transform);
-            var renderer = face.AddComponent<MeshRenderer>();
-            renderer.material = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(width, height) };
-            if (video)
-            {
-                var player = face.AddComponent<UnityEngine.Video.VideoPlayer>();
-                (player.renderMode, player.targetTexture) = (UnityEngine.Video.VideoRenderMode.RenderTexture, new RenderTexture(width, height, 0));
-            }
-            return screen;
-        }
-
-        // The info panel's play button opens the viewer on the object's media, fitted into 1660 x 830: a wide video by its
-        // height when its width would make it too tall, a tall picture by its height; the player is held still meanwhile.
-        [Theory]
-        [InlineData(ObjectType.Video, 1920, 1080, 1475, 830)]
-        [InlineData(ObjectType.Painting, 400, 800, 415, 830)]
-        public void AnObjectsPlayButtonOpensTheViewerOnItsMedia(ObjectType type, int width, int height, int w, int h)
-        {
-            var info = Make("ObjUIInfo").AddComponent<ObjUIInfo>();
-            (info.objectType, info.targetObj) = (type, Screen("Screen", width, height, type == ObjectType.Video));
-            if (type == ObjectType.Painting) LocalData.currSelectedVideoMat = info.targetObj.GetComponentInChildren<MeshRenderer>().material;
-
-            info.OnBtnScreenPlayMediaClick();
-
-            var viewer = UIMgr.Ins.GetUI<UIPlayMedia>();
-            Assert.True(Frames.TickUntil(() => (viewer = UIMgr.Ins.GetUI<UIPlayMedia>()) != null && viewer.IsOpen));
-            Assert.False(viewer.loadingVideoObj.activeSelf);
-            Assert.Equal(new Vector2(w, h), viewer.rawImgVideo.GetComponent<RectTransform>().sizeDelta);
-            Assert.Same(LocalData.currSelectedVideoMat.mainTexture, viewer.rawImgVideo.material.mainTexture);
-            Assert.False(LocalData.isCanCtrlUser);
-            viewer.btnClose.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => LocalData.isCanCtrlUser));
-        }
-
-        // In the editor a double click on a media object (layer 18, named MediaObj...) opens the viewer on it; a media
-        // object whose name tells no type opens nothing.
-        [Theory]
-        [InlineData("MediaObj_Video", true)]
-        [InlineData("MediaObj", false)]
-        public void ADoubleClickInTheEditorOpensTheViewerOnAVideo(string name, bool opens)
-        {
-            Scene start = SceneManager.GetActiveScene();
-            SceneManager.SetActiveScene(SceneManager.CreateScene("EditorSpace"));
-            try
-            {
-                var screen = Screen(name, 1280, 720, true);
-                screen.layer = 18;
-                screen.transform.position = new Vector3(0f, 0f, 5f);
-                screen.AddComponent<BoxCollider>().size = new Vector3(4f, 3f, 0.2f);
-                var media = screen.AddComponent<MediaObjCtrl>();
-                media.videoPlayer = screen.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
-                Input.SetMouse(new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
-
-                for (int click = 0; click < 2; click++)
-                {
-                    Input.Press(KeyCode.Mouse0);
-                    EngineLoop.Tick();
-                    Input.Release(KeyCode.Mouse0);
-                    EngineLoop.Tick();
-                }
-
-                Assert.Equal(opens, Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayMedia>() is UIPlayMedia v && v.IsOpen, opens ? 3000 : 300));
-                if (opens) Assert.Equal(new Vector2(1475, 830), UIMgr.Ins.GetUI<UIPlayMedia>().rawImgVideo.GetComponent<RectTransform>().sizeDelta);
-            }
-            finally { SceneManager.SetActiveScene(start); }
-        }
-        // ---- a YouTube link (UISearchYoutubeVideoByUrl: YoutubePlayer's SimpleYoutubeVideo, ToolMgr.UploadMaterial) ----
-
-        // Searching a watch link fetches its page (the stand-in's), hands the page's stream URL to the preview's
-        // VideoPlayer and plays it into the panel's render texture; a second later its first frame becomes a 120-wide
-        // thumbnail, and saving uploads it as a material carrying the link. An empty link, or saving before a search found
-        // a video, only tells the user so.
-        [Fact]
-        public void SearchingAYoutubeLinkPlaysItsStreamAndTakesAThumbnail()
-        {
-            Roles();
-            var panel = Open<UISearchYoutubeVideoByUrl>(UIType.UISearchYoutubeVideoByUrl, new object[] { null });
-            var video = panel.rawImgYoutubeVideo.GetComponent<UnityEngine.Video.VideoPlayer>();
-            panel.btnSearch.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => Tip() == "The YouTube URL is empty. Please enter it and try again."));
-            panel.btnSave.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => Tip() == "You haven't found the YouTube video yet, so you can't upload it."));
-
-            panel.inputYoutubeUrl.text = "https://www.youtube.com/watch?v=harbour";
-            panel.btnSearch.onClick.Invoke();
-
-            Assert.True(Frames.TickUntil(() => video.isPlaying));
-            Assert.EndsWith("/videoplayback?v=harbour", video.url);
-            Assert.True(LocalData.isSearchVideoSuccessed);
-            Assert.Same(panel.videoRenderTexture, panel.rawImgYoutubeVideo.texture);
-            Assert.True(Frames.TickUntil(() => Tip() == "Successfully searched for YouTube video!"));
-            Assert.True(Frames.TickUntil(() => panel.imgTest.sprite != null));
-            Assert.Equal((120, 67), (panel.imgTest.sprite.texture.width, panel.imgTest.sprite.texture.height));
-
-            panel.btnSave.onClick.Invoke();   // the thumbnail goes up as a material with the link
-
-            Assert.True(Frames.TickUntil(() => Tip() == "Upload youtube video completed!"));
-            Assert.True(Frames.TickUntil(() => !panel.IsOpen));
-            files.AddRange(Directory.GetFiles(ConstDef.DownloadTempFilePath + "/UploadedThumbnails/" + GameStart.username, "Youtube video thumbnail_*"));
-        }
-        // ---- e-books (MirrorPlayer.SetSpaceData builds a space's e-book object; UIEBookControl shows its pages) ----
-
-        // An e-book saved with a space becomes a book object (its cover from /ebook/download) and its pages are fetched
-        // and kept; opened on the book (as a click on the EBookPrefab does), the viewer shows the first page and turns to
-        // the next and back.
-        [Fact]
-        public void AnEBookInASpaceShowsItsPages()
-        {
-            var book = new EBookObjData { fileID = "page-harbour-1", fileName = "Harbour", objectType = "ArtEBook", url = "page-harbour-1|page-harbour-2", scale = 2 };
-            var data = new TemplateData { spaceName = "Harbour Gallery", eBookData = new List<EBookObjData> { book } };
-            string pages = ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username + "/EBook_" + GameStart.CurrentUserId + "_";
-            files.AddRange(new[] { pages + "page-harbour-1.png", pages + "page-harbour-2.png" });
-            foreach (var f in files) if (File.Exists(f)) File.Delete(f);
-            BookConstants.eBookDictionary.Remove("page-harbour-1");
-            var owner = LocalPlayer("space-20001");
-            var space = Space("space-20001", data);
-            var currTemplate = LocalData.currTemplateData;
-            LocalData.currTemplateData = data;
-            try
-            {
-                owner.SetSpaceData(space, data, new NewSpaceData { spaceId = "space-20001", detail = data });
-
-                Assert.True(Frames.TickUntil(() => BookConstants.eBookDictionary.ContainsKey("page-harbour-1")));
-                var bookObj = space.GetComponentsInChildren<ObjectCtrl>().Single(o => o.name == "EBookPrefab");
-                Assert.Equal(("page-harbour-1", ObjectType.ArtEBook), (bookObj.fileID, bookObj.objectType));
-                Assert.Equal((30, 40), (bookObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture.width,
-                    bookObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture.height));
-
-                var viewer = Open<UIEBookControl>(UIType.UIEBookControl, bookObj.fileID);
-                Assert.Equal(2, viewer.bookPages.Length);
-                Assert.Same(viewer.bookPages[0], viewer.spritePPTImage.sprite);
-                Assert.Equal("1", viewer.txtPageNumber.text);
-                viewer.btnRight.onClick.Invoke();
-                Assert.Equal(("2", viewer.bookPages[1]), (viewer.txtPageNumber.text, viewer.spritePPTImage.sprite));
-                viewer.btnRight.onClick.Invoke();
-                Assert.Equal("2", viewer.txtPageNumber.text);
-                viewer.btnLift.onClick.Invoke();
-                Assert.Equal(("1", viewer.bookPages[0]), (viewer.txtPageNumber.text, viewer.spritePPTImage.sprite));
-            }
-            finally
-            {
-                BookConstants.eBookDictionary.Remove("page-harbour-1");
-                LocalData.currTemplateData = currTemplate;
-            }
-        }
         // ---- the AI chat (UIOpenAI, opened by UIMain's AI button; MSChatGPT on the panel) ----
 
         // In a space whose AI knows a text, the question is embedded, the space's nearest text is found (ai/prompt) and
@@ -544,27 +391,7 @@ namespace Media
             Assert.Equal(("You: ", ""), (chat.speaking.text, chat.answer.text));
         }
 
-        // ---- the AI agent (UIAIAgentInput, as ObjectItem opens it for an AI agent object) and its training files ----
-
-        // The agent's name and introduction become the object's description; an empty name is refused with a tip.
-        [Fact]
-        public void TheAIAgentSetupDescribesTheAgentObject()
-        {
-            var agent = Make("AIAgent").AddComponent<ObjectCtrl>();
-            var input = Open<UIAIAgentInput>(UIType.UIAIAgentInput);
-            input.objectCtrlAIAgent = agent;
-            input.inputAIAgentDesc.text = "the guide of the harbour gallery";
-            input.btnConfirm.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => Tip() == "The AI agent name you entered is empty, please re-enter it."));
-            Assert.True(input.IsOpen);
-
-            input.inputAIAgentName.text = "Marina";
-            input.btnConfirm.onClick.Invoke();
-
-            Assert.Equal("Marina.Your indroduction is the guide of the harbour gallery", agent.describe);
-            Assert.True(input.isFinished);
-            Assert.True(Frames.TickUntil(() => !input.IsOpen));
-        }
+        // ---- the AI training files (UIAddCustomImg's training tab) ----
 
         // The AI training tab of the objects window (UIAddCustomImg, as UIMain opens it) lists the space's training files
         // from ai/docs; its add entry, for the space's owner, takes the file chosen in the dialog, embeds its text and
@@ -594,42 +421,7 @@ namespace Media
             Frames.TickUntil(() => false, 500);
             Assert.Equal(new[] { "gallery-guide.txt", "visitor-rules.txt" }, Listed().OrderBy(n => n));
         }
-        // ---- pictures and links (ToolMgr.UploadPicture → UISetPictDescribeAndUrl; ObjUIInfo → UIShowPictDescribeAndUrl →
-        // UIUrlRiskWarning) ----
-
-        // A picture chosen in the dialog opens the description window with its preview; its description and link go up
-        // with the picture and its thumbnail (the material upload), and the window closes.
-        [Fact]
-        public void AChosenPictureIsUploadedWithItsDescriptionAndLink()
-        {
-            string picture = Path.Combine(Path.GetTempPath(), "harbour-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".png");
-            File.WriteAllBytes(picture, new Texture2D(300, 200).EncodeToPNG());
-            files.Add(picture);
-            FileDialogChoice.Set(picture);
-            Roles();
-
-            ToolMgr.Ins.UploadPicture(FileType.Picture, (type, data, id, texture) => { });
-
-            var window = UIMgr.Ins.GetUI<UISetPictDescribeAndUrl>();
-            Assert.True(Frames.TickUntil(() => (window = UIMgr.Ins.GetUI<UISetPictDescribeAndUrl>()) != null && window.IsOpen));
-            EngineLoop.Tick();
-            Assert.Equal(new Vector2(150, 100), window.imgUploadedPict.GetComponent<RectTransform>().sizeDelta);
-            files.Add(LocalData.uploadFileInfo.thumbnailPath);
-            window.inputDescribe.text = "The harbour at dawn.";
-            window.inputUrl.text = "https://www.youtube.com/watch?v=harbour";
-
-            var logged = new List<string>();
-            Application.LogCallback log = (message, stack, type) => logged.Add(message);
-            (bool showLog, Debugger.isShowLog) = (Debugger.isShowLog, true);
-            Application.logMessageReceived += log;
-            try { window.btnUpload.onClick.Invoke(); }
-            finally { Application.logMessageReceived -= log; Debugger.isShowLog = showLog; }
-
-            Assert.Contains("Upload picture success", logged);   // the server took it and gave the material's id
-            Assert.True(Frames.TickUntil(() => Tip() == "Upload image completed!"));
-            Assert.True(Frames.TickUntil(() => !window.IsOpen));
-            Assert.True(LocalData.isCanCtrlUser);
-        }
+        // ---- a picture's links (ObjUIInfo → UIShowPictDescribeAndUrl → UIUrlRiskWarning) ----
 
         // A picture's info button shows its description and link and, for a picture on sale, the product from the shop
         // (its owner sees the price and discount to edit). Its link is tried first: one that answers opens the warning,

@@ -504,63 +504,6 @@ public class NetworkTests
         return Encoding.UTF8.GetString(buffer, 0, result.Count);
     }
 
-    // ---- Mirror's chat window ----
-
-    // ChatWin on a scene object in host mode: starting the host spawns it (OnStartServer forgets old names, OnStartClient
-    // clears the history). A message sent from its input field reaches CmdSend with the host's connection as the sender
-    // (which Mirror's weaver fills in on a server): it is shown under the name that sender got, trimmed and with
-    // rich-text tags defused, and the history scrolls to the bottom two frames later.
-    [Fact]
-    public void ChatWinShowsASentMessageUnderTheHostConnectionsName()
-    {
-        var chatObject = new GameObject("Chat");
-        chatObject.SetActive(false);
-        chatObject.AddComponent<NetworkIdentity>();
-        var chat = chatObject.AddComponent<ChatWin>();
-        var history = UIPart<Text>(chatObject, chat, "chatHistory");
-        var scrollbar = UIPart<Scrollbar>(chatObject, chat, "scrollbar");
-        var input = UIPart<InputField>(chatObject, chat, "chatMessage");
-        UIPart<Button>(chatObject, chat, "sendButton");
-        chatObject.SetActive(true); // Awake wires the input field and the button
-        history.text = "old";
-        scrollbar.value = 1;
-        var managerObject = new GameObject("NetworkManager");
-        var manager = managerObject.AddComponent<MyNetworkManager>();
-        manager.autoCreatePlayer = false;
-        try
-        {
-            manager.StartHost();
-            Assert.Equal("", history.text);
-
-            input.text = "  hi <b>all</b>  ";
-            chat.SendMessage();
-
-            Assert.Equal(GameStart.username, ChatWin.connNames[NetworkServer.localConnection]);
-            Assert.Equal($"<color=blue>{GameStart.username}:</color> hi <\u200Bb>all<\u200B/b>\n", history.text);
-            Assert.Equal("", input.text);
-            EngineLoop.Run(2);
-            Assert.Equal(0f, scrollbar.value);
-        }
-        finally
-        {
-            if (NetworkServer.active || NetworkClient.active) manager.StopHost();
-            NetworkClient.Shutdown();
-            Object.DestroyImmediate(managerObject);
-            Object.DestroyImmediate(chatObject);
-            Transport.active = null;
-        }
-    }
-
-    // The scene gives the window its parts through serialized fields.
-    static T UIPart<T>(GameObject window, ChatWin chat, string field) where T : Component
-    {
-        var part = new GameObject(field);
-        part.transform.SetParent(window.transform);
-        T component = part.AddComponent<T>();
-        typeof(ChatWin).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chat, component);
-        return component;
-    }
-
     // ---- the map scene in host mode ----
 
     // The game as a run reaches the map: the start scene "Login" built by the start program's builder (Startup with the

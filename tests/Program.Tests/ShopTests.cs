@@ -6,8 +6,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
-using MetaMask.Transports.Unity.UI;
-using MetaMask.Unity;
 using Mirror;
 using MS;
 using Newtonsoft.Json.Linq;
@@ -16,9 +14,10 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The shop and wallet jobs against the game-server stand-in (stubs/GameServer): the space's products, adding to the cart
-// (a product row, a 3D model, a picture), the cart and checkout, addresses, orders, the owner's donation and ticket
-// terms, a ticket to enter a space, tips and donations, the wallet's NFTs. Panels open as the game opens them (UIMgr with
+// The shop jobs against the game-server stand-in (stubs/GameServer): the product list kept on a refused session, adding
+// to the cart (a 3D model, a picture), the cart and checkout, addresses, orders, the owner's donation and ticket terms, a
+// ticket to enter a space, tips and donations (a space's products in its product panel and the wallet's NFTs run from the
+// user's own entries in EditorShopMediaDataTests). Panels open as the game opens them (UIMgr with
 // the shipped prefab data); the calls made with HttpWebRequest to the hosts written in the code reach the stand-in
 // through its proxy settings, exported before the test process starts (.ci/run). Each buyer is a new visitor account,
 // so carts and addresses start empty; the seeded owner (player@example.com) holds the products and the order history.
@@ -33,7 +32,6 @@ public class ShopTests : IDisposable
     readonly TemplateData template = LocalData.currTemplateData;
     readonly Dictionary<string, SpaceProduct> products = new(Constant.productDict);
     readonly bool isDonation = Constant.isDonationBtn;
-    readonly CalriNiaNFTCollection nfts = NetData.calriNiaNFTCollection;
     readonly Dictionary<FieldInfo, object> terms = typeof(LocalDataOther).GetFields(BindingFlags.Public | BindingFlags.Static).ToDictionary(f => f, f => f.GetValue(null));
     NetworkManager host;
 
@@ -65,7 +63,6 @@ public class ShopTests : IDisposable
         foreach (var p in products) Constant.productDict.Add(p.Key, p.Value);
         Constant.addressClipDict.Clear();
         Constant.isDonationBtn = isDonation;
-        NetData.calriNiaNFTCollection = nfts;
         foreach (var t in terms) t.Key.SetValue(null, t.Value);
     }
 
@@ -141,42 +138,9 @@ public class ShopTests : IDisposable
         return Enumerable.Range(0, list.transform.childCount).Select(i => list.transform.GetChild(i).GetComponent<ProductItem>()).ToList();
     }
 
-    // The seeded products, as UIMain loads them (ServerSpaceDataRequester.GetSpaceProductsData).
-    static void LoadProducts()
-    {
-        bool ready = false;
-        Assert.True(Run(new ServerSpaceDataRequester().GetSpaceProductsData(new SpaceFiles(), (f, ok) => ready = ok)));
-        Assert.True(ready);
-    }
+    // ---- the products on sale (ServerSpaceDataRequester.GetSpaceProductsData) ----
 
-    // ---- a space's products ----
-
-    // Entering the seeded gallery leaves its pictures and objects in LocalData.currTemplateData (MirrorPlayer.PlayerEnterSpace);
-    // the products panel lists those on sale once each, ten a page.
-    [Fact]
-    public void TheSpacesProductsAreListedOnceEachTenAPage()
-    {
-        Buyer();
-        LoadProducts();
-        Assert.Equal(12, Constant.productDict.Count);
-        LocalData.currTemplateData = new TemplateData { picture = { new PictureData { pictureID = "40001" }, new PictureData { pictureID = "40002" } } };
-        foreach (var id in Enumerable.Range(40003, 10).Append(40001).Append(99999))   // 40001 again; 99999 not for sale
-            LocalData.currTemplateData.spaceObj.Add(new SpaceObjData { fileID = id.ToString() });
-
-        var panel = Open<UISpaceOfProduct>(UIType.UISpaceOfProduct);
-
-        var rows = Rows(panel.productPayListItemObj);
-        Assert.Equal("1/2", panel.txtPage.text);
-        Assert.Equal(10, rows.Count);
-        Assert.Equal(("Harbour Print", "$12.50", "product-30001"), (rows[0].txtProductName.text, rows[0].txtProductPrice.text, rows[0].productUUID));
-        Assert.Equal("Lighthouse Print", rows[1].txtProductName.text);
-        panel.btnNextPage.onClick.Invoke();
-        Assert.Equal(new[] { "Net Basket", "Stage Ticket Poster" }, Rows(panel.productPayListItemObj).Select(r => r.txtProductName.text));
-        Assert.Equal("2/2", panel.txtPage.text);
-        panel.btnNextPage.onClick.Invoke();   // no third page
-        Assert.Equal("2/2", panel.txtPage.text);
-    }
-
+    // A refused session keeps the list as it was and calls nothing back.
     [Fact]
     public void TheProductListIsKeptWhenTheSessionIsRefused()
     {
@@ -193,27 +157,6 @@ public class ShopTests : IDisposable
     }
 
     // ---- adding to the cart ----
-
-    // Ticking a product row puts one in the cart (cart/query, then add); unticking unselects the line (update
-    // bChecked=0); ticking again finds it there and selects it again without a second line.
-    [Fact]
-    public void ARowOfTheSpacesProductsPutsItInTheCart()
-    {
-        Buyer();
-        LoadProducts();
-        LocalData.currTemplateData = new TemplateData { spaceObj = { new SpaceObjData { fileID = "40006" } } };
-        var row = Assert.Single(Rows(Open<UISpaceOfProduct>(UIType.UISpaceOfProduct).productPayListItemObj));
-
-        row.toggleIsSelect.isOn = true;
-        Assert.True(TipShows("Successfully  to add to shopping cart."));
-        var line = Assert.Single(Cart());
-        Assert.Equal(("product-30006", "Seagull Figure", "1", "1"), ((string)line["productUUID"], (string)line["productName"], (string)line["amount"], (string)line["bchecked"]));
-
-        row.toggleIsSelect.isOn = false;
-        Assert.Equal("0", (string)Assert.Single(Cart())["bchecked"]);
-        row.toggleIsSelect.isOn = true;
-        Assert.Equal(("1", "1"), ((string)Assert.Single(Cart())["amount"], (string)Cart()[0]["bchecked"]));
-    }
 
     // A placed model as the space holds it: its material, its owner.
     GameObject Model(string fileId, string ownerId)
@@ -664,72 +607,5 @@ public class ShopTests : IDisposable
         Assert.True(TipShows(tip));
         Assert.Equal(before, OpenedUrls.Count);
         Assert.True(tips.IsOpen);
-    }
-
-    // ---- the wallet's NFTs (the MetaMask wallet is never connected here) ----
-
-    CalriNiaNFTList NftList(out MetaMaskUnity metaMask)
-    {
-        metaMask = Make("MetaMask").AddComponent<MetaMaskUnity>();
-        Make("MetaMaskController").AddComponent<MetaMaskController>();
-        var go = Make("NFTList");
-        go.SetActive(false);
-        var list = go.AddComponent<CalriNiaNFTList>();
-        list._metaMask = metaMask;
-        list._controller = go.AddComponent<MetaMaskUIController>();
-        return list;
-    }
-
-    // OpenSea's list of a wallet (through the stand-in, which knows no NFTs) becomes the game's collection.
-    [Fact]
-    public void TheNFTsOfAWalletAreReadFromOpenSea()
-    {
-        var list = NftList(out _);
-        list.gameObject.SetActive(true);
-        CalriNiaNFTCollection got = null;
-
-        list.StartCoroutine(list.GeNFTContracts("https://api.opensea.io/api/v2/chain/matic/account/0xabc/nfts", c => got = c));
-
-        Assert.True(Frames.TickUntil(() => got != null));
-        Assert.Empty(got.nfts);
-        Assert.Same(got, NetData.calriNiaNFTCollection);
-    }
-
-    // With no connected wallet the list asks OpenSea for an empty address, is refused, ends the wallet session and
-    // passes nothing on.
-    [Fact]
-    public void WithNoConnectedWalletTheNFTListEndsTheWalletSessionAndPassesNothing()
-    {
-        var list = NftList(out var metaMask);
-        var before = NetData.calriNiaNFTCollection;
-        MetaMaskController.Ins.Connect();   // as the NFT tab's add button does: the request waits for the MetaMask app
-        Assert.True(metaMask.Wallet.IsConnecting);
-
-        list.gameObject.SetActive(true);
-
-        Assert.True(Frames.TickUntil(() => !metaMask.Wallet.IsConnecting));
-        Assert.False(metaMask.Wallet.IsConnected);
-        Assert.Same(before, NetData.calriNiaNFTCollection);
-        Assert.False(list._controller.enableResultModal);
-    }
-
-    [Fact]
-    public void LeavingTheNFTPicturesEndsThePendingWalletSessionAndHidesTheMetaMaskCanvas()
-    {
-        var metaMask = Make("MetaMask").AddComponent<MetaMaskUnity>();
-        var canvas = Make("MetaMaskUI").AddComponent<Canvas>();
-        canvas.gameObject.AddComponent<MetaMaskUnityUIHandler>();
-        Make("MetaMaskController").AddComponent<MetaMaskController>();
-        var tab = Make("NFTPictures");
-        tab.SetActive(false);
-        tab.AddComponent<CustomImgContent>().objectType = ObjectType.ObjNFTPict;
-        tab.SetActive(true);
-        MetaMaskController.Ins.Connect();
-        Assert.True(metaMask.Wallet.IsConnecting);
-
-        tab.SetActive(false);
-
-        Assert.False(metaMask.Wallet.IsConnecting);
-        Assert.False(canvas.enabled);
     }
 }
