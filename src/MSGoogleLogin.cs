@@ -183,6 +183,16 @@ public class MSGoogleLogin : MonoBehaviour
 
     private void GetPersonalGradeCallBack(string personalGradestring)
    {
+        if (!string.IsNullOrEmpty(personalGradestring))
+        {
+            Debugger.Log("personalGradestring：" + personalGradestring);
+            PersonalGradeInfo gradeInfo
+                = BestHTTP.JSON.LitJson.JsonMapper.ToObject<PersonalGradeInfo>(personalGradestring);
+            GameStart.integral = gradeInfo.data.integral + "";
+            GameStart.exp = gradeInfo.data.exp;
+            GameStart.grade = gradeInfo.data.grade;
+            GameStart.propportion = gradeInfo.data.propportion;
+        }
    }
 
     private void GetPersonalGradeErrorCallBack(string error)
@@ -191,8 +201,8 @@ public class MSGoogleLogin : MonoBehaviour
    }
 
     /// <summary>
-    /// The 0.5 s wait lets the loading UI show. The Mapbox scene goes through SceneMgr by asset
-    /// path; otherwise Single mode replaces every open scene.
+    /// The 0.5 s wait lets the loading UI show; then UIMain opens, as after the platform login. The
+    /// Mapbox scene goes through SceneMgr by asset path; otherwise Single mode replaces every open scene.
     /// </summary>
     protected IEnumerator NextLevelAfterWait()
    {
@@ -200,6 +210,7 @@ public class MSGoogleLogin : MonoBehaviour
        LocalData.isStartDetectPlayerPos = false;
        UIMgr.Ins.Open2DUI(UIType.UILoading, "DisplayBG");
        yield return new WaitForSeconds(.5f);
+       UIMgr.Ins.Open2DUI(UIType.UIMain, null);
 
         if (GameStart.isMapbox)
         {

@@ -636,8 +636,10 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                             if (newSpaceData.detail.isSupportPlayMusic)
                             {
+                                // The list is bound to the space being loaded (the player's own spaceId is
+                                // empty while the spaces around load).
                                 ToolMgr.Ins.CreatePlaylist(newSpaceData.detail.musicModels,
-                                    CreatePlaylistCallBack);
+                                    playListId => ToolMgr.Ins.SpaceBindPlayList(newSpaceData.spaceId, playListId, SpaceBindPlayListCallBack));
                             }
 
                             #endregion

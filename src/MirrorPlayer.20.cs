@@ -20,7 +20,8 @@ public partial class MirrorPlayer : NetworkBehaviour
     // as IECreateSpaceAllObjs(space, data) (it stood here as CreateSpaceAllObjs() reading this.data).
     IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data) => IECreateSpaceAllObjs(space, data, pictSpritesList, isEnterSpace, SearchVideoSuccessedCallBack, spaceObj);
 
-    // EditorSpaceMgr rebuilds a re-edited space with it too, from its own sprites, video callback and space.
+    // EditorSpaceMgr rebuilds a re-edited space with it too, from its own sprites, video callback and space; in the
+    // editor scene the objects keep their ExposeToEditor, so they can be selected, moved and deleted there.
     internal static IEnumerator IECreateSpaceAllObjs(GameObject space, TemplateData data, List<Sprite> pictSpritesList, bool isEnterSpace,
         Action<GameObject> SearchVideoSuccessedCallBack, GameObject spaceObj)
     {
@@ -684,7 +685,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     handle = null;
                 }
 
-                if (pictobj.GetComponent<ExposeToEditor>() != null)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && pictobj.GetComponent<ExposeToEditor>() != null)
                 {
                     Destroy(pictobj.GetComponent<ExposeToEditor>());
                 }
@@ -1389,7 +1390,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 #region  环境对象家具系统的 设置
                 if (spaceObj != null && assetMeshObj != null)
                 {
-                    if (assetMeshObj.GetComponent<ExposeToEditor>() != null)
+                    if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && assetMeshObj.GetComponent<ExposeToEditor>() != null)
                     {
                         Destroy(assetMeshObj.GetComponent<ExposeToEditor>());
                     }
@@ -1505,7 +1506,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 //去掉可编辑组件
                 ExposeToEditor[] exposeToEditors = threeDLibraryObj.GetComponentsInChildren<ExposeToEditor>();
-                if (exposeToEditors.Length > 0)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && exposeToEditors.Length > 0)
                 {
                     for (int y = 0; y < exposeToEditors.Length; y++)
                     {
@@ -1659,7 +1660,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     handle = null;
                 }
 
-                if (spaceLightObj.GetComponent<ExposeToEditor>() != null)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && spaceLightObj.GetComponent<ExposeToEditor>() != null)
                 {
                     Destroy(spaceLightObj.GetComponent<ExposeToEditor>());
                 }
@@ -1842,7 +1843,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     handle = null;
                 }
 
-                if (customImgbj.GetComponent<ExposeToEditor>() != null)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && customImgbj.GetComponent<ExposeToEditor>() != null)
                 {
                     Destroy(customImgbj.GetComponent<ExposeToEditor>());
                 }
@@ -1949,7 +1950,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 //去掉可编辑组件
                 ExposeToEditor[] exposeToEditors = spaceAIRoleObj.GetComponentsInChildren<ExposeToEditor>();
-                if (exposeToEditors.Length > 0)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && exposeToEditors.Length > 0)
                 {
                     for (int y = 0; y < exposeToEditors.Length; y++)
                     {
@@ -2053,7 +2054,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 //去掉可编辑组件
                 ExposeToEditor exposeToEditor = textObj.GetComponent<ExposeToEditor>();
-                if (exposeToEditor != null)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && exposeToEditor != null)
                 {
                     Destroy(exposeToEditor);
                 }

@@ -177,6 +177,12 @@ public class NetPlayerControl : NetworkBehaviour
                 }
             }
         } 
+        // Touching a "Water" tagged collider opens the water-area prompt, but not while flying;
+        // OnCollisionExit closes it.
+        if (collision.gameObject.tag == "Water" && this.mirrorPlayer.currPlayerState != "Fly")
+        {
+            UIMgr.Ins.Open2DUI(UIType.UIEnterWaterArea);
+        }
     }
 
 

@@ -320,7 +320,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                 mirrorPlayer.CmdSetLoadingBool(true);
             }
             // The first two fields must be non-empty before the number check runs. A single value
-            // with no comma falls into the format-error branch below.
+            // with no comma is a place name, geocoded below.
             if (splitArr != null && splitArr.Length > 1 && !string.IsNullOrEmpty(splitArr[0]) && !string.IsNullOrEmpty(splitArr[1]))
             {
                 // The pattern allows an optional sign, digits, and an optional fraction whose
@@ -366,6 +366,23 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                     }
                     UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "You need to enter latitude and longitude, separated by a comma. Please try again in the specified format.");
                 }
+            }
+            else if (splitArr.Length == 1)
+            {
+                // A place name (UITreaHuntHint's cities, "Athens Greece") is geocoded as the address search does;
+                // currLocationAddress keeps the name as sent, which the landing compares.
+                StopAllCoroutines();
+                if (LocalData.isGoogleMapsTeleport)
+                {
+                    StartCoroutine(GetLatlngFromGoogle(address));
+                }
+                else
+                {
+                    _resource.Query = address;
+                    MapboxAccess.Instance.Geocoder.Geocode(_resource, NoUseGoogleMapsGeoResp);
+                }
+                PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
+                PlayerRolesMaster.Ins.playerCoordinates.enabled = true;
             }
             else
             {

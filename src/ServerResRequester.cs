@@ -618,7 +618,7 @@ public class ServerResRequester
         try
         {
             string strFreeUrl = serverUrl;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(strFreeUrl);
 
@@ -742,7 +742,7 @@ public class ServerResRequester
         try
         {
             string strFreeUrl = serverUrl;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(strFreeUrl);
 
@@ -805,7 +805,7 @@ public class ServerResRequester
             string strFreeUrl = serverUrl;
 
             Debugger.Log(strFreeUrl);
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(strFreeUrl);
 

@@ -473,7 +473,7 @@ public class UISetPictDescribeAndUrl : UIBase {
             string url = serverUrl;
 
             // 开启TLS 1.2
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback = CheckValidationResult;
 
             HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);

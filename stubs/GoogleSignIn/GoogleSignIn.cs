@@ -1,5 +1,6 @@
 // Stand-in for the Google Sign-In Unity plugin (namespace Google, not available here): only the members this project
-// calls. No sign-in service is reached: it answers as the real one does for a user who has not signed in.
+// calls. No sign-in service is reached. The Google account this device holds is the setting PROGRAM_GOOGLE_ACCOUNT
+// ("Name <email>"): the interactive sign-in's account chooser picks it; without one it ends as the user cancelling.
 using System;
 using System.Threading.Tasks;
 
@@ -31,21 +32,32 @@ namespace Google
             public GoogleSignInStatusCode Status { get; }
         }
 
-        // The answer of a sign-in that ends without a user, read through FutureAPIImpl as the plugin's futures are.
+        // The answer of a sign-in (the user, or none), read through FutureAPIImpl as the plugin's futures are.
         class Answer : FutureAPIImpl<GoogleSignInUser>
         {
-            public Answer(GoogleSignInStatusCode status) { Status = status; }
+            public Answer(GoogleSignInStatusCode status, GoogleSignInUser user = null) { Status = status; Result = user; }
             public bool Pending => false;
             public GoogleSignInStatusCode Status { get; }
-            public GoogleSignInUser Result => null;
+            public GoogleSignInUser Result { get; }
+        }
+
+        // The device's account, "Name <email>" (or a bare email), or null.
+        static GoogleSignInUser DeviceAccount()
+        {
+            string account = Environment.GetEnvironmentVariable("PROGRAM_GOOGLE_ACCOUNT")?.Trim();
+            if (string.IsNullOrEmpty(account)) return null;
+            int open = account.LastIndexOf('<');
+            if (open < 0) return new GoogleSignInUser { Email = account };
+            return new GoogleSignInUser { DisplayName = account.Substring(0, open).Trim(), Email = account.Substring(open + 1).TrimEnd('>').Trim() };
         }
 
         static GoogleSignIn _instance;
         public static GoogleSignInConfiguration Configuration { get; set; }
         public static GoogleSignIn DefaultInstance => _instance ??= new GoogleSignIn();
 
-        // The interactive sign-in shows no account chooser here, so it ends as cancelled by the user.
-        public Task<GoogleSignInUser> SignIn() => Complete(new Answer(GoogleSignInStatusCode.Canceled));
+        // The interactive sign-in: the chooser picks the device's account; with none it ends as cancelled by the user.
+        public Task<GoogleSignInUser> SignIn() => DeviceAccount() is GoogleSignInUser user
+            ? Complete(new Answer(GoogleSignInStatusCode.Success, user)) : Complete(new Answer(GoogleSignInStatusCode.Canceled));
 
         // No account has signed in before, so a silent sign-in asks for an interactive one.
         public Task<GoogleSignInUser> SignInSilently() => Complete(new Answer(GoogleSignInStatusCode.SignInRequired));

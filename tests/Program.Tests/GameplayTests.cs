@@ -244,11 +244,15 @@ public class GameplayTests : IDisposable
 }
 
 // The treasure hunt's quiz and chest, a space's coins and chests, the roulette: jobs that live on the map's objects (the
-// main camera with its third-person controls, TreasureMgr, PlayerRolesMaster and the ground under the player) with the
-// Framework prefab, the shipped prefab data and the game-server stand-in. The local player is the walker the map holds:
-// LocalPlayerControl on its body (Animator, Rigidbody, capsule), its MirrorPlayer walking.
+// main camera, TreasureMgr, PlayerRolesMaster and the ground under the player) with the Framework prefab, the shipped
+// prefab data and the game-server stand-in. The player is signed in and on the map as the program gets there (the
+// login, the map's builder); the walker is the map's local player.
 public class TreasureGameTests : IDisposable
 {
+    // The place the map saved for the next start (a flight saves where it lands): none, as on a first run, so the player
+    // lands at the account's place; put back afterwards.
+    static readonly string[] PlaceKeys = { LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };
+    readonly string[] savedPlace = PlaceKeys.Select(k => PlayerPrefs.GetString(k, "")).ToArray();
     readonly GameSession session = new GameSession();
     readonly List<GameObject> made = new List<GameObject>();
     readonly UIMgr ui;
@@ -256,57 +260,23 @@ public class TreasureGameTests : IDisposable
 
     public TreasureGameTests()
     {
-        try { Build(); }
+        foreach (var k in PlaceKeys) PlayerPrefs.SetString(k, "");
+        try
+        {
+            session.EnterMap();
+            EngineLoop.Run(60);   // the landing's last turn of the camera, which sets the player down once more, ends
+        }
         catch { Dispose(); throw; }
         ui = UIMgr.Ins;
-        player = GameObject.Find("Player");
-    }
-
-    void Build()
-    {
-        var cam = Make("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
-        cam.AddComponent<AudioListener>();
-        cam.AddComponent<ThirdPersonCamera.CameraController>();
-        cam.AddComponent<ThirdPersonCamera.FreeForm>();
-        cam.transform.position = new Vector3(0f, 3f, -6f);
-        Make("GameStart").AddComponent<GameStart>();   // from the Login scene, kept across scenes
-        GameServerStandIn.SignIn();
-        made.Add(TestFramework.Load());
-        AudioMgr.Ins.Open = false;
-        var ground = Make("Terrain");   // the map's ground, tagged as the game tags it
-        ground.tag = "Groud";
-        ground.transform.position = new Vector3(0f, -1f, 0f);
-        ground.AddComponent<BoxCollider>().size = new Vector3(600f, 2f, 600f);
-
-        var player = Make("Player");
-        player.SetActive(false);
-        player.tag = "NetPlayer";
-        player.AddComponent<Rigidbody>();
-        player.AddComponent<CapsuleCollider>();
-        player.AddComponent<LocalPlayerControl>().m_animator = player.AddComponent<Animator>();
-        var mirror = player.AddComponent<MirrorPlayer>();
-        mirror.enabled = false;
-        (mirror.currPlayerState, mirror.isLoading, MathCalc.currPlayerState) = ("Run", false, "Run");   // walking, the map loaded
-        player.SetActive(true);
-        LocalData.currPlayer = player.transform;
-        var roles = Make("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
-        roles.enabled = false;   // its start-up builds the player from the account; here it is there already
-        (roles.localPlayer, roles.playerRun) = (player.transform, player);
-        var treasure = Make("TreasureMgr");
-        treasure.SetActive(false);
-        var treasureMgr = treasure.AddComponent<TreasureMgr>();
-        (treasureMgr.triggerDetecParObj, treasureMgr.coinsParObj, treasureMgr.effectParObj) = (Make("TriggerDetecPar"), Make("CoinsPar"), Make("EffectPar"));
-        treasure.SetActive(true);
-        UIMgr.Ins.Open2DUI(UIType.UIMain);
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMain>() != null));
+        player = PlayerRolesMaster.Ins.localPlayer.gameObject;
     }
 
     public void Dispose()
     {
         foreach (var go in Enumerable.Reverse(made)) if (go != null) Object.DestroyImmediate(go);
         session.Dispose();
+        for (int i = 0; i < PlaceKeys.Length; i++) PlayerPrefs.SetString(PlaceKeys[i], savedPlace[i]);
+        PlayerPrefs.Save();
     }
 
     GameObject Make(string name)
@@ -324,11 +294,11 @@ public class TreasureGameTests : IDisposable
         return ui.GetUI<T>();
     }
 
-    // The walker goes to the spot, a metre a frame.
+    // The walker goes to the spot, a metre a frame, for at most 1000 frames (down to it from the air where a flight leaves
+    // the player, as they would fall on foot).
     void WalkTo(Vector3 to)
     {
-        to.y = player.transform.position.y;
-        while (Vector3.Distance(player.transform.position, to) > 0.5f)
+        for (int frame = 0; frame < 1000 && Vector3.Distance(player.transform.position, to) > 0.5f; frame++)
         {
             Vector3 step = to - player.transform.position;
             player.transform.position += step.magnitude > 1f ? step.normalized : step;
@@ -337,24 +307,27 @@ public class TreasureGameTests : IDisposable
         EngineLoop.Run(3);
     }
 
-    // The hunt at a city: its wise man (the shipped OldMan) is loaded round the player and set down by its probe; the
-    // walker reaches him and UIAnswerQuestion opens with a question of the shipped quiz. The right answers earn a key
-    // (the stand-in counts it and UIMain shows it) and the hint of the chest: in New York UINewYorkTreaHunt asks to hunt
-    // there, elsewhere UITeleportTreaHunt offers the chest's place.
+    // The hunt at a city: UIMain's task button opens UITreaHuntHint, whose city button geocodes the city (the stand-in's
+    // place list) and flies the player there; on landing its wise man (the shipped OldMan) is loaded round the player
+    // and set down by its probe; the walker reaches him and UIAnswerQuestion opens with a question of the shipped quiz.
+    // The right answers earn a key (the stand-in counts it and UIMain shows it) and the hint of the chest: in New York
+    // UINewYorkTreaHunt asks to hunt there, elsewhere UITeleportTreaHunt offers the chest's place.
     [Theory]
-    [InlineData("New York America", typeof(UINewYorkTreaHunt))]
-    [InlineData("Athens Greece", typeof(UITeleportTreaHunt))]
-    public void TheWiseMansQuizEarnsAKeyAndTheHintOfAChest(string city, Type hint)
+    [InlineData("New York", "New York, NY, USA", typeof(UINewYorkTreaHunt))]
+    [InlineData("Athens", "Athens, Greece", typeof(UITeleportTreaHunt))]
+    public void TheWiseMansQuizEarnsAKeyAndTheHintOfAChest(string city, string place, Type hint)
     {
         Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text != ""));   // the keys the player holds
         int keys = int.Parse(ui.GetUI<UIMain>().txtKeysNum.text);
-        (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan) = (city, true);   // arrived by the hint's teleport
-        TreasureMgr.Ins.LoadOldMan();
+        Click(ui.GetUI<UIMain>().btnTask);
+        Click(Panel<UITreaHuntHint>().addressBtns.Single(b => b.name == "Btn_" + city));
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtLocation.text == place, 60000));   // landed at the city
         Assert.True(Frames.TickUntil(() => GameObject.Find("OldMan") is GameObject man && !man.GetComponent<SetBornPos>().isStartSetPos, 20000));
         var oldMan = GameObject.Find("OldMan");
         Assert.Same(oldMan, LocalData.currTargetObj);
         Assert.True(Frames.TickUntil(() => ui.GetUI<UIDirectTip>() is UIDirectTip tip && tip.IsOpen));
 
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
         WalkTo(oldMan.transform.position);
         var quiz = Panel<UIAnswerQuestion>();
         Click(quiz.btnReady);
@@ -395,6 +368,7 @@ public class TreasureGameTests : IDisposable
         Assert.Equal(0f, box.transform.position.y, 3);   // on the ground
         Assert.True(box.GetComponents<SphereCollider>()[0].enabled);
 
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
         WalkTo(box.transform.position);
         Click(Panel<UISelectTool>().btnKey);
         Assert.True(Frames.TickUntil(() => NetData.treasure.treasureName == "gold", 20000));
@@ -492,6 +466,7 @@ public class TreasureGameTests : IDisposable
         Assert.False(chest.chestCollider.enabled);
         Assert.True(Frames.TickUntil(() => chest.chestCollider.enabled, 10000));
 
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
         WalkTo(chest.transform.position);
         var tips = Panel<TreatureTipPanel>();
         Assert.True(Frames.TickUntil(() => tips.contentTransform.childCount > 0));
