@@ -4,7 +4,7 @@
 // camera (CesiumGlobeAnchor, CesiumOriginShift, CesiumFlyToController, CesiumCameraController; PlayerCoordinates'
 // CesiumDynamicCam) with DroneCamera, CamDroneOverlook and the third-person CameraController/FreeForm that the player
 // modes switch between; PlayerMapsMgr with its voice client (VoiceConnection, Recorder, ConnectAndJoin) and the runtime
-// editor's scene input; PlayerCoordinates; PlayerRolesMaster (the local player's parent and its avatar loader);
+// editor's scene input; PlayerCoordinates (the parent of the art placed in the world under the georeference); PlayerRolesMaster (the local player's parent and its avatar loader);
 // SearchGeocodeUserInput with its address and "lat,lng" inputs and buttons; GlobalObjectInWorldManager;
 // RuntimeSceneComponent; NWH's CharacterVehicleChanger; the Mirror scene objects BattleMgr (its bullets, fog and the enemies' inactive route) and
 // MyNetworkServer; the battle's minimap camera CamMapMgr; MissileLauncher; TreasureMgr; MyNetworkManager with
@@ -103,6 +103,7 @@ namespace Start.Scenes
             coordinates.transmitTargetPointObj.AddComponent<CesiumGlobeAnchor>();
             coordinates.transmitTargetPointObj.SetActive(false);
             coordinates.camViewDetectCubeRoot = Obj("CamViewDetectCubeRoot", geo.transform).transform;   // the cubes keep their globe places
+            coordinates.mirrorPlayerParent = Obj("MirrorPlayerParent", geo.transform);   // art placed in the world keeps its globe place
 
             var roles = Root("PlayerRolesMaster");
             var master = roles.AddComponent<PlayerRolesMaster>();
