@@ -213,6 +213,11 @@ public class PlayerCoordinates : MonoBehaviour
             lastCurrLat = GameStart.latitude;
         }
 
+        if (string.IsNullOrEmpty(lastCurrheight))
+        {
+            lastCurrheight = GameStart.height;
+        }
+
         ServerResRequester serverResRequester = new ServerResRequester();
         // Removed tiles are requested for the saved or fallback position in both modes, before the
         // map is positioned.
@@ -233,8 +238,8 @@ public class PlayerCoordinates : MonoBehaviour
             Debugger.Log("longitude====="+lastCurrLongitude);
             Debugger.Log("latitude====="+lastCurrLat);
             // Strings are saved with ToString() and read with double.Parse, both in the current
-            // culture. Height is set to 0 here.
-            cesiGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(lastCurrLongitude), double.Parse(lastCurrLat), 0);
+            // culture.
+            cesiGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(lastCurrLongitude), double.Parse(lastCurrLat), double.Parse(lastCurrheight));
         }
         else
         {

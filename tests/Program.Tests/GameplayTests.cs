@@ -120,33 +120,31 @@ public class GameplayTests : IDisposable
         Assert.Equal("3", play.enemyPlayers.txtPlayersCount.text);
     }
 
-    // An enemy fires at the player in its nose's cone; each of its bullets that reaches the jet (the stand-in moves no
-    // bullet: its contact is sent) takes 5 off the player's 100. The hit that ends the last life stops the battle: the
-    // enemies go and UIMissionFailed opens; No brings UIMain back.
+    // An enemy fires at the player: its bullet, locked on the jet, flies on its force over the kilometre between them and
+    // hits it, taking 5 off the player's 100. Its fire goes on; the hit that ends the last life stops the battle (the
+    // enemy whose bullet it was counts the kill): the enemies go and UIMissionFailed opens; No brings UIMain back.
     [Fact]
     public void EnemyFireOnTheLastLifeFailsTheMission()
     {
         PickFlag(OpenGame("Offline"), "Kenya");
-        EnemyCtrl enemy = Wave(2)[0];
+        EnemyCtrl[] wave = Wave(2);
+        EnemyCtrl enemy = wave[0];
         var pgc = player.GetComponent<PlayerGameController>();
         pgc.currPlayerLivesCount = 1;   // two lives already lost
-        void Shot()
+
+        enemy.ShootBullet();
+        Transform bullet = enemy.bulletsList.Last().transform;
+        Assert.True(Vector3.Distance(bullet.position, player.position) > 1000f);
+        Assert.True(EngineLoop.RunUntil(() => pgc.playerHp < 100f, 600));
+        Assert.Equal(95f, pgc.playerHp);
+        Assert.True(Vector3.Distance(bullet.position, player.position) < 20f);
+        for (int shot = 0; shot < 100 && !pgc.isDeath; shot++)
         {
             enemy.ShootBullet();
-            var bullet = enemy.bulletsList.Last().GetComponent<WarjetWeapon>();
-            typeof(WarjetWeapon).GetMethod("OnCollisionEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bullet, new object[] { new Collision
-            {
-                collider = player.GetComponent<Collider>(),
-                contacts = new[] { new ContactPoint { point = player.position, normal = Vector3.up } },
-            } });
-            EngineLoop.Tick();
+            EngineLoop.RunUntil(() => pgc.isDeath, 18);   // its gun's 0.3 s
         }
-
-        Shot();
-        Assert.Equal(95f, pgc.playerHp);
-        for (int i = 0; i < 19; i++) Shot();
-        Assert.True(pgc.isDeath);
-        Assert.Equal(1, enemy.killCount);
+        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 600));
+        Assert.Equal(1, wave.Sum(e => e.killCount));
         Assert.False(BattleMgr.Ins.isStartBattle);
         Assert.Empty(BattleMgr.Ins.offlineBattleAliveEnemysDict);
         Click(Panel<UIMissionFailed>().btnNo);
@@ -236,7 +234,7 @@ public class GameplayTests : IDisposable
         Assert.Equal(-100f, car.position.y);
 
         Assert.True(Frames.TickUntil(() => !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        Assert.Equal(ground, car.position.y, 2);
+        Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(car.position.y - ground) < 0.01f, 600));   // set down, it comes to rest on the ground
         Assert.True(Mathf.Abs(car.position.x - player.position.x) <= 203f && Mathf.Abs(car.position.z - player.position.z) <= 203f);
         Assert.True(select.btnConfirm.enabled);
         Assert.False(car.GetComponent<Rigidbody>().isKinematic);
@@ -628,13 +626,16 @@ public class WeaponAndDiceTests : IDisposable
         Assert.Equal((4, 2), (Rockets().Count, gun.numberOfBullets));
     }
 
-    // A thrown die keeps watching while it rolls; once it has lain still for about a second it stops and reads the face
-    // whose up points most nearly up.
+    // A thrown die keeps watching while it slides over the table; once it has lain still for about a second it stops and
+    // reads the face whose up points most nearly up.
     [Fact]
     public void ThrownDieReadsTheFaceOnTopOnceItLiesStill()
     {
         var die = Prefab("Dice");
         die.AddComponent<Rigidbody>();
+        die.AddComponent<BoxCollider>();
+        var table = Make("Table").AddComponent<BoxCollider>();
+        (table.center, table.size) = (new Vector3(0f, -1f, 0f), new Vector3(1000f, 1f, 1000f));   // under the die where it is thrown
         var faces = new[] { ("1", Vector3.zero), ("6", new Vector3(180f, 0f, 0f)), ("2", new Vector3(90f, 0f, 0f)), ("5", new Vector3(-90f, 0f, 0f)), ("3", new Vector3(0f, 0f, -90f)), ("4", new Vector3(0f, 0f, 90f)) };
         die.AddComponent<DiceCtrl>().sides = faces.Select(f => { var t = Make(f.Item1, die.transform).transform; t.localEulerAngles = f.Item2; return t; }).ToArray();
         var point = Make("ThrowPoint");
@@ -645,9 +646,9 @@ public class WeaponAndDiceTests : IDisposable
 
         thrower.CreateDices();
         var dice = point.GetComponentInChildren<DiceCtrl>();
-        for (int i = 0; i < 30; i++) { dice.transform.position += Vector3.forward * 0.1f; EngineLoop.Tick(0.05f); }
-        Assert.True(dice.isStartDetect);
-        Assert.True(EngineLoop.RunUntil(() => !dice.isStartDetect, 22, 0.05f));
+        EngineLoop.Run(30, 0.05f);
+        Assert.True(dice.isStartDetect && dice.GetComponent<Rigidbody>().velocity.z > 1f);
+        Assert.True(EngineLoop.RunUntil(() => !dice.isStartDetect, 240, 0.05f));
         Assert.Equal(3, dice.GetUpSide());
     }
 }
@@ -660,7 +661,8 @@ sealed class GameSession : IDisposable
     static readonly Type[] Statics = { typeof(LocalData), typeof(NetData), typeof(GameStart), typeof(MathCalc), typeof(GameData), typeof(CommonRoulette), typeof(ConstDef) };
     readonly List<(FieldInfo, object, object[])> saved = Statics.SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
         .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => f.GetValue(null) is var v ? (f, v, Items(v)) : default).ToList();
-    static readonly string[] prefKeys = { LocalData.childLoginWinName, NetData.playerNamePre, NetData.passwordPre };   // what the login saves
+    static readonly string[] prefKeys = { LocalData.childLoginWinName, NetData.playerNamePre, NetData.passwordPre,   // what the login saves
+        LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };                           // and the map's place
     readonly string[] prefs = prefKeys.Select(k => PlayerPrefs.GetString(k, k == LocalData.childLoginWinName ? nameof(SelectLoginType) : "")).ToArray();
 
     static void Build(Scene scene, LoadSceneMode mode) => SceneBuilders.Build(scene.name);
@@ -680,6 +682,7 @@ sealed class GameSession : IDisposable
     // The Login scene, the login panel's platform login with the seeded account, the map and the local player on it.
     public void EnterMap()
     {
+        foreach (string key in prefKeys.Skip(3)) PlayerPrefs.SetString(key, "");   // a first start: the account's saved place
         SceneManager.LoadScene("Login");
         EngineLoop.Tick();
         Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() != null, 20000));

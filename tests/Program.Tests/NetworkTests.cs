@@ -199,41 +199,39 @@ public class NetworkTests
         Assert.False(chat.emojiWinObj.activeSelf);
     }
 
-    // On its feet in walking mode, the player opens the dance list from UIMain; a dance toggled on plays through
-    // NetPlayerControl.PlayDanceAnim (the player's animation state and dance sync vars, control locked); closing the list stops it and
-    // gives control back.
+    // Dropped above the saved place, the player falls onto the map's ground and stands on it; in walking mode it
+    // opens the dance list from UIMain; a dance toggled on plays through NetPlayerControl.PlayDanceAnim (the player's
+    // animation state and dance sync vars, control locked); closing the list stops it and gives control back.
     [Fact]
     public void ADanceFromTheListPlaysAndClosingTheListStopsIt()
     {
+        foreach (string key in new[] { LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre })
+            PlayerPrefs.SetString(key, "");   // a first start: the account's saved place
         using var map = new MapHost();
         MirrorPlayer player = map.Player;
+        NetPlayerControl control = player.GetComponent<NetPlayerControl>();
+        var tile = GameObject.Find("CesiumGeoreference/Cesium3DTileset/Tile").GetComponent<Collider>();
+        Assert.True(player.capsuleCollider.bounds.min.y > tile.bounds.max.y + 50f);   // 100 m over the ground, less the fall so far
+        bool Standing() => control.m_isGrounded   // on the ground layer: the tile, or the floor of the space there
+            && Physics.Raycast(player.capsuleCollider.bounds.center, Vector3.down, out RaycastHit under, 2f, 1 << 3)
+            && Mathf.Abs(under.point.y - player.capsuleCollider.bounds.min.y) < 0.01f;
+        Assert.True(EngineLoop.RunUntil(Standing, 600));
         player.SwitchToWalkMode();
-        var ground = new GameObject("Ground");   // the ground the map's tiles give (not drawn here), under the player's feet
-        ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-        ground.transform.position = player.capsuleCollider.bounds.min - Vector3.up * 0.45f;
-        try
-        {
-            NetPlayerControl control = player.GetComponent<NetPlayerControl>();
-            Assert.True(Frames.TickUntil(() => control.m_isGrounded));
-            UIMgr.Ins.GetUI<UIMain>().btnPlayDanceAnim.onClick.Invoke();
-            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayDanceAnim>() != null));
-            UIPlayDanceAnim dances = UIMgr.Ins.GetUI<UIPlayDanceAnim>();
+        Assert.True(EngineLoop.RunUntil(() => control.m_isGrounded, 60));
+        UIMgr.Ins.GetUI<UIMain>().btnPlayDanceAnim.onClick.Invoke();
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayDanceAnim>() != null));
+        UIPlayDanceAnim dances = UIMgr.Ins.GetUI<UIPlayDanceAnim>();
 
-            dances.danceListContentObj.transform.Find("SambaDancing").GetComponent<Toggle>().isOn = true;
-            Assert.Equal("Samba Dancing", player.playerAnimState);
-            Assert.True(player.isPlayDanceAnim && LocalData.isPlayDanceAnim && !player.isCanCtrlUser);
-            Assert.Equal("Samba Dancing", dances.lastDanceAnimName);
+        dances.danceListContentObj.transform.Find("SambaDancing").GetComponent<Toggle>().isOn = true;
+        Assert.Equal("Samba Dancing", player.playerAnimState);
+        Assert.True(player.isPlayDanceAnim && LocalData.isPlayDanceAnim && !player.isCanCtrlUser);
+        Assert.Equal("Samba Dancing", dances.lastDanceAnimName);
 
-            dances.btnClose.onClick.Invoke();
-            EngineLoop.Run(60);
-            Assert.Equal("", player.playerAnimState);
-            Assert.False(player.isPlayDanceAnim || LocalData.isPlayDanceAnim);
-            Assert.True(player.isCanCtrlUser);
-        }
-        finally
-        {
-            Object.DestroyImmediate(ground);
-        }
+        dances.btnClose.onClick.Invoke();
+        EngineLoop.Run(60);
+        Assert.Equal("", player.playerAnimState);
+        Assert.False(player.isPlayDanceAnim || LocalData.isPlayDanceAnim);
+        Assert.True(player.isCanCtrlUser);
     }
 
     // A space with voice meetings opens UIVoiceConference with its id (MirrorPlayer entering it); the panel's switch

@@ -258,7 +258,7 @@ namespace SpaceEditing
             Assert.Equal(new[] { "DrawBoardsRoot", "PicturesRoot", "ObjectsRoot", "SpaceLightRoot", "CustomImgRoot", "AIManagerRoot" },
                 new[] { template.drawBoardsRootObj, template.picturesRootObj, template.spaceObjsRootObj, template.spaceLightRootObj, template.customImgRootObj, template.AIManagerRootObj }.Select(r => r.name));
             var player = PlayerRolesMaster.Ins.localPlayer;
-            Assert.Equal(template.playerEnterPointTf.position + Vector3.up, player.position);   // at the entrance, with the camera behind
+            Assert.True(EngineLoop.RunUntil(() => player.position == template.playerEnterPointTf.position, 120));   // dropped onto the entrance, with the camera behind
             Assert.True(LocalData.isCanCtrlUser && !LocalData.isLoading);
             Assert.Null(LocalData.currReEditNewSpaceData);
         }

@@ -1,7 +1,9 @@
 // Stand-in for Unity's UnityEngine.Camera (not available here): only the members this project calls.
-// Nothing is drawn; the projections are plain math on the camera's transform and Screen.width/height.
+// Nothing is drawn; the projections are plain math on the camera's transform and Screen.width/height. The render step
+// of each frame (RenderStep) goes through the cameras and tells the renderers that come into or leave their view.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -24,7 +26,10 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current => null; // set only while a camera renders, which never happens here
+        static Camera s_Current;
+        // The camera rendering now; after the render step, the last one that rendered.
+        public static Camera current => s_Current;
+        public float depth { get; set; }
 
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
@@ -36,6 +41,62 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
         public void Render() { }
+
+        // The render step (EngineLoop, after LateUpdate): the enabled cameras of active objects in depth order, each the
+        // current camera while it renders (nothing is drawn). A renderer (enabled, on an active object) is visible while
+        // its bounds are in the view of one of them: one that comes into view gets OnBecameVisible, one that leaves every
+        // view (or is disabled or deactivated) OnBecameInvisible, on the behaviours of its object, as Unity sends them.
+        static readonly HashSet<Renderer> s_Visible = new HashSet<Renderer>();
+        internal static void RenderStep()
+        {
+            List<Camera> cameras;
+            lock (all) { all.RemoveAll(c => (object)c == null || c == null); cameras = all.FindAll(Live); }
+            cameras = cameras.OrderBy(c => c.depth).ToList();
+            var renderers = new List<Renderer>();
+            foreach (var go in Object.s_GameObjects.ToArray())
+                if (!go.m_Destroyed && go.activeInHierarchy)
+                    foreach (var c in go.m_Components) if (c is Renderer r && !r.m_Destroyed && r.enabled) renderers.Add(r);
+            var seen = new HashSet<Renderer>();
+            s_Current = null;
+            foreach (var camera in cameras)
+            {
+                s_Current = camera;
+                foreach (var r in renderers) if (!seen.Contains(r) && camera.Sees(r.bounds)) seen.Add(r);
+            }
+            foreach (var r in s_Visible.ToArray())
+                if (!seen.Contains(r)) { s_Visible.Remove(r); Tell(r, "OnBecameInvisible"); }
+            foreach (var r in seen)
+                if (s_Visible.Add(r)) Tell(r, "OnBecameVisible");
+        }
+
+        static void Tell(Renderer r, string message)
+        {
+            if (r.m_Destroyed || r.gameObject == null) return;
+            foreach (var c in r.gameObject.m_Components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_Destroyed) EngineLoop.SendMessage(mb, message, null);
+        }
+
+        // Whether a world box is in the view (between the clip planes, inside the frustum's sides): not when all its corners
+        // are outside one of the six planes.
+        bool Sees(Bounds b)
+        {
+            var toLocal = Quaternion.Inverse(transform.rotation);
+            Vector3 origin = transform.position, e = b.extents;
+            float tx = orthographic ? orthographicSize * aspect : TanHalf * aspect, ty = orthographic ? orthographicSize : TanHalf;
+            int outNear = 0, outFar = 0, outLeft = 0, outRight = 0, outDown = 0, outUp = 0;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 p = toLocal * (b.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z) - origin);
+                float w = orthographic ? 1f : p.z;
+                if (p.z < nearClipPlane) outNear++;
+                if (p.z > farClipPlane) outFar++;
+                if (p.x < -tx * w) outLeft++;
+                if (p.x > tx * w) outRight++;
+                if (p.y < -ty * w) outDown++;
+                if (p.y > ty * w) outUp++;
+            }
+            return outNear < 8 && outFar < 8 && outLeft < 8 && outRight < 8 && outDown < 8 && outUp < 8;
+        }
 
         float TanHalf => (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 

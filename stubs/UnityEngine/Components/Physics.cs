@@ -1,7 +1,9 @@
 // Stand-in for Unity's physics (UnityEngine: Rigidbody, colliders, Physics queries, CharacterController, Terrain;
-// not available here): only the members this project calls. Bodies keep their state; nothing is simulated (no forces,
-// gravity or response). Colliders are their world bounds (axis-aligned boxes): the ray queries test those, and once a
-// frame EngineLoop calls Physics.SendContacts, which sends the trigger and collision messages as Unity does.
+// not available here): only the members this project calls. Colliders are their world bounds (axis-aligned boxes): the
+// ray queries test those. Each fixed step EngineLoop calls Physics.Step: forces and gravity change the velocities of the
+// non-kinematic bodies, which move by them and rest on the solid colliders below them; then the trigger and collision
+// messages go out as Unity sends them. Bodies do not turn, bounce or push each other; a CharacterController moves only
+// by its Move.
 using System;
 using System.Collections.Generic;
 
@@ -33,13 +35,18 @@ namespace UnityEngine
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-        // Impulse and VelocityChange change the kept velocity; continuous forces need the simulation, which does not run.
+        // The forces added wait for the next physics step, which turns them into velocity by their mode: Force and
+        // Acceleration act over the step, Impulse and VelocityChange at once (Force and Impulse divided by the mass).
+        internal Vector3 m_Acceleration, m_VelocityChange;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            if (mode == ForceMode.Impulse) velocity += force / (mass <= 0 ? 1f : mass);
-            else if (mode == ForceMode.VelocityChange) velocity += force;
+            float m = mass <= 0 ? 1f : mass;
+            if (mode == ForceMode.Force) m_Acceleration += force / m;
+            else if (mode == ForceMode.Acceleration) m_Acceleration += force;
+            else if (mode == ForceMode.Impulse) m_VelocityChange += force / m;
+            else m_VelocityChange += force;
         }
         public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
         // Turning needs the inertia tensor of the simulated body, which does not exist here.
@@ -131,8 +138,9 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
         public Vector3 relativeVelocity { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
+        // The object hit: the other collider's Rigidbody's object when it has one, as in Unity.
+        public GameObject gameObject => transform != null ? transform.gameObject : null;
+        public Transform transform => collider == null ? null : collider.Body() is Rigidbody body ? body.transform : collider.transform;
     }
 
     public struct RaycastHit
@@ -208,30 +216,111 @@ namespace UnityEngine
             return enter <= exit;
         }
 
-        // ---- contacts: once a frame (EngineLoop.Tick, after the fixed steps) ----
+        // ---- the physics step: each fixed step (EngineLoop, after FixedUpdate) ----
+        static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
+        // Unity's default contact offset: colliders this close are in contact.
+        const float ContactOffset = 0.01f;
+        const float Friction = 0.6f;
+
+        internal static void Step(float dt)
+        {
+            var all = LiveColliders();
+            var bodies = new Rigidbody[all.Count];
+            var bounds = new Bounds[all.Count];
+            for (int i = 0; i < all.Count; i++) (bodies[i], bounds[i]) = (all[i].Body(), all[i].bounds);
+            var moved = new Dictionary<Rigidbody, Vector3>();
+            foreach (var go in Object.s_GameObjects.ToArray())
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                foreach (var c in go.m_Components)
+                    if (c is Rigidbody rb && !rb.m_Destroyed)
+                    {
+                        if (!rb.isKinematic) Move(rb, dt, all, bodies, bounds, moved);
+                        rb.m_Acceleration = rb.m_VelocityChange = Vector3.zero;
+                    }
+            }
+            SendContacts(all, bodies, bounds, moved);
+        }
+
+        // Velocity from the step's forces, gravity and drag (the frozen axes stay still); the body moves by it, and where its
+        // solid colliders meet the top of a solid collider below that does not move by the simulation (static, or of a
+        // kinematic body; a top under their centre, crossed or touched in this step) it rests there: it goes no lower,
+        // stops falling, and friction slows its sliding.
+        static void Move(Rigidbody rb, float dt, List<Collider> all, Rigidbody[] bodies, Bounds[] bounds, Dictionary<Rigidbody, Vector3> moved)
+        {
+            Vector3 v = rb.velocity + rb.m_VelocityChange + rb.m_Acceleration * dt;
+            if (rb.useGravity) v += Gravity * dt;
+            if (rb.drag > 0f) v *= 1f / (1f + rb.drag * dt);
+            var k = rb.constraints;
+            if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
+            if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
+            if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+            Vector3 d = v * dt;
+            Bounds own = default;
+            bool solid = false;
+            for (int i = 0; i < all.Count; i++)
+                if (ReferenceEquals(bodies[i], rb) && !all[i].isTrigger)
+                {
+                    if (solid) own.Encapsulate(bounds[i]); else own = bounds[i];
+                    solid = true;
+                }
+            if (solid)
+            {
+                float bottom = own.min.y, floor = float.NegativeInfinity;
+                for (int j = 0; j < all.Count; j++)
+                {
+                    if (all[j].isTrigger || (object)bodies[j] != null && !bodies[j].isKinematic) continue;
+                    Bounds o = bounds[j];
+                    if (own.min.x + d.x >= o.max.x || own.max.x + d.x <= o.min.x || own.min.z + d.z >= o.max.z || own.max.z + d.z <= o.min.z) continue;
+                    float top = o.max.y;
+                    if (top <= own.center.y && top >= bottom + d.y && top > floor) floor = top;
+                }
+                if (floor > float.NegativeInfinity)
+                {
+                    d.y = Math.Max(d.y, floor - bottom);
+                    if (v.y < 0f) v.y = 0f;
+                    // Its weight on the support slows its sliding (Unity's default friction, 0.6).
+                    float slide = (float)Math.Sqrt(v.x * v.x + v.z * v.z), stop = rb.useGravity ? Friction * -Gravity.y * dt : 0f;
+                    if (slide > 0f && stop > 0f)
+                    {
+                        float keep = Math.Max(0f, slide - stop) / slide;
+                        (v.x, v.z, d.x, d.z) = (v.x * keep, v.z * keep, d.x * keep, d.z * keep);
+                    }
+                }
+            }
+            rb.velocity = v;
+            if (d == Vector3.zero) return;
+            rb.transform.position += d;
+            moved[rb] = d;
+            for (int i = 0; i < all.Count; i++)
+                if (ReferenceEquals(bodies[i], rb)) bounds[i].center += d;
+        }
+
+        // ---- contacts: after the bodies moved ----
         sealed class Contact { public bool trigger; public bool seen; }
         static readonly Dictionary<(Collider, Collider), Contact> s_Contacts = new Dictionary<(Collider, Collider), Contact>();
 
-        // Two live colliders whose bounds overlap are in contact when one of them has a Rigidbody (triggers: or is a
-        // CharacterController), and they are not parts of one body. Messages go to the behaviours (enabled or not, as in
-        // Unity) of each collider's object and of its Rigidbody's object: OnTriggerEnter/Stay/Exit(other collider) when
-        // either is a trigger, else OnCollisionEnter/Stay/Exit(Collision). A contact whose collider is disabled, deactivated
-        // or destroyed ends without Exit.
-        internal static void SendContacts()
+        // Two live colliders whose bounds overlap (or come within the contact offset; a body's colliders over the whole
+        // way it moved in the step, so that a fast one does not pass through) are in contact when they are not parts of one
+        // body and, as in Unity, for a trigger one of them has a Rigidbody or is a CharacterController, for a collision one
+        // of them has a non-kinematic Rigidbody. Messages go to the behaviours (enabled or not, as in Unity) of each
+        // collider's object and of its Rigidbody's object: OnTriggerEnter/Stay/Exit(other collider) when either is a
+        // trigger, else OnCollisionEnter/Stay/Exit(Collision). A contact whose collider is disabled, deactivated or
+        // destroyed ends without Exit.
+        static void SendContacts(List<Collider> all, Rigidbody[] bodies, Bounds[] bounds, Dictionary<Rigidbody, Vector3> moved)
         {
-            var all = LiveColliders();
             int n = all.Count;
             var min = new Vector3[n];
             var max = new Vector3[n];
-            var bodies = new Rigidbody[n];
             var moving = new List<int>();
             for (int i = 0; i < n; i++)
             {
-                Bounds b = all[i].bounds;
-                (min[i], max[i]) = (b.min, b.max);
-                bodies[i] = all[i].Body();
+                (min[i], max[i]) = (bounds[i].min, bounds[i].max);
+                if ((object)bodies[i] != null && moved.TryGetValue(bodies[i], out var d))
+                    (min[i], max[i]) = (Vector3.Min(min[i], min[i] - d), Vector3.Max(max[i], max[i] - d));
                 if ((object)bodies[i] != null || all[i] is CharacterController) moving.Add(i);
             }
+            const float s = ContactOffset;
             foreach (var c in s_Contacts.Values) c.seen = false;
             var events = new List<(string, Collider, Collider)>();
             var isMoving = new bool[n];
@@ -240,10 +329,11 @@ namespace UnityEngine
                 for (int j = 0; j < n; j++)
                 {
                     if (j == i || isMoving[j] && j < i || (object)bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])
-                        || min[i].x > max[j].x || max[i].x < min[j].x || min[i].y > max[j].y || max[i].y < min[j].y || min[i].z > max[j].z || max[i].z < min[j].z) continue;
+                        || min[i].x > max[j].x + s || max[i].x + s < min[j].x || min[i].y > max[j].y + s || max[i].y + s < min[j].y
+                        || min[i].z > max[j].z + s || max[i].z + s < min[j].z) continue;
                     Collider a = all[i], b = all[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && (object)bodies[i] == null && (object)bodies[j] == null) continue;
+                    if (!trigger && !Dynamic(bodies[i]) && !Dynamic(bodies[j])) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     if (s_Contacts.TryGetValue(key, out var contact)) { contact.seen = true; events.Add((contact.trigger ? "OnTriggerStay" : "OnCollisionStay", key.Item1, key.Item2)); }
                     else { s_Contacts[key] = new Contact { trigger = trigger, seen = true }; events.Add((trigger ? "OnTriggerEnter" : "OnCollisionEnter", key.Item1, key.Item2)); }
@@ -261,6 +351,8 @@ namespace UnityEngine
                 Send(message, b, a);
             }
         }
+
+        static bool Dynamic(Rigidbody body) => (object)body != null && !body.isKinematic;
 
         static void Send(string message, Collider self, Collider other)
         {

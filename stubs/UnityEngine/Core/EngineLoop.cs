@@ -1,7 +1,8 @@
 // Stand-in for Unity's player loop (not available here): a start program or a test ticks it frame by frame.
 // Also Time, Coroutine and the yield instructions, AsyncOperation.
-// Frame order of Tick: posted actions, Start of new behaviours, FixedUpdate steps (+WaitForFixedUpdate), contacts, Update,
-// Invoke/InvokeRepeating, coroutines, Updated event, LateUpdate, end-of-frame coroutines, Destroy of the frame.
+// Frame order of Tick: posted actions, Start of new behaviours, fixed steps (FixedUpdate, the physics step with its contacts,
+// WaitForFixedUpdate), Update, Invoke/InvokeRepeating, coroutines, Updated event, LateUpdate, the render step (cameras,
+// visibility), end-of-frame coroutines, Destroy of the frame.
 // While Tick runs, SynchronizationContext.Current posts to the loop (like Unity's), so awaits in the game code come back on it.
 using System;
 using System.Collections;
@@ -17,7 +18,6 @@ namespace UnityEngine
         static int s_FrameCount;
         static bool s_InTick;
         static int s_LoopThread = -1;
-        static float s_FixedAccumulator;
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -55,20 +55,18 @@ namespace UnityEngine
                 Time.BeginFrame(deltaTime);
                 RunPosted();
                 RunStarts();
-                s_FixedAccumulator += Time.deltaTime;
-                for (int steps = 0; s_FixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f && steps < 50; steps++)
+                for (int steps = 0; Time.FixedStepDue() && steps < 50; steps++)
                 {
-                    s_FixedAccumulator -= Time.fixedDeltaTime;
                     Time.BeginFixedStep();
                     try
                     {
                         CallAll("FixedUpdate");
+                        Physics.Step(Time.fixedDeltaTime);
                         ResumeCoroutines(WaitKind.FixedUpdate);
                     }
                     finally { Time.inFixedTimeStep = false; }
                 }
-                if (s_FixedAccumulator > Time.fixedDeltaTime) s_FixedAccumulator = 0f;
-                Physics.SendContacts();
+                Time.SkipFixedSteps();
                 CallAll("Update");
                 RunInvokes();
                 ResumeCoroutines(WaitKind.Frame);
@@ -77,6 +75,7 @@ namespace UnityEngine
                     foreach (Action a in updated.GetInvocationList())
                         try { a(); } catch (Exception e) { Debug.LogException(e); }
                 CallAll("LateUpdate");
+                Camera.RenderStep();
                 ResumeCoroutines(WaitKind.EndOfFrame);
                 RunDestroys();
                 s_Behaviours.RemoveAll(b => b.m_Destroyed);
@@ -326,6 +325,9 @@ namespace UnityEngine
     {
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
         static float s_DeltaTime, s_Time;
+        // The clocks are kept in double, so that the fixed time stays within a step of the frame's time however long the
+        // program runs (in float, thousands of 0.02 additions drift apart from the frames' sum).
+        static double s_TimeD, s_FixedTimeD;
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
@@ -344,14 +346,25 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             s_DeltaTime = dt * timeScale;
-            s_Time += s_DeltaTime;
+            s_TimeD += s_DeltaTime;
+            s_Time = (float)s_TimeD;
             smoothDeltaTime = smoothDeltaTime == 0f ? s_DeltaTime : smoothDeltaTime * 0.8f + s_DeltaTime * 0.2f;
         }
+        // A fixed step is due while the fixed time is a whole step behind the frame's time.
+        internal static bool FixedStepDue() => fixedDeltaTime > 0f && s_FixedTimeD + fixedDeltaTime <= s_TimeD + 1e-9;
         internal static void BeginFixedStep()
         {
-            fixedTime += fixedDeltaTime;
+            s_FixedTimeD += fixedDeltaTime;
+            fixedTime = (float)s_FixedTimeD;
             fixedUnscaledTime += fixedDeltaTime;
             inFixedTimeStep = true;
+        }
+        // Steps beyond a frame's limit are dropped: the fixed time catches up with the frame's.
+        internal static void SkipFixedSteps()
+        {
+            if (!FixedStepDue()) return;
+            s_FixedTimeD = s_TimeD;
+            fixedTime = (float)s_FixedTimeD;
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking download/upload/certificate handlers (not available here): only the members this project calls.
-// Bytes arrive on the request's worker thread (Begin/Receive/End); turning them into a Texture2D, AudioClip
-// or AssetBundle happens on the player loop (ProcessContent) just before the request reports done.
+// Bytes arrive on the request's worker thread (Begin/Receive/End); turning them into a Texture2D, AudioClip (WAV, or MPEG
+// audio decoded by the NLayer package) or AssetBundle happens on the player loop (ProcessContent) just before the request reports done.
 using System;
 using System.IO;
 using System.Text;
@@ -134,6 +134,37 @@ namespace UnityEngine.Networking
         internal override bool ProcessContent(UnityWebRequest request)
         {
             byte[] bytes = data ?? Array.Empty<byte>();
+            if (audioType == AudioType.MPEG && ReadMpeg(bytes, out float[] samples, out int channels, out int frequency))
+            {
+                clip = AudioClip.Create(NameFromUrl(url ?? request.url), samples.Length / channels, channels, frequency, streamAudio);
+                clip.SetData(samples, 0);
+                return true;
+            }
+            return ProcessWav(request, bytes);
+        }
+
+        // MPEG audio (MP3) decoded by NLayer into interleaved samples; false when no frame decodes.
+        static bool ReadMpeg(byte[] bytes, out float[] samples, out int channels, out int frequency)
+        {
+            samples = null; channels = 1; frequency = 44100;
+            try
+            {
+                using (var mpeg = new NLayer.MpegFile(new MemoryStream(bytes)))
+                {
+                    (channels, frequency) = (Math.Max(1, mpeg.Channels), mpeg.SampleRate);
+                    var all = new System.Collections.Generic.List<float>();
+                    var buffer = new float[16384];
+                    for (int read; (read = mpeg.ReadSamples(buffer, 0, buffer.Length)) > 0;)
+                        all.AddRange(new ArraySegment<float>(buffer, 0, read));
+                    samples = all.ToArray();
+                }
+            }
+            catch (Exception) { return false; }
+            return samples.Length >= channels;
+        }
+
+        bool ProcessWav(UnityWebRequest request, byte[] bytes)
+        {
             ReadWav(bytes, out int channels, out int frequency, out int bits, out int start, out int length);
             int frame = Math.Max(1, channels * Math.Max(1, bits / 8));
             int samples = Math.Max(1, length / frame);
