@@ -53,25 +53,39 @@ public class HostModeTests : IDisposable
         Assert.True(panel.IsOpen);
     }
 
-    // A car delivered (UIMain's car button, Sports Car, confirm) is set down a few metres from the walker, out of the
-    // vehicle changer's reach (3 m); walked up to, CarMgr shows "Press V to enter the vehicle." over it, and V gets the walker into it.
+    // W or S held (Left Shift too: the game's faster walk) for the seconds given, as the start program's `hold` keeps them.
+    static void Walk(KeyCode key, float seconds)
+    {
+        Input.Press(KeyCode.LeftShift);
+        Input.Press(key);
+        EngineLoop.Run((int)(seconds * 60));
+        Input.Release(key);
+        Input.Release(KeyCode.LeftShift);
+        EngineLoop.Run(30);
+    }
+
+    // A car delivered (UIMain's car button, Sports Car, confirm) away from the seeded gallery, which stands 12 m over the
+    // start place, is set down on the ground a few metres from the walker, out of the vehicle changer's reach (3 m);
+    // walked up to, CarMgr shows "Press V to enter the vehicle." over it (a 3D tip: UIMain stays), and V gets the walker in.
     [Fact]
     public void WalkingUpToADeliveredCarOffersItAndVEntersIt()
     {
         GameSession.Key(KeyCode.G);
-        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run"));
+        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
+        Walk(KeyCode.W, 20);
         Click(Panel<UIMain>().btnCar);
         var select = Panel<UISelectCar>();
         select.carsToggles.First(t => t.name == "Car_Sports Car").isOn = true;
         Click(select.btnConfirm);
         Assert.True(Frames.TickUntil(() => CarMgr.Ins.transform.Find("Sports Car") is Transform c && !c.GetComponent<SetBornPos>().isStartSetPos, 20000));
         Transform car = CarMgr.Ins.transform.Find("Sports Car");
-        EngineLoop.Run(2);
+        EngineLoop.Run(60);
         Assert.Null(UIMgr.Ins.GetUI<UIStaticTip3D>());   // out of reach where it was set down
 
-        player.transform.position = car.position + Vector3.left * 2;   // walked up to its side
+        Walk(car.position.z < player.transform.position.z ? KeyCode.S : KeyCode.W, 2);
         var tip = Panel<UIStaticTip3D>();
         Assert.Equal("Press V to enter the vehicle.", tip.textTip.text);
+        Assert.True(UIMgr.Ins.GetUI<UIMain>().IsOpen);
         GameSession.Key(KeyCode.V);
 
         Assert.False(player.currentRunPlayer.activeSelf);
