@@ -363,7 +363,7 @@ public class TreasureGameTests : IDisposable
         Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null));
         var box = NetData.serverTreasureBoxObj;
         Assert.True(Frames.TickUntil(() => !box.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        Assert.Equal(0f, box.transform.position.y, 3);   // on the ground
+        Assert.Equal(GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y, box.transform.position.y, 3);   // on the map's ground
         Assert.True(box.GetComponents<SphereCollider>()[0].enabled);
 
         Click(ui.GetUI<UIMain>().btnRun);   // on foot
