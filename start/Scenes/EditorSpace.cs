@@ -1,12 +1,13 @@
 // The space editor scene "EditorSpace" (TemplateItem and CreatedSpaceItem's re-edit load it; EditorSpaceMgr then loads
 // the template prefab LocalData.currEditSpaceName names): the objects it holds. The camera rig: the main camera with its
 // skybox, the third-person CameraController/FreeForm that EditorSpaceMgr switches on once the player stands in the space,
-// and the transparent-occlusion camera (EditorSpaceMgr.TranspOcclusCam) with its own skybox; EditorSpaceMgr with the
-// skybox of each template (skyboxMatsList, named by the template number) and the runtime editor's scene input;
-// RuntimeSceneComponent (Battlehub's scene view: a click selects); PlayerRolesMaster (its Start opens UIEditorSpace and
-// loads the player's skin, outside the map scenes); TreasureMgr; MyNetworkManager; GlobalObjectInWorldManager (the leave
-// button sets its flag); the MetaMask wallet (Wallet, which the map scenes hold too); the EventSystem. CarMgr lives in the
-// Framework prefab (one copy across scenes).
+// the free camera TakePhotosCam that UITakePhotos switches on for the space's thumbnail, and the transparent-occlusion
+// camera (EditorSpaceMgr.TranspOcclusCam) with its own skybox; EditorSpaceMgr with the skybox of each template
+// (skyboxMatsList, named by the template number) and the runtime editor's scene input; RuntimeSceneComponent
+// (Battlehub's scene view: a click selects); PlayerRolesMaster (its Start opens UIEditorSpace and loads the player's skin,
+// outside the map scenes); TreasureMgr; MyNetworkManager; GlobalObjectInWorldManager (the leave button sets its flag);
+// the MetaMask wallet (Wallet, which the map scenes hold too); the EventSystem. CarMgr lives in the Framework prefab (one
+// copy across scenes).
 using Battlehub.RTHandles;
 using MetaMask.Transports.Unity.UI;
 using MetaMask.Unity;
@@ -43,6 +44,7 @@ namespace Start.Scenes
             cam.AddComponent<Skybox>();
             cam.AddComponent<CameraController>().enabled = false;
             cam.AddComponent<FreeForm>().enabled = false;
+            cam.AddComponent<TakePhotosCam>().enabled = false;   // UITakePhotos turns it on for the space's thumbnail
             var transpCam = Obj("TranspOcclusCam", cam.transform);
             var transp = transpCam.AddComponent<Camera>();
             transpCam.AddComponent<Skybox>();

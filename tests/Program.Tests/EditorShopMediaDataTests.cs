@@ -374,6 +374,26 @@ namespace EditorShopMedia
             Assert.Equal(new Vector2(760, 760), viewer.rawImgVideo.GetComponent<RectTransform>().sizeDelta);
         }
 
+        // Walked up to the video (its double click moves the player there), a click on the play button of the video's info
+        // panel (ObjUIInfo under UIContainer3D, made 5 s after the video) opens UIPlayMedia on the video's render texture.
+        [Fact]
+        public void ThePlayButtonOfTheVideosInfoPanelOpensTheViewer()
+        {
+            var market = EnterMarket();
+            var video = market.GetComponentInChildren<MediaObjCtrl>();
+            ClickInScene(video.gameObject, 2);
+            Click(Panel<UIPlayMedia>().btnClose);
+            Transform button = null;
+            Assert.True(Frames.TickUntil(() => (button = Object.FindObjectsOfType<ObjUIInfo>().FirstOrDefault(i => i.targetObj == video.transform.parent.gameObject)
+                ?.transform.Find("Container/ScreenPlayMedia")) != null && button.gameObject.activeInHierarchy, 10000));
+            Frames.TickUntil(() => false, 3000);   // the player has walked there, the panel stands before the video
+
+            ClickInScene(button.gameObject);
+
+            var viewer = Panel<UIPlayMedia>();
+            Assert.Same(video.videoPlayer.targetTexture, viewer.rawImgVideo.material.mainTexture);
+        }
+
         // A click on the space's e-book opens UIEBookControl on its pages from /ebook/download; the right button turns to
         // the second and stays there.
         [Fact]
