@@ -11,7 +11,8 @@
 // carrying that component (a Button with its Image; a behaviour the fill adds is filled one level down), and a UIBase
 // with no type takes the UIType of the asset's name.
 // A list/array item written as a JSON object is filled field by field like a nested object.
-// The asset is asleep (outside the scene; its behaviours never wake): Instantiate makes the live copies.
+// The asset is asleep (outside the scene; its behaviours never wake): Instantiate makes the live copies. Once it is read, its
+// components' ISerializationCallbackReceiver.OnAfterDeserialize runs, as when Unity loads a prefab.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,6 +44,7 @@ namespace YooAsset
             root.name = assetName;
             foreach (var (c, values) in fields) Apply(c, values, root, given);
             Fill(root, assetName, given);
+            foreach (var receiver in root.GetComponentsInChildren<MonoBehaviour>(true).OfType<ISerializationCallbackReceiver>()) receiver.OnAfterDeserialize();   // the asset is read
             root.m_ActiveSelf = (bool?)data["active"] ?? true;
             return root;
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using MS;
-using Newtonsoft.Json.Linq;
-using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -105,54 +103,5 @@ public class MainMenuTests : IDisposable
         Assert.False(loading.IsOpen);
         // The tip's asset loads over frames.
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip?.StartsWith("Due to unstable network") == true));
-    }
-
-    // An admin in edit mode opens UISaveEditMap: tiles removed with a right double click (CesiumBoxExcluder) are saved
-    // to /api/v1/game/tile when the panel's save is clicked, and closing leaves the removing mode.
-    [Fact]
-    public void EditMapSavesTheRemovedTiles()
-    {
-        var menu = SignIn("admin@example.com", "admin-pass");
-        LoginScene.Click(menu.SwitchPlayModeBtn);
-        Assert.True(menu.btnEditMap.gameObject.activeSelf);
-        LoginScene.Click(menu.btnEditMap);
-        Assert.True(Frames.TickUntil(() => Open(UIType.UISaveEditMap) != null));
-        Assert.True(ConstDef.IsDestroyMode);
-
-        // The map scene's objects: the camera, the tileset with its excluder and a tile, the player's coordinates.
-        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
-        new GameObject("Cesium3DTileset").AddComponent<CesiumBoxExcluder>();
-        var tile = new GameObject("https://tile.googleapis.com/v1/3dtiles/datasets/CgA/files/UlRPVEYu.glb?session=s1");
-        var mesh = new GameObject("mesh");
-        mesh.transform.SetParent(tile.transform);
-        mesh.transform.position = new Vector3(0, 0, 10);
-        mesh.AddComponent<MeshRenderer>();
-        mesh.AddComponent<BoxCollider>();
-        var coordinates = new GameObject("PlayerCoordinates");
-        coordinates.SetActive(false);
-        PlayerCoordinates.Ins = coordinates.AddComponent<PlayerCoordinates>();   // as its Start sets it
-        PlayerCoordinates.Ins.CurrentCoordinates = new double3(2.5, 48.5, 100);
-        Input.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
-        for (int i = 0; i < 2; i++)
-        {
-            Input.Press(KeyCode.Mouse1);
-            EngineLoop.Tick();
-            Input.Release(KeyCode.Mouse1);
-            EngineLoop.Tick();
-        }
-        Assert.False(mesh.GetComponent<MeshRenderer>().enabled);
-
-        using var server = new LocalServer("{\"status\":200,\"message\":\"success\"}");
-        LoginScene.Click(UIMgr.Ins.GetUI<UISaveEditMap>().btnSave);
-
-        Assert.True(Frames.TickUntil(() => !UIMgr.Ins.GetUI<UISaveEditMap>().IsOpen));
-        var (method, url, body) = server.Requests.Single();
-        Assert.Equal("POST", method);
-        Assert.StartsWith("/api/v1/game/tile?userId=10002&sessionId=", url);
-        Assert.Equal(new JObject { ["tileName"] = "CgA/files/UlRPVEYu.glb", ["lng"] = "2.5", ["lat"] = "48.5" }.ToString(), JObject.Parse(body)["entities"].Single().ToString());
-        Assert.Empty(MathCalc.TempRemovedTiles);
-        Assert.False(ConstDef.IsDestroyMode);
-        PlayerCoordinates.Ins = null;
     }
 }

@@ -100,7 +100,7 @@ public class MapDataTests : IDisposable
     }
 
     // The offline air battle: an enemy J31 that has the player within its attack range turns on him and fires (its
-    // LorriRo IWeapon lets its flight AI attack); the player's gun, held on the jet, locks on it (the ray on layer 8
+    // LorriRo IWeapon lets its flight AI attack); the player's gun, held on the flying jet, locks on it (the ray on layer 8
     // meets the collider two levels below its EnemyCtrl).
     [Fact]
     public void EnemyJetsFireAtThePlayerAndTheGunLocksOnOne()
@@ -116,21 +116,20 @@ public class MapDataTests : IDisposable
         Assert.True(Frames.TickUntil(() => BattleMgr.Ins.offlineBattleAliveEnemysDict.Count == 2, 20000));
         var enemy = BattleMgr.Ins.offlineBattleAliveEnemysDict.Values.First().GetComponent<EnemyCtrl>();
 
-        // The pilot flies up to the jet: 300 m before it, level with it, the jet in the crosshair.
-        Vector3 aim = enemy.transform.position;
-        player.position = aim - player.forward * 300f;
-        for (int i = 0; i < 5; i++)
+        // The pilot flies up to the jet, 300 m before it, level with it, and keeps the flying jet in the crosshair.
+        void Aim()
         {
-            EngineLoop.Run(60);
             var cam = Camera.main.transform;
-            Vector3 onRay = cam.position + cam.forward * Vector3.Dot(aim - cam.position, cam.forward);
-            player.position += aim - onRay;
+            Vector3 jet = enemy.transform.position;
+            player.position += jet - (cam.position + cam.forward * Vector3.Dot(jet - cam.position, cam.forward));
         }
+        player.position = enemy.transform.position - player.forward * 300f;
+        for (int i = 0; i < 5; i++) { EngineLoop.Run(60); Aim(); }
         Assert.True(Frames.TickUntil(() => enemy.lockPlayer == player && enemy.bulletsList.Count > 0, 20000), "the jet did not fire");
 
         var gun = player.GetComponent<WarjetController>();
         Input.Press(KeyCode.Mouse0);
-        try { Assert.True(EngineLoop.RunUntil(() => gun.bulletLockedPlayer == enemy.transform, 120), "the gun did not lock on the jet"); }
+        try { Assert.True(EngineLoop.RunUntil(() => { Aim(); return gun.bulletLockedPlayer == enemy.transform; }, 120), "the gun did not lock on the jet"); }
         finally { Input.Release(KeyCode.Mouse0); }
         Assert.False(Threw("LorriRo2"));
     }
@@ -160,7 +159,7 @@ public class MapDataTests : IDisposable
 
     // UIMain's list of the player's objects in the world (UIMyObjectsInWorld): a system asset's row (fileID 00000, the
     // "Chair") shows the icon of its name from the panel's SystemAssetIcons.
-    [Fact(Skip = "needs the UnityEngine stand-in's Instantiate to call ISerializationCallbackReceiver.OnAfterDeserialize, which fills ReferenceCollector's dictionary")]
+    [Fact]
     public void TheSystemChairIsListedWithItsIcon()
     {
         session.EnterMap();
@@ -179,7 +178,8 @@ public class MapDataTests : IDisposable
     }
 
     // The admin's edit-map mode (UIMain's edit-map button opens UISaveEditMap): a right double click on the map's ground
-    // removes that tile through the tileset's CesiumBoxExcluder, and the save posts it (the stand-in lists it near there).
+    // removes that tile through the tileset's CesiumBoxExcluder, and the save posts it (the stand-in lists it near there)
+    // and closes the panel, which leaves the removing mode.
     [Fact]
     public void TheAdminRemovesTheTileUnderARightDoubleClickAndSavesIt()
     {
@@ -216,6 +216,8 @@ public class MapDataTests : IDisposable
 
         Click(save.btnSave);
         Assert.True(Frames.TickUntil(() => !save.IsOpen));
+        Assert.Empty(MathCalc.TempRemovedTiles);
+        Assert.False(ConstDef.IsDestroyMode);   // closed: a right double click removes nothing
         using var http = new HttpClient();
         var near = JObject.Parse(http.GetStringAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") +
             $"/api/v1/game/tile?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&lat={removed.lat}&lng={removed.lng}").Result);

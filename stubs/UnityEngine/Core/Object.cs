@@ -8,6 +8,7 @@
 // Hooks a stand-in component may override: Component.OnAddedToGameObject() (after AddComponent), Object.OnDestroyed()
 // (when destroyed), Behaviour.OnEnabledChanged() (after enabled changes). MonoBehaviour magic methods (Awake, OnEnable, Start,
 // Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit/Pause/Focus) are found by name, private ones too.
+// Instantiate calls ISerializationCallbackReceiver.OnAfterDeserialize on the copy's components once their fields are copied.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,6 +78,7 @@ namespace UnityEngine
             var clone = CloneHierarchy(srcGo, map);
             clone.name = srcGo.name + "(Clone)";
             foreach (var pair in map) if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map);
+            foreach (var receiver in map.Values.OfType<ISerializationCallbackReceiver>()) receiver.OnAfterDeserialize();   // the copy is deserialized
             var t = clone.transform;
             if (parent != null) t.SetParentQuiet(parent, worldStays);
             if (position.HasValue) t.position = position.Value;
