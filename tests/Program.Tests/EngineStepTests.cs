@@ -74,7 +74,7 @@ public class EngineStepTests : IDisposable
     [Fact]
     public void TheSpaceRadioPlaysAClipAsLongAsTheStation()
     {
-        UIMgr.Ins.Open2DUI(UIType.UIPlaySpaceRadio, "space-20001");   // entering the space opens it
+        UIMgr.Ins.Open2DUI(UIType.UIPlaySpaceRadio, "020001");   // entering the space opens it
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlaySpaceRadio>() is UIPlaySpaceRadio r && !string.IsNullOrEmpty(r.currRadioUrl)));
         var radio = UIMgr.Ins.GetUI<UIPlaySpaceRadio>();
         radio.btnRadioSwitch.onClick.Invoke();

@@ -210,7 +210,7 @@ public class NetworkTests
         using var map = new MapHost();
         MirrorPlayer player = map.Player;
         NetPlayerControl control = player.GetComponent<NetPlayerControl>();
-        var tile = GameObject.Find("CesiumGeoreference/Cesium3DTileset/Tile").GetComponent<Collider>();
+        var tile = GameObject.Find("Tile").GetComponent<Collider>();
         Assert.True(player.capsuleCollider.bounds.min.y > tile.bounds.max.y + 50f);   // 100 m over the ground, less the fall so far
         bool Standing() => control.m_isGrounded   // on the ground layer: the tile, or the floor of the space there
             && Physics.Raycast(player.capsuleCollider.bounds.center, Vector3.down, out RaycastHit under, 2f, 1 << 3)

@@ -278,7 +278,9 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
     }
 
     // MirrorPlayer's 5 s search finds the deployed spaces near the player (/editor/space/search), loads each one's record
-    // (/editor/space) and places its space object at the record's place.
+    // (/editor/space) and places its space object at the record's place. Within a metre: after a flight the game puts each
+    // space back at its CamViewDetectCube (SearchGeocodeUserInput.IEDeleayComplete), whose globe place the cube's anchor
+    // read from its float position, so a space placed before an earlier test's flight may lie some centimetres off.
     [Fact]
     public void TheSpacesAroundThePlayerArePlaced()
     {
@@ -286,8 +288,9 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
 
         Assert.True(Frames.TickUntil(() => ArrivedAt(2.2945, 48.8584) && LocalData.allAroundSpacesDict.TryGetValue("020002", out var space)
             && space != null && space.GetComponent<CesiumGlobeAnchor>() != null, 20000));
-        var place = LocalData.allAroundSpacesDict["020002"].GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
-        Assert.Equal((2.2945, 48.8584, 35.0), (Math.Round(place.x, 6), Math.Round(place.y, 6), Math.Round(place.z, 3)));
+        var place = LocalData.allAroundSpacesDict["020002"].GetComponent<CesiumGlobeAnchor>().positionGlobeFixed;
+        var record = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(2.2945, 48.8584, 35));
+        Assert.True(math.length(place - record) < 1, $"placed {math.length(place - record)} m from its record's place");
     }
 
     // The objects stored in the world: as the game saves them (addInfo: its JSON, "longitude,latitude,height").
