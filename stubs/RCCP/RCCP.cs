@@ -1,6 +1,8 @@
 // Stand-in for BoneCracker's Realistic Car Controller Pro (RCCP_*, global namespace; not available here): only the
 // members this project calls, built on the project's IRCCP_Component. Settings and inputs set on the controller and
-// its parts are kept and read back; no vehicle physics is simulated, so the car does not move (absoluteSpeed 0).
+// its parts are kept and read back; no vehicle physics is simulated, so the car does not move (absoluteSpeed 0), except
+// that the wheels carry it: while its controller drives, a wheel over ground within its suspension's reach stands the car's
+// body on that ground instead of letting gravity pull it through.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -76,6 +78,23 @@ public class RCCP_WheelCollider : RCCP_Component
     public bool alignWheels = true;
     public Transform wheelModel;
     public AudioSource skidAudioSource;
+    public float suspensionDistance = 0.2f;
+
+    void FixedUpdate()
+    {
+        var car = GetComponentInParent<RCCP_CarController>();
+        var body = car != null && car.canControl ? car.GetComponent<Rigidbody>() : null;
+        if (body == null || body.isKinematic) return;
+        Vector3 top = transform.position + Vector3.up * suspensionDistance;
+        RaycastHit ground = default;
+        float reach = 2f * suspensionDistance - Mathf.Min(0f, body.velocity.y) * Time.fixedDeltaTime;   // and this step's fall
+        foreach (var hit in Physics.RaycastAll(new Ray(top, Vector3.down), reach, Physics.DefaultRaycastLayers))
+            if (!hit.collider.isTrigger && !hit.collider.transform.IsChildOf(car.transform) && (ground.collider == null || hit.distance < ground.distance))
+                ground = hit;
+        if (ground.collider == null) return;
+        body.transform.position += Vector3.up * (ground.point.y - transform.position.y);
+        if (body.velocity.y < 0f) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+    }
 }
 
 public class RCCP_SceneManager : MonoBehaviour

@@ -51,6 +51,12 @@ public class HostModeTests : IDisposable
         Assert.True(player.hoverThrusters.enabled);
         Assert.False(player.rCCP_CarController.canControl || player.GetComponent<PlayerVehicleController>().isRunState);
         Assert.True(panel.IsOpen);
+
+        GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on: it falls from the flight's height onto the ground
+        Assert.True(player.rCCP_CarController.canControl && player.rigidbody.useGravity);
+        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;
+        EngineLoop.Run(360);
+        Assert.Equal(ground, player.transform.position.y, 1);   // the wheels stand it there
     }
 
     // W or S held (Left Shift too: the game's faster walk) for the seconds given, as the start program's `hold` keeps them.
