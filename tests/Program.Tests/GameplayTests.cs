@@ -68,7 +68,7 @@ public class GameplayTests : IDisposable
     }
 
     // The pilot holds A or D until the jet points at the enemy, then presses M: the missile locks on the enemy in the
-    // crosshair and flies into it.
+    // crosshair and flies into it. The enemy flies on, so the pilot aims again before each shot.
     void ShootDown(EnemyCtrl enemy)
     {
         float Turn()   // degrees to turn right, seen from above
@@ -76,16 +76,21 @@ public class GameplayTests : IDisposable
             Vector3 to = enemy.transform.position - player.position;
             return Mathf.DeltaAngle(Mathf.Atan2(player.forward.x, player.forward.z) * Mathf.Rad2Deg, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
         }
-        for (int frame = 0; Mathf.Abs(Turn()) > 1f && frame < 1200; frame++)
+        bool Aim()
         {
-            KeyCode key = Turn() > 0 ? KeyCode.D : KeyCode.A;
-            Input.Press(key);
-            EngineLoop.Tick();
-            Input.Release(key);
+            for (int frame = 0; Mathf.Abs(Turn()) > 1f && frame < 1200; frame++)
+            {
+                KeyCode key = Turn() > 0 ? KeyCode.D : KeyCode.A;
+                Input.Press(key);
+                EngineLoop.Tick();
+                Input.Release(key);
+            }
+            return EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180);
         }
-        Assert.True(EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180), "no lock on " + enemy.enemyData.id);
-        for (int shot = 0; shot < 6 && !enemy.isDeath; shot++)   // a missile takes 10 hp; the missiles cool down 3 s
+        Assert.True(Aim(), "no lock on " + enemy.enemyData.id);
+        for (int shot = 0; shot < 12 && !enemy.isDeath; shot++)   // a missile takes 10 hp; the missiles cool down 3 s
         {
+            if (shot > 0) Aim();
             GameSession.Key(KeyCode.M);
             EngineLoop.RunUntil(() => enemy.isDeath, 190);
         }
