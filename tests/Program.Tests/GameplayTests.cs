@@ -67,8 +67,8 @@ public class GameplayTests : IDisposable
         return BattleMgr.Ins.offlineBattleAliveEnemysDict.Values.Select(e => e.GetComponent<EnemyCtrl>()).ToArray();
     }
 
-    // The pilot holds A or D until the jet points at the enemy, then presses M: the missile locks on the enemy in the
-    // crosshair and flies into it. The enemy flies on, so the pilot aims again before each shot.
+    // The pilot holds A or D and W or S until the jet points at the enemy, then presses M: the missile locks on the enemy
+    // in the crosshair and flies into it; the gun fires meanwhile. The enemy flies on, so the pilot aims again before each shot.
     void ShootDown(EnemyCtrl enemy)
     {
         float Turn()   // degrees to turn right, seen from above
@@ -76,14 +76,21 @@ public class GameplayTests : IDisposable
             Vector3 to = enemy.transform.position - player.position;
             return Mathf.DeltaAngle(Mathf.Atan2(player.forward.x, player.forward.z) * Mathf.Rad2Deg, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
         }
-        bool Aim()
+        float Climb()   // degrees to raise the nose
         {
-            for (int frame = 0; Mathf.Abs(Turn()) > 1f && frame < 1200; frame++)
+            Vector3 to = enemy.transform.position - player.position;
+            return Mathf.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg - (float)Math.Asin(player.forward.y) * Mathf.Rad2Deg;
+        }
+        bool Aim()   // A/D turn, W/S raise and lower the nose
+        {
+            for (int frame = 0; (Mathf.Abs(Turn()) > 1f || Mathf.Abs(Climb()) > 1f) && frame < 1200; frame++)
             {
-                KeyCode key = Turn() > 0 ? KeyCode.D : KeyCode.A;
-                Input.Press(key);
+                var keys = new List<KeyCode>();
+                if (Mathf.Abs(Turn()) > 1f) keys.Add(Turn() > 0 ? KeyCode.D : KeyCode.A);
+                if (Mathf.Abs(Climb()) > 1f) keys.Add(Climb() > 0 ? KeyCode.W : KeyCode.S);
+                keys.ForEach(Input.Press);
                 EngineLoop.Tick();
-                Input.Release(key);
+                keys.ForEach(Input.Release);
             }
             return EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180);
         }
@@ -92,7 +99,9 @@ public class GameplayTests : IDisposable
         {
             if (shot > 0) Aim();
             GameSession.Key(KeyCode.M);
+            Input.Press(KeyCode.Space);   // the gun too
             EngineLoop.RunUntil(() => enemy.isDeath, 190);
+            Input.Release(KeyCode.Space);
         }
         Assert.True(EngineLoop.RunUntil(() => enemy.isDeath, 600), "the missiles did not shoot down " + enemy.enemyData.id);
         EngineLoop.Run(190);

@@ -152,7 +152,8 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
                 ["coordinate"] = $"{CameraPlace.x + 0.0003},{CameraPlace.y},10",
             })).Result.Content.ReadAsStringAsync().Result)["data"]["id"].ToString();
         GameObject booth = null;
-        Assert.True(Frames.TickUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(id, out booth) && booth != null, 20000));
+        Assert.True(Frames.TickUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(id, out booth) && booth != null
+            && LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey(id), 20000));   // placed and registered
 
         Click(UIMgr.Ins.GetUI<UIMain>().GlobalObjectsListBtn);
         try
