@@ -48,13 +48,14 @@ public class TextScreenTests : IDisposable
     }
 
     // `hold W 2` in run mode: W is down in the first frame, held 2 s (120 frames), up in the frame after; the player
-    // walks forward meanwhile (NetPlayerControl reads the held key).
+    // walks forward meanwhile (NetPlayerControl reads the held key), about two metres.
     [Fact]
     public void HoldKeepsTheKeyDownForItsSecondsAndThePlayerWalks()
     {
         TextScreen.Run("click UIMain/btnRun");
         var player = PlayerRolesMaster.Ins.localPlayer;
-        Assert.True(FramesUntil(() => player.GetComponent<MirrorPlayer>().currPlayerState == "Run" && LocalData.isCanCtrlUser));
+        Assert.True(FramesUntil(() => player.GetComponent<MirrorPlayer>().currPlayerState == "Run" && LocalData.isCanCtrlUser
+            && player.GetComponent<NetPlayerControl>().m_isGrounded));   // landed
         var frames = new List<(bool Down, bool Held, bool Up)>();
         Action watch = () => frames.Add((Input.GetKeyDown(KeyCode.W), Input.GetKey(KeyCode.W), Input.GetKeyUp(KeyCode.W)));
         EngineLoop.Updated += watch;
@@ -71,7 +72,7 @@ public class TextScreenTests : IDisposable
         Assert.Equal(1, frames.Count(f => f.Down));
         Assert.Equal((false, false, true), frames[120]);
         Vector3 moved = player.position - start;
-        Assert.True(new Vector2(moved.x, moved.z).magnitude > 0.5f, "moved " + moved);
+        Assert.True(new Vector2(moved.x, moved.z).magnitude is > 2f and < 3f, "moved " + moved);   // 0.4 m a second times m_moveSpeed 3
     }
 
     // Rows of one name: `show` numbers them and a click takes the number: the offline air battle's second flag.
