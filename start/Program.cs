@@ -39,6 +39,8 @@ namespace Start
 
         static int Main()
         {
+            // As the Unity player: what a thread the game started throws is logged and ends that thread, not the player.
+            System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { UnityEngine.Debug.LogException(e); return true; });
             SceneBuilders.Register();
             SceneManager.LoadScene("Login");
 
