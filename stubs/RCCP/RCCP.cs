@@ -78,16 +78,16 @@ public class RCCP_WheelCollider : RCCP_Component
     public bool alignWheels = true;
     public Transform wheelModel;
     public AudioSource skidAudioSource;
-    public float suspensionDistance = 0.2f;
+    const float SuspensionDistance = 0.2f;
 
     void FixedUpdate()
     {
         var car = GetComponentInParent<RCCP_CarController>();
         var body = car != null && car.canControl ? car.GetComponent<Rigidbody>() : null;
         if (body == null || body.isKinematic) return;
-        Vector3 top = transform.position + Vector3.up * suspensionDistance;
+        Vector3 top = transform.position + Vector3.up * SuspensionDistance;
         RaycastHit ground = default;
-        float reach = 2f * suspensionDistance - Mathf.Min(0f, body.velocity.y) * Time.fixedDeltaTime;   // and this step's fall
+        float reach = 2f * SuspensionDistance - Mathf.Min(0f, body.velocity.y) * Time.fixedDeltaTime;   // and this step's fall
         foreach (var hit in Physics.RaycastAll(new Ray(top, Vector3.down), reach, Physics.DefaultRaycastLayers))
             if (!hit.collider.isTrigger && !hit.collider.transform.IsChildOf(car.transform) && (ground.collider == null || hit.distance < ground.distance))
                 ground = hit;

@@ -35,7 +35,7 @@ public class HostModeTests : IDisposable
     // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
     // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
     // in the message handler, so the switch finishes: UICarController opens, CmdCreateCar's RPC builds the car with its
-    // controller, and the panel's keys reach that controller (2: hovering).
+    // controller, and the panel's keys reach that controller (2: hovering; 1: on its wheels, which hold it on the ground).
     [Fact]
     public void DrivingFinishesTheSwitchAndThePanelsKeysReachTheCarController()
     {
