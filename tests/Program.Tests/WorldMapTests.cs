@@ -83,6 +83,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
             Click(window.LoginBtn);
 
             Assert.True(Frames.TickUntil(() => Player != null && Ready, 30000));
+            Frames.TickUntil(() => MathCalc.RemovedTiles.Count > 0, 10000);   // PlayerCoordinates' request is a coroutine
             UserId = GameStart.CurrentUserId;
             SessionId = GameStart.SessionId;
             Entered = UnityEngine.Camera.main.GetComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight;
