@@ -683,6 +683,10 @@ sealed class GameSession : IDisposable
         login.inputPassword.text = "player-pass";
         login.LoginBtn.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
         Assert.True(Frames.TickUntil(() => PlayerRolesMaster.Ins != null && PlayerRolesMaster.Ins.localPlayer != null && !LocalData.isLoading, 60000), "the local player is not on the map");
+        // and landed, as a person waits for it: the loading panel gone and the drone handed its controls (the landing's
+        // end turns the drone kit on whatever mode was chosen before).
+        Assert.True(Frames.TickUntil(() => !(UIMgr.Ins.GetUI<UILoading>() is UILoading l && l.IsOpen)
+            && PlayerRolesMaster.Ins.localPlayer.GetComponent<DroneMovement>().enabled, 20000), "the player did not land");
     }
 
     // The key is down in the next frame, released after it.

@@ -199,9 +199,10 @@ public class NetworkTests
         Assert.False(chat.emojiWinObj.activeSelf);
     }
 
-    // Dropped above the saved place, the player falls onto the map's ground and stands on it; in walking mode it
-    // opens the dance list from UIMain; a dance toggled on plays through NetPlayerControl.PlayDanceAnim (the player's
-    // animation state and dance sync vars, control locked); closing the list stops it and gives control back.
+    // Dropped above the saved place, the player hovers there in fly mode; once landed, walking mode lets it fall onto
+    // the map's ground, where it stands, and it opens the dance list from UIMain; a dance toggled on plays through
+    // NetPlayerControl.PlayDanceAnim (the player's animation state and dance sync vars, control locked); closing the
+    // list stops it and gives control back.
     [Fact]
     public void ADanceFromTheListPlaysAndClosingTheListStopsIt()
     {
@@ -211,13 +212,13 @@ public class NetworkTests
         MirrorPlayer player = map.Player;
         NetPlayerControl control = player.GetComponent<NetPlayerControl>();
         var tile = GameObject.Find("Tile").GetComponent<Collider>();
-        Assert.True(player.capsuleCollider.bounds.min.y > tile.bounds.max.y + 50f);   // 100 m over the ground, less the fall so far
+        Assert.True(player.capsuleCollider.bounds.min.y > tile.bounds.max.y + 50f);   // 100 m over the ground
         bool Standing() => control.m_isGrounded   // on the ground layer: the tile, or the floor of the space there
             && Physics.Raycast(player.capsuleCollider.bounds.center, Vector3.down, out RaycastHit under, 2f, 1 << 3)
             && Mathf.Abs(under.point.y - player.capsuleCollider.bounds.min.y) < 0.01f;
-        Assert.True(EngineLoop.RunUntil(Standing, 600));
+        Assert.True(Frames.TickUntil(() => !(UIMgr.Ins.GetUI<UILoading>() is UILoading l && l.IsOpen) && player.GetComponent<DroneMovement>().enabled));
         player.SwitchToWalkMode();
-        Assert.True(EngineLoop.RunUntil(() => control.m_isGrounded, 60));
+        Assert.True(EngineLoop.RunUntil(Standing, 600));
         UIMgr.Ins.GetUI<UIMain>().btnPlayDanceAnim.onClick.Invoke();
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIPlayDanceAnim>() != null));
         UIPlayDanceAnim dances = UIMgr.Ins.GetUI<UIPlayDanceAnim>();
