@@ -1,8 +1,8 @@
 // Stand-in for BoneCracker's Realistic Car Controller Pro (RCCP_*, global namespace; not available here): only the
-// members this project calls, built on the project's IRCCP_Component. Settings and inputs set on the controller and
-// its parts are kept and read back; no vehicle physics is simulated, so the car does not move (absoluteSpeed 0), except
-// that the wheels carry it: while its controller drives, a wheel over ground within its suspension's reach stands the car's
-// body on that ground instead of letting gravity pull it through.
+// members this project calls, built on the project's IRCCP_Component. Settings set on the controller and its parts are
+// kept and read back. The car is plain: while its controller drives (canControl), a wheel over ground within its
+// suspension's reach stands the car's body on that ground instead of letting gravity pull it through, and on the ground
+// the keyboard drives the car's own Rigidbody (no engine, gears or suspension); absoluteSpeed is that body's.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,6 +19,7 @@ public class RCCP_Component : MonoBehaviour, IRCCP_Component
 public class RCCP_CarController : MonoBehaviour
 {
     public bool canControl = true;
+    // km/h along the car's forward, whichever way it goes, from its own Rigidbody's velocity (0 without one).
     public float absoluteSpeed;
 
     // The parts live on the car's children; a car built at run time without them gets them added on first use.
@@ -31,6 +32,32 @@ public class RCCP_CarController : MonoBehaviour
     {
         foreach (var part in GetComponentsInChildren<IRCCP_Component>(true))
             part.Initialize(this);
+    }
+
+    // Only while it drives and a wheel stands it on the ground: W and S (the Vertical axis) speed the car up along its
+    // forward and, against its way, brake it (S, stopped, backs it); Space (the handbrake) stops it; with neither it rolls
+    // out. A and D (Horizontal) steer its front wheels, which turn it as it rolls, no faster than its tyres' grip lets it
+    // (8 m/s² sideways); they hold it from sliding sideways.
+    const float Acceleration = 5f, Braking = 10f, RollOut = 1f, MaxSpeed = 55f, MaxReverse = 8f, MaxSteer = 35f, WheelBase = 2.6f, Grip = 8f;
+
+    void FixedUpdate()
+    {
+        var body = GetComponent<Rigidbody>();
+        if (body == null) { absoluteSpeed = 0f; return; }
+        bool grounded = false;
+        foreach (var wheel in AllWheelColliders) grounded |= wheel.grounded && wheel.isActiveAndEnabled;
+        if (canControl && grounded && !body.isKinematic)
+        {
+            float throttle = Input.GetAxis("Vertical"), dt = Time.fixedDeltaTime, speed = Vector3.Dot(body.velocity, transform.forward);
+            bool handbrake = Input.GetKey(KeyCode.Space);
+            float aim = handbrake || throttle == 0f ? 0f : throttle > 0f ? MaxSpeed : -MaxReverse;
+            float rate = (handbrake || throttle * speed < 0f ? Braking : throttle == 0f ? RollOut : Acceleration) * dt;
+            speed += Mathf.Clamp(aim - speed, -rate, rate);
+            float turn = speed * Mathf.Tan(Input.GetAxis("Horizontal") * MaxSteer * Mathf.Deg2Rad) / WheelBase, grip = Grip / Mathf.Abs(speed);
+            body.rotation = Quaternion.AngleAxis(Mathf.Clamp(turn, -grip, grip) * Mathf.Rad2Deg * dt, Vector3.up) * body.rotation;
+            body.velocity = transform.forward * speed + Vector3.up * body.velocity.y;
+        }
+        absoluteSpeed = Mathf.Abs(Vector3.Dot(body.velocity, transform.forward)) * 3.6f;
     }
 
     T Part<T>() where T : RCCP_Component
@@ -79,9 +106,11 @@ public class RCCP_WheelCollider : RCCP_Component
     public Transform wheelModel;
     public AudioSource skidAudioSource;
     const float SuspensionDistance = 0.2f;
+    internal bool grounded;   // in the last physics step
 
     void FixedUpdate()
     {
+        grounded = false;
         var car = GetComponentInParent<RCCP_CarController>();
         var body = car != null && car.canControl ? car.GetComponent<Rigidbody>() : null;
         if (body == null || body.isKinematic) return;
@@ -92,6 +121,7 @@ public class RCCP_WheelCollider : RCCP_Component
             if (!hit.collider.isTrigger && !hit.collider.transform.IsChildOf(car.transform) && (ground.collider == null || hit.distance < ground.distance))
                 ground = hit;
         if (ground.collider == null) return;
+        grounded = true;
         body.transform.position += Vector3.up * (ground.point.y - transform.position.y);
         if (body.velocity.y < 0f) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
     }

@@ -32,33 +32,6 @@ public class HostModeTests : IDisposable
 
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
-    // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
-    // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
-    // in the message handler, so the switch finishes: UICarController opens, CmdCreateCar's RPC builds the car with its
-    // controller, and the panel's keys reach that controller (2: hovering; 1: on its wheels, which hold it on the ground).
-    [Fact]
-    public void DrivingFinishesTheSwitchAndThePanelsKeysReachTheCarController()
-    {
-        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
-        GameSession.Key(KeyCode.Y);
-
-        var panel = Panel<UICarController>();
-        Assert.Equal("DriveCar", player.playerCurrState);
-        Assert.True(Frames.TickUntil(() => player.rCCP_CarController != null && player.currentDriveCar.transform.Find("VisionAVTR") != null));
-        EngineLoop.Run(2);   // the panel finds the controller
-
-        GameSession.Key(KeyCode.Alpha2);
-        Assert.True(player.hoverThrusters.enabled);
-        Assert.False(player.rCCP_CarController.canControl || player.GetComponent<PlayerVehicleController>().isRunState);
-        Assert.True(panel.IsOpen);
-
-        GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on: it falls from the flight's height onto the ground
-        Assert.True(player.rCCP_CarController.canControl && player.rigidbody.useGravity);
-        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;
-        EngineLoop.Run(360);
-        Assert.Equal(ground, player.transform.position.y, 1);   // the wheels stand it there
-    }
-
     // W or S held (Left Shift too: the game's faster walk) for the seconds given, as the start program's `hold` keeps them.
     static void Walk(KeyCode key, float seconds)
     {
@@ -72,7 +45,8 @@ public class HostModeTests : IDisposable
 
     // A car delivered (UIMain's car button, Sports Car, confirm) away from the seeded gallery, which stands 12 m over the
     // start place, is set down on the ground a few metres from the walker, out of the vehicle changer's reach (3 m);
-    // walked up to, CarMgr shows "Press V to enter the vehicle." over it (a 3D tip: UIMain stays), and V gets the walker in.
+    // walked up to, CarMgr shows "Press V to enter the vehicle." over it (a 3D tip: UIMain stays), V gets the walker in, and
+    // W drives it.
     [Fact]
     public void WalkingUpToADeliveredCarOffersItAndVEntersIt()
     {
@@ -96,6 +70,11 @@ public class HostModeTests : IDisposable
 
         Assert.False(player.currentRunPlayer.activeSelf);
         Assert.True(Frames.TickUntil(() => !tip.IsOpen));
+        Vector3 parked = car.position;
+        Input.Press(KeyCode.W);   // the walker in it drives it: 5 m/s² along its forward
+        EngineLoop.Run(60);
+        Input.Release(KeyCode.W);
+        Assert.InRange(Vector3.Dot(car.position - parked, car.forward), 2.5f, 2.8f);
     }
 
     // `quit` (Application.Quit) stops the host: MyNetworkManager.OnServerDisconnect frees the player's name and

@@ -1,0 +1,75 @@
+using System;
+using MS;
+using UnityEngine;
+using Xunit;
+
+// The player's car as the program reaches it: signed in and on the map (GameSession, GameplayTests.cs), the local player
+// the host spawned from the shipped prefab, UICarController and the car body of the shipped prefab data.
+public class DrivingTests : IDisposable
+{
+    readonly GameSession session = new GameSession();
+    readonly MirrorPlayer player;
+
+    public DrivingTests()
+    {
+        try { session.EnterMap(); }
+        catch { session.Dispose(); throw; }
+        player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+    }
+
+    public void Dispose() => session.Dispose();
+
+    static void Hold(KeyCode key, float seconds)
+    {
+        Input.Press(key);
+        EngineLoop.Run((int)(seconds * 60));
+        Input.Release(key);
+        EngineLoop.Run(1);
+    }
+
+    // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
+    // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
+    // in the message handler, so the switch finishes: UICarController opens, CmdCreateCar's RPC builds the car with its
+    // controller, and the panel's keys reach that controller (2: hovering; 1: on its wheels, which hold it on the ground).
+    // There W held 3 s drives it 5 m/s² along its forward, the panel showing its speed; D turns it; Space stops it.
+    [Fact]
+    public void YMakesThePlayersCarWhichTheHeldKeysDrive()
+    {
+        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
+        GameSession.Key(KeyCode.Y);
+
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UICarController>() is UICarController p && p.IsOpen));
+        var panel = UIMgr.Ins.GetUI<UICarController>();
+        Assert.Equal("DriveCar", player.playerCurrState);
+        Assert.True(Frames.TickUntil(() => player.rCCP_CarController != null && player.currentDriveCar.transform.Find("VisionAVTR") != null));
+        EngineLoop.Run(2);   // the panel finds the controller
+
+        GameSession.Key(KeyCode.Alpha2);
+        Assert.True(player.hoverThrusters.enabled);
+        Assert.False(player.rCCP_CarController.canControl || player.GetComponent<PlayerVehicleController>().isRunState);
+        Assert.True(panel.IsOpen);
+
+        GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on: it falls from the flight's height onto the ground
+        Assert.True(player.rCCP_CarController.canControl && player.rigidbody.useGravity);
+        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;
+        EngineLoop.Run(360);
+        Transform car = player.transform;
+        Assert.Equal(ground, car.position.y, 1);   // the wheels stand it there
+        Assert.Equal("<color=cyan>0</color> KMH", panel.txtSpeed.text);
+
+        Vector3 start = car.position;
+        Hold(KeyCode.W, 3);
+        Assert.Equal("<color=cyan>54</color> KMH", panel.txtSpeed.text);
+        Assert.InRange(car.position.z - start.z, 22.5f, 23f);   // ½·5·3² m straight ahead (north), on the ground
+        Assert.Equal(start.x, car.position.x);
+        Assert.Equal(ground, car.position.y, 1);
+
+        Hold(KeyCode.D, 1);
+        Assert.InRange(car.eulerAngles.y, 25f, 40f);   // to the right, as the tyres' grip lets it at 50 km/h
+
+        Hold(KeyCode.Space, 2);
+        start = car.position;
+        EngineLoop.Run(60);
+        Assert.Equal(("<color=cyan>0</color> KMH", start), (panel.txtSpeed.text, car.position));
+    }
+}
