@@ -671,7 +671,7 @@ public class UploadEBookPanel : UIBase
                     string[] images = new string[selectedFilesList.Count - 1];
                     for (int i = 0; i < images.Length; i++)
                     {
-                        images[i] = (selectedFilesList[0] + "\\" + selectedFilesList[i + 1]);
+                        images[i] = Path.Combine(selectedFilesList[0], selectedFilesList[i + 1]);
                         setImageList(selectedFilesList[i + 1], (i + 1).ToString());
                     }
                     BookConstants.fileFullNames = new List<string>(images);
@@ -729,7 +729,7 @@ public class UploadEBookPanel : UIBase
                     string[] images = new string[selectedFilesList.Count - 1];
                     for (int i = 0; i < images.Length; i++)
                     {
-                        images[i] = (selectedFilesList[0] + "\\" + selectedFilesList[i + 1]);
+                        images[i] = Path.Combine(selectedFilesList[0], selectedFilesList[i + 1]);
                         setImageList(selectedFilesList[i + 1], (i).ToString());
                     }
                     BookConstants.fileFullNames = new List<string>(images);

@@ -1,6 +1,6 @@
 // The mouse and the file dialogs of the text screen: `point PATH` puts the mouse on a scene object's screen point
 // (through Camera.main, so that the camera's ray hits the object; a part of it in view when its centre is not),
-// `press`/`release` a mouse button for the next frame, `file PATH` the file that the next file dialog answers with.
+// `press`/`release` a mouse button for the next frame, `file PATH...` the files that the next file dialog answers with.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -50,8 +50,8 @@ namespace Start
         [Command("release", "[BUTTON]")]
         static void Release(string args) => Input.Release(KeyCode.Mouse0 + (args.Length > 0 ? int.Parse(args) : 0));
 
-        // No PATH: the next dialog ends as cancelled.
-        [Command("file", "[PATH]")]
-        static void File(string path) => FileDialogChoice.Set(path.Length > 0 ? System.IO.Path.GetFullPath(path) : null);
+        // The files the next dialog answers with (a dialog that allows several takes them all); no PATH: it ends as cancelled.
+        [Command("file", "[PATH...]")]
+        static void File(string paths) => FileDialogChoice.Set(paths.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(System.IO.Path.GetFullPath).ToArray());
     }
 }

@@ -1,8 +1,9 @@
 // The player's screen and input in text (nothing is drawn here): typed lines act on the UI as a person's clicks and keys
-// would. `show` prints the open panels with their shown texts, input fields, buttons, toggles and lists, each by its path
-// (panel/child/...; NAME[N] the Nth of the shown objects that share a name under one parent); a PATH is such a path, or a
-// scene object's path. A command is a static method of this class marked [Command("name", "arguments")], run on the player
-// loop's synchronization context; more commands go in more files of this partial class.
+// would. `show` prints the open panels with their shown texts, input fields, buttons, toggles and lists (not under an
+// object scaled to nothing), each by its path (panel/child/...; NAME[N] the Nth of the active objects that share a name
+// under one parent); a PATH is such a path, or a scene object's path. A command is a static method of this class marked
+// [Command("name", "arguments")], run on the player loop's synchronization context; more commands go in more files of
+// this partial class.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,8 +87,8 @@ namespace Start
             else if (go.GetComponent<Text>() is Text text) Line("text", path, Quote(text.text), true);
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmpText) Line("text", path, Quote(tmpText.text), true);
             else if (go.GetComponent<Image>() is Image image && image.sprite != null) Line("image", path, " = " + image.sprite.name, true);
-            foreach (Transform child in t)
-                if (child.gameObject.activeSelf) Widgets(child, path + "/" + Segment(child));
+            foreach (Transform child in t)   // what a click reaches: not under an object scaled to nothing (a hidden space's panel)
+                if (child.gameObject.activeSelf && child.localScale != Vector3.zero) Widgets(child, path + "/" + Segment(child));
         }
 
         // The object's name in a path; with its place, [1], [2] ..., among the shown objects that share its name and parent.

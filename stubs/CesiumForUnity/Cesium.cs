@@ -1,10 +1,15 @@
 // Stand-in for Cesium for Unity (CesiumForUnity, not available here): only the members this project calls.
 // The conversions between longitude/latitude/height, earth-centred earth-fixed (ECEF) coordinates and the
-// georeference's local East-Up-North frame are real WGS84 math; tiles are neither streamed nor drawn.
+// georeference's local East-Up-North frame are real WGS84 math; tiles are not drawn, and a tileset's tiles are the scene's
+// plain ground, streamed in as the height of the ground under the georeference's place (see Cesium3DTileset).
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using Newtonsoft.Json.Linq;
 using Unity.Mathematics;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace CesiumForUnity
 {
@@ -64,6 +69,9 @@ namespace CesiumForUnity
         double _longitude, _latitude, _height;
         public double scale { get; set; } = 1;
 
+        // The origin's longitude, latitude and height.
+        internal double3 OriginLongitudeLatitudeHeight => new double3(_longitude, _latitude, _height);
+
         double3 Origin => CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(_longitude, _latitude, _height));
 
         public double3 TransformEarthCenteredEarthFixedPositionToUnity(double3 earthCenteredEarthFixed)
@@ -93,10 +101,7 @@ namespace CesiumForUnity
             for (int i = 0; i < anchors.Length; i++) kept[i] = anchors[i].positionGlobeFixed;
             (_longitude, _latitude, _height) = (llh.x, llh.y, llh.z);
             for (int i = 0; i < anchors.Length; i++) anchors[i].positionGlobeFixed = kept[i];
-            // A tileset's children stand for its tiles (a scene's plain flat ground): they stay on the globe's surface
-            // (height 0) under the origin.
-            foreach (var tileset in GetComponentsInChildren<Cesium3DTileset>(true))
-                foreach (Transform tile in tileset.transform) tile.localPosition = new Vector3(0, (float)(-_height / scale), 0);
+            foreach (var tileset in GetComponentsInChildren<Cesium3DTileset>(true)) tileset.PlaceTiles(this);
         }
 
         // A direction in the georeference's frame turned into world space.
@@ -188,14 +193,62 @@ namespace CesiumForUnity
         public abstract bool ShouldExclude(Cesium3DTile tile);
     }
 
-    // Keeps its settings; no tile is requested, so OnTileGameObjectCreated is never raised. Its children, if any, stand for
-    // the streamed tiles (see CesiumGeoreference.SetOriginEarthCenteredEarthFixed).
+    // Keeps its settings. Its children stand for its tiles (a scene's plain flat ground): they stay under the georeference's
+    // origin, at the height of the ground there. Once the origin rests at a new place (a frame without a move, so not during
+    // a flight; a metre or more from the last one), the tiles of that place are streamed in: the ground's height there is
+    // asked of Google's elevation service with the key of the tileset's url (Google's tiles carry the ground's shape; the
+    // flat tile takes its height), the tiles stand at that height, each shown as a tile made anew, and
+    // OnTileGameObjectCreated is raised for each. No url or no answer: nothing is streamed, the tiles stay at the last
+    // height (the globe's surface, height 0, at first).
     public class Cesium3DTileset : MonoBehaviour
     {
         public string url { get; set; } = "";
         public float maximumScreenSpaceError { get; set; } = 16;
         public long maximumCachedBytes { get; set; } = 512 * 1024 * 1024;
         public event Action<GameObject> OnTileGameObjectCreated;
+
+        double _groundHeight;
+        (double Lng, double Lat) _lastOrigin = (double.NaN, double.NaN), _streamed = (double.NaN, double.NaN);
+        bool _streaming;
+
+        CesiumGeoreference Georeference => GetComponentInParent<CesiumGeoreference>();
+
+        internal void PlaceTiles(CesiumGeoreference georeference)
+        {
+            float y = (float)((_groundHeight - georeference.OriginLongitudeLatitudeHeight.z) / georeference.scale);
+            foreach (Transform tile in transform) tile.localPosition = new Vector3(0, y, 0);
+        }
+
+        void Update()
+        {
+            var georeference = Georeference;
+            int key = url.IndexOf("key=", StringComparison.Ordinal);
+            if (georeference == null || key < 0 || _streaming) return;
+            var llh = georeference.OriginLongitudeLatitudeHeight;
+            (double Lng, double Lat) origin = (llh.x, llh.y);
+            bool rested = origin == _lastOrigin;
+            _lastOrigin = origin;
+            bool moved = !(Math.Abs(origin.Lng - _streamed.Lng) < 1e-5 && Math.Abs(origin.Lat - _streamed.Lat) < 1e-5);   // a metre
+            if (rested && moved) StartCoroutine(Stream(georeference, origin, url.Substring(key + 4).Split('&')[0]));
+        }
+
+        IEnumerator Stream(CesiumGeoreference georeference, (double Lng, double Lat) place, string key)
+        {
+            (_streaming, _streamed) = (true, place);
+            using var request = UnityWebRequest.Get(string.Format(CultureInfo.InvariantCulture,
+                "https://maps.googleapis.com/maps/api/elevation/json?locations={0},{1}&key={2}", place.Lat, place.Lng, key));
+            yield return request.SendWebRequest();
+            _streaming = false;
+            var reply = request.result == UnityWebRequest.Result.Success ? JObject.Parse(request.downloadHandler.text) : null;
+            if (reply == null || (string)reply["status"] != "OK" || georeference == null) yield break;
+            _groundHeight = (double)reply["results"][0]["elevation"];
+            PlaceTiles(georeference);
+            foreach (Transform tile in transform)
+            {
+                foreach (var renderer in tile.GetComponentsInChildren<MeshRenderer>(true)) renderer.enabled = true;
+                OnTileGameObjectCreated?.Invoke(tile.gameObject);
+            }
+        }
     }
 
     public class CesiumCameraController : MonoBehaviour

@@ -1,7 +1,9 @@
-// Stand-in for the user of the file dialogs (no desktop here): the file the next dialog answers with, once. It answers
-// Comdlg32's GetOpenFileName/GetSaveFileName (the native stand-in in this folder, which keeps the choice) and the
-// NativeFileBrowser and Crosstales dialogs. A host sets it before the dialog opens; PROGRAM_FILE sets it at the start.
+// Stand-in for the user of the file dialogs (no desktop here): the files the next dialog answers with, once. It answers
+// Comdlg32's GetOpenFileName/GetSaveFileName (the native stand-in in this folder, which keeps the choice and answers a
+// dialog that allows several files with all of them) and the NativeFileBrowser and Crosstales dialogs (the first file).
+// A host sets it before the dialog opens; PROGRAM_FILE sets one file at the start.
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 public static class FileDialogChoice
@@ -11,19 +13,21 @@ public static class FileDialogChoice
     [DllImport("Comdlg32.dll")] static extern void Comdlg32_SetChoice(string path);
     [DllImport("Comdlg32.dll")] static extern string Comdlg32_TakeChoice();
 
-    // The file the next dialog answers with; null or "" makes it end as cancelled.
-    public static void Set(string path)
+    // The files the next dialog answers with (the native stand-in keeps them one a line); none, null or "" makes it end
+    // as cancelled.
+    public static void Set(params string[] paths)
     {
-        try { Comdlg32_SetChoice(path); }
-        catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) { s_Choice = path; }
+        string choice = paths == null ? null : string.Join("\n", paths.Where(p => !string.IsNullOrEmpty(p)));
+        try { Comdlg32_SetChoice(choice); }
+        catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) { s_Choice = choice; }
     }
 
-    // The choice for a dialog that opens now (null: cancelled); the next dialog has none unless it is set again.
+    // The first file chosen, for a dialog that opens now (null: cancelled); the next dialog has none unless it is set again.
     internal static string Take()
     {
         string path;
         try { path = Comdlg32_TakeChoice(); }
         catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) { path = s_Choice; s_Choice = null; }
-        return string.IsNullOrEmpty(path) ? null : path;
+        return string.IsNullOrEmpty(path) ? null : path.Split('\n')[0];
     }
 }

@@ -179,7 +179,8 @@ public class MapDataTests : IDisposable
 
     // The admin's edit-map mode (UIMain's edit-map button opens UISaveEditMap): a right double click on the map's ground
     // removes that tile through the tileset's CesiumBoxExcluder, and the save posts it (the stand-in lists it near there)
-    // and closes the panel, which leaves the removing mode.
+    // and closes the panel, which leaves the removing mode. On the next start the tile, streamed in once the removed tiles
+    // are fetched, is hidden.
     [Fact]
     public void TheAdminRemovesTheTileUnderARightDoubleClickAndSavesIt()
     {
@@ -222,6 +223,12 @@ public class MapDataTests : IDisposable
         var near = JObject.Parse(http.GetStringAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") +
             $"/api/v1/game/tile?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&lat={removed.lat}&lng={removed.lng}").Result);
         Assert.Contains(near["entities"], t => (string)t["tileName"] == "CgA/files/ground.glb");
+
+        session.Dispose();   // the program ends; the next start
+        using var next = new GameSession();
+        SignIn("admin@example.com", "admin-pass");
+        var ground = GameObject.Find("Tile");
+        Assert.True(ground != tile && Frames.TickUntil(() => !ground.GetComponent<MeshRenderer>().enabled, 10000), "the removed tile is shown");
     }
 
     // UIMain's appearance button shows the appearance window: PlayerAppearance renders the local player's front camera

@@ -152,7 +152,7 @@ namespace Media
         }
 
         // Play/pause pauses the playing track, and while it is paused the track's end does not move the list on; pressed
-        // again it plays the same track.
+        // again it plays the same track on from where it was paused.
         [Fact]
         public void PauseHoldsTheTrackUntilPlayIsPressed()
         {
@@ -162,7 +162,9 @@ namespace Media
             Assert.True(Frames.TickUntil(() => source.isPlaying));
             files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50002.wav");
 
+            EngineLoop.Run(60);
             panel.btnPlayOrPause.onClick.Invoke();
+            float paused = source.time;
             EngineLoop.Run(420);   // 7 s: past the track's end timer
             Assert.False(source.isPlaying);
             Assert.Equal(1, panel.currPlayingMusicIndex);
@@ -170,6 +172,7 @@ namespace Media
             panel.btnPlayOrPause.onClick.Invoke();
             Assert.True(source.isPlaying);
             Assert.Equal("River Evening", panel.textMusicName.text);
+            Assert.True(paused > 0.5f && source.time == paused, $"paused at {paused}, resumed at {source.time}");
         }
 
         // An MP3 file with an ID3 title and artist, then seconds of silent MPEG-2.5 Layer III frames (72 ms each).
@@ -302,6 +305,7 @@ namespace Media
                 var source = AudioMgr.Ins.sourceUploadedAudio;
                 Assert.True(Frames.TickUntil(() => source.isPlaying));
                 Assert.Equal(80000, source.clip.samples);   // the list's first track, 10 s at 8 kHz
+                Assert.True(source.time >= 1f, "joined at " + source.time);   // where the space's track is now (bound 1.5 s ago)
                 Assert.Equal("Pause Music", music.btnMusicSwitch.GetComponentInChildren<Text>().text);
                 files.Add(MusicDir + "/Music_" + GameStart.CurrentUserId + "_50001.wav");
 

@@ -674,8 +674,9 @@ namespace SpaceEditing
             Assert.Equal(File.ReadAllBytes(files["android"]), Download(uploaded[2]["id"].ToString(), false));
         }
 
+        // A book of two pages: the dialog (multi-select) answers with both, each is uploaded, the object keeps both uuids.
         [Fact]
-        public void AnEBookPageChosenWithTheDialogIsUploadedForTheSelectedObject()
+        public void ABookOfTwoPagesChosenWithTheDialogIsUploadedForTheSelectedObject()
         {
             var mgr = CreateSpace("00003-Gallery");
             var book = new GameObject("EBookPrefab");   // the selected e-book object in the space
@@ -685,8 +686,7 @@ namespace SpaceEditing
             var books = Panel<UIObjectModule>().eBookListContent.transform;
             Click(books.Find("AddEBook/imgObjectIcon"));
             var panel = Panel<UploadEBookPanel>();
-            string page = Picture("page1.png", 30, 40);
-            FileDialogChoice.Set(page);
+            FileDialogChoice.Set(Picture("page1.png", 30, 40), Picture("page2.png", 30, 40));
             Click(panel.selectImageBtn);
             Toggle(panel.bookImageToggle);
             string name = "Guide " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -695,9 +695,10 @@ namespace SpaceEditing
             Click(panel.uploadBtn);
 
             Assert.True(Frames.TickUntil(() => books.GetComponentsInChildren<ObjectItem>().Any(i => i.txtFileName.text == name), 10000));
-            string uuid = book.GetComponent<ObjectCtrl>().allUrl;   // the page's uuid, kept on the object
+            string[] uuids = book.GetComponent<ObjectCtrl>().allUrl.Split('|');   // the pages' uuids, kept on the object
             var pages = Post(Query("/api/v1/game/ebook/ebookInfo?guid=" + book.GetComponent<ObjectCtrl>().objInWorldId), null);   // the book of the object
-            Assert.Contains(uuid, pages);
+            Assert.Equal(2, uuids.Length);
+            Assert.All(uuids, uuid => Assert.Contains(uuid, pages));
             Assert.Contains(name, pages);
         }
 

@@ -95,6 +95,17 @@ public class TextScreenTests : IDisposable
         Assert.Equal(country, GameData.currRoomData.countryName);
     }
 
+    // What `show` lists a click reaches: nothing under an object scaled to nothing (the SpaceLikesAndViews panel of a
+    // space that is not near).
+    [Fact]
+    public void EveryButtonShowListsIsOneAClickReaches()
+    {
+        Assert.True(FramesUntil(() => Show().Contains("SpaceLikesAndViews") && UnityEngine.Object.FindObjectsOfType<SpaceLikesAndViews>().Any(s => s.rectTf.localScale == Vector3.zero)));
+        var buttons = Show().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("button ")).Select(l => l.Substring(7).Replace(" (not interactable)", "").Trim()).ToList();
+        Assert.Contains(buttons, b => b.EndsWith("/Panel/Content/btnEnterOrExitSpace"));
+        Assert.All(buttons, b => TextScreen.Find(b));
+    }
+
     // An async void click handler that throws (UIMyObjectsInWorld's save of an object that is not near: not in the nearby
     // objects) is logged on the player loop, and the game plays on.
     [Fact]

@@ -198,12 +198,13 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
 
     // Teleports from the scene's search box: an address through Google's geocoding and elevation, or through Mapbox's
     // geocoding when GoogleMapsTeleport is off, and "latitude,longitude"; the flight ends at the place (the saved start
-    // place for the next run) and the reverse geocoding names it.
+    // place for the next run), the reverse geocoding names it, and the flying player is held about 50 m above the ground
+    // there (the drone's rule), which stands at the place's elevation.
     [Theory]
-    [InlineData("InputFieldAddress", "BtnAddressTeleport", "Eiffel Tower", true, 2.2945, 48.8584, "Eiffel Tower, Paris, France")]
-    [InlineData("InputFieldAddress", "BtnAddressTeleport", "Sydney Opera House", false, 151.2153, -33.8568, "Sydney Opera House, Sydney NSW, Australia")]
-    [InlineData("InputFieldCoordinates", "BtnLatLngTeleport", "35.3606, 138.7274", true, 138.7274, 35.3606, "Mount Fuji, Shizuoka, Japan")]
-    public void TeleportingFliesThePlayerToThePlace(string field, string button, string text, bool google, double lng, double lat, string named)
+    [InlineData("InputFieldAddress", "BtnAddressTeleport", "Eiffel Tower", true, 2.2945, 48.8584, "Eiffel Tower, Paris, France", 33)]
+    [InlineData("InputFieldAddress", "BtnAddressTeleport", "Sydney Opera House", false, 151.2153, -33.8568, "Sydney Opera House, Sydney NSW, Australia", 4)]
+    [InlineData("InputFieldCoordinates", "BtnLatLngTeleport", "35.3606, 138.7274", true, 138.7274, 35.3606, "Mount Fuji, Shizuoka, Japan", 3776)]
+    public void TeleportingFliesThePlayerToThePlace(string field, string button, string text, bool google, double lng, double lat, string named, double ground)
     {
         LocalData.isGoogleMapsTeleport = google;
 
@@ -212,6 +213,10 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         Assert.True(Frames.TickUntil(() => ArrivedAt(lng, lat) && PlayerCoordinates.Ins.currLocation == named, 20000));
         Assert.Equal(lng, double.Parse(PlayerPrefs.GetString(LocalData.currLongitudePre)), 0.01);
         Assert.Equal(lat, double.Parse(PlayerPrefs.GetString(LocalData.currLatitudePre)), 0.01);
+        var geo = Object.FindObjectOfType<CesiumGeoreference>();
+        double Height() => CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(geo.TransformUnityPositionToEarthCenteredEarthFixed(
+            new double3(Map.Player.transform.position.x, Map.Player.transform.position.y, Map.Player.transform.position.z))).z;
+        Assert.True(Frames.TickUntil(() => Height() - ground is > 40 and < 55, 20000), $"at {Height()} m, the ground at {ground} m");
     }
 
     // A place nobody knows and a text that is not "latitude,longitude" leave the player where it is, with the game's tip.

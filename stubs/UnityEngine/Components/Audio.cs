@@ -1,6 +1,7 @@
 // Stand-in for Unity's audio (UnityEngine: AudioSource, AudioClip, AudioListener, Microphone; UnityEngine.Audio:
 // AudioMixer; not available here): only the members this project calls. Clips keep their samples, sources keep
-// their play state over Time.time; nothing sounds and no microphone exists.
+// their play state over Time.time (Play resumes a paused source, starts a stopped one at the time set while it was
+// stopped, restarts a playing one; a new clip stops the source); nothing sounds and no microphone exists.
 using System;
 using System.Collections.Generic;
 
@@ -40,7 +41,12 @@ namespace UnityEngine
     {
         bool playing;
         float startTime, offset;
-        public AudioClip clip { get; set; }
+        AudioClip _clip;
+        public AudioClip clip
+        {
+            get => _clip;
+            set { if (value != _clip) Stop(); _clip = value; }
+        }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
@@ -67,7 +73,12 @@ namespace UnityEngine
             set { offset = value; startTime = Time.time; }
         }
 
-        public void Play() { playing = clip != null; offset = 0; startTime = Time.time; }
+        public void Play()
+        {
+            if (isPlaying) offset = 0;
+            playing = clip != null;
+            startTime = Time.time;
+        }
         public void Stop() { playing = false; offset = 0; }
         public void Pause() { if (isPlaying) offset = Elapsed(); playing = false; }
     }
