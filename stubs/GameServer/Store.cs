@@ -12,6 +12,7 @@ public sealed class Store
 {
     readonly JsonObject data;
     readonly ConcurrentDictionary<string, long> sessions = new();
+    readonly ConcurrentDictionary<long, bool> inGame = new();
     long lastId;
 
     // Lock this while reading or changing the tables.
@@ -62,8 +63,14 @@ public sealed class Store
     {
         string sessionId = Guid.NewGuid().ToString("N");
         sessions[sessionId] = (long)account["id"];
+        inGame[(long)account["id"]] = true;
         return sessionId;
     }
+
+    // The accounts in the game: signed in, with no /editor/space/left since (the space routes call Left).
+    public ICollection<long> InGame => inGame.Keys;
+
+    public void Left(JsonObject user) => inGame.TryRemove((long)user["id"], out _);
 
     // The signed-in account of a request (query userId and sessionId), or null when they do not match a session.
     public JsonObject User(HttpRequest request) => User(request.Query["userId"], request.Query["sessionId"]);

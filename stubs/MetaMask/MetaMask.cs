@@ -1,7 +1,8 @@
 // Stand-in for the MetaMask Unity SDK and its evm.net contract layer (MetaMask.*, evm.net; not available here):
-// only the members this project calls. The wallet is not connected until the user approves the connection in
-// the MetaMask app, which cannot happen here: Connect() leaves a pending request, the addresses stay empty, and
-// contract calls, which need a connected wallet, fail.
+// only the members this project calls. The MetaMask app of this device is the setting PROGRAM_METAMASK_ADDRESS (its
+// account's address): it has approved this app, so the wallet starts connected as that address (the kept session) and
+// Connect() is approved at once. Without the setting no app answers: Connect() leaves a pending request and the
+// addresses stay empty. Contract calls, which need an Ethereum provider, fail.
 using System;
 using System.Numerics;
 using System.Threading.Tasks;
@@ -24,10 +25,16 @@ namespace MetaMask
         public string ConnectedAddress => SelectedAddress;
         public event EventHandler WalletDisconnected;
 
-        // The request waits for the user's approval in the MetaMask app.
+        public MetaMaskWallet() { if (DeviceAccount() != null) Connect(); }
+
+        static string DeviceAccount() => Environment.GetEnvironmentVariable("PROGRAM_METAMASK_ADDRESS")?.Trim() is { Length: > 0 } a ? a : null;
+
+        // The device's MetaMask app approves the request with its account; with no app the request waits.
         public void Connect()
         {
-            if (!IsConnected) IsConnecting = true;
+            if (IsConnected) return;
+            string account = DeviceAccount();
+            (IsConnected, IsConnecting, SelectedAddress) = account != null ? (true, false, account) : (false, true, string.Empty);
         }
 
         public void Disconnect()

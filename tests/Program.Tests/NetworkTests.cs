@@ -257,18 +257,19 @@ public class NetworkTests
     }
 
     // MyNetworkServer's timer (MaxDetectLotteryTime of config.txt, 30 s) asks the space server for a lottery winner
-    // (ToolMgr.DetectLottery, /editor/space/lottery); the stand-in announces the draw waiting (this test's own), and
-    // RpcSetLotteryData keeps the winner's name and opens UILottery.
+    // (ToolMgr.DetectLottery, /editor/space/lottery); the stand-in draws the winner of the draw waiting (this test's own)
+    // among the players in the game (signed in, not left: this one among them), and RpcSetLotteryData keeps the winner's
+    // name and opens UILottery.
     [Fact]
     public void TheServersLotteryCheckAnnouncesTheWinner()
     {
         using var map = new MapHost();
         NetData.winningLotteryPlayerName = null;
         using (var http = new System.Net.Http.HttpClient())
-            http.PostAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") + "/test/flags/lottery", new System.Net.Http.StringContent("Player One")).Wait();
+            http.PostAsync(Environment.GetEnvironmentVariable("PROGRAM_SERVER") + "/test/flags/lottery", new System.Net.Http.StringContent("1")).Wait();
         for (int second = 0; second <= 30; second++) EngineLoop.Tick(1f);
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UILottery>() != null));
-        Assert.Equal("Player One", NetData.winningLotteryPlayerName);
+        Assert.False(string.IsNullOrEmpty(NetData.winningLotteryPlayerName));
     }
 
     // ---- MirrorPlayer sync vars ----

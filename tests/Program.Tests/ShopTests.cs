@@ -21,7 +21,8 @@ using Object = UnityEngine.Object;
 // the shipped prefab data); the calls made with HttpWebRequest to the hosts written in the code reach the stand-in
 // through its proxy settings, exported before the test process starts (.ci/run). Each buyer is a new visitor account,
 // so carts and addresses start empty; the seeded owner (player@example.com) holds the products and the order history.
-// No payment is ever made: the stand-in answers "waiting" until the code gives up, unless a test sets its "paid" flag.
+// No payment is ever made: the stand-in answers "waiting" until the code gives up, unless the test visits the pay window
+// (as the browser would: the payment recorded, unpaid) and names that payment paid (its "paid" flag).
 public class ShopTests : IDisposable
 {
     static readonly HttpClient Http = new HttpClient();
@@ -56,7 +57,7 @@ public class ShopTests : IDisposable
         foreach (var go in made.Append(fw)) Object.DestroyImmediate(go);
         foreach (var left in Object.FindObjectsOfType<Transform>(true).Where(t => t != null && t.parent == null && t.name is "ModelViewCamera" or "ModelViewPivot" or "CameraLookCenter"))
             Object.DestroyImmediate(left.gameObject);   // the model viewer's, moved out of the panel
-        Flag("paid", "0");
+        Flag("paid", "");
         (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, LocalData.currSpaceId) = (userId, sessionId, username, spaceId);
         LocalData.currTemplateData = template;
         Constant.productDict.Clear();
@@ -122,6 +123,14 @@ public class ShopTests : IDisposable
 
     // The one pay window opened since: the page's address (in the browser, which this machine lacks).
     static string PayWindow(int before) => OpenedUrls.Skip(before).Single();
+
+    // The test's own pay call: the pay window's page visited, as the browser would (the payment recorded, unpaid), and
+    // that payment named paid.
+    static void PayAt(string page)
+    {
+        Call(page.Substring(page.IndexOf("/api/")), get: true);
+        Flag("paid", System.Text.RegularExpressions.Regex.Match(page, "payInvokeGUID=([^&]+)").Groups[1].Value);
+    }
 
     // The payment is polled every 3 s; frames of 1 s let the code's checks (79 while unpaid) pass quickly, up to the tip
     // that ends it.
@@ -302,7 +311,6 @@ public class ShopTests : IDisposable
         Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30001&amount=2&bChecked=1");   // 10 after the discount
         Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30005&amount=1&bChecked=1");
         string address = SaveAddress("TW", "Taipei", "Taipei");
-        Flag("paid", paid ? "1" : "0");
 
         var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
         var rows = Rows(cart.productPayListItemObj);
@@ -317,6 +325,7 @@ public class ShopTests : IDisposable
         var page = PayWindow(before);
         Assert.Contains("/api/v1/game/pay/client/payWindow?" + Me + "&payInvokeGUID=", page);
         Assert.EndsWith("&expressType=1&addressUUID=" + address + "&payMethod=2&platform=1", page);
+        if (paid) PayAt(page);
         Assert.True(PaymentEnds(ending));
         Assert.False(cart.IsOpen);
     }
@@ -484,15 +493,15 @@ public class ShopTests : IDisposable
     // ---- a ticket to enter a space ----
 
     // The local player (host mode) touches the seeded ticketed space: without a valid ticket the pay panel opens with the
-    // space's ticket and its pay window; the payment stays unpaid and the space closed (its collider solid) until the
-    // player gives up. With the test's paid flag the ticket is valid and the space opens (its collider a trigger).
+    // space's ticket and its pay window; the payment stays unpaid and the space closed (its collider solid) when the player
+    // gives up and touches it again. Paid by the test's own call, the ticket is valid: the next touch opens the space (its
+    // collider a trigger).
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
     public void TouchingATicketedSpaceAsksForItsTicket(bool paid)
     {
         Buyer();
-        Flag("paid", paid ? "1" : "0");
         var net = Make("NetworkManager");
         net.SetActive(false);
         host = net.AddComponent<NetworkManager>();
@@ -503,7 +512,7 @@ public class ShopTests : IDisposable
         player.AddComponent<NetworkIdentity>();
         player.AddComponent<MirrorPlayer>().enabled = false;   // only its contact with the space is used here
         player.AddComponent<CapsuleCollider>();
-        player.AddComponent<Rigidbody>();
+        player.AddComponent<Rigidbody>().useGravity = false;   // it stays at the door while the payment goes on
         NetworkServer.AddPlayerForConnection(NetworkServer.localConnection, player);
         Assert.True(Frames.TickUntil(() => player.GetComponent<MirrorPlayer>().isLocalPlayer));
 
@@ -517,12 +526,6 @@ public class ShopTests : IDisposable
         int before = OpenedUrls.Count;
         space.SetActive(true);   // the player stands at its door
 
-        if (paid)
-        {
-            Assert.True(Frames.TickUntil(() => box.isTrigger));
-            Assert.Null(UIMgr.Ins.GetUI<UITicketPayInfo>());
-            return;
-        }
         var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo);
         Assert.Equal(("Evening concerts by the river: one ticket a visit.", "$4.00"), (pay.textDescription.text, pay.textPriceValue.text));
         pay.monthTicketToggle.isOn = true;
@@ -534,9 +537,16 @@ public class ShopTests : IDisposable
         Assert.EndsWith("&spaceId=020002&ticketType=2&payMethod=2&platform=1&amountDollar=20.00", page);
         Assert.True(TipShows(" Payment in !"));   // the first check: unpaid
         Assert.False(box.isTrigger);
-        pay.btnClose.onClick.Invoke();
-        EngineLoop.Run(300);
-        Assert.False(box.isTrigger);
+        if (paid)
+        {
+            PayAt(page);
+            Assert.True(PaymentEnds(" Payment successful !"));
+        }
+        else pay.btnClose.onClick.Invoke();
+        space.SetActive(false);
+        EngineLoop.Tick(0.1f);   // a physics step without it: the contact ends
+        space.SetActive(true);   // touched again
+        Assert.Equal(paid, Frames.TickUntil(() => box.isTrigger, 2000));
     }
 
     // The pay panel is kept and opened again for the next ticketed space: that payment is checked anew.
@@ -544,11 +554,12 @@ public class ShopTests : IDisposable
     public void ATicketPaidOnceIsCheckedAgainForTheNextSpace()
     {
         Buyer();
-        Flag("paid", "1");
         UITicketPayInfo Pay(string space)
         {
             var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo, ToolMgr.Ins.GetTicketData("020002"), Make(space), space);   // as MirrorPlayer opens it
+            int before = OpenedUrls.Count;
             pay.btnPayNow.onClick.Invoke();
+            PayAt(PayWindow(before));
             Assert.True(PaymentEnds(" Payment successful !"));
             UIMgr.Ins.GetUI<UIAnimTip2D>().tip = null;
             return pay;
@@ -589,6 +600,28 @@ public class ShopTests : IDisposable
         Assert.True(TipShows(" Payment in !"));   // checked every 3 s, unpaid (the code gives up after 79 checks, as checkout shows)
         (donation ? panel.btnDonationClose : panel.btnTipsClose).onClick.Invoke();
         Assert.False(panel.IsOpen);
+    }
+
+    // A donation paid by the test's own call counts in the amount raised that the panel shows when it opens again (a new
+    // space's donation, its owner's terms, so that no earlier run's donation counts).
+    [Fact]
+    public void APaidDonationCountsInTheAmountRaised()
+    {
+        Owner();
+        string space = "space-" + Guid.NewGuid().ToString("N");
+        Call("/api/v1/game/donate/client/save?userId=10001&sessionId=" + GameStart.SessionId + "&spaceId=" + space
+            + "&name=Pier%20lamps&raiseFund=800&donateType=1&validMonth=2027-06-30&description=New%20lamps&enable=1");
+        Buyer();
+        (LocalData.currSpaceId, Constant.isDonationBtn) = (space, true);
+        var panel = Open<UITipsAndDonation>(UIType.UITipsAndDonation);
+        Assert.Equal("$0.00", panel.textAlreadyAmount.text);
+        panel.donationAmountInput.text = "5";
+        int before = OpenedUrls.Count;
+        panel.btnPaymentDonation.onClick.Invoke();
+        PayAt(PayWindow(before));
+        Assert.True(PaymentEnds(" Payment successful !"));
+
+        Assert.Equal("$5.00", Open<UITipsAndDonation>(UIType.UITipsAndDonation).textAlreadyAmount.text);
     }
 
     [Theory]

@@ -1,9 +1,9 @@
 // Stand-in for the outside services the game calls (not available here): Google geocoding and elevation, Mapbox
-// geocoding (both from the seed's "places" list), OpenSea's NFT list (empty: no wallet here holds any), ip-api's
+// geocoding (both from the seed's "places" list), OpenSea's NFT list and pictures (the seed's "nfts"), ip-api's
 // timezone (this machine's), OpenAI embeddings (hashed word counts, normalised) and chat (the context sentence that
 // shares most words with the question), Azure speech (silence; nothing recognised), a radio station (silent MP3) and
 // a YouTube watch page. No model, voice or map data can be had here: each answer is computed from the request and
-// the place list.
+// the seed.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -61,8 +61,26 @@ public static class Outside
             return Reply.Json(new JsonObject { ["type"] = "FeatureCollection", ["features"] = features });
         });
 
-        // OpenSea: the NFTs of a wallet.
-        app.MapGet("/api/v2/chain/{chain}/account/{address}/nfts", () => Reply.Json(new JsonObject { ["nfts"] = new JsonArray() }));
+        // OpenSea: the NFTs of a wallet (the seed's "nfts" rows of that owner, without the owner and the picture), and
+        // their pictures (image_url's file name: the row's PNG).
+        app.MapGet("/api/v2/chain/{chain}/account/{address}/nfts", (string address) =>
+        {
+            lock (store.Gate)
+                return Reply.Json(new JsonObject { ["nfts"] = new JsonArray(store.Table("nfts").OfType<JsonObject>()
+                    .Where(n => string.Equals((string)n["owner"], address, StringComparison.OrdinalIgnoreCase)).Select(n =>
+                    {
+                        var nft = n.DeepClone().AsObject();
+                        nft.Remove("owner");
+                        nft.Remove("picture");
+                        return (JsonNode)nft;
+                    }).ToArray()) });
+        });
+        app.MapGet("/s/raw/files/{file}", (string file) =>
+        {
+            JsonObject nft;
+            lock (store.Gate) nft = store.Table("nfts").OfType<JsonObject>().FirstOrDefault(n => ((string)n["image_url"]).EndsWith("/" + file));
+            return nft == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String((string)nft["picture"]), "image/png");
+        });
 
         // ip-api: the caller's timezone, taken as this machine's.
         app.MapGet("/json/", () => Reply.Json(new JsonObject { ["status"] = "success", ["timezone"] = TimeZoneInfo.Local.Id, ["query"] = "127.0.0.1" }));

@@ -1,9 +1,11 @@
 // Stand-in for the game's shop server (not available here): the products placed in spaces, the buyer's cart, mailing
 // addresses, the countries shipped to and the shipping fees, orders, payments, space tickets, donations and tips.
 // Tables: "products" (seeded), "carts", "addresses", "orders" (seeded history), "tickets" and "donations" (seeded terms
-// of the ticketed and donation spaces); seed entries "countries", "donationTypes", "shopFees" and "coinPrices". No
-// payment can be made here (the pay windows open in a browser, which this machine lacks): every payment stays unpaid
-// and no ticket is valid, unless a test's own call sets the flag "paid" to "1" (POST /test/flags/paid).
+// of the ticketed and donation spaces), "payments"; seed entries "countries", "donationTypes", "shopFees" and
+// "coinPrices". A pay window is a page of this server that the game opens in a browser: its visit records the payment
+// (cart, ticket, tip or donation) as unpaid. No payment can be made here (no payment provider, and this machine has no
+// browser): a payment stays unpaid unless a test's own call names it paid (flag "paid" = its payInvokeGUID, POST
+// /test/flags/paid). A ticket is valid, and a donation counts in the amount raised, once its payment is paid.
 using System.Globalization;
 using System.Text.Json.Nodes;
 
@@ -185,9 +187,26 @@ public static class Shop
         // ---- payments: the status of a pay window (cart, ticket, tip, donation) ----
 
         // 3 paid, 5 cancelled, anything else still waiting: a payment made in a browser never reaches this machine, so the
-        // answer is "1" (waiting to be paid) until the code gives up.
-        app.MapPost("/api/v1/game/pay/client/payStatus", (HttpRequest request) => WithBuyer(store, request, _ =>
-            Reply.Ok(new JsonObject { ["payInvokeGUID"] = request.Query["payInvokeGUID"].ToString(), ["payStatus"] = Paid(store) ? "3" : "1" })));
+        // answer is "1" (waiting to be paid) until the code gives up, unless a test's own call named the payment paid.
+        app.MapPost("/api/v1/game/pay/client/payStatus", (HttpRequest request) => WithBuyer(store, request, buyer =>
+        {
+            string guid = request.Query["payInvokeGUID"];
+            bool paid = Payments(store, buyer).Any(p => (string)p["payInvokeGUID"] == guid && (string)p["payStatus"] == "3");
+            return Reply.Ok(new JsonObject { ["payInvokeGUID"] = guid, ["payStatus"] = paid ? "3" : "1" });
+        }));
+
+        // The pay windows (UIShoppingCart, UITicketPayInfo, UITipsAndDonation open them in the browser): the visit
+        // records the payment, unpaid, and the page says that no payment provider can be reached from here.
+        foreach (string kind in new[] { "pay", "ticket", "tip", "donate" })
+            app.MapGet($"/api/v1/game/{kind}/client/payWindow", (HttpRequest request) => WithBuyer(store, request, buyer =>
+            {
+                var q = request.Query;
+                var payment = new JsonObject { ["payInvokeGUID"] = q["payInvokeGUID"].ToString(), ["kind"] = kind, ["buyerId"] = buyer, ["payStatus"] = "1", ["createTime"] = Now() };
+                foreach (string field in new[] { "spaceId", "ticketType", "amountDollar", "message", "expressType", "addressUUID" })
+                    if (q.ContainsKey(field)) payment[field] = q[field].ToString();
+                lock (store.Gate) store.Table("payments").Add(payment);
+                return Results.Content($"<html><body><p>Payment {payment["payInvokeGUID"]} ({kind}) waits: no payment provider can be reached from here.</p></body></html>", "text/html");
+            }));
 
         // ---- orders (UIShippingRecord) ----
 
@@ -242,9 +261,16 @@ public static class Shop
             return Reply.Ok(ticket == null ? new JsonArray() : new JsonArray(ticket.DeepClone()));
         });
 
-        // ToolMgr.GetTicketPayInfo: whether the buyer holds a valid ticket of the space; none can be bought here.
-        app.MapPost("/api/v1/game/ticket/client/check/expiration", (HttpRequest request) => WithBuyer(store, request, _ =>
-            Reply.Ok(new JsonObject { ["spaceId"] = request.Query["spaceId"].ToString(), ["ticketValid"] = Paid(store) ? 1 : 0 })));
+        // ToolMgr.GetTicketPayInfo: whether the buyer holds a valid ticket of the space, a paid one whose time (ticketType
+        // 1 a day, 2 a month, 3 a season, 4 a year, 5 for ever) since its payment has not run out.
+        app.MapPost("/api/v1/game/ticket/client/check/expiration", (HttpRequest request) => WithBuyer(store, request, buyer =>
+        {
+            string space = request.Query["spaceId"];
+            bool valid = Payments(store, buyer).Any(p => (string)p["kind"] == "ticket" && (string)p["payStatus"] == "3" && (string)p["spaceId"] == space
+                && (string)p["ticketType"] is string type && DateTime.Parse((string)p["paidTime"], CultureInfo.InvariantCulture) is DateTime paid
+                && (type == "5" || DateTime.Now < type switch { "1" => paid.AddDays(1), "2" => paid.AddMonths(1), "3" => paid.AddMonths(3), "4" => paid.AddYears(1), _ => paid }));
+            return Reply.Ok(new JsonObject { ["spaceId"] = space, ["ticketValid"] = valid ? 1 : 0 });
+        }));
 
         // ---- donations ----
 
@@ -254,22 +280,43 @@ public static class Shop
         app.MapPost("/api/v1/game/donate/client/list/donateType", (HttpRequest request) =>
             store.User(request) == null ? Reply.NotSignedIn() : Reply.Ok(store.Seed("donationTypes")));
 
-        // UITipsAndDonation: the space's donation with the amount given so far (no donation is ever paid here).
+        // UITipsAndDonation: the space's donation with the amount given so far, its paid donations' sum.
         app.MapPost("/api/v1/game/donate/client/query", (HttpRequest request) =>
         {
             if (store.User(request) == null) return Reply.NotSignedIn();
             var donation = store.Find("donations", "spaceId", request.Query["spaceId"]);
             if (donation == null) return Reply.Ok(JsonValue.Create(""));
+            Settle(store);
             lock (store.Gate)
             {
                 var data = donation.DeepClone().AsObject();
-                data["totalDonateAmount"] = "0";
+                data["totalDonateAmount"] = store.Table("payments").OfType<JsonObject>()
+                    .Where(p => (string)p["kind"] == "donate" && (string)p["payStatus"] == "3" && (string)p["spaceId"] == (string)donation["spaceId"])
+                    .Sum(p => decimal.TryParse((string)p["amountDollar"], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal a) ? a : 0).ToString(CultureInfo.InvariantCulture);
                 return Reply.Ok(data);
             }
         });
     }
 
-    static bool Paid(Store store) => store.TestFlags.TryGetValue("paid", out string paid) && paid == "1";
+    // The payment that a test's own call named paid (flag "paid" = its payInvokeGUID) is paid from now on.
+    static void Settle(Store store)
+    {
+        lock (store.Gate)
+            if (store.TestFlags.TryGetValue("paid", out string guid)
+                && store.Table("payments").OfType<JsonObject>().FirstOrDefault(p => (string)p["payInvokeGUID"] == guid) is JsonObject payment)
+            {
+                (payment["payStatus"], payment["paidTime"]) = ("3", Now());
+                store.TestFlags.TryRemove("paid", out _);
+            }
+    }
+
+    // The buyer's recorded payments, after the test's flag is settled (a copy made under the lock).
+    static List<JsonObject> Payments(Store store, long buyer)
+    {
+        Settle(store);
+        lock (store.Gate)
+            return store.Table("payments").OfType<JsonObject>().Where(p => (long)p["buyerId"] == buyer).Select(p => p.DeepClone().AsObject()).ToList();
+    }
 
     static string Now() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 

@@ -179,6 +179,7 @@ public static class Spaces
             var user = store.User(request);
             if (user == null) return Reply.NotSignedIn();
             lock (store.Gate) Leave(store, user);
+            store.Left(user);
             return Reply.Ok(true);
         });
 
