@@ -198,8 +198,8 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
 
     // Teleports from the scene's search box: an address through Google's geocoding and elevation, or through Mapbox's
     // geocoding when GoogleMapsTeleport is off, and "latitude,longitude"; the flight ends at the place (the saved start
-    // place for the next run), the reverse geocoding names it, and the flying player is held about 50 m above the ground
-    // there (the drone's rule), which stands at the place's elevation.
+    // place for the next run), the reverse geocoding names it, the ground there is streamed in at the place's elevation,
+    // and the flying player hovers above it (at least the drone's 50 m rule, which holds a lower drone up).
     [Theory]
     [InlineData("InputFieldAddress", "BtnAddressTeleport", "Eiffel Tower", true, 2.2945, 48.8584, "Eiffel Tower, Paris, France", 33)]
     [InlineData("InputFieldAddress", "BtnAddressTeleport", "Sydney Opera House", false, 151.2153, -33.8568, "Sydney Opera House, Sydney NSW, Australia", 4)]
@@ -214,9 +214,11 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         Assert.Equal(lng, double.Parse(PlayerPrefs.GetString(LocalData.currLongitudePre)), 0.01);
         Assert.Equal(lat, double.Parse(PlayerPrefs.GetString(LocalData.currLatitudePre)), 0.01);
         var geo = Object.FindObjectOfType<CesiumGeoreference>();
-        double Height() => CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(geo.TransformUnityPositionToEarthCenteredEarthFixed(
-            new double3(Map.Player.transform.position.x, Map.Player.transform.position.y, Map.Player.transform.position.z))).z;
-        Assert.True(Frames.TickUntil(() => Height() - ground is > 40 and < 55, 20000), $"at {Height()} m, the ground at {ground} m");
+        double Height(Transform t) => CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(geo.TransformUnityPositionToEarthCenteredEarthFixed(
+            new double3(t.position.x, t.position.y, t.position.z))).z;
+        var tile = Object.FindObjectOfType<Cesium3DTileset>().transform.GetChild(0);
+        Assert.True(Frames.TickUntil(() => Math.Abs(Height(tile) - ground) < 1 && Height(Map.Player.transform) - ground > 49, 20000),
+            $"at {Height(Map.Player.transform)} m, the tile at {Height(tile)} m, the ground at {ground} m");
     }
 
     // A place nobody knows and a text that is not "latitude,longitude" leave the player where it is, with the game's tip.
