@@ -235,7 +235,7 @@ public class GameplayTests : IDisposable
         var mirror = player.GetComponent<MirrorPlayer>();
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
-        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // the map's tile
+        float Ground() => GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // the map's tile, streamed in at the place's height
 
         Click(Panel<UIMain>().btnCar);
         var select = Panel<UISelectCar>();
@@ -248,7 +248,7 @@ public class GameplayTests : IDisposable
         Assert.Equal(-100f, car.position.y);
 
         Assert.True(Frames.TickUntil(() => !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(car.position.y - ground) < 0.01f, 600));   // set down, it comes to rest on the ground
+        Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(car.position.y - Ground()) < 0.01f, 600));   // set down, it comes to rest on the ground
         Assert.True(Mathf.Abs(car.position.x - player.position.x) <= 203f && Mathf.Abs(car.position.z - player.position.z) <= 203f);
         Assert.True(select.btnConfirm.enabled);
         Assert.False(car.GetComponent<Rigidbody>().isKinematic);
