@@ -136,9 +136,9 @@ namespace Start.Scenes
             var battleMgr = battle.AddComponent<BattleMgr>();
             battleMgr.bulletsContainer = Obj("Bullets", battle.transform).transform;
             battleMgr.heightFogGlobal = Obj("HeightFog", battle.transform).AddComponent<AtmosphericHeightFog.HeightFogGlobal>();
-            var route = Obj("Waypoints");   // the enemy jets' route round the player (their flight AI finds it by the tag)
+            var route = Obj("Waypoints");   // the enemy jets' route round the player, within their 750 m attack range (their flight AI finds it by the tag)
             route.tag = "Enemy";
-            foreach (var corner in new[] { new Vector3(1000f, 0f, 1000f), new Vector3(-1000f, 0f, 1000f), new Vector3(-1000f, 0f, -1000f), new Vector3(1000f, 0f, -1000f) })
+            foreach (var corner in new[] { new Vector3(400f, 0f, 400f), new Vector3(-400f, 0f, 400f), new Vector3(-400f, 0f, -400f), new Vector3(400f, 0f, -400f) })
                 Obj("Waypoint", route.transform).transform.localPosition = corner;
             battleMgr.waypointsTool = route.AddComponent<LorriRo.WaypointsTool>();
             route.SetActive(false);

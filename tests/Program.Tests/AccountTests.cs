@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using Battlehub.RTHandles;
 using Google;
+using Mirror;
 using MS;
 using Newtonsoft.Json.Linq;
 using Start;
@@ -16,14 +17,14 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The start scene "Login" as the start program builds it (start/Scenes/Login.cs), a person's clicks on its panels, and
-// the objects of the map scene that the menu uses (TreasureMgr, RuntimeSceneComponent; the map scene's builder is
-// another job's). Logins go to the game-server stand-in through its settings (PROGRAM_SERVER, HTTPS_PROXY,
-// SSL_CERT_FILE), exported before the test process starts (.ci/run does it). The statics and PlayerPrefs a login sets
-// are put back afterwards (and saved: a visitor's first login saves PlayerPrefs).
+// The start scene "Login" and the map scene as the start program builds them (start/Scenes/Login.cs, PlayerMaps.cs),
+// and a person's clicks on the login panels. Logins go to the game-server stand-in through its settings (PROGRAM_SERVER,
+// HTTPS_PROXY, SSL_CERT_FILE), exported before the test process starts (.ci/run does it). The statics and PlayerPrefs a
+// login and the map set are put back afterwards (and saved: a visitor's first login saves PlayerPrefs).
 sealed class LoginScene : IDisposable
 {
-    static readonly FieldInfo[] statics = new[] { typeof(GameStart), typeof(GameInfoManager), typeof(LocalData), typeof(ConstDef) }
+    static readonly FieldInfo[] statics = new[] { typeof(GameStart), typeof(GameInfoManager), typeof(LocalData), typeof(ConstDef), typeof(MathCalc),
+        typeof(NetData) }
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsInitOnly && !f.IsLiteral).ToArray();
     readonly object[] saved = statics.Select(f => f.GetValue(null)).ToArray();
     static readonly string[] prefKeys = { NetData.playerNamePre, NetData.passwordPre, LocalData.currCustomBGMInfoPre };
@@ -36,7 +37,7 @@ sealed class LoginScene : IDisposable
         Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROGRAM_SERVER")),
             "the game-server stand-in's settings are not exported (run the tests through .ci/run)");
         PlayerPrefs.SetString(LocalData.childLoginWinName, nameof(SelectLoginType));
-        SceneManager.sceneLoaded += MapScene;
+        SceneManager.sceneLoaded += BuildScene;
         Start();
     }
 
@@ -44,13 +45,15 @@ sealed class LoginScene : IDisposable
     {
         SceneManager.LoadScene("Login");
         EngineLoop.Tick();
-        SceneBuilders.Build("Login");
         Assert.True(Frames.TickUntil(() => UIMgr.Ins != null && UIMgr.Ins.GetUI<UILogin>() is UILogin p && p.IsOpen, 20000));
         Panel = UIMgr.Ins.GetUI<UILogin>();
     }
 
     static void Quit()
     {
+        if (NetworkServer.active || NetworkClient.active) NetworkManager.singleton?.StopHost();   // the map's host
+        NetworkClient.Shutdown();
+        Transport.active = null;
         foreach (var o in new[] { Startup.Ins ? Startup.Ins.gameObject : null, Framework.Ins ? Framework.Ins.gameObject : null })
             if (o != null) Object.DestroyImmediate(o);
         SceneManager.LoadScene("Startup");
@@ -65,16 +68,11 @@ sealed class LoginScene : IDisposable
         Start();
     }
 
-    static void MapScene(Scene scene, LoadSceneMode mode)
-    {
-        if (scene.name != "PlayerMaps") return;
-        new GameObject("TreasureMgr").AddComponent<TreasureMgr>();
-        new GameObject("RuntimeSceneComponent").AddComponent<RuntimeSceneComponent>();
-    }
+    static void BuildScene(Scene scene, LoadSceneMode mode) => SceneBuilders.Build(scene.name);
 
     public void Dispose()
     {
-        SceneManager.sceneLoaded -= MapScene;
+        SceneManager.sceneLoaded -= BuildScene;
         Quit();
         for (int i = 0; i < statics.Length; i++) statics[i].SetValue(null, saved[i]);
         for (int i = 0; i < prefKeys.Length; i++) PlayerPrefs.SetString(prefKeys[i], prefs[i]);
@@ -195,7 +193,8 @@ public class AccountTests : IDisposable
     }
 
     // The avatar chosen on the login panel, or else the server's (DefaultAvatar_Male for one without Male/Female), is
-    // the player's skin, sent to the server when it differs, and decides isFemale.
+    // the player's skin, sent to the server when it differs, and decides isFemale; its picture is the player's icon (in
+    // chat, the ranking and the comments: the Framework's icons of the four skins).
     [Theory]
     [InlineData("AthleticGirl_Female", null, "AthleticGirl_Female", true)]
     [InlineData(null, "model@example.com", "DefaultAvatar_Male", false)]
@@ -213,6 +212,7 @@ public class AccountTests : IDisposable
 
         Assert.Equal(GameStart.CurrentUserId + ";" + skin, GameStart.AvatarSkin);
         Assert.Equal(isFemale, GameMgr.Ins.playerAvatarDataFromServer.isFemale);
+        Assert.Equal(skin, ToolMgr.Ins.GetPlayerIcon(GameStart.skin).name);
         Assert.True(Frames.TickUntil(() => LoginScene.Account(email ?? PlayerPrefs.GetString("GuestId") + "@visitor.vst", email == null ? "888888" : "model-pass")["skin"].ToString() == skin));
     }
 }

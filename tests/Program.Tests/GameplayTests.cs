@@ -95,7 +95,7 @@ public class GameplayTests : IDisposable
             return EngineLoop.RunUntil(() => player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform, 180);
         }
         Assert.True(Aim(), "no lock on " + enemy.enemyData.id);
-        for (int shot = 0; shot < 12 && !enemy.isDeath; shot++)   // a missile takes 10 hp; the missiles cool down 3 s
+        for (int shot = 0; shot < 30 && !enemy.isDeath; shot++)   // a missile takes 10 hp; the missiles cool down 3 s; one fired at a jet flying off falls short
         {
             if (shot > 0) Aim();
             GameSession.Key(KeyCode.M);
@@ -134,30 +134,22 @@ public class GameplayTests : IDisposable
         Assert.Equal("3", play.enemyPlayers.txtPlayersCount.text);
     }
 
-    // An enemy fires at the player: its bullet, locked on the jet, flies on its force over the kilometre between them and
-    // hits it, taking 5 off the player's 100. Its fire goes on; the hit that ends the last life stops the battle (the
-    // enemy whose bullet it was counts the kill): the enemies go and UIMissionFailed opens; No brings UIMain back.
+    // The enemies fire at the player on their own: their flight AI leaves its opening turn for the map's route round the
+    // player (BattleMgr sets it 100 m over the jet), which brings them within its attack range, and each one fires its
+    // bullets, locked on the jet, while the jet is in its nose's cone; a bullet takes 5 off the player's 100. The hit that
+    // ends the last life stops the battle (the enemy whose bullet it was counts the kill): the enemies go and
+    // UIMissionFailed opens; No brings UIMain back.
     [Fact]
     public void EnemyFireOnTheLastLifeFailsTheMission()
     {
         PickFlag(OpenGame("Offline"), "Kenya");
         EnemyCtrl[] wave = Wave(2);
-        EnemyCtrl enemy = wave[0];
         var pgc = player.GetComponent<PlayerGameController>();
         pgc.currPlayerLivesCount = 1;   // two lives already lost
 
-        enemy.ShootBullet();
-        Transform bullet = enemy.bulletsList.Last().transform;
-        Assert.True(Vector3.Distance(bullet.position, player.position) > 1000f);
-        Assert.True(EngineLoop.RunUntil(() => pgc.playerHp < 100f, 600));
-        Assert.Equal(95f, pgc.playerHp);
-        Assert.True(Vector3.Distance(bullet.position, player.position) < 20f);
-        for (int shot = 0; shot < 100 && !pgc.isDeath; shot++)
-        {
-            enemy.ShootBullet();
-            EngineLoop.RunUntil(() => pgc.isDeath, 18);   // its gun's 0.3 s
-        }
-        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 600));
+        Assert.True(EngineLoop.RunUntil(() => pgc.playerHp < 100f, 150 * 60));
+        Assert.Equal(0f, pgc.playerHp % 5f);
+        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 60 * 60));
         Assert.Equal(1, wave.Sum(e => e.killCount));
         Assert.False(BattleMgr.Ins.isStartBattle);
         Assert.Empty(BattleMgr.Ins.offlineBattleAliveEnemysDict);
@@ -224,6 +216,33 @@ public class GameplayTests : IDisposable
         EngineLoop.Run(30);
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
+    }
+
+    // The dragon: UISelectVehicle's dragon item mounts it (a copy of the avatar sits on its saddle, 10 m up, the dragon's
+    // controls carry the body); W speeds it ahead along its nose and E raises the nose; G leaves it and walks.
+    [Fact]
+    public void TheDragonFliesUnderItsKeysAndIsLeftAgain()
+    {
+        var mirror = player.GetComponent<MirrorPlayer>();
+        Click(Panel<UIMain>().btnSelectVehicle);
+        Click(Panel<UISelectVehicle>().GetComponentsInChildren<VehicleItem>(true).First(v => v.vehicleType == VehicleType.Dragon).btnSelectVehicle);
+        Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Dragon"));
+        Assert.True(mirror.currentDriveDragon.activeSelf && !mirror.currentFlyPlayer.activeSelf);
+        Assert.Equal("ClonePlayer", mirror.currentDriveDragon.GetComponent<DriveDragon>().clonePlayerRoot.GetChild(0).name);
+
+        Vector3 start = player.position, ahead = player.forward;
+        Input.Press(KeyCode.W);
+        EngineLoop.Run(120);
+        Input.Press(KeyCode.E);
+        EngineLoop.Run(120);
+        Input.Release(KeyCode.W);
+        Input.Release(KeyCode.E);
+        Assert.True(Vector3.Dot(player.position - start, ahead) > 50f);   // 30 m/s² for 4 s, up to 60 m/s
+        Assert.True(player.position.y > start.y + 10f);   // the nose 11° a second up at full speed
+
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => mirror.currPlayerState == "Run"));
+        Assert.False(mirror.currentDriveDragon.activeSelf);
     }
 
     // Car delivery, walking: UIMain's car button, a car toggle and confirm: CarMgr loads the "Sports Car" next to the
@@ -306,16 +325,25 @@ public class TreasureGameTests : IDisposable
         return ui.GetUI<T>();
     }
 
-    // The walker goes to the spot, a metre a frame, for at most 1000 frames (down to it from the air where a flight leaves
-    // the player, as they would fall on foot).
+    // The walker goes to the spot as a person walks there: holding Left Shift and W, S, A or D, which NetPlayerControl reads
+    // as steps along the camera's view and its side, for at most 100 s (on foot: from the air, where a flight leaves the
+    // player, they fall first).
     void WalkTo(Vector3 to)
     {
-        for (int frame = 0; frame < 1000 && Vector3.Distance(player.transform.position, to) > 0.5f; frame++)
+        var keys = new[] { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D, KeyCode.LeftShift };
+        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
+        for (int frame = 0; frame < 6000; frame++)
         {
-            Vector3 step = to - player.transform.position;
-            player.transform.position += step.magnitude > 1f ? step.normalized : step;
+            Vector3 gap = Flat(to - player.transform.position);
+            if (gap.magnitude < 0.5f) break;
+            Transform view = Camera.main.transform;
+            float ahead = Vector3.Dot(gap, Flat(view.forward).normalized);
+            float aside = Vector3.Dot(gap, Flat(view.right).normalized);
+            var held = new[] { ahead > 0.3f, ahead < -0.3f, aside < -0.3f, aside > 0.3f, true };
+            for (int i = 0; i < keys.Length; i++) if (held[i]) Input.Press(keys[i]); else Input.Release(keys[i]);
             EngineLoop.Tick();
         }
+        foreach (var key in keys) Input.Release(key);
         EngineLoop.Run(3);
     }
 
@@ -355,6 +383,12 @@ public class TreasureGameTests : IDisposable
         Assert.StartsWith("hunt-", NetData.tipTreasureBoxData.data.summaryId);
         if (hint == typeof(UITeleportTreaHunt))
             Assert.Contains("“<color=cyan>40.6895,-74.044,10</color>”", ui.GetUI<UITeleportTreaHunt>().txtContent.text);
+        else   // hunting there: the chest is hidden 200 m off, and UIMain's hint tells how far it is
+        {
+            Click(ui.GetUI<UINewYorkTreaHunt>().btnYes);
+            Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().treasDistHintObj.activeSelf, 20000));
+            Assert.Matches("^[0-9]+m$", ui.GetUI<UIMain>().treasDistHintObj.GetComponentInChildren<Text>().text);
+        }
     }
 
     // The hinted chest (the shipped TreasureBoxItem) is hidden by TreasureMgr on the Mapbox map near the player in New
@@ -452,44 +486,38 @@ public class TreasureGameTests : IDisposable
         finally { Time.fixedDeltaTime = step; }
     }
 
-    // A space spawns coins and chests on its spawn points (here on nearly every point, all chests: its treasure settings
-    // from the space's data); a chest asks the stand-in for its summary id. 3 s after it appears it opens for the local
-    // player: the stand-in deals its reward, TreatureTipPanel tips it, and the bag (TreasureListPanel from UIMain's
-    // treasure button) counts it.
+    // The seeded gallery 020020 (Harbour Market, ahead of the player's place), as the map loads it, spawns coins and chests
+    // on its template's spawn points (the seed's treasure settings: 5 to 10 tenths of its 6 points, half of them chests); a
+    // chest asks the stand-in for its summary id. The walker enters by the space's button and walks to each treasure: a
+    // coin is saved, a chest opened (the stand-in deals its reward), TreatureTipPanel tips each, and the bag
+    // (TreasureListPanel from UIMain's treasure button) lists what was tipped.
     [Fact]
     public void ChestsOfASpaceOpenForThePlayerAndFillTheBag()
     {
-        var space = Make("Space");
-        space.SetActive(false);
-        var points = new GameObject("SpawnChestPoints");
-        points.transform.SetParent(space.transform, false);
-        for (int i = 0; i < 3; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
-        points.transform.GetChild(1).localPosition = new Vector3(20f, 0f, 0f);
-        points.transform.GetChild(2).localPosition = new Vector3(40f, 0f, 0f);
-        var template = space.AddComponent<SpaceTemplate>();
-        template.spaceId = "020001";
-        template.templateData = new TemplateData();
-        var config = template.templateData.normalSpaceConfig;   // the space's data from the server
-        (config.treasureSpawnRatio, config.treasureSpawnRatio_Min, config.treasureSpawnRatio_Max, config.chestRatio, config.repeateSpawn) = (10, 9, 10, 10, false);
-        space.SetActive(true);
-
-        Assert.True(Frames.TickUntil(() => space.GetComponentsInChildren<ChestItem_Qi>().Length >= 2, 20000));   // 9 to 10 tenths of the 3 points
-        var chest = space.GetComponentsInChildren<ChestItem_Qi>()[0];
-        Assert.False(chest.chestCollider.enabled);
-        Assert.True(Frames.TickUntil(() => chest.chestCollider.enabled, 10000));
-
-        Click(ui.GetUI<UIMain>().btnRun);   // on foot
-        WalkTo(chest.transform.position);
-        var tips = Panel<TreatureTipPanel>();
-        Assert.True(Frames.TickUntil(() => tips.contentTransform.childCount > 0));
-        Assert.True(chest == null);
-        var tip = tips.contentTransform.GetChild(0).GetComponent<TreatureTipItem>();
-        Assert.StartsWith("+", tip.treatureNumber.text);
+        SpaceLikesAndViews views = null;   // the space's panel under UIMain, made when the map loads it
+        Assert.True(Frames.TickUntil(() => (views = ui.GetUI<UIMain>().likeAndViewsPar.GetComponentsInChildren<SpaceLikesAndViews>(true)
+            .FirstOrDefault(v => v.spaceId == "020020")) != null, 30000));
+        var space = views.selfSpaceObj.GetComponent<SpaceTemplate>();
+        Collider[] Treasures() => space.GetComponentsInChildren<CoinItem_Qi>().Select(c => c.coinCollider)
+            .Concat(space.GetComponentsInChildren<ChestItem_Qi>().Select(c => c.chestCollider)).ToArray();
+        Click(views.btnEnterOrExitSpace);
+        Assert.True(Frames.TickUntil(() => Treasures().Length >= 3 && Treasures().All(t => t.enabled), 30000));
+        Assert.All(Treasures(), t => Assert.Contains(t.transform.parent, space.TreasuresPoints));
+        var icons = new HashSet<string>();
+        for (Collider[] left; (left = Treasures()).Length > 0;)
+        {
+            var next = left.OrderBy(t => Vector3.Distance(t.transform.position, player.transform.position)).First();
+            WalkTo(next.transform.position);
+            Assert.True(Frames.TickUntil(() => next == null));
+            var tip = Panel<TreatureTipPanel>().contentTransform.GetChild(0).GetComponent<TreatureTipItem>();
+            Assert.StartsWith("+", tip.treatureNumber.text);
+            icons.Add(tip.treatureIcon.sprite.name);
+        }
 
         Click(ui.GetUI<UIMain>().TreasureListBtn);
         var bag = Panel<TreasureListPanel>();
         Assert.True(Frames.TickUntil(() => bag.TreasureListContainer.childCount > 0));
-        Assert.Contains(bag.TreasureListContainer.GetComponentsInChildren<TreasureListItem>(), i => i.treatureIcon.sprite.name == tip.treatureIcon.sprite.name);
+        Assert.Subset(bag.TreasureListContainer.GetComponentsInChildren<TreasureListItem>().Select(i => i.treatureIcon.sprite.name).ToHashSet(), icons);
     }
 
     // Buying roulette chips is a payment. Unpaid (the stand-in's way), the carry-in panel (opened by UICarryChips' confirm)
