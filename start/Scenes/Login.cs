@@ -1,7 +1,8 @@
 // The start scene "Login" (GameMgr opens UILogin only there; Trasinational and UIUpgrade load it again): the objects it holds
 // for MS.Startup: the Startup object with its inspector values (the status text under its panel, the logger and the
 // reporter objects, the offline YooAsset play mode, the role flags), the main camera with the AudioListener, the EventSystem,
-// GameStart (DontDestroyOnLoad; its Awake gives the placeholder user id that the login replaces).
+// GameStart (DontDestroyOnLoad; its Awake gives the placeholder user id that the login replaces), CalriniaMetaMaskManager
+// (DontDestroyOnLoad; GameStart.isMapbox, the map the login loads).
 // Role: host by default (the game's server and its local player in one process: Mirror's weaver is not rebuilt, so a
 // second process cannot join); PROGRAM_ROLE=server or PROGRAM_ROLE=client sets that flag instead.
 using System;
@@ -23,6 +24,9 @@ namespace Start.Scenes
             camera.AddComponent<AudioListener>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             new GameObject("GameStart").AddComponent<GameStart>();   // kept across scenes: the start settings, the game's socket
+            // Kept across scenes too: its Awake picks the world map, the Mapbox one on the WebGL player (PROGRAM_PLATFORM),
+            // else its inspector's isMapbox, false as a desktop build holds it (Cesium's map).
+            new GameObject("CalriniaMetaMaskManager").AddComponent<CalriniaMetaMaskManager>();
 
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<Canvas>();

@@ -14,7 +14,6 @@
 using System.IO;
 using Battlehub.RTHandles;
 using CesiumForUnity;
-using Mapbox.Unity.Map;
 using MS;
 using Photon.Voice.Unity;
 using Photon.Voice.Unity.UtilityScripts;
@@ -89,13 +88,6 @@ namespace Start.Scenes
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
-            AbstractMap map = null;
-            if (mapbox)
-            {
-                map = Root("Map").AddComponent<AbstractMap>();
-                Root("SpaceParent").AddComponent<SpaceParentPage>();
-            }
-
             var coordinates = Root("PlayerCoordinates").AddComponent<PlayerCoordinates>();
             coordinates.georeference = georeference;
             coordinates.CesiumDynamicCam = camera;
@@ -110,7 +102,6 @@ namespace Start.Scenes
             master.avatarLoader = roles.AddComponent<ReadyPlayerAvatarLoader>();
             master.localPlayerPar = Obj("LocalPlayerParent").transform;
             master.playerCoordinates = coordinates;
-            master.abstractMap = map;
 
             var search = Root("ForwardGeocoderCanvas");
             search.AddComponent<Canvas>();
@@ -174,6 +165,7 @@ namespace Start.Scenes
             maps.unityVoiceClient = voiceConnection;
             maps.runtimeSceneInput = sceneInput;
 
+            if (mapbox) PlayerMapsMapBox.Add(Root, master, input);   // the Mapbox map, last (see PlayerMapsMapBox)
             foreach (var go in roots) go.SetActive(true);
         }
     }

@@ -1,11 +1,47 @@
-// The world map scene on the Mapbox map, "PlayerMapsMapBox" (loaded instead of "PlayerMaps" when GameStart.isMapbox):
-// the objects of PlayerMaps (PlayerMaps.cs) and the Mapbox map (AbstractMap, PlayerRolesMaster.abstractMap) with
-// "SpaceParent", the parent of the spaces placed on it (MirrorPlayer finds it by name).
+// The world map scene on the Mapbox map, "PlayerMapsMapBox" (PlatformLogin, SkinSelecter and the leave panels load it
+// instead of "PlayerMaps" when GameStart.isMapbox, which CalriniaMetaMaskManager sets on the WebGL player): the objects
+// of PlayerMaps (PlayerMaps.cs) but the tileset's stand-in tile (the Google tiles stream nothing in a browser), the main
+// camera 100 m over the map's centre, and, last, so that it starts once PlayerCoordinates has set its centre to the
+// player's place, the Mapbox map (AbstractMap.Instance, PlayerRolesMaster.abstractMap): world scale, its tiles the ground
+// (layer 3), the water of the vector tiles carrying WaterMesh; "SpaceParent", the parent of the spaces placed on it
+// (MirrorPlayer finds it by name); and the teleport's loading picture (SearchGeocodeUserInput.image).
+using System;
+using CesiumForUnity;
+using Mapbox.Unity.Map;
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace Start.Scenes
 {
     [Scene("PlayerMapsMapBox")]
     public static class PlayerMapsMapBox
     {
         public static void Build() => PlayerMaps.Build(true);
+
+        internal static void Add(Func<string, GameObject> root, PlayerRolesMaster master, SearchGeocodeUserInput search)
+        {
+            // No globe place is given to the camera on this map (PlayerCoordinates sets the map's centre instead): it stands
+            // where the scene puts it, 100 m over the map's centre, where the player is dropped from. The Google tileset
+            // streams nothing in a browser: the ground is the map's tiles, not PlayerMaps' stand-in tile.
+            var coordinates = master.playerCoordinates;
+            coordinates.CesiumDynamicCam.transform.localPosition = new Vector3(0, 100, 0);
+            UnityEngine.Object.DestroyImmediate(coordinates.georeference.GetComponentInChildren<Cesium3DTileset>(true).transform.GetChild(0).gameObject);
+
+            var loading = new GameObject("ImageLoading");
+            loading.transform.SetParent(search.transform, false);
+            search.image = loading.AddComponent<Image>();
+            loading.SetActive(false);
+
+            root("SpaceParent").AddComponent<SpaceParentPage>();
+            var mapObj = root("Map");
+            mapObj.layer = 3;   // its tiles are the ground the code's probes cast onto
+            var map = mapObj.AddComponent<AbstractMap>();
+            // At world scale (a unit a metre, as the globe's), its tiles 4 each way round the centre tile (about 2.5 km at
+            // zoom 16): the hunt sets its chest up to 2000 m from the player.
+            (map.worldScale, map.tileRange) = (true, 4);
+            // The water of the streets tileset: each area carries WaterMesh (layer 4, tag "Water", its water material).
+            map.vectorSubLayers.Add(new AbstractMap.VectorSubLayer { layerName = "water", behaviours = { nameof(WaterMesh) } });
+            master.abstractMap = map;
+        }
     }
 }

@@ -26,6 +26,7 @@ var app = builder.Build();
 app.UseWebSockets();   // the poker server's and the game's sockets
 Account.Map(app, store);
 Outside.Map(app, store);
+MapTiles.Map(app, store);
 Menu.Map(app, store);
 Media.Map(app, store);
 Shop.Map(app, store);

@@ -1,5 +1,6 @@
 // Stand-in for the Mapbox Unity SDK (Mapbox.Unity.*, not available here): only the members this project calls.
-// Web-Mercator conversions are real; the map keeps its centre, zoom and scale and raises its events, but draws no tiles.
+// Web-Mercator conversions are real; the map keeps its centre, zoom and scale, raises its events and lays out its tiles
+// (flat ground, the vector tileset's polygons of the sub-layers it lists), drawing nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -169,16 +170,36 @@ namespace Mapbox.Unity.Map
         }
     }
 
-    // A map placed at its location's centre: world xz = (Mercator metres - CenterMercator) * WorldRelativeScale,
-    // in the map object's frame. No tile is loaded, so an update finishes at once.
+    // A map placed at its location's centre: world xz = (Mercator metres - CenterMercator) * WorldRelativeScale, in the
+    // map object's frame; the scale makes a tile UnityTileSize units wide, or, with worldScale, a unit one metre on the
+    // ground at the centre (Mercator stretches ground lengths by 1/cos(latitude)). Each initialization or update lays
+    // out the tiles round the centre tile (tileRange each way) as children named z/x/y (UnityTile) on the map object's
+    // layer, the terrain flat at elevation 0 with a collider whose top is the ground; each tile asks the vector tileset
+    // for its data and builds the polygons of the listed sub-layers as its children (mesh, renderer, mesh collider, and
+    // the behaviours a sub-layer names, which give them their look, tag and layer). The visualizer works until every
+    // tile's data is in.
     public class AbstractMap : MonoBehaviour
     {
         public static AbstractMap Instance { get; private set; }
+
+        // A layer of the vector tileset by name, and the behaviours (class names) each of its features carries.
+        [Serializable]
+        public class VectorSubLayer
+        {
+            public string layerName;
+            public List<string> behaviours = new List<string>();
+        }
+        public bool worldScale;
+        public string vectorTilesetId = "mapbox.mapbox-streets-v8";
+        public List<VectorSubLayer> vectorSubLayers = new List<VectorSubLayer>();
+        public int tileRange = 1;
 
         Vector2d _center;
         float _zoom = 16;
         Vector2d _centerMercator;
         float _worldRelativeScale = 1;
+        readonly List<GameObject> _tiles = new List<GameObject>();
+        int _generation, _pending;
 
         public float UnityTileSize { get; set; } = 100;
         public bool IsInitialized { get; private set; }
@@ -221,9 +242,76 @@ namespace Mapbox.Unity.Map
             _center = latLon;
             _zoom = Math.Clamp(zoom, 0, 22);
             _centerMercator = Conversions.LatLonToMeters(latLon);
-            _worldRelativeScale = (float)(UnityTileSize / Conversions.TileBounds(new UnwrappedTileId(AbsoluteZoom, 0, 0)).Size.x);
+            _worldRelativeScale = worldScale ? (float)Math.Cos(latLon.x * Math.PI / 180)
+                : (float)(UnityTileSize / Conversions.TileBounds(new UnwrappedTileId(AbsoluteZoom, 0, 0)).Size.x);
             MapVisualizer.SetState(ModuleState.Working);
-            MapVisualizer.SetState(ModuleState.Finished);
+            foreach (var old in _tiles) Destroy(old);
+            _tiles.Clear();
+            int generation = ++_generation;
+            _pending = 0;
+            var centre = Conversions.LatitudeLongitudeToTileId(latLon.x, latLon.y, AbsoluteZoom);
+            for (int dy = -tileRange; dy <= tileRange; dy++)
+                for (int dx = -tileRange; dx <= tileRange; dx++)
+                    if (centre.Y + dy >= 0 && centre.Y + dy < 1 << centre.Z)
+                        AddTile(new UnwrappedTileId(centre.Z, centre.X + dx, centre.Y + dy), generation);
+            if (_pending == 0) MapVisualizer.SetState(ModuleState.Finished);
+        }
+
+        void AddTile(UnwrappedTileId id, int generation)
+        {
+            var rect = Conversions.TileBounds(id);
+            float size = (float)(rect.Size.x * _worldRelativeScale);
+            var go = new GameObject(id.ToString()) { layer = gameObject.layer };
+            go.transform.SetParent(transform, false);
+            go.transform.localPosition = new Vector2d(rect.Min.x + rect.Size.x / 2 - _centerMercator.x, rect.Min.y + rect.Size.y / 2 - _centerMercator.y).ToVector3xz() * _worldRelativeScale;
+            var tile = go.AddComponent<UnityTile>();
+            tile.Set(id.Canonical, rect, _worldRelativeScale);
+            var ground = go.AddComponent<BoxCollider>();
+            (ground.center, ground.size) = (new Vector3(0, -0.5f, 0), new Vector3(size, 1, size));
+            _tiles.Add(go);
+            if (vectorSubLayers.Count == 0) return;
+            var data = new VectorTile();
+            tile.AddTile(data);
+            _pending++;
+            data.Initialize(MapboxAccess.Instance, tile.CanonicalTileId, vectorTilesetId, () =>
+            {
+                if (generation != _generation || this == null) return;   // the map moved on meanwhile
+                if (data.HasError) Debug.LogWarning("Mapbox tile " + tile.CanonicalTileId + ": " + data.Exceptions[0].Message);
+                else if (go != null) AddFeatures(go, size, data);
+                if (--_pending == 0) MapVisualizer.SetState(ModuleState.Finished);
+            });
+        }
+
+        // Each polygon of a listed sub-layer: its outer ring, flat on the tile, as a fan of triangles.
+        void AddFeatures(GameObject tile, float size, VectorTile data)
+        {
+            foreach (var sub in vectorSubLayers)
+                foreach (var layer in data.Layers)
+                {
+                    if (layer.Name != sub.layerName) continue;
+                    foreach (var rings in layer.Polygons)
+                    {
+                        var ring = rings[0];
+                        if (ring.Count < 3) continue;
+                        var vertices = new Vector3[ring.Count];
+                        for (int i = 0; i < ring.Count; i++)
+                            vertices[i] = new Vector3((ring[i].x / layer.Extent - 0.5f) * size, 0, (0.5f - ring[i].y / layer.Extent) * size);
+                        var triangles = new int[(ring.Count - 2) * 3];
+                        for (int i = 0; i < ring.Count - 2; i++) (triangles[i * 3], triangles[i * 3 + 1], triangles[i * 3 + 2]) = (0, i + 1, i + 2);
+                        var mesh = new Mesh { name = sub.layerName, vertices = vertices, triangles = triangles };
+                        var feature = new GameObject(sub.layerName);
+                        feature.transform.SetParent(tile.transform, false);
+                        feature.AddComponent<MeshFilter>().sharedMesh = mesh;
+                        feature.AddComponent<MeshRenderer>();
+                        feature.AddComponent<MeshCollider>().sharedMesh = mesh;
+                        foreach (var behaviour in sub.behaviours)
+                        {
+                            var type = Type.GetType(behaviour + ", Assembly-CSharp");
+                            if (type != null) feature.AddComponent(type);
+                            else Debug.LogWarning("Mapbox sub-layer " + sub.layerName + ": no behaviour " + behaviour);
+                        }
+                    }
+                }
         }
 
         public virtual Vector3 GeoToWorldPosition(Vector2d latitudeLongitude, bool queryHeight = true)
@@ -251,6 +339,7 @@ namespace Mapbox.Unity.MeshGeneration.Data
         public float TileScale { get; private set; }
 
         public void AddTile(Tile tile) => _tiles.Add(tile);
+        internal void Set(CanonicalTileId id, RectD rect, float scale) => (CanonicalTileId, Rect, TileScale) = (id, rect, scale);
     }
 
     public class VectorFeatureUnity

@@ -357,46 +357,6 @@ public class TreasureGameTests : IDisposable
             Assert.Contains("“<color=cyan>40.6895,-74.044,10</color>”", ui.GetUI<UITeleportTreaHunt>().txtContent.text);
     }
 
-    // The hinted chest (the shipped TreasureBoxItem) is hidden by TreasureMgr on the Mapbox map near the player in New
-    // York and set down on the ground by its probe. Reached with a key (one the stand-in counts), UISelectTool's key opens it: the
-    // stand-in gives its treasure (3 gold bars), which rise out of the chest and fly to the player; after the celebration
-    // UIJoinTreaHuntGame offers the next hunt. The stand-in hides a new chest for it.
-    [Fact]
-    public void AChestOpenedWithAKeyGivesTheServersTreasureAndOffersTheNextHunt()
-    {
-        Make("Map").AddComponent<Mapbox.Unity.Map.AbstractMap>();   // the Mapbox scene's map, whose centre places the chest
-        LocalData.currLocationAddress = "New York America";
-        TreasureMgr.Ins.AddPlayerKeysNumber();   // the wise man's key
-        NetData.tipTreasureBoxData = new TipTreasureBoxData();
-        TreasureMgr.Ins.GetTreasureInfo();
-        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text is string k && k != "" && k != "0"));
-        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
-        string summaryId = NetData.tipTreasureBoxData.data.summaryId;
-
-        TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);   // PlayerMapsMgr.StartCreateTreasBox's call
-        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null));
-        var box = NetData.serverTreasureBoxObj;
-        Assert.True(Frames.TickUntil(() => !box.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        Assert.Equal(GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y, box.transform.position.y, 3);   // on the map's ground
-        Assert.True(box.GetComponents<SphereCollider>()[0].enabled);
-
-        Click(ui.GetUI<UIMain>().btnRun);   // on foot
-        WalkTo(box.transform.position);
-        Click(Panel<UISelectTool>().btnKey);
-        Assert.True(Frames.TickUntil(() => NetData.treasure.treasureName == "gold", 20000));
-        Assert.Equal((3, 1), (NetData.treasure.treasureNumber, NetData.treasure.type));
-        var item = box.GetComponent<TreasureBoxItem>();
-        Assert.Equal(3, item.currTeasureList.Count);
-        Assert.True(Frames.TickUntil(() => ui.GetUI<UIJoinTreaHuntGame>() is UIJoinTreaHuntGame join && join.IsOpen, 40000));
-        Assert.Equal("Hi, do you want to continue to play Hunt2Earn game?", ui.GetUI<UIJoinTreaHuntGame>().txtContent.text);
-        Assert.Null(NetData.serverTreasureBoxObj);
-
-        NetData.tipTreasureBoxData = new TipTreasureBoxData();
-        TreasureMgr.Ins.GetTreasureInfo();
-        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
-        Assert.NotEqual(summaryId, NetData.tipTreasureBoxData.data.summaryId);
-    }
-
     // The opened chest shows the reward model of its type (1 gold, 2 silver, 3 diamond, 4 ruby), one copy per treasure
     // the server gave, the template hidden. With the lid up the copies rise into a row 0.9 apart centred on the reward
     // spot, turned over.

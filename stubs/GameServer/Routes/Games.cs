@@ -40,11 +40,12 @@ public static class Games
             }
         });
 
-        // Opens the hinted chest once: its treasure (as Treasure); 6006 when it is open already or unknown. The hunt goes
-        // on: a new chest of the same kind is hidden at the same place.
+        // Opens the hinted chest once: its treasure (as Treasure), which goes to the player's bag; 6006 when it is open
+        // already or unknown. The hunt goes on: a new chest of the same kind is hidden at the same place.
         app.MapGet("/api/v1/game/treasure/open", (HttpRequest request) =>
         {
-            if (store.User(request) == null) return Reply.NotSignedIn();
+            var user = store.User(request);
+            if (user == null) return Reply.NotSignedIn();
             lock (store.Gate)
             {
                 var chest = store.Find("treasures", "summaryId", request.Query["summaryId"]);
@@ -55,6 +56,7 @@ public static class Games
                 (next["id"], next["summaryId"], next["opened"]) = (id, "hunt-" + id, false);
                 store.Table("treasures").Add(next);
                 int type = (int)chest["type"];
+                AddTreasure(Bag(store, user), type, (int)chest["treasureNumber"]);
                 return Reply.Ok(new JsonObject
                 {
                     ["treasureId"] = (long)chest["id"], ["treasureName"] = TreasureNames[type], ["treasureNumber"] = (int)chest["treasureNumber"],

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine statics (not available here): Application, Debug, PlayerPrefs, Resources, Random, Screen, Input, Cursor, SystemInfo.
 // Resources.Load reads the files under Resources/ beside the program (see Resources below).
 // Paths live next to the program (AppContext.BaseDirectory): Data/, StreamingAssets/, PersistentData/ (or $PROGRAM_DATA), TemporaryCache/.
+// platform is $PROGRAM_PLATFORM when it names a RuntimePlatform (WebGLPlayer), else this machine's desktop player.
 // absoluteURL starts as $PROGRAM_URL (the link the program was opened with); OpenURL records into Application.OpenedUrls; PROGRAM_LOG=0 silences Debug.
 using System;
 using System.Collections.Generic;
@@ -39,10 +40,13 @@ namespace UnityEngine
 
         public static bool isPlaying { get; internal set; } = true;
         public static bool isEditor => false;
+        // The player this program plays: PROGRAM_PLATFORM names one (e.g. WebGLPlayer, the browser build that runs on the
+        // Mapbox map), else the desktop player of this machine.
         public static RuntimePlatform platform
         {
             get
             {
+                if (Enum.TryParse(Environment.GetEnvironmentVariable("PROGRAM_PLATFORM"), out RuntimePlatform named)) return named;
                 if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
                 if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
                 return RuntimePlatform.LinuxPlayer;

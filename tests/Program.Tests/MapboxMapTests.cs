@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mapbox.Unity.Map;
+using MS;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The game as the WebGL player runs it (PROGRAM_PLATFORM=WebGLPlayer): the Login scene's CalriniaMetaMaskManager turns
+// the Mapbox map on, the seeded account signs in and the login loads "PlayerMapsMapBox" (its builder), whose AbstractMap
+// lays out its tiles round the player's place and builds the water of the game-server stand-in's vector tiles.
+public class MapboxMapTests : IDisposable
+{
+    readonly string platform = Environment.GetEnvironmentVariable("PROGRAM_PLATFORM");
+    readonly GameSession session;
+    readonly UIMgr ui;
+    readonly Transform player;
+    readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+
+    public MapboxMapTests()
+    {
+        Environment.SetEnvironmentVariable("PROGRAM_PLATFORM", "WebGLPlayer");
+        session = new GameSession();
+        try
+        {
+            session.EnterMap();
+            EngineLoop.Run(60);   // the landing's last turn of the camera ends
+        }
+        catch { Dispose(); throw; }
+        Assert.Equal("PlayerMapsMapBox", SceneManager.GetActiveScene().name);
+        ui = UIMgr.Ins;
+        player = PlayerRolesMaster.Ins.localPlayer;
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
+    }
+
+    public void Dispose()
+    {
+        Hold();
+        session.Dispose();
+        Environment.SetEnvironmentVariable("PROGRAM_PLATFORM", platform);
+    }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+
+    T Panel<T>(int ms = 10000) where T : UIBase
+    {
+        Assert.True(Frames.TickUntil(() => ui.GetUI<T>() is T p && p.IsOpen, ms), typeof(T).Name + " is not open");
+        return ui.GetUI<T>();
+    }
+
+    // Holds these keys from the next frame on and lets the others go.
+    void Hold(params KeyCode[] keys)
+    {
+        foreach (var k in held.Except(keys).ToList()) { Input.Release(k); held.Remove(k); }
+        foreach (var k in keys) if (held.Add(k)) Input.Press(k);
+    }
+
+    // The walker runs (Left Shift) with W/S and A/D, as the camera faces, until at the spot or done().
+    void WalkTo(Func<Vector3> to, Func<bool> done, int frames = 12000)
+    {
+        for (int frame = 0; frame < frames && !done(); frame++)
+        {
+            Vector3 d = to() - player.position, f = Camera.main.transform.forward, r = Camera.main.transform.right;
+            float ahead = d.x * f.x + d.z * f.z, right = d.x * r.x + d.z * r.z;
+            var keys = new List<KeyCode> { KeyCode.LeftShift };
+            if (Math.Abs(ahead) > 0.3f) keys.Add(ahead > 0 ? KeyCode.W : KeyCode.S);
+            if (Math.Abs(right) > 0.3f) keys.Add(right > 0 ? KeyCode.D : KeyCode.A);
+            Hold(keys.ToArray());
+            EngineLoop.Tick();
+        }
+        Hold();
+        EngineLoop.Run(3);
+    }
+
+    // North of the player's place the stand-in's tiles hold a harbour basin: walking north onto it, the player touches the
+    // water the map built (the vector tile's "water" polygon, carrying WaterMesh: layer 4, tag "Water") and
+    // UIEnterWaterArea opens; its confirm loads "UnderWater", and UILeaveWaterArea (Tab) brings the player back to the
+    // Mapbox map.
+    [Fact]
+    public void WalkingOntoTheMapsWaterOffersTheUnderwaterArea()
+    {
+        Assert.True(Frames.TickUntil(() => AbstractMap.Instance.MapVisualizer.State == ModuleState.Finished));
+        var water = AbstractMap.Instance.GetComponentsInChildren<WaterMesh>().Single().gameObject;
+        Assert.Equal(("Water", 4), (water.tag, water.layer));
+        Assert.False(ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen);
+        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
+        var lake = water.GetComponent<Collider>().bounds;
+        lake.Expand(2f);   // the player's body reaches it
+        Assert.True(lake.Contains(new Vector3(player.position.x, lake.center.y, player.position.z)));
+
+        Click(Panel<UIEnterWaterArea>().btnConfirm);
+        EngineLoop.Tick();
+        Assert.Equal(("UnderWater", "WATER"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+        GameSession.Key(KeyCode.Tab);
+        Click(Panel<UILeaveWaterArea>().btnConfirm);
+        EngineLoop.Tick();
+        Assert.Equal(("PlayerMapsMapBox", "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+    }
+
+    // The hinted chest (the shipped TreasureBoxItem) is placed through the scene's own map: TipTreasureBox projects the
+    // hint's place with AbstractMap's centre and scale, in New York 200 units from the player, and its probe sets it on the
+    // map's ground (a tile), with its five coins round it. Walked up to with a key (one the stand-in counts), UISelectTool's
+    // key opens it: the stand-in gives its treasure (3 gold bars) to the bag, which UIMain's bag button lists, and
+    // UIJoinTreaHuntGame offers the next hunt, for which the stand-in hides a new chest.
+    [Fact]
+    public void AChestOpenedWithAKeyGivesTheServersTreasureAndOffersTheNextHunt()
+    {
+        LocalData.currLocationAddress = "New York America";
+        TreasureMgr.Ins.AddPlayerKeysNumber();   // the wise man's key
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
+        TreasureMgr.Ins.GetTreasureInfo();
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text is string k && k != "" && k != "0"));
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
+        string summaryId = NetData.tipTreasureBoxData.data.summaryId;
+
+        TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);   // PlayerMapsMgr.StartCreateTreasBox's call
+        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null));
+        var box = NetData.serverTreasureBoxObj;
+        Assert.True(Frames.TickUntil(() => !box.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Assert.InRange(Vector3.Distance(Flat(box.transform.position), Flat(player.position)), 190f, 210f);
+        var tile = AbstractMap.Instance.GetComponentsInChildren<Mapbox.Unity.MeshGeneration.Data.UnityTile>()
+            .Single(t => t.GetComponent<Collider>().bounds.Contains(box.transform.position - Vector3.up * 0.5f)).GetComponent<Collider>();
+        Assert.Equal(tile.bounds.max.y, box.transform.position.y, 3);   // on the map's tile
+        Assert.True(Frames.TickUntil(() => TreasureMgr.Ins.coinsParObj.GetComponentsInChildren<CoinItem>().Length == 5));
+
+        WalkTo(() => box.transform.position, () => ui.GetUI<UISelectTool>() is UISelectTool p && p.IsOpen);
+        Click(Panel<UISelectTool>().btnKey);
+        Assert.True(Frames.TickUntil(() => NetData.treasure.treasureName == "gold", 20000));
+        Assert.Equal((3, 1), (NetData.treasure.treasureNumber, NetData.treasure.type));
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIJoinTreaHuntGame>() is UIJoinTreaHuntGame join && join.IsOpen, 40000));
+        Assert.Null(NetData.serverTreasureBoxObj);
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
+        TreasureMgr.Ins.GetTreasureInfo();
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
+        Assert.NotEqual(summaryId, NetData.tipTreasureBoxData.data.summaryId);
+
+        Click(ui.GetUI<UIMain>().TreasureListBtn);
+        var bag = Panel<TreasureListPanel>();
+        Assert.True(Frames.TickUntil(() => bag.TreasureListContainer.GetComponentsInChildren<TreasureListItem>().Any(i => i.treatureIcon.sprite == bag.gold_Sprite)));
+    }
+
+    static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+}
