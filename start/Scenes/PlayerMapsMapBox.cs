@@ -8,6 +8,7 @@
 using System;
 using CesiumForUnity;
 using Mapbox.Unity.Map;
+using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,7 +24,11 @@ namespace Start.Scenes
             // No globe place is given to the camera on this map (PlayerCoordinates sets the map's centre instead): it stands
             // where the scene puts it, 100 m over the map's centre, where the player is dropped from. The Google tileset
             // streams nothing in a browser: the ground is the map's tiles, not PlayerMaps' stand-in tile.
+            // The georeference's origin is the map's start place (GameStart's, where the Mapbox map always starts), so the
+            // camera's globe anchor, which GameMgr measures the spaces' distances from, tells the place the map shows.
             var coordinates = master.playerCoordinates;
+            coordinates.georeference.SetOriginEarthCenteredEarthFixed(CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(
+                new double3(double.Parse(GameStart.longitude), double.Parse(GameStart.latitude), 0)));
             coordinates.CesiumDynamicCam.transform.localPosition = new Vector3(0, 100, 0);
             UnityEngine.Object.DestroyImmediate(coordinates.georeference.GetComponentInChildren<Cesium3DTileset>(true).transform.GetChild(0).gameObject);
 
