@@ -33,7 +33,6 @@ public class MapboxMapTests : IDisposable
         Assert.Equal("PlayerMapsMapBox", SceneManager.GetActiveScene().name);
         ui = UIMgr.Ins;
         player = PlayerRolesMaster.Ins.localPlayer;
-        Click(ui.GetUI<UIMain>().btnRun);   // on foot
     }
 
     public void Dispose()
@@ -82,6 +81,7 @@ public class MapboxMapTests : IDisposable
     [Fact]
     public void WalkingOntoTheMapsWaterOffersTheUnderwaterArea()
     {
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
         Assert.True(Frames.TickUntil(() => AbstractMap.Instance.MapVisualizer.State == ModuleState.Finished));
         var water = AbstractMap.Instance.GetComponentsInChildren<WaterMesh>().Single().gameObject;
         Assert.Equal(("Water", 4), (water.tag, water.layer));
@@ -108,6 +108,7 @@ public class MapboxMapTests : IDisposable
     [Fact]
     public void AChestOpenedWithAKeyGivesTheServersTreasureAndOffersTheNextHunt()
     {
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
         LocalData.currLocationAddress = "New York America";
         TreasureMgr.Ins.AddPlayerKeysNumber();   // the wise man's key
         NetData.tipTreasureBoxData = new TipTreasureBoxData();
@@ -140,6 +141,32 @@ public class MapboxMapTests : IDisposable
         Click(ui.GetUI<UIMain>().TreasureListBtn);
         var bag = Panel<TreasureListPanel>();
         Assert.True(Frames.TickUntil(() => bag.TreasureListContainer.GetComponentsInChildren<TreasureListItem>().Any(i => i.treatureIcon.sprite == bag.gold_Sprite)));
+    }
+
+    // After the login the player hovers 100 m over the map's start place, in no space: the seeded gallery there, placed on
+    // the map's ground, shows its panel and stays past GameMgr's 5 s distance checks. The panel's Enter button puts the
+    // player in it on foot (its trigger enters the space), Exit takes it out.
+    [Fact]
+    public void ASpacesEnterButtonPutsThePlayerInItAndExitTakesItOut()
+    {
+        GameObject gallery = null;
+        Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue("020001", out gallery) && gallery != null
+            && gallery.GetComponent<SpaceTemplate>().spaceLikesAndViews != null, 20000));
+        EngineLoop.Run(660);   // two checks
+        Assert.True(gallery != null);
+        var mirror = player.GetComponent<MirrorPlayer>();
+        var panel = gallery.GetComponent<SpaceTemplate>().spaceLikesAndViews;
+        Assert.False(mirror.isEnterSpace);
+        Assert.Equal(Vector3.one, panel.rectTf.localScale);
+        Assert.InRange(player.position.y - gallery.transform.position.y, 95f, 105f);
+
+        Click(panel.btnEnterOrExitSpace);
+        EngineLoop.Run(3);
+        Assert.True(mirror.isEnterSpace && mirror.currentRunPlayer.activeSelf);
+        Assert.Same(gallery, LocalData.currEnterSpaceObj);
+        Click(panel.btnEnterOrExitSpace);
+        EngineLoop.Run(3);
+        Assert.False(mirror.isEnterSpace);
     }
 
     static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
