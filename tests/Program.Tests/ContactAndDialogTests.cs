@@ -103,48 +103,6 @@ public class ContactAndDialogTests : IDisposable
         EngineLoop.Run(3);
     }
 
-    // The map's player (signed in and on the map as the program gets there) walking onto a lake, a collider tagged
-    // "Water" as Mapbox's water features carry it, opens the panel that offers the underwater area (the shipped
-    // UIEnterWaterArea), and the lake's surface grounds the player. Confirming loads "UnderWater", whose UnderWaterMgr asks
-    // the treasure server for the chest of the "WATER" scene; Tab there opens UILeaveWaterArea, whose confirm loads the
-    // ground map the game runs on: the Mapbox one is "PlayerMapsMapBox".
-    [Theory]
-    [InlineData(true, "PlayerMapsMapBox")]
-    [InlineData(false, "PlayerMaps")]
-    public void TheWaterPanelTakesThePlayerUnderWaterAndTabBringsThemBackToTheMap(bool mapbox, string map)
-    {
-        using var session = new GameSession();   // its login scene replaces this class's objects
-        session.EnterMap();
-        EngineLoop.Run(60);   // the landing's last turn of the camera, which sets the player down once more, ends
-        var player = PlayerRolesMaster.Ins.localPlayer.gameObject;
-        Click(UIMgr.Ins.GetUI<UIMain>().btnRun);   // on foot
-        GameStart.isMapbox = mapbox;
-        var feet = player.GetComponent<Collider>().bounds;
-        Box("Lake", "Water", new Vector3(feet.center.x, feet.min.y - 1f, feet.center.z + 20f), new Vector3(10f, 2f, 10f));   // its top at the feet's height
-        float z = player.transform.position.z;
-        EngineLoop.Run(3);
-        Assert.False(IsOpen<UIEnterWaterArea>());
-
-        Walk(player, z + 20f);
-        Assert.True(player.GetComponent<NetPlayerControl>().m_isGrounded);
-        Assert.True(IsOpen<UIEnterWaterArea>());
-
-        NetData.tipTreasureBoxData = new TipTreasureBoxData();
-        Click(UIMgr.Ins.GetUI<UIEnterWaterArea>().btnConfirm);
-        EngineLoop.Tick();
-        Assert.Equal(("UnderWater", "WATER"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
-        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.scenePoint.scene == "WATER"));
-        Assert.Equal("hunt-60002", NetData.tipTreasureBoxData.data.summaryId);
-
-        Input.Press(KeyCode.Tab);
-        EngineLoop.Tick();
-        Input.Release(KeyCode.Tab);
-        Assert.True(Frames.TickUntil(() => IsOpen<UILeaveWaterArea>()));
-        Click(UIMgr.Ins.GetUI<UILeaveWaterArea>().btnConfirm);
-        EngineLoop.Tick();
-        Assert.Equal((map, "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
-    }
-
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
     // Unity's contact rules: a trigger gives OnTriggerEnter (the elevator), another collider OnCollisionEnter (the

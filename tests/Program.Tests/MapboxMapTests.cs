@@ -91,9 +91,11 @@ public class MapboxMapTests : IDisposable
         lake.Expand(2f);   // the player's body reaches it
         Assert.True(lake.Contains(new Vector3(player.position.x, lake.center.y, player.position.z)));
 
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
         Click(Panel<UIEnterWaterArea>().btnConfirm);
         EngineLoop.Tick();
         Assert.Equal(("UnderWater", "WATER"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.scenePoint.scene == "WATER"));   // UnderWaterMgr asks for the sea's chest
         GameSession.Key(KeyCode.Tab);
         Click(Panel<UILeaveWaterArea>().btnConfirm);
         EngineLoop.Tick();
