@@ -2137,7 +2137,7 @@ public class BattleMgr : NetworkBehaviour
         {
             playerId = userId,
             playerName = player_Name_Skin[0],
-            skin = player_Name_Skin[1],
+            skin = string.Join("_", player_Name_Skin, 1, player_Name_Skin.Length - 2),
             killCount = 0,
             deathCount = 0,
             assistCount = 0,
@@ -2175,7 +2175,7 @@ public class BattleMgr : NetworkBehaviour
         {
             playerId = userId,
             playerName = player_Name_Skin[0],
-            skin = player_Name_Skin[1],
+            skin = string.Join("_", player_Name_Skin, 1, player_Name_Skin.Length - 2),
             killCount = 0,
             deathCount = 0,
             assistCount = 0,

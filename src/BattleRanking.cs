@@ -337,9 +337,10 @@ public class BattleRanking : MonoBehaviour
                 ourSideRankItemObj.transform.SetParent(battleRankItemContent, false);
                 ourSideRankItemObj.transform.localScale = Vector3.one;
                 var ourSidePlayerData = player.GetComponent<PlayerGameController>().battlePlayerData;
-                // Expects a name_skin code with at least one underscore; index 1 is the skin part
-                // passed to the icon setter.
-                var playerIconStr = player.GetComponent<MirrorPlayer>().playerNameAndSkinCode.Split('_')[1];
+                // A name_skin_time code; the skin between the first and the last underscore (skin
+                // names hold one, e.g. DefaultAvatar_Female) is passed to the icon setter.
+                var playerNameAndSkin = player.GetComponent<MirrorPlayer>().playerNameAndSkinCode.Split('_');
+                var playerIconStr = string.Join("_", playerNameAndSkin, 1, playerNameAndSkin.Length - 2);
                 var ourSideBattleRankingItem = ourSideRankItemObj.GetComponent<BattleRankingItem>();
                 //设置图标
                 var playerIcon = ourSideBattleRankingItem.playerIcon;

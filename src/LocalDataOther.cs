@@ -17,6 +17,7 @@ public class LocalDataOther
     public static string validTimeOfDonation = "";
     public static string validMonthOfDonation = "";
     public static string descriptionOfDonation = "";
+    public static bool isEnableOfDonation = false;
 
     public static bool isEnable = false;
     public static string spaceHeight = "";

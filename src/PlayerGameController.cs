@@ -593,7 +593,7 @@ public class PlayerGameController : NetworkBehaviour
         CmdShowOrHideFlameEffectObjs(gameObject, true);
 
         GetComponent<Rigidbody>().isKinematic = false;
-        GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
+        GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePosition;
         GetComponentInChildren<DriveWarjet>().isActive = true;
 
         yield return new WaitForSeconds(3f);

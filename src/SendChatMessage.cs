@@ -68,7 +68,7 @@ public class SendChatMessage : NetworkBehaviour
     {
         string[] nameAndSkinCode = (playerNameAndSkinCode ?? string.Empty).Split('_');
         string[] localName = (localPlayerNameAndSkinCode ?? string.Empty).Split('_');
-        this.skinCode = nameAndSkinCode.Length > 1 ? nameAndSkinCode[1] : string.Empty;
+        this.skinCode = nameAndSkinCode.Length > 1 ? string.Join("_", nameAndSkinCode, 1, nameAndSkinCode.Length - 2) : string.Empty;
 
         string displayName = EscapeRichText(nameAndSkinCode[0]);
         string prefix = nameAndSkinCode[0] == localName[0] ?

@@ -190,8 +190,6 @@ public partial class ToolMgr : MS.Entity
         try
         {
             string isTicketEnable = "0";
-            // Enable comes from the same LocalDataOther.isEnable flag that SavaDonationData reads,
-            // so ticket and donation saves share one enabled state.
             if (LocalDataOther.isEnable)
             {
                 isTicketEnable = "1";
@@ -208,7 +206,7 @@ public partial class ToolMgr : MS.Entity
              + "&annualTicket=" + LocalDataOther.anualTicket
              + "&foreverTicket=" + LocalDataOther.ifetimeTicke
              + "&enable=" + isTicketEnable
-              + "&description=" + LocalDataOther.descriptionOfDonation;
+              + "&description=" + LocalDataOther.description;
             Debugger.Log("SavaTicketData  serverUrl :" + HideSessionId(serverUrl));
             string requestJosn = "";
             try
@@ -438,7 +436,7 @@ public partial class ToolMgr : MS.Entity
         try
         {
             string isDonationEnable = "0";
-            if (LocalDataOther.isEnable)
+            if (LocalDataOther.isEnableOfDonation)
             {
                 isDonationEnable = "1";
             }

@@ -113,7 +113,7 @@ public class UIDonation : UIBase
             // The same end-time text is stored as both the valid time and the valid month.
             LocalDataOther.validMonthOfDonation = endTime;
             LocalDataOther.descriptionOfDonation = description;
-            LocalDataOther.isEnable = isEnable;
+            LocalDataOther.isEnableOfDonation = isEnable;
         }
         catch (Exception ex)
         {

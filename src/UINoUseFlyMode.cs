@@ -32,7 +32,7 @@ public class UINoUseFlyMode : UIBase
             if (tempState == "Fly")
             {
                 MathCalc.IsFlyMode = false;
-                SwitchPlayer.Ins.CmdSwitchToRun();
+                PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>().SwitchToWalkMode();
             }
 
             PlayerMapsMgr.Ins.StartCreateTreasBox();

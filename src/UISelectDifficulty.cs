@@ -35,7 +35,7 @@ public class UISelectDifficulty : UIBase
                 //修改奔跑模式的参数
                 MathCalc.IsFlyMode = false;
                 //切换到奔跑的模式
-                SwitchPlayer.Ins.CmdSwitchToRun();
+                PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>().SwitchToWalkMode();
             }
             PlayerMapsMgr.Ins.StartCreateTreasBox();
             Close();

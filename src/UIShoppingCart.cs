@@ -198,8 +198,8 @@ public class UIShoppingCart : MS.UIBase
             expressType = 2;
             totalPrice += expressFee;
             expressFeeTxt.text = "$" + expressFee.ToString();
-            textTotalPrice.text = "$:" + totalPrice.ToString();
-            textPayTotalPrice.text = "$:" + totalPrice.ToString();
+            textTotalPrice.text = "$:" + totalPrice.ToString("G15");
+            textPayTotalPrice.text = "$:" + totalPrice.ToString("G15");
             expressPayFeeTxt.text = "$" + expressFee.ToString();
         });
         ordinaryExpressToggle.onValueChanged.AddListener((a) =>
@@ -207,8 +207,8 @@ public class UIShoppingCart : MS.UIBase
             expressType = 1;
             totalPrice += ordinaryExpressFee;
             expressFeeTxt.text = ordinaryExpressFee.ToString() + "$";
-            textTotalPrice.text = totalPrice.ToString() + "$";
-            textPayTotalPrice.text = "$:" + totalPrice.ToString();
+            textTotalPrice.text = totalPrice.ToString("G15") + "$";
+            textPayTotalPrice.text = "$:" + totalPrice.ToString("G15");
             expressPayFeeTxt.text = "$" + expressFee.ToString();
         });
 
@@ -236,8 +236,8 @@ public class UIShoppingCart : MS.UIBase
                 else
                 {
                     expressFeeTxt.text = "$" + expressFee.ToString() + ".00";
-                    textTotalPrice.text = "$" + totalPrice.ToString();
-                    textPayTotalPrice.text = "$" + totalPrice.ToString();
+                    textTotalPrice.text = "$" + totalPrice.ToString("G15");
+                    textPayTotalPrice.text = "$" + totalPrice.ToString("G15");
                     expressPayFeeTxt.text = "$" + expressFee.ToString();
                 }
                 // After the total changes, the crypto equivalent is fetched again for the new
@@ -265,8 +265,8 @@ public class UIShoppingCart : MS.UIBase
                 else
                 {
                     expressFeeTxt.text = ordinaryExpressFee.ToString() + "$";
-                    textTotalPrice.text = totalPrice.ToString() + "$";
-                    textPayTotalPrice.text = "$" + totalPrice.ToString();
+                    textTotalPrice.text = totalPrice.ToString("G15") + "$";
+                    textPayTotalPrice.text = "$" + totalPrice.ToString("G15");
                     expressPayFeeTxt.text = "$" + ordinaryExpressFee.ToString();
                 }
                 changPayMethod();
@@ -1747,7 +1747,7 @@ public class UIShoppingCart : MS.UIBase
             Debugger.Log(" getShoppingCartList totalPrice:" + totalPrice);
             // This label shows the items only. Shipping is added after it, so textPayTotalPrice is
             // the only label that includes shipping.
-            textTotalPrice.text = totalPrice + "$";
+            textTotalPrice.text = totalPrice.ToString("G15") + "$";
             Debugger.Log(" getShoppingCartList totalPrice:" + totalPrice);
 
             //需要判断当前选中的是那种快递费计算
@@ -1766,7 +1766,7 @@ public class UIShoppingCart : MS.UIBase
             }
             else
             {
-                textPayTotalPrice.text = "$" + totalPrice;
+                textPayTotalPrice.text = "$" + totalPrice.ToString("G15");
             }
         }
         Debugger.Log(" getShoppingCartList data:" + data);

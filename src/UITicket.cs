@@ -88,7 +88,7 @@ public class UITicket : UIBase
             LocalDataOther.seasonTicket = seasonTicket;
             LocalDataOther.anualTicket = anualTicket;
             LocalDataOther.ifetimeTicke = lifetimeTicket;
-            LocalDataOther.descriptionOfDonation = description;
+            LocalDataOther.description = description;
             LocalDataOther.isEnable = isEnable;
         }
         catch (Exception e)

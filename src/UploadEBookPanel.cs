@@ -367,6 +367,7 @@ public class UploadEBookPanel : UIBase
         }
         else
         {
+            UIMgr.Ins.Close(UIType.UIOperateWaitHint);
             UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, " Image is null or  no select  !");
         }
     }

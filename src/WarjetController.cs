@@ -772,7 +772,7 @@ public class WarjetController : NetworkBehaviour
                                 var missileDamage = missileCtrl.damage;
                                 if (missileDamage>=hp&&hp>0)
                                 {
-                                    isCamFollowWeapon = true;
+                                    missileCtrl.isCamFollowWeapon = true;
                                     CmdSetCamFollowWeaponBool(true);
                                     Camera.main.GetComponent<CamFollowPlayer>().enabled = false;
                                     var camFollowWeapon = Camera.main.GetComponent<CamFollowWeapon>();

@@ -145,7 +145,7 @@ namespace MS
                     if (tag == "DemonstraHall")
                     {
                         MathCalc.IsFlyMode = false;
-                        SwitchPlayer.Ins.CmdSwitchToRun(); //地面动物设置为走 
+                        PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>().SwitchToWalkMode(); //地面动物设置为走 
                         // The player is placed 1 unit above the hall's final position. This relies
                         // on LocalData.currPlayer being set.
                         LocalData.currPlayer.transform.position = transform.position + Vector3.up; //设置是实体角色落在demostra hall旁边

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs that slips in the game's code stopped (issue 35), run as the program joins them: the start scene, the login, the
+// Jobs that slips in the game's code stopped (issues 35 and 43), run as the program joins them: the start scene, the login, the
 // map and the editor from their builders, the shipped prefab data and the game-server stand-in. The treasure hunt's city
 // buttons and the map player's water contact are run in TreasureGameTests and ContactAndDialogTests.
 public class GameCodeMendTests : IDisposable
@@ -200,5 +200,161 @@ public class GameCodeMendTests : IDisposable
             Assert.True(Frames.TickUntil(() => (float)Detail(spaceId)["spaceObj"][0]["posData"]["posX"] == 2f, 20000));
         }
         finally { DeleteSpace(player, spaceId); }
+    }
+
+    // The hunt's chest: the wise man's right answer offers its place (UIAnswerQuestion's TipTreaCallBack opens
+    // UITeleportTreaHunt); the teleport flies the player there and the landing asks whether to hunt without flying. "No
+    // fly" takes the flying player down to walking (MirrorPlayer.SwitchToWalkMode, as UIMain's run button).
+    [Fact]
+    public void TheHuntsNoFlyChoiceWalks()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        var player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+        NetData.tipTreasureBoxData = new TipTreasureBoxData();
+        TreasureMgr.Ins.GetTreasureInfo();
+        Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId != null));
+        UIMgr.Ins.Open2DUI(UIType.UITeleportTreaHunt);
+        Click(Panel<UITeleportTreaHunt>().btnTeleport);
+        var choice = Panel<UINoUseFlyMode>(90000);
+        Assert.Equal("Fly", player.currPlayerState);
+
+        Click(choice.btnNoFly);
+
+        Assert.Equal("Run", player.currPlayerState);
+        Assert.True(player.currentRunPlayer.activeSelf);
+        Assert.False(choice.IsOpen);
+    }
+
+    // Another player's chat message ("name_skin_time") comes with their picture: the whole skin name, which holds a '_'.
+    [Fact]
+    public void AChatMessageShowsTheSendersSkin()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        var container = UIMgr.Ins.GetUI<UIChat>().container;
+        int before = container.childCount;
+
+        SendChatMessage.Ins.RpcReceive("Ann_DefaultAvatar_Female_" + DateTime.Now, "hello");
+
+        Assert.True(Frames.TickUntil(() => container.childCount > before));
+        Assert.Equal("DefaultAvatar_Female", container.GetChild(container.childCount - 1).GetComponent<ChatMessageItem>().imgPlayerIcon.sprite.name);
+    }
+
+    // A new space's ticket and donation forms (UIEditorSpace's toggles, once the save dialog has its photo) keep their
+    // own terms: the save sends the ticket's description and switch with the ticket, the donation's with the donation
+    // (before, the form filled last gave both).
+    [Fact]
+    public void ANewSpacesTicketAndDonationTermsAreSentEachWithItsOwn()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        Click(Panel<UIMain>().SwitchPlayModeBtn);
+        Click(UIMgr.Ins.GetUI<UIMain>().btnCreateNewSpace);
+        Click(Panel<UICreateNewSpace>().transform.Find("Templates/00003-Gallery/btnSelectTemplate").GetComponent<Button>());
+        var toolbar = Panel<UIEditorSpace>(30000);
+        Click(toolbar.btnSave);
+        var save = Panel<UISetExtraFunction>();
+        Click(save.btnTakeSpacePhoto);
+        Click(Panel<UITakePhotos>().btnTakePhotos);
+        Assert.True(Frames.TickUntil(() => LocalData.spaceThumbTexture2D != null && toolbar.IsOpen));
+        toolbar.toggleDonation.isOn = true;
+        var donation = Panel<UIDonation>();
+        (donation.txtName.text, donation.txtRaiseFund.text, donation.txtEndTime.text) = ("Pier fund", "500", "2027-06-30");
+        (donation.txtDescription.text, donation.isEnableToggle.isOn) = ("Donation for new planks", true);
+        Click(donation.btnSubmit);
+        toolbar.toggleTicket.isOn = true;
+        var ticket = Panel<UITicket>();
+        (ticket.txtSpaceHeight.text, ticket.txtTicket.text, ticket.txtDescription.text, ticket.isEnableToggle.isOn) = ("20", "3", "Ticket terms of the pier", false);
+        Click(ticket.btnSubmit);
+        save.inputSpaceName.text = "Pier Hall";
+        string[] Mine() => Get("/api/v1/game/editor/space/list?").AsArray().Select(r => r["spaceId"].ToString()).ToArray();
+        var before = Mine();
+
+        Click(save.btnConfirm);
+
+        Assert.True(Frames.TickUntil(() => Mine().Length > before.Length, 20000));
+        string spaceId = Mine().Except(before).Single(), me = $"?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&spaceId={spaceId}";
+        try
+        {
+            var terms = Post("/api/v1/game/ticket/client/exist/ticket" + me, new JsonObject())["data"][0];
+            Assert.Equal(("Ticket terms of the pier", "0"), (terms["description"].ToString(), terms["enable"].ToString()));
+            var fund = Post("/api/v1/game/donate/client/query" + me, new JsonObject())["data"];
+            Assert.Equal(("Donation for new planks", "1"), (fund["description"].ToString(), fund["enable"].ToString()));
+        }
+        finally { DeleteSpace((GameStart.CurrentUserId, GameStart.SessionId), spaceId); }
+    }
+
+    // ---- the offline air battle (UIMain's games button: room Offline, "Air battle", the first flag) ----
+
+    static Transform Player => PlayerRolesMaster.Ins.localPlayer;
+
+    static EnemyCtrl[] OfflineBattle()
+    {
+        Click(Panel<UIMain>().btnPlayGames);
+        var games = Panel<UIJoinOrCreateGame>();
+        Click(games.gameRoomListContentObj.transform.Find("Offline").GetComponent<GameRoomItem>().btnSelectGameRoom);
+        Click(games.gameListContentObj.GetComponentInChildren<GameItem>().btnSelectGame);
+        Assert.True(Frames.TickUntil(() => games.nationFlagListContentObj.GetComponentsInChildren<NationalFlagItem>().Length > 0));
+        Click(games.nationFlagListContentObj.GetComponentInChildren<NationalFlagItem>().btnSelectNationalFlag);
+        Assert.True(Frames.TickUntil(() => BattleMgr.Ins.offlineBattleAliveEnemysDict.Count == 2, 30000));
+        return BattleMgr.Ins.offlineBattleAliveEnemysDict.Values.Select(e => e.GetComponent<EnemyCtrl>()).ToArray();
+    }
+
+    // The pilot turns (A, D) and raises or lowers the nose (W, S) onto the enemy until the missiles lock on it, presses M
+    // (they cool down 3 s) and aims again, until it falls.
+    static void ShootDown(EnemyCtrl enemy)
+    {
+        for (int frame = 0; !enemy.isDeath && frame < 12000; frame++)
+        {
+            Vector3 to = enemy.transform.position - Player.position, fwd = Player.forward;
+            float turn = Mathf.DeltaAngle(Mathf.Atan2(fwd.x, fwd.z) * Mathf.Rad2Deg, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+            float climb = Mathf.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg - (float)Math.Asin(fwd.y) * Mathf.Rad2Deg;
+            var keys = new[] { turn > 1 ? KeyCode.D : turn < -1 ? KeyCode.A : KeyCode.None, climb > 1 ? KeyCode.W : climb < -1 ? KeyCode.S : KeyCode.None };
+            if (Player.GetComponent<WarjetController>().missileLockedPlayer == enemy.transform) keys[0] = KeyCode.M;
+            foreach (var k in keys) Input.Press(k);
+            EngineLoop.Tick();
+            foreach (var k in keys) Input.Release(k);
+        }
+        Assert.True(enemy.isDeath, "the missiles did not shoot down " + enemy.enemyData.id);
+    }
+
+    // The missile that downs a wave's last enemy takes the camera along; 3 s after it the camera follows the jet again
+    // and the jet's controls come back, so the next wave is fought: its first enemy falls too.
+    [Fact]
+    public void AfterTheWavesLastEnemyTheCameraComesBackToTheJet()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        foreach (var enemy in OfflineBattle()) ShootDown(enemy);
+
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIWarjetController>() is UIWarjetController c && c.IsOpen, 10000));
+        Assert.True(Camera.main.GetComponent<CamFollowPlayer>().enabled);
+        Assert.False(Player.GetComponent<WarjetController>().isCamFollowWeapon);
+        Click(Panel<UIContinueOrQuitOfflineBattle>().btnYes);
+        Assert.True(Frames.TickUntil(() => BattleMgr.Ins.offlineBattleAliveEnemysDict.Count == 3, 30000));
+        ShootDown(BattleMgr.Ins.offlineBattleAliveEnemysDict.Values.First().GetComponent<EnemyCtrl>());
+    }
+
+    // Shot down with lives left, the jet comes back 100 m over the ground after 6 s and is held there as the first one
+    // (DriveWarjet moves it): it does not fall.
+    [Fact]
+    public void ARebornJetHoldsItsHeight()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        var enemy = OfflineBattle()[0];
+        var pgc = Player.GetComponent<PlayerGameController>();
+        for (int shot = 0; shot < 100 && !pgc.isDeath; shot++)
+        {
+            enemy.ShootBullet();   // its gun's 0.3 s
+            EngineLoop.RunUntil(() => pgc.isDeath, 18);
+        }
+        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 600));
+        Assert.True(EngineLoop.RunUntil(() => !pgc.isDeath, 900));
+        float y = Player.position.y;
+        EngineLoop.Run(180);
+        Assert.Equal(2, pgc.currPlayerLivesCount);
+        Assert.Equal(y, Player.position.y, 1);
     }
 }
