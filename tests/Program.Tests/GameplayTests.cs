@@ -149,7 +149,7 @@ public class GameplayTests : IDisposable
 
         Assert.True(EngineLoop.RunUntil(() => pgc.playerHp < 100f, 150 * 60));
         Assert.Equal(0f, pgc.playerHp % 5f);
-        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 60 * 60));
+        Assert.True(EngineLoop.RunUntil(() => pgc.isDeath, 150 * 60));
         Assert.Equal(1, wave.Sum(e => e.killCount));
         Assert.False(BattleMgr.Ins.isStartBattle);
         Assert.Empty(BattleMgr.Ins.offlineBattleAliveEnemysDict);

@@ -187,12 +187,13 @@ public class MapDataTests : IDisposable
         // Where the admin left off: Paris, away from the Taipei of the other tests (the saved tile stays in the stand-in).
         string[] keys = { LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };
         var saved = keys.Select(k => PlayerPrefs.GetString(k)).ToArray();
-        foreach (var (key, value) in keys.Zip(new[] { "2.2945", "48.8584", "250" })) PlayerPrefs.SetString(key, value);
-        try { RemoveATile(); }
+        void AtParis() { foreach (var (key, value) in keys.Zip(new[] { "2.2945", "48.8584", "250" })) PlayerPrefs.SetString(key, value); }
+        AtParis();
+        try { RemoveATile(AtParis); }
         finally { for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetString(keys[i], saved[i]); }
     }
 
-    void RemoveATile()
+    void RemoveATile(Action atParis)
     {
         SignIn("admin@example.com", "admin-pass");
         var menu = Panel<UIMain>();
@@ -224,7 +225,8 @@ public class MapDataTests : IDisposable
             $"/api/v1/game/tile?userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}&lat={removed.lat}&lng={removed.lng}").Result);
         Assert.Contains(near["entities"], t => (string)t["tileName"] == "CgA/files/ground.glb");
 
-        session.Dispose();   // the program ends; the next start
+        session.Dispose();   // the program ends; the next start, where the admin left off
+        atParis();
         using var next = new GameSession();
         SignIn("admin@example.com", "admin-pass");
         var ground = GameObject.Find("Tile");
