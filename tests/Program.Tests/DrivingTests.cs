@@ -51,10 +51,10 @@ public class DrivingTests : IDisposable
 
         GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on: it falls from the flight's height onto the ground
         Assert.True(player.rCCP_CarController.canControl && player.rigidbody.useGravity);
-        float ground = GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;
+        float Ground() => GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // as streamed in at the place's height
         EngineLoop.Run(360);
         Transform car = player.transform;
-        Assert.Equal(ground, car.position.y, 1);   // the wheels stand it there
+        Assert.Equal(Ground(), car.position.y, 1);   // the wheels stand it there
         Assert.Equal("<color=cyan>0</color> KMH", panel.txtSpeed.text);
 
         Vector3 start = car.position;
@@ -62,7 +62,7 @@ public class DrivingTests : IDisposable
         Assert.Equal("<color=cyan>54</color> KMH", panel.txtSpeed.text);
         Assert.InRange(car.position.z - start.z, 22.5f, 23f);   // ½·5·3² m straight ahead (north), on the ground
         Assert.Equal(start.x, car.position.x);
-        Assert.Equal(ground, car.position.y, 1);
+        Assert.Equal(Ground(), car.position.y, 1);
 
         Hold(KeyCode.D, 1);
         Assert.InRange(car.eulerAngles.y, 25f, 40f);   // to the right, as the tyres' grip lets it at 50 km/h

@@ -675,6 +675,13 @@ sealed class GameSession : IDisposable
         // end turns the drone kit on whatever mode was chosen before).
         Assert.True(Frames.TickUntil(() => !(UIMgr.Ins.GetUI<UILoading>() is UILoading l && l.IsOpen)
             && PlayerRolesMaster.Ins.localPlayer.GetComponent<DroneMovement>().enabled, 20000), "the player did not land");
+        // The globe's ground streamed in there: the tileset's tile raised from the globe's surface to the place's ground (9 m
+        // at the account's place; the Mapbox map has no such tile).
+        var tileset = Object.FindObjectOfType<CesiumForUnity.Cesium3DTileset>();
+        if (tileset == null || tileset.transform.childCount == 0) return;
+        var geo = tileset.GetComponentInParent<CesiumForUnity.CesiumGeoreference>();
+        Assert.True(Frames.TickUntil(() => CesiumForUnity.CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(geo.TransformUnityPositionToEarthCenteredEarthFixed(
+            new Unity.Mathematics.double3(0, tileset.transform.GetChild(0).localPosition.y, 0))).z > 1, 20000), "the ground did not stream in");
     }
 
     // The key is down in the next frame, released after it.
