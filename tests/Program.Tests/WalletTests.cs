@@ -57,9 +57,11 @@ public class WalletTests : IDisposable
         var library = Panel<UIObjectModule>();
         var tab = library.objectContentObjs.Select(o => o.GetComponent<ObjectContent>()).Single(c => c.objectType == ObjectType.ObjNFTPict);
 
+        ObjectItem[] Nfts() => tab.GetComponentsInChildren<ObjectItem>().Where(i => i.objectType == ObjectType.ObjNFTPict).ToArray();
+        // The tab lists the NFTs the scene's list has already fetched before a person reaches its entry.
+        Frames.TickUntil(() => Nfts().Length == NetData.calriNiaNFTCollection.nfts.Count);
         Click(tab.transform.GetChild(0).GetComponent<ObjectItem>().imgObjectIcon);   // the NFT entry
         Assert.Equal((true, Address), (MetaMaskUnity.Instance.Wallet.IsConnected, MetaMaskUnity.Instance.Wallet.SelectedAddress));
-        ObjectItem[] Nfts() => tab.GetComponentsInChildren<ObjectItem>().Where(i => i.objectType == ObjectType.ObjNFTPict).ToArray();
         Assert.True(Frames.TickUntil(() => Nfts().Length == 2));
         Assert.Equal(new[] { "Harbour Lights #101", "River Stage Pass #7" }, Nfts().Select(i => i.txtFileName.text).OrderBy(n => n));
         var nft = Nfts().Single(i => i.txtFileName.text == "River Stage Pass #7");
