@@ -208,7 +208,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             threeDLibraryObj.transform.localScale = Vector3.one * float.Parse(singleObjectInWorld.scale.ToString());
             threeDLibraryObj.layer = 17;
             ObjectCtrl objectCtrl = threeDLibraryObj.GetComponent<ObjectCtrl>();
-            objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), fileName, describe, "", "", objectType);
+            objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), singleObjectInWorld.displayName, describe, "", "", objectType);
 
             objectCtrl.isDeployed = true;
             Collider[] colliders = threeDLibraryObj.GetComponents<Collider>();
@@ -443,7 +443,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             photoBoothObj.transform.localScale = Vector3.one * float.Parse(singleObjectInWorld.scale.ToString());
             photoBoothObj.layer = 17;
             ObjectCtrl objectCtrl = photoBoothObj.GetComponent<ObjectCtrl>();
-            objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), fileName, describe, "", "", objectType);
+            objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), singleObjectInWorld.displayName, describe, "", "", objectType);
 
             objectCtrl.isDeployed = true;
             Collider[] colliders = photoBoothObj.GetComponents<Collider>();

@@ -165,6 +165,11 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
             Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>() is UIAnimTip2D tip && tip.IsOpen && tip.tip == "Update GlobalObject Successfully !"));
 
             Assert.True(Frames.TickUntil(() => Row() != null));
+            using (var http = new HttpClient())   // saved under its name
+            {
+                var rows = JObject.Parse(http.GetStringAsync(Server + $"/api/v1/game/editor/material/searchUserInfo?userId={map.UserId}&sessionId={map.SessionId}").Result)["data"];
+                Assert.Equal("PhotoBooth1", JObject.Parse(rows.Single(r => r["id"].ToString() == id)["json"].ToString())["singleObjectsData"][0]["displayName"].ToString());
+            }
             Click(Row().transform.Find("Buttons/DeleteBtn"));
 
             Assert.True(Frames.TickUntil(() => booth == null && !GameMgr.Ins.objsInWorldDict.ContainsKey(id)));
