@@ -709,7 +709,7 @@ public partial class EditorSpaceMgr : Entity
             ObjectFactory.Ins.CreateObject((int)ObjectType.DrawBoardsEditor, null, drawBoardParent, localPosition, localScale, localEulerAngles, 0, -1, "space", "");
             yield return new WaitForEndOfFrame();
         }
-        //创建保存的艺术品、画框、物件、3D库、灯光、AI角色、文字和电子书（与地图上的空间相同）
+        //创建保存的艺术品、画框、物件、3D库、灯光、AI角色、文字和电子书（与地图上的空间相同，文字则回到它的文字板上）
         yield return MirrorPlayer.IECreateSpaceAllObjs(space, data, pictSpritesList, LocalData.isEnterSpace, SearchVideoSuccessedCallBack, spaceObj);
         yield return null;
         LocalData.isLoadObjFinished = true;

@@ -498,6 +498,37 @@ public partial class EditorSpaceMgr : Entity
 
                         templateNameData.Text.Add(textData);
                     }
+
+                    if (allObjects[i].objectType == ObjectType.EBook || allObjects[i].objectType == ObjectType.ArtEBook)
+                    {
+                        EBookObjData eBookObjData = new EBookObjData();
+                        eBookObjData.fileID = allObjects[i].fileID;
+                        eBookObjData.fileName = allObjects[i].fileName;
+                        eBookObjData.fileSize = allObjects[i].fileSize;
+                        eBookObjData.objectType = allObjects[i].objectType.ToString();
+                        eBookObjData.describe = allObjects[i].describe;
+                        eBookObjData.seo = allObjects[i].seo;
+                        eBookObjData.url = allObjects[i].url;
+                        eBookObjData.allUrl = allObjects[i].allUrl;
+                        eBookObjData.spaceObjID = allObjects[i].spaceObjID;
+                        eBookObjData.spaceObjName = allObjects[i].spaceObjName;
+                        eBookObjData.posData.posX = allObjects[i].transform.localPosition.x;
+                        eBookObjData.posData.posY = allObjects[i].transform.localPosition.y;
+                        eBookObjData.posData.posZ = allObjects[i].transform.localPosition.z;
+                        eBookObjData.rotaData.rotaX = allObjects[i].transform.localEulerAngles.x;
+                        eBookObjData.rotaData.rotaY = allObjects[i].transform.localEulerAngles.y;
+                        eBookObjData.rotaData.rotaZ = allObjects[i].transform.localEulerAngles.z;
+                        eBookObjData.scale = allObjects[i].transform.localScale.x;
+                        // An ArtEBook takes the place, rotation and doubled scale of its art entry just above.
+                        if (allObjects[i].objectType == ObjectType.ArtEBook)
+                        {
+                            ArtData artData = templateNameData.art[templateNameData.art.Count - 1];
+                            eBookObjData.posData = artData.posData;
+                            eBookObjData.rotaData = artData.rotaData;
+                            eBookObjData.scale = artData.scale;
+                        }
+                        templateNameData.eBookData.Add(eBookObjData);
+                    }
                 }
             }
         }

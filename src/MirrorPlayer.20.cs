@@ -2081,6 +2081,17 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 textObj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(spaceTemplate.spaceId, "", "",
                         textDatasList[i].textName, textDatasList[i].textContent, "", "", ObjectType.Text);
+
+                //编辑器里文字回到它所在的文字板上（与 UISetObjTextContent 放置文字一样）
+                TextCtrl textCtrl = SceneMgr.Ins.GetCurrSceneName() == "EditorSpace" ? space.GetComponentsInChildren<TextCtrl>().FirstOrDefault(t => t.artRootObj.transform.position == textObj.transform.position) : null;
+                if (textCtrl != null)
+                {
+                    for (int j = 0; j < textCtrl.artRootObj.transform.childCount; j++) textCtrl.artRootObj.transform.GetChild(j).gameObject.SetActive(false);
+                    textCtrl.artObj.SetActive(false);
+                    textObj.transform.parent = textCtrl.artRootObj.transform;
+                    textCtrl.targetObj = textObj;
+                    textCtrl.describe = textDatasList[i].textContent;
+                }
             }
             spaceTemplate = null;
         }

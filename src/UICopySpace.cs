@@ -106,8 +106,8 @@ public class UICopySpace : UIBase
 
     public void CopySpaceDataCallBack(string spaceId)
     {
-        // This is a reference assignment, so the edits below also change originalNewSpaceData.
-        copiedNewSpaceData = originalNewSpaceData;
+        // The copy gets its own data (a deep copy), so the edits below leave originalNewSpaceData as it was.
+        copiedNewSpaceData = JsonConvert.DeserializeObject<NewSpaceData>(JsonConvert.SerializeObject(originalNewSpaceData));
         copiedNewSpaceData.spaceId = spaceId;
 
         copiedNewSpaceData.name = inputSpaceName.text;

@@ -206,6 +206,17 @@ namespace SpaceEditing
 
         static Transform Template(EditorSpaceMgr mgr) => mgr.transform.GetChild(0);
 
+        // My spaces → the saved space's re-edit button: the editor rebuilds what the save wrote.
+        static EditorSpaceMgr ReEdit(string id)
+        {
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var mine = Panel<UIMySpaces>().myUndeployedContent;
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
+            Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnReEdit);
+            return EditorReady();
+        }
+
         // The save dialog from the toolbar: a local photo as the thumbnail, the name typed, confirmed.
         string SaveNewSpace(string name)
         {
@@ -335,13 +346,7 @@ namespace SpaceEditing
             string name = "Chair room " + Guid.NewGuid().ToString("N").Substring(0, 6);
             string id = SaveNewSpace(name);
 
-            // My spaces → the saved space's re-edit button: the editor rebuilds what the save wrote.
-            MapScene();
-            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
-            var mine = Panel<UIMySpaces>().myUndeployedContent;
-            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
-            Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnReEdit);
-            mgr = EditorReady();
+            mgr = ReEdit(id);
             Assert.True(LocalData.isReEditSpace);
             Assert.True(Frames.TickUntil(() => LocalData.isLoadObjFinished && LocalData.spaceObjsRoot.transform.Find("Chair") != null));
             var chair = LocalData.spaceObjsRoot.transform.Find("Chair");
@@ -407,6 +412,75 @@ namespace SpaceEditing
             Assert.True(Frames.TickUntil(() => !mine.createdSpaceItemsDict.ContainsKey(copyId)));
             Assert.Equal(6005, (int)Get("/api/v1/game/editor/space?spaceId=" + copyId)["status"]);
             Assert.NotNull(Space(id).Row);
+        }
+
+        [Fact]
+        public void ACopyLeavesItsOriginalsName()
+        {
+            MapScene();
+            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            var mine = Panel<UIMySpaces>().myUndeployedContent;
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey("020010")));
+            var draft = mine.createdSpaceItemsDict["020010"].GetComponent<CreatedSpaceItem>();
+            Click(draft.btnCopySpace);
+            var copy = Panel<UICopySpace>();
+            Type(copy.inputSpaceName, "Draft copy");
+            Click(copy.btnCopy);
+            Assert.True(Frames.TickUntil(() => !copy.IsOpen, 10000));
+
+            Click(draft.btnReEdit);   // the original, edited after its copy
+            EditorReady();
+            Click(Panel<UIEditorSpace>().btnSave);
+            Assert.Equal("Harbour Draft", Panel<UISetExtraFunction>().inputSpaceName.text);
+            Assert.Equal("020010", LocalData.currReEditNewSpaceData.spaceId);
+        }
+
+        // A book uploaded and dragged into a new space, saved; re-edited, moved and saved again: the book stays in the space.
+        [Fact]
+        public void AReSavedSpaceKeepsItsEBook()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var books = Panel<UIObjectModule>().eBookListContent.transform;
+            Click(books.Find("AddEBook/imgObjectIcon"));
+            var upload = Panel<UploadEBookPanel>();
+            FileDialogChoice.Set(Picture("page.png", 30, 40));
+            Click(upload.selectImageBtn);
+            Toggle(upload.bookImageToggle);
+            Click(upload.uploadBtn);
+            ObjectItem item = null;
+            Assert.True(Frames.TickUntil(() => (item = books.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.objectType == ObjectType.EBook)) != null));
+            Transform Book() => LocalData.picturesRoot.transform.Find("EBookPrefab");
+            Drag(item.gameObject, Template(mgr).Find("Foundation").gameObject, () => Book() != null);
+            string id = SaveNewSpace("Book room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+
+            ReEdit(id);
+            Assert.True(Frames.TickUntil(() => Book() != null));
+            float x = (Book().localPosition += Vector3.right).x;
+            Click(Panel<UIEditorSpace>().btnSave);
+            Click(Panel<UISetExtraFunction>().btnConfirm);
+
+            Assert.True(Frames.TickUntil(() => Space(id).Detail["eBookData"].AsArray().Any(b => (float)b["posData"]["posX"] == x), 10000));
+            Assert.Equal(item.fileId, Space(id).Detail["eBookData"][0]["fileID"].ToString());
+        }
+
+        [Fact]
+        public void AReEditedTextIsOnItsBoard()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            var board = Template(mgr).Find("TextBoard");
+            ClickInScene(board.gameObject);
+            var panel = Panel<UISetObjTextContent>();
+            Type(panel.inputTextContent, "Ferries at noon");
+            Click(panel.btnConfirm);
+            Assert.True(Frames.TickUntil(() => board.Find("ArtRoot/TextPrefab") != null));
+            string id = SaveNewSpace("Text room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+
+            board = Template(ReEdit(id)).Find("TextBoard");
+
+            Assert.True(Frames.TickUntil(() => board.Find("ArtRoot/TextPrefab") != null));
+            ClickInScene(board.gameObject);
+            Assert.Equal("Ferries at noon", Panel<UISetObjTextContent>().inputTextContent.text);
         }
 
         // ---- on the map: deploying and visiting ----
