@@ -192,6 +192,10 @@ public class UIMyObjectsInWorld : UIBase
                             {
                                 thisObjType = ObjectType.Furniture;
                             }
+                            else if (ObjectType.ThreeDLibrary.ToString() == singleObject.objectType)
+                            {
+                                thisObjType = ObjectType.ThreeDLibrary;
+                            }
                             else if (ObjectType.PhotoBooth.ToString() == singleObject.objectType)
                             {
                                 thisObjType = ObjectType.PhotoBooth;
@@ -284,6 +288,13 @@ public class UIMyObjectsInWorld : UIBase
                                         break;
                                     case ObjectType.Furniture:
                                         localThumbnailDataDir = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Furniture";
+                                        if (!Directory.Exists(localThumbnailDataDir))
+                                        {
+                                            Directory.CreateDirectory(localThumbnailDataDir);
+                                        }
+                                        break;
+                                    case ObjectType.ThreeDLibrary:
+                                        localThumbnailDataDir = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/ThreeDLibrary";
                                         if (!Directory.Exists(localThumbnailDataDir))
                                         {
                                             Directory.CreateDirectory(localThumbnailDataDir);

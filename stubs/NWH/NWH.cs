@@ -1,7 +1,8 @@
 // Stand-in for NWH Vehicle Physics 2's common scene parts (NWH.Common.*, not available here): only the members this
 // project calls. The changer finds, each frame, the vehicle nearest to its character and whether it is in range;
-// V gets the character into that vehicle (the character is hidden) and out again. A vehicle stands on its wheels and the
-// character in it drives it with the keyboard (a plain model: no engine, gears or suspension).
+// V gets the character into that vehicle (the character is hidden, the view is the vehicle's camera) and out again, beside
+// it. A vehicle stands on its wheels and the character in it drives it with the keyboard (a plain model: no engine, gears
+// or suspension).
 using UnityEngine;
 
 namespace NWH.Common.Vehicles
@@ -45,6 +46,7 @@ namespace NWH.Common.Vehicles
 
 namespace NWH.Common.Cameras
 {
+    // A vehicle's cameras: its first child's camera, on while the vehicle is driven.
     public class CameraChanger : MonoBehaviour
     {
     }
@@ -67,15 +69,18 @@ namespace NWH.Common.SceneManagement
         void Awake() { Instance = this; }
 
         // Each frame: the vehicle nearest to the character and whether it is within enterDistance; V gets the
-        // character into it (hidden) and, inside, out again (shown where it got in).
+        // character into it (hidden; the vehicle's camera on) and, inside, out again (shown beside the vehicle's left side).
         void Update()
         {
             if (insideVehicle)
             {
                 if (Input.GetKeyDown(KeyCode.V) || _nearestVehicle == null)
                 {
+                    if (GetCurrCamera() is Camera camera) camera.enabled = false;
                     insideVehicle = false;
-                    if (character != null) character.SetActive(true);
+                    if (character == null) return;
+                    if (_nearestVehicle != null) character.transform.position = _nearestVehicle.transform.position - _nearestVehicle.transform.right * 2f;
+                    character.SetActive(true);
                 }
                 return;
             }
@@ -93,13 +98,21 @@ namespace NWH.Common.SceneManagement
             {
                 (insideVehicle, nearVehicle) = (true, false);
                 character.SetActive(false);
+                if (GetCurrCamera() is Camera camera) camera.enabled = true;
             }
         }
 
-        // The camera of the vehicle the character is at, if any.
+        // While the character is inside, the view (the main camera) is the vehicle's camera: where it is, as it looks.
+        void LateUpdate()
+        {
+            if (GetCurrCamera() is Camera camera && Camera.main != null)
+                Camera.main.transform.SetPositionAndRotation(camera.transform.position, camera.transform.rotation);
+        }
+
+        // The camera of the vehicle the character is in, if any.
         public Camera GetCurrCamera()
         {
-            if (_nearestVehicle == null) return null;
+            if (!insideVehicle || _nearestVehicle == null) return null;
             var changer = _nearestVehicle.GetComponentInChildren<NWH.Common.Cameras.CameraChanger>();
             return changer != null ? changer.GetComponentInChildren<Camera>() : null;
         }

@@ -1,10 +1,14 @@
 using System;
+using System.Linq;
 using MS;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 // The player's car as the program reaches it: signed in and on the map (GameSession, GameplayTests.cs), the local player
-// the host spawned from the shipped prefab, UICarController and the car body of the shipped prefab data.
+// the host spawned from the shipped prefab, UICarController and the car body of the shipped prefab data; and a car that
+// UISelectCar delivers (the shipped Sports Car, NWH's vehicle).
 public class DrivingTests : IDisposable
 {
     readonly GameSession session = new GameSession();
@@ -26,6 +30,8 @@ public class DrivingTests : IDisposable
         Input.Release(key);
         EngineLoop.Run(1);
     }
+
+    static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
     // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
     // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
@@ -71,5 +77,33 @@ public class DrivingTests : IDisposable
         start = car.position;
         EngineLoop.Run(60);
         Assert.Equal(("<color=cyan>0</color> KMH", start), (panel.txtSpeed.text, car.position));
+    }
+
+    // A delivered car (UIMain's car button, Sports Car, confirm) walked up to: V gets the walker in, and the view is the
+    // car's own camera (its CameraChanger's), which goes along as W drives the car.
+    [Fact]
+    public void ADeliveredCarsViewGoesAlongAsItIsDriven()
+    {
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
+        Click(UIMgr.Ins.GetUI<UIMain>().btnCar);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISelectCar>() is UISelectCar p && p.IsOpen));
+        var select = UIMgr.Ins.GetUI<UISelectCar>();
+        select.carsToggles.First(t => t.name == "Car_Sports Car").isOn = true;
+        Click(select.btnConfirm);
+        Transform car = null;
+        Assert.True(Frames.TickUntil(() => (car = CarMgr.Ins.transform.Find("Sports Car")) != null && !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        var changer = NWH.Common.SceneManagement.CharacterVehicleChanger.Instance;
+        var toCar = car.position.z < player.transform.position.z ? KeyCode.S : KeyCode.W;
+        Input.Press(toCar);
+        Assert.True(EngineLoop.RunUntil(() => changer.nearVehicle, 600));
+        Input.Release(toCar);
+        GameSession.Key(KeyCode.V);
+
+        Transform view = Camera.main.transform;
+        Vector3 seen = car.InverseTransformPoint(view.position), parked = car.position;
+        Hold(KeyCode.W, 3);
+        Assert.True(Vector3.Distance(car.position, parked) > 20f);
+        Assert.True(Vector3.Distance(seen, car.InverseTransformPoint(view.position)) < 0.01f);   // where it was from the car
     }
 }

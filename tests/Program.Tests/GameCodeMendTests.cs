@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -283,6 +284,47 @@ public class GameCodeMendTests : IDisposable
             Assert.Equal(("Donation for new planks", "1"), (fund["description"].ToString(), fund["enable"].ToString()));
         }
         finally { DeleteSpace((GameStart.CurrentUserId, GameStart.SessionId), spaceId); }
+    }
+
+    // A model of the 3D library placed in the world near the player (stored as a drop from the object library on the map
+    // posts it) appears from the shipped 3DLibraryPrefab and is registered; my objects' list (UIMain's list button) saves
+    // it again under its name.
+    [Fact]
+    public void APlaced3DLibraryObjectIsPlacedAndSavedUnderItsName()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        using var http = new HttpClient();
+        string Send(string path, HttpContent body) => http.PostAsync(Server + path, body).Result.Content.ReadAsStringAsync().Result;
+        var me = new Dictionary<string, string> { ["userId"] = GameStart.CurrentUserId, ["sessionId"] = GameStart.SessionId };
+        var model = new MultipartFormDataContent();   // the library's upload: the model and its thumbnail
+        foreach (var (key, value) in me) model.Add(new StringContent(value), $"\"{key}\"");
+        model.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("o Lamp\nv 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n")), "\"file\"", "\"lamp.obj\"");
+        model.Add(new ByteArrayContent(new Texture2D(32, 24).EncodeToPNG()), "\"thumbnail\"", "\"lamp.png\"");
+        string fileId = JsonNode.Parse(Send("/api/v1/game/editor/material", model))["data"]["id"].ToString();
+        var here = Camera.main.GetComponent<CesiumForUnity.CesiumGlobeAnchor>().longitudeLatitudeHeight;
+        var json = new JsonObject { ["singleObjectsData"] = new JsonArray(new JsonObject { ["fileID"] = fileId, ["displayName"] = "Harbour Lamp",
+            ["fileName"] = "lamp.obj", ["fileSize"] = 40, ["objectType"] = "ThreeDLibrary", ["scale"] = 1.0 }) };
+        string id = JsonNode.Parse(Send("/api/v1/game/editor/material/addInfo", new FormUrlEncodedContent(new Dictionary<string, string>(me)
+            { ["materialId"] = fileId, ["json"] = json.ToJsonString(), ["coordinate"] = $"{here.x + 0.0003},{here.y},10" })))["data"]["id"].ToString();
+        try
+        {
+            Assert.True(Frames.TickUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(id, out var lamp) && lamp != null
+                && LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey(id), 20000));   // placed and registered
+            Click(UIMgr.Ins.GetUI<UIMain>().GlobalObjectsListBtn);
+            var list = Panel<UIMyObjectsInWorld>();
+            ObjectItemInWorld Row() => list.content.GetComponentsInChildren<ObjectItemInWorld>().FirstOrDefault(r => r.globalID == id);
+            for (int page = 0; page < 20 && !Frames.TickUntil(() => Row() != null, 3000); page++) Click(list.nextPageBtn);   // the newest may be on another page
+            Click(Row().transform.Find("Buttons/SaveBtn").GetComponent<Button>());
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>() is UIAnimTip2D tip && tip.IsOpen && tip.tip == "Update GlobalObject Successfully !"));
+            var stored = Get("/api/v1/game/editor/material/searchUserInfo?").AsArray().Single(r => r["id"].ToString() == id);
+            Assert.Equal("Harbour Lamp", JsonNode.Parse(stored["json"].ToString())["singleObjectsData"][0]["displayName"].ToString());
+        }
+        finally
+        {
+            Send("/api/v1/game/editor/material/deleteInfo", new FormUrlEncodedContent(new Dictionary<string, string>(me) { ["id"] = id }));
+            http.DeleteAsync($"{Server}/api/v1/game/editor/material?id={fileId}&userId={me["userId"]}&sessionId={me["sessionId"]}").Wait();
+        }
     }
 
     // ---- the offline air battle (UIMain's games button: room Offline, "Air battle", the first flag) ----

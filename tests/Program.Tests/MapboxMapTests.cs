@@ -106,7 +106,8 @@ public class MapboxMapTests : IDisposable
     // hint's place with AbstractMap's centre and scale, in New York 200 units from the player, and its probe sets it on the
     // map's ground (a tile), with its five coins round it. Walked up to with a key (one the stand-in counts), UISelectTool's
     // key opens it: the stand-in gives its treasure (3 gold bars) to the bag, which UIMain's bag button lists, and
-    // UIJoinTreaHuntGame offers the next hunt, for which the stand-in hides a new chest.
+    // UIJoinTreaHuntGame offers the next hunt, for which the stand-in hides a new chest. The tip that tells the find
+    // (UIStaticTip2D, a pop-up) leaves UIMain and its distance hint shown.
     [Fact]
     public void AChestOpenedWithAKeyGivesTheServersTreasureAndOffersTheNextHunt()
     {
@@ -133,6 +134,9 @@ public class MapboxMapTests : IDisposable
         Click(Panel<UISelectTool>().btnKey);
         Assert.True(Frames.TickUntil(() => NetData.treasure.treasureName == "gold", 20000));
         Assert.Equal((3, 1), (NetData.treasure.treasureNumber, NetData.treasure.type));
+        Assert.Equal("Congratulations on finding 3 gold bars!", Panel<UIStaticTip2D>().textTip.text);
+        EngineLoop.Run(60);   // past the 0.5 s fade of a panel that loses the focus
+        Assert.True(ui.GetUI<UIMain>().treasDistHintObj.activeInHierarchy);
         Assert.True(Frames.TickUntil(() => ui.GetUI<UIJoinTreaHuntGame>() is UIJoinTreaHuntGame join && join.IsOpen, 40000));
         Assert.Null(NetData.serverTreasureBoxObj);
         NetData.tipTreasureBoxData = new TipTreasureBoxData();
