@@ -1,6 +1,7 @@
 // The mouse and the file dialogs of the text screen: `point PATH` puts the mouse on a scene object's screen point
-// (through Camera.main, so that the camera's ray hits the object; a part of it in view when its centre is not),
-// `press`/`release` a mouse button for the next frame, `file PATH...` the files that the next file dialog answers with.
+// (through Camera.main, so that the camera's ray meets the object first; a part of it in view when its centre is not),
+// `press`/`release` a mouse button for the next frame (a release after a double click's presses), `file PATH...` the
+// files that the next file dialog answers with.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -16,17 +17,19 @@ namespace Start
             Console.WriteLine("  mouse at " + Input.mousePosition);
         }
 
-        // A scene object's screen point: its centre's, or, when that is off the screen (a ground wider than the view), the
-        // point of the screen whose ray meets the object nearest the camera.
+        // A scene object's screen point: its centre's, or, when that is off the screen (a ground wider than the view) or
+        // behind something else, the point of the screen whose ray meets the object first (what is seen there), nearest
+        // the camera.
         static Vector3 ScreenPointOf(GameObject go)
         {
             var camera = Camera.main ?? throw new InvalidOperationException("no main camera");
             var collider = go.GetComponent<Collider>();
             var p = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
-            if (collider == null || p.z > 0 && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height) return p;
+            RaycastHit First(Vector3 s) => Physics.RaycastAll(camera.ScreenPointToRay(s), Mathf.Infinity, ~0).OrderBy(h => h.distance).FirstOrDefault();
+            if (collider == null || p.z > 0 && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height && First(p).collider == collider) return p;
             return (from i in Enumerable.Range(1, 19) from j in Enumerable.Range(1, 19)
                     let s = new Vector3(Screen.width * i / 20f, Screen.height * j / 20f, 0)
-                    from h in Physics.RaycastAll(camera.ScreenPointToRay(s), Mathf.Infinity, ~0)
+                    let h = First(s)
                     where h.collider == collider
                     orderby h.distance
                     select s).DefaultIfEmpty(p).First();
@@ -42,13 +45,20 @@ namespace Start
             void PressAgain(int left)
             {
                 Input.Press(key);
-                if (left > 1) Player.AfterNextFrame(() => { Input.Release(key); Player.AfterNextFrame(() => PressAgain(left - 1)); });
+                pressing = true;
+                Player.AfterNextFrame(() => { if (left > 1) { Input.Release(key); Player.AfterNextFrame(() => PressAgain(left - 1)); } else pressing = false; });
             }
             PressAgain(count);
         }
 
+        static bool pressing;   // a `press` whose last press no frame has seen yet: a `release` comes after it
+
         [Command("release", "[BUTTON]")]
-        static void Release(string args) => Input.Release(KeyCode.Mouse0 + (args.Length > 0 ? int.Parse(args) : 0));
+        static void Release(string args)
+        {
+            if (pressing) Player.AfterNextFrame(() => Release(args));
+            else Input.Release(KeyCode.Mouse0 + (args.Length > 0 ? int.Parse(args) : 0));
+        }
 
         // The files the next dialog answers with (a dialog that allows several takes them all); no PATH: it ends as cancelled.
         [Command("file", "[PATH...]")]

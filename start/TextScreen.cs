@@ -1,9 +1,9 @@
 // The player's screen and input in text (nothing is drawn here): typed lines act on the UI as a person's clicks and keys
 // would. `show` prints the open panels with their shown texts, input fields, buttons, toggles and lists (not under an
-// object scaled to nothing), each by its path (panel/child/...; NAME[N] the Nth of the active objects that share a name
-// under one parent); a PATH is such a path, or a scene object's path. A command is a static method of this class marked
-// [Command("name", "arguments")], run on the player loop's synchronization context; more commands go in more files of
-// this partial class.
+// object scaled to nothing or a CanvasGroup faded out), each by its path (panel/child/...; NAME[N] the Nth of the active
+// objects that share a name under one parent); a PATH is such a path, or a scene object's path. A command is a static
+// method of this class marked [Command("name", "arguments")], run on the player loop's synchronization context; more
+// commands go in more files of this partial class.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -79,6 +79,7 @@ namespace Start
         static void Widgets(Transform t, string path)
         {
             var go = t.gameObject;
+            if (go.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha == 0) return;   // faded out: not seen
             if (go.GetComponent<InputField>() is InputField input) Line("input", path, Quote(input.text), input.interactable);
             else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpInput) Line("input", path, Quote(tmpInput.text), tmpInput.interactable);
             else if (go.GetComponent<Toggle>() is Toggle toggle) Line("toggle", path, toggle.isOn ? " = on" : " = off", toggle.interactable);

@@ -204,7 +204,7 @@ public class MapDataTests : IDisposable
         Click(menu.SwitchPlayModeBtn);
         Click(menu.btnEditMap);
         var save = Panel<UISaveEditMap>();
-        Input.SetMouse(column.First(OnTile));
+        Start.TextScreen.Run("point Tile");   // as a person aims, at the ground where it is seen
         for (int i = 0; i < 2; i++)
         {
             Input.Press(KeyCode.Mouse1);

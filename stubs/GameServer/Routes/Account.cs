@@ -20,7 +20,7 @@ public static class Account
             string email = body?["email"]?.ToString().Trim(), password = body?["password"]?.ToString() ?? "";
             var account = store.Find("accounts", "email", email);
             if (account == null && email != null && email.EndsWith("@visitor.vst", StringComparison.OrdinalIgnoreCase))
-                account = NewAccount(store, email, password, "Visitor_" + email.Substring(0, Math.Min(8, email.IndexOf('@'))));
+                account = NewAccount(store, email, password, "Visitor" + email.Substring(0, Math.Min(8, email.IndexOf('@'))));
             if (account == null) return Reply.Status(2004, "Email does not exist");
             if (account["password"]?.ToString() != password) return Reply.Status(2005, "Password is incorrect");
             return Reply.Ok(SignIn(store, account));

@@ -40,8 +40,9 @@ public static class Games
             }
         });
 
-        // Opens the hinted chest once: its treasure (as Treasure), which goes to the player's bag; 6006 when it is open
-        // already or unknown. The hunt goes on: a new chest of the same kind is hidden at the same place.
+        // Opens the hinted chest once with one of the player's keys: its treasure (as Treasure), which goes to the player's
+        // bag; 6006 when it is open already or unknown, 400 without a key. The hunt goes on: a new chest of the same kind
+        // is hidden at the same place.
         app.MapGet("/api/v1/game/treasure/open", (HttpRequest request) =>
         {
             var user = store.User(request);
@@ -50,13 +51,16 @@ public static class Games
             {
                 var chest = store.Find("treasures", "summaryId", request.Query["summaryId"]);
                 if (chest == null || Opened(chest)) return Reply.Status(6006, "opened", "This treasure chest has been opened.");
+                var bag = Bag(store, user);
+                if ((int)bag["keys"] < 1) return Reply.Status(400, "no key", "You do not have a key.");
+                bag["keys"] = (int)bag["keys"] - 1;
                 chest["opened"] = true;
                 var next = chest.DeepClone().AsObject();
                 long id = store.NextId();
                 (next["id"], next["summaryId"], next["opened"]) = (id, "hunt-" + id, false);
                 store.Table("treasures").Add(next);
                 int type = (int)chest["type"];
-                AddTreasure(Bag(store, user), type, (int)chest["treasureNumber"]);
+                AddTreasure(bag, type, (int)chest["treasureNumber"]);
                 return Reply.Ok(new JsonObject
                 {
                     ["treasureId"] = (long)chest["id"], ["treasureName"] = TreasureNames[type], ["treasureNumber"] = (int)chest["treasureNumber"],
