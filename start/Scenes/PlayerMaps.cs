@@ -59,9 +59,9 @@ namespace Start.Scenes
             tileset.gameObject.AddComponent<CesiumBoxExcluder>();   // a right double click in edit mode removes a tile
             // The globe's ground is the tileset's tiles (a tile object named by its URL, its mesh with a renderer and a collider,
             // on the tileset's layer: 3, the ground layer that the ground probes, the drone's 50 m rule and a space's drop cast
-            // onto). A plain stand-in lets the code run: one flat tile, 40 km wide (the dynamic camera stays within 10 km of
-            // it), under the georeference's origin at the height of the ground there, which the Cesium stand-in's tileset
-            // streams in for each place the origin rests at (the tile made anew, OnTileGameObjectCreated raised for it).
+            // onto). A plain stand-in lets the code run: one flat tile, 40 km wide, kept under the main camera at the height of
+            // the ground there, which the Cesium stand-in's tileset streams in for each place the camera rests at (the tile made
+            // anew, OnTileGameObjectCreated raised for it).
             tileset.gameObject.layer = 3;
             var tileUrl = Obj("https://tile.googleapis.com/v1/3dtiles/datasets/CgA/files/ground.glb?session=stand-in", tileset.transform);
             tileUrl.layer = 3;
@@ -75,7 +75,9 @@ namespace Start.Scenes
             var camera = cam.AddComponent<Camera>();
             cam.AddComponent<AudioListener>();
             cam.AddComponent<CesiumGlobeAnchor>();
-            cam.AddComponent<CesiumOriginShift>().distance = 10000;
+            // The origin follows the camera to a teleport's place (its globe place set; the game then puts the player under it),
+            // never on a flight's way: the players are not globe-anchored and keep their Unity places.
+            cam.AddComponent<CesiumOriginShift>().distance = double.MaxValue;
             cam.AddComponent<CesiumFlyToController>();
             cam.AddComponent<CesiumCameraController>();
             cam.AddComponent<DroneCamera>();

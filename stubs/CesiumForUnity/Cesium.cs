@@ -1,7 +1,7 @@
 // Stand-in for Cesium for Unity (CesiumForUnity, not available here): only the members this project calls.
 // The conversions between longitude/latitude/height, earth-centred earth-fixed (ECEF) coordinates and the
 // georeference's local East-Up-North frame are real WGS84 math; tiles are not drawn, and a tileset's tiles are the scene's
-// plain ground, streamed in as the height of the ground under the georeference's place (see Cesium3DTileset).
+// plain ground, streamed in as the height of the ground under the camera's place (see Cesium3DTileset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -193,13 +193,13 @@ namespace CesiumForUnity
         public abstract bool ShouldExclude(Cesium3DTile tile);
     }
 
-    // Keeps its settings. Its children stand for its tiles (a scene's plain flat ground): they stay under the georeference's
-    // origin, at the height of the ground there. Once the origin rests at a new place (a frame without a move, so not during
-    // a flight; a metre or more from the last one), the tiles of that place are streamed in: the ground's height there is
-    // asked of Google's elevation service with the key of the tileset's url (Google's tiles carry the ground's shape; the
-    // flat tile takes its height), the tiles stand at that height, each shown as a tile made anew, and
-    // OnTileGameObjectCreated is raised for each. No url or no answer: nothing is streamed, the tiles stay at the last
-    // height (the globe's surface, height 0, at first).
+    // Keeps its settings. Its children stand for its tiles (a scene's plain flat ground): Cesium streams the tiles that the
+    // main camera sees, so they stay under the camera, at the height of the ground there. Once the camera rests at a new
+    // place (a frame without a move, so not during a flight; a kilometre or more from the last one), the tiles of that place
+    // are streamed in: the ground's height there is asked of Google's elevation service with the key of the tileset's url
+    // (Google's tiles carry the ground's shape; the flat tile takes its height), the tiles stand at that height, each shown
+    // as a tile made anew, and OnTileGameObjectCreated is raised for each. No url or no answer: nothing is streamed, the
+    // tiles stay at the last height (the globe's surface, height 0, at first).
     public class Cesium3DTileset : MonoBehaviour
     {
         public string url { get; set; } = "";
@@ -208,28 +208,41 @@ namespace CesiumForUnity
         public event Action<GameObject> OnTileGameObjectCreated;
 
         double _groundHeight;
-        (double Lng, double Lat) _lastOrigin = (double.NaN, double.NaN), _streamed = (double.NaN, double.NaN);
+        (double Lng, double Lat) _lastPlace = (double.NaN, double.NaN), _streamed = (double.NaN, double.NaN);
         bool _streaming;
 
         CesiumGeoreference Georeference => GetComponentInParent<CesiumGeoreference>();
 
+        // The main camera's longitude, latitude and height (the georeference's origin without one).
+        static double3 CameraPlace(CesiumGeoreference georeference)
+        {
+            var camera = Camera.main;
+            if (camera == null) return georeference.OriginLongitudeLatitudeHeight;
+            var p = georeference.transform.InverseTransformPoint(camera.transform.position);
+            return CesiumWgs84Ellipsoid.EarthCenteredEarthFixedToLongitudeLatitudeHeight(georeference.TransformUnityPositionToEarthCenteredEarthFixed(new double3(p.x, p.y, p.z)));
+        }
+
         internal void PlaceTiles(CesiumGeoreference georeference)
         {
-            float y = (float)((_groundHeight - georeference.OriginLongitudeLatitudeHeight.z) / georeference.scale);
-            foreach (Transform tile in transform) tile.localPosition = new Vector3(0, y, 0);
+            var place = CameraPlace(georeference);
+            var ground = georeference.TransformEarthCenteredEarthFixedPositionToUnity(
+                CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(place.x, place.y, _groundHeight)));
+            foreach (Transform tile in transform) tile.localPosition = new Vector3((float)ground.x, (float)ground.y, (float)ground.z);
         }
 
         void Update()
         {
             var georeference = Georeference;
+            if (georeference == null) return;
+            PlaceTiles(georeference);
             int key = url.IndexOf("key=", StringComparison.Ordinal);
-            if (georeference == null || key < 0 || _streaming) return;
-            var llh = georeference.OriginLongitudeLatitudeHeight;
-            (double Lng, double Lat) origin = (llh.x, llh.y);
-            bool rested = origin == _lastOrigin;
-            _lastOrigin = origin;
-            bool moved = !(Math.Abs(origin.Lng - _streamed.Lng) < 1e-5 && Math.Abs(origin.Lat - _streamed.Lat) < 1e-5);   // a metre
-            if (rested && moved) StartCoroutine(Stream(georeference, origin, url.Substring(key + 4).Split('&')[0]));
+            if (key < 0 || _streaming) return;
+            var llh = CameraPlace(georeference);
+            (double Lng, double Lat) place = (llh.x, llh.y);
+            bool rested = place == _lastPlace;
+            _lastPlace = place;
+            bool moved = !(Math.Abs(place.Lng - _streamed.Lng) < 1e-2 && Math.Abs(place.Lat - _streamed.Lat) < 1e-2);   // a kilometre
+            if (rested && moved) StartCoroutine(Stream(georeference, place, url.Substring(key + 4).Split('&')[0]));
         }
 
         IEnumerator Stream(CesiumGeoreference georeference, (double Lng, double Lat) place, string key)

@@ -1,4 +1,6 @@
+using CesiumForUnity;
 using MS;
+using Unity.Mathematics;
 using UnityEngine;
 using Xunit;
 
@@ -43,5 +45,33 @@ public class FlyingTests : IClassFixture<WorldMapTests.Map>
         Assert.Equal(0, moved.y, 1);
         // The camera stays behind the drone where OnStartLocalPlayer put it.
         Assert.Equal(new Vector3(0, 3.7f, -4).magnitude, Vector3.Distance(Camera.main.transform.position, player.position), 1);
+    }
+
+    // A long flight, past the 10 km at which the map's origin used to shift away from the player: the J31 (U) at full
+    // speed (E) 12 km straight ahead, then stopped (Q). The place UIMain reads after it (the camera's globe place) is the
+    // place flown to, and the height it reads is over the ground streamed in there (the stand-in's 9 m of Taipei).
+    [Fact]
+    public void ALongFlightReadsThePlaceFlownToOverTheGroundThere()
+    {
+        Assert.True(Frames.TickUntil(() => WorldMapTests.Map.Ready));
+        Run(5);
+        var player = WorldMapTests.Map.Player.transform;
+        var camera = Camera.main.GetComponent<CesiumGlobeAnchor>();
+        Hold(KeyCode.U, 0.1f);
+        double3 from = camera.longitudeLatitudeHeight;
+        Vector3 start = player.position;
+        Hold(KeyCode.E, 4);
+        try { Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(player.position, start) > 12000, 2000, 0.1f)); }
+        finally { Hold(KeyCode.Q, 4); }
+        Run(4);   // at rest: the ground streams in, UIMain reads the place (every 3 s)
+
+        var menu = UIMgr.Ins.GetUI<UIMain>();
+        double[] read = System.Array.ConvertAll(menu.txtPlayerPos.text.Split(','), double.Parse);
+        double3 Ecef(double lng, double lat) => CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(lng, lat, from.z));
+        Vector3 flown = player.position - start;
+        Assert.Equal(new Vector2(flown.x, flown.z).magnitude, math.length(Ecef(from.x, from.y) - Ecef(read[0], read[1])), 1.0);
+        double over = camera.longitudeLatitudeHeight.z - (camera.transform.position.y - player.position.y) - 9;
+        Assert.Equal(over, double.Parse(menu.textPlayerHeight.text), 1.0);
+        Hold(KeyCode.F, 0.1f);   // flying again
     }
 }
