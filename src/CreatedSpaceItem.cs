@@ -751,6 +751,7 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 
 
 			mirrorPlayer.spaceObj.transform.localScale = Vector3.one;
+			mirrorPlayer.spaceObj.AddComponent<CesiumGlobeAnchor>();   // 与周围的空间一样用锚点记下落下的经纬度（检测立方体与保存都按它）
 			LocalData.currUndeployedSpacesIdDict.Add(newSpaceData.spaceId, mirrorPlayer.spaceObj);
 		}
 		else

@@ -172,7 +172,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             SpaceLikesAndViews l = space.GetComponent<SpaceTemplate>().spaceLikesAndViews;
             l.spaceId = spaceId;
             l.selfSpaceObj = space;
-            l.playerObj = PlayerRolesMaster.Ins.playerFly;
+            l.playerObj = PlayerRolesMaster.Ins.localPlayer.gameObject;
             l.UpdateSpaceLikeOrNoLike(spaceId);
         }
     }

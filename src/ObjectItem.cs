@@ -1610,13 +1610,13 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         obj.GetComponent<ObjectCtrl>().SetSpaceObjInfo("", fileId, objectName, describe, url, seo, objectType, productPrice);
     }
 
-    IEnumerator OpenUserNameInputUI()
+    IEnumerator OpenUserNameInputUI(GameObject obj)
     {
         MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAIAgentInput);
 
         yield return new WaitForSeconds(0.2f);
 
-        yield return new WaitUntil(IsUIOpenDone);
+        yield return new WaitUntil(() => IsUIOpenDone(obj));
 
         ObjectCtrl objectCtrl = obj.GetComponentInChildren<ObjectCtrl>();
         if (objectCtrl != null && MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIAIAgentInput>() != null)
@@ -1625,7 +1625,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
     }
 
-    bool IsUIOpenDone()
+    bool IsUIOpenDone(GameObject obj)
     {
         if (MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIAIAgentInput>() != null &&
             obj.GetComponentInChildren<ObjectCtrl>() != null)
@@ -2728,7 +2728,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         if (objectType == ObjectType.AIManager)
         {
             EditorSpaceMgr.Ins.aiPlayersCount++;
-            StartCoroutine(nameof(OpenUserNameInputUI));
+            StartCoroutine(OpenUserNameInputUI(obj));
         }
         else if (objectType != ObjectType.AssetBundle)
         {
@@ -2804,6 +2804,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
             }
         }
+        obj = null;   // 放下的物体留在原处，下次拖拽另生成一个
     }
     private void OnDestroy()
     {

@@ -246,13 +246,13 @@ public class ProductItem : MonoBehaviour
                         if (uIShoppingCart.totalPrice == (int)uIShoppingCart.totalPrice)
                         {
                             // A whole total gets ".00" appended, so 9 shows as "$9.00"; other
-                            // totals use the default ToString and may show one decimal, as in
-                            // "$9.5".
+                            // totals print to 15 significant digits and may show one decimal, as
+                            // in "$9.5".
                             uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString()+".00";
                         }
                         else
                         {
-                            uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString();
+                            uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString("G15");
                         }
 
 
@@ -275,7 +275,7 @@ public class ProductItem : MonoBehaviour
                         }
                         else
                         {
-                            uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString();
+                            uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString("G15");
                         }
                     }
                     Debugger.Log("ProductItem toggleIsSelect.isOn :" + toggleIsSelect.isOn);
@@ -395,7 +395,7 @@ public class ProductItem : MonoBehaviour
                 }
                 else
                 {
-                    uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString();
+                    uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString("G15");
                 }
             }
         }
@@ -436,7 +436,7 @@ public class ProductItem : MonoBehaviour
                     }
                     else
                     {
-                        uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString();
+                        uIShoppingCart.textPayTotalPrice.text = "$" + (uIShoppingCart.totalPrice).ToString("G15");
                     }
                 }
             }         

@@ -500,7 +500,6 @@ public class SpaceGoData : MonoBehaviour
         // The location is taken from the globe anchor as longitude, latitude and height. Scale and
         // rotation come from the transform, as x scale and y rotation.
         CesiumGlobeAnchor anchor = currSpace.GetComponent<CesiumGlobeAnchor>();
-        if (anchor == null) anchor = currSpace.AddComponent<CesiumGlobeAnchor>();   // 拖放到地图上的空间还没有锚点：按它落下的位置取经纬度
         lon = anchor.longitudeLatitudeHeight.x;
         lat = anchor.longitudeLatitudeHeight.y;
         height = anchor.longitudeLatitudeHeight.z;

@@ -419,7 +419,7 @@ public partial class ToolMgr : MS.Entity
                 string[] input = new string[selectedFilesList.Count - 1];
                 for (var i = 0; i < input.Length; i++)
                 {
-                    input[i] = selectedFilesList[0] + "\\" + selectedFilesList[i + 1];
+                    input[i] = Path.Combine(selectedFilesList[0], selectedFilesList[i + 1]);
                 }
                 filesList = new List<string>(input);
             }

@@ -206,6 +206,35 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
         });
     }
 
+    // The object library's Chair row (the system model) dragged twice onto the space's floor: both chairs stay.
+    [Fact]
+    public void TwoChairsDraggedFromOneRowBothStay()
+    {
+        InTheEditor(() =>
+        {
+            Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);
+            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff);
+            ObjectItem Row() => stuff.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.hasModelCache == 0 && i.objectName == "Chair");
+            Assert.True(Frames.TickUntil(() => Row() != null));
+            Frames.TickUntil(() => false, 200);   // the list settled: the row that holds the system model once the user's models came
+            var row = Row();
+            Input.SetMouse(UnityEngine.Camera.main.WorldToScreenPoint(EditorSpaceMgr.Ins.GetComponentInChildren<SpaceTemplate>().foundationObj.transform.position));
+            int Chairs() => LocalData.spaceObjsRoot.transform.Cast<Transform>().Count(t => t.name == "Chair");
+            for (int n = 1; n <= 2; n++)
+            {
+                var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+                row.OnBeginDrag(e);
+                Assert.True(Frames.TickUntil(() => Chairs() == n), $"chair {n} was not held");
+                row.OnDrag(e);
+                row.OnEndDrag(e);
+            }
+
+            Frames.TickUntil(() => false, 200);
+            Assert.Equal(2, Chairs());
+            Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);   // the library closed again by its button
+        });
+    }
+
     // Back in the map from the editor, GameMgr's 5 s check finds only living detection cubes: the spaces the map's unload
     // destroyed took theirs out of its lists, whichever of the two went first.
     [Fact]

@@ -145,7 +145,12 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
     static void Settle()
     {
         Assert.True(Frames.TickUntil(() => Map.Ready));
-        float until = Time.time + 5;
+        Wait(5);
+    }
+
+    static void Wait(float seconds)
+    {
+        float until = Time.time + seconds;
         Frames.TickUntil(() => Time.time >= until);
     }
 
@@ -299,6 +304,44 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         var place = LocalData.allAroundSpacesDict["020002"].GetComponent<CesiumGlobeAnchor>().positionGlobeFixed;
         var record = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(new double3(2.2945, 48.8584, 35));
         Assert.True(math.length(place - record) < 1, $"placed {math.length(place - record)} m from its record's place");
+    }
+
+    // One of my undeployed spaces (UIMain's spaces button, UIMySpaces) dragged onto the ground before the player, then,
+    // after a while (GameMgr's 5 s check has run), selected there (the mouse pressed and let go on it: UISetSpaceGoData)
+    // and saved: with the list closed it stands where it landed, shown with its panel, as the spaces around the player.
+    [Fact]
+    public void ADeployedSpaceIsShownWhereItWasDropped()
+    {
+        Settle();
+        Click(UIMgr.Ins.GetUI<UIMain>().btnSpaces);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMySpaces>() is UIMySpaces p && p.myUndeployedContent.createdSpaceItemsDict.Count > 0));
+        var (id, row) = UIMgr.Ins.GetUI<UIMySpaces>().myUndeployedContent.createdSpaceItemsDict.First();
+        var item = row.GetComponent<CreatedSpaceItem>();
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        Input.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 20f, 0));   // on the ground before the player
+        item.OnBeginDrag(e);
+        Frames.TickUntil(() => false, 300);
+        item.OnDrag(e);
+        item.OnEndDrag(e);
+        SpaceTemplate space = null;
+        Assert.True(Frames.TickUntil(() => (space = Object.FindObjectsOfType<SpaceTemplate>().FirstOrDefault(s => s.spaceId == id)) != null
+            && space.spaceLikesAndViews != null, 20000));
+        var landed = space.transform.position;
+        Wait(6);
+        Input.Press(KeyCode.Mouse0);
+        EngineLoop.Tick();
+        Input.Release(KeyCode.Mouse0);
+        EngineLoop.Tick(Time.fixedDeltaTime);   // a frame with a fixed step: PlayerMapsMgr reads the click in FixedUpdate
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISetSpaceGoData>() is UISetSpaceGoData p && p.IsOpen), "the dropped space was not selected");
+
+        Click(UIMgr.Ins.GetUI<UISetSpaceGoData>().spaceGoData.btnSave);
+
+        Assert.True(Frames.TickUntil(() => Tip() == "Successfully deployed the space!", 10000));
+        Click(UIMgr.Ins.GetUI<UIMySpaces>().btnClose);
+        Wait(6);
+        Assert.True(space.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, space.spaceLikesAndViews.rectTf.localScale);
+        Assert.Equal(landed, space.transform.position);
     }
 
     // The objects stored in the world: as the game saves them (addInfo: its JSON, "longitude,latitude,height").
