@@ -8,6 +8,7 @@ using System.IO;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Channels;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -36,7 +37,7 @@ namespace BestHTTP.WebSocket
 
         ClientWebSocket socket;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
-        readonly BlockingCollection<(byte[] data, WebSocketMessageType type)> outgoing = new BlockingCollection<(byte[], WebSocketMessageType)>();
+        readonly Channel<(byte[] data, WebSocketMessageType type)> outgoing = Channel.CreateUnbounded<(byte[], WebSocketMessageType)>();
         int finished;
         Task sendTask = Task.CompletedTask;
 
@@ -131,7 +132,7 @@ namespace BestHTTP.WebSocket
         {
             try
             {
-                foreach (var item in outgoing.GetConsumingEnumerable(cancel.Token))
+                await foreach (var item in outgoing.Reader.ReadAllAsync(cancel.Token))
                     await socket.SendAsync(new ArraySegment<byte>(item.data), item.type, true, cancel.Token);
             }
             catch (OperationCanceledException) { }
@@ -142,7 +143,7 @@ namespace BestHTTP.WebSocket
         {
             if (Interlocked.Exchange(ref finished, 1) != 0) return;
             live.TryRemove(this, out _);
-            outgoing.CompleteAdding();
+            outgoing.Writer.TryComplete();
             EngineLoop.Post(() => { State = WebSocketStates.Closed; OnClosed?.Invoke(this, code, reason); });
         }
 
@@ -150,7 +151,7 @@ namespace BestHTTP.WebSocket
         {
             if (Interlocked.Exchange(ref finished, 1) != 0) return;
             live.TryRemove(this, out _);
-            outgoing.CompleteAdding();
+            outgoing.Writer.TryComplete();
             cancel.Cancel();
             EngineLoop.Post(() => { State = WebSocketStates.Closed; OnError?.Invoke(this, reason); });
         }
@@ -158,13 +159,13 @@ namespace BestHTTP.WebSocket
         public void Send(string message)
         {
             if (!IsOpen) return;
-            try { outgoing.Add((Encoding.UTF8.GetBytes(message ?? string.Empty), WebSocketMessageType.Text)); } catch (InvalidOperationException) { }
+            outgoing.Writer.TryWrite((Encoding.UTF8.GetBytes(message ?? string.Empty), WebSocketMessageType.Text));
         }
 
         public void Send(byte[] buffer)
         {
             if (!IsOpen || buffer == null) return;
-            try { outgoing.Add(((byte[])buffer.Clone(), WebSocketMessageType.Binary)); } catch (InvalidOperationException) { }
+            outgoing.Writer.TryWrite(((byte[])buffer.Clone(), WebSocketMessageType.Binary));
         }
 
         public void Close() => Close(1000, "Bye!");
@@ -179,7 +180,7 @@ namespace BestHTTP.WebSocket
                 try
                 {
                     // The queued messages go out first, then the close frame; the receive loop reports the server's answer.
-                    outgoing.CompleteAdding();
+                    outgoing.Writer.TryComplete();
                     await sendTask;
                     await socket.CloseOutputAsync((WebSocketCloseStatus)code, message, cancel.Token);
                     await Task.Delay(TimeSpan.FromSeconds(5));
