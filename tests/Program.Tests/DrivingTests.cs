@@ -86,6 +86,11 @@ public class DrivingTests : IDisposable
     {
         GameSession.Key(KeyCode.G);
         Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
+        // The account's place is in its Harbour Gallery (020001), whose floor is 3 m above the ground: the walker's search for
+        // the spaces around brings it in, shown while in view. The car is called once the walker stands on that floor, so
+        // that the car is set down on it too.
+        Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue("020001", out var gallery) && gallery != null && gallery.activeInHierarchy
+            && Mathf.Abs(player.transform.position.y - gallery.transform.Find("Foundation").GetComponent<Collider>().bounds.max.y) < 0.01f));
         Click(UIMgr.Ins.GetUI<UIMain>().btnCar);
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISelectCar>() is UISelectCar p && p.IsOpen));
         var select = UIMgr.Ins.GetUI<UISelectCar>();
@@ -96,14 +101,14 @@ public class DrivingTests : IDisposable
         var changer = NWH.Common.SceneManagement.CharacterVehicleChanger.Instance;
         var toCar = car.position.z < player.transform.position.z ? KeyCode.S : KeyCode.W;
         Input.Press(toCar);
-        Assert.True(EngineLoop.RunUntil(() => changer.nearVehicle, 600));
-        Input.Release(toCar);
+        try { Assert.True(EngineLoop.RunUntil(() => changer.nearVehicle, 600)); }
+        finally { Input.Release(toCar); }
         GameSession.Key(KeyCode.V);
 
         Transform view = Camera.main.transform;
         Vector3 seen = car.InverseTransformPoint(view.position), parked = car.position;
         Hold(KeyCode.W, 3);
-        Assert.True(Vector3.Distance(car.position, parked) > 20f);
+        Assert.True(Vector3.Distance(car.position, parked) > 15f);   // off the gallery's floor it drops 3 m to the ground
         Assert.True(Vector3.Distance(seen, car.InverseTransformPoint(view.position)) < 0.01f);   // where it was from the car
     }
 }
