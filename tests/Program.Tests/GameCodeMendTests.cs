@@ -52,7 +52,7 @@ public class GameCodeMendTests : IDisposable
     }
 
     // A space as the editor's save writes it for the account (its TemplateData in Base64, a photo as its thumbnail); its id.
-    static string SaveSpace((string Id, string Session) user, JsonObject detail, JsonObject fields)
+    internal static string SaveSpace((string Id, string Session) user, JsonObject detail, JsonObject fields)
     {
         fields["userId"] = user.Id;
         fields["sessionId"] = user.Session;
@@ -62,7 +62,7 @@ public class GameCodeMendTests : IDisposable
         return Post("/api/v1/game/editor/space/save", fields)["data"].ToString();
     }
 
-    static void DeleteSpace((string Id, string Session) user, string spaceId) =>
+    internal static void DeleteSpace((string Id, string Session) user, string spaceId) =>
         Post("/api/v1/game/editor/space/delete", new JsonObject { ["userId"] = user.Id, ["sessionId"] = user.Session, ["spaceId"] = spaceId });
 
     // What the stand-in answers the signed-in player for a path of the space routes.

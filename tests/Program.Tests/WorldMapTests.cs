@@ -306,16 +306,26 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         Assert.True(math.length(place - record) < 1, $"placed {math.length(place - record)} m from its record's place");
     }
 
-    // One of my undeployed spaces (UIMain's spaces button, UIMySpaces) dragged onto the ground before the player, then,
-    // after a while (GameMgr's 5 s check has run), selected there (the mouse pressed and let go on it: UISetSpaceGoData)
-    // and saved: with the list closed it stands where it landed, shown with its panel, as the spaces around the player.
+    // One of my undeployed spaces (saved for the test, so the seed's draft stays undeployed; UIMain's spaces button,
+    // UIMySpaces) dragged onto the ground before the player, then, after a while (GameMgr's 5 s check has run), selected
+    // there (the mouse pressed and let go on it: UISetSpaceGoData) and saved: with the list closed it stands where it
+    // landed, shown with its panel, as the spaces around the player.
     [Fact]
     public void ADeployedSpaceIsShownWhereItWasDropped()
     {
+        var user = (GameStart.CurrentUserId, GameStart.SessionId);
+        string id = GameCodeMendTests.SaveSpace(user, new System.Text.Json.Nodes.JsonObject { ["ownerName"] = "Player One", ["templateID"] = "00003",
+            ["templateName"] = "Gallery", ["spaceName"] = "Quay Draft", ["spaceBaseMaterialName"] = "Sand (Beach)" }, new System.Text.Json.Nodes.JsonObject());
+        try { DeployAndSee(id); }
+        finally { GameCodeMendTests.DeleteSpace(user, id); }
+    }
+
+    void DeployAndSee(string id)
+    {
         Settle();
         Click(UIMgr.Ins.GetUI<UIMain>().btnSpaces);
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMySpaces>() is UIMySpaces p && p.myUndeployedContent.createdSpaceItemsDict.Count > 0));
-        var (id, row) = UIMgr.Ins.GetUI<UIMySpaces>().myUndeployedContent.createdSpaceItemsDict.First();
+        GameObject row = null;
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIMySpaces>() is UIMySpaces p && p.myUndeployedContent.createdSpaceItemsDict.TryGetValue(id, out row)));
         var item = row.GetComponent<CreatedSpaceItem>();
         var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         Input.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 20f, 0));   // on the ground before the player
