@@ -206,14 +206,20 @@ namespace SpaceEditing
 
         static Transform Template(EditorSpaceMgr mgr) => mgr.transform.GetChild(0);
 
-        // My spaces → the saved space's re-edit button: the editor rebuilds what the save wrote.
-        static EditorSpaceMgr ReEdit(string id)
+        // My spaces on the map: the row of an undeployed space of mine.
+        static CreatedSpaceItem MySpace(string id)
         {
             MapScene();
             UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
             var mine = Panel<UIMySpaces>().myUndeployedContent;
             Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
-            Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnReEdit);
+            return mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>();
+        }
+
+        // My spaces → the saved space's re-edit button: the editor rebuilds what the save wrote.
+        static EditorSpaceMgr ReEdit(string id)
+        {
+            Click(MySpace(id).btnReEdit);
             return EditorReady();
         }
 
@@ -417,11 +423,7 @@ namespace SpaceEditing
         [Fact]
         public void ACopyLeavesItsOriginalsName()
         {
-            MapScene();
-            UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
-            var mine = Panel<UIMySpaces>().myUndeployedContent;
-            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey("020010")));
-            var draft = mine.createdSpaceItemsDict["020010"].GetComponent<CreatedSpaceItem>();
+            var draft = MySpace("020010");
             Click(draft.btnCopySpace);
             var copy = Panel<UICopySpace>();
             Type(copy.inputSpaceName, "Draft copy");
