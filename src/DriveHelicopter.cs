@@ -29,12 +29,18 @@ public class DriveHelicopter : MonoBehaviour
     public Camera helicopterCam;
     int camIndex;
     public GameObject clonePlayerObj;
+    public CapsuleCollider capsuleCollider;
     private Transform player;
 
     void OnEnable()
     {
         isActive = true;
         HideCarCam();
+    }
+
+    void OnDisable()
+    {
+        capsuleCollider.enabled = true;
     }
 
     public void HideCarCam()

@@ -79,6 +79,19 @@ public class DrivingTests : IDisposable
         Assert.Equal(("<color=cyan>0</color> KMH", start), (panel.txtSpeed.text, car.position));
     }
 
+    // H: the helicopter, whose drive animation turns the body's collider off; G: walking, with no CharacterController. Left
+    // behind, the helicopter gives the collider back: the walker comes down onto the ground and stays there.
+    [Fact]
+    public void AWalkerLeavingTheHelicopterStandsOnTheGround()
+    {
+        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
+        GameSession.Key(KeyCode.H);
+        Assert.True(Frames.TickUntil(() => player.playerCurrState == "DriveHelicopter"));
+        GameSession.Key(KeyCode.G);
+        EngineLoop.Run(600);
+        Assert.Equal(GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y, player.transform.position.y, 1);
+    }
+
     // A delivered car (UIMain's car button, Sports Car, confirm) walked up to: V gets the walker in, and the view is the
     // car's own camera (its CameraChanger's), which goes along as W drives the car.
     [Fact]
