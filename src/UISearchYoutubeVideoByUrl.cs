@@ -236,7 +236,7 @@ public class UISearchYoutubeVideoByUrl : UIBase
                         // UISetSpaceInfo is open.
                         if (uploadFileInfo.uploadFileType == UploadFileType.Art && UIMgr.Ins.GetUI<UISetSpaceInfo>() != null && UIMgr.Ins.GetUI<UISetSpaceInfo>().gameObject.activeSelf && UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.gameObject.activeSelf)
                         {
-                            UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.CreateUIArtItem(uploadFileInfo.fileType, newFileInfo, dataValue, uploadFileInfo.texture2D);
+                            UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.CreateUIArtItem(uploadFileInfo.fileType, newFileInfo, getUploadFileData.id, uploadFileInfo.texture2D);
                         }
                         UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Upload youtube video completed!");
                         Close();

@@ -276,7 +276,7 @@ namespace EditorShopMedia
 
         // A click on the template's art board opens the art lists; the YouTube list's add entry opens the search. An empty
         // link only tells the user so; a watch link plays its stream and takes a thumbnail, and saving uploads it as a
-        // material carrying the link, which the YouTube list then shows.
+        // material carrying the link, which the YouTube list then shows under the material's id.
         [Fact]
         public void AYoutubeLinkFromTheArtListsAddEntryIsSearchedAndSaved()
         {
@@ -296,8 +296,9 @@ namespace EditorShopMedia
             Click(search.btnSave);
 
             Assert.True(Frames.TickUntil(() => Tip() == "Upload youtube video completed!"));
+            string id = (string)Call("/api/v1/game/editor/material", get: true).Last(m => (string)m["url"] == "https://www.youtube.com/watch?v=harbour")["id"];
             Assert.True(Frames.TickUntil(() => info.uIYoutubeVideoContent.GetComponentsInChildren<ArtItem>()
-                .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour")));
+                .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour" && i.fileId == id)));
         }
 
         // ---- custom images (inside a space: UIMain's add-image button, UIAddCustomImg) ----
