@@ -33,6 +33,21 @@ public class DrivingTests : IDisposable
 
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
+    UICarController DriveCar()
+    {
+        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
+        GameSession.Key(KeyCode.Y);
+
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UICarController>() is UICarController p && p.IsOpen));
+        Assert.Equal("DriveCar", player.playerCurrState);
+        Assert.True(Frames.TickUntil(() => player.rCCP_CarController != null && player.currentDriveCar.transform.Find("VisionAVTR") != null));
+        // Once the camera's circle ends, the car falls from the flight's height onto the ground, where its wheels stand it.
+        Assert.True(Frames.TickUntil(() => player.rCCP_CarController.canControl && Mathf.Abs(player.transform.position.y - Ground()) < 0.01f));
+        return UIMgr.Ins.GetUI<UICarController>();
+    }
+
+    static float Ground() => GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // as streamed in at the place's height
+
     // Y: SwitchToDriveCar's CmdPlayDriveCarAnim sends RpcPlayDriveCarAnim, which reaches the host's own client through the
     // local connection's queue in a later update; its NullReferenceException (the car controller is not made yet) stays
     // in the message handler, so the switch finishes: UICarController opens, CmdCreateCar's RPC builds the car with its
@@ -41,23 +56,14 @@ public class DrivingTests : IDisposable
     [Fact]
     public void YMakesThePlayersCarWhichTheHeldKeysDrive()
     {
-        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
-        GameSession.Key(KeyCode.Y);
-
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UICarController>() is UICarController p && p.IsOpen));
-        var panel = UIMgr.Ins.GetUI<UICarController>();
-        Assert.Equal("DriveCar", player.playerCurrState);
-        Assert.True(Frames.TickUntil(() => player.rCCP_CarController != null && player.currentDriveCar.transform.Find("VisionAVTR") != null));
-        EngineLoop.Run(2);   // the panel finds the controller
-
+        var panel = DriveCar();
         GameSession.Key(KeyCode.Alpha2);
         Assert.True(player.hoverThrusters.enabled);
         Assert.False(player.rCCP_CarController.canControl || player.GetComponent<PlayerVehicleController>().isRunState);
         Assert.True(panel.IsOpen);
 
-        GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on: it falls from the flight's height onto the ground
+        GameSession.Key(KeyCode.Alpha1);   // on its wheels, gravity on
         Assert.True(player.rCCP_CarController.canControl && player.rigidbody.useGravity);
-        float Ground() => GameObject.Find("Tile").GetComponent<Collider>().bounds.max.y;   // as streamed in at the place's height
         EngineLoop.Run(360);
         Transform car = player.transform;
         Assert.Equal(Ground(), car.position.y, 1);   // the wheels stand it there
@@ -77,6 +83,24 @@ public class DrivingTests : IDisposable
         start = car.position;
         EngineLoop.Run(60);
         Assert.Equal(("<color=cyan>0</color> KMH", start), (panel.txtSpeed.text, car.position));
+    }
+
+    // 2 hovers the car: its thrusters lift it 1 m over the ground, and W held 3 s pushes it ahead there, the panel showing
+    // its speed.
+    [Fact]
+    public void AHoveringCarIsHeldOverTheGroundAndMovesAheadOnW()
+    {
+        var panel = DriveCar();
+        Transform car = player.transform;
+        GameSession.Key(KeyCode.Alpha2);
+        EngineLoop.Run(180);
+        Assert.Equal(Ground() + 1f, car.position.y, 1);
+
+        Vector3 start = car.position;
+        Hold(KeyCode.W, 3);
+        Assert.Equal("<color=cyan>54</color> KMH", panel.txtSpeed.text);
+        Assert.InRange(car.position.z - start.z, 35f, 40f);   // straight ahead (north)
+        Assert.Equal(Ground() + 1f, car.position.y, 1);
     }
 
     // A delivered car (UIMain's car button, Sports Car, confirm) walked up to: V gets the walker in, and the view is the
