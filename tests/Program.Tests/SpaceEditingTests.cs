@@ -466,6 +466,27 @@ namespace SpaceEditing
             Assert.Equal(item.fileId, Space(id).Detail["eBookData"][0]["fileID"].ToString());
         }
 
+        // The library's 3D tab of a category lists the platform's models of that kind (the stand-in's lamp, with its name and
+        // thumbnail); its row dragged onto the floor places the model, downloaded and loaded, and the space's save keeps it.
+        [Fact]
+        public void AModelOfTheThreeDLibraryIsListedDraggedIntoASpaceAndSaved()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var library = Panel<UIObjectModule>();
+            int tab = Array.FindIndex(library.threeDLibraryContentObjs, c => c.GetComponent<ThreeDLibraryContent>().threeDLibraryType == ThreeDLibraryType.Furniture_Home);
+            Toggle(library.threeDLibraryToggles[tab]);
+            ThreeDLibraryItem row = null;
+            Assert.True(Frames.TickUntil(() => (row = library.threeDLibraryContentObjs[tab].GetComponentInChildren<ThreeDLibraryItem>()) != null));
+            Assert.Equal(("Lamp.glb", 32), (row.txtThreeDLibraryName.text, row.imgThreeDLibraryIcon.sprite.texture.width));
+
+            Drag(row.gameObject, Template(mgr).Find("Foundation").gameObject, () => LocalData.spaceObjsRoot.transform.Find("Lamp.glb/Lamp/Lamp/Shade") != null);
+            string id = SaveNewSpace("Lamp room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+
+            var saved = Space(id).Detail["threeDLibrary"].AsArray().Single();
+            Assert.Equal(("60101", "Lamp.glb"), (saved["fileID"].ToString(), saved["spaceObjName"].ToString()));
+        }
+
         [Fact]
         public void AReEditedTextIsOnItsBoard()
         {

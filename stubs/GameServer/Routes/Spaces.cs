@@ -4,8 +4,9 @@
 // likes and the comment board; the user's materials (uploaded files and thumbnails, multipart as ToolMgr.HttpUploadFile
 // writes it, kept in memory and downloaded back byte for byte) and e-book pages (their image in the row, "data", which
 // the media routes' /ebook/download serves). Tables: "spaces" (seed), "materials" (seed rows may carry "content" and
-// "thumbnailContent" in Base64), "modelTypes", "spaceLikes", "spacePlayers" (who is in which space), "comments",
-// "commentLikes", "ebookPages". A space's play list is bound by the media routes.
+// "thumbnailContent" in Base64; the platform's models, the 3D library's, carry a "modeltype"), "modelTypes",
+// "spaceLikes", "spacePlayers" (who is in which space), "comments", "commentLikes", "ebookPages". A space's play list
+// is bound by the media routes.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Text;
@@ -291,6 +292,25 @@ public static class Spaces
             if (store.User(request) == null) return Reply.NotSignedIn();
             string key = request.Query["id"] + (string.Equals(request.Query["thumbnail"], "true", StringComparison.OrdinalIgnoreCase) ? "/thumbnail" : "");
             return files.TryGetValue(key, out var bytes) ? Results.Bytes(bytes, "application/octet-stream") : Results.NotFound();
+        });
+
+        // The 3D library (ThreeDLibraryContent): a page of the platform's models, the materials that carry a "modeltype"
+        // (e.g. "Furniture & Home"), of the type asked for ?modelType (sent as "Furniture _ Home"), &pageNumber, &pageSize.
+        app.MapGet(Api + "/model/search", (HttpRequest request) =>
+        {
+            static string Kind(string type) => (type ?? "").Replace('&', '_').Replace(" ", "");
+            int page = Math.Max(1, int.TryParse(request.Query["pageNumber"], out int n) ? n : 1);
+            int size = Math.Max(1, int.TryParse(request.Query["pageSize"], out int z) ? z : 10);
+            lock (store.Gate)
+            {
+                var models = store.Table("materials").OfType<JsonObject>()
+                    .Where(m => m["modeltype"] != null && Kind(m["modeltype"].ToString()) == Kind(request.Query["modelType"])).ToList();
+                return Reply.Ok(new JsonObject
+                {
+                    ["total"] = models.Count, ["size"] = size, ["current"] = page, ["pages"] = (models.Count + size - 1) / size,
+                    ["records"] = new JsonArray(models.Skip((page - 1) * size).Take(size).Select(m => (JsonNode)Material(m)).ToArray()),
+                });
+            }
         });
 
         // The kinds a 3D model can be uploaded as (UploadModel3DPanel's list): the "modelTypes" table.

@@ -23,6 +23,23 @@ namespace UnityEngine.Events
         }
         protected Delegate[] Snapshot() => listeners.ToArray();
         public void RemoveAllListeners() => listeners.Clear();
+
+        // The listeners the prefab data names (Unity's persistent calls, kept by Instantiate on the copy's objects and not
+        // removed by RemoveAllListeners): a method of a GameObject taking the event's arguments, e.g. a toggle's
+        // "SetActive" of the page it shows. They run before the listeners added from code, as in Unity.
+        [Serializable]
+        internal class PersistentCall
+        {
+            public GameObject target;
+            public string method;
+        }
+        [SerializeField] private List<PersistentCall> calls = new List<PersistentCall>();
+
+        protected void InvokeCalls(Type[] types, params object[] args)
+        {
+            foreach (var c in calls.ToArray())
+                if (c.target != null) typeof(GameObject).GetMethod(c.method, types)?.Invoke(c.target, args);
+        }
     }
 
     [Serializable]
@@ -38,7 +55,11 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
+        public void Invoke(T0 arg0)
+        {
+            InvokeCalls(new[] { typeof(T0) }, arg0);
+            foreach (UnityAction<T0> a in Snapshot()) a(arg0);
+        }
     }
 
     [Serializable]
