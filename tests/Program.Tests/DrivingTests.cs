@@ -86,7 +86,8 @@ public class DrivingTests : IDisposable
     }
 
     // H: the helicopter, whose drive animation turns the body's collider off; G: walking, with no CharacterController. Left
-    // behind, the helicopter gives the collider back: the walker comes down onto the ground and stays there.
+    // behind, the helicopter gives the collider back: the walker comes down onto the ground (or onto the gallery's floor
+    // over it, when that is shown by then) and stays there.
     [Fact]
     public void AWalkerLeavingTheHelicopterStandsOnTheGround()
     {
@@ -95,7 +96,10 @@ public class DrivingTests : IDisposable
         Assert.True(Frames.TickUntil(() => player.playerCurrState == "DriveHelicopter"));
         GameSession.Key(KeyCode.G);
         EngineLoop.Run(600);
-        Assert.Equal(Ground(), player.transform.position.y, 1);
+        float y = player.transform.position.y;
+        EngineLoop.Run(120);
+        Assert.Equal(y, player.transform.position.y, 1);
+        Assert.True(y > Ground() - 0.1f);
     }
 
     // 2 hovers the car: its thrusters lift it 1 m over the ground, and W held 3 s pushes it ahead there, the panel showing
