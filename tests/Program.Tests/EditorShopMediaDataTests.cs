@@ -231,6 +231,8 @@ namespace EditorShopMedia
             var space = Editor();
             Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);
             var library = Panel<UIObjectModule>();
+            library.transform.Find("Toggles/toggleAIAgent").GetComponent<Toggle>().isOn = true;   // its tab
+            Frames.TickUntil(() => false, 50);   // its items have started
             var entry = library.objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.AIManager)
                 .GetComponentsInChildren<ObjectItem>().Single(i => i.objectType == ObjectType.AIManager);
 
@@ -339,6 +341,8 @@ namespace EditorShopMedia
             Assert.NotNull(MetaMaskController.Ins);
             Assert.False(wallet.IsConnected || wallet.IsConnecting);
             var library = MapLibrary();
+            library.transform.Find("Toggles/toggleNFTPictures").GetComponent<Toggle>().isOn = true;   // its tab
+            Frames.TickUntil(() => false, 50);   // its items have started
             var entry = library.objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.ObjNFTPict).transform.GetChild(0).GetComponent<ObjectItem>();
             Assert.Equal(ObjectType.AddObjNFTPict, entry.objectType);
 

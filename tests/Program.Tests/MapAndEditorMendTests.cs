@@ -188,7 +188,10 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
         {
             Assert.Null(LocalData.currSelectedObj);
             Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);
-            var books = Panel<UIObjectModule>().eBookListContent.transform;
+            var library = Panel<UIObjectModule>();
+            library.transform.Find("Toggles/toggleEBook").GetComponent<Toggle>().isOn = true;   // its tab
+            Frames.TickUntil(() => false, 50);   // its items have started
+            var books = library.eBookListContent.transform;
             Assert.True(Frames.TickUntil(() => books.Find("AddEBook/imgObjectIcon") != null));
             Click(books.Find("AddEBook/imgObjectIcon"));
             var upload = Panel<UploadEBookPanel>();
@@ -213,7 +216,10 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
         InTheEditor(() =>
         {
             Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);
-            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff);
+            var library = Panel<UIObjectModule>();
+            library.transform.Find("Toggles/toggleStuff").GetComponent<Toggle>().isOn = true;   // its tab
+            Frames.TickUntil(() => false, 50);   // its items have started
+            var stuff = library.objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff);
             ObjectItem Row() => stuff.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.hasModelCache == 0 && i.objectName == "Chair");
             Assert.True(Frames.TickUntil(() => Row() != null));
             Frames.TickUntil(() => false, 200);   // the list settled: the row that holds the system model once the user's models came

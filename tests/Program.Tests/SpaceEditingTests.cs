@@ -124,6 +124,15 @@ namespace SpaceEditing
 
         static void Toggle(Component c) => c.GetComponent<Toggle>().isOn = true;
 
+        // The object library's tab of that name chosen: its page.
+        static Transform Tab(string name)
+        {
+            var library = Panel<UIObjectModule>();
+            Toggle(library.transform.Find("Toggles/toggle" + name));
+            Frames.TickUntil(() => false, 50);   // its items have started
+            return library.transform.Find("ScrollView/Viewport/" + name);
+        }
+
         static void Type(Component c, string text)
         {
             var input = c.GetComponent<InputField>();
@@ -285,7 +294,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            var stuff = Tab("Stuff");
             var item = SystemChair(stuff);
 
             Drag(item.imgObjectIcon.transform.parent.gameObject, Template(mgr).Find("Foundation").gameObject, ChairHeld);
@@ -346,7 +355,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            var stuff = Tab("Stuff");
             Drag(SystemChair(stuff).gameObject, Template(mgr).Find("Foundation").gameObject, ChairHeld);
             var placed = LocalData.spaceObjsRoot.transform.Find("Chair").localPosition;
             string name = "Chair room " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -443,7 +452,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var books = Panel<UIObjectModule>().eBookListContent.transform;
+            var books = Tab("EBook");
             Click(books.Find("AddEBook/imgObjectIcon"));
             var upload = Panel<UploadEBookPanel>();
             FileDialogChoice.Set(Picture("page.png", 30, 40));
@@ -663,7 +672,7 @@ namespace SpaceEditing
         {
             CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var stuff = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.Stuff).transform;
+            var stuff = Tab("Stuff");
             Click(stuff.Find("AddModel/imgObjectIcon"));
             return Panel<UploadModel3DPanel_Stuff_Furniture>();
         }
@@ -745,7 +754,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var bundles = Panel<UIObjectModule>().objectContentObjs.Single(c => c.GetComponent<ObjectContent>().objectType == ObjectType.AssetBundle).transform;
+            var bundles = Tab("AssetBundle");
             Click(bundles.Find("AddAssetBundle/imgObjectIcon"));
             var panel = Panel<UploadABPanel>();
             FileDialogChoice.Set(Picture("hall.png", 64, 48));
@@ -780,7 +789,7 @@ namespace SpaceEditing
             book.transform.SetParent(LocalData.picturesRoot.transform, false);
             LocalData.currSelectedObj = book.AddComponent<ObjectCtrl>().gameObject;
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var books = Panel<UIObjectModule>().eBookListContent.transform;
+            var books = Tab("EBook");
             Click(books.Find("AddEBook/imgObjectIcon"));
             var panel = Panel<UploadEBookPanel>();
             FileDialogChoice.Set(Picture("page1.png", 30, 40), Picture("page2.png", 30, 40));

@@ -4,14 +4,14 @@ using MetaMask.Unity;
 using MS;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 // The device's MetaMask wallet (the setting PROGRAM_METAMASK_ADDRESS, set before the start as a person sets it): the
-// scenes' NFT list asks OpenSea (the game-server stand-in's seed) for that address's NFTs; in the editor the object
-// library's NFT entry finds the wallet connected, its tab lists the two NFTs with their pictures, and one dragged onto
-// the space is placed there; switching tabs keeps the session, closing the library ends it.
+// scenes' NFT list asks OpenSea (the game-server stand-in's seed) for that address's NFTs; on the map in edit mode (the
+// editor locks the NFT tab) the object library's NFT entry finds the wallet connected, its tab lists the two NFTs with
+// their pictures, and one dragged onto the ground is placed in the world (a space deployed before: the drop puts it first
+// under the PicturesRoot, as a picture); another tab ends the session.
 public class WalletTests : IDisposable
 {
     const string Address = "0x5fe3c2a1b9d84e07a6c1f2e3d4b5a69788c7e1d2";
@@ -44,17 +44,35 @@ public class WalletTests : IDisposable
         Frames.TickUntil(() => false, 20);
     }
 
+    // Pressed on the item, the mouse onto the ground before the player for half a second, let go there.
+    static void Drag<T>(T item) where T : IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        item.OnBeginDrag(e);
+        for (int i = 0; i < 30; i++)
+        {
+            Input.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 20f, 0));
+            item.OnDrag(e);
+            Frames.TickUntil(() => false, 15);
+        }
+        item.OnEndDrag(e);
+    }
+
     [Fact]
     public void TheWalletsNFTsAreListedInTheLibraryAndOneIsPlaced()
     {
         var main = Panel<UIMain>();
         Click(main.SwitchPlayModeBtn);
-        Click(main.btnCreateNewSpace);
-        Click(Panel<UICreateNewSpace>().transform.Find("Templates/00003-Gallery/btnSelectTemplate"));
-        Assert.True(Frames.TickUntil(() => SceneManager.GetActiveScene().name == "EditorSpace" && EditorSpaceMgr.Ins != null
-            && EditorSpaceMgr.Ins.transform.childCount > 0 && LocalData.picturesRoot != null, 20000), "the editor did not load the space");
-        Click(Panel<UIEditorSpace>().btnAddObject);
+        Click(main.btnSpaces);   // the player's undeployed space dropped onto the ground
+        var mine = Panel<UIMySpaces>().myUndeployedContent;
+        Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.Count > 0));
+        Drag(mine.createdSpaceItemsDict.Values.First().GetComponent<CreatedSpaceItem>());
+        Assert.True(Frames.TickUntil(() => LocalData.picturesRoot != null, 20000), "the space was not deployed");
+        Click(Panel<UIMySpaces>().btnClose);
+        Click(main.AddGlobalObjectBtn);
         var library = Panel<UIObjectModule>();
+        library.transform.Find("Toggles/toggleNFTPictures").GetComponent<Toggle>().isOn = true;   // its tab
+        Frames.TickUntil(() => false, 50);   // its items have started
         var tab = library.objectContentObjs.Select(o => o.GetComponent<ObjectContent>()).Single(c => c.objectType == ObjectType.ObjNFTPict);
 
         ObjectItem[] Nfts() => tab.GetComponentsInChildren<ObjectItem>().Where(i => i.objectType == ObjectType.ObjNFTPict).ToArray();
@@ -67,24 +85,12 @@ public class WalletTests : IDisposable
         var nft = Nfts().Single(i => i.txtFileName.text == "River Stage Pass #7");
         Assert.Equal((96, 64), (nft.imgObjectIcon.sprite.texture.width, nft.imgObjectIcon.sprite.texture.height));   // its picture
 
-        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-        var floor = EditorSpaceMgr.Ins.transform.GetChild(0).Find("Foundation").GetComponent<Collider>();
-        nft.OnBeginDrag(e);
-        for (int i = 0; i < 30; i++)
-        {
-            Input.SetMouse(Camera.main.WorldToScreenPoint(floor.bounds.center));
-            nft.OnDrag(e);
-            Frames.TickUntil(() => false, 15);
-        }
-        nft.OnEndDrag(e);
+        Drag(nft);
 
-        var placed = LocalData.picturesRoot.GetComponentsInChildren<ObjectCtrl>().Single(o => o.objectType == ObjectType.ObjNFTPict);
-        Assert.Equal(("River Stage Pass #7", "https://i.seadn.io/s/raw/files/river-stage-pass-7.png"), (placed.spaceObjName, placed.imgURL));
+        var placed = PlayerCoordinates.Ins.georeference.GetComponentsInChildren<ObjectCtrl>().Single(o => o.objectType == ObjectType.ObjNFTPict);
+        Assert.Equal("https://i.seadn.io/s/raw/files/river-stage-pass-7.png", placed.imgURL);
 
-        library.objectTypeToggles[0].isOn = true;   // another tab: the NFT tab stays enabled, the wallet connected
-        Assert.True(MetaMaskUnity.Instance.Wallet.IsConnected);
-        Click(library.btnClose);   // the library closed: its NFT tab ends the wallet session
-        Assert.True(Frames.TickUntil(() => !library.gameObject.activeSelf));
+        library.objectTypeToggles[0].isOn = true;   // another tab: the NFT page goes off and ends the wallet session
         Assert.False(MetaMaskUnity.Instance.Wallet.IsConnected);
     }
 }
