@@ -575,6 +575,7 @@ public class PlayerRolesMaster : MonoBehaviour
         {
             Debugger.Log("PlayerMaps");
             UIMgr.Ins.Open2DUI(UIType.UIEditorSpace);
+            await UniTask.WaitUntil(() => UIMgr.Ins.GetUI<UIEditorSpace>() != null);   // the skin's WATER branch opens UIMain over it
 
             string tempSkinName2 = GameMgr.Ins.currSkinName;
             AssetMgr.Ins.LoadAsset<GameObject>(tempSkinName2, LoadAssetCallBack);

@@ -102,6 +102,23 @@ public class MapboxMapTests : IDisposable
         Assert.Equal(("PlayerMapsMapBox", "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
     }
 
+    // Under water PlayerRolesMaster sets the area up once the walker's skin is loaded: the stand-in's chest (its scenePoint
+    // x 40, y -30, the sea's x and z) set down on the sea floor, the loading screen closed, UIMain shown (over UIEditorSpace,
+    // which its start opens outside the map scenes) with the tip how to leave.
+    [Fact]
+    public void EnteringTheWaterPlacesItsChestAndClosesTheLoadingScreen()
+    {
+        Click(ui.GetUI<UIMain>().btnRun);
+        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
+        Click(Panel<UIEnterWaterArea>().btnConfirm);
+        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null && !NetData.serverTreasureBoxObj.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        EngineLoop.Run(60);   // past the 0.5 s fade of a panel that loses the focus
+        Assert.Equal(new Vector3(40f, 0f, -30f), NetData.serverTreasureBoxObj.transform.position);
+        Assert.False(ui.GetUI<UILoading>().IsOpen);
+        Assert.True(ui.GetUI<UIMain>().IsOpen && ui.GetUI<UIMain>().gameObject.activeInHierarchy);
+        Assert.Equal("Press the Tab key to leave the water area.", Panel<UIStaticTip2D>().textTip.text);
+    }
+
     // The hinted chest (the shipped TreasureBoxItem) is placed through the scene's own map: TipTreasureBox projects the
     // hint's place with AbstractMap's centre and scale, in New York 200 units from the player, and its probe sets it on the
     // map's ground (a tile), with its five coins round it. Walked up to with a key (one the stand-in counts), UISelectTool's
