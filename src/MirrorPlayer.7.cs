@@ -406,6 +406,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     rigidbody.useGravity = false;
                     rigidbody.interpolation = RigidbodyInterpolation.None;
                     rigidbody.collisionDetectionMode = CollisionDetectionMode.Continuous;
+                    rigidbody.constraints = ~RigidbodyConstraints.FreezeAll;
                     rCCP_CarController.AeroDynamics.enabled = false;
                     var wheelColliders = rCCP_CarController.AllWheelColliders;
                     if (wheelColliders.Length != 0)

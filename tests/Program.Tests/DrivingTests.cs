@@ -31,6 +31,14 @@ public class DrivingTests : IDisposable
         EngineLoop.Run(1);
     }
 
+    // The key held until done (at most 10 s of game time).
+    static void HoldUntil(KeyCode key, Func<bool> done)
+    {
+        Input.Press(key);
+        try { Assert.True(EngineLoop.RunUntil(done, 600)); }
+        finally { Input.Release(key); EngineLoop.Run(1); }
+    }
+
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 
     UICarController DriveCar()
@@ -120,31 +128,54 @@ public class DrivingTests : IDisposable
         Assert.Equal(Ground() + 1f, car.position.y, 1);
     }
 
+    // A car left while it hovers (2, then G: walking) and taken again (Y) comes back hovering, its body freed from the
+    // switch's freeze as on its wheels: W held 2 s pushes it ahead.
+    [Fact]
+    public void ACarLeftWhileHoveringMovesAgainOnW()
+    {
+        DriveCar();
+        GameSession.Key(KeyCode.Alpha2);
+        EngineLoop.Run(180);
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
+        GameSession.Key(KeyCode.Y);
+        Assert.True(Frames.TickUntil(() => player.hoverThrusters.enabled && player.currentDriveCar.GetComponent<DriveCar>().bodyObj != null));
+
+        Vector3 start = player.transform.position;
+        Hold(KeyCode.W, 2);
+        Assert.True(player.transform.position.z - start.z > 10f);   // straight ahead (north)
+        Assert.NotEqual("<color=cyan>0</color> KMH", UIMgr.Ins.GetUI<UICarController>().txtSpeed.text);
+    }
+
     // A delivered car (UIMain's car button, Sports Car, confirm) walked up to: V gets the walker in, and the view is the
     // car's own camera (its CameraChanger's), which goes along as W drives the car.
     [Fact]
     public void ADeliveredCarsViewGoesAlongAsItIsDriven()
     {
+        // The account's place is in its Harbour Gallery (020001), whose floor is 3 m above the ground: the player's search for
+        // the spaces around (every 5 s, the hovering drone's too) brings it in, shown while in view. Once it is there the
+        // walker (G) comes down into the view of it, onto that floor, where the car is called.
+        GameObject gallery = null;
+        Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue("020001", out gallery) && gallery != null, 30000));
         GameSession.Key(KeyCode.G);
-        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
-        // The account's place is in its Harbour Gallery (020001), whose floor is 3 m above the ground: the walker's search for
-        // the spaces around brings it in, shown while in view. The car is called once the walker stands on that floor, so
-        // that the car is set down on it too.
-        Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue("020001", out var gallery) && gallery != null && gallery.activeInHierarchy
-            && Mathf.Abs(player.transform.position.y - gallery.transform.Find("Foundation").GetComponent<Collider>().bounds.max.y) < 0.01f));
+        float floor = gallery.transform.Find("Foundation").GetComponent<Collider>().bounds.max.y;
+        Assert.True(EngineLoop.RunUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser && gallery.activeInHierarchy
+            && Mathf.Abs(player.transform.position.y - floor) < 0.01f, 600));
+        // The walker steps back to 1 m behind the gallery's middle: from there the car, set down 2 m aside and 3 m ahead or behind
+        // the walker, is not over the picture standing 5 m ahead of the middle, whose frame would hold it off its wheels.
+        HoldUntil(KeyCode.S, () => player.transform.position.z < gallery.transform.position.z - 1f);
         Click(UIMgr.Ins.GetUI<UIMain>().btnCar);
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISelectCar>() is UISelectCar p && p.IsOpen));
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISelectCar>() is UISelectCar p && p.IsOpen, 30000));
         var select = UIMgr.Ins.GetUI<UISelectCar>();
         select.carsToggles.First(t => t.name == "Car_Sports Car").isOn = true;
         Click(select.btnConfirm);
         Transform car = null;
-        Assert.True(Frames.TickUntil(() => (car = CarMgr.Ins.transform.Find("Sports Car")) != null && !car.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Assert.True(Frames.TickUntil(() => (car = CarMgr.Ins.transform.Find("Sports Car")) != null && !car.GetComponent<SetBornPos>().isStartSetPos, 30000));
+        Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(car.position.y - floor) < 0.01f, 600));   // down on its wheels
         var changer = NWH.Common.SceneManagement.CharacterVehicleChanger.Instance;
-        var toCar = car.position.z < player.transform.position.z ? KeyCode.S : KeyCode.W;
-        Input.Press(toCar);
-        try { Assert.True(EngineLoop.RunUntil(() => changer.nearVehicle, 600)); }
-        finally { Input.Release(toCar); }
+        HoldUntil(car.position.z < player.transform.position.z ? KeyCode.S : KeyCode.W, () => changer.nearVehicle);
         GameSession.Key(KeyCode.V);
+        Assert.True(changer.insideVehicle);
 
         Transform view = Camera.main.transform;
         Vector3 seen = car.InverseTransformPoint(view.position), parked = car.position;
