@@ -931,7 +931,8 @@ public class ArtContent : MonoBehaviour
 
         // currSelectedObj must be set here. Pages are collected for the mesh only while a photo
         // booth is selected.
-        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>().objectType == ObjectType.PhotoBooth)
+        ObjectCtrl objCtrl = LocalData.currSelectedObj.GetComponent<ObjectCtrl>();
+        if (objCtrl != null && objCtrl.objectType == ObjectType.PhotoBooth)
         {
             // Each guid is added once. Its "guid|" is appended to photoAllUrl, and the next
             // photo-booth pass trims the trailing "|".

@@ -261,6 +261,8 @@ public class UploadEBookPanel : UIBase
         UIMgr.Ins.Close(UIType.UploadEBookPanel);
         UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Uploading, please wait......");
         yield return null;
+        while (UIMgr.Ins.GetUI<UIOperateWaitHint>() == null)
+            yield return null;
         Debugger.Log("UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint !");
         int index = 0;
         string eBookName = "";

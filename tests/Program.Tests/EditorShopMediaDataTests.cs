@@ -303,6 +303,32 @@ namespace EditorShopMedia
                 .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour" && i.fileId == id)));
         }
 
+        // An e-book uploaded from the object library's AddEBook entry is listed, by its name, in the art board's e-book list.
+        [Fact]
+        public void TheArtBoardListsAnUploadedEBook()
+        {
+            var space = Editor();
+            Click(UIMgr.Ins.GetUI<UIEditorSpace>().btnAddObject);
+            var library = Panel<UIObjectModule>();
+            library.transform.Find("Toggles/toggleEBook").GetComponent<Toggle>().isOn = true;   // its tab
+            Frames.TickUntil(() => false, 50);   // its items have started
+            var books = library.eBookListContent.transform;
+            Click(books.Find("AddEBook/imgObjectIcon"));
+            var upload = Panel<UploadEBookPanel>();
+            FileDialogChoice.Set(picture);
+            Click(upload.selectImageBtn);
+            upload.bookImageToggle.isOn = true;
+            upload.textBookName.text = text;
+            Click(upload.uploadBtn);
+            Assert.True(Frames.TickUntil(() => books.GetComponentsInChildren<ObjectItem>().Any(i => i.txtFileName.text == text), 10000));
+            Click(library.btnClose);
+
+            ClickInScene(space.Find("ArtBoards/ArtBoard").gameObject);
+
+            var list = Panel<UISetSpaceInfo>().eBookListContent;
+            Assert.True(Frames.TickUntil(() => list.GetComponentsInChildren<ArtItem>(true).Any(i => i.artType == ArtType.ArtEBook && i.artName == text), 10000));
+        }
+
         // ---- custom images (inside a space: UIMain's add-image button, UIAddCustomImg) ----
 
         // The custom images' first item is the AddPicture entry: the chosen picture goes up with its description (the
