@@ -504,7 +504,8 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; OnEnabledChanged(); }
         }
-        public bool isActiveAndEnabled => !m_Destroyed && m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
+        // As in Unity, a script counts only from its OnEnable until its OnDisable (not yet while its object is being activated).
+        public bool isActiveAndEnabled => !m_Destroyed && m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy && (!(this is MonoBehaviour mb) || mb.m_EnabledState);
         internal virtual void OnEnabledChanged() { }
     }
 
