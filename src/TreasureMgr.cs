@@ -49,7 +49,7 @@ public class TreasureMgr : Entity
         {
             for (int i = 0; i < colliders.Length; i++)
             {
-                colliders[i].enabled = false;
+                colliders[i].enabled = isActive;
             }
         }
     }

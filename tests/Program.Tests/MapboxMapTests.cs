@@ -57,12 +57,13 @@ public class MapboxMapTests : IDisposable
         foreach (var k in keys) if (held.Add(k)) Input.Press(k);
     }
 
-    // The walker runs (Left Shift) with W/S and A/D, as the camera faces, until at the spot or done().
-    void WalkTo(Func<Vector3> to, Func<bool> done, int frames = 12000)
+    // The walker (under water LocalData.currPlayer) runs (Left Shift) with W/S and A/D, as the camera faces, until at the
+    // spot or done().
+    void WalkTo(Func<Vector3> to, Func<bool> done, int frames = 12000, Transform walker = null)
     {
         for (int frame = 0; frame < frames && !done(); frame++)
         {
-            Vector3 d = to() - player.position, f = Camera.main.transform.forward, r = Camera.main.transform.right;
+            Vector3 d = to() - (walker ?? player).position, f = Camera.main.transform.forward, r = Camera.main.transform.right;
             float ahead = d.x * f.x + d.z * f.z, right = d.x * r.x + d.z * r.z;
             var keys = new List<KeyCode> { KeyCode.LeftShift };
             if (Math.Abs(ahead) > 0.3f) keys.Add(ahead > 0 ? KeyCode.W : KeyCode.S);
@@ -117,6 +118,24 @@ public class MapboxMapTests : IDisposable
         Assert.False(ui.GetUI<UILoading>().IsOpen);
         Assert.True(ui.GetUI<UIMain>().IsOpen && ui.GetUI<UIMain>().gameObject.activeInHierarchy);
         Assert.Equal("Press the Tab key to leave the water area.", Panel<UIStaticTip2D>().textTip.text);
+    }
+
+    // UISelectTool's key opens the sea's chest where it stands on the sea floor (top 0), the camera that flies to it above it.
+    [Fact]
+    public void AChestStaysOnTheFloorWhenItsKeyIsUsed()
+    {
+        Click(ui.GetUI<UIMain>().btnRun);
+        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
+        Click(Panel<UIEnterWaterArea>().btnConfirm);
+        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null && !NetData.serverTreasureBoxObj.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        var box = NetData.serverTreasureBoxObj.transform;
+        TreasureMgr.Ins.AddPlayerKeysNumber();
+        Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text is string k && k != "" && k != "0"));
+        WalkTo(() => box.position, () => ui.GetUI<UISelectTool>() is UISelectTool p && p.IsOpen, 12000, LocalData.currPlayer.transform);
+        Click(Panel<UISelectTool>().btnKey);
+        bool Above() => box.position.y > -0.01f && Camera.main.transform.position.y > 0f;
+        Assert.True(Frames.TickUntil(() => !Above() || ui.GetUI<UIStaticTip2D>().textTip.text.StartsWith("Congratulations"), 30000));
+        Assert.True(Above());
     }
 
     // The hinted chest (the shipped TreasureBoxItem) is placed through the scene's own map: TipTreasureBox projects the
