@@ -132,8 +132,8 @@ public class AccountTests : IDisposable
         Assert.Equal(("10001", GameStart.SessionId, "Player One"), (GameInfoManager.PlayerId, GameInfoManager.Session, GameInfoManager.NikeName));
         Assert.True(login.Form.isLoginSuccess);
         Assert.NotNull(UIMgr.Ins.GetUI<UILoading>());   // opened (the landing on the map's ground may have closed it)
-        Assert.True(Frames.TickUntil(() => GameStart.grade != null));
-        Assert.True(int.Parse(GameStart.integral) > 12);
+        // The login sends the point and asks the grade at once; UIMain asks it again every 5 s.
+        Assert.True(Frames.TickUntil(() => GameStart.grade != null && int.Parse(GameStart.integral) > 12));
 
         login.Restart();
         Assert.True(login.Form.gameObject.activeSelf);
