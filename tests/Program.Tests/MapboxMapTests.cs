@@ -103,16 +103,23 @@ public class MapboxMapTests : IDisposable
         Assert.Equal(("PlayerMapsMapBox", "GROUND"), (SceneManager.GetActiveScene().name, LocalData.currSceneName));
     }
 
+    // The walker runs north into the water, takes UIEnterWaterArea's confirm and waits for the sea's chest set down.
+    Transform EnterTheWater()
+    {
+        Click(ui.GetUI<UIMain>().btnRun);
+        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
+        Click(Panel<UIEnterWaterArea>().btnConfirm);
+        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null && !NetData.serverTreasureBoxObj.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        return NetData.serverTreasureBoxObj.transform;
+    }
+
     // Under water PlayerRolesMaster sets the area up once the walker's skin is loaded: the stand-in's chest (its scenePoint
     // x 40, y -30, the sea's x and z) set down on the sea floor, the loading screen closed, UIMain shown (over UIEditorSpace,
     // which its start opens outside the map scenes) with the tip how to leave.
     [Fact]
     public void EnteringTheWaterPlacesItsChestAndClosesTheLoadingScreen()
     {
-        Click(ui.GetUI<UIMain>().btnRun);
-        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
-        Click(Panel<UIEnterWaterArea>().btnConfirm);
-        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null && !NetData.serverTreasureBoxObj.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        EnterTheWater();
         EngineLoop.Run(60);   // past the 0.5 s fade of a panel that loses the focus
         Assert.Equal(new Vector3(40f, 0f, -30f), NetData.serverTreasureBoxObj.transform.position);
         Assert.False(ui.GetUI<UILoading>().IsOpen);
@@ -124,11 +131,7 @@ public class MapboxMapTests : IDisposable
     [Fact]
     public void AChestStaysOnTheFloorWhenItsKeyIsUsed()
     {
-        Click(ui.GetUI<UIMain>().btnRun);
-        WalkTo(() => player.position + Vector3.forward * 10f, () => ui.GetUI<UIEnterWaterArea>() is UIEnterWaterArea p && p.IsOpen, 3000);
-        Click(Panel<UIEnterWaterArea>().btnConfirm);
-        Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null && !NetData.serverTreasureBoxObj.GetComponent<SetBornPos>().isStartSetPos, 20000));
-        var box = NetData.serverTreasureBoxObj.transform;
+        var box = EnterTheWater();
         TreasureMgr.Ins.AddPlayerKeysNumber();
         Assert.True(Frames.TickUntil(() => ui.GetUI<UIMain>().txtKeysNum.text is string k && k != "" && k != "0"));
         WalkTo(() => box.position, () => ui.GetUI<UISelectTool>() is UISelectTool p && p.IsOpen, 12000, LocalData.currPlayer.transform);
