@@ -695,9 +695,9 @@ public class CreatedSpaceContent : MonoBehaviour
     /// </summary>
     public void RefreshUINearbySpacesItems()
     {
-        // With no nearby objects, every entry is hidden and the loading indicator is cleared
+        // With no nearby spaces, every entry is hidden and the loading indicator is cleared
         // without building anything.
-        if (GameMgr.Ins.currAroundObjsDataDict.Count == 0)
+        if (GameMgr.Ins.currAroundSpacesDataDict.Count == 0)
         {
           
             if (createdSpaceItemsDict.Count > 0)

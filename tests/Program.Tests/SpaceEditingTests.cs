@@ -384,6 +384,7 @@ namespace SpaceEditing
         {
             MapScene();
             UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
+            Toggle(Panel<UIMySpaces>().transform.Find("Toggles/toggleMyDeployed"));
             var deployed = Panel<UIMySpaces>().myDeployedContent;
             Assert.True(Frames.TickUntil(() => deployed.createdSpaceItemsDict.ContainsKey("020001")));
             Click(deployed.createdSpaceItemsDict["020001"].GetComponent<CreatedSpaceItem>().btnReEdit);
@@ -409,9 +410,13 @@ namespace SpaceEditing
             UIMgr.Ins.Open2DUI(UIType.UIMySpaces);
             var panel = Panel<UIMySpaces>();
             var mine = panel.myUndeployedContent;
-            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id) && panel.myDeployedContent.createdSpaceItemsDict.ContainsKey("020001")));
+            Assert.True(Frames.TickUntil(() => mine.createdSpaceItemsDict.ContainsKey(id)));
+            Toggle(panel.transform.Find("Toggles/toggleMyDeployed"));
+            Assert.True(Frames.TickUntil(() => panel.myDeployedContent.createdSpaceItemsDict.ContainsKey("020001")));
             Assert.False(mine.createdSpaceItemsDict.ContainsKey("020001"));   // deployed (status 2) spaces are listed apart
+            Toggle(panel.transform.Find("Toggles/toggleAllDeployed"));
             Assert.True(Frames.TickUntil(() => panel.createdSpaceContents.Single(c => c.createdSpaceStateType == CreatedSpaceStateType.AllDeployed).createdSpaceItemsDict.ContainsKey("020001")));
+            Toggle(panel.transform.Find("Toggles/toggleMyUndeployed"));
             Assert.Equal(name, mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().txtCreatedSpaceName.text);
 
             Click(mine.createdSpaceItemsDict[id].GetComponent<CreatedSpaceItem>().btnCopySpace);
@@ -427,6 +432,31 @@ namespace SpaceEditing
             Assert.True(Frames.TickUntil(() => !mine.createdSpaceItemsDict.ContainsKey(copyId)));
             Assert.Equal(6005, (int)Get("/api/v1/game/editor/space?spaceId=" + copyId)["status"]);
             Assert.NotNull(Space(id).Row);
+        }
+
+        // My spaces shows the chosen tab's page alone, the first tab's at the start; the player's objects in the world (a
+        // chair stored as the game saves a placed one, addInfo) are listed on theirs.
+        [Fact]
+        public void MySpacesShowsTheChosenTabsPageAndItsRows()
+        {
+            var form = new Dictionary<string, string> { ["userId"] = GameStart.CurrentUserId, ["sessionId"] = GameStart.SessionId, ["materialId"] = "00000",
+                ["json"] = "{\"singleObjectsData\":[{\"fileID\":\"00000\",\"displayName\":\"Chair\",\"objectType\":\"Stuff\",\"scale\":1}]}", ["coordinate"] = "139.7,35.7,10" };
+            string id = Json(Post("/api/v1/game/editor/material/addInfo", new FormUrlEncodedContent(form)))["data"]["id"].ToString();
+            try
+            {
+                MapScene();
+                Click(Panel<UIMain>().btnSpaces);
+                var panel = Panel<UIMySpaces>();
+                string Shown() => string.Join(",", panel.myUndeployedContent.transform.parent.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+                Assert.Equal("MyUndeployed", Shown());
+
+                Toggle(panel.transform.Find("Toggles/toggleMyObjects"));
+                Assert.Equal("MyObjects", Shown());
+                GameObject row = null;
+                Assert.True(Frames.TickUntil(() => panel.myObejctsContent.objectItemInWorldsDict.TryGetValue(id, out row) && row.activeSelf));
+                Assert.Equal("Chair", row.transform.Find("Name").GetComponent<Text>().text);
+            }
+            finally { Post("/api/v1/game/editor/material/deleteInfo", new FormUrlEncodedContent(new Dictionary<string, string>(form) { ["id"] = id })); }
         }
 
         [Fact]

@@ -14,6 +14,7 @@ public static class WorldMap
 {
     const double NearKm = 5;   // the tiles and spaces a place gets are those within this distance
     const int ScanRangeMeters = 5000;   // the objects a place gets are those within this distance
+    const int AllPageSize = 12;   // /material/searchAllUsersInfo
 
     static readonly ConcurrentDictionary<WebSocket, SemaphoreSlim> sockets = new();
 
@@ -79,14 +80,27 @@ public static class WorldMap
             return WorldObjects(store, o => { var p = o["coordinate"]?.ToString().Split(','); return p?.Length > 1 && Km(lat, lng, Number(p[1]), Number(p[0])) * 1000 <= ScanRangeMeters; });
         });
 
-        // UIMyObjectsInWorld: the player's own objects; the objects panel's "all": everyone's.
+        // UIMyObjectsInWorld: the player's own objects; the objects panel's "all" (WorldObjectContent): everyone's,
+        // AllPageSize a page (?page from 1), the page as "materialInfoVO" beside the paging values.
         app.MapGet("/api/v1/game/editor/material/searchUserInfo", (HttpRequest request) =>
         {
             var user = store.User(request);
             return user == null ? Reply.NotSignedIn() : WorldObjects(store, o => o["userId"]?.ToString() == user["id"]?.ToString());
         });
         app.MapGet("/api/v1/game/editor/material/searchAllUsersInfo", (HttpRequest request) =>
-            store.User(request) == null ? Reply.NotSignedIn() : WorldObjects(store, o => true));
+        {
+            if (store.User(request) == null) return Reply.NotSignedIn();
+            int page = Math.Max(1, int.TryParse(request.Query["page"], out int p) ? p : 1);
+            lock (store.Gate)
+            {
+                var all = store.Table("worldObjects").OfType<JsonObject>().ToList();
+                return Reply.Ok(new JsonObject
+                {
+                    ["materialInfoVO"] = new JsonArray(all.Skip((page - 1) * AllPageSize).Take(AllPageSize).Select(o => o.DeepClone()).ToArray()),
+                    ["currentPage"] = page, ["total"] = all.Count, ["pageSize"] = AllPageSize,
+                });
+            }
+        });
 
         // Saving a placed object (ObjectInfo, UIMyObjectsInWorld): form materialId, json, coordinate; the new record.
         app.MapPost("/api/v1/game/editor/material/addInfo", async (HttpRequest request) =>
