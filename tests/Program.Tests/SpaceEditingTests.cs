@@ -497,6 +497,33 @@ namespace SpaceEditing
         }
 
         [Fact]
+        public void AnObjectKeepsItsRotationAndScaleWhenItIsSelectedAgain()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            var foundation = Template(mgr).Find("Foundation").gameObject;
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            Drag(SystemChair(Tab("Stuff")).gameObject, foundation, ChairHeld);
+            var library = Panel<UIObjectModule>();
+            int tab = Array.FindIndex(library.threeDLibraryContentObjs, c => c.GetComponent<ThreeDLibraryContent>().threeDLibraryType == ThreeDLibraryType.Furniture_Home);
+            Toggle(library.threeDLibraryToggles[tab]);
+            ThreeDLibraryItem row = null;
+            Assert.True(Frames.TickUntil(() => (row = library.threeDLibraryContentObjs[tab].GetComponentInChildren<ThreeDLibraryItem>()) != null));
+            Drag(row.gameObject, foundation, () => LocalData.spaceObjsRoot.transform.Find("Lamp.glb/Lamp/Lamp/Shade") != null);
+            var lamp = LocalData.spaceObjsRoot.transform.Find("Lamp.glb");
+
+            ClickInScene(lamp.gameObject);
+            var panel = Panel<UISetSpaceInfo>().objectInfo;
+            Type(panel.inputFieldPosX, "2");   // beside the chair
+            Type(panel.inputFieldRotate, "180");
+            Type(panel.inputFieldScale, "2");
+            ClickInScene(LocalData.spaceObjsRoot.transform.Find("Chair").gameObject);
+            ClickInScene(lamp.gameObject);
+
+            Assert.Same(lamp.gameObject, LocalData.currSelectedObj);
+            Assert.Equal((180f, 2f), ((float)Math.Round(lamp.localEulerAngles.y, 2), lamp.localScale.x));
+        }
+
+        [Fact]
         public void AReEditedTextIsOnItsBoard()
         {
             var mgr = CreateSpace("00003-Gallery");
