@@ -1535,8 +1535,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     ObjectCtrl spaceobj = threeDLibraryObj.GetComponent<ObjectCtrl>();
                     if (spaceobj != null)
                     {
-                        spaceobj.describe = threeDLibraryList[i].describe;
-                        spaceobj.spaceObjName = threeDLibraryList[i].spaceObjName;
+                        spaceobj.SetThreeDLibraryInfo("", GameStart.CurrentUserId, "", threeDLibraryList[i].fileID, threeDLibraryList[i].fileName, threeDLibraryList[i].fileSize,
+                            threeDLibraryList[i].spaceObjName, threeDLibraryList[i].describe, threeDLibraryList[i].url, threeDLibraryList[i].seo, ObjectType.ThreeDLibrary);
                     }
 
                     #region  点击互动行为

@@ -524,6 +524,15 @@ namespace SpaceEditing
 
             var saved = Space(id).Detail["threeDLibrary"].AsArray().Single();
             Assert.Equal(("60101", "Lamp.glb"), (saved["fileID"].ToString(), saved["spaceObjName"].ToString()));
+
+            ReEdit(id);   // moved and saved again: the model keeps its file
+            Transform lamp = null;
+            Assert.True(Frames.TickUntil(() => (lamp = LocalData.spaceObjsRoot.transform.Find("Lamp.glb")) != null));
+            float x = (lamp.localPosition += Vector3.right).x;
+            Click(Panel<UIEditorSpace>().btnSave);
+            Click(Panel<UISetExtraFunction>().btnConfirm);
+            Assert.True(Frames.TickUntil(() => (float)(saved = Space(id).Detail["threeDLibrary"][0])["posData"]["posX"] == x, 10000));
+            Assert.Equal(("60101", "Lamp.glb"), (saved["fileID"].ToString(), saved["fileName"].ToString()));
         }
 
         [Fact]
