@@ -380,6 +380,32 @@ namespace SpaceEditing
         }
 
         [Fact]
+        public void ASpotLightFromTheLibraryKeepsItsValuesThroughTheSaveAndTheReEdit()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var entry = Tab("Furniture").Find("SpotLight");   // the library's light entry, shown with the page's models
+            Assert.True(Frames.TickUntil(() => entry?.gameObject.activeInHierarchy == true));
+            Frames.TickUntil(() => false, 200);
+            Drag(entry.gameObject, Template(mgr).Find("Foundation").gameObject, () => LocalData.spaceLightRoot.transform.Find("SpotLight") != null);
+            ClickInScene(LocalData.spaceLightRoot.transform.Find("SpotLight").gameObject);
+            var info = Panel<UISetSpaceInfo>();
+            Assert.Equal(new[] { "SpotLightInfo" }, info.objectPars.Where(p => p.activeSelf).Select(p => p.name));
+            Type(info.spotLightInfo.inputFieldIntensity, "3");   // the range shown and kept as it is
+            Click(info.btnClose);
+
+            string id = SaveNewSpace("Light room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+            var saved = Space(id).Detail["SpaceLight"].AsArray().Single();
+            Assert.Equal(("SpotLight", 10f, 3f), (saved["spaceLightName"].ToString(), (float)saved["lightRange"], (float)saved["intensity"]));
+
+            ReEdit(id);
+            Assert.True(Frames.TickUntil(() => LocalData.isLoadObjFinished && LocalData.spaceLightRoot.transform.Find("SpotLight") != null));
+            var light = LocalData.spaceLightRoot.transform.Find("SpotLight").GetComponent<ObjectCtrl>().spaceLight;
+            ClickInScene(light.gameObject);
+            Assert.Equal(("3", 3f, 10f), (Panel<UISetSpaceInfo>().spotLightInfo.inputFieldIntensity.text, light.intensity, light.range));
+        }
+
+        [Fact]
         public void AReEditedSpaceWithAPageOffersItsUrlToCopy()
         {
             MapScene();
