@@ -386,7 +386,7 @@ namespace SpaceEditing
             Click(Panel<UIEditorSpace>().btnAddObject);
             var entry = Tab("Furniture").Find("SpotLight");   // the library's light entry, shown with the page's models
             Assert.True(Frames.TickUntil(() => entry?.gameObject.activeInHierarchy == true));
-            Frames.TickUntil(() => false, 200);
+            Frames.TickUntil(() => false, 200);   // the list settled
             Drag(entry.gameObject, Template(mgr).Find("Foundation").gameObject, () => LocalData.spaceLightRoot.transform.Find("SpotLight") != null);
             ClickInScene(LocalData.spaceLightRoot.transform.Find("SpotLight").gameObject);
             var info = Panel<UISetSpaceInfo>();
