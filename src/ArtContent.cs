@@ -739,12 +739,14 @@ public class ArtContent : MonoBehaviour
     public void CreateEBookUIObjectItem(FileData fileData, string id, Texture2D texture2D)
     {
         Debugger.Log(" CreateEBookUIObjectItem ObjectItem  !");
-        StartCoroutine(IECreateEBookUIObjectItem(fileData, id, texture2D));
+        if (!artItemsDict.ContainsKey(id))
+        {
+            StartCoroutine(IECreateEBookUIObjectItem(fileData, id, texture2D));
+        }
     }
     /// <summary>
-    /// E-book items are not added to artItemsDict or artItemsList, so repeated loads create new
-    /// items each time. The item is labelled with fileData.fileName, which is the first page's
-    /// name.
+    /// E-book items are keyed by id in artItemsDict, so repeated loads list each book once. The
+    /// item is labelled with fileData.fileName, which is the first page's name.
     /// </summary>
     IEnumerator IECreateEBookUIObjectItem(FileData fileData, string id, Texture2D texture2D)
     {
@@ -786,7 +788,7 @@ public class ArtContent : MonoBehaviour
         // The e-book thumbnail path is only built here. The cover file itself is saved by
         // downloadImage under UploadedPictures.
         string uploadedThumbnailFullNameLoc = uploadedThumbnailPath + "/ArtEBook_" + GameStart.CurrentUserId + "_" + id + ".png";
-
+        artItemsDict.Add(id, objArtItem);
     }
 
     void getAllEooks()

@@ -173,6 +173,7 @@ public class UISetSpaceInfo : UIBase
                     if (objInfo.name.ToLower() == "objectinfo")
                     {
                         objInfo.gameObject.SetActive(true);
+                        objInfo.SetCurrSelectedObj(currSelectedObj);
                         objInfo.SwitchButtonGroup(currSelectedObj);
                     }
                     else

@@ -353,7 +353,7 @@ public class UploadEBookPanel : UIBase
             }
             BookConstants.allFileFull = imageFileFulls;
             BookConstants.eBookType = eBookTypes;
-            if (LocalData.currSelectedObj != null)
+            if (LocalData.currSelectedObj != null && LocalData.currSelectedObj.GetComponent<ObjectCtrl>() != null)
                 LocalData.currSelectedObj.GetComponent<ObjectCtrl>().allUrl = imageFileFulls;
             if (eBookType == "0" && !string.IsNullOrEmpty(guid))
             {

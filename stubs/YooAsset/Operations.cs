@@ -28,12 +28,12 @@ namespace YooAsset
             remove { completed -= value; }
         }
 
-        // Finishes on the next frame: runs work, then succeeds, or fails with error (given, thrown by
-        // work, or returned by check).
-        internal void FinishLater(Action work = null, string error = null, Func<string> check = null)
+        // Finishes on the next frame (now: at once, as an asset already loaded is): runs work, then succeeds, or fails
+        // with error (given, thrown by work, or returned by check).
+        internal void FinishLater(Action work = null, string error = null, Func<string> check = null, bool now = false)
         {
             Status = EOperationStatus.Processing;
-            EngineLoop.Post(() =>
+            Action finish = () =>
             {
                 string err = error;
                 if (err == null)
@@ -48,7 +48,8 @@ namespace YooAsset
                 completed = null;
                 try { c?.Invoke(this); }
                 finally { tcs.TrySetResult(true); }
-            });
+            };
+            if (now) finish(); else EngineLoop.Post(finish);
         }
 
         bool IEnumerator.MoveNext() => !IsDone;

@@ -142,13 +142,14 @@ namespace YooAsset
         {
             var handle = new AssetHandle();
             if (!CheckInitialized(handle.op)) return handle;
+            string key = type.FullName + ":" + location;
             handle.op.FinishLater(() =>
             {
-                string key = type.FullName + ":" + location;
                 if (!assets.TryGetValue(key, out var asset) || asset == null)
                     assets[key] = asset = AssetFactory.Create(location, type, PackageRoot);
                 handle.AssetObject = asset;
-            }, null, () => handle.AssetObject == null ? $"Failed to load asset {location}" : null);
+            }, null, () => handle.AssetObject == null ? $"Failed to load asset {location}" : null,
+                assets.TryGetValue(key, out var loaded) && loaded != null);   // loaded before: done at once, as YooAsset's finished provider is
             return handle;
         }
 

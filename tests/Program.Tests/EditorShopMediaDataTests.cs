@@ -148,14 +148,15 @@ namespace EditorShopMedia
             Frames.TickUntil(() => false, 30);
         }
 
-        // A list item dragged onto a scene object and let go there, as the EventSystem sends it.
+        // A list item dragged onto a scene object (null: the ground before the player) and let go there, as the EventSystem
+        // sends it.
         static void Drag(GameObject item, GameObject onto, Func<bool> held)
         {
             var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             ExecuteEvents.Execute<IBeginDragHandler>(item, e, (h, d) => h.OnBeginDrag((PointerEventData)d));
             for (int i = 0; i < 30 || !held() && i < 600; i++)
             {
-                Input.SetMouse(ScreenPoint(onto));
+                Input.SetMouse(onto != null ? ScreenPoint(onto) : new Vector3(Screen.width / 2f, Screen.height / 20f, 0));
                 ExecuteEvents.Execute<IDragHandler>(item, e, (h, d) => h.OnDrag((PointerEventData)d));
                 Frames.TickUntil(() => false, 15);
             }
@@ -303,7 +304,8 @@ namespace EditorShopMedia
                 .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour" && i.fileId == id)));
         }
 
-        // An e-book uploaded from the object library's AddEBook entry is listed, by its name, in the art board's e-book list.
+        // An e-book uploaded from the object library's AddEBook entry is listed, by its name, in the art board's e-book list,
+        // once also after the panel opened again.
         [Fact]
         public void TheArtBoardListsAnUploadedEBook()
         {
@@ -326,7 +328,68 @@ namespace EditorShopMedia
             ClickInScene(space.Find("ArtBoards/ArtBoard").gameObject);
 
             var list = Panel<UISetSpaceInfo>().eBookListContent;
-            Assert.True(Frames.TickUntil(() => list.GetComponentsInChildren<ArtItem>(true).Any(i => i.artType == ArtType.ArtEBook && i.artName == text), 10000));
+            int Rows() => list.GetComponentsInChildren<ArtItem>(true).Count(i => i.artType == ArtType.ArtEBook && i.artName == text);
+            Assert.True(Frames.TickUntil(() => Rows() == 1, 10000));
+            Click(UIMgr.Ins.GetUI<UISetSpaceInfo>().btnClose);
+            Assert.True(Frames.TickUntil(() => !UIMgr.Ins.GetUI<UISetSpaceInfo>().gameObject.activeSelf));
+            ClickInScene(space.Find("ArtBoards/ArtBoard").gameObject);   // opened again: the list is made anew
+            Panel<UISetSpaceInfo>();
+            Frames.TickUntil(() => Rows() > 1, 3000);
+            Assert.Equal(1, Rows());
+        }
+
+        // The media booth: the library's PhotoBooth1 entry dragged onto the map's ground, selected (the art lists and a copy
+        // of the panel with the object's settings, whose save stores it in the world), selected again: two photos chosen on
+        // its PhotoBooth tab's "Select Photo" are uploaded as its book, and its pages' meshes carry them when it is next selected.
+        [Fact]
+        public void ABoothGivenTwoPhotosCarriesThemOnItsMeshes()
+        {
+            var library = MapLibrary();
+            library.transform.Find("Toggles/toggleStuff").GetComponent<Toggle>().isOn = true;   // its tab
+            var entry = library.transform.Find("ScrollView/Viewport/Stuff/PhotoBooth1");
+            Assert.True(Frames.TickUntil(() => entry.gameObject.activeInHierarchy));
+            Transform booth = null;
+            Drag(entry.gameObject, null, () => (booth = PlayerCoordinates.Ins.georeference.transform.Find("PhotoBooth1")) != null);
+            Click(library.btnClose);
+            Assert.True(Frames.TickUntil(() => !library.gameObject.activeSelf));   // faded out
+            UISetSpaceInfo Select()   // a click on the booth; where the panel does not open, a person clicks again
+            {
+                for (int i = 0; i < 3 && !Frames.TickUntil(() => UIMgr.Ins.GetUI<UISetSpaceInfo>() is UISetSpaceInfo p && p.IsOpen, i == 0 ? 0 : 3000); i++)
+                    ClickInScene(booth.gameObject);
+                return Panel<UISetSpaceInfo>();
+            }
+            Select();
+            var copy = Object.FindObjectsOfType<UISetSpaceInfo>().Single(p => p != UIMgr.Ins.GetUI<UISetSpaceInfo>());
+            Click(copy.objectInfo.save_duplicate);
+            Assert.True(Frames.TickUntil(() => !string.IsNullOrEmpty(booth.GetComponent<ObjectCtrl>().objInWorldId) && !UIMgr.Ins.GetUI<UISetSpaceInfo>().gameObject.activeSelf), "the booth was not saved");
+
+            string second = Path.ChangeExtension(picture, ".2.png");
+            try
+            {
+                var info = Select();
+                info.transform.Find("ArtInfo/Toggles/togglePhotoBooth").GetComponent<Toggle>().isOn = true;
+                Click(info.PhotoBoothContent.transform.Find("SelectPhoto/imgArtIcon"));
+                var upload = Panel<UploadPhotoBooth>();
+                File.WriteAllBytes(second, new Texture2D(20, 50).EncodeToPNG());
+                FileDialogChoice.Set(picture, second);
+                Click(upload.selectImageBtn);
+                Click(upload.uploadBtn);
+                Assert.True(Frames.TickUntil(() => info.PhotoBoothContent.GetComponentsInChildren<ArtItem>().Length == 3, 10000));   // the entry and the two pages
+                Click(info.btnClose);
+                Assert.True(Frames.TickUntil(() => !info.gameObject.activeSelf));
+                Select();   // selected again: the art lists made anew
+
+                var meshes = booth.GetComponentsInChildren<SkinnedMeshRenderer>();
+                Assert.True(Frames.TickUntil(() => meshes.All(m => m.sharedMaterials.Length > 0)));
+                Assert.Equal(new[] { (20, 50), (300, 200) }, meshes.Select(m => (m.sharedMaterials[0].mainTexture.width, m.sharedMaterials[0].mainTexture.height)).OrderBy(s => s));
+            }
+            finally   // the stored booth goes, as a person's delete takes it
+            {
+                using var http = new HttpClient();
+                http.PostAsync(Server + "/api/v1/game/editor/material/deleteInfo", new FormUrlEncodedContent(new Dictionary<string, string>
+                    { ["userId"] = GameStart.CurrentUserId, ["sessionId"] = GameStart.SessionId, ["id"] = booth.GetComponent<ObjectCtrl>().objInWorldId })).Wait();
+                File.Delete(second);
+            }
         }
 
         // ---- custom images (inside a space: UIMain's add-image button, UIAddCustomImg) ----
