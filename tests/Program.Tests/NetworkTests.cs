@@ -174,7 +174,7 @@ public class NetworkTests
         string shown = "<color=cyan>Player One:</color> hello <\u200Bb>all<\u200B/b>";
         Assert.Equal(shown + "\n", chat.chatHistory.text);
         Assert.Equal(shown, chat.container.GetComponentInChildren<ChatMessageItem>().txtMessageBottom.text);
-        Assert.True(main.imgMessageReminder.gameObject.activeSelf);
+        Assert.True(Frames.TickUntil(() => main.imgMessageReminder.gameObject.activeSelf));   // two frames after the history
         Assert.Equal("1", main.imgMessageReminder.GetComponentInChildren<Text>().text);
 
         main.btnChat.onClick.Invoke();
