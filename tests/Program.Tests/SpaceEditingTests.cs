@@ -531,6 +531,17 @@ namespace SpaceEditing
             Assert.Equal(item.fileId, Space(id).Detail["eBookData"][0]["fileID"].ToString());
         }
 
+        // The object library's Furniture_Home 3D tab chosen: its first row (the stand-in's lamp).
+        static ThreeDLibraryItem LampRow()
+        {
+            var library = Panel<UIObjectModule>();
+            int tab = Array.FindIndex(library.threeDLibraryContentObjs, c => c.GetComponent<ThreeDLibraryContent>().threeDLibraryType == ThreeDLibraryType.Furniture_Home);
+            Toggle(library.threeDLibraryToggles[tab]);
+            ThreeDLibraryItem row = null;
+            Assert.True(Frames.TickUntil(() => (row = library.threeDLibraryContentObjs[tab].GetComponentInChildren<ThreeDLibraryItem>()) != null));
+            return row;
+        }
+
         // The library's 3D tab of a category lists the platform's models of that kind (the stand-in's lamp, with its name and
         // thumbnail); its row dragged onto the floor places the model, downloaded and loaded, and the space's save keeps it.
         [Fact]
@@ -538,11 +549,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var library = Panel<UIObjectModule>();
-            int tab = Array.FindIndex(library.threeDLibraryContentObjs, c => c.GetComponent<ThreeDLibraryContent>().threeDLibraryType == ThreeDLibraryType.Furniture_Home);
-            Toggle(library.threeDLibraryToggles[tab]);
-            ThreeDLibraryItem row = null;
-            Assert.True(Frames.TickUntil(() => (row = library.threeDLibraryContentObjs[tab].GetComponentInChildren<ThreeDLibraryItem>()) != null));
+            var row = LampRow();
             Assert.Equal(("Lamp.glb", 32), (row.txtThreeDLibraryName.text, row.imgThreeDLibraryIcon.sprite.texture.width));
 
             Drag(row.gameObject, Template(mgr).Find("Foundation").gameObject, () => LocalData.spaceObjsRoot.transform.Find("Lamp.glb/Lamp/Lamp/Shade") != null);
@@ -568,11 +575,7 @@ namespace SpaceEditing
             var foundation = Template(mgr).Find("Foundation").gameObject;
             Click(Panel<UIEditorSpace>().btnAddObject);
             Drag(SystemChair(Tab("Stuff")).gameObject, foundation, ChairHeld);
-            var library = Panel<UIObjectModule>();
-            int tab = Array.FindIndex(library.threeDLibraryContentObjs, c => c.GetComponent<ThreeDLibraryContent>().threeDLibraryType == ThreeDLibraryType.Furniture_Home);
-            Toggle(library.threeDLibraryToggles[tab]);
-            ThreeDLibraryItem row = null;
-            Assert.True(Frames.TickUntil(() => (row = library.threeDLibraryContentObjs[tab].GetComponentInChildren<ThreeDLibraryItem>()) != null));
+            var row = LampRow();
             Drag(row.gameObject, foundation, () => LocalData.spaceObjsRoot.transform.Find("Lamp.glb/Lamp/Lamp/Shade") != null);
             var lamp = LocalData.spaceObjsRoot.transform.Find("Lamp.glb");
 
