@@ -478,8 +478,14 @@ namespace SpaceEditing
 
                 Toggle(panel.transform.Find("Toggles/toggleMyObjects"));
                 Assert.Equal("MyObjects", Shown());
-                GameObject row = null;
-                Assert.True(Frames.TickUntil(() => panel.myObejctsContent.objectItemInWorldsDict.TryGetValue(id, out row) && row.activeSelf));
+                GameObject row = null;   // 12 a page: the chair comes after the objects that other tests stored, so the pages are turned
+                var objects = panel.myObejctsContent;
+                Assert.True(Frames.TickUntil(() =>
+                {
+                    if (objects.objectItemInWorldsDict.TryGetValue(id, out row) && row.activeSelf) return true;
+                    if (objects.nextPageBtn.interactable) Click(objects.nextPageBtn);
+                    return false;
+                }, 30000));
                 Assert.Equal("Chair", row.transform.Find("Name").GetComponent<Text>().text);
             }
             finally { Post("/api/v1/game/editor/material/deleteInfo", new FormUrlEncodedContent(new Dictionary<string, string>(form) { ["id"] = id })); }
