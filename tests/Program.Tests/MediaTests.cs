@@ -410,6 +410,7 @@ namespace Media
             LocalData.currEnterSpaceObj = Space("020001", new TemplateData());
             LocalData.isCurrSpaceAdministrators = true;
             var window = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
+            window.transform.Find("Toggles/AITrainingFiles").GetComponent<Toggle>().isOn = true;   // its tab
             var content = window.UIAITraingFilesContent;
             string[] Listed() => content.GetComponentsInChildren<AIFile>().Where(f => !f.isAddFile).Select(f => f.fileName).ToArray();
             Assert.True(Frames.TickUntil(() => Listed().Contains("gallery-guide.txt")));
