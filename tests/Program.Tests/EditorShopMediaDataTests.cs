@@ -277,15 +277,20 @@ namespace EditorShopMedia
 
         // ---- the art lists ----
 
-        // A click on the template's art board opens the art lists; the YouTube list's add entry opens the search. An empty
-        // link only tells the user so; a watch link plays its stream and takes a thumbnail, and saving uploads it as a
-        // material carrying the link, which the YouTube list then shows under the material's id.
+        // A click on the template's art board opens the art lists, the first tab's page (Painting) alone shown; the YouTube
+        // tab shows its own page alone, whose add entry opens the search. An empty link only tells the user so; a watch
+        // link plays its stream and takes a thumbnail, and saving uploads it as a material carrying the link, which the
+        // YouTube list then shows under the material's id.
         [Fact]
         public void AYoutubeLinkFromTheArtListsAddEntryIsSearchedAndSaved()
         {
             var space = Editor();
             ClickInScene(space.Find("ArtBoards/ArtBoard").gameObject);
             var info = Panel<UISetSpaceInfo>();
+            string[] Shown() => info.artContents.Where(c => c.gameObject.activeSelf).Select(c => c.name).ToArray();
+            Assert.Equal(new[] { "Painting" }, Shown());
+            info.transform.Find("ArtInfo/Toggles/toggleYoutubeVideo").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(new[] { "YoutubeVideo" }, Shown());
             var add = info.uIYoutubeVideoContent.GetComponentsInChildren<ArtItem>().Single(i => i.artType == ArtType.AddYoutubeVideo);
             Click(add.imgArtIcon);
             var search = Panel<UISearchYoutubeVideoByUrl>();
@@ -326,6 +331,7 @@ namespace EditorShopMedia
             Click(library.btnClose);
 
             ClickInScene(space.Find("ArtBoards/ArtBoard").gameObject);
+            Panel<UISetSpaceInfo>().transform.Find("ArtInfo/Toggles/toggleEBook").GetComponent<Toggle>().isOn = true;   // its tab
 
             var list = Panel<UISetSpaceInfo>().eBookListContent;
             int Rows() => list.GetComponentsInChildren<ArtItem>(true).Count(i => i.artType == ArtType.ArtEBook && i.artName == text);

@@ -314,6 +314,22 @@ namespace SpaceEditing
             Assert.Null(LocalData.currSelectedObj);
         }
 
+        // A space holding a chair of objectType Chair (the code's swing), re-edited: the chair's panel shows the editor's
+        // Delete alone (not the map's Save and Delete) and no scale controls.
+        [Fact]
+        public void AChairsPanelInTheEditorShowsOnlyItsDeleteAndNoScale()
+        {
+            var chair = new JsonObject { ["fileID"] = "", ["fileName"] = "", ["fileSize"] = 0, ["objectType"] = "Chair", ["spaceObjID"] = "", ["spaceObjName"] = "Chair", ["scale"] = 1.0,
+                ["posData"] = new JsonObject { ["posX"] = 0.0, ["posY"] = 0.1, ["posZ"] = -0.3 }, ["rotaData"] = new JsonObject { ["rotaX"] = 0.0, ["rotaY"] = 0.0, ["rotaZ"] = 0.0 } };
+            ReEdit(GameCodeMendTests.SaveSpace((GameStart.CurrentUserId, GameStart.SessionId), new JsonObject { ["ownerName"] = "Player One", ["templateID"] = "00003",
+                ["templateName"] = "Gallery", ["spaceName"] = "Swing Room", ["spaceBaseMaterialName"] = "Sand (Beach)", ["spaceObj"] = new JsonArray(chair) }, new JsonObject()));
+            Assert.True(Frames.TickUntil(() => LocalData.isLoadObjFinished && LocalData.spaceObjsRoot.transform.Find("Chair") != null));
+            ClickInScene(LocalData.spaceObjsRoot.transform.Find("Chair").gameObject);
+            var info = Panel<UISetSpaceInfo>().objectInfo;
+            Assert.Equal(new[] { "btnDelete" }, new Component[] { info.btnDelete, info.save_duplicate, info.btnDelete_duplicate, info.btnResetScale, info.sliderScale, info.inputFieldScale }
+                .Where(c => c.gameObject.activeInHierarchy).Select(c => c.name));
+        }
+
         [Fact]
         public void ATextBoardClickedTakesTheTypedText()
         {
