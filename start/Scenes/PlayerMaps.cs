@@ -9,7 +9,7 @@
 // RuntimeSceneComponent; NWH's CharacterVehicleChanger; the Mirror scene objects BattleMgr (its bullets, fog and the enemies' inactive route) and
 // MyNetworkServer; the battle's minimap camera CamMapMgr; MissileLauncher; TreasureMgr; MyNetworkManager with
 // ChatAuthenticator, whose playerPrefab is the player prefab of the shipped data
-// (StreamingAssets/yoo/WindowsPackage/MirrorPlayer.prefab.json); MyWebSocketServer; the EventSystem. CarMgr lives in the
+// (StreamingAssets/yoo/WindowsPackage/MirrorPlayer.prefab.json); MyWebSocketServer; PutFloorOnGridMgr; the EventSystem. CarMgr lives in the
 // Framework prefab (one copy across scenes). PlayerMapsMapBox.cs builds the same with the Mapbox map.
 using System.IO;
 using Battlehub.RTHandles;
@@ -166,6 +166,10 @@ namespace Start.Scenes
             maps.cesium3DTileset = tileset;
             maps.unityVoiceClient = voiceConnection;
             maps.runtimeSceneInput = sceneInput;
+
+            // The grid floor of the selected space (UISetSpaceGoData's grid floor): its 5 m cells are the GridTemplate asset.
+            Root("PutFloorOnGridMgr").AddComponent<PutFloorOnGridMgr>().gridTemplatePrefab =
+                PrefabData.Load(Path.Combine(ResourcePackage.DefaultRoot(LocalData.yooAssetPackageName), "GridTemplate.prefab.json"), "GridTemplate");
 
             if (mapbox) PlayerMapsMapBox.Add(Root, master, input);   // the Mapbox map, last (see PlayerMapsMapBox)
             foreach (var go in roots) go.SetActive(true);

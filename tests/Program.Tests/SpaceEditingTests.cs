@@ -189,6 +189,7 @@ namespace SpaceEditing
             cam.AddComponent<CesiumGlobeAnchor>();
             new GameObject("TreasureMgr").AddComponent<TreasureMgr>();
             new GameObject("PlayerRolesMaster").AddComponent<PlayerRolesMaster>();
+            new GameObject("PutFloorOnGridMgr").AddComponent<PutFloorOnGridMgr>();   // the deploy's save reads it for a space with a grid floor
             if (Mirror.NetworkManager.singleton == null) new GameObject("NetworkManager").AddComponent<MyNetworkManager>();
             UIMgr.Ins.Open2DUI(UIType.UILoading, "DisplayBG");   // shown while the map loaded, as entering the map leaves it
             UIMgr.Ins.Open2DUI(UIType.UIMain);

@@ -124,6 +124,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
     public WorldMapTests(Map map) => this.map = map;
 
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
+    static void Click(Toggle toggle) => toggle.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
 
     static T Scene<T>(string path) where T : Component => GameObject.Find(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).GetComponent<T>();
 
@@ -322,6 +323,21 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
 
     void DeployAndSee(string id)
     {
+        var space = DropAndSelect(id);
+        var landed = space.transform.position;
+        Click(UIMgr.Ins.GetUI<UISetSpaceGoData>().spaceGoData.btnSave);
+
+        Assert.True(Frames.TickUntil(() => Tip() == "Successfully deployed the space!", 10000));
+        Click(UIMgr.Ins.GetUI<UIMySpaces>().btnClose);
+        Wait(6);
+        Assert.True(space.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, space.spaceLikesAndViews.rectTf.localScale);
+        Assert.Equal(landed, space.transform.position);
+    }
+
+    // The space dropped as above and selected (UISetSpaceGoData open).
+    static SpaceTemplate DropAndSelect(string id)
+    {
         Settle();
         Click(UIMgr.Ins.GetUI<UIMain>().btnSpaces);
         GameObject row = null;
@@ -338,20 +354,65 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
             && space.spaceLikesAndViews != null, 20000));
         var landed = space.transform.position;
         Wait(6);
+        Select();
+        return space;
+    }
+
+    // The mouse pressed and let go on the space under it.
+    static void Select()
+    {
         Input.Press(KeyCode.Mouse0);
         EngineLoop.Tick();
         Input.Release(KeyCode.Mouse0);
         EngineLoop.Tick(Time.fixedDeltaTime);   // a frame with a fixed step: PlayerMapsMgr reads the click in FixedUpdate
-        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISetSpaceGoData>() is UISetSpaceGoData p && p.IsOpen), "the dropped space was not selected");
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UISetSpaceGoData>() is UISetSpaceGoData p && p.IsOpen), "the space was not selected");
+    }
 
-        Click(UIMgr.Ins.GetUI<UISetSpaceGoData>().spaceGoData.btnSave);
-
-        Assert.True(Frames.TickUntil(() => Tip() == "Successfully deployed the space!", 10000));
-        Click(UIMgr.Ins.GetUI<UIMySpaces>().btnClose);
-        Wait(6);
-        Assert.True(space.gameObject.activeSelf);
-        Assert.Equal(Vector3.one, space.spaceLikesAndViews.rectTf.localScale);
-        Assert.Equal(landed, space.transform.position);
+    // The grid floor: in the selected space's UISetSpaceGoData the grid floor toggle shows the floor panel and the 5 m cells
+    // over its GridFloorRoot; a model and a map chosen, the left button pressed over a cell lays the tile; the save keeps
+    // it in the space's `floor`. Deleted from the map (btnDelete), the space comes back from its saved data with the tile
+    // under its GridFloorRoot, in the map's material.
+    [Fact]
+    public void AFloorTileLaidAndSavedIsBackOnTheSpacesLoad()
+    {
+        var user = (GameStart.CurrentUserId, GameStart.SessionId);
+        string id = GameCodeMendTests.SaveSpace(user, new System.Text.Json.Nodes.JsonObject { ["ownerName"] = "Player One", ["templateID"] = "00003",
+            ["templateName"] = "Gallery", ["spaceName"] = "Floor Draft", ["spaceBaseMaterialName"] = "Sand (Beach)" }, new System.Text.Json.Nodes.JsonObject());
+        try
+        {
+            var space = DropAndSelect(id);
+            var panel = UIMgr.Ins.GetUI<UISetSpaceGoData>();
+            Click(panel.spaceGoData.toggleSetGridFloor);
+            Click(panel.setGridFloor.floorModelItemsList[1].toggleFloor);
+            Click(panel.setGridFloor.toggles[1]);
+            Assert.True(Frames.TickUntil(() => panel.setGridFloor.floorMapsItemsList.Count == 2));
+            Click(panel.setGridFloor.floorMapsItemsList[1].toggleFloor);
+            GridTemplate cell = null;
+            Assert.True(Frames.TickUntil(() => (cell = Object.FindObjectsOfType<GridTemplate>().FirstOrDefault(c => c.name == "7.5×7.5")) != null));
+            Wait(1);   // the last cell is made; the grid's pass then ends (hiding the cells for a frame stops what they run)
+            Input.SetMouse(UnityEngine.Camera.main.WorldToScreenPoint(cell.GetComponent<Collider>().bounds.center));
+            Input.Press(KeyCode.Mouse0);
+            EngineLoop.Tick();
+            Input.Release(KeyCode.Mouse0);
+            Assert.True(Frames.TickUntil(() => cell.floorModelObj?.GetComponent<FloorCtrl>() is FloorCtrl f && (f.floorName, f.mapsName) == ("Floor2", "Stone")));
+            Click(panel.spaceGoData.btnSave);
+            Assert.True(Frames.TickUntil(() => Tip() == "Successfully deployed the space!", 10000));
+            Click(UIMgr.Ins.GetUI<UIMySpaces>().btnClose);
+            Click(space.spaceLikesAndViews.btnEnterOrExitSpace);   // in and out: a deployed space is edited again once left
+            EngineLoop.Run(3);
+            Click(space.spaceLikesAndViews.btnEnterOrExitSpace);
+            EngineLoop.Run(3);
+            Input.SetMouse(UnityEngine.Camera.main.WorldToScreenPoint(space.transform.position));
+            Assert.True(Frames.TickUntil(() => !panel.gameObject.activeSelf));
+            Select();
+            Click(panel.spaceGoData.btnDelete);
+            Transform tile = null;
+            Assert.True(Frames.TickUntil(() => (tile = Object.FindObjectsOfType<SpaceTemplate>().FirstOrDefault(s => s.spaceId == id && s != space)?
+                .transform.Find("GridFloorRoot/Floor2")) != null, 20000));
+            Assert.Equal((new Vector3(7.5f, 0, 7.5f), "Stone"), (tile.localPosition, tile.GetComponentInChildren<MeshRenderer>().sharedMaterial.name));
+            Click(UIMgr.Ins.GetUI<UIMain>().btnFly);   // flying again, as the map was entered
+        }
+        finally { GameCodeMendTests.DeleteSpace(user, id); }
     }
 
     // The objects stored in the world: as the game saves them (addInfo: its JSON, "longitude,latitude,height").
