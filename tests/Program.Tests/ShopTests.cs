@@ -526,7 +526,8 @@ public class ShopTests : IDisposable
         int before = OpenedUrls.Count;
         space.SetActive(true);   // the player stands at its door
 
-        var pay = Open<UITicketPayInfo>(UIType.UITicketPayInfo);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UITicketPayInfo>() is UITicketPayInfo p && p.IsOpen, 5000));   // opened by the touch
+        var pay = UIMgr.Ins.GetUI<UITicketPayInfo>();
         Assert.Equal(("Evening concerts by the river: one ticket a visit.", "$4.00"), (pay.textDescription.text, pay.textPriceValue.text));
         pay.monthTicketToggle.isOn = true;
         Assert.Equal("$20.00", pay.textPriceValue.text);
