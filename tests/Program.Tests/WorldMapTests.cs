@@ -352,7 +352,6 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         SpaceTemplate space = null;
         Assert.True(Frames.TickUntil(() => (space = Object.FindObjectsOfType<SpaceTemplate>().FirstOrDefault(s => s.spaceId == id)) != null
             && space.spaceLikesAndViews != null, 20000));
-        var landed = space.transform.position;
         Wait(6);
         Select();
         return space;
