@@ -357,9 +357,11 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         return space;
     }
 
-    // The mouse pressed and let go on the space under it.
+    // The mouse pressed and let go on the space under it. MirrorPlayer times double clicks in real time (0.2 s): the
+    // window is waited out first, so that a press right after the test's last one is no double click moving the player.
     static void Select()
     {
+        System.Threading.Thread.Sleep(250);
         Input.Press(KeyCode.Mouse0);
         EngineLoop.Tick();
         Input.Release(KeyCode.Mouse0);
