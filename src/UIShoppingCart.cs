@@ -1212,6 +1212,7 @@ public class UIShoppingCart : MS.UIBase
                     GameObject toggleObj = Instantiate(togglePrefab, addressSeleteObj.transform);
                     UIAddressToggle toggle = toggleObj.GetComponent<UIAddressToggle>();
                     toggle.Init(addressInfoStr, selectAddressGuid);
+                    isExistAddressFlag = true;
 
                 }
             }

@@ -399,6 +399,23 @@ public class ShopTests : IDisposable
         Assert.Equal(toggles[1].guidValue, Assert.Single(Constant.addressClipDict.Keys));
     }
 
+    // A new buyer (no address) saves the first address from the form: the select button then shows it in the list.
+    [Fact]
+    public void AfterTheFirstAddressTheSelectButtonShowsTheList()
+    {
+        Buyer();
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        cart.btnPaySelectAddress.onClick.Invoke();   // no address yet: the form
+        (cart.nameInput.text, cart.phoneNumberInput.text, cart.cityInput.text, cart.streetNumberInput.text, cart.postalCodeInput.text) = ("Ann Lee", "0912345678", "Austin", "7 Main Street", "73301");
+        cart.zhouDropdown.value = cart.zhouDropdown.options.FindIndex(o => o.text == "Texas");
+        cart.btnAddAndSelectAddress.onClick.Invoke();
+
+        cart.btnPaySelectAddress.onClick.Invoke();
+
+        Assert.Equal((true, false), (cart.addressSeleteObj.activeInHierarchy, cart.addressInfoObj.activeInHierarchy));
+        Assert.Contains("Austin Texas 73301", Assert.Single(cart.addressSeleteObj.GetComponentsInChildren<UIAddressToggle>()).textValue.text);
+    }
+
     // ---- order history (UIMain shows no button for it: btnShippingRecord is hidden in UIMain.Awake, so the panel is
     // opened as that button's listener opens it) ----
 
