@@ -93,4 +93,33 @@ public class WalletTests : IDisposable
         library.objectTypeToggles[0].isOn = true;   // another tab: the NFT page goes off and ends the wallet session
         Assert.False(MetaMaskUnity.Instance.Wallet.IsConnected);
     }
+
+    // In the editor (a new gallery), a click on the art board, its NFT tab: the wallet's NFTs; one clicked stands on the
+    // board (ArtPrefab, the board behind it) with its picture on the screen.
+    [Fact]
+    public void AnNFTClickedOnTheArtBoardStandsOnItWithItsPicture()
+    {
+        var main = Panel<UIMain>();
+        Click(main.SwitchPlayModeBtn);
+        Click(main.btnCreateNewSpace);
+        Click(Panel<UICreateNewSpace>().transform.Find("Templates/00003-Gallery/btnSelectTemplate"));
+        Assert.True(Frames.TickUntil(() => EditorSpaceMgr.Ins != null && EditorSpaceMgr.Ins.transform.childCount > 0, 20000), "the editor did not load the space");
+        Panel<UIEditorSpace>();
+        var board = EditorSpaceMgr.Ins.transform.GetChild(0).Find("ArtBoards/ArtBoard");
+        Input.SetMouse(Camera.main.WorldToScreenPoint(board.GetComponent<Collider>().bounds.center));   // a click on the board
+        Input.Press(KeyCode.Mouse0);
+        EngineLoop.Tick();
+        Input.Release(KeyCode.Mouse0);
+        var info = Panel<UISetSpaceInfo>();
+        info.transform.Find("ArtInfo/Toggles/toggleNFTPictures").GetComponent<Toggle>().isOn = true;   // its tab
+        ArtItem nft = null;
+        Assert.True(Frames.TickUntil(() => (nft = info.GetComponentsInChildren<ArtItem>().FirstOrDefault(i => i.txtFileName.text == "River Stage Pass #7")) != null));
+        Frames.TickUntil(() => false, 50);   // seen, then clicked
+
+        Click(nft.imgArtIcon);
+
+        var art = board.Find("ArtRoot/ArtPrefab");
+        Assert.Equal(("River Stage Pass #7", true), (art.GetComponent<ObjectCtrl>().spaceObjName, art.Find("DrawBoardPrefab1") != null));
+        Assert.Same(nft.imgArtIcon.sprite.texture, art.GetChild(0).GetComponent<MeshRenderer>().material?.mainTexture);
+    }
 }
