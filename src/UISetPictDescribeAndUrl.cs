@@ -308,7 +308,7 @@ public class UISetPictDescribeAndUrl : UIBase {
                                 Debugger.Log("Upload picture success");
                                 Debugger.Log("uploadFileInfo.uploadFileType========" + uploadFileInfo.uploadFileType);
                                 //画像上传成功，将文件的信息在UISetSpaceInfo的发布空间的文件列表中进行创建
-                                if (uploadFileInfo.uploadFileType == UploadFileType.Default || uploadFileInfo.uploadFileType == UploadFileType.ObjectPict) {
+                                if (uploadFileInfo.uploadFileType == UploadFileType.Default || uploadFileInfo.uploadFileType == UploadFileType.ObjectPict || uploadFileInfo.uploadFileType == UploadFileType.Art) {
                                     if (UIMgr.Ins.GetUI<UISetSpaceInfo>() != null 
                                         && UIMgr.Ins.GetUI<UISetSpaceInfo>().gameObject.activeSelf &&
                                          UIMgr.Ins.GetUI<UISetSpaceInfo>().uIArtPictContent.gameObject.activeSelf) {

@@ -309,6 +309,23 @@ namespace EditorShopMedia
                 .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour" && i.fileId == id)));
         }
 
+        // A painting uploaded from the art board's AddPainting entry (the file chosen, the description window's upload) is
+        // listed at once on the Painting page, with no other tab or reopening between.
+        [Fact]
+        public void APaintingUploadedFromTheArtBoardIsListedAtOnce()
+        {
+            ClickInScene(Editor().Find("ArtBoards/ArtBoard").gameObject);
+            var paintings = Panel<UISetSpaceInfo>().uIArtPictContent;
+            FileDialogChoice.Set(picture);
+            Click(paintings.GetComponentsInChildren<ArtItem>().Single(i => i.artType == ArtType.AddPainting).imgArtIcon);
+            var window = Panel<UISetPictDescribeAndUrl>();
+            window.inputDescribe.text = text;
+            Click(window.btnUpload);
+
+            Assert.True(Frames.TickUntil(() => Tip() == "Upload image completed!"));
+            Assert.True(Frames.TickUntil(() => paintings.GetComponentsInChildren<ArtItem>().Any(i => i.artType == ArtType.Painting && i.describe == text)));
+        }
+
         // An e-book uploaded from the object library's AddEBook entry is listed, by its name, in the art board's e-book list,
         // once also after the panel opened again.
         [Fact]
