@@ -135,7 +135,7 @@ namespace EditorShopMedia
         static Vector3 ScreenPoint(GameObject go) => Camera.main.WorldToScreenPoint(go.GetComponent<Collider>()?.bounds.center ?? go.transform.position);
 
         // Left clicks on a scene object: the mouse on it, pressed and let go (two: a double click).
-        static void ClickInScene(GameObject go, int clicks = 1)
+        internal static void ClickInScene(GameObject go, int clicks = 1)
         {
             Input.SetMouse(ScreenPoint(go));
             for (int i = 0; i < clicks; i++)
@@ -172,7 +172,7 @@ namespace EditorShopMedia
         }
 
         // Edit mode's create button, the gallery template's card: the editor with the player in the space.
-        static Transform Editor()
+        internal static Transform Editor()
         {
             Click(Main.SwitchPlayModeBtn);
             Click(Main.btnCreateNewSpace);

@@ -99,22 +99,13 @@ public class WalletTests : IDisposable
     [Fact]
     public void AnNFTClickedOnTheArtBoardStandsOnItWithItsPicture()
     {
-        var main = Panel<UIMain>();
-        Click(main.SwitchPlayModeBtn);
-        Click(main.btnCreateNewSpace);
-        Click(Panel<UICreateNewSpace>().transform.Find("Templates/00003-Gallery/btnSelectTemplate"));
-        Assert.True(Frames.TickUntil(() => EditorSpaceMgr.Ins != null && EditorSpaceMgr.Ins.transform.childCount > 0, 20000), "the editor did not load the space");
-        Panel<UIEditorSpace>();
-        var board = EditorSpaceMgr.Ins.transform.GetChild(0).Find("ArtBoards/ArtBoard");
-        Input.SetMouse(Camera.main.WorldToScreenPoint(board.GetComponent<Collider>().bounds.center));   // a click on the board
-        Input.Press(KeyCode.Mouse0);
-        EngineLoop.Tick();
-        Input.Release(KeyCode.Mouse0);
+        var board = EditorShopMedia.EditorShopMediaDataTests.Editor().Find("ArtBoards/ArtBoard");
+        EditorShopMedia.EditorShopMediaDataTests.ClickInScene(board.gameObject);
         var info = Panel<UISetSpaceInfo>();
         info.transform.Find("ArtInfo/Toggles/toggleNFTPictures").GetComponent<Toggle>().isOn = true;   // its tab
         ArtItem nft = null;
         Assert.True(Frames.TickUntil(() => (nft = info.GetComponentsInChildren<ArtItem>().FirstOrDefault(i => i.txtFileName.text == "River Stage Pass #7")) != null));
-        Frames.TickUntil(() => false, 50);   // seen, then clicked
+        Frames.TickUntil(() => false, 50);   // the row's picture comes a moment after the row
 
         Click(nft.imgArtIcon);
 
