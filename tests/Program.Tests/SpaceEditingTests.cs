@@ -633,6 +633,28 @@ namespace SpaceEditing
             Assert.Equal("Ferries at noon", Panel<UISetObjTextContent>().inputTextContent.text);
         }
 
+        // A painting hung on the art board comes back on the re-edit under the space's DrawBoardsRoot, in front of the
+        // board; touching it, the board hides with its add marker, and a click there selects the painting.
+        [Fact]
+        public void AReEditedPaintingHidesItsArtBoard()
+        {
+            var board = Template(CreateSpace("00003-Gallery")).Find("ArtBoards/ArtBoard");
+            ClickInScene(board.gameObject);
+            var paintings = Panel<UISetSpaceInfo>().uIArtPictContent;
+            Assert.True(Frames.TickUntil(() => paintings.GetComponentsInChildren<ArtItem>().Any(i => i.artType == ArtType.Painting)));
+            Click(paintings.GetComponentsInChildren<ArtItem>().First(i => i.artType == ArtType.Painting).imgArtIcon);
+            Assert.True(Frames.TickUntil(() => board.Find("ArtRoot/ArtPrefab") != null));
+            Assert.True(board.gameObject.activeInHierarchy);   // a painting under the board's own ArtRoot hides only the marker
+            string id = SaveNewSpace("Art room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+
+            var space = Template(ReEdit(id));
+            board = space.Find("ArtBoards/ArtBoard");
+            Transform painting = null;
+            Assert.True(Frames.TickUntil(() => (painting = space.Find("DrawBoardsRoot/ArtPrefab")) != null && !board.gameObject.activeSelf));
+            ClickInScene(painting.Find("MediaObj_Video").gameObject);
+            Assert.Same(painting.gameObject, LocalData.currSelectedObj);
+        }
+
         // ---- on the map: deploying and visiting ----
 
         // The map as the deploy and the visit read it: MapScene's objects, the globe (PlayerCoordinates, left asleep: only
