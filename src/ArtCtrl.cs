@@ -190,11 +190,10 @@ public class ArtCtrl : MonoBehaviour
             }
         }
 
-        // In the editor, the slot hides on any Art or video contact, even without an ObjectCtrl.
-        // EBook contacts are ignored here.
+        // In the editor, the slot hides on any Art, video or board e-book contact, even without an ObjectCtrl.
         if (currSceneName == "EditorSpace")
         {
-            if (other.tag == "Art" || other.tag == "YoutubeVideo")
+            if (other.tag == "Art" || other.tag == "YoutubeVideo" || other.tag == "ArtEBook")
             {
                 GameObject artGo = other.gameObject;
                 if (artGo.GetComponent<ObjectCtrl>() != null)
@@ -239,7 +238,8 @@ public class ArtCtrl : MonoBehaviour
         if (currSceneName == "EditorSpace")
         {
             if (other.tag == "Art"||
-                other.tag == "YoutubeVideo")
+                other.tag == "YoutubeVideo"||
+                other.tag == "ArtEBook")
             {
                 GameObject artGo = other.gameObject;
                 if (artGo.GetComponent<ObjectCtrl>() != null)

@@ -70,6 +70,8 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 string abPath = "";
                 ArtType artType = artDatasList[i].artType;
+                // An e-book on a board is made once, as the book, by the e-book part below from its eBookData entry.
+                if (artType == ArtType.ArtEBook) continue;
 
                 //NFT图片地址格式  拿图片地址 生成图片 
                 if (artType == ArtType.ArtNFTPict)
@@ -2343,7 +2345,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         ObjectType objType = (ObjectType)Enum.Parse(typeof(ObjectType), eBookType);
 
                         EBookObj.GetComponent<ObjectCtrl>().objectType = ObjectType.EBook;
-                        EBookObj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(spaceTemplate.newSpaceData.spaceId, eBookDatasList[i].fileID, eBookDatasList[i].fileName,
+                        EBookObj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(spaceTemplate.newSpaceData.spaceId, eBookDatasList[i].fileID, eBookDatasList[i].spaceObjName,
                             eBookDatasList[i].describe, eBookDatasList[i].url, eBookDatasList[i].seo, objType, "");
 
                         int assetLayer = 17;

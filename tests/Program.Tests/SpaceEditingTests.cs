@@ -531,15 +531,7 @@ namespace SpaceEditing
         {
             var mgr = CreateSpace("00003-Gallery");
             Click(Panel<UIEditorSpace>().btnAddObject);
-            var books = Tab("EBook");
-            Click(books.Find("AddEBook/imgObjectIcon"));
-            var upload = Panel<UploadEBookPanel>();
-            FileDialogChoice.Set(Picture("page.png", 30, 40));
-            Click(upload.selectImageBtn);
-            Toggle(upload.bookImageToggle);
-            Click(upload.uploadBtn);
-            ObjectItem item = null;
-            Assert.True(Frames.TickUntil(() => (item = books.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.objectType == ObjectType.EBook)) != null));
+            var item = UploadBook(null);
             Transform Book() => LocalData.picturesRoot.transform.Find("EBookPrefab");
             Drag(item.gameObject, Template(mgr).Find("Foundation").gameObject, () => Book() != null);
             string id = SaveNewSpace("Book room " + Guid.NewGuid().ToString("N").Substring(0, 6));
@@ -552,6 +544,23 @@ namespace SpaceEditing
 
             Assert.True(Frames.TickUntil(() => Space(id).Detail["eBookData"].AsArray().Any(b => (float)b["posData"]["posX"] == x), 10000));
             Assert.Equal(item.fileId, Space(id).Detail["eBookData"][0]["fileID"].ToString());
+        }
+
+        // The object library's e-book tab: a book of one page uploaded from its AddEBook entry (with that title, where one is
+        // given); its item in the list.
+        ObjectItem UploadBook(string title)
+        {
+            var books = Tab("EBook");
+            Click(books.Find("AddEBook/imgObjectIcon"));
+            var upload = Panel<UploadEBookPanel>();
+            FileDialogChoice.Set(Picture("page.png", 30, 40));
+            Click(upload.selectImageBtn);
+            Toggle(upload.bookImageToggle);
+            if (title != null) upload.textBookName.text = title;
+            Click(upload.uploadBtn);
+            ObjectItem item = null;
+            Assert.True(Frames.TickUntil(() => (item = books.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.objectType == ObjectType.EBook && (title == null || i.txtFileName.text == title))) != null));
+            return item;
         }
 
         // The object library's Furniture_Home 3D tab chosen: its first row (the stand-in's lamp).
@@ -653,6 +662,42 @@ namespace SpaceEditing
             Assert.True(Frames.TickUntil(() => (painting = space.Find("DrawBoardsRoot/ArtPrefab")) != null && !board.gameObject.activeSelf));
             ClickInScene(painting.Find("MediaObj_Video").gameObject);
             Assert.Same(painting.gameObject, LocalData.currSelectedObj);
+        }
+
+        // An e-book hung on a gallery's board, saved: the re-edit brings the book back once, in front of the hidden board,
+        // and the re-save writes it once, as art and as e-book, as the first save.
+        [Fact]
+        public void AReEditedBoardEBookIsSavedOnce()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            string title = "Pier Walk " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            UploadBook(title);
+            Click(Panel<UIObjectModule>().btnClose);
+            var board = Template(mgr).Find("ArtBoards/ArtBoard");
+            ClickInScene(board.gameObject);
+            Toggle(Panel<UISetSpaceInfo>().transform.Find("ArtInfo/Toggles/toggleEBook"));
+            var list = Panel<UISetSpaceInfo>().eBookListContent;
+            ArtItem row = null;
+            Assert.True(Frames.TickUntil(() => (row = list.GetComponentsInChildren<ArtItem>().FirstOrDefault(i => i.artType == ArtType.ArtEBook && i.artName == title)) != null, 10000));
+            Click(row.imgArtIcon);
+            Assert.True(Frames.TickUntil(() => board.Find("ArtRoot/EBookPrefab") != null));
+            string id = SaveNewSpace("Book room " + Guid.NewGuid().ToString("N").Substring(0, 6));
+            var first = Space(id).Detail["art"][0];
+
+            var space = Template(ReEdit(id));
+            board = space.Find("ArtBoards/ArtBoard");
+            Assert.True(Frames.TickUntil(() => space.Find("DrawBoardsRoot/EBookPrefab") != null && !board.gameObject.activeSelf));
+            Assert.Null(space.Find("DrawBoardsRoot/ArtPrefab"));
+            Click(Panel<UIEditorSpace>().btnSave);
+            string name = "Book room again " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Type(Panel<UISetExtraFunction>().inputSpaceName, name);
+            Click(Panel<UISetExtraFunction>().btnConfirm);
+            Assert.Equal(id, Saved(name));
+            var detail = Space(id).Detail;
+            var art = Assert.Single(detail["art"].AsArray());
+            Assert.Equal((first["artID"].ToString(), title, 11), (art["artID"].ToString(), art["artName"].ToString(), (int)art["artType"]));
+            Assert.Single(detail["eBookData"].AsArray());
         }
 
         // ---- on the map: deploying and visiting ----
