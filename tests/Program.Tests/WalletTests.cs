@@ -110,6 +110,7 @@ public class WalletTests : IDisposable
         Click(nft.imgArtIcon);
 
         var art = board.Find("ArtRoot/ArtPrefab");
+        Frames.TickUntil(() => art.Find("DrawBoardPrefab1") != null);   // the frame's asset loads a moment later
         Assert.Equal(("River Stage Pass #7", true), (art.GetComponent<ObjectCtrl>().spaceObjName, art.Find("DrawBoardPrefab1") != null));
         Assert.Same(nft.imgArtIcon.sprite.texture, art.GetChild(0).GetComponent<MeshRenderer>().material?.mainTexture);
     }
