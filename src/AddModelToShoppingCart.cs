@@ -137,10 +137,11 @@ public class AddModelToShoppingCart : UIBase
             catch (Exception ex)
             {
                 Debugger.Log(" AddShoppingCart  error ! error:" + ex.ToString());
+                UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Failed to add to shopping cart");
+                return;
             }
             // The model view is closed and reopened with a callback that restores canModelView.
-            // This runs whether or not the cart request threw, because the exception is caught
-            // above.
+            // This runs only when the cart request did not throw.
             UIMgr.Ins.Close(UIType.ModelViewPanel);
             Action callback;
 
@@ -194,6 +195,8 @@ public class AddModelToShoppingCart : UIBase
         catch (Exception e)
         {
             Debugger.Log("更新商品价格和折扣出错：" + e.Message);
+            UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, " Update product info failed .");
+            return;
         }
 
         JObject parsed = JObject.Parse(jsonStr);// 读取已拿到的服务器返回的字符串jsonStr
@@ -460,13 +463,14 @@ public class AddModelToShoppingCart : UIBase
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
         request.Method = "POST";
         request.ContentType = "application/x-www-form-urlencoded";
-        // The content length is set from the string form of the collection, which is also what is
+        // The content length is set from the form-encoded collection, which is also what is
         // written to the body. The two must stay identical, or the request is rejected.
-        request.ContentLength = postData.ToString().Length;
+        string body = BuildFormBody(postData);
+        request.ContentLength = Encoding.UTF8.GetByteCount(body);
 
         using (var streamWriter = new StreamWriter(request.GetRequestStream()))
         {
-            streamWriter.Write(postData.ToString());
+            streamWriter.Write(body);
         }
 
         // 发送请求并获取响应
@@ -477,6 +481,17 @@ public class AddModelToShoppingCart : UIBase
             string responseText = reader.ReadToEnd();
             Debugger.Log(responseText ?? "");
         }
+    }
+
+    private static string BuildFormBody(System.Collections.Specialized.NameValueCollection postData)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (string key in postData.AllKeys)
+        {
+            if (sb.Length > 0) sb.Append('&');
+            sb.Append(Uri.EscapeDataString(key ?? string.Empty)).Append('=').Append(Uri.EscapeDataString(postData[key] ?? string.Empty));
+        }
+        return sb.ToString();
     }
 
     #endregion
