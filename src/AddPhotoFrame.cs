@@ -131,6 +131,7 @@ public partial class AddPhotoFrame : MonoBehaviour
             if (request.result != UnityWebRequest.Result.Success)
             {
                 Debugger.Log(request.error);
+                EventMgr.Ins.ExecuteEvent(EventTypes.SetAddImgBtnActive, true);
             }
             else
             {
@@ -227,14 +228,17 @@ public partial class AddPhotoFrame : MonoBehaviour
                     foreach (var cm in JsonUtility.FromJson<CustomImagesCollection>(obj["data"].ToString()).data)
                     {
                         // Each returned record is matched back to the cached list by both id and
-                        // imageName. If there is no match, Find returns null and SetImage receives
-                        // null.
+                        // imageName. If there is no match, Find returns null and that record is
+                        // skipped.
                         CustomImage csb = ServerResProcesser.CustomImages.data.Find(delegate (CustomImage modle)
                         {
                             return modle.id == cm.id && modle.imageName == cm.imageName;
 
                         });
-                        SetImage(csb);
+                        if (csb != null)
+                        {
+                            SetImage(csb);
+                        }
                     }
                 }
              
@@ -317,7 +321,9 @@ public partial class AddPhotoFrame : MonoBehaviour
                     }
                     File.WriteAllBytes(assetPath, imageBytes);
                     //加载图片并设置显示
-                    go.gameObject.GetComponent<MeshRenderer>().material.mainTexture = new WWW("file://" + assetPath).texture;
+                    Texture2D texture = new Texture2D(0, 0);
+                    texture.LoadImage(imageBytes);
+                    go.gameObject.GetComponent<MeshRenderer>().material.mainTexture = texture;
                 }
                 catch (Exception e)
                 {
