@@ -396,14 +396,14 @@ public class ArtContent : MonoBehaviour
                         }
 
                         isNewValueAdded = false;
-                        // Removes the trailing "|" that downloadImage appends after each guid, so
-                        // "a|b|" becomes "a|b". isNewValueAdded being true means at least one guid
-                        // was appended.
-                        photoAllUrl = photoAllUrl.Substring(0, photoAllUrl.Length - 1);
+                        // The stored value drops the trailing "|" that downloadImage appends after
+                        // each guid, so "a|b|" becomes "a|b". isNewValueAdded being true means at
+                        // least one guid was appended.
+                        string trimmedAllUrl = photoAllUrl.Substring(0, photoAllUrl.Length - 1);
                         // The joined page guids are stored on the selected photo booth's
                         // ObjectCtrl.
-                        LocalData.currSelectedObj.GetComponent<ObjectCtrl>().allUrl = photoAllUrl;
-                        Debugger.Log("photoAllUrl:" + photoAllUrl);
+                        LocalData.currSelectedObj.GetComponent<ObjectCtrl>().allUrl = trimmedAllUrl;
+                        Debugger.Log("photoAllUrl:" + trimmedAllUrl);
                     }
                 }
 
@@ -459,9 +459,16 @@ public class ArtContent : MonoBehaviour
             Debugger.Log("totalDownloadFilesCount====spaceFiles.data" + spaceFiles.data);
 
             List<FileData> fileDatas = spaceFiles.data;
-            // Every file counts toward the total, including ones already in artItemsDict. Skipped
-            // files never increment currDownloadFilesCount.
-            totalDownloadFilesCount = fileDatas.Count;
+            // Only files not yet in artItemsDict count toward the total, because skipped files
+            // never increment currDownloadFilesCount.
+            totalDownloadFilesCount = 0;
+            foreach (FileData fd in fileDatas)
+            {
+                if (!artItemsDict.ContainsKey(fd.id))
+                {
+                    totalDownloadFilesCount++;
+                }
+            }
             Debugger.Log("totalDownloadFilesCount====" + totalDownloadFilesCount);
 
             currDownloadFilesCount = 0;
@@ -529,6 +536,14 @@ public class ArtContent : MonoBehaviour
                 }
             }
 
+        }
+
+        if (spaceFiles.data.Count == 0 || totalDownloadFilesCount == 0)
+        {
+            if (SingletonMono<UIMgr>.Ins.GetUI<UISetSpaceInfo>() != null)
+            {
+                SingletonMono<UIMgr>.Ins.GetUI<UISetSpaceInfo>().SetTogglesState(true);
+            }
         }
 
         refreshObj.SetActive(false);
@@ -811,15 +826,20 @@ public class ArtContent : MonoBehaviour
                 request.ContentType = "application/json";
                 // GetResponse blocks until the server answers. If it fails, httpResult stays
                 // empty, JObject.Parse throws, and the outer catch logs it and creates no books.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                string encoding = response.ContentEncoding;
-                // An empty Content-Encoding falls back to UTF-8 for decoding the body.
-                if (encoding == null || encoding.Length < 1)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    encoding = "UTF-8"; //默认编码
-                }
+                    string encoding = response.ContentEncoding;
+                    // An empty Content-Encoding falls back to UTF-8 for decoding the body.
+                    if (encoding == null || encoding.Length < 1)
+                    {
+                        encoding = "UTF-8"; //默认编码
+                    }
 
-                httpResult = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    {
+                        httpResult = reader.ReadToEnd();
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -978,14 +998,19 @@ public class ArtContent : MonoBehaviour
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentType = "application/json";
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                string encoding = response.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    encoding = "UTF-8"; //默认编码
-                }
+                    string encoding = response.ContentEncoding;
+                    if (encoding == null || encoding.Length < 1)
+                    {
+                        encoding = "UTF-8"; //默认编码
+                    }
 
-                httpResult = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    {
+                        httpResult = reader.ReadToEnd();
+                    }
+                }
             }
             catch (Exception ex)
             {
