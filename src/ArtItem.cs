@@ -913,9 +913,14 @@ public class ArtItem : MonoBehaviour
                 break;
         }
         
-        // The board is reloaded and added under the edited object, as when art is first placed.
+        // The board is reloaded under the edited object, as when art is first placed, and
+        // replaces the earlier board.
         artBoardSize = ToolMgr.Ins.GetObjSize(obj, artTexture, false, 0.005f);
         string boardAssetFile = "DrawBoardPrefab1";
+        if (artObj.transform.Find(boardAssetFile) != null)
+        {
+            Destroy(artObj.transform.Find(boardAssetFile).gameObject);
+        }
         AssetMgr.Ins.LoadAsset<GameObject>(boardAssetFile, LoadDrawBoardObjCompletedCallBack);
     }
 
