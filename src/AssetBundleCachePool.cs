@@ -158,7 +158,7 @@ public class AssetBundleCachePool
                 AssetBundlePrefabDataValue.prefab = null;
                 if (AssetBundlePrefabDataValue.AB != null)
                 {
-                    AssetBundlePrefabDataValue.AB.Unload(true);
+                    AssetBundlePrefabDataValue.AB.Unload(AssetBundlePrefabDataValue.useCount <= 0);
                 }
             }
         }
