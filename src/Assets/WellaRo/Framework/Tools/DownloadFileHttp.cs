@@ -138,6 +138,7 @@ namespace Assets.WellaRo.Framework.Tools
             this.ProgressUpdate = ProgressUpdate_P;
             this.fileSize = fileSize_P;
             StartCoroutine("DownloadFileFromServer", httpDownloadBigFileParam);
+            InvokeRepeating("CheckDownloadState", checkCycle, checkCycle);
 
         }
         /// <summary>
