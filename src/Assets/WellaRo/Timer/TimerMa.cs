@@ -13,7 +13,7 @@ namespace Assets.WellaRo.Timer
             {
                 if (instance == null)
                 {
-                    instance = new TimerMa();
+                    instance = new GameObject("TimerMa").AddComponent<TimerMa>();
                 }
                 return instance;
             }
