@@ -199,14 +199,14 @@ public class AzureSpeech : MonoBehaviour
             }
 
             string jsonResponse = request.downloadHandler.text;
-            // A reply without DisplayText makes recognizedText null, and the Length check then
-            // throws.
+            // A reply without DisplayText makes recognizedText null, which is handled like an
+            // empty result.
             string recognizedText = JsonUtility.FromJson<SpeechRecognitionResult>(jsonResponse).DisplayText;
 
             Debugger.Log("Recognized text: " + recognizedText);
             sendToChatGPT.CurrentInput.text = recognizedText;
 
-            if (recognizedText.Length > 0)
+            if (!string.IsNullOrEmpty(recognizedText))
             {
                 // Marks this message as coming from speech, which is read outside this class.
                 IsSPeech = true;
