@@ -768,6 +768,9 @@ public class BattleMgr : NetworkBehaviour
     [Command]
     public void CmdResetBattlePlayersData()
     {
+        syncCampTwoPlayersCount = 0;
+        syncCampOnePlayersCount = 0;
+        syncBattlePlayersCount = 0;
         RpcRemoveDisconnectPlayerData();
     }
     
@@ -1055,6 +1058,7 @@ public class BattleMgr : NetworkBehaviour
             Debugger.Log("location.z=====" + location.z);
             MathCalc.IsMapFlyFinish = false;
             CesiumFlyToController cesiumFlyToController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumFlyToController>();
+            cesiumFlyToController.OnFlightComplete -= FlyToController_OnFlightComplete;
             cesiumFlyToController.OnFlightComplete += new CesiumFlyToController.CompletedFlightDelegate(FlyToController_OnFlightComplete);
             EventMgr.Ins.ExecuteEvent(EventTypes.UpdateLocationInfo, syncOnlineBattleLocation);
             cesiumFlyToController.FlyToLocationLongitudeLatitudeHeight(location, 185, 22.5f, false);
@@ -1380,6 +1384,22 @@ public class BattleMgr : NetworkBehaviour
                 if (webRequest.result != UnityWebRequest.Result.Success)
                 {
                     Debugger.Log(webRequest.error);
+                    UIMgr.Ins.Close(UIType.UILoading);
+                    UIMgr.Ins.SetActiveInputFields(true);
+                    LocalData.isLoading = false;
+                    LocalData.isStartDetectPlayerPos = true;
+                    LocalData.isCanCtrlUser = true;
+                    LocalData.isOtherInterac = false;
+                    Transform player = PlayerRolesMaster.Ins.localPlayer;
+                    if (player != null && player.GetComponent<MirrorPlayer>() != null)
+                    {
+                        MirrorPlayer mirrorPlayer = player.GetComponent<MirrorPlayer>();
+                        mirrorPlayer.CmdSetOtherInteracBool(false);
+                        mirrorPlayer.CmdSetCanCtrlUserBool(true);
+                        mirrorPlayer.CmdSetLoadingBool(false);
+                        mirrorPlayer.CmdSetStartDetectPlayerPosBool(true);
+                    }
+                    OpenPlayGameUI();
                 }
                 else
                 {
@@ -1451,7 +1471,7 @@ public class BattleMgr : NetworkBehaviour
         latitude = lat;
         longitude = lng;
 
-        string elevationUrl = string.Format("https://maps.googleapis.com/maps/api/elevation/json?locations={0},{1}&key={2}", latitude, longitude, GameStart.googleMapKey);
+        string elevationUrl = string.Format(System.Globalization.CultureInfo.InvariantCulture, "https://maps.googleapis.com/maps/api/elevation/json?locations={0},{1}&key={2}", latitude, longitude, GameStart.googleMapKey);
         Debugger.Log(string.Format("elevationLocation:{0},{1}", latitude, longitude));
         using (UnityWebRequest webRequest = UnityWebRequest.Get(elevationUrl))
         {
@@ -1628,6 +1648,7 @@ public class BattleMgr : NetworkBehaviour
                             Debugger.Log("location.z=====" + location.z);
                             MathCalc.IsMapFlyFinish = false;
                             CesiumFlyToController cesiumFlyToController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumFlyToController>();
+                            cesiumFlyToController.OnFlightComplete -= FlyToController_OnFlightComplete;
                             cesiumFlyToController.OnFlightComplete += new CesiumFlyToController.CompletedFlightDelegate(FlyToController_OnFlightComplete);
                             EventMgr.Ins.ExecuteEvent(EventTypes.UpdateLocationInfo, syncOnlineBattleLocation);
                             cesiumFlyToController.FlyToLocationLongitudeLatitudeHeight(location, 185, 22.5f, false);
