@@ -63,8 +63,8 @@ public class BattleRanking : MonoBehaviour
     {
         killSum = 0;
         txtKillSum.text = "0";
-        battlePlayerObjsTempList.Clear();
-        offineBattleEnemyDatasTempDict.Clear();
+        battlePlayerObjsTempList = new List<GameObject>();
+        offineBattleEnemyDatasTempDict = new SerializedDictionary<string, BattlePlayerData>();
         battleRankingItemsUIDict.Clear();
         if (battleRankItemContent.childCount > 0)
         {
@@ -125,8 +125,8 @@ public class BattleRanking : MonoBehaviour
 
 
     /// <summary>
-    /// Only one pending player is held in battlePlayerDataTemp, so two calls close together can
-    /// make both coroutines read the second player's data.
+    /// Only one pending player is held in battlePlayerDataTemp; each coroutine copies it before its
+    /// first yield, so two calls close together each keep their own player's data.
     /// </summary>
     public void CreateBattleRankingItemUI(BattlePlayerData battlePlayerData)
     {
@@ -142,6 +142,7 @@ public class BattleRanking : MonoBehaviour
     /// </summary>
     IEnumerator IECreateBattleRankingItemUI()
     {
+        var battlePlayerDataTemp = this.battlePlayerDataTemp;
         var gameBattleType = BattleMgr.Ins.gameBattleType;
         var assetName = "BattleRankingItem";
         var dict = AssetMgr.Ins.assetObjsDict;
