@@ -15,6 +15,7 @@ public class BesttHttpController
     public bool IsSocketOpened = false;
 
     Queue<string> _msgQueue = new Queue<string>();
+    Queue<string> _pendingSendQueue = new Queue<string>();
 
     public bool IsInitUser = false;
 
@@ -69,8 +70,13 @@ public class BesttHttpController
                 OpenWebSocket();
                 GameStart.SetNetWorkingInstance(this);
             }
-            // If the socket was just created, it may not be open yet when this send runs. Any
+            // If the socket is not open yet, the message is held and sent from OnOpen. Any
             // exception sends the user to the login page.
+            if (!_webSocket.IsOpen)
+            {
+                _pendingSendQueue.Enqueue(msg);
+                return;
+            }
             _webSocket.Send(msg);
             Debugger.Log("WebSocket send end.");
         }
@@ -91,6 +97,10 @@ public class BesttHttpController
     {
         Debugger.Log("-WebSocket Open!\n");
         IsSocketOpened = true;
+        while (_pendingSendQueue.Count > 0)
+        {
+            ws.Send(_pendingSendQueue.Dequeue());
+        }
         if (IsInitUser)
         {
             // Throws if no handler has subscribed to InitPlayerHandler.
