@@ -107,6 +107,12 @@ public class CamViewDetectCube : MonoBehaviour
         }
 
 
+        if(targetObj != null && !targetObj.activeSelf && isInCamView && !GameStart.isMapbox
+           && Vector3.Distance(targetObj.transform.position, player.transform.position) <= 10000)
+        {
+            targetObj.SetActive(true);
+        }
+
         // While the target is hidden the cube stays put, so its renderer can become visible again
         // and re-show the target.
         if(targetObj != null && targetObj.activeSelf)
