@@ -23,6 +23,11 @@ public class CarSelection : MonoBehaviour
             {
                 btn.onClick.AddListener(() =>
                 {
+                    if (rectTransform != null && rectTransform != btn.GetComponent<RectTransform>())
+                    {
+                        rectTransform.localScale = normalScale;
+                        isHighlighted = false;
+                    }
                     if (!isHighlighted)
                     {
                         isHighlighted = true;
