@@ -18,13 +18,13 @@ public class ChatGptPosition : MonoBehaviour
         float objectWidth = rectTransform.rect.width;
         float objectHeight = rectTransform.rect.height;
 
-        // Uses the player's screen point, moved by half the screen size and by half this rect's
+        // Uses the player's screen point, moved by half this rect's
         // size.
         Vector3 playerPosition = playerTransform.position;
         Vector2 screenPosition = Camera.main.WorldToScreenPoint(playerPosition);
 
         // The z value is the player's world z and not a screen depth.
-        Vector3 position = new Vector3(screenPosition.x - screenWidth / 2 + objectWidth / 2, screenPosition.y - screenHeight / 2 + objectHeight / 2, playerPosition.z);
+        Vector3 position = new Vector3(screenPosition.x + objectWidth / 2, screenPosition.y + objectHeight / 2, playerPosition.z);
         transform.position = position;
     }
 }
