@@ -59,7 +59,7 @@ public class ChestItem_Qi : MonoBehaviour
         webRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
         webRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
         webRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-        await webRequest.SendWebRequest();
+        try { await webRequest.SendWebRequest(); } catch (UnityWebRequestException) { }
       
         if (webRequest.result == UnityWebRequest.Result.Success)
         {
@@ -82,13 +82,13 @@ public class ChestItem_Qi : MonoBehaviour
             }
             else
             {
-                UIMgr.Ins.GetUI<TreatureTipPanel>().SpawnTip(-2, -1);
+                UIMgr.Ins.GetUI<TreatureTipPanel>()?.SpawnTip(-2, -1);
                 Debugger.LogError("打开宝箱时服务器返回代码不成功：" + data.message + "！");
             }
         }
         else
         {
-            UIMgr.Ins.GetUI<TreatureTipPanel>().SpawnTip(-2, -1);
+            UIMgr.Ins.GetUI<TreatureTipPanel>()?.SpawnTip(-2, -1);
             Debugger.LogError("打开宝箱时出错: " + webRequest.error);
         }
 

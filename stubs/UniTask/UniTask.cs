@@ -92,6 +92,12 @@ namespace Cysharp.Threading.Tasks
         }
     }
 
+    // The exception UniTask's await of a failed web request raises; the callers only catch it, and this
+    // stand-in's awaits complete without it (the request's result tells the outcome).
+    public class UnityWebRequestException : Exception
+    {
+    }
+
     public static class UnityAsyncExtensions
     {
         // Completes when the operation raises completed (at once when it is already done).
