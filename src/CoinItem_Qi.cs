@@ -71,7 +71,7 @@ public class CoinItem_Qi : MonoBehaviour
         webRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
         webRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
         webRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-        await webRequest.SendWebRequest();
+        try { await webRequest.SendWebRequest(); } catch (UnityWebRequestException) { }
       
         if (webRequest.result == UnityWebRequest.Result.Success)
         {
@@ -95,19 +95,19 @@ public class CoinItem_Qi : MonoBehaviour
                 }
                 else 
                 {
-                    UIMgr.Ins.GetUI<TreatureTipPanel>().SpawnTip(-1, -1);
+                    UIMgr.Ins.GetUI<TreatureTipPanel>()?.SpawnTip(-1, -1);
                     Debugger.LogError("保存金币时失败: " + data.message);
                 }                
             }
             else
             {
-                UIMgr.Ins.GetUI<TreatureTipPanel>().SpawnTip(-1, -1);
+                UIMgr.Ins.GetUI<TreatureTipPanel>()?.SpawnTip(-1, -1);
                 Debugger.LogError("保存金币时服务器返回代码不成功：" + data.message + "！");
             }
         }
         else
         {           
-            UIMgr.Ins.GetUI<TreatureTipPanel>().SpawnTip(-1, -1);
+            UIMgr.Ins.GetUI<TreatureTipPanel>()?.SpawnTip(-1, -1);
             Debugger.LogError("保存金币时出错: " + webRequest.error);
         }
 
