@@ -105,6 +105,10 @@ public class CommonFunction : MonoBehaviour
         foreach (NetworkInterface adapter in networkInterfaces)
         {
             macAdressStr = string.Empty;
+            if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback)
+            {
+                continue;
+            }
 
             var bytes = adapter.GetPhysicalAddress().GetAddressBytes();
             foreach (var bty in bytes)
@@ -114,6 +118,11 @@ public class CommonFunction : MonoBehaviour
             }
 
             Debugger.Log("MAC Address: " + macAdressStr);
+
+            if (macAdressStr.Length > 0)
+            {
+                break;
+            }
 
         }
 
