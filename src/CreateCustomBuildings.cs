@@ -171,7 +171,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
         latitude = cm.LatLng.x;
         longitude = cm.LatLng.y;
 
-        string elevationUrl = $"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude},{longitude}&key={apiKey}";
+        string elevationUrl = FormattableString.Invariant($"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude},{longitude}&key={apiKey}");
         // The key is masked so it never appears in the log.
         Debugger.Log("elevationUrl:" + elevationUrl.Replace(apiKey, "***"));
         using (http.UnityWebRequest webRequest = http.UnityWebRequest.Get(elevationUrl))
@@ -278,7 +278,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
         {
             if (hit.collider != null)
             {
-                go.transform.position = new Vector3(go.transform.position.x,- hit.transform.position.y + 30, go.transform.position.z);
+                go.transform.position = new Vector3(go.transform.position.x, hit.transform.position.y + 30, go.transform.position.z);
                 Debugger.Log("down go.transform.localposition:"+ go.transform.localPosition.ToString());
             }
         }
