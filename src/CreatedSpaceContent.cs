@@ -324,7 +324,7 @@ public class CreatedSpaceContent : MonoBehaviour
     /// <summary>
     /// Builds or refreshes entries from the user's full space list. Only spaces whose status
     /// matches the current state get a new entry: "2" for MyDeployed, and null, empty or "1" for
-    /// MyUndeployed. An empty list changes nothing, not even the loading indicator.
+    /// MyUndeployed. An empty list builds nothing and only hides the loading indicator.
     /// </summary>
     private IEnumerator IECreateUICreatedSpaceItems(NewServerSpacesData newServerSpacesData)
     {
@@ -335,9 +335,8 @@ public class CreatedSpaceContent : MonoBehaviour
             //1.我发布的
             //2.我未发布的，草稿
             string itemName = "CreatedSpaceItem";
-            // isDeployedSpace is set to true only in the MyDeployed branch when an entry is
-            // created. Refreshed entries reuse whatever value this variable holds at that point in
-            // the loop.
+            // isDeployedSpace is set to true in the MyDeployed branch whenever an entry is
+            // created or refreshed. MyUndeployed entries are given false.
             bool isDeployedSpace = false;
             Dictionary<string, UnityEngine.Object> dict = AssetMgr.Ins.assetObjsDict;
             //获取所有的数据，对应领取创建物体
@@ -487,6 +486,7 @@ public class CreatedSpaceContent : MonoBehaviour
 
 
                             string createdTitle = datas[i].id + "-" + datas[i].name;
+                            isDeployedSpace = true;
                             createdSpaceItemsDict[spaceId].GetComponent<CreatedSpaceItem>().SetCreatedSpaceInfo(
                                 createdSpaceStateType,
                                 gameObject, newSprite, createdTitle, datas[i].spaceId,
@@ -643,6 +643,7 @@ public class CreatedSpaceContent : MonoBehaviour
             dict = null;
         }
 
+        refreshObj.SetActive(false);
         yield break;
     }
 
