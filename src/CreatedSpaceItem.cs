@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using CesiumForUnity;
 using Mirror;
@@ -72,15 +73,15 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 			{
 				if (status == "2")
 				{
-					// double.Parse uses the current culture and throws on null, empty or
+					// double.Parse uses the invariant culture and throws on null, empty or
 					// non-numeric positions, which would abort the whole click handler.
-					double x = double.Parse(newSpaceData.posX);
-					double y = double.Parse(newSpaceData.posY);
-					double z = double.Parse(newSpaceData.posZ);
+					double x = double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture);
+					double y = double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture);
+					double z = double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture);
 					// The stored posX/posY are swapped when building the geocode string, so the
 					// event receives "posY,posX,posZ"; keep this order unless the handler's
 					// expected order changes too.
-					string longitudeLatitudeHeight = y + "," + x + "," + z;
+					string longitudeLatitudeHeight = y.ToString(CultureInfo.InvariantCulture) + "," + x.ToString(CultureInfo.InvariantCulture) + "," + z.ToString(CultureInfo.InvariantCulture);
 					Debugger.Log(newSpaceData.spaceId+"        posX=========="+ newSpaceData.posX);
 					Debugger.Log(newSpaceData.spaceId+"        posY=========="+ newSpaceData.posY);
 					Debugger.Log(newSpaceData.spaceId+"        posZ=========="+ newSpaceData.posZ);
@@ -303,9 +304,9 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 		// Only deployed spaces can be flown to; others show a tip instead.
 		if (newSpaceData.spaceDeploy)
 		{
-			double x = double.Parse(newSpaceData.posX);
-			double y = double.Parse(newSpaceData.posY);
-			string longitudeLatitudeHeight = y + "," + x + "," + newSpaceData.posZ;
+			double x = double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture);
+			double y = double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture);
+			string longitudeLatitudeHeight = y.ToString(CultureInfo.InvariantCulture) + "," + x.ToString(CultureInfo.InvariantCulture) + "," + newSpaceData.posZ;
 			Debugger.Log(newSpaceData.spaceId+"        posX=========="+ newSpaceData.posX);
 			Debugger.Log(newSpaceData.spaceId+"        posY=========="+ newSpaceData.posY);
 			Debugger.Log(newSpaceData.spaceId+"        posZ=========="+ newSpaceData.posZ);
