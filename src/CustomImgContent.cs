@@ -192,6 +192,13 @@ public class CustomImgContent : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            if (MS.UIMgr.Ins.GetUI<UIObjectModule>() != null)
+            {
+                MS.UIMgr.Ins.GetUI<UIObjectModule>().SetTogglesState(true);
+            }
+        }
     }
 
     void DownloadSpaceThumbnailCallBack(FileType fileType, FileData fileData, string id, byte[] bytes)
@@ -277,7 +284,8 @@ public class CustomImgContent : MonoBehaviour
         currDownloadFilesCount++;
 
         // The module toggles switched off when the panel fills stay off until every listed
-        // uploaded file has produced a tile. With no uploaded files, this point is never reached.
+        // uploaded file has produced a tile. With no uploaded files, DownloadSpaceFiles switches
+        // them on instead, as this point is never reached.
         if (currDownloadFilesCount >= totalDownloadFilesCount)
         {
             if (MS.UIMgr.Ins.GetUI<UIObjectModule>() != null)
