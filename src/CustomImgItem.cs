@@ -37,6 +37,10 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     /// </summary>
     GameObject customImgObj;
     /// <summary>
+    /// Whether a drag that started a load is still in progress
+    /// </summary>
+    bool isDragging;
+    /// <summary>
     /// 自定义图片最大长度
     /// </summary>
     float maxLength = 120;
@@ -244,13 +248,15 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
         string assetName = "CustomImgPrefab";
 
+        customImgObj = null;
+        isDragging = true;
         AssetMgr.Ins.LoadAsset<GameObject>(assetName, LoadObjectCompleteCallBack);
     }
 
     private void LoadObjectCompleteCallBack(Object assetObj)
     {
-        // Loading finishes asynchronously, so OnDrag and OnEndDrag do nothing until this
-        // assignment has run.
+        // Loading finishes asynchronously, so OnDrag does nothing until this assignment has run,
+        // and a drag that already ended is finished at the end of this method.
         customImgObj = Instantiate(assetObj as GameObject);
         customImgObj.name = assetObj.name;
 
@@ -344,6 +350,12 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             customImgObj.GetComponent<BoxCollider>().isTrigger = true;
             customImgObj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(LocalData.currEnterSpaceObj.GetComponent<SpaceTemplate>().newSpaceData.spaceId, fileId, txtCustomImgName.text, descrip, url, seo, objectType, productPrice);
         }
+
+        if (!isDragging)
+        {
+            OnDrag(null);
+            OnEndDrag(null);
+        }
     }
 
     /// <summary>
@@ -370,11 +382,14 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         // texture.
         RenderTexture temporary = RenderTexture.GetTemporary(texture2D.width, texture2D.height);
         temporary.filterMode = FilterMode.Point;
+        RenderTexture previousActive = RenderTexture.active;
         RenderTexture.active = temporary;
         Graphics.Blit(texture2D, temporary);
         Texture2D texture2D2 = new Texture2D(texture2D.width, texture2D.height);
         texture2D2.ReadPixels(new Rect(0, 0, texture2D.width, texture2D.height), 0, 0);
         texture2D2.Apply();
+        RenderTexture.active = previousActive;
+        RenderTexture.ReleaseTemporary(temporary);
         string uploadPictureUserPath = ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username;
         string uploadPicturePath = uploadPictureUserPath + "/Picture_" + GameStart.CurrentUserId + "_" + fileId + ".png";
         if (!Directory.Exists(uploadPictureUserPath))
@@ -387,6 +402,7 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         {
             File.WriteAllBytes(uploadPicturePath, texture2D2.EncodeToPNG());
         }
+        Destroy(texture2D2);
 
         GameObject spriteObject = customImgObj.transform.GetChild(0).gameObject;
         Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
@@ -446,6 +462,8 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
     public void OnEndDrag(PointerEventData eventData)
     {
+        isDragging = false;
+
         if (LocalData.currEnterSpaceObj == null)
         {
             return;
