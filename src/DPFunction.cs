@@ -400,7 +400,7 @@ public class DPFunction : MonoBehaviour
             Debugger.Log("-----------------------------------------------------------------maxWidth=" + maxWidth + "    maxheight=" + maxheight);
             m_selectCube.transform.localScale = new Vector3(0.01f, (float)maxheight, (float)maxWidth);
             Debugger.Log("---------------------------------------------------------------url:" + url);
-            m_selectCube.gameObject.GetComponent<MeshRenderer>().material.mainTexture = new WWW("file://" + url).texture;
+            m_selectCube.gameObject.GetComponent<MeshRenderer>().material.mainTexture = _2DTexture;
             Debugger.Log("---------------------------------------------------------------ImageConstants.imageUrl:" + url);
 
             ImageConstants.imageUrl = url;
