@@ -286,7 +286,7 @@ public class DoPhotoFrame : MonoBehaviour
             // X stays at 0.01 as the frame's thickness; Y and Z carry the picture's aspect so the
             // longer side is 1 unit.
             m_cube.transform.localScale = new Vector3(0.01f, (float)maxheight, (float)maxWidth);
-            m_cube.gameObject.GetComponent<MeshRenderer>().material.mainTexture = new WWW("file://" + url).texture;
+            m_cube.gameObject.GetComponent<MeshRenderer>().material.mainTexture = _2DTexture;
 
             ImageConstants.imageUrl = url;
 
