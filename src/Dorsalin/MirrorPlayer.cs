@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -251,14 +252,14 @@ using Dorsalin;
                     {
                         // The asset name is the last '_' segment of the file name without
                         // extension. For example, "abc_house.bundle" gives "house". When
-                        // tempFileSuffix is set, it is first removed from the path, so
-                        // "abc_house_AB" with suffix "_AB" also gives "house".
+                        // tempFileSuffix is set and is not the file name itself, it is first
+                        // removed from the path, so "abc_house_AB" with suffix "_AB" also gives "house".
                         string ABResourceName =
                             Path.GetFileNameWithoutExtension(bly.modelFilePath).Split('_').Last();
                         var ps = bly.modelFilePath;
                         if (!string.IsNullOrEmpty(tempFileSuffix))
                         {
-                            ps = ps.Replace(tempFileSuffix, "");
+                            ps = Path.GetFileName(ps) == Path.GetFileName(tempFileSuffix) ? ps : ps.Replace(tempFileSuffix, "");
                             ABResourceName = Path.GetFileNameWithoutExtension(ps).Split('_').Last();
                         }
 
@@ -305,11 +306,9 @@ using Dorsalin;
                             if (ab != null)
                             {
                                 Debugger.Log("获取ab包成功");
-                                // When the bundle is reused from the dictionary,
-                                // LoadAllAssetsAsync is called and .asset returns only the first
-                                // asset. That may not be the same asset ABResourceName would
-                                // select.
-                                var abr = ab.LoadAllAssetsAsync();
+                                // When the bundle is reused from the dictionary, the asset is
+                                // loaded by ABResourceName as on the first load.
+                                var abr = ab.LoadAssetAsync<GameObject>(ABResourceName);
                                 await abr.ToUniTask();
                                 var go = abr.asset as GameObject;
                                 if (go != null)
@@ -463,13 +462,12 @@ using Dorsalin;
                             bly.spaceObject_Qi.transform.position = Vector3.zero;
 
                             // coordinate has to be "longitude,latitude,height", comma separated.
-                            // Double.Parse uses the current culture, so on a culture whose decimal
-                            // separator is a comma the parse fails or shifts the values. Fewer
-                            // than three parts throws IndexOutOfRange.
+                            // Double.Parse uses the invariant culture, so the decimal separator
+                            // is always a point. Fewer than three parts throws IndexOutOfRange.
                             var sa = bly.item.coordinate.Split(',');
-                            double longitude = Double.Parse(sa[0]);
-                            double latitude = Double.Parse(sa[1]);
-                            double height = Double.Parse(sa[2]);
+                            double longitude = Double.Parse(sa[0], CultureInfo.InvariantCulture);
+                            double latitude = Double.Parse(sa[1], CultureInfo.InvariantCulture);
+                            double height = Double.Parse(sa[2], CultureInfo.InvariantCulture);
                             cgs.longitudeLatitudeHeight = new Unity.Mathematics.double3(longitude, latitude,
                                 height);
                             //设置物体在坐标系中的朝向
@@ -595,9 +593,9 @@ using Dorsalin;
                     var go = abr.allAssets[0] as GameObject;
                     if (go != null)
                     {
-                        // This Add throws if fileName_Qi is already present. This branch does not
-                        // check for that, unlike the download branch.
-                        GameMgr.Ins.assetBundlesDict.Add(bly.fileName_Qi, ab);
+                        // This Add throws if the low-quality key is already present. This branch
+                        // does not check for that, unlike the download branch.
+                        GameMgr.Ins.assetBundlesDict.Add(bly.fileName_Qi + "_TempAB", ab);
                         Debugger.Log("从低清ab包生成游戏物体成功");
                         bly.prefab_Qi = go;
                         bly.ab_Qi = ab;
@@ -624,7 +622,7 @@ using Dorsalin;
                     if (dowloadResult)
                     {
                         Debugger.Log("下载低清文件到本地磁盘成功 " + DateTime.Now.ToString() + "！");
-                        if (!GameMgr.Ins.assetBundlesDict.ContainsKey(bly.fileName_Qi))
+                        if (!GameMgr.Ins.assetBundlesDict.ContainsKey(bly.fileName_Qi + "_TempAB"))
                         {
                             var abcr = AssetBundle.LoadFromFileAsync(tempModelFilePath);
                             await abcr.ToUniTask();
@@ -638,7 +636,7 @@ using Dorsalin;
                                 var go = abr.allAssets[0] as GameObject;
                                 if (go != null)
                                 {
-                                    GameMgr.Ins.assetBundlesDict.Add(bly.fileName_Qi, ab);
+                                    GameMgr.Ins.assetBundlesDict.Add(bly.fileName_Qi + "_TempAB", ab);
                                     Debugger.Log("从低清ab包生成游戏物体成功");
                                     bly.prefab_Qi = go;
                                     bly.ab_Qi = ab;
@@ -661,7 +659,7 @@ using Dorsalin;
                         }
                         else
                         {
-                            var ab = GameMgr.Ins.assetBundlesDict[bly.fileName_Qi];
+                            var ab = GameMgr.Ins.assetBundlesDict[bly.fileName_Qi + "_TempAB"];
 
                             if (ab != null)
                             {
@@ -708,9 +706,9 @@ using Dorsalin;
                                 bly.spaceObject_Qi.transform.position = Vector3.zero;
 
                                 var sa = bly.item.coordinate.Split(',');
-                                double longitude = Double.Parse(sa[0]);
-                                double latitude = Double.Parse(sa[1]);
-                                double height = Double.Parse(sa[2]);
+                                double longitude = Double.Parse(sa[0], CultureInfo.InvariantCulture);
+                                double latitude = Double.Parse(sa[1], CultureInfo.InvariantCulture);
+                                double height = Double.Parse(sa[2], CultureInfo.InvariantCulture);
                                 cgs.longitudeLatitudeHeight = new Unity.Mathematics.double3(longitude, latitude,
                                     height);
                                 //设置物体在坐标系中的朝向
@@ -801,9 +799,9 @@ using Dorsalin;
                 bly.spaceObject_Qi.transform.position = Vector3.zero;
 
                 var sa = bly.item.coordinate.Split(',');
-                double longitude = Double.Parse(sa[0]);
-                double latitude = Double.Parse(sa[1]);
-                double height = Double.Parse(sa[2]);
+                double longitude = Double.Parse(sa[0], CultureInfo.InvariantCulture);
+                double latitude = Double.Parse(sa[1], CultureInfo.InvariantCulture);
+                double height = Double.Parse(sa[2], CultureInfo.InvariantCulture);
                 cgs.longitudeLatitudeHeight = new Unity.Mathematics.double3(longitude, latitude, height);
                 //设置物体在坐标系中的朝向
                 bly.spaceObject_Qi.transform.localEulerAngles =
