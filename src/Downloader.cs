@@ -258,14 +258,17 @@ internal class Downloader
         catch (IOException ioEx)
         {
             Debugger.LogError($"File write error: {ioEx.Message}");
+            throw;
         }
         catch (UnauthorizedAccessException uaEx)
         {
             Debugger.LogError($"Unauthorized access error: {uaEx.Message}");
+            throw;
         }
         catch (OperationCanceledException)
         {
             Debugger.LogError("Write operation cancelled.");
+            throw;
         }
     }
 
