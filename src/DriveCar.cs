@@ -14,6 +14,7 @@ public class DriveCar : MonoBehaviour
     public GameObject bodyObj;
     public GameObject clonePlayerObj;
     private Transform player;
+    private float[] baseEngineVolumes;
     public CarCtrl carCtrl;
 
 
@@ -107,13 +108,21 @@ public class DriveCar : MonoBehaviour
 
                 carCtrl.flameThrowerRootObj.SetActive(false);
                 var engineSounds = rCCP_CarController.Audio.engineSounds;
+                if (baseEngineVolumes == null || baseEngineVolumes.Length != engineSounds.Length)
+                {
+                    baseEngineVolumes = new float[engineSounds.Length];
+                    for (int i = 0; i < engineSounds.Length; i++)
+                    {
+                        baseEngineVolumes[i] = engineSounds[i].maxVolume;
+                    }
+                }
                 if (engineSounds.Length > 0)
                 {
                     for (int i = 0; i < engineSounds.Length; i++)
                     {
-                        // Runs on every call in run state, so volumes compound: 1.0 becomes 0.4,
-                        // then 0.1, then -0.05.
-                        engineSounds[i].maxVolume = (float)(engineSounds[i].maxVolume / 2f - 0.1f);
+                        // Runs on every call in run state, always from the first-seen volumes:
+                        // 1.0 becomes 0.4.
+                        engineSounds[i].maxVolume = (float)(baseEngineVolumes[i] / 2f - 0.1f);
                     }
                 }
             }
@@ -158,8 +167,7 @@ public class DriveCar : MonoBehaviour
     {
         if (clonePlayerObj == null) return;
 
-        camIndex = 0;
-        carCam.gameObject.SetActive(false);
+        HideCarCam();
 
         if (carName == "BMWRigged")
         {
@@ -290,6 +298,7 @@ public class DriveCar : MonoBehaviour
         if (carCam.gameObject.activeSelf)
         {
             carCam.gameObject.SetActive(false);
+            Camera.main.GetComponent<CamFollowPlayer>().enabled = true;
         }
     }
 
