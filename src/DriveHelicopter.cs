@@ -49,6 +49,7 @@ public class DriveHelicopter : MonoBehaviour
         if (helicopterCam.gameObject.activeSelf)
         {
             helicopterCam.gameObject.SetActive(false);
+            Camera.main.GetComponent<CamFollowPlayer>().enabled = true;
         }
     }
 
