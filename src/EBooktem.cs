@@ -142,6 +142,9 @@ public class EBooktem : MonoBehaviour
         txtproductAmount.text = productAmount;
         Debugger.Log(" ProductItem bChecked:" + bChecked);
 
+        // Parsed before the toggle is set, so a listener fired by setting isOn sees this amount.
+        productAmounts = int.Parse(productAmount);
+
         // Only the exact string "1" counts as selected; anything else, including "true", unchecks
         // the toggle.
         if (bChecked.Equals("1"))
@@ -155,9 +158,6 @@ public class EBooktem : MonoBehaviour
             toggleIsSelect.isOn = false;
         }
 
-        // Parsed after the toggle is set, so a listener fired by line 135 still sees the previous
-        // amount.
-        productAmounts = int.Parse(productAmount);
     }
     /// <summary>
     /// u521du59cbu56feu96c6u5546u54c1
@@ -182,6 +182,7 @@ public class EBooktem : MonoBehaviour
         txtproductAmount.text = productAmount;
         Debugger.Log(" ProductItem bChecked:" + bChecked);
 
+        productAmounts = int.Parse(productAmount);
         if (bChecked.Equals("1"))
         {
             toggleIsSelect.isOn = true;
@@ -191,7 +192,6 @@ public class EBooktem : MonoBehaviour
             toggleIsSelect.isOn = false;
         }
 
-        productAmounts = int.Parse(productAmount);
         // Delete is hidden because it removes e-book entries, not cart entries.
         btnDelete.gameObject.SetActive(false);
         //u6298u6263u4ef7u683cu8d4bu503c
@@ -449,7 +449,7 @@ public class EBooktem : MonoBehaviour
 
     /// <summary>
     /// The server is updated before the label and total; if the request throws, the count is
-    /// already incremented but the label and total keep the old value.
+    /// set back and the label and total keep the old value.
     /// </summary>
     private void addProductCount()
     {
@@ -468,10 +468,18 @@ public class EBooktem : MonoBehaviour
             postData.Add("payInvokeGUID", productUUID);             // u6dfbu52a0u5b57u6bb5
             postData.Add("amount", productAmounts.ToString());
             postData.Add("bChecked", bchecked);
-            updateShoppingCart(url, postData);
+            try
+            {
+                updateShoppingCart(url, postData);
+            }
+            catch
+            {
+                productAmounts -= 1;
+                throw;
+            }
            
             txtproductAmount.text = productAmounts.ToString();
-            if (uIShoppingCart != null)
+            if (uIShoppingCart != null && toggleIsSelect.isOn)
             {
                 Debugger.Log("ProductItem addProductCount totalPrice:" + uIShoppingCart.totalPrice);
                 Debugger.Log("ProductItem addProductCount productPrice:" + productPrices);
@@ -518,7 +526,7 @@ public class EBooktem : MonoBehaviour
 
                 txtproductAmount.text = productAmounts.ToString();
                 //u8ba1u7b97u603bu4ef7 
-                if (uIShoppingCart != null)
+                if (uIShoppingCart != null && toggleIsSelect.isOn)
                 {
                     uIShoppingCart.totalPrice -= productPrices;
                     if (uIShoppingCart.totalPrice == (int)uIShoppingCart.totalPrice)
@@ -551,10 +559,10 @@ public class EBooktem : MonoBehaviour
         webRequest.ContentType = "application/x-www-form-urlencoded";
         // Length is taken from the same string that is written, so header and body stay
         // consistent.
-        webRequest.ContentLength = postData.ToString().Length;
+        webRequest.ContentLength = EncodePostData(postData).Length;
         using (StreamWriter sw = new StreamWriter(webRequest.GetRequestStream()))
         {
-            sw.Write(postData.ToString());
+            sw.Write(EncodePostData(postData));
         }
         using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
         {
@@ -570,6 +578,20 @@ public class EBooktem : MonoBehaviour
             uIShoppingCart.changPayMethod();
         }
  }
+
+    private static string EncodePostData(NameValueCollection postData)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (string key in postData.AllKeys)
+        {
+            if (sb.Length > 0)
+            {
+                sb.Append('&');
+            }
+            sb.Append(Uri.EscapeDataString(key ?? "")).Append('=').Append(Uri.EscapeDataString(postData[key] ?? ""));
+        }
+        return sb.ToString();
+    }
 
     private bool updateproductCount()
     {
@@ -750,10 +772,11 @@ public class EBooktem : MonoBehaviour
             {
 
                 Debugger.Log(" AddShoppingCart  error ! error:" + ex);
+                MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Failed to add to shopping cart." });
+                return;
             }
 
-            // The success tip shows even if the request inside the try failed, as long as a price
-            // was given.
+            // The success tip shows only when the request inside the try succeeded.
             MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Successfully  to add to shopping cart." });
             MS.AudioMgr.Ins.PlayClickAudio("Close");
         }
