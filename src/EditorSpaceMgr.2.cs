@@ -397,9 +397,9 @@ public partial class EditorSpaceMgr : Entity
         {
             var newSpaceData = LocalData.currReEditNewSpaceData;
             // When re-editing, the saved scale is a string parsed with float.Parse. That uses the
-            // current culture and throws on malformed text. For example, "1.5" gives a uniform
+            // invariant culture and throws on malformed text. For example, "1.5" gives a uniform
             // scale of (1.5, 1.5, 1.5).
-            spaceObj.transform.localScale = Vector3.one * float.Parse(newSpaceData.scale);
+            spaceObj.transform.localScale = Vector3.one * float.Parse(newSpaceData.scale, System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
