@@ -6,6 +6,7 @@ using MS;
 using Newtonsoft.Json;
 using System.Net;
 using System.IO;
+using System.Threading.Tasks;
 
 public partial class EditorSpaceMgr : Entity
 {
@@ -51,7 +52,7 @@ public partial class EditorSpaceMgr : Entity
 
         // With radio enabled, up to 128 reads of at most 1024 bytes each (so at most 131072 bytes)
         // are pulled from the stream and queued as one sample in Constant.musicByteSourceQ. This
-        // is a blocking request made on the calling frame.
+        // is a blocking request made on a worker task while the coroutine waits for it.
         if (LocalData.isSupportRadioStation)
         {
             // An empty RadioURL falls back to the first default URL; if the default list is also
@@ -73,6 +74,8 @@ public partial class EditorSpaceMgr : Entity
             // can run first.
             yield return new WaitForEndOfFrame();
 
+            Task radioTask = Task.Run(() =>
+            {
             try
             {
                 Debugger.Log("getAudioSource start  !");
@@ -142,6 +145,11 @@ public partial class EditorSpaceMgr : Entity
                     MathCalc.RadioURL = LocalData.defaultRadioUrlsList[0];
                 }
                 Debugger.Log("getAudioSource error  !error:" + e);
+            }
+            });
+            while (!radioTask.IsCompleted)
+            {
+                yield return null;
             }
 
             // Records whatever RadioURL holds after the fetch, including a fallback set in the
@@ -588,22 +596,21 @@ public partial class EditorSpaceMgr : Entity
         var uiEditorSpace = SingletonMono<UIMgr>.Ins.GetUI<UIEditorSpace>();
 
         templateData.normalSpaceConfig.repeateSpawn = uiEditorSpace.repeateSpawn_Normal.isOn;
-        // int.Parse throws on empty or non-numeric input, which aborts the save before it is
-        // stored or uploaded. The UI fields are expected to always hold integers.
-        templateData.normalSpaceConfig.repeateSpawnTime = int.Parse(uiEditorSpace.repeateSpawnTime_Normal.text);
-        templateData.normalSpaceConfig.treasureSpawnRatio = int.Parse(uiEditorSpace.treasureSpawnRatio_Normal.text);
-        templateData.normalSpaceConfig.zeroTreasureTime = int.Parse(uiEditorSpace.zeroTreasureTime_Normal.text);
-        templateData.normalSpaceConfig.treasureSpawnRatio_Min = int.Parse(uiEditorSpace.treasureSpawnRatio_Min_Normal.text);
-        templateData.normalSpaceConfig.treasureSpawnRatio_Max = int.Parse(uiEditorSpace.treasureSpawnRatio_Max_Normal.text);
-        templateData.normalSpaceConfig.chestRatio = int.Parse(uiEditorSpace.chestRatio_Normal.text);
+        // Empty or non-numeric input keeps the field's default value instead of aborting the save.
+        templateData.normalSpaceConfig.repeateSpawnTime = ParseOrKeep(uiEditorSpace.repeateSpawnTime_Normal.text, templateData.normalSpaceConfig.repeateSpawnTime);
+        templateData.normalSpaceConfig.treasureSpawnRatio = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Normal.text, templateData.normalSpaceConfig.treasureSpawnRatio);
+        templateData.normalSpaceConfig.zeroTreasureTime = ParseOrKeep(uiEditorSpace.zeroTreasureTime_Normal.text, templateData.normalSpaceConfig.zeroTreasureTime);
+        templateData.normalSpaceConfig.treasureSpawnRatio_Min = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Min_Normal.text, templateData.normalSpaceConfig.treasureSpawnRatio_Min);
+        templateData.normalSpaceConfig.treasureSpawnRatio_Max = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Max_Normal.text, templateData.normalSpaceConfig.treasureSpawnRatio_Max);
+        templateData.normalSpaceConfig.chestRatio = ParseOrKeep(uiEditorSpace.chestRatio_Normal.text, templateData.normalSpaceConfig.chestRatio);
 
         templateData.partySpaceConfig.repeateSpawn = uiEditorSpace.repeateSpawn_Party.isOn;
-        templateData.partySpaceConfig.repeateSpawnTime = int.Parse(uiEditorSpace.repeateSpawnTime_Party.text);
-        templateData.partySpaceConfig.treasureSpawnRatio = int.Parse(uiEditorSpace.treasureSpawnRatio_Party.text);
-        templateData.partySpaceConfig.zeroTreasureTime = int.Parse(uiEditorSpace.zeroTreasureTime_Party.text);
-        templateData.partySpaceConfig.treasureSpawnRatio_Min = int.Parse(uiEditorSpace.treasureSpawnRatio_Min_Party.text);
-        templateData.partySpaceConfig.treasureSpawnRatio_Max = int.Parse(uiEditorSpace.treasureSpawnRatio_Max_Party.text);
-        templateData.partySpaceConfig.chestRatio = int.Parse(uiEditorSpace.chestRatio_Party.text);
+        templateData.partySpaceConfig.repeateSpawnTime = ParseOrKeep(uiEditorSpace.repeateSpawnTime_Party.text, templateData.partySpaceConfig.repeateSpawnTime);
+        templateData.partySpaceConfig.treasureSpawnRatio = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Party.text, templateData.partySpaceConfig.treasureSpawnRatio);
+        templateData.partySpaceConfig.zeroTreasureTime = ParseOrKeep(uiEditorSpace.zeroTreasureTime_Party.text, templateData.partySpaceConfig.zeroTreasureTime);
+        templateData.partySpaceConfig.treasureSpawnRatio_Min = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Min_Party.text, templateData.partySpaceConfig.treasureSpawnRatio_Min);
+        templateData.partySpaceConfig.treasureSpawnRatio_Max = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Max_Party.text, templateData.partySpaceConfig.treasureSpawnRatio_Max);
+        templateData.partySpaceConfig.chestRatio = ParseOrKeep(uiEditorSpace.chestRatio_Party.text, templateData.partySpaceConfig.chestRatio);
         #region 存储上传spaceData
 
         // The template is added locally before the upload result is known, so a failed upload
