@@ -30,8 +30,8 @@ public partial class EditorSpaceMgr : Entity
         yield return new WaitForEndOfFrame();
         SpaceTemplate currSpaceTemplate = spaceObj.GetComponent<SpaceTemplate>();
         TemplateData templateNameData = new TemplateData();
-        // This counter goes up on every save attempt, including attempts that later stop on a
-        // parse error further down.
+        // This counter goes up on every save attempt, including attempts that later stop on an
+        // error further down.
         LocalData.testCreatedSpaceID++;
         templateNameData.ownerName = GameStart.username;
         templateNameData.templateID = currSpaceTemplate.templateId;
@@ -70,12 +70,14 @@ public partial class EditorSpaceMgr : Entity
             // This yields once more before the network call, so the blocking request starts on a
             // later frame than the log entry above.
             yield return new WaitForEndOfFrame();
+            System.Threading.Tasks.Task radioTask = System.Threading.Tasks.Task.Run(() =>
+            {
             try
             {
                 Debugger.Log("getAudioSource start  !");
                 int index = 0;
-                // This is a synchronous request on the coroutine's thread. The frame does not
-                // advance until the server answers or the request fails.
+                // This is a synchronous request on a worker thread. The coroutine waits frame by
+                // frame until the server answers or the request fails.
                 WebResponse myWebResponse = WebRequest.Create(MathCalc.RadioURL).GetResponse();
                 System.IO.MemoryStream m = new System.IO.MemoryStream();
                 // The body is read only when the response reports a non-empty content type. With
@@ -130,6 +132,11 @@ public partial class EditorSpaceMgr : Entity
                 }
                 
                 Debugger.Log("getAudioSource error  !error:" + e.ToString());
+            }
+            });
+            while (!radioTask.IsCompleted)
+            {
+                yield return null;
             }
 
             // The saved URL is whatever RadioURL holds after the attempt. That can be the default
@@ -537,28 +544,27 @@ public partial class EditorSpaceMgr : Entity
         UIEditorSpace uiEditorSpace = UIMgr.Ins.GetUI<UIEditorSpace>();
         //空间宝箱数据
         templateNameData.normalSpaceConfig.repeateSpawn = uiEditorSpace.repeateSpawn_Normal.isOn;
-        // Every treasure field is parsed with int.Parse. Empty or non-numeric input throws, the
-        // coroutine stops, and the callback is never invoked. No range or min/max ordering is
-        // checked.
-        templateNameData.normalSpaceConfig.repeateSpawnTime = int.Parse(uiEditorSpace.repeateSpawnTime_Normal.text);
+        // Every treasure field is parsed with ParseOrKeep. Empty or non-numeric input keeps the
+        // field's default value. No range or min/max ordering is checked.
+        templateNameData.normalSpaceConfig.repeateSpawnTime = ParseOrKeep(uiEditorSpace.repeateSpawnTime_Normal.text, templateNameData.normalSpaceConfig.repeateSpawnTime);
         templateNameData.normalSpaceConfig.treasureSpawnRatio =
-            int.Parse(uiEditorSpace.treasureSpawnRatio_Normal.text);
-        templateNameData.normalSpaceConfig.zeroTreasureTime = int.Parse(uiEditorSpace.zeroTreasureTime_Normal.text);
+            ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Normal.text, templateNameData.normalSpaceConfig.treasureSpawnRatio);
+        templateNameData.normalSpaceConfig.zeroTreasureTime = ParseOrKeep(uiEditorSpace.zeroTreasureTime_Normal.text, templateNameData.normalSpaceConfig.zeroTreasureTime);
         templateNameData.normalSpaceConfig.treasureSpawnRatio_Min =
-            int.Parse(uiEditorSpace.treasureSpawnRatio_Min_Normal.text);
+            ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Min_Normal.text, templateNameData.normalSpaceConfig.treasureSpawnRatio_Min);
         templateNameData.normalSpaceConfig.treasureSpawnRatio_Max =
-            int.Parse(uiEditorSpace.treasureSpawnRatio_Max_Normal.text);
-        templateNameData.normalSpaceConfig.chestRatio = int.Parse(uiEditorSpace.chestRatio_Normal.text);
+            ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Max_Normal.text, templateNameData.normalSpaceConfig.treasureSpawnRatio_Max);
+        templateNameData.normalSpaceConfig.chestRatio = ParseOrKeep(uiEditorSpace.chestRatio_Normal.text, templateNameData.normalSpaceConfig.chestRatio);
 
         templateNameData.partySpaceConfig.repeateSpawn = uiEditorSpace.repeateSpawn_Party.isOn;
-        templateNameData.partySpaceConfig.repeateSpawnTime = int.Parse(uiEditorSpace.repeateSpawnTime_Party.text);
-        templateNameData.partySpaceConfig.treasureSpawnRatio = int.Parse(uiEditorSpace.treasureSpawnRatio_Party.text);
-        templateNameData.partySpaceConfig.zeroTreasureTime = int.Parse(uiEditorSpace.zeroTreasureTime_Party.text);
+        templateNameData.partySpaceConfig.repeateSpawnTime = ParseOrKeep(uiEditorSpace.repeateSpawnTime_Party.text, templateNameData.partySpaceConfig.repeateSpawnTime);
+        templateNameData.partySpaceConfig.treasureSpawnRatio = ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Party.text, templateNameData.partySpaceConfig.treasureSpawnRatio);
+        templateNameData.partySpaceConfig.zeroTreasureTime = ParseOrKeep(uiEditorSpace.zeroTreasureTime_Party.text, templateNameData.partySpaceConfig.zeroTreasureTime);
         templateNameData.partySpaceConfig.treasureSpawnRatio_Min =
-            int.Parse(uiEditorSpace.treasureSpawnRatio_Min_Party.text);
+            ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Min_Party.text, templateNameData.partySpaceConfig.treasureSpawnRatio_Min);
         templateNameData.partySpaceConfig.treasureSpawnRatio_Max =
-            int.Parse(uiEditorSpace.treasureSpawnRatio_Max_Party.text);
-        templateNameData.partySpaceConfig.chestRatio = int.Parse(uiEditorSpace.chestRatio_Party.text);
+            ParseOrKeep(uiEditorSpace.treasureSpawnRatio_Max_Party.text, templateNameData.partySpaceConfig.treasureSpawnRatio_Max);
+        templateNameData.partySpaceConfig.chestRatio = ParseOrKeep(uiEditorSpace.chestRatio_Party.text, templateNameData.partySpaceConfig.chestRatio);
         // The record is added to the local list before upload, whatever the upload's outcome.
         LocalData.templatesDataList.Add(templateNameData);
 
@@ -573,6 +579,12 @@ public partial class EditorSpaceMgr : Entity
     }
 
     #endregion
+
+    private static int ParseOrKeep(string text, int fallback)
+    {
+        int value;
+        return int.TryParse(text, out value) ? value : fallback;
+    }
 
     protected override void OnDestroy()
     {
