@@ -266,7 +266,7 @@ public class Enemy : MonoBehaviour
             animation.Play("walk");
         }
         // 旋转怪物
-        Quaternion targetRotation = Quaternion.LookRotation(-moveDirectionNormalized, Vector3.up);
+        Quaternion targetRotation = Quaternion.LookRotation(moveDirection, Vector3.up);
         // The blend factor depends on frame time: about 0.17 per frame at 60 fps, so the turn
         // eases in over several frames.
         transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 10f);
@@ -351,7 +351,7 @@ public class Enemy : MonoBehaviour
 
     void RestrictToTerrain()
     {
-        float terrainHeight = GetGroundHeight(transform.position);
+        float terrainHeight = GetGroundHeight(transform.position + Vector3.up * detectionRadius);
 
         // 限制怪物不能穿越地面
         if (transform.position.y < terrainHeight)
