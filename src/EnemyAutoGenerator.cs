@@ -21,6 +21,8 @@ public class EnemyAutoGenerator : MonoBehaviour
     private List<GameObject> enemyPool = new List<GameObject>(); // 敌人对象池
     private bool isGeneratingEnemies = true;
     private bool checkEnemyDistance = true;
+    private Coroutine spawnRoutine;
+    private Coroutine checkRoutine;
 
     void Start()
     {
@@ -144,14 +146,14 @@ public class EnemyAutoGenerator : MonoBehaviour
             }
             else
             {
-                // Falls back to 10 above the input y. Since the input y is player y + 300, the
-                // enemy ends up at player y + 311 once the caller adds 1.
-                return position.y + 10;
+                // Falls back to the player's height, so the enemy ends up 1 above the player once
+                // the caller adds 1.
+                return player.position.y;
             }
         }
         else
         {
-            return position.y + 10;
+            return player.position.y;
         }
     }
 
@@ -197,11 +199,13 @@ public class EnemyAutoGenerator : MonoBehaviour
         // StartCoroutine runs this synchronously up to its first yield, so the flags it clears are
         // set true again below.
         StartCoroutine(StopGeneratingEnemies());
+        if (spawnRoutine != null) StopCoroutine(spawnRoutine);
+        if (checkRoutine != null) StopCoroutine(checkRoutine);
 
         Debugger.Log("StartGeneratingEnemies");
         isGeneratingEnemies = true;
         checkEnemyDistance = true;
-        StartCoroutine(SpawnEnemyCoroutine());
-        StartCoroutine(CheckEnemyDistanceCoroutine());
+        spawnRoutine = StartCoroutine(SpawnEnemyCoroutine());
+        checkRoutine = StartCoroutine(CheckEnemyDistanceCoroutine());
     }
 }
