@@ -214,8 +214,11 @@ public class EnemyCtrl : MonoBehaviour
     /// </summary>
     public void TakeDamage(GameObject warjetWeaponObj, float damage)
     {
-        // No guard against hits after death: hp keeps dropping, and every hit that leaves hp at or
-        // below zero reruns the death branch.
+        // Hits after death are ignored, so the death branch runs only once.
+        if (isDeath)
+        {
+            return;
+        }
         enemyData.hp -= damage;
 
         if (playerUIInfo != null)
@@ -309,8 +312,11 @@ public class EnemyCtrl : MonoBehaviour
                 UIMgr.Ins.GetUI<UIBattleRanking>().enemyBattleRanking.UpdateBattleRankingItemInfo(battlePlayerData);
             }
 
-            // Unlike the check above, this assumes UIPlayGame is open and throws otherwise.
-            UIMgr.Ins.GetUI<UIPlayGame>().enemyPlayers.SetPlayersCount(aliveEnemyCount);
+            // Like the check above, this only updates the count while UIPlayGame is open.
+            if (UIMgr.Ins.GetUI<UIPlayGame>() != null)
+            {
+                UIMgr.Ins.GetUI<UIPlayGame>().enemyPlayers.SetPlayersCount(aliveEnemyCount);
+            }
 
             // A replacement enemy wave is requested right after each death.
             BattleMgr.Ins.CreateOfflineBattleEnemys();
