@@ -18,6 +18,7 @@ public class EnemyGenerator : MonoBehaviour
     public Transform player; // 主角位置
 
     private bool isGeneratingEnemies = true;
+    private Coroutine spawnRoutine;
 
     void Start()
     {
@@ -82,7 +83,7 @@ public class EnemyGenerator : MonoBehaviour
 
     /// <summary>
     /// Casts from y 100 downward and skips layers 8, 9, 11 and 13. A miss or a non-ground hit
-    /// returns position.y + 10.
+    /// returns the player's height.
     /// </summary>
     float GetGroundYPosition(Vector3 position)
     {
@@ -104,12 +105,12 @@ public class EnemyGenerator : MonoBehaviour
             }
             else
             {
-                return position.y + 10;
+                return player.position.y;
             }
         }
         else
         {
-            return position.y + 10;
+            return player.position.y;
         }
     }
 
@@ -135,12 +136,13 @@ public class EnemyGenerator : MonoBehaviour
         // This runs synchronously up to its first yield, so the flag it clears is set true again
         // below before the batch checks it.
         StartCoroutine(StopGenerating());
+        if (spawnRoutine != null) StopCoroutine(spawnRoutine);
         Debugger.Log("StartGeneratingEnemies");
         // Without a prefab nothing spawns and the flag stays false.
         if (enemyPrefab != null)
         {
             isGeneratingEnemies = true;
-            StartCoroutine(SpawnEnemyCoroutine(enemyPrefab, maxEnemies));
+            spawnRoutine = StartCoroutine(SpawnEnemyCoroutine(enemyPrefab, maxEnemies));
         }
     }
 
