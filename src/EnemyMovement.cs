@@ -18,15 +18,16 @@ public class EnemyMovement : MonoBehaviour
     void Update()
     {
         // 移动敌人
-        rb.MovePosition(transform.position + movementDirection * moveSpeed * Time.deltaTime);
+        Vector3 targetPosition = transform.position + movementDirection * moveSpeed * Time.deltaTime;
         RaycastHit hit;
         // The ray reaches only 1 unit, so the enemy snaps down only when ground lies within that
         // distance.
         if (Physics.Raycast(transform.position, Vector3.down, out hit, raycastDistance))
         {
             // 如果发现地面，调整 Y 坐标
-            rb.MovePosition(new Vector3(transform.position.x, hit.point.y, transform.position.z));
+            targetPosition.y = hit.point.y;
         }
+        rb.MovePosition(targetPosition);
     }
     // 当敌人碰到障碍物时改变行走方向
     void OnCollisionEnter(Collision collision)
