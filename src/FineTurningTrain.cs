@@ -92,7 +92,7 @@ public class FineTurningTrain : MonoBehaviour
     public async Task<FineTune> CreateFineTune35(CreateFineTuneRequest request)
     {
         // Posts straight to the jobs endpoint instead of going through openai.CreateFineTune.
-        var uri = $"{"https://api.openai.com/"}fine_tuning/jobs";
+        var uri = $"{"https://api.openai.com/v1/"}fine_tuning/jobs";
 
         var jsonData = JsonConvert.SerializeObject(request, jsonSerializerSettings);
         var data = Encoding.UTF8.GetBytes(jsonData);
