@@ -60,6 +60,10 @@ public class FloorItem : MonoBehaviour
                 switch (floorType)
                 {
                     case FloorType.Model:
+                        if (LocalData.currSelecFloorTemplObj != null)
+                        {
+                            Destroy(LocalData.currSelecFloorTemplObj);
+                        }
                         LocalData.currSelecFloorTemplObj = null;
                         LocalData.putFloorOnGridData.floorModelName = "";
                         break;
