@@ -43,6 +43,12 @@ public class FrameAnimationPlayer : MonoBehaviour
         // The inspector frames list is replaced by the sprites of the atlas loaded under "Frame"
         // once it finishes loading; until then the inspector list is used. If the asset is not a
         // SpriteAtlas the frames are left unchanged.
+        if (frames != null && frames.Count > 0)
+        {
+            SetFrame(0);
+            if (autoPlay)
+                Play();
+        }
         YooAssets.LoadAssetAsync("Frame").Completed += (result) =>
         {
             Debugger.Log(result.Status);
