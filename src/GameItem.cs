@@ -115,8 +115,16 @@ public class GameItem : MonoBehaviour
 
                                 Transform localPlayerTrans = PlayerRolesMaster.Ins.localPlayer;
                                 // With a flag chosen but no local player, nothing starts and the
-                                // menu stays on the location title.
-                                if (localPlayerTrans != null)
+                                // game list is shown again.
+                                if (localPlayerTrans == null)
+                                {
+                                    uijoinOrCreateGame.scrollRect.content = uijoinOrCreateGame.gameListContentObj.GetComponent<RectTransform>();
+                                    uijoinOrCreateGame.gameListContentObj.SetActive(true);
+                                    uijoinOrCreateGame.SetTitle("Select the game you want to play");
+                                    btnSelectGame.enabled = true;
+                                    return;
+                                }
+                                else
                                 {
                                     var localPlayerScript = localPlayerTrans.GetComponent<MirrorPlayer>();
                                     var playerInputCtrl = localPlayerTrans.GetComponent<PlayerGameController>();
