@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -226,6 +227,7 @@ public class GameRoomItem : MonoBehaviour
     {
         var roulettespace = "error";
         string responseText = "";
+        UnityWebRequest webRequest = null;
 
         try
         {
@@ -239,24 +241,29 @@ public class GameRoomItem : MonoBehaviour
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             ServicePointManager.ServerCertificateValidationCallback =
                 new RemoteCertificateValidationCallback(CheckValidationResult);
-            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(serverUrl);
-            webRequest.Method = "POST";
-            webRequest.ContentType = "application/json";
-            //获取http仿真请求的返回结果
-            HttpWebResponse httpWebResponse = (HttpWebResponse)webRequest.GetResponse();
-            string contentEncoding = httpWebResponse.ContentEncoding;
-            if (contentEncoding == null || contentEncoding.Length < 1)
-            {
-                contentEncoding = "UTF-8";
-            }
-            //定位服务器返回的内容
-            StreamReader responseStream =
-                new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
-            responseText = responseStream.ReadToEnd();
+            webRequest = new UnityWebRequest(serverUrl, "POST");
+            webRequest.downloadHandler = new DownloadHandlerBuffer();
+            webRequest.SetRequestHeader("Content-Type", "application/json");
         }
         catch (Exception ex)
         {
             Debugger.Log(" GetEnterFortuneWheelSpace error:ex!" + ex);
+        }
+
+        if (webRequest != null)
+        {
+            //获取http请求的返回结果
+            yield return webRequest.SendWebRequest();
+            if (webRequest.result == UnityWebRequest.Result.Success)
+            {
+                responseText = webRequest.downloadHandler.text;
+            }
+            else
+            {
+                Debugger.Log(" GetEnterFortuneWheelSpace error:ex!" + webRequest.error);
+            }
+
+            webRequest.Dispose();
         }
 
         yield return 0;
@@ -390,7 +397,7 @@ public class GameRoomItem : MonoBehaviour
         longitude = lng;
         Transform player = null;
         string url =
-            $"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude},{longitude}&key={GameStart.googleMapKey}";
+            $"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude.ToString(CultureInfo.InvariantCulture)},{longitude.ToString(CultureInfo.InvariantCulture)}&key={GameStart.googleMapKey}";
         Debugger.Log("elevationUrl:" + url.Split(new[] { "&key=" }, StringSplitOptions.None)[0]);
         UnityWebRequest request = UnityWebRequest.Get(url);
        
@@ -549,6 +556,7 @@ public class GameRoomItem : MonoBehaviour
                         MathCalc.IsMapFlyFinish = false;
                         CesiumFlyToController sc =
                             PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumFlyToController>();
+                        sc.OnFlightComplete -= FlyToController_OnFlightComplete;
                         sc.OnFlightComplete += FlyToController_OnFlightComplete;
                         sc.FlyToLocationLongitudeLatitudeHeight(location, 185, 22.5f);
                         Debugger.Log("8888888888888888888888flying");
@@ -905,6 +913,19 @@ public class GameRoomItem : MonoBehaviour
         {
             Debugger.Log("GetElavationOfLatlng   7777777777777777777777777777777777");
             Debugger.LogException(e);
+            MS.UIMgr.Ins.Close(UIType.UILoading);
+            SingletonMono<UIMgr>.Ins.SetActiveInputFields(true);
+            LocalData.isLoading = false;
+            LocalData.isCanCtrlUser = true;
+            LocalData.isOtherInterac = false;
+            Transform player3 = PlayerRolesMaster.Ins.localPlayer;
+            if (player3 != null && player3.GetComponent<MirrorPlayer>() != null)
+            {
+                var mirrorPlayer = player3.GetComponent<MirrorPlayer>();
+                mirrorPlayer.CmdSetOtherInteracBool(false);
+                mirrorPlayer.CmdSetCanCtrlUserBool(true);
+                mirrorPlayer.CmdSetLoadingBool(false);
+            }
         }
 
         request.Dispose();
