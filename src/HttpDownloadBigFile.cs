@@ -140,6 +140,7 @@ public class HttpDownloadBigFile : MonoBehaviour
         // Started by name so the coroutine can be stopped by name; callbacks are kept on the
         // instance until it ends.
         StartCoroutine("DownloadFileFromServer", httpDownloadBigFileParam);
+        InvokeRepeating("CheckDownloadState", checkCycle, checkCycle);
     }
 
     /// <summary>
