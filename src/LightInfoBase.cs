@@ -357,9 +357,9 @@ public class LightInfoBase : MonoBehaviour
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = new Vector3(currObject.transform.localPosition.x, float.Parse(inputNunber),
-                currObject.transform.localPosition.z);
-            currObject.transform.localPosition = pos;
+            Vector3 pos = new Vector3(currObject.transform.position.x, float.Parse(inputNunber),
+                currObject.transform.position.z);
+            currObject.transform.position = pos;
         }
     }
     private void OnSliderChangePosZ(float value)
@@ -398,9 +398,9 @@ public class LightInfoBase : MonoBehaviour
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = new Vector3(currObject.transform.localPosition.x,
-                currObject.transform.localPosition.y, float.Parse(inputNunber));
-            currObject.transform.localPosition = pos;
+            Vector3 pos = new Vector3(currObject.transform.position.x,
+                currObject.transform.position.y, float.Parse(inputNunber));
+            currObject.transform.position = pos;
         }
     }
     #endregion
