@@ -107,6 +107,8 @@ public class LoadAB : MonoBehaviour
         yield return request;
         Debugger.Log("AssetBundle  LoadFromFile end !");
         var bundle = request.assetBundle;
+        if (bundle == null)
+            yield break;
 
         string assetName = "";
         // Each pass calls GetAllAssetNames again and builds a new array every time.
@@ -115,10 +117,16 @@ public class LoadAB : MonoBehaviour
             Debugger.Log("AssetBundle  LoadFromFile foreach " + j);
             assetName = bundle.GetAllAssetNames()[j];
             Debugger.Log("AssetBundle  LoadFromFile foreach ! name :" + assetName);
-            GameObject cube = Instantiate(bundle.LoadAsset<GameObject>(assetName));
+            GameObject prefab = bundle.LoadAsset<GameObject>(assetName);
+            if (prefab == null)
+                continue;
+            GameObject cube = Instantiate(prefab);
             Material mtr = bundle.LoadAsset<Material>(assetName);
-            cube.GetComponentsInChildren<Renderer>()[0].material = mtr;
+            Renderer[] renderers = cube.GetComponentsInChildren<Renderer>();
+            if (mtr != null && renderers.Length > 0)
+                renderers[0].material = mtr;
         }
+        bundle.Unload(false);
     }
 
 
