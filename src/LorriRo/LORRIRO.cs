@@ -1167,11 +1167,10 @@ namespace LorriRo
                         {
                             if (type == Type.JetFigther && !Sensors.FuelLow)
                             {
-                                // With C# precedence, && binds tighter than ||, so any missile
-                                // ammo alone, or bomb ammo with AI control, starts Combat whatever
-                                // the distance.
-                                if (TargetInfo.TargetDistance < targetSet.AttackRangeMax && TargetInfo.TargetDistance < targetSet.AttackRangeMin &&
-                                    weapons.GunAmmo != 0 || weapons.MissileAmmo != 0 || weapons.BombsAmmo != 0 && control == Control.AI)
+                                // Combat starts only inside the attack range window, with some
+                                // ammo left and AI control.
+                                if (TargetInfo.TargetDistance < targetSet.AttackRangeMax && TargetInfo.TargetDistance > targetSet.AttackRangeMin &&
+                                    (weapons.GunAmmo != 0 || weapons.MissileAmmo != 0 || weapons.BombsAmmo != 0) && control == Control.AI)
                                 {
                                     AirInfo.mode = Mode.Combat;
                                     targetSet.timestatetemp = Time.time;
@@ -1189,8 +1188,8 @@ namespace LorriRo
                                 Vector3 fwd = transform.TransformDirection(Vector3.forward) * Time.time;
                                 float angleofattack = Vector3.Angle(TargetInfo.Target.transform.position - transform.position, fwd);
                                 TargetInfo.angleOfAttack.y = angleofattack;
-                                if (TargetInfo.TargetDistance < targetSet.AttackRangeMax && weapons.GunAmmo != 0 ||
-                                    weapons.MissileAmmo != 0 || weapons.BombsAmmo != 0 && angleofattack < 10)
+                                if (TargetInfo.TargetDistance < targetSet.AttackRangeMax &&
+                                    (weapons.GunAmmo != 0 || weapons.MissileAmmo != 0 || weapons.BombsAmmo != 0) && angleofattack < 10)
                                 {
                                     AirInfo.mode = Mode.Combat;
                                     targetSet.timestatetemp = Time.time;
@@ -1206,11 +1205,13 @@ namespace LorriRo
                         if (Waypoint.waypointmp)
                         {
                             int d = Waypoint.currentWaypoint;
+                            int passes = 0;
                             // Advances while the waypoint is within NextWayDistance. Each pass
                             // measures the new waypoint, so the loop stops at the first one far
-                            // enough away. If every waypoint is that close, it never ends.
-                            while (Waypoint.NextWayDistance > Waypoint.WayDistance)
+                            // enough away, or after one pass per waypoint.
+                            while (Waypoint.NextWayDistance > Waypoint.WayDistance && passes < Waypoint.waypoints.Length)
                             {
+                                passes++;
                                 // Wraps the route index to 0 past the last child.
                                 if (Waypoint.waypoints.Length <= d)
                                 {
@@ -1220,7 +1221,7 @@ namespace LorriRo
                                 // index 0 is skipped on that pass.
                                 if (Waypoint.currentWaypoint == 0)
                                 {
-                                    d = d + 1;
+                                    d = (d + 1) % Waypoint.waypoints.Length;
                                 }
 
                                 // currentWaypoint stores the sibling index, which matches the
@@ -1523,8 +1524,8 @@ namespace LorriRo
                 case Mode.TakeOff:
                     {
                         Sensors.Engine = true;
-                        // Needs an active terrain; with none this line throws.
-                        AirInfo.height = Mathf.Round(transform.position.y) - Terrain.activeTerrain.SampleHeight(transform.position);
+                        // With no active terrain, world y is taken as the height.
+                        AirInfo.height = Terrain.activeTerrain ? Mathf.Round(transform.position.y) - Terrain.activeTerrain.SampleHeight(transform.position) : transform.position.y;
 
                         if (type == Type.JetFigther)
                         {
