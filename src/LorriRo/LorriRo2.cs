@@ -253,7 +253,7 @@ namespace LorriRo
 				// Advance through the route while the current marker is closer than
 				// NextWayDistance. The index wraps to 0 at the end of the array, and index 0 is
 				// stepped past when currentWaypoint is 0.
-				for (int num = currentWaypoint; NextWayDistance > WayDistance; num++)
+				for (int num = currentWaypoint, step = 0; NextWayDistance > WayDistance && step < waypoints.Length; num++, step++)
 				{
 					if (waypoints.Length <= num)
 					{
@@ -261,7 +261,7 @@ namespace LorriRo
 					}
 					if (currentWaypoint == 0)
 					{
-						num++;
+						num = (num + 1) % waypoints.Length;
 					}
 					int siblingIndex = waypoints[num].transform.transform.GetSiblingIndex();
 					// currentWaypoint stores the sibling index, which matches the array index
@@ -657,7 +657,7 @@ namespace LorriRo
 				{
 					info.targetHavior = TargetBehavior.Static;
 				}
-				if (vector == Vector3.zero && num < 0.5f)
+				if (vector != Vector3.zero && num < 0.5f)
 				{
 					info.targetHavior = TargetBehavior.Moving;
 				}
