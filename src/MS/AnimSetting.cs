@@ -21,7 +21,16 @@ namespace MS
 
         public Vector3 InitLocalPos
         {
-            get { return initLocalPos; }
+            get
+            {
+                if (!initLocalPosRecorded)
+                {
+                    initLocalPos = Trans2D.localPosition;
+                    initLocalPosRecorded = true;
+                }
+
+                return initLocalPos;
+            }
         }
 
         private RectTransform trans2D;
@@ -66,6 +75,7 @@ namespace MS
         #region 动画参数
 
         private Vector3 initLocalPos = Vector3.zero;
+        private bool initLocalPosRecorded;
 
         public float animTime = 0.5f; //动效时间
         public float moveDeep = 0.5f; //移动系数
