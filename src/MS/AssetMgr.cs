@@ -570,8 +570,7 @@ namespace MS
         }
 
         /// <summary>
-        /// Completed is only attached here, so the returned value is whatever res holds before any
-        /// completion runs.
+        /// The load is waited for before returning, so the returned value is the loaded asset.
         /// </summary>
         public T LoadAsseAsynct<T>(string bundleName) where T : UnityEngine.Object
         {
@@ -582,6 +581,8 @@ namespace MS
             {
                 res = value.AssetObject as T;               
             };
+            assetHandle.WaitForAsyncComplete();
+            res = assetHandle.AssetObject as T;
             return res;
         }
 

@@ -35,6 +35,8 @@ namespace YooAsset
             Status = EOperationStatus.Processing;
             Action finish = () =>
             {
+                if (IsDone) return;
+                pending = null;
                 string err = error;
                 if (err == null)
                 {
@@ -49,8 +51,13 @@ namespace YooAsset
                 try { c?.Invoke(this); }
                 finally { tcs.TrySetResult(true); }
             };
-            if (now) finish(); else EngineLoop.Post(finish);
+            if (now) finish(); else EngineLoop.Post(pending = finish);
         }
+
+        Action pending;
+
+        // Runs the work posted for the next frame now, as a synchronous wait does.
+        internal void FinishNow() => pending?.Invoke();
 
         bool IEnumerator.MoveNext() => !IsDone;
         void IEnumerator.Reset() { }
@@ -130,6 +137,8 @@ namespace YooAsset
         }
 
         internal override void OnCompleted() { var c = completed; completed = null; c?.Invoke(this); }
+
+        public void WaitForAsyncComplete() => op.FinishNow();
     }
 
     public sealed class SceneHandle : HandleBase
