@@ -108,8 +108,7 @@ namespace MS
             }
 
             sourceBGM.clip = audioClip;
-            // The stored level is reapplied here because the coroutine and the volume-anim path
-            // leave the source at 0.
+            // The stored level is reapplied here.
             sourceBGM.volume = bGMCurrVolume;// 正在播放中的BGM音量也会改变
             sourceBGM.loop = isLoop;
             sourceBGM.Play();
@@ -180,9 +179,8 @@ namespace MS
                 }
 
                 var audioName = currSceneBGMsName[LocalData.currBGMsIndex];
-                // Volume is set to 0 before each track starts, and this loop never raises it
-                // again.
-                sourceBGM.volume = 0f;
+                // Volume is set to the stored BGM level before each track starts.
+                sourceBGM.volume = bGMCurrVolume;
 
                 if (tweenBGM != null)
                 {
@@ -393,9 +391,8 @@ namespace MS
                 return;
             }
 
-            // The volume is set to 0 and the tween is killed, but no fade-in follows here, so the
-            // clip plays muted until the volume is set again.
-            sourceSpecificAudio.volume = 0f;
+            // The volume is set to the stored specific-audio level and any running tween is killed.
+            sourceSpecificAudio.volume = speciAudioCurrVolume;
 
             if (tweenSpecificAudio != null)
             {
@@ -649,7 +646,7 @@ namespace MS
 
             // The wait is the remaining time, duration minus server playtime. The local start
             // offset is not used here.
-            yield return new WaitForSeconds(currAudioTime - float.Parse(ServerCurrPlayingMusicInfo.data.playtime));
+            yield return new WaitForSeconds(currAudioTime - float.Parse(ServerCurrPlayingMusicInfo.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
 
             PlaySpaceAudioCallBack(spaceId);
         }
