@@ -98,9 +98,8 @@ namespace MS
                     var newTouch1 = Input.GetTouch(0);
                     var newTouch2 = Input.GetTouch(1);
 
-                    // The old touches are only captured when the second finger begins, so the
-                    // offset is measured from the pinch start and applied again every frame the
-                    // pinch is held.
+                    // The old touches are captured when the second finger begins and then updated
+                    // every frame, so the offset is the change in spread since the previous frame.
                     if (newTouch2.phase == TouchPhase.Began)
                     {
                         _oldTouch2 = newTouch2;
@@ -112,8 +111,11 @@ namespace MS
 
                     var offset = newDistance - oldDistance;
 
+                    _oldTouch1 = newTouch1;
+                    _oldTouch2 = newTouch2;
+
                     // A 1000 px change in finger spread counts as one scroll unit; with zoomStep
-                    // 30, a 100 px spread moves the wanted values by 3 per frame.
+                    // 30, a 100 px change in spread moves the wanted values by 3.
                     _scaleFactor = offset / 1000f;
 
                     scrollW = _scaleFactor;
@@ -149,8 +151,7 @@ namespace MS
                 {
                     var newTouch = Input.GetTouch(0);
 
-                    // One-finger drag is also measured from where the touch began, not from the
-                    // previous frame.
+                    // One-finger drag is also measured from the previous frame's touch position.
                     if (Input.touches[0].phase == TouchPhase.Began)
                     {
                         _oldTouch1 = newTouch;
@@ -160,6 +161,7 @@ namespace MS
                     {
                         var newX = (newTouch.position.x - _oldTouch1.position.x);
                         var newY = (newTouch.position.y - _oldTouch1.position.y);
+                        _oldTouch1 = newTouch;
 
                         _velocityX += xSpeed * newX * 0.02f * Time.deltaTime;
                         _velocityY += ySpeed * newY * 0.02f * Time.deltaTime;
