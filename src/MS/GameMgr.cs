@@ -698,9 +698,8 @@ namespace MS
                         screenObj.transform.position = child.position;;
                         screenObj.transform.eulerAngles = child.eulerAngles;
                         screenObj.transform.localScale = Vector3.one;
-                        // The screen shows the local user's id and name, not the playerId and
-                        // playerName that were passed in.
-                        screenObj.GetComponent<PlayerUIScreen>().SetPlayerUIScreen(GameStart.CurrentUserId, GameStart.username, child.gameObject);
+                        // The screen shows the playerId and playerName that were passed in.
+                        screenObj.GetComponent<PlayerUIScreen>().SetPlayerUIScreen(playerId, playerName, child.gameObject);
                     }
                     else
                     {
@@ -722,7 +721,7 @@ namespace MS
                             screenObj.transform.eulerAngles = child.eulerAngles;
                             screenObj.transform.localScale = Vector3.one;
 
-                            screenObj.GetComponent<PlayerUIScreen>().SetPlayerUIScreen(GameStart.CurrentUserId, GameStart.username, child.gameObject);
+                            screenObj.GetComponent<PlayerUIScreen>().SetPlayerUIScreen(playerId, playerName, child.gameObject);
                         };
                     }
                 }
