@@ -18,9 +18,15 @@ namespace MS
         /// </summary>
         protected override void Update()
         {
-            while (logQueue.Count > 0)
+            while (true)
             {
-                LogInfo f = logQueue.Dequeue();
+                LogInfo f;
+                lock (logQueue)
+                {
+                    if (logQueue.Count == 0)
+                        break;
+                    f = logQueue.Dequeue();
+                }
                 if (f.Type == LogType.Log)
                 {
                     Info(f.Condition);
@@ -44,7 +50,7 @@ namespace MS
             // message queued while open is dropped if Open is cleared first.
             if (queue)
             {
-                logQueue.Enqueue(new LogInfo(log, "", LogType.Log));
+                lock (logQueue) logQueue.Enqueue(new LogInfo(log, "", LogType.Log));
                 return;
             }
             Debugger.Log(log);
@@ -56,7 +62,7 @@ namespace MS
                 return;
             if (queue)
             {
-                logQueue.Enqueue(new LogInfo(log, "", LogType.Warning));
+                lock (logQueue) logQueue.Enqueue(new LogInfo(log, "", LogType.Warning));
                 return;
             }
             Debugger.LogWarning(log);
@@ -68,7 +74,7 @@ namespace MS
                 return;
             if (queue)
             {
-                logQueue.Enqueue(new LogInfo(log, "", LogType.Error));
+                lock (logQueue) logQueue.Enqueue(new LogInfo(log, "", LogType.Error));
                 return;
             }
             Debugger.LogError(log);
