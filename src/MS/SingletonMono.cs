@@ -34,15 +34,18 @@ namespace MS
         {
             base.OnDestroy();
 
-            // Any instance being destroyed clears the shared reference, including an unregistered
-            // duplicate.
+            // Only the registered instance clears the shared reference; an unregistered duplicate
+            // leaves it untouched.
             if (SingletonMono<T>.ins == null)
             {
                 Log.Error($"单例 [{typeof(T).Name}] 重复销毁", false);
                 return;
             }
 
-            SingletonMono<T>.ins = null;
+            if (ReferenceEquals(SingletonMono<T>.ins, this))
+            {
+                SingletonMono<T>.ins = null;
+            }
         }
     }
 }
