@@ -164,8 +164,9 @@ namespace MS
             string[] str = Environment.GetCommandLineArgs();
             if (str.Length > 0)//有读到命令时
             {
-                foreach (var item in str)
+                for (int i = 1; i < str.Length; i++)
                 {
+                    var item = str[i];
                     Debugger.Log("GetStartCommandParameter arg:" + item);
                     //命令时 拿id  遍历判断 也可能是从url里读出的命令
                     if (item.Length < 6)//0,mylandmetaverse:450213,
