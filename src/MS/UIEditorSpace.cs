@@ -100,10 +100,6 @@ namespace MS
             toggleDonation.isOn = LocalData.isSupportDonation;
             toggleTips.isOn = LocalData.isSupportTips;
             toggleTicket.isOn = LocalData.isSupportTicket;
-
-            // Overrides the saved ticket value just above, so the ticket toggle always starts off;
-            // if it was on, this fires the close handler and clears the ticket flag.
-            toggleTicket.isOn = false;
             //2. space seo url btn：
             if (LocalData.currReEditNewSpaceData != null)
             {
