@@ -50,6 +50,7 @@ namespace MS
         {
             if (open)
             {
+                canvas.DOKill();
                 Show(true);
                 // The fade starts from alpha 0, so opening always fades in over 0.2s.
                 canvas.alpha = 0;
