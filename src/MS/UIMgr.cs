@@ -279,13 +279,23 @@ namespace MS
         void Pop(UIType type)
         {
             currMainUI = UIType.None;
-            // Removes the top entry whatever type is passed, so the closing panel is taken to be
-            // on top.
-            stack.Pop();
+            // Removes the entry of the closing panel, whether or not it is on top.
+            bool wasTop = stack.Count > 0 && stack.Peek().Type == type;
+            if (wasTop)
+            {
+                stack.Pop();
+            }
+            else
+            {
+                stack = new Stack<UIBase>(stack.Where(u => u.Type != type).Reverse());
+            }
             if (stack.Count > 0)
             {
                 UIBase ui = stack.Peek();
-                ui.FocusIn();
+                if (wasTop)
+                {
+                    ui.FocusIn();
+                }
                 currMainUI = ui.Type;
             }
         }
