@@ -60,9 +60,9 @@ namespace MS
         public void SetStartInfo(Vector3 pos, object[] args = null, Action clickEvent = null)
         {
             bgObj.transform.position = pos;
-            // args defaults to null but is indexed unguarded, so callers must pass at least one
-            // element.
-            textTip.text = args[0].ToString();
+            // args defaults to null; the tip text is only set when args is given, and then it
+            // must hold at least one element.
+            if (args != null) textTip.text = args[0].ToString();
             this.clickEvent = clickEvent;
         }
         #endregion
