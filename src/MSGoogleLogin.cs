@@ -42,7 +42,7 @@ public class MSGoogleLogin : MonoBehaviour
         AddStatusText("Calling SignIn");
 
         Google.GoogleSignIn.DefaultInstance.SignIn().ContinueWith(
-          OnAuthenticationFinished);
+          OnAuthenticationFinished, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void OnSignOut()
@@ -104,7 +104,7 @@ public class MSGoogleLogin : MonoBehaviour
             { "uuid", gUser.UserId ?? "" }
         });
         var result = ServerResRequester.LoginServer(url, data);
-        Debugger.Log("Login result !result:" + result);
+        Debugger.Log("Login result received");
        // JsonUtility fills only fields declared on UserLoingCollction. status is compared as the
        // string "200".
        UserLoingCollction jsonObject = JsonUtility.FromJson<UserLoingCollction>(result);
@@ -231,7 +231,7 @@ public class MSGoogleLogin : MonoBehaviour
         AddStatusText("Calling SignIn Silently");
 
         Google.GoogleSignIn.DefaultInstance.SignInSilently()
-              .ContinueWith(OnAuthenticationFinished);
+              .ContinueWith(OnAuthenticationFinished, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void OnGamesSignIn()
@@ -243,7 +243,7 @@ public class MSGoogleLogin : MonoBehaviour
         AddStatusText("Calling Games SignIn");
 
         Google.GoogleSignIn.DefaultInstance.SignIn().ContinueWith(
-          OnAuthenticationFinished);
+          OnAuthenticationFinished, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     /// <summary>
