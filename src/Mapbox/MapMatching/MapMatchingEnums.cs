@@ -7,13 +7,13 @@ namespace Mapbox.MapMatching
     public enum Annotations
     {
         [Description("duration")]
-        Duration,
+        Duration = 1 << 0,
         [Description("distance")]
-        Distance,
+        Distance = 1 << 1,
         [Description("speed")]
-        Speed,
+        Speed = 1 << 2,
         [Description("congestion")]
-        Congestion,
+        Congestion = 1 << 3,
     }
 
     public enum Geometries
