@@ -390,7 +390,7 @@ public class MathCalc
             Debugger.Log("相交自定义图形原点：" + LocalGOCircleArea.o);
             GameObject childGO = null;
             // The search includes inactive children and takes the first name containing
-            // LocalGameObjName. If nothing matches, childGO stays null and the call below throws.
+            // LocalGameObjName. If nothing matches, childGO stays null and the call below is skipped.
             foreach (var item in tile.transform.GetComponentsInChildren<Transform>(true))
             {
                 if (item.gameObject.name.Contains(LocalGameObjName))
@@ -404,7 +404,10 @@ public class MathCalc
                     break;
                 }
             }
-            RecursiveObjs(childGO.transform.parent, tile.transform, childGO.transform);
+            if (childGO != null)
+            {
+                RecursiveObjs(childGO.transform.parent, tile.transform, childGO.transform);
+            }
         }
         else
         {
