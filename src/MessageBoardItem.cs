@@ -184,6 +184,8 @@ public class MessageBoardItem : MonoBehaviour
     private void LikeOrNoLikeSpaceMessageErrorCallBack()
     {
         SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, "Network data transmission error, please try again.");
+        isLike = btnLike.transform.GetChild(0).localScale == Vector3.one;
+        isNoLike = btnNoLike.transform.GetChild(0).localScale == Vector3.one;
         btnLike.enabled = true;
         btnNoLike.enabled = true;
     }
@@ -211,10 +213,13 @@ public class MessageBoardItem : MonoBehaviour
             }
         }
 
-        // The parent comment's reply count drops by one and the reply is removed from its list
-        // before this object goes.
-        SingletonMono<UIMgr>.Ins.GetUI<UISpaceMessageBoard>().UpdateTargetMessageRepliesCount(-1);
-        SingletonMono<UIMgr>.Ins.GetUI<UISpaceMessageBoard>().RemoveTargetMessageSubSpaceMessage(secondLevelSpaceMessage);
+        // For a reply, the parent comment's reply count drops by one and the reply is removed
+        // from its list before this object goes.
+        if (messageBoardLevelType == MessageBoardLevelType.SecondLevel)
+        {
+            SingletonMono<UIMgr>.Ins.GetUI<UISpaceMessageBoard>().UpdateTargetMessageRepliesCount(-1);
+            SingletonMono<UIMgr>.Ins.GetUI<UISpaceMessageBoard>().RemoveTargetMessageSubSpaceMessage(secondLevelSpaceMessage);
+        }
         Destroy(gameObject);
     }
 
