@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Battlehub.RTCommon;
 using BestHTTP;
 using CesiumForUnity;
@@ -682,7 +683,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 // playtime is parsed as the start offset, so "12.5" resumes the clip 12.5 into the
                 // track to match other users.
                 AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack,
-                    float.Parse(info.data.playtime));
+                    float.Parse(info.data.playtime, CultureInfo.InvariantCulture));
             }
             else
             {
@@ -701,7 +702,14 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// </summary>
     private void DownloadEditSpaceSingleMusicCallBack(string spaceId, AudioClip audioClip)
     {
-        AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime));
+        if (!isEnterSpace)
+        {
+            AudioMgr.Ins.StopSpaceAudio();
+            return;
+        }
+
+        AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack,
+            float.Parse(info.data.playtime, CultureInfo.InvariantCulture));
     }
 
     private void PlaySpaceAudioCallBack(string spaceId)
