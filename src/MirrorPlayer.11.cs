@@ -562,11 +562,14 @@ public partial class MirrorPlayer : NetworkBehaviour
             rotateAroundPlayerTimes++;
             if (rotateAroundPlayerTimes <= 1)
             {
-                LocalData.isOtherInterac = true;
-                LocalData.isCanCtrlUser = false;
-                CmdSetOtherInteracBool(true);
-                CmdSetCanCtrlUserBool(false);
-                CmdSetRotateAroundPlayerBool(true);
+                if (isLocalPlayer)
+                {
+                    LocalData.isOtherInterac = true;
+                    LocalData.isCanCtrlUser = false;
+                    CmdSetOtherInteracBool(true);
+                    CmdSetCanCtrlUserBool(false);
+                    CmdSetRotateAroundPlayerBool(true);
+                }
             }
             else
             {
