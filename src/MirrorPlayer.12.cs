@@ -217,8 +217,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = flyPlayerAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 0.9f;
-                    MathCalc.currPlayerState = "Fly";
-                    CmdSetCurrPlayerState("Fly");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Fly";
+                        CmdSetCurrPlayerState("Fly");
+                    }
 
                     //摄像机的位置
                     camPlayerFront.transform.localEulerAngles = new Vector3(11, 180, 0);
@@ -234,8 +237,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     capsuleCollider.center = new Vector3(0, 1, 0);
                     capsuleCollider.isTrigger = false;
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
-                    MathCalc.currPlayerState = "Run";
-                    CmdSetCurrPlayerState("Run");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Run";
+                        CmdSetCurrPlayerState("Run");
+                    }
                     obj.Add(trans.gameObject);
 
                     //摄像机的位置
@@ -278,8 +284,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = driveDragonAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 4;
-                    MathCalc.currPlayerState = "Dragon";
-                    CmdSetCurrPlayerState("Dragon");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Dragon";
+                        CmdSetCurrPlayerState("Dragon");
+                    }
                 }
 
                 //判断是否是驾驶Car
@@ -294,8 +303,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 1.7f;
-                    MathCalc.currPlayerState = "Car";
-                    CmdSetCurrPlayerState("Car");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Car";
+                        CmdSetCurrPlayerState("Car");
+                    }
 
                     //摄像机的位置
                     camPlayerFront.transform.localEulerAngles = new Vector3(16, 180, 0);
@@ -314,8 +326,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 2.5f;
-                    MathCalc.currPlayerState = "Warjet";
-                    CmdSetCurrPlayerState("Warjet");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Warjet";
+                        CmdSetCurrPlayerState("Warjet");
+                    }
 
                     //摄像机的位置
                     camPlayerFront.transform.localEulerAngles = new Vector3(17, 180, 0);
@@ -334,8 +349,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 1.5f;
-                    MathCalc.currPlayerState = "Helicopter";
-                    CmdSetCurrPlayerState("Helicopter");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Helicopter";
+                        CmdSetCurrPlayerState("Helicopter");
+                    }
 
                     //摄像机的位置
                     camPlayerFront.transform.localEulerAngles = new Vector3(18, 180, 0);
@@ -354,8 +372,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     GetComponent<Animator>().runtimeAnimatorController = clonePlayerAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 2.05f;
-                    MathCalc.currPlayerState = "ClonePlayer";
-                    CmdSetCurrPlayerState("ClonePlayer");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "ClonePlayer";
+                        CmdSetCurrPlayerState("ClonePlayer");
+                    }
                     obj.Add(trans.gameObject);
 
                     //摄像机的位置
