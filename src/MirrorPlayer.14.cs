@@ -324,7 +324,8 @@ public partial class MirrorPlayer : NetworkBehaviour
         standCam = PlayerCoordinates.Ins.standCam;
         firstPersonCam = PlayerCoordinates.Ins.firstPersonCam;
         thirdPersonCam = PlayerCoordinates.Ins.thirdPersonCam;
-        theCam = Camera.current.transform;
+        var currentCam = Camera.current != null ? Camera.current : Camera.main;
+        if (currentCam != null) theCam = currentCam.transform;
         if (isLocal)
         {
             CheckInput();
