@@ -49,7 +49,8 @@ public partial class MirrorPlayer : NetworkBehaviour
             www_.SetRequestHeader("Access-Control-Allow-Credentials", "true");
             www_.SetRequestHeader("Access-Control-Expose-Headers", "*");
             www_.SetRequestHeader("content-type", "application/json");
-            www_.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey,NetData.rsaKeyValue));
+            if (Uri.TryCreate(imgUrl, UriKind.Absolute, out Uri nftUri) && nftUri.Scheme == Uri.UriSchemeHttps && string.Equals(nftUri.Host, "www.media-host.example", StringComparison.OrdinalIgnoreCase))
+                www_.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey,NetData.rsaKeyValue));
             www_.useHttpContinue = false;
             yield return www_.SendWebRequest();
             try
