@@ -603,6 +603,10 @@ public partial class MirrorPlayer : NetworkBehaviour
 
         //这是让文字和开关等无法使用了
 
+        if (parentObj == null)
+        {
+            yield break;
+        }
         ArtCtrl artctrl = parentObj.GetComponent<ArtCtrl>();
         if (artctrl != null)
         {
