@@ -172,7 +172,7 @@ public partial class MirrorPlayer
 
                 int s = 0;
 
-                // Each renderer takes up to q textures, indexed s*i. Every assignment replaces
+                // Each renderer takes up to q textures, indexed (i - 1) * Length + s. Every assignment replaces
                 // sharedMaterials, so the texture set last ends up in front.
                 foreach (SkinnedMeshRenderer renderer in skinnedMeshRenderers)
                 {
@@ -180,11 +180,11 @@ public partial class MirrorPlayer
                     {
                         for (int i = 1; i <= q; i++)
                         {
-                            if (texture2DList[s * i] != null)
+                            if (texture2DList[(i - 1) * skinnedMeshRenderers.Length + s] != null)
                             {
                                 Material materialnew = new Material(Shader.Find("Standard")); //新建材质
-                                materialnew.name = "test" + s * i;
-                                Texture2D texture2Dnew = texture2DList[s * i];
+                                materialnew.name = "test" + ((i - 1) * skinnedMeshRenderers.Length + s);
+                                Texture2D texture2Dnew = texture2DList[(i - 1) * skinnedMeshRenderers.Length + s];
                                 materialnew.mainTexture = texture2Dnew; //把新贴图赋给材质
 
                                 List<Material> materialsTempList = new List<Material>();
@@ -207,7 +207,7 @@ public partial class MirrorPlayer
 
                 // The leftover textures start at index Length*q + s. An index past the list throws
                 // and is swallowed for that renderer.
-                s = 1;
+                s = 0;
                 //显示剩余Texture2D
                 foreach (SkinnedMeshRenderer renderer in skinnedMeshRenderers)
                 {
