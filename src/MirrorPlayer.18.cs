@@ -84,7 +84,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 longitude = AbstractMap.Instance.CenterLatitudeLongitude.x;
                 altitude = 0;
             }
-            string url = string.Format("{0}?userId={1}&sessionId={2}&coordinate={3},{4},{5}", "https://www.portal.example/api/v1/game/editor/material/searchInfo", GameStart.CurrentUserId, GameStart.SessionId, latitude, longitude, altitude);
+            string url = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}?userId={1}&sessionId={2}&coordinate={3},{4},{5}", "https://www.portal.example/api/v1/game/editor/material/searchInfo", GameStart.CurrentUserId, GameStart.SessionId, latitude, longitude, altitude);
             Debugger.Log("目标链接：" + url.Split('?')[0]);
             using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
             {
