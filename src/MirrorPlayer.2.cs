@@ -733,7 +733,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         Debugger.Log("artId===" + artData.id);
                         if (artData.showType == 1)
                         {
-                            yield return null;
+                            SetAR3DPicArtTexture(TextureMgr.Ins.downLoadTextureContainers.downloadArtTextures[i].currDownloadBase64);
                         }
                         else if (artData.showType == 3)
                         {
@@ -950,7 +950,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         UserCode_AddNewPlayerLink__String(urlLink);
     }
 
-    [Command(requiresAuthority = false)]
+    [Command]
     public void ChangeSkin(string skin)
     {
         UserCode_ChangeSkin__String(skin);
