@@ -87,7 +87,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     _uwr.SetRequestHeader("Access-Control-Allow-Credentials", "true");
                     _uwr.SetRequestHeader("Access-Control-Expose-Headers", "*");
                     _uwr.SetRequestHeader("content-type", "application/json");
-                    _uwr.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                    if (Uri.TryCreate(imgUrl, UriKind.Absolute, out Uri nftUri) && nftUri.Scheme == Uri.UriSchemeHttps && string.Equals(nftUri.Host, "www.media-host.example", StringComparison.OrdinalIgnoreCase))
+                        _uwr.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
                     _uwr.useHttpContinue = false;
                     yield return _uwr.SendWebRequest();
 
@@ -547,7 +548,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     _uwr.SetRequestHeader("Access-Control-Allow-Credentials", "true");
                     _uwr.SetRequestHeader("Access-Control-Expose-Headers", "*");
                     _uwr.SetRequestHeader("content-type", "application/json");
-                    _uwr.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                    if (Uri.TryCreate(imgUrl, UriKind.Absolute, out Uri nftUri) && nftUri.Scheme == Uri.UriSchemeHttps && string.Equals(nftUri.Host, "www.media-host.example", StringComparison.OrdinalIgnoreCase))
+                        _uwr.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
                     _uwr.useHttpContinue = false;
                     yield return _uwr.SendWebRequest();
 
@@ -1126,11 +1128,16 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         AssetMgr.Ins.assetObjsDict.Add(spaceObjName, handle.AssetObject);
                                     }
 
-                                    assetMeshObj = Instantiate(handle.AssetObject as GameObject);
-                                    assetMeshObj.name = handle.AssetObject.name;
+                                    if (handle.AssetObject != null)
+                                    {
+                                        assetMeshObj = Instantiate(handle.AssetObject as GameObject);
+                                        assetMeshObj.name = handle.AssetObject.name;
+                                    }
                                     handle = null;
                                 }
 
+                                if (assetMeshObj != null)
+                                {
                                 assetMeshObj.AddComponent<ModelViewTrigger>();
                                 assetMeshObj.AddComponent<SpaceObjectItem>().Init(spaceTemplate.spaceId, spaceTemplate.newSpaceData.userId.ToString());
                                 GameObject spaceRootObj = spaceTemplate.spaceObjsRootObj;
@@ -1176,9 +1183,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         sitPoints[cc].gameObject.layer = 21;
                                     }
                                 }
+                                }
                             }
 
-                            if (objectType == ObjectType.AddAssetBundle && IsPathInside(modelFolderPath, modelFilePath))
+                            if (assetMeshObj == null && (objectType == ObjectType.Stuff || objectType == ObjectType.Furniture || objectType == ObjectType.Chair || objectType == ObjectType.AssetBundle) && IsPathInside(modelFolderPath, modelFilePath))
                             {
                                 #region  对象下载存储文件从OSS拿
                                 //如果存在 包存在了
