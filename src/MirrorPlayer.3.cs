@@ -229,8 +229,8 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
 
     /// <summary>
-    /// Only a successful download is handed to TriLib; a failed request ends silently with no
-    /// fallback.
+    /// Only a successful download is handed to TriLib; a failed request is logged and the built-in
+    /// skin is loaded instead, as in OnError.
     /// </summary>
     private IEnumerator Wait(string url, string skin)
     {
@@ -244,6 +244,11 @@ public partial class MirrorPlayer : NetworkBehaviour
             // The stream is always parsed as glb, whatever the url points to.
             AssetLoader.LoadModelFromStream(stream, skin, "glb", OnLoad, null, OnProgress,
                 OnError, null, assetLoaderOptions);
+        }
+        else
+        {
+            Debugger.LogError($"Wait   Model download failed: {request.error}");
+            AssetMgr.Ins.LoadAsset<GameObject>(GameMgr.Ins.currSkinName, LoadAssetCallBack);
         }
     }
 
