@@ -559,7 +559,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
                             else
                             {
-                                editor.CanTransform = true;
                                 Debugger.Log("OnMouseDown 点击电子书时，弹出3D方向键");
                             }
                         }
@@ -574,7 +573,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
                             else
                             {
-                                editor.CanTransform = true;
                                 Debugger.Log("OnMouseDown isDeployed，弹出3D方向键");
                             }
                         }
