@@ -269,8 +269,14 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// </summary>
     public void SwitchToDriveDragon()
     {
-        // No avatar check here; the dragon uses a clone of the walking avatar as its rider.
+        // The dragon uses a clone of the walking avatar as its rider, so an avatar is required.
         if (isRotateAroundPlayer) return;
+
+        if (currentRunPlayer == null)
+        {
+            UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Your account does not have an avatar. Please create it on the CalriNia Metaverse official website.");
+            return;
+        }
 
         // Re-entering while already on the dragon does nothing, and no state is sent.
         if (!currentDriveDragon.activeSelf)
