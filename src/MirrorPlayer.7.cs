@@ -379,13 +379,13 @@ public partial class MirrorPlayer : NetworkBehaviour
                     }
                     carCtrl.flameThrowerRootObj.SetActive(false);
                     var engineSounds = rCCP_CarController.Audio.engineSounds;
-                    if (engineSounds.Length != 0)
+                    if (engineSounds.Length != 0 && volumeAdjustedCarController != rCCP_CarController)
                     {
+                        volumeAdjustedCarController = rCCP_CarController;
                         for (int i = 0; i < engineSounds.Length; i++)
                         {
                             // Each engine sound is halved and then lowered by 0.1. For example,
-                            // 1.0 becomes 0.4. Running this twice on the same controller reduces
-                            // the volume twice.
+                            // 1.0 becomes 0.4. This is done only once per controller.
                             engineSounds[i].maxVolume = engineSounds[i].maxVolume / 2 - 0.1f;
                         }
                     }
@@ -425,6 +425,8 @@ public partial class MirrorPlayer : NetworkBehaviour
         }
     }
 
+    RCCP_CarController volumeAdjustedCarController;
+
     IEnumerator IEDelayAddCarController()
     {
         yield return new WaitForSeconds(0.1f);
@@ -449,14 +451,19 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     protected void UserCode_RpcPlayDriveCarAnim()
     {
-        // This runs on every client. It needs the car controller to exist on each of them, but
-        // IECreateCar adds it only for the local player.
+        // This runs on every client, but IECreateCar adds the car controller only for the local
+        // player, so copies without it stop here.
+        if (rCCP_CarController == null)
+        {
+            return;
+        }
         rCCP_CarController.canControl = true;
         hoverThrusters.enabled = false;
         capsuleCollider.enabled = false;
         var engineSounds = rCCP_CarController.Audio.engineSounds;
-        if (engineSounds.Length != 0)
+        if (engineSounds.Length != 0 && volumeAdjustedCarController != rCCP_CarController)
         {
+            volumeAdjustedCarController = rCCP_CarController;
             for (int i = 0; i < engineSounds.Length; i++)
             {
                 engineSounds[i].maxVolume = engineSounds[i].maxVolume / 2 - 0.1f;
@@ -604,6 +611,10 @@ public partial class MirrorPlayer : NetworkBehaviour
             Destroy(bodyObj.GetComponent<EnemyCtrl>());
         }
         DriveWarjet driveWarjet = currentDriveWarjet.GetComponent<DriveWarjet>();
+        if (driveWarjet.bodyObj != null)
+        {
+            Destroy(driveWarjet.bodyObj);
+        }
         driveWarjet.bodyObj = bodyObj;
         // The prefab must keep the shoot point as child 0 and the flame bomb point as child 1, or
         // GetChild puts weapons in the wrong place or throws.
