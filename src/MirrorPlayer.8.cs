@@ -134,6 +134,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         NetworkIdentity identity = space.GetComponent<NetworkIdentity>();
         CmdRemoveSpaceAuthority(identity, connectionToClient);
     }
+    [Command]
     void CmdRemoveSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
     {
         networkIdentity.RemoveClientAuthority();
