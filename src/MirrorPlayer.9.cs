@@ -120,7 +120,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     // The drone is only pushed up in Run mode, with nothing selected in the
                     // runtime editor, while the fly object is active, outside any space, and at or
                     // below 50 m.
-                    if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Run && 
+                    if (SingletonMono<UIMgr>.Ins.GetUI<UIMain>() != null &&
+                        SingletonMono<UIMgr>.Ins.GetUI<UIMain>().playMode == PlayMapsMode.Run && 
                         RuntimeSceneComponent.Ins.Selection.activeTransform == null &&
                         currentFlyPlayer.activeSelf &&
                         !isEnterSpace &&
