@@ -17,9 +17,9 @@ public class MirrorServerConfig : MonoBehaviour
             MyNetworkManager.Ins.SetHostname(address);
             MyNetworkManager.Ins.StartServer();
         }
-        catch
+        catch (System.Exception e)
         {
-
+            Debug.LogError("MirrorServerConfig: server failed to start: " + e);
         }
     }
 
