@@ -9,9 +9,13 @@ public class ModelABViewPage : MonoBehaviour
 
     private void OnEnable()
     {
-        // The handler is added on every enable and never removed here, so each re-enable registers
-        // it again.
+        // The handler is added on every enable and removed again on disable.
         MS.EventMgr.Ins.AddEvent(EventTypes.MapboxJumpTrigger, MapboxJumpTrigger);
+    }
+
+    private void OnDisable()
+    {
+        MS.EventMgr.Ins.RemoveEvent(EventTypes.MapboxJumpTrigger);
     }
 
     void MapboxJumpTrigger(object arg)
