@@ -111,7 +111,7 @@ public class ModelViewPanel : UIBase
         }
 
         var model = args[0] as GameObject;
-        var method = args[1] as System.Action;
+        var method = args.Length > 1 ? args[1] as System.Action : null;
 
         closeModelViewPanleEvent = method;
         modelObj = model;
@@ -181,7 +181,7 @@ public class ModelViewPanel : UIBase
 
         // The model hangs under the pivot so dragging and resetting move the pivot and leave the
         // model's own transform untouched.
-        modelTrans.SetParent(pivot, false);
+        modelTrans.SetParent(pivot, true);
 
         if (cameraLookCenter == null)
         {
@@ -497,9 +497,18 @@ public class ModelViewPanel : UIBase
         if (string.IsNullOrEmpty(str))
             return isProduct;
 
-        var st = Mapbox.Json.Linq.JObject.Parse(str);
+        Mapbox.Json.Linq.JObject st;
+        try
+        {
+            st = Mapbox.Json.Linq.JObject.Parse(str);
+        }
+        catch (System.Exception ex)
+        {
+            Debugger.Log("Product check response parse error: " + ex.Message);
+            return isProduct;
+        }
 
-        if (st["status"].ToString() == "200")
+        if (st["status"]?.ToString() == "200")
         {
             var productData = st["data"].ToString();
             try
