@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using WebSocketServer;
 
@@ -86,7 +87,7 @@ public class MyWebSocketServer : WebSocketServer.WebSocketServer
            
             // double.Parse throws on text that is not a number, and the exception is not caught
             // here.
-            SearchGeocodeUserInput.Ins.AutoTransferAddress(double.Parse(newSpaceData.posX), double.Parse(newSpaceData.posY), newSpaceData.posZ);
+            SearchGeocodeUserInput.Ins.AutoTransferAddress(double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), newSpaceData.posZ);
             
 
 
