@@ -39,12 +39,12 @@ public class NetPlayerRoleRetriver
 
             yield return cbWebRequest.SendWebRequest();
 
-            // Only a connection error is caught here; an HTTP or data-processing failure falls
-            // through to the success branch.
-            if (cbWebRequest.result == UnityWebRequest.Result.ConnectionError)
+            // Any result other than success is reported as an error and the caller gets null.
+            if (cbWebRequest.result != UnityWebRequest.Result.Success)
             {
 
                 Debugger.LogError("webrequest error:" + cbWebRequest.error);
+                taskCompletedCallBack(null);
 
             }
 
@@ -54,11 +54,14 @@ public class NetPlayerRoleRetriver
 
                 AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(cbWebRequest);
 
-                // When no bundle can be read, the callback is never called, so the caller gets no
-                // result and no error.
+                // When no bundle can be read, the callback is called with null.
                 if (bundle != null)
                 {
                     taskCompletedCallBack(bundle);
+                }
+                else
+                {
+                    taskCompletedCallBack(null);
                 }
 
             }
