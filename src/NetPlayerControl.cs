@@ -513,10 +513,10 @@ public class NetPlayerControl : NetworkBehaviour
             else
             {
                 // The position is expected as "x:y:z". float.Parse throws if there are fewer than
-                // three parts or a part is not numeric. It also follows the current culture's
+                // three parts or a part is not numeric. It uses the invariant culture's
                 // decimal separator.
                 string[] posarr = position.Split(":", System.StringSplitOptions.None);
-                this.transform.position = new Vector3(float.Parse(posarr[0]), float.Parse(posarr[1]), float.Parse(posarr[2]));
+                this.transform.position = new Vector3(float.Parse(posarr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[2], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             m_animator.SetFloat("MoveSpeed", direction.magnitude);
