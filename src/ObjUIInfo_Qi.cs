@@ -38,9 +38,12 @@ public class ObjUIInfo_Qi : MonoBehaviour
     {
         if (playerTrans == null)
         {
-            // A scene with no object tagged NetPlayer makes this throw, and the search is retried
-            // every frame until one exists.
-            playerTrans = GameObject.FindWithTag("NetPlayer").transform;
+            // A scene with no object tagged NetPlayer leaves the label as it is, and the search is
+            // retried every frame until one exists.
+            GameObject player = GameObject.FindWithTag("NetPlayer");
+            if (player == null)
+                return;
+            playerTrans = player.transform;
         }
 
         if (Vector3.Distance(myTrans.position, playerTrans.position) > displayDistance)
