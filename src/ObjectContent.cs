@@ -315,7 +315,7 @@ public class ObjectContent : MonoBehaviour
                 Debugger.Log("DownloadSpaceFiles  Constant.productDict.cout:" + Constant.productDict.Count);
             }
             var fileDatas = spaceFiles.data;
-            totalDownloadFilesCount = fileDatas.Count;
+            totalDownloadFilesCount = fileDatas.Count(f => !objectItemsDict.ContainsKey(f.id));
             
             Debugger.Log("totalDownloadFilesCount====" + totalDownloadFilesCount.ToString());
             currDownloadFilesCount = 0;
@@ -385,6 +385,8 @@ public class ObjectContent : MonoBehaviour
                 }
             }
         }
+        if ((spaceFiles.data.Count == 0 || totalDownloadFilesCount == 0) && MS.UIMgr.Ins.GetUI<UIObjectModule>() != null)
+            MS.UIMgr.Ins.GetUI<UIObjectModule>().SetTogglesState(true);
     }
 
     private void DownloadSpaceThumbnailCallBack(FileType fileType, FileData fileData, string id, byte[] bytes)
@@ -2258,6 +2260,7 @@ public class ObjectContent : MonoBehaviour
                         Debugger.Log($"222");
                         if (allFileDatas.Count > 0)
                         {
+                            int platformBundleIndex = assetBundle_SystemUIItem.Count;
                             for (int i = 0; i < allFileDatas.Count; i++)
                             {
                                 string[] fileNameParts = allFileDatas[i].fileName.Split('_');
@@ -2309,10 +2312,12 @@ public class ObjectContent : MonoBehaviour
                                             spaceFiles_AssetBundle.data.Add(allFileDatas[i]);
                                         }
 
-                                        if (!fileDatas.Contains(allFileDatas[i]))
+                                        if (!fileDatas.Contains(allFileDatas[i]) &&
+                                            spaceFiles_AssetBundle_data_index_arr.Contains(platformBundleIndex))
                                         {
                                             fileDatas.Add(allFileDatas[i]);
                                         }
+                                        platformBundleIndex++;
                                     }
                                 }
                             }
