@@ -57,6 +57,7 @@ public class ObjectCtrl : MonoBehaviour
     public string fileName;
     public ulong fileSize;
     public Sprite itemIcon;
+    private bool isCamViewDetectCubeLoading;
     public void SetSpaceObjInfo(string spaceId, string id, string userId, string name, string describe, string url, string seo, ObjectType objectType)
     {
         this.spaceId = spaceId;
@@ -345,6 +346,7 @@ public class ObjectCtrl : MonoBehaviour
 
     private void LoadAssetCompletedCallBack(Object obj)
     {
+        isCamViewDetectCubeLoading = false;
         camViewDetectCubeObj = GameObject.Instantiate(obj as GameObject);
         camViewDetectCubeObj.name = obj.name;
         camViewDetectCubeObj.transform.parent = PlayerCoordinates.Ins.camViewDetectCubeRoot;
@@ -933,11 +935,11 @@ public class ObjectCtrl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // This runs on every frame until the callback assigns camViewDetectCubeObj. If the load
-        // does not finish within one frame, each frame issues another LoadAsset and may spawn
-        // another cube.
-        if (objectType == ObjectType.AssetBundle && camViewDetectCubeObj == null)
+        // This starts one load when camViewDetectCubeObj is missing and waits for the callback
+        // before starting another.
+        if (objectType == ObjectType.AssetBundle && camViewDetectCubeObj == null && !isCamViewDetectCubeLoading)
         {
+            isCamViewDetectCubeLoading = true;
             string assetBundlePath = "CamViewDetectCube";
             AssetMgr.Ins.LoadAsset<GameObject>(assetBundlePath, LoadAssetCompletedCallBack);
         }
