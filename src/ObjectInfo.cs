@@ -10,6 +10,7 @@ using Mapbox.Utils;
 using Newtonsoft.Json;
 using WebRequest = UnityEngine.Networking.UnityWebRequest;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CesiumForUnity;
 using UnityEngine.Networking;
@@ -529,16 +530,16 @@ public class ObjectInfo : MonoBehaviour
                 singleObjectTemplateDataInWorldMap.singleObjectsData.Add(singleObjectInWorld);
             }
 
-            // The numbers are formatted with the current culture, so under a locale with a comma
-            // decimal separator a value such as 12.5 becomes "12,5" and the string gains extra
-            // commas.
-            string coordinateStr = String.Format("{0},{1},{2}", x, y, z);
+            // The numbers are formatted with the invariant culture, so the decimal separator is
+            // always a dot whatever the system locale.
+            string coordinateStr = String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", x, y, z);
             GlobalObjectsInWorldNetData globalObjectsInWorldNetData = null;
 
             /*
              * 当物体没有保存到服务器时，则执行添加操作；否则执行更新操作
              */
-            if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects == null ||
+            if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects != null &&
+                LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.ContainsKey(objectCtrl) &&
                 LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[objectCtrl] == ObjectInWorldType.Deployed)
             {
                 GameEditorMaterialInfo info = null;
@@ -611,6 +612,8 @@ public class ObjectInfo : MonoBehaviour
                 }
                 else if (objectCtrl.objectType == ObjectType.PhotoBooth)
                 {
+                    try
+                    {
                     Debugger.Log("1objectCtrl.name==========" + objectCtrl.name);
                     Debugger.Log("1objectCtrl.id==========" + objectCtrl.objInWorldId);
                     Debugger.Log("1objectCtrl.userId==========" + GameStart.CurrentUserId);
@@ -696,6 +699,11 @@ public class ObjectInfo : MonoBehaviour
                     {
                         Debugger.LogError("更新一个全局游戏物体的信息到服务器网络出错: " +
                                           www.error);
+                    }
+                    }
+                    catch (Exception exception)
+                    {
+                        Debugger.LogError("更新一个全局游戏物体的信息到服务器出错: " + exception.Message);
                     }
                 }
                 else
@@ -882,8 +890,9 @@ public class ObjectInfo : MonoBehaviour
                     // enables its save and delete buttons for this user.
                     currSelectedObj.GetComponent<GlobalObjectItem>()
                         .Init(globalObjectsInWorldNetData.data.id, globalObjectsInWorldNetData.data.userId);
-                    LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[objectCtrl] =
-                        ObjectInWorldType.Deployed;
+                    if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects != null)
+                        LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[objectCtrl] =
+                            ObjectInWorldType.Deployed;
                     LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobals.Add(
                         globalObjectsInWorldNetData.data, objectCtrl);
                     LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.Add(
