@@ -926,13 +926,16 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             }
         }
         MS.SingletonMono<MS.UIMgr>.Ins.Close(UIType.UIOperateWaitHint);
-        if (MS.GameMgr.Ins.assetBundlesDict.ContainsKey(fileData.fileName))
+        if (DeleteResult && MS.GameMgr.Ins.assetBundlesDict.ContainsKey(fileData.fileName))
         {
             MS.GameMgr.Ins.assetBundlesDict[fileData.fileName].Unload(false);
             MS.GameMgr.Ins.assetBundlesDict.Remove(fileData.fileName);
         }
 
-        Destroy(gameObject);
+        if (DeleteResult)
+        {
+            Destroy(gameObject);
+        }
     }
 
     /// <summary>
@@ -2748,7 +2751,10 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         if (currentScene != "EditorSpace")
         {
 
-            obj.AddComponent<GlobalObjectItem>().Init(string.Empty, GameStart.CurrentUserId);
+            if (obj.GetComponent<GlobalObjectItem>() == null)
+            {
+                obj.AddComponent<GlobalObjectItem>().Init(string.Empty, GameStart.CurrentUserId);
+            }
             if (obj.GetComponent<CesiumGlobeAnchor>() == null)
             {
                 obj.AddComponent<CesiumGlobeAnchor>();
