@@ -174,14 +174,16 @@ public class PlayListContent : MonoBehaviour
                 playItem.SetPlayItemInfo(musicModels[i], true);
                 musicIdList.Add(musicModels[i].MusicId);
                 playItemsList.Add(playItem);
-                // This call has no null check, unlike the one above, so a missing UIPlayMusic
-                // throws partway through building the list.
-                MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIPlayMusic>().musicModels.Add(musicModels[i]);
+                // The null check matters because this may run when the UIPlayMusic panel is not open.
+                if (MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIPlayMusic>() != null)
+                {
+                    MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIPlayMusic>().musicModels.Add(musicModels[i]);
+                }
             }
 
             // Turns on the toggle for the track that is already playing, so the list shows it as
             // selected when it is rebuilt.
-            if (playItemsList.Count > 0)
+            if (playItemsList.Count > 0 && MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIPlayMusic>() != null)
             {
                 string currPlayId = MS.SingletonMono<MS.UIMgr>.Ins.GetUI<UIPlayMusic>().currPlayingMusicId;
                 if (!string.IsNullOrEmpty(currPlayId))
@@ -190,7 +192,7 @@ public class PlayListContent : MonoBehaviour
                     {
                         if (playItemsList[i].musicId == currPlayId)
                         {
-                            playItemsList[i].GetComponent<Toggle>().isOn = true;
+                            playItemsList[i].GetComponent<Toggle>().SetIsOnWithoutNotify(true);
                         }
                     }
                 }
