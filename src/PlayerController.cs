@@ -154,6 +154,8 @@ public class PlayerController : MonoBehaviour
 
     private void OnCollisionExit(Collision collision)
     {
+        if (collision.gameObject.tag != "Ground")
+            return;
         canJump = false;
         Debugger.Log("离开地面了");
     }
