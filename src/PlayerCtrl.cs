@@ -54,9 +54,9 @@ public class PlayerCtrl : SingletonMono<PlayerCtrl>
             GetComponent<Animation>().Play("Run");
         }
 
-        // Translate defaults to local space, so the world-space forward and right passed here are
-        // turned again by the object's own rotation.
-        transform.Translate(directtion * moveSpeed * Time.deltaTime);
+        // Translate defaults to local space, so world space is given for the world-space forward
+        // and right passed here.
+        transform.Translate(directtion * moveSpeed * Time.deltaTime, Space.World);
     }
 
     public void SetPlayerPos(Vector3 pos)
