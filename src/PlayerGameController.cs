@@ -394,7 +394,7 @@ public class PlayerGameController : NetworkBehaviour
                     }
 
                     currPlayerLivesCount--;
-                    battlePlayerItem.UpdateLivesCount(currPlayerLivesCount.ToString());
+                    if (battlePlayerItem != null) battlePlayerItem.UpdateLivesCount(currPlayerLivesCount.ToString());
                     if (currPlayerLivesCount <= 0)
                     {
                         BattleMgr.Ins.StopOfflineBattle();
