@@ -2,6 +2,7 @@ using MS;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -1939,9 +1940,8 @@ public class PlayerRolesMaster : MonoBehaviour
                 string[] playerInfo = commandMsg.val.Split(',');
 
                 // At least latitude and longitude are required. The fields read later are indexed
-                // as [2] skin, [3] state and [4] user name, and [2] and [4] are read outside any
-                // try block, so a value with only two or three fields throws after this check
-                // passes.
+                // as [2] skin, [3] state and [4] user name; each falls back to a default when the
+                // value has fewer fields.
                 if (playerInfo.Length < 2 || !playerId.Contains("other"))
                 {
                     return;
@@ -1981,9 +1981,9 @@ public class PlayerRolesMaster : MonoBehaviour
                     // The state is stored in lower case, so later checks compare against
                     // "Run".ToLower() rather than "Run".
                     newPlayer.PlayerState = state.ToLower();
-                    playerSkinName = playerInfo[2];
+                    playerSkinName = playerInfo.Length > 2 ? playerInfo[2] : playerSkinName;
                     newPlayer.AvatarSkin = "https://models.readyplayer.me/" + playerSkinName + ".glb";
-                    newPlayer.PlayerUserName = playerInfo[4];
+                    newPlayer.PlayerUserName = playerInfo.Length > 4 ? playerInfo[4] : string.Empty;
                     Debugger.Log("otherPlayer.AvatarSkin" + newPlayer.AvatarSkin);
                     // Not awaited; the avatar download continues after this handler returns, so a
                     // second create message for the same id can arrive before the objects exist
@@ -1995,15 +1995,17 @@ public class PlayerRolesMaster : MonoBehaviour
             }
             else if (commandMsg.cmd == PlayerCMD.PlayerExit)
             {
-                // The lookup is "PlayerOthers" + playerId, where playerId already carries the
-                // "other" and mode suffixes. It is matched against child names such as
+                // The lookup uses the raw sender id, matching child names such as
                 // "PlayerOthersMain<id>" and "PlayerOthersDron<id>".
-                Transform playerExit = transform.Find("PlayerOthers" + playerId);
-                if (playerExit != null)
+                Transform playerExit = transform.Find("PlayerOthersDron" + commandMsg.id);
+                Transform playerExitRun = transform.Find("PlayerOthersMain" + commandMsg.id);
+                if (playerExit != null || playerExitRun != null)
                 {
                     Debugger.Log("Find Exit Player");
-                    PlayersTalbe.Remove(playerId);
-                    Destroy(playerExit.gameObject);
+                    PlayersTalbe.Remove(commandMsg.id + "Fly");
+                    PlayersTalbe.Remove(commandMsg.id + "otherRun");
+                    if (playerExit != null) Destroy(playerExit.gameObject);
+                    if (playerExitRun != null) Destroy(playerExitRun.gameObject);
                     return;
                 }
             }
@@ -2088,8 +2090,8 @@ public class PlayerRolesMaster : MonoBehaviour
     }
     /// <summary>
     /// val is "V,H,x:y:z" using the local position of the avatar that matches the current mode.
-    /// Components are split by ':' so the comma split stays at three fields. float.ToString follows
-    /// the current culture, so a comma decimal separator would break the split.
+    /// Components are split by ':' so the comma split stays at three fields. Numbers are written
+    /// with the invariant culture, so no comma decimal separator appears.
     /// </summary>
     public string CreateCommandMsg(float inputV, float inputH, PlayerCMD playerCMD)
     {
@@ -2104,15 +2106,15 @@ public class PlayerRolesMaster : MonoBehaviour
         {
             if (playerFly != null)
             {
-                localPos = playerFly.transform.localPosition.x.ToString() + ":" +
-                    playerFly.transform.localPosition.y.ToString() + ":" +
-                            playerFly.transform.localPosition.z.ToString();
+                localPos = playerFly.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" +
+                    playerFly.transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" +
+                            playerFly.transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
 
-                commandMessage.val = inputV.ToString() + "," + inputH.ToString() + "," + localPos;
+                commandMessage.val = inputV.ToString(CultureInfo.InvariantCulture) + "," + inputH.ToString(CultureInfo.InvariantCulture) + "," + localPos;
             }
             else
             {
-                commandMessage.val = inputV.ToString() + "," + inputH.ToString() + "," + "";
+                commandMessage.val = inputV.ToString(CultureInfo.InvariantCulture) + "," + inputH.ToString(CultureInfo.InvariantCulture) + "," + "";
             }
 
         }
@@ -2121,15 +2123,15 @@ public class PlayerRolesMaster : MonoBehaviour
         {
             if (playerRun != null)
             {
-                localPos = playerRun.transform.localPosition.x.ToString() + ":" +
-                    playerRun.transform.localPosition.y.ToString() + ":" +
-                            playerRun.transform.localPosition.z.ToString();
+                localPos = playerRun.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + ":" +
+                    playerRun.transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + ":" +
+                            playerRun.transform.localPosition.z.ToString(CultureInfo.InvariantCulture);
 
-                commandMessage.val = inputV.ToString() + "," + inputH.ToString() + "," + localPos;
+                commandMessage.val = inputV.ToString(CultureInfo.InvariantCulture) + "," + inputH.ToString(CultureInfo.InvariantCulture) + "," + localPos;
             }
             else
             {
-                commandMessage.val = inputV.ToString() + "," + inputH.ToString() + "," + "";
+                commandMessage.val = inputV.ToString(CultureInfo.InvariantCulture) + "," + inputH.ToString(CultureInfo.InvariantCulture) + "," + "";
             }
 
         }
