@@ -85,6 +85,16 @@ public class PressAndReleaseButton : MonoBehaviour, IPointerDownHandler, IPointe
                 Debugger.Log("时间太短请重新录制");
                 notice.text = "The speaking time is too short";
                 notice.gameObject.SetActive(true);
+                if (OpenAIStatic.isWebgl)
+                {
+                    //websocket  
+                    signalManager.EndRecorderFunc();
+                }
+                else
+                {
+                    //Stop recording without sending the short clip
+                    Microphone.End(null);
+                }
             }
             else
             {

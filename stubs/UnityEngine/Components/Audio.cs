@@ -93,6 +93,7 @@ namespace UnityEngine
     {
         public static string[] devices => new string[0];
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => null;
+        public static void End(string deviceName) { }
     }
 }
 
