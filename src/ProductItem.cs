@@ -101,6 +101,7 @@ public class ProductItem : MonoBehaviour
             txtProductPrice.text = "$" + productPrice;
         txtproductAmount.text = productAmount;
 
+        productAmounts = int.Parse(productAmount);
         Debugger.Log(" ProductItem bChecked:" + bChecked);
         // Only the exact string "1" counts as selected; null throws here, and any other value
         // deselects.
@@ -135,6 +136,7 @@ public class ProductItem : MonoBehaviour
             txtProductPrice.text = "$" + productPrice;
         txtproductAmount.text = productAmount;
 
+        productAmounts = int.Parse(productAmount);
         Debugger.Log(" ProductItem bChecked:" + bChecked);
         if (bChecked.Equals("1"))
         {
@@ -360,32 +362,31 @@ public class ProductItem : MonoBehaviour
 
     /// <summary>
     /// Raises quantity by one. The server is updated before the label and total, so if the request
-    /// throws the label and total stay old while productAmounts is already one higher.
+    /// throws the count, label and total all keep the old value.
     /// </summary>
     private void addProductCount()
     {
         try
         {
             Debugger.Log("ProductItem addProductCount productAmounts:" + productAmounts);
-            productAmounts = productAmounts + 1;
             string serverUrl = "https://www.shopserver.example/api/v1/shopping/cart/update?buyerId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId
-                                + "&productUUID=" + productUUID + "&amount=" + productAmounts.ToString() + "&bChecked=" + bchecked;
+                                + "&productUUID=" + productUUID + "&amount=" + (productAmounts + 1).ToString() + "&bChecked=" + bchecked;
             NameValueCollection nvc = new NameValueCollection();
             nvc.Add("userId", GameStart.CurrentUserId);
             nvc.Add("sessionId", GameStart.SessionId);
             nvc.Add("payInvokeGUID", productUUID);
-            nvc.Add("amount", productAmounts.ToString());
+            nvc.Add("amount", (productAmounts + 1).ToString());
             nvc.Add("bChecked", bchecked);
             updateShoppingCart(serverUrl, nvc);
+            productAmounts = productAmounts + 1;
         
 
             txtproductAmount.text = productAmounts.ToString();
-            if (uIShoppingCart != null)
+            if (uIShoppingCart != null && toggleIsSelect.isOn)
             {
                 Debugger.Log("ProductItem addProductCount totalPrice:" + uIShoppingCart.totalPrice);
                 Debugger.Log("ProductItem addProductCount productPrice:" + productPrices);
-                // One more unit adds one unit price to the total, even when the row is not
-                // selected.
+                // One more unit adds one unit price to the total when the row is selected.
                 uIShoppingCart.totalPrice = uIShoppingCart.totalPrice + productPrices;
                 
                 Debugger.Log("ProductItem addProductCount  uIShoppingCart.totalPrice:" + uIShoppingCart.totalPrice);
@@ -427,7 +428,7 @@ public class ProductItem : MonoBehaviour
                 nvc.Add("amount", productAmounts.ToString());         
                 updateShoppingCart(serverUrl, nvc);
                 txtproductAmount.text = productAmounts.ToString();
-                if (uIShoppingCart != null)
+                if (uIShoppingCart != null && toggleIsSelect.isOn)
                 {
                     uIShoppingCart.totalPrice = uIShoppingCart.totalPrice - productPrices;
                     if (uIShoppingCart.totalPrice == (int)uIShoppingCart.totalPrice)
@@ -459,12 +460,13 @@ public class ProductItem : MonoBehaviour
         HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
         req.Method = "POST";
         req.ContentType = "application/x-www-form-urlencoded";
-        // Content length and body both use NameValueCollection.ToString(), so they match each
+        // Content length and body both use the encoded form string, so they match each
         // other.
-        req.ContentLength = postData.ToString().Length;
+        string body = BuildFormBody(postData);
+        req.ContentLength = Encoding.UTF8.GetByteCount(body);
         using (StreamWriter sw = new StreamWriter(req.GetRequestStream()))
         {
-            sw.Write(postData.ToString());
+            sw.Write(body);
         }
         using (HttpWebResponse responses = (HttpWebResponse)req.GetResponse())
         {
@@ -478,6 +480,17 @@ public class ProductItem : MonoBehaviour
         {
             uIShoppingCart.changPayMethod();
         }
+    }
+
+    private static string BuildFormBody(NameValueCollection postData)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (string key in postData.AllKeys)
+        {
+            if (sb.Length > 0) sb.Append('&');
+            sb.Append(Uri.EscapeDataString(key)).Append('=').Append(Uri.EscapeDataString(postData[key] ?? ""));
+        }
+        return sb.ToString();
     }
 
     /// <summary>
@@ -629,8 +642,8 @@ public class ProductItem : MonoBehaviour
 
 
     /// <summary>
-    /// Writes the line as selected. An empty price shows the failure tip and sends nothing;
-    /// otherwise the success tip shows even if the request threw.
+    /// Writes the line as selected. An empty price or a request that threw shows the failure tip;
+    /// otherwise the success tip shows.
     /// </summary>
     void AddShoppingCart(string productPrice, string productAmount, string uuid,string productFileID,string fileID)
     {
@@ -670,6 +683,8 @@ public class ProductItem : MonoBehaviour
             catch (Exception e)
             {
                 Debugger.Log(" AddShoppingCart  error ! error:" + e.ToString());
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, "Failed to add to shopping cart.");
+                return;
             }
             SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, "Successfully  to add to shopping cart.");            
             AudioMgr.Ins.PlayClickAudio("Close");
