@@ -30,6 +30,7 @@ public class ProductListContent : MonoBehaviour
             for (int i = 0; i < transform.childCount; i++)
                 Destroy(transform.GetChild(i).gameObject);
         }
+        productIdList.Clear();
     }
 
     public void CreateUIProductListItem(List<MusicModel> musicModel)
@@ -72,7 +73,7 @@ public class ProductListContent : MonoBehaviour
                 //老版本和新版本设置UIItem大小的接口不同
                 itemElement.transform.localScale = Vector3.one;
                 itemElement.GetComponent<MusicItem>().SetMusicItemInfo(musicModels[i]);
-                // productIdList is never cleared, so ids accumulate across refreshes.
+                // productIdList is cleared with the rows in OnEnable.
                 productIdList.Add(musicModels[i].MusicId);
             }
         }
@@ -102,12 +103,14 @@ public class ProductListContent : MonoBehaviour
 
             mycmd.ContentType = "application/json";
 
-            System.Net.HttpWebResponse result = (System.Net.HttpWebResponse)mycmd.GetResponse();
-            string charset = result.ContentEncoding;
-            if (charset == null || charset.Length < 1)
-                charset = "UTF-8";
-            System.IO.StreamReader reader = new System.IO.StreamReader(result.GetResponseStream(), Encoding.GetEncoding(charset));
-            requestJosn = reader.ReadToEnd();
+            using (System.Net.HttpWebResponse result = (System.Net.HttpWebResponse)mycmd.GetResponse())
+            {
+                string charset = result.ContentEncoding;
+                if (charset == null || charset.Length < 1)
+                    charset = "UTF-8";
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(result.GetResponseStream(), Encoding.GetEncoding(charset)))
+                    requestJosn = reader.ReadToEnd();
+            }
         }
         catch (System.Exception ex)
         {
@@ -119,7 +122,7 @@ public class ProductListContent : MonoBehaviour
             return requestJosn;
 
         //把返回的JSON转成对象
-        var data = JObject.Parse(requestJosn)["data"].ToString();
+        var data = JObject.Parse(requestJosn)["data"]?.ToString() ?? "";
         List<MusicModel> musicModels = new List<MusicModel>();
         if (!string.IsNullOrEmpty(data))
         {
