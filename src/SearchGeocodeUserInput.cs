@@ -234,6 +234,10 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             Transform localPlayerTs = PlayerRolesMaster.Ins.localPlayer;
             localPlayerTs.GetComponent<MirrorPlayer>().CmdSetLoadingBool(false);
             localPlayerTs.GetComponent<MirrorPlayer>().CmdSetStartDetectPlayerPosBool(true);
+            LocalData.isCanCtrlUser = true;
+            LocalData.isOtherInterac = false;
+            localPlayerTs.GetComponent<MirrorPlayer>().CmdSetOtherInteracBool(false);
+            localPlayerTs.GetComponent<MirrorPlayer>().CmdSetCanCtrlUserBool(true);
             #region 更正搜索发送网络服务器交易Key获取地址停止继续执行
             if (LocalData.isStartGroundTreasHunt)
             {
@@ -335,16 +339,16 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                     if (LocalData.isGoogleMapsTeleport)
                     {
                         // This path reads a third comma field as the height, and the second field
-                        // is passed as the first argument. Input is expected as three fields, such
-                        // as "a,b,h".
-                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr[2]));
+                        // is passed as the first argument. A missing third field is treated as an
+                        // empty height.
+                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
                     }
                     else
                     {
                         // The non-Google path parses the third field as a double, so the height
                         // must be numeric here. On the Google path it stays a string and may be
                         // empty.
-                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), double.Parse(splitArr[2])));
+                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
                     }
                     Debugger.Log("数字");
                     PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
@@ -455,11 +459,11 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                     StopAllCoroutines();
                     if (LocalData.isGoogleMapsTeleport)
                     {
-                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr[2]));
+                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
                     }
                     else
                     {
-                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), double.Parse(splitArr[2])));
+                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
                     }
                     Debugger.Log("数字");
                     PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
@@ -780,6 +784,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             Debugger.Log("location.z=====" + toLocation.z);
             MathCalc.IsMapFlyFinish = false;
             CesiumFlyToController cesiumFlyToController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumFlyToController>();
+            cesiumFlyToController.OnFlightComplete -= FlyToController_OnFlightComplete;
             cesiumFlyToController.OnFlightComplete += FlyToController_OnFlightComplete;
             EventMgr.Ins.ExecuteEvent(EventTypes.UpdateLocationInfo, inputFieldCoordinates.text);
             cesiumFlyToController.FlyToLocationLongitudeLatitudeHeight(toLocation, 185.0f, 22.5f);
@@ -1238,8 +1243,11 @@ public class SearchGeocodeUserInput : CreateCustomObjets
     IEnumerator Wait(float time, Action action)
     {
         yield return new WaitForSeconds(time);
-        // This requires image to be set, whereas FlyPath checks it for null.
-        image.gameObject.SetActive(false);
+        // Like FlyPath, this checks image for null.
+        if (image != null)
+        {
+            image.gameObject.SetActive(false);
+        }
         action();
     }
 
@@ -1381,7 +1389,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
 
         // The elevation request puts latitude first in the query, as the Google Elevation API
         // expects.
-        string elevationUrl = $"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude},{longitude}&key={GameStart.googleMapKey}";
+        string elevationUrl = FormattableString.Invariant($"https://maps.googleapis.com/maps/api/elevation/json?locations={latitude},{longitude}&key={GameStart.googleMapKey}");
         using (UnityWebRequest webRequest = UnityWebRequest.Get(elevationUrl))
         {
             // These headers are attached to every outgoing request. The auth header carries an
@@ -1438,7 +1446,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                         else
                         {
                             // A non-empty height is used as is and replaces the elevation. It must
-                            // parse as a double, or the catch below only logs the error.
+                            // parse as a double, or the catch below logs the error and unlocks the UI.
                             cameraHeight = double.Parse(hei);
                         }
                         Unity.Mathematics.double3 doubleData = new Unity.Mathematics.double3(longitude, latitude, cameraHeight);
@@ -1578,6 +1586,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                             MathCalc.IsMapFlyFinish = false;
                             CesiumFlyToController cesiumFlyToController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent< CesiumFlyToController>();
                             // The completion handler is added on every long flight.
+                            cesiumFlyToController.OnFlightComplete -= FlyToController_OnFlightComplete;
                             cesiumFlyToController.OnFlightComplete += FlyToController_OnFlightComplete;
                             EventMgr.Ins.ExecuteEvent(EventTypes.UpdateLocationInfo, inputFieldCoordinates.text);
                             // The flight targets (longitude, latitude, height) as double3. The two
@@ -1920,6 +1929,20 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             catch (Exception ex)
             {
                 Debugger.LogException(ex);
+                UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "The address you entered is incorrect. Please try again.");
+                UIMgr.Ins.Close(UIType.UILoading);
+                UIMgr.Ins.SetActiveInputFields(true);
+                LocalData.isLoading = false;
+                LocalData.isCanCtrlUser = true;
+                LocalData.isOtherInterac = false;
+                Transform localPlayerTs = PlayerRolesMaster.Ins.localPlayer;
+                if (localPlayerTs != null && localPlayerTs.GetComponent<MirrorPlayer>() != null)
+                {
+                    MirrorPlayer mirrorPlayer = localPlayerTs.GetComponent<MirrorPlayer>();
+                    mirrorPlayer.CmdSetOtherInteracBool(false);
+                    mirrorPlayer.CmdSetCanCtrlUserBool(true);
+                    mirrorPlayer.CmdSetLoadingBool(false);
+                }
             }
         }
     }
@@ -2201,10 +2224,10 @@ public class SearchGeocodeUserInput : CreateCustomObjets
     void NoUseGoogleMapsGeoResp(ForwardGeocodeResponse res)
     {
         _hasResponse = true;
-        if (res == null)
+        if (res == null || res.Features == null || res.Features.Count == 0)
         {
-            // A null reply writes a placeholder into the address field and resets every loading
-            // and control flag.
+            // A null reply, or one with no features, writes a placeholder into the address field
+            // and resets every loading and control flag.
             inputFieldAddress.text = "no geocode response";
             Debugger.Log("No results found.");
             UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "The address you entered is incorrect. Please try again.");
