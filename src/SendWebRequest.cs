@@ -404,11 +404,34 @@ public class SendWebRequest : MonoBehaviour
         string listString = "[";
         foreach (var item in list)
         {
-            listString += $"{{\"role\": \"{item.role}\", \"content\": \"{item.content}\"}}, ";
+            listString += $"{{\"role\": \"{EscapeJsonString(item.role)}\", \"content\": \"{EscapeJsonString(item.content)}\"}}, ";
         }
         listString = listString.TrimEnd(',', ' ');
         listString += "]";
         return listString;
+    }
+
+    // Escapes a value for use inside a JSON string literal.
+    private string EscapeJsonString(string value)
+    {
+        if (value == null) return "";
+        StringBuilder sb = new StringBuilder();
+        foreach (char c in value)
+        {
+            switch (c)
+            {
+                case '"': sb.Append("\\\""); break;
+                case '\\': sb.Append("\\\\"); break;
+                case '\n': sb.Append("\\n"); break;
+                case '\r': sb.Append("\\r"); break;
+                case '\t': sb.Append("\\t"); break;
+                default:
+                    if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+                    else sb.Append(c);
+                    break;
+            }
+        }
+        return sb.ToString();
     }
 
 
