@@ -40,9 +40,9 @@ public class ServerResRequester
                 string[] msgset = json.Split(new char[] { ',' });
                 for (int i = 0; i < msgset.Length; i++)
                 {
-                    string[] s = msgset[i].Substring(1, msgset[i].Length - 2).Replace("\\", "").Split(new char[] { '@' });
+                    string[] s = msgset[i].Length < 2 ? null : msgset[i].Substring(1, msgset[i].Length - 2).Replace("\\", "").Split(new char[] { '@' });
 
-                    if (s != null && s.Length > 0)
+                    if (s != null && s.Length > 1)
                     {
                         CustomSingleBuilding csb = new CustomSingleBuilding();
                         csb.StrLatLng = s[1].Replace('$', ',');
@@ -111,6 +111,8 @@ public class ServerResRequester
                         }
                         else if (!foundModle.lat.Equals(cm.lat) || !foundModle.lng.Equals(cm.lng))
                         {
+                            foundModle.lat = cm.lat;
+                            foundModle.lng = cm.lng;
                             result.Add(foundModle);
                         }
                     }
@@ -177,6 +179,8 @@ public class ServerResRequester
                         }
                         else if (!foundModle.lat.Equals(cm.lat) || !foundModle.lng.Equals(cm.lng))
                         {
+                            foundModle.lat = cm.lat;
+                            foundModle.lng = cm.lng;
                             result.Add(foundModle);
                         }
 
