@@ -944,6 +944,7 @@ public class ServerSpaceDataRequester
             if (webRequest.result != UnityWebRequest.Result.Success)
             {
                 Debugger.Log(webRequest.error);
+                Download3DLibraryFileCallBack(threeDLibraryInfo, null);
             }
             else
             {
@@ -1309,7 +1310,7 @@ public class ServerSpaceDataRequester
         Debugger.Log("AddSpaceMessage bytesContent=======" + content);
         string currtime = System.DateTime.Now.Year + "." + System.DateTime.Now.Month + "." + System.DateTime.Now.Day + "  " + System.DateTime.Now.Hour + ":" + System.DateTime.Now.Minute;
 
-        string url = "https://www.calrinia.example/api/v1/game/editor/space/addcomment?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&spaceId=" + spaceId + "&content=" + content + "&skinCode=" + GameStart.skin + "&playerName=" + GameStart.username + "&commentTime=" + currtime + "&parentId=" + parentId;
+        string url = "https://www.calrinia.example/api/v1/game/editor/space/addcomment?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&spaceId=" + spaceId + "&content=" + Uri.EscapeDataString(content) + "&skinCode=" + GameStart.skin + "&playerName=" + Uri.EscapeDataString(GameStart.username ?? string.Empty) + "&commentTime=" + currtime + "&parentId=" + parentId;
         Debugger.Log("AddSpaceMessage:" + "https://www.calrinia.example/api/v1/game/editor/space/addcomment?userId=" + GameStart.CurrentUserId + "&spaceId=" + spaceId + "&content=" + content + "&skinCode=" + GameStart.skin + "&playerName=" + GameStart.username + "&commentTime=" + currtime + "&parentId=" + parentId);
         UnityWebRequest webRequest = UnityWebRequest.PostWwwForm(url, string.Empty);
         webRequest.certificateHandler = new WebRequestCertHandle();
