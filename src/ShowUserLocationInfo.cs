@@ -120,6 +120,8 @@ public class ShowUserLocationInfo : CreateCustomObjets
 
                 if (passedTimeAddr>=uptoTimeAddr)
                 {
+                    Transform camTransAddr = Camera.main.transform;
+                    currLatLng = new Vector2(camTransAddr.position.x, camTransAddr.position.z).GetGeoPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
                     HandleUserInput(currLatLng);
 
                     passedTimeAddr -= uptoTimeAddr;
