@@ -808,7 +808,7 @@ public class SpaceGoData : MonoBehaviour
 
     private void OnSliderChangeBaseScale(float value)
     {
-        inputFieldBaseScale.text = ((float)sliderScale.value).ToString();
+        inputFieldBaseScale.text = ((float)sliderBaseScale.value).ToString();
         if (currSelectedObj != null)
         {
 
@@ -859,11 +859,11 @@ public class SpaceGoData : MonoBehaviour
         // Any text that contains a minus sign sets the slider to 0 instead of being parsed.
         if (str.Contains("-"))
         {
-            sliderScale.value = 0;
+            sliderBaseScale.value = 0;
         }
         else
         {
-            sliderScale.value = float.Parse(str);
+            sliderBaseScale.value = float.Parse(str);
         }
     }
 
