@@ -9,6 +9,8 @@ public class SpaceObj_Life_Qi : MonoBehaviour
     public string filedID;
     //模型类型
     public ObjectType objectType;
+    //Awake是否已增加引用计数
+    private bool referenceCounted;
 
     ///记录模型信息（科普馆中对应具体模型）初始化
     public void Init(string filedID, ObjectType objectType, bool isPrefab = false)
@@ -33,6 +35,7 @@ public class SpaceObj_Life_Qi : MonoBehaviour
                 {
                     Debugger.Log("Stuff模型增加引用计数");
                     LocalData.modelPrefabsCachePool.IncreaseReferenceCount(filedID);
+                    referenceCounted = true;
                 }
 
                 break;
@@ -42,6 +45,7 @@ public class SpaceObj_Life_Qi : MonoBehaviour
                 {
                     Debugger.Log("Furniture模型增加引用计数");
                     LocalData.modelPrefabsCachePool.IncreaseReferenceCount(filedID);
+                    referenceCounted = true;
                 }
                     
                 break;
@@ -50,6 +54,7 @@ public class SpaceObj_Life_Qi : MonoBehaviour
                 {
                     Debugger.Log("AB包增加引用计数");
                     LocalData.assetBundlePrefabsCachePool.IncreaseReferenceCount(filedID);
+                    referenceCounted = true;
                 }
                 break;
         }
@@ -57,10 +62,12 @@ public class SpaceObj_Life_Qi : MonoBehaviour
 
     /// <summary>
     /// Mirrors Awake: each type releases its own pool, and only when the id is still cached. If
-    /// Awake counted nothing but Init set a cached id, this release has no matching increase.
+    /// Awake counted nothing, nothing is released here.
     /// </summary>
     private void OnDestroy()
     {
+        if (!referenceCounted)
+            return;
         switch (objectType)
         {
             case ObjectType.Stuff:
