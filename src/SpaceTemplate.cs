@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Mirror;
 using YooAsset;
@@ -548,9 +549,9 @@ public class SpaceTemplate : MonoBehaviour
 
         // Goes through ToString and Parse to turn the stored position into doubles for the
         // double-precision offset.
-        double x = double.Parse(newSpaceData.posX.ToString());
-        double y = double.Parse(newSpaceData.posY.ToString());
-        double z = double.Parse(newSpaceData.posZ.ToString());
+        double x = double.Parse(newSpaceData.posX.ToString(), CultureInfo.InvariantCulture);
+        double y = double.Parse(newSpaceData.posY.ToString(), CultureInfo.InvariantCulture);
+        double z = double.Parse(newSpaceData.posZ.ToString(), CultureInfo.InvariantCulture);
         Unity.Mathematics.double3 offsetPos = new Unity.Mathematics.double3(x, y, z);
         cmDetect.SetTargetAndOffsetPos(gameObject, Vector3.zero, offsetPos);
 
@@ -1110,7 +1111,13 @@ public class SpaceTemplate : MonoBehaviour
                                 unityWebRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
 
                                 // Request and wait for the desired page.
-                                await unityWebRequest.SendWebRequest().ToUniTask();
+                                try
+                                {
+                                    await unityWebRequest.SendWebRequest().ToUniTask();
+                                }
+                                catch (UnityWebRequestException)
+                                {
+                                }
 
                                 if (unityWebRequest.result == Network.UnityWebRequest.Result.Success)
                                 {
