@@ -40,6 +40,10 @@ public class SwitchPlayer : MonoBehaviour
             // The local player may not exist yet on early frames; getting it is retried until it
             // is set.
             player = PlayerRolesMaster.Ins.localPlayer;
+            if (player == null)
+            {
+                return;
+            }
             mirrorPlayer = player.GetComponent<MirrorPlayer>();
         }
         // All of the car and camera handling runs only while the walking avatar is active.
