@@ -43,10 +43,10 @@ public class TerrainCtrl : MonoBehaviour
         var trees = terrainData.treeInstances;
         for (i = 0; i < trees.Length; i++)
         {
-            // Tree positions are normalised 0 to 1, so (x, z) becomes (1 - z, x); for example
-            // (0.2, 0.7) goes to (0.3, 0.2).
-            trees[i].position = new Vector3(1.0f - trees[i].position.z,
-                0.0f, trees[i].position.x);
+            // Tree positions are normalised 0 to 1, so (x, z) becomes (z, 1 - x); for example
+            // (0.2, 0.7) goes to (0.7, 0.8).
+            trees[i].position = new Vector3(trees[i].position.z,
+                0.0f, 1.0f - trees[i].position.x);
             // Height is read from the already rotated heightmap and divided by size.y to stay
             // normalised.
             trees[i].position.y = terrainData.GetInterpolatedHeight
