@@ -386,7 +386,10 @@ public class Test : MonoBehaviour
     private void OnDestroy()
     {
         // File.Move throws if the source is missing or the destination already exists.
-        File.Move(newVideoFilePath, oldVideoFilePath);
+        if (!string.IsNullOrEmpty(newVideoFilePath) && !string.IsNullOrEmpty(oldVideoFilePath))
+        {
+            File.Move(newVideoFilePath, oldVideoFilePath);
+        }
     }
 
     private void CreateScreenXRay()
