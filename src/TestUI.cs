@@ -53,10 +53,14 @@ public class TestUI : MonoBehaviour
                 
                 if (selectObj != null)
                 {
-                    // The selected object must carry an InputField, or GetComponent returns null
-                    // here.
-                    selectObj.GetComponent<InputField>().ActivateInputField();
-                    selectObj.GetComponent<InputField>().Select();
+                    // Only a selected object that carries an InputField is re-activated; for any
+                    // other object GetComponent returns null here.
+                    InputField field = selectObj.GetComponent<InputField>();
+                    if (field != null)
+                    {
+                        field.ActivateInputField();
+                        field.Select();
+                    }
                     Debugger.Log("objName=" + selectObj.name);
                 }
                 else
