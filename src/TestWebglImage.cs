@@ -73,10 +73,9 @@ public class TestWebglImage : MonoBehaviour
         {
             GameObject item = null;
             Debugger.Log(" SetImage Instantiate ! ");
-            item = GameObject.Instantiate(m_prefabOfPhotoFrame);
-            // This second frame is placed one unit left of the player, lifted by the negated
-            // height of the CitySimulatorMap object; it gets no texture or name.
-            GameObject.Instantiate(m_prefabOfPhotoFrame, new Vector3(player.transPerson.localPosition.x - 1f, -GameObject.Find("CitySimulatorMap").transform.position.y + player.transPerson.localPosition.y, player.transPerson.localPosition.z), Quaternion.identity);
+            // The frame is placed one unit left of the player, lifted by the negated
+            // height of the CitySimulatorMap object.
+            item = GameObject.Instantiate(m_prefabOfPhotoFrame, new Vector3(player.transPerson.localPosition.x - 1f, -GameObject.Find("CitySimulatorMap").transform.position.y + player.transPerson.localPosition.y, player.transPerson.localPosition.z), Quaternion.identity);
             if (item != null)
             {
                 Debugger.Log(" SetImage get  image info ! ");
@@ -472,7 +471,10 @@ public class TestWebglImage : MonoBehaviour
                         ResetShader(obj);
                         Material mat = assetBundle.LoadAsset<Material>(assetName);
 
-                        obj.GetComponentsInChildren<Renderer>()[0].material = mat;
+                        if (mat != null)
+                        {
+                            obj.GetComponentsInChildren<Renderer>()[0].material = mat;
+                        }
                     }
                 }
             }
