@@ -162,9 +162,10 @@ namespace TexasHoldemPoker
         public WinChip SettleAccountsChip(int _number, ChipType _chipType)
 
         {
-            // _number is only checked for being positive and is never decreased, so every matching
-            // slot is collected however small _number is.
+            // _number is decreased once per chip taken, so at most _number matching slots are
+            // collected.
             WinChip mWinChip = new WinChip();
+            mWinChip.mRemainChipNumber = _number;
             List<GameObject> _mWinChipList = new List<GameObject>();
             for (int i = 0; i < mChipPointList.Count; i++)
 
@@ -176,6 +177,7 @@ namespace TexasHoldemPoker
                     _mWinChipList.Add(mChipPointList[i].transform.GetChild(0).gameObject);
                     // Counts down once per chip taken.
                     mWinChip.mRemainChipNumber--;
+                    _number--;
                 }
             }
 
