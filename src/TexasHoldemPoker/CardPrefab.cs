@@ -230,7 +230,7 @@ namespace TexasHoldemPoker
                         GameBasePanel.instance.SetBestUICard(mPlayerCardInfo);
                         // If the local player is leaving immediately, no display-completed message
                         // is sent for the dealt card.
-                        if (!GameControl.instance.GetPlayerControl(GameInfoManager.PlayerId).ExitImmediately) //立即离开C牌不发送
+                        if (GameControl.instance.GetPlayerControl(GameInfoManager.PlayerId) == null || !GameControl.instance.GetPlayerControl(GameInfoManager.PlayerId).ExitImmediately) //立即离开C牌不发送
                         {
                             MessageSendScript.RequestPlayerCarddisplayCompleted(mPlayerCardInfo.mUserId, mPlayerCardInfo.mCard);
 
