@@ -261,7 +261,7 @@ namespace TexasHoldemPoker
         {
             if (mPlayerCardPool.PlayerInfo != null)
             {
-                mPlayerCardPool.PlayerControl.StopExit();
+                mPlayerCardPool.PlayerControl?.StopExit();
             }
         }
     }
