@@ -303,6 +303,7 @@ namespace TexasHoldemPoker
             {
                 mPublicCardDic.Clear();
             }
+            bool _hasNewCard = false;
             for (int i = 0; i < mPublicCardResp.Card.Count; i++)
             {
                 // Only cards with no slot yet on the table are fetched and dealt. A card already
@@ -311,16 +312,20 @@ namespace TexasHoldemPoker
                 if (TexasDesk.instance.GetPublicIndexCard(mPublicCardResp.Card[i].CardIndex) == null)
                 {
                     await GetPublicCard(mPublicCardResp.Card[i]);
-                    TexasDesk.instance.ClosePlayerLastBotInfo();
-                    // Setting CardAction starts the Knock animation. Its end event
-                    // (KnockAnimetionPlayerOver) then starts the deal, so the dealing begins
-                    // through this setter.
-                    CardAction = CardAction.PublicCard;
+                    _hasNewCard = true;
                 }
                 else
                 {
                     PitchCardEnd();
                 }
+            }
+            if (_hasNewCard)
+            {
+                TexasDesk.instance.ClosePlayerLastBotInfo();
+                // Setting CardAction starts the Knock animation. Its end event
+                // (KnockAnimetionPlayerOver) then starts the deal, so the dealing begins
+                // through this setter.
+                CardAction = CardAction.PublicCard;
             }
         }
         public async Task GetPlayerCard(Card _card, string _userId)
