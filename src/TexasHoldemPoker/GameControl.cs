@@ -175,11 +175,11 @@ namespace TexasHoldemPoker
                     List<string> mJoinGameRespPlayerInfoKey = new List<string>(mJoinGameResp.PlayerInfo.Keys);
                     for (int i = 0; i < mJoinGameRespPlayerInfoKey.Count; i++)
                     {
-                        // New ids are added to the caller's dictionary with Add, which throws if
-                        // the caller already holds that id.
+                        // New ids are stored in the caller's dictionary by key, replacing any entry
+                        // the caller already holds for that id.
                         if (!mPlayerDic.ContainsKey(mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].UserId))
                         {
-                            _gamePlayerDic.Add(mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].UserId, mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]]);
+                            _gamePlayerDic[mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].UserId] = mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]];
 
                             GameInfoConfig.AddJoinRoomPlayerList(mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]]);
                             if (GetPlayerControl(mJoinGameResp.PlayerInfo[mJoinGameRespPlayerInfoKey[i]].UserId) == null)
