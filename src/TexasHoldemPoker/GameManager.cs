@@ -119,7 +119,7 @@ namespace TexasHoldemPoker
             // action number passed on to UpdatePlayerCards.
             if (!TexasDesk.instance.GetPlayerParticipateInThisGame(GameInfoConfig.PlayerInfo.UserId))
             {
-                JoinGameNestStepDecide(mJoinGameResp, 100);
+                await JoinGameNestStepDecide(mJoinGameResp, 100);
             }
             // Public card slots are checked against what was recorded for the current hand, so
             // missing cards can be handled.
@@ -644,7 +644,7 @@ namespace TexasHoldemPoker
             // skipped.
             foreach (var resource in loadedResources)
             {
-                if (resource != null)
+                if (resource != null && !(resource is GameObject) && !(resource is Component))
                 {
                     Resources.UnloadAsset(resource);
                 }
