@@ -296,7 +296,7 @@ namespace TexasHoldemPoker
                 {
                     if (gameObjectConfig.mGameBotActionList[i].mAtPresentBotAction == _atPresentBotAction)
                     {
-                        return gameObjectConfig.mGameBotActionList[i + 1].mBotName;
+                        return i + 1 < gameObjectConfig.mGameBotActionList.Count ? gameObjectConfig.mGameBotActionList[i + 1].mBotName : "None";
                     }
                 }
             }
