@@ -137,7 +137,8 @@ namespace TexasHoldemPoker
         public void ContentHeight(float _height)
         {
             // Content only grows: scrolling is turned on and the top-centre pivot keeps the first
-            // row at the top; if not taller, scrolling is turned off and the old height stays.
+            // row at the top; if not taller, the old height stays and scrolling is on only while
+            // the content overflows the viewport.
             if( _height > mContent.GetComponent<RectTransform>().sizeDelta.y)
             {
                 mScrollRect.GetComponent<ScrollRect>().enabled = true;
@@ -149,7 +150,7 @@ namespace TexasHoldemPoker
             }
             else
             {
-                mScrollRect.GetComponent<ScrollRect>().enabled = false;
+                mScrollRect.GetComponent<ScrollRect>().enabled = mContent.GetComponent<RectTransform>().sizeDelta.y > mScrollRect.GetComponent<ScrollRect>().viewport.rect.height;
             }
         }
 
