@@ -479,8 +479,12 @@ namespace TexasHoldemPoker {
             {
                 for (int i = 0; i < mPlayerInfoNameList.Count; i++)
                 {
-                    // Indexing the map throws KeyNotFoundException if a name is missing, so
-                    // mPlayerInfoNameList must hold keys of this same map.
+                    // Names missing from this map are skipped, since indexing the map with them
+                    // would throw KeyNotFoundException.
+                    if (!_playerinfoDic.ContainsKey(mPlayerInfoNameList[i]))
+                    {
+                        continue;
+                    }
                     if (TexasDesk.instance.GetUserChair(_playerinfoDic[mPlayerInfoNameList[i]].UserId) != null)
                     {
                         // Reference comparison: any newly received PlayerInfo object counts as
@@ -534,6 +538,10 @@ namespace TexasHoldemPoker {
                 // 更新 bottom_pour_resp 信息
                 for (int i = 0; i < mPlayerInfoNameList.Count; i++)
                 {
+                    if (!_playerinfoDic.ContainsKey(mPlayerInfoNameList[i]))
+                    {
+                        continue;
+                    }
                     if (TexasDesk.instance.GetUserChair(_playerinfoDic[mPlayerInfoNameList[i]].UserId) != null)
                     {
                         // Bottom bets are pushed only when the chair reports they differ.
