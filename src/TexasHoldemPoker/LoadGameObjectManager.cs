@@ -106,9 +106,8 @@ namespace TexasHoldemPoker {
             GameObject _workObject = Object.Instantiate(_object);
             _workObject.transform.SetParent(_parent);
             _workObject.transform.eulerAngles = new Vector3(0, 0, 0);
-            // The parent's world position is set as a local position, so the card lands at the
-            // parent's origin only when the parent sits at the world origin.
-            _workObject.transform.localPosition = _parent.position;
+            // The card is placed at the parent's origin.
+            _workObject.transform.localPosition = Vector3.zero;
             _workObject.transform.localScale = Vector3.one * 3.40f;
             return _workObject;
         }
