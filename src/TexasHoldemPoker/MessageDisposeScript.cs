@@ -696,9 +696,9 @@ namespace TexasHoldemPoker
                 default:
                     if (GetBool(_SendMessage.ExitUserResp.IsHaveShowdown))
                         TexasDesk.instance.SetPlayerBotNextStop(_SendMessage.ExitUserResp.UserId, NextStopAction.RequestSettle);
-                    // In the default case GetPlayerControl is used without a null check. An
-                    // unknown user id throws here.
-                    if (GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).SitDownAction == SitDownAction.No)
+                    // In the default case a user id with no player control skips the entry flag
+                    // and still takes the voluntary-withdrawal path.
+                    if (GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId) != null && GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).SitDownAction == SitDownAction.No)
                     {
                         GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).IntoRoomAction = IntoRoomAction.Error;
                     }
