@@ -133,6 +133,7 @@ namespace TexasHoldemPoker
                 }
                 catch (Exception ex)
                 {
+                    Debug.LogException(ex);
                 }
                 // Runs after the catch as well, so a failing message still waits 10 ms before the
                 // next pass instead of spinning.
