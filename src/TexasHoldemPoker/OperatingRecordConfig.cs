@@ -130,11 +130,11 @@ namespace TexasHoldemPoker
         // 返回游戏日志配置
         public static OperatingRecordConfig LoadOperatingRecordConfig()
         {
-            // mConfig is private and never set, so every call hits Resources.Load. The cached
+            // mConfig keeps the first loaded instance, so later calls skip Resources.Load. The cached
             // lists rely on the loaded instance being the same object each time.
             if (mConfig == null)
             {
-                return Resources.Load<OperatingRecordConfig>("Config/OperatingRecordConfig");
+                return mConfig = Resources.Load<OperatingRecordConfig>("Config/OperatingRecordConfig");
             }
             else
             {
