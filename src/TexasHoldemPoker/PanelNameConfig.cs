@@ -26,8 +26,7 @@ namespace TexasHoldemPoker
         public static PanelName_Obj GetPanelConfigByName(PanelName panelName)
         {
             // Loads from "Config/PanelConfig" and caches the result in panelConfig.
-            // LoadPanelNameConfig below uses "Data/panelConfig", so whichever runs first decides
-            // which asset is cached.
+            // LoadPanelNameConfig below uses the same path, so either may run first.
             if (panelConfig == null)
             {
                 panelConfig = Resources.Load<PanelNameConfig>("Config/PanelConfig");
@@ -45,7 +44,7 @@ namespace TexasHoldemPoker
         {
             if (panelConfig == null)
             {
-                panelConfig = Resources.Load<PanelNameConfig>("Data/panelConfig");
+                panelConfig = Resources.Load<PanelNameConfig>("Config/PanelConfig");
             }
             return panelConfig;
         }
