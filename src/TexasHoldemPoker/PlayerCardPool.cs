@@ -244,11 +244,11 @@ namespace TexasHoldemPoker
             if (mPlayerInfo != playerInfo)
             {
                 mBlindInjection = false;
-                // When the stack size differs the stacks are rebuilt from the old mPlayerInfo
-                // value before the new object is stored, so mPlayerInfo must be non-null here.
-                if (mPlayerInfo.DragInChip != playerInfo.DragInChip)
+                // When a stored stack size differs the stacks are rebuilt from the new
+                // playerInfo value before the new object is stored.
+                if (mPlayerInfo != null && mPlayerInfo.DragInChip != playerInfo.DragInChip)
                 {
-                    await LoadingChips(mPlayerInfo.DragInChip);
+                    await LoadingChips(playerInfo.DragInChip);
                 }
                 mPlayerInfo = playerInfo;
 
@@ -331,14 +331,16 @@ namespace TexasHoldemPoker
             {
                 switch (GameManager.GamePlayerDis[mPlayerInfo.UserId].RoleAssignment)
                 {
-                    // Only values 2 and 3 are mapped; any other role leaves the previous
-                    // mRoleAssignment unchanged.
+                    // Only values 2 and 3 are mapped; any other role clears mRoleAssignment.
                     case 2://SB
 
                         mRoleAssignment = RoleAssignment.LittleBlind;
                         break;
                     case 3://BB
                         mRoleAssignment = RoleAssignment.BigBlind;
+                        break;
+                    default:
+                        mRoleAssignment = default(RoleAssignment);
                         break;
                 }
             }
@@ -372,9 +374,9 @@ namespace TexasHoldemPoker
         public async Task SetBottomBot(BottomPourResp bottomPourResp)
         {
             LastBot lastBot = new LastBot();
-            // The bookkeeping runs on a worker thread; SetLastBot and the ChipNumber setter run
-            // after the await.
-            await Task.Run(() =>
+            // The bookkeeping runs on the calling thread; SetLastBot and the ChipNumber setter run
+            // after it.
+            new Action(() =>
             {
                 //每个玩家最后一个下注的音效跟随自己记录，避免数组没有这么长的问题
                 if (TexasDesk.instance.GetCurrentMaxBetAmount() == 0)
@@ -403,7 +405,7 @@ namespace TexasHoldemPoker
                     lastBot = null;
                 }
 
-            });
+            }).Invoke();
             if (lastBot != null)
             {
                 TexasDesk.instance.SetLastBot(lastBot);
