@@ -483,12 +483,22 @@ namespace TexasHoldemPoker
             ExitImmediately = false;
             mFoldAndLeave = FoldAndLeave.None;
             mAnimator = GetComponent<Animator>();
-            // The components are added on every enable, so the rigidbody and collider settings
-            // come from GameInfoConfig each time.
-            mRigidbody = gameObject.AddComponent<Rigidbody>();
+            mAnimator.enabled = true;
+            // The components are added on the first enable and reused after that, so the rigidbody
+            // and collider settings come from GameInfoConfig each time.
+            mRigidbody = GetComponent<Rigidbody>();
+            if (mRigidbody == null)
+            {
+                mRigidbody = gameObject.AddComponent<Rigidbody>();
+            }
             GameInfoConfig.AssignRigidbodyProperties(mRigidbody);
-            mCollider = gameObject.AddComponent<CapsuleCollider>();
-            GameInfoConfig.AssignColliderProperties(GetComponent<CapsuleCollider>());
+            mCollider = GetComponent<CapsuleCollider>();
+            if (mCollider == null)
+            {
+                mCollider = gameObject.AddComponent<CapsuleCollider>();
+            }
+            mCollider.enabled = true;
+            GameInfoConfig.AssignColliderProperties(mCollider);
             mAnimator.runtimeAnimatorController = GameInfoConfig.PlayerAnimator.runtimeAnimatorController;
             // Cards are parented under a holder loaded beneath the right hand's middle finger
             // bone; FindDeepChild returns null when the rig has no bone by that name.
@@ -636,6 +646,7 @@ namespace TexasHoldemPoker
                 Debugger.Log("Chair;");
                 mRigidbody.velocity = Vector3.zero;
                 mCollider.enabled = false;
+                transform.DOKill();
                 targetWayNode = null;
                 mAnimator.speed = 0;
                 mPlayerAction = PlayerAction.None;
@@ -1039,8 +1050,9 @@ namespace TexasHoldemPoker
             mIntoRoomAction = IntoRoomAction.Normal;
             Debugger.Log(mDrawCardList.Count);
             // With no cards held the player leaves straight away; with two or more held they fold
-            // first, and PlayerAnimationEnd finishes the exit after the fold animation. Exactly
-            // one card starts neither path.
+            // first, and PlayerAnimationEnd finishes the exit after the fold animation. With
+            // exactly one card the leave flag is set, so the fold starts once the second card
+            // arrives.
             if (mDrawCardList.Count == 0)
             {
                 await ExitRoomAction();
@@ -1050,6 +1062,10 @@ namespace TexasHoldemPoker
             {
                 mExitImmediately = true;
                 GameAction = 9;
+            }
+            else
+            {
+                mExitImmediately = true;
             }
         }
 
