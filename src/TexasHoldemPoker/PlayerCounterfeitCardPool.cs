@@ -69,6 +69,7 @@ namespace TexasHoldemPoker
                 if (mCardPerfabDic.TryGetValue(_layout, out GameObject cdGameObject) == false || cdGameObject == null)//Tryget() 中文翻译：尝试拿 
                 {
                     mCardPerfabDic[_layout] = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform);
+                    mCardPerfabDic[_layout].GetComponent<CardPrefab>().PlayerCardInfo(_playerCardInfo);
                     mTakeOutCard = mCardPerfabDic[_layout];
                     mCardPerfabDic[_layout] = null;
                     return mTakeOutCard;
@@ -108,12 +109,12 @@ namespace TexasHoldemPoker
                 }
                 else
                 {
-                    Destroy(mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex]);
+                    GameObject oldCard = mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex];
                     _card.transform.SetParent(transform);
                     _card.transform.localPosition = Vector3.zero;
                     _card.SetActive(false);
                     mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] = _card;
-                    TexasDesk.instance.DestroyGameObject(_card);
+                    TexasDesk.instance.DestroyGameObject(oldCard);
                 }
             }
             else
