@@ -726,7 +726,9 @@ namespace TexasHoldemPoker {
       }
       // Map entries from other replace entries with the same key here and other keys are kept, so
       // a merge cannot remove a key from highCardMap.
-      highCardMap_.Add(other.highCardMap_);
+      foreach (var entry in other.highCardMap_) {
+        highCardMap_[entry.Key] = entry.Value;
+      }
       if (other.BuildRoomPrivilege.Length != 0) {
         BuildRoomPrivilege = other.BuildRoomPrivilege;
       }
