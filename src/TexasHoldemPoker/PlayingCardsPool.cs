@@ -51,6 +51,11 @@ namespace TexasHoldemPoker
                 if (!mTexasDeskCardDic.ContainsKey(GameObjectConfig.CardSuitList[i]))
                 {
                     var obj = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CardSuitList[i].mCardPerfab, mCardPool);
+                    if (mTexasDeskCardDic.ContainsKey(GameObjectConfig.CardSuitList[i]))
+                    {
+                        Destroy(obj);
+                        continue;
+                    }
                     mTexasDeskCardDic.Add(GameObjectConfig.CardSuitList[i], obj);
                     // Preloaded cards start hidden and are only shown when taken out.
                     mTexasDeskCardDic[GameObjectConfig.CardSuitList[i]].SetActive(false);
@@ -237,7 +242,7 @@ namespace TexasHoldemPoker
             {
                 // Entries whose pool object is null get a new one; existing ones are told to check
                 // their own cards.
-                if (mPlayerCardPool[PlayerIdList[i]] is null)
+                if (mPlayerCardPool[PlayerIdList[i]] == null)
                 {
                     mPlayerCardPool[PlayerIdList[i]] = await LoadGameObjectManager.LoadGameObject(GameObjectConfig.PlayerCardPool, mCounterfeitCardPool);
                 }
