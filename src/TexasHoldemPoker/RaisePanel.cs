@@ -109,7 +109,7 @@ namespace TexasHoldemPoker
             int roundedValue = Mathf.RoundToInt(value);
             // The clamp also covers a stack smaller than m_MinRaise, where the result becomes the
             // stack.
-            roundedValue = Mathf.Clamp(roundedValue, m_MinRaise, m_MaxChips);
+            roundedValue = Mathf.Clamp(roundedValue, Mathf.Min(m_MinRaise, m_MaxChips), m_MaxChips);
             SetAmount(roundedValue);
         }
 
