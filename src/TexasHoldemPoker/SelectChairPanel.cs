@@ -174,10 +174,10 @@ namespace TexasHoldemPoker
                 mRoomPlayerNumber.text = (GameInfoConfig.RoomPlayerInfoDicCount).ToString() + " / 9";
                 GameInfoManager.RoomMinBlind = mRoomInfoResp.MinBlind;
                 GameInfoManager.RoomBigBlind = mRoomInfoResp.BigBlind;
-                mMatchName.text = roomInfoResp.MatchName;
+                mMatchName.text = mRoomInfoResp.MatchName;
                 DateTime startTime;
                 // A time that fails to parse hides its label rather than showing a default date.
-                bool istrueStartTime = DateTime.TryParse(roomInfoResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime);
+                bool istrueStartTime = DateTime.TryParse(mRoomInfoResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime);
                 if (istrueStartTime)
                 {
                     // 2. 转换为时区对应的本地时间
@@ -192,7 +192,7 @@ namespace TexasHoldemPoker
                 }
 
                 DateTime endTime;
-                bool istrueEndTime = DateTime.TryParse(roomInfoResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime);
+                bool istrueEndTime = DateTime.TryParse(mRoomInfoResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime);
                 if (istrueEndTime)
                 {
                     // 2. 转换为时区对应的本地时间
