@@ -867,7 +867,8 @@ namespace TexasHoldemPoker
                 {
                     this.DecideRoundBettingOver(GameInfoConfig.GetBool(_exitUserResp.IsRoundBettingOver));
                     this.DecideHaveShowDown(_exitUserResp);
-                    await GameControl.instance.GetPlayerControl(_exitUserResp.UserId).OtherPlayerLeaveGame();
+                    if (GameControl.instance.GetPlayerControl(_exitUserResp.UserId) != null)
+                        await GameControl.instance.GetPlayerControl(_exitUserResp.UserId).OtherPlayerLeaveGame();
                 }
             }
             else
@@ -878,7 +879,7 @@ namespace TexasHoldemPoker
                     GameUIManage.DisPanel(_panelName);
                     GameManager.ExitRoom();
                 }
-                else
+                else if (GameControl.instance.GetPlayerControl(_exitUserResp.UserId) != null)
                 {
                     GameControl.instance.GetPlayerControl(_exitUserResp.UserId).ExitGameHandId = _handId;
 
@@ -1160,8 +1161,13 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         public bool IsGamePlayAnimator()
         {
-            // Reports player animations only when the croupier is idle; if the croupier is
-            // animating this returns false.
+            // Reports player animations only when the croupier is idle; while the croupier deals
+            // cards this returns true.
+            if (mCroupierControl.DealPlayerCard == DealPlayerCard.GameDealCard || mCroupierControl.DealPublicCard == DealPublicCard.GameDealCard)
+            {
+                return true;
+            }
+
             if (!mCroupierControl.IsPlayAnimation())
             {
                 for (int i = 0; i < mGamePlayerInfoList.Count; i++)
