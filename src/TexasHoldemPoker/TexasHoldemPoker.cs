@@ -718,7 +718,7 @@ public sealed class OperatingecordHaveShowdown : pb::IMessage<OperatingecordHave
       }
       // Map merge adds the other side's entries; on a duplicate key the incoming value takes the
       // place of the existing one.
-      highCardMap_.Add(other.highCardMap_);
+      highCardMap_.MergeFrom(other.highCardMap_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
