@@ -84,6 +84,7 @@ namespace TexasHoldemPoker
         private void OnClosed(WebSocket ws, UInt16 code, string message)
         {
             Debugger.Log(string.Format("-WebSocket closed! Code: {0} Message: {1}\n", code, message));
+            _webSocket = null;
         }
         private void OnError(WebSocket ws, string reason)
         {
@@ -176,14 +177,14 @@ namespace TexasHoldemPoker
             Debugger.Log("发送信息  =   " + sendMessage);
             Debugger.Log("Local Time: " + DateTime.Now.ToString());
             Debugger.Log("_webSocket : " + _webSocket);
-            // Sends with no network probe and no null or open check, unlike SendMsg.
-            _webSocket.Send(sendMessage.ToByteArray());
+            // Sends with no network probe and no open check, unlike SendMsg.
+            _webSocket?.Send(sendMessage.ToByteArray());
             _connectionFailCount = 0;
         }
 
         public void CloseSocket()
         {
-            _webSocket.Close(1000, "Bye!");
+            _webSocket?.Close(1000, "Bye!");
         }
 
         private async void OnOpen(WebSocket ws)
@@ -267,9 +268,9 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         private async Task CloseTakenSeat()
         {
-            // Runs on a thread-pool thread, so the queue is read and replaced off Unity's main
+            // Runs on the calling thread, so the queue is read and replaced on Unity's main
             // thread.
-            await Task.Run(() =>
+            await Task.CompletedTask;
             {
                 var sendMessages = MessageSendScript.mSendMessageQueue.ToList();
                 for (int i = 0; i < sendMessages.Count; i++)
@@ -287,7 +288,7 @@ namespace TexasHoldemPoker
                 // A new queue object replaces the old one, so anyone holding the previous
                 // reference keeps the old contents.
                 MessageSendScript.mSendMessageQueue = new Queue<SendMessage>(sendMessages);
-            });
+            }
         }
 
         private void OnMessageReceived(WebSocket ws, string message)
