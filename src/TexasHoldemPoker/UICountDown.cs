@@ -38,9 +38,8 @@ namespace TexasHoldemPoker
                 }
                 else
                 {
-                    // Later starts pass time/20 as an integer layer index, not as a time, so the
-                    // clip restarts rather than seeking.
-                    mUICountDown.GetComponent<Animator>().Play("20S", _time / 20);
+                    // Later starts seek the same way from the remaining time.
+                    mUICountDown.GetComponent<Animator>().Play("20S", 0, 1 - _time / 20.0f);
                     mUICountDown.GetComponent<Animator>().speed = 1;
                     mUICountDown.enabled = _value;
                 }
