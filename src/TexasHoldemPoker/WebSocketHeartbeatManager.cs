@@ -100,6 +100,8 @@ namespace TexasHoldemPoker
                         // again to resume monitoring.
                         return;
                     }
+
+                    _ws.Send(HeartbeatSendMsg);
                 }
             }
             catch (OperationCanceledException) { }
