@@ -207,14 +207,14 @@ public class ThreeDLibraryContent : MonoBehaviour
                     // Record order on the page decides sibling order, so items follow the server's
                     // ordering.
                     tempObj.transform.SetSiblingIndex(i);
-                    // Once an item sits at child 0, the grid object moves under that item and is
-                    // centred there; after that its parent is no longer this transform, so this
+                    // The first item shown on the page takes the grid object under it, centred
+                    // there; after that its parent is no longer this transform, so this
                     // runs at most once until Update3DLibraryData parents it back.
                     if (contentGridsObj != null && contentGridsObj.transform.parent == transform)
                     {
-                        // Child 0 is expected to carry ThreeDLibraryItem; the log line reads its
-                        // id directly, so any other object there fails here.
-                        Transform secondItemTf = transform.GetChild(0);
+                        // The grid goes under the item just shown, which carries ThreeDLibraryItem;
+                        // the log line reads its id directly.
+                        Transform secondItemTf = tempObj.transform;
                         Debugger.Log("secondItemTf.id========" + secondItemTf.GetComponent<ThreeDLibraryItem>().id);
                         contentGridsObj.transform.SetParent(secondItemTf, false);
                         RectTransform contentRectTransfrom = contentGridsObj.GetComponent<RectTransform>();
@@ -300,7 +300,7 @@ public class ThreeDLibraryContent : MonoBehaviour
 
                                 if (contentGridsObj != null && contentGridsObj.transform.parent == transform)
                                 {
-                                    Transform secondItemTf = transform.GetChild(0);
+                                    Transform secondItemTf = tempObj.transform;
                                     Debugger.Log("secondItemTf.id========" + secondItemTf.GetComponent<ThreeDLibraryItem>().id);
                                     contentGridsObj.transform.SetParent(secondItemTf, false);
                                     RectTransform contentRectTransfrom = contentGridsObj.GetComponent<RectTransform>();
