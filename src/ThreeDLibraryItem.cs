@@ -57,8 +57,8 @@ public class ThreeDLibraryItem : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // The icon stops catching raycasts during loading and is re-enabled only when the model
-        // finishes.
+        // The icon stops catching raycasts during loading and is re-enabled when the model
+        // finishes or fails to load.
         imgThreeDLibraryIcon.raycastTarget = false;
         if (threeDLibraryObj != null)
         {
@@ -106,6 +106,12 @@ public class ThreeDLibraryItem : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
     private void Download3DLibraryFileCallBack(ThreeDLibraryInfo threeDLibraryInfo, byte[] bytes)
     {
+        // A failed download hands no bytes; it ends like a failed load.
+        if (bytes == null)
+        {
+            OnError(null);
+            return;
+        }
         var stream = new System.IO.MemoryStream(bytes);
         var assetLoaderOptions = ToolMgr.Ins.GetAssetLoaderOptions();
         AssetLoader.LoadModelFromStream(stream, threeDLibraryInfo.fileName, null, OnLoad, null, OnProgress, OnError, null, assetLoaderOptions);
@@ -237,7 +243,9 @@ public class ThreeDLibraryItem : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
     private void OnError(IContextualizedError obj)
     {
-        Debugger.LogError(string.Format("OnError   An error occurred while loading your Model: {0}", obj.GetInnerException()));
+        Debugger.LogError(string.Format("OnError   An error occurred while loading your Model: {0}", obj?.GetInnerException()));
+        imgThreeDLibraryIcon.raycastTarget = true;
+        Destroy(threeDLibraryObj);
     }
 
     public void OnDrag(PointerEventData eventData)
