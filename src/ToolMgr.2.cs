@@ -176,12 +176,12 @@ public partial class ToolMgr : Entity
 
                 // Keeps only digits and dots, so "12.5MB" becomes "12.5" before the numeric check
                 // and the parse.
-                ByteConversionGBMBKB = System.Text.RegularExpressions.Regex.Replace(ByteConversionGBMBKB, "[^\\d.\\d]", "");
+                ByteConversionGBMBKB = System.Text.RegularExpressions.Regex.Replace(ByteConversionGBMBKB.Replace(',', '.'), "[^\\d.\\d]", "");
                 bool ident1 = System.Text.RegularExpressions.Regex.IsMatch(ByteConversionGBMBKB, "^[+-]?\\d*[.]?\\d*$");//判断是否为数字，正则表达式
 
                 if (ident1)
                 {
-                    decimal videoSize = decimal.Parse(ByteConversionGBMBKB);
+                    decimal videoSize = decimal.Parse(ByteConversionGBMBKB, System.Globalization.CultureInfo.InvariantCulture);
                     decimal videoBenchmarkSize = 60;
                     //上传文件大小超出 60mb
                     if (videoSize > videoBenchmarkSize)
@@ -314,12 +314,12 @@ public partial class ToolMgr : Entity
 
                 // Keeps only digits and dots, so "12.5MB" becomes "12.5" before the numeric check
                 // and the parse.
-                ByteConversionGBMBKB = System.Text.RegularExpressions.Regex.Replace(ByteConversionGBMBKB, "[^\\d.\\d]", "");
+                ByteConversionGBMBKB = System.Text.RegularExpressions.Regex.Replace(ByteConversionGBMBKB.Replace(',', '.'), "[^\\d.\\d]", "");
                 bool ident1 = System.Text.RegularExpressions.Regex.IsMatch(ByteConversionGBMBKB, "^[+-]?\\d*[.]?\\d*$");//判断是否为数字，正则表达式
                 
                 if(ident1)
                 {
-                    decimal videoSize = decimal.Parse(ByteConversionGBMBKB);
+                    decimal videoSize = decimal.Parse(ByteConversionGBMBKB, System.Globalization.CultureInfo.InvariantCulture);
                     decimal videoBenchmarkSize = 60;
                     //上传文件大小超出 60mb
                     if (videoSize > videoBenchmarkSize)
