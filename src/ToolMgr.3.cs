@@ -35,7 +35,7 @@ public partial class ToolMgr : MS.Entity
 
     /// <summary>
     /// Saves a new space. This blocks the calling thread until the POST completes, because it waits
-    /// on .Result. The callback runs only when the reply's status field reads "200", and it
+    /// on the task. The callback runs only when the reply's status field reads "200", and it
     /// receives the new space id from "data" together with the template parsed from the raw detail.
     /// </summary>
     public void HttpUploadSpaceData(string templateId, string name, bool isSupportTips, bool isSupportDonation, bool isSupportTicket,string detail, Action<string, TemplateData> HttpUploadSpaceDataCallBack)
@@ -59,9 +59,8 @@ public partial class ToolMgr : MS.Entity
         {
             tempTexture2D= LocalData.spaceThumbTexture2D;
         }
-        // This dereferences tempTexture2D with no null check. When LocalData.spaceThumbTexture2D
-        // is null, the call throws here and nothing is uploaded.
-        string thumbnail2 = Convert.ToBase64String(tempTexture2D.EncodeToPNG());
+        // When LocalData.spaceThumbTexture2D is null, an empty thumbnail is sent.
+        string thumbnail2 = tempTexture2D != null ? Convert.ToBase64String(tempTexture2D.EncodeToPNG()) : "";
 
         Debugger.Log("update space data isSupportTips :" + isSupportTips);
         Debugger.Log("update space data isSupportDonation :" + isSupportDonation);
@@ -98,8 +97,7 @@ public partial class ToolMgr : MS.Entity
                 { "isSupportDonation", donationperamter.ToString() },
                 { "isSupportTicket", ticketperamter.ToString() }
             };
-        // Only HttpRequestException is caught. Any other exception propagates to the caller,
-        // including one wrapped in an AggregateException from .Result.
+        // Only HttpRequestException is caught. Any other exception propagates to the caller.
         try
         {
             string json = JsonConvert.SerializeObject(parameters);
@@ -108,9 +106,9 @@ public partial class ToolMgr : MS.Entity
             var content = new StringContent(json, Encoding.UTF8, "application/json");
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.PostAsync(url, content).Result;
-                // On a non-success status, result stays empty. JObject.Parse on an empty string
-                // then throws, so no callback runs.
+                HttpResponseMessage response = client.PostAsync(url, content).GetAwaiter().GetResult();
+                // On a non-success status, result stays empty and the method returns without a
+                // callback.
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
@@ -119,9 +117,13 @@ public partial class ToolMgr : MS.Entity
         }
         catch (HttpRequestException httpRequestException)
         {
-            // The caught exception text is not JSON, so the parse below throws on this path as
-            // well.
-            result = httpRequestException.ToString();
+            // The caught exception text is not JSON, so it is logged and the method returns.
+            Debugger.Log("update space data result :" + httpRequestException);
+            return;
+        }
+        if (string.IsNullOrEmpty(result))
+        {
+            return;
         }
 
         Debugger.Log("update space data result :" + result);
@@ -157,7 +159,10 @@ public partial class ToolMgr : MS.Entity
                 {
                     File.Delete(thumbnailPath);
                 }
-                File.WriteAllBytes(thumbnailPath, tempTexture2D.EncodeToPNG());
+                if (tempTexture2D != null)
+                {
+                    File.WriteAllBytes(thumbnailPath, tempTexture2D.EncodeToPNG());
+                }
                 Debugger.Log("thumbnailPath======="+ thumbnailPath);
                 Debugger.Log("HttpUploadSpaceData isSupportDonation:" + isSupportDonation);
                 // Donation and ticket settings can only be saved after the space exists, because
@@ -194,8 +199,7 @@ public partial class ToolMgr : MS.Entity
             {
                 isTicketEnable = "1";
             }
-            // Values are concatenated into the URL without escaping. Spaces, '&' or '#' in a value
-            // such as the description will change or cut off the query.
+            // The description is escaped; the other values are concatenated into the URL as they are.
             string serverUrl = "https://www.spaceserver.example/api/v1/game/ticket/client/add?userId="+GameStart.CurrentUserId
              + "&sessionId="+GameStart.SessionId
              + "&spaceId=" + spaceId
@@ -206,7 +210,7 @@ public partial class ToolMgr : MS.Entity
              + "&annualTicket=" + LocalDataOther.anualTicket
              + "&foreverTicket=" + LocalDataOther.ifetimeTicke
              + "&enable=" + isTicketEnable
-              + "&description=" + LocalDataOther.description;
+              + "&description=" + Uri.EscapeDataString(LocalDataOther.description ?? string.Empty);
             Debugger.Log("SavaTicketData  serverUrl :" + HideSessionId(serverUrl));
             string requestJosn = "";
             try
@@ -443,12 +447,12 @@ public partial class ToolMgr : MS.Entity
             string serverUrl = "https://www.spaceserver.example/api/v1/game/donate/client/save?userId="
                 + GameStart.CurrentUserId+
                 "&sessionId="+GameStart.SessionId
-             + "&name="+LocalDataOther.donationName
+             + "&name="+Uri.EscapeDataString(LocalDataOther.donationName ?? string.Empty)
              + "&spaceId=" + spaceId
              + "&raiseFund=" + LocalDataOther.raiseFundOfDonation
              + "&donateType=" + LocalDataOther.donationType
              + "&validMonth=" + LocalDataOther.validMonthOfDonation
-              + "&description=" + LocalDataOther.descriptionOfDonation
+              + "&description=" + Uri.EscapeDataString(LocalDataOther.descriptionOfDonation ?? string.Empty)
              + "&enable=" + isDonationEnable;
             Debugger.Log("SavaDonationData  serverUrl :" + HideSessionId(serverUrl));
             string requestJosn = "";
@@ -493,8 +497,8 @@ public partial class ToolMgr : MS.Entity
 
     /// <summary>
     /// Edits an existing space. When isEditDetail is false, "detail" is left out of the body so the
-    /// stored detail is kept. The error callback can fire more than once: once for a non-success
-    /// status and again when the empty result fails to parse and throws.
+    /// stored detail is kept. On a non-success status the error callback runs once and the method
+    /// returns.
     /// </summary>
     public void HttpEditSpaceData(bool isEditDetail, string spaceId, string templateId,string name, string description,
         bool isSupportTips,bool isSupportDonation,bool isSupportTicket, string detail, 
@@ -594,26 +598,25 @@ public partial class ToolMgr : MS.Entity
             var content = new StringContent(json, Encoding.UTF8, "application/json");
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                HttpResponseMessage response = client.PostAsync(url, content).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
                 }
                 else
                 {
-                    // After this, result is still empty, so JObject.Parse below throws out of the
-                    // method.
+                    // After this, result is still empty, so the method returns.
                     HttpEditSpaceDataErrorCallBack();
+                    return;
                 }
             }
         }
         catch (HttpRequestException httpRequestException)
         {
             result = httpRequestException.ToString();
-            // The exception text is not JSON, so the parse below throws after the error callback
-            // has already run.
+            // The exception text is not JSON, so the method returns after the error callback.
             HttpEditSpaceDataErrorCallBack();
-
+            return;
         }
 
         Debugger.Log("update space data result :" + result);
@@ -673,7 +676,7 @@ public partial class ToolMgr : MS.Entity
 
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                HttpResponseMessage response = client.PostAsync(url, content).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
@@ -686,7 +689,16 @@ public partial class ToolMgr : MS.Entity
         }
 
         Debugger.Log("update space data result :" + result);
-        JObject jsonObj = JObject.Parse(result);
+        JObject jsonObj;
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpUpdateSpaceDetailData parse error:" + ex.ToString());
+            return;
+        }
         Debugger.Log("jsonObj=" + jsonObj);
 
         if (!(jsonObj is null))
@@ -722,7 +734,7 @@ public partial class ToolMgr : MS.Entity
             using (var client = new HttpClient())
             {
                 // All of the input is in the query string, so the POST has no body.
-                HttpResponseMessage response = client.PostAsync(url, null).Result;
+                HttpResponseMessage response = client.PostAsync(url, null).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
@@ -735,7 +747,16 @@ public partial class ToolMgr : MS.Entity
         }
 
         Debugger.Log("copy space data result :" + result);
-        JObject jsonObj = JObject.Parse(result);
+        JObject jsonObj;
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpCopySpaceData parse error:" + ex.ToString());
+            return;
+        }
         Debugger.Log("jsonObj=" + jsonObj);
 
         if (!(jsonObj is null))
@@ -789,7 +810,7 @@ public partial class ToolMgr : MS.Entity
 
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                HttpResponseMessage response = client.PostAsync(url, content).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
@@ -802,7 +823,16 @@ public partial class ToolMgr : MS.Entity
         }
 
         Debugger.Log("save battle result data:" + result);
-        JObject jsonObj = JObject.Parse(result);
+        JObject jsonObj;
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpSaveBattleResultData parse error:" + ex.ToString());
+            return;
+        }
         Debugger.Log("jsonObj=" + jsonObj);
 
         if (!(jsonObj is null))
@@ -844,7 +874,7 @@ public partial class ToolMgr : MS.Entity
 
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                HttpResponseMessage response = client.PostAsync(url, content).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
@@ -857,7 +887,16 @@ public partial class ToolMgr : MS.Entity
         }
 
         Debugger.Log(threeDLibraryType.ToString()+":get 3D library by model type====="+ result);
-        JObject jsonObj = JObject.Parse(result);
+        JObject jsonObj;
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpGet3DLibraryByModelType parse error:" + ex.ToString());
+            return;
+        }
         Debugger.Log("jsonObj=" + jsonObj);
 
         if (!(jsonObj is null))
