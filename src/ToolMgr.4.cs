@@ -87,9 +87,9 @@ public partial class ToolMgr : MS.Entity
             // Send the POST request
             using (var httpClient = new HttpClient())
             {
-                // .Result blocks the calling thread until the POST completes. When this is called
+                // Waiting on the task blocks the calling thread until the POST completes. When this is called
                 // from Unity's main thread, the frame freezes for the whole round trip.
-                var response = httpClient.PostAsync(url, content).Result;
+                var response = httpClient.PostAsync(url, content).GetAwaiter().GetResult();
 
                 // Get the response content
                 if (response.IsSuccessStatusCode)
@@ -104,8 +104,16 @@ public partial class ToolMgr : MS.Entity
         }
         Debugger.Log("HttpGetPlayerAroundSpacesData update space data result :" + result);
         // If the request failed, result holds either an empty string or exception text. Neither is
-        // JSON, so Parse throws here, because it sits outside the try.
-        jsonObj = JObject.Parse(result);
+        // JSON, so Parse throws here and the method returns without invoking the callback.
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpGetPlayerAroundSpacesData parse error:" + ex.ToString());
+            return;
+        }
         if (jsonObj != null)
         {
             string message = "";
@@ -152,7 +160,7 @@ public partial class ToolMgr : MS.Entity
             // Send the POST request
             using (var httpClient = new HttpClient())
             {
-                var response = httpClient.PostAsync(url, content).Result;
+                var response = httpClient.PostAsync(url, content).GetAwaiter().GetResult();
               
                 // Get the response content
                 if (response.IsSuccessStatusCode)
@@ -166,9 +174,17 @@ public partial class ToolMgr : MS.Entity
             result = ex.ToString();
         }
         Debugger.Log("update space data result :" + result);
-        // Parse happens outside the try, so a failed or non-success response makes this method
-        // throw, and the callback is never invoked.
-        jsonObj = JObject.Parse(result);
+        // A failed or non-success response is not JSON, so Parse throws here and the method
+        // returns without invoking the callback.
+        try
+        {
+            jsonObj = JObject.Parse(result);
+        }
+        catch (Exception ex)
+        {
+            Debugger.Log("HttpDeleteSpaceData parse error:" + ex.ToString());
+            return;
+        }
         Debugger.Log("jsonObj=" + jsonObj.ToString());
         if (jsonObj != null)
         {
@@ -455,11 +471,8 @@ public partial class ToolMgr : MS.Entity
                     string imageUploadApiPath = "https://www.gameserver.example/api/v1/game/music";
                     Debugger.Log("updateMusic    ! url:" + imageUploadApiPath + " imageUrl:" + image);
 
+                    // HttpUploadMusic adds integral value once after a successful response.
                     HttpUploadMusic(imageUploadApiPath, image, "file", "file", valueCollection, UploadMusicCallBack);
-                    // This adds integral value once per selected file here, and HttpUploadMusic
-                    // adds it again after a response arrives. So each successful upload calls
-                    // AddIntegralValue twice.
-                    ToolMgr.Ins.AddIntegralValue("8");
                 }
             }
         }
@@ -538,6 +551,9 @@ public partial class ToolMgr : MS.Entity
             response = webrequest.GetResponse();
             StreamReader reader = new StreamReader(response.GetResponseStream());
             result = reader.ReadToEnd();
+            reader.Close();
+            response.Close();
+            response = null;
 
             ToolMgr.Ins.AddIntegralValue("8");
 
