@@ -371,9 +371,9 @@ public class UIRouletteCarryChips : UIBase
 
             using (HttpClient ApskGet = new HttpClient())
             {
-                // .Result blocks until the POST completes; a non-success status leaves str empty
+                // Waiting on the task blocks until the POST completes; a non-success status leaves str empty
                 // and only the result is logged.
-                HttpResponseMessage rep = ApskGet.PostAsync(url, content).Result;
+                HttpResponseMessage rep = ApskGet.PostAsync(url, content).GetAwaiter().GetResult();
                 if (rep.IsSuccessStatusCode)
                 {
                     str = rep.Content.ReadAsStringAsync().Result;
