@@ -84,9 +84,7 @@ public partial class MirrorPlayer : NetworkBehaviour {
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::CmdSetLocalPlayerParent(UnityEngine.Vector3)", InvokeUserCode_CmdSetLocalPlayerParent__Vector3, true);
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::CmdRemoveUIVoicePlayerItem()", InvokeUserCode_CmdRemoveUIVoicePlayerItem, true);
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::AddNewPlayerLink(System.String)", InvokeUserCode_AddNewPlayerLink__String, true);
-        // ChangeSkin is registered with false, so it is accepted without that authority check,
-        // unlike the other commands here.
-        RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::ChangeSkin(System.String)", InvokeUserCode_ChangeSkin__String, false);
+        RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::ChangeSkin(System.String)", InvokeUserCode_ChangeSkin__String, true);
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::CmdInitPlayerState(System.String)", InvokeUserCode_CmdInitPlayerState__String, true);
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::CmdCreateCar(System.String)", InvokeUserCode_CmdCreateCar__String, true);
         RemoteProcedureCalls.RegisterCommand(typeof(MirrorPlayer), "System.Void MirrorPlayer::CmdPlayDriveCarAnim()", InvokeUserCode_CmdPlayDriveCarAnim, true);
