@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using Battlehub.RTCommon;
 using CesiumForUnity;
@@ -170,8 +171,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                             // Cesium's double3 order is (longitude, latitude, height), so posX is
                             // longitude and posY is latitude.
                             anchor.longitudeLatitudeHeight = new double3(
-                                double.Parse(newSpaceData.posX), double.Parse(newSpaceData.posY),
-                                double.Parse(newSpaceData.posZ));
+                                double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture),
+                                double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
                             
                             if (!GameMgr.Ins.currAroundSpacesDataDict.ContainsKey(newSpaceData.spaceId))
                             {
@@ -375,17 +376,17 @@ public partial class MirrorPlayer : NetworkBehaviour
                                           "newSpaceData.rotaY=====================" +
                                           newSpaceData.rotaY);
                                 cesiumGlobeAnchor.longitudeLatitudeHeight = new double3(
-                                    double.Parse(newSpaceData.posX),
-                                    double.Parse(newSpaceData.posY),
-                                    double.Parse(newSpaceData.posZ));
+                                    double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture),
+                                    double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture),
+                                    double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
                             }
                             else
                             {
                                 // Mapbox's Vector2d is (latitude, longitude), so posY goes first.
                                 // The 0.3 upward offset lifts the venue above the map surface.
                                 var spaceMapPos = AbstractMap.Instance.GeoToWorldPosition(
-                                    new Vector2d(double.Parse(newSpaceData.posY),
-                                        double.Parse(newSpaceData.posX)), true);
+                                    new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture),
+                                        double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)), true);
                                 spaceObj.transform.position = spaceMapPos + Vector3.up * 0.3f;
                                 if (spaceParent != null)
                                 {
@@ -409,13 +410,13 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 if (!tempSpaceParDict.ContainsKey(spaceObj))
                                 {
                                     tempSpaceParDict.Add(spaceObj,
-                                        new Vector2d(double.Parse(newSpaceData.posY),
-                                            double.Parse(newSpaceData.posX)));
+                                        new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture),
+                                            double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)));
                                 }
                                 else
                                 {
                                     tempSpaceParDict[spaceObj] = new Vector2d(
-                                        double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX));
+                                        double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture));
                                 }
                             }
 
@@ -424,7 +425,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                             // or scale throws a FormatException.
                             spaceObj.transform.localEulerAngles =
                                 new Vector3(0, float.Parse(newSpaceData.rotaY), 0);
-                            spaceObj.transform.localScale = Vector3.one * float.Parse(newSpaceData.scale);
+                            spaceObj.transform.localScale = Vector3.one * float.Parse(newSpaceData.scale, CultureInfo.InvariantCulture);
                             if (occupyObj != null)
                             {
                                 Destroy(occupyObj);

@@ -168,7 +168,7 @@ public class UIPlaySpaceMusic : UIBase
             if (LocalData.currSpaceMusicAudioClipsDict.ContainsKey(info.data.id))
             {
                 audioClip = LocalData.currSpaceMusicAudioClipsDict[info.data.id];
-                AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime));
+                AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
             }
             else
             {
@@ -191,7 +191,7 @@ public class UIPlaySpaceMusic : UIBase
         // again.
         if (audioClip != null)
         {
-            AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime));
+            AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 
