@@ -476,7 +476,7 @@ namespace TexasHoldemPoker {
       }
       // Map merge overwrites values for keys present in both messages and keeps the keys found
       // only in this message.
-      highCardMap_.Add(other.highCardMap_);
+      highCardMap_.MergeFrom(other.highCardMap_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 

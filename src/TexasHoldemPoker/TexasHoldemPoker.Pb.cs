@@ -385,7 +385,7 @@ public sealed class GamblingPartyIDResp : pb::IMessage<GamblingPartyIDResp>, pb:
     // Map merging adds the other map's entries; a key present in both takes the other message's
     // value. Repeated fields are appended, not replaced, so merging the same message twice
     // duplicates its bets and cards.
-    roleAssignmentPlayerInfo_.Add(other.roleAssignmentPlayerInfo_);
+    roleAssignmentPlayerInfo_.MergeFrom(other.roleAssignmentPlayerInfo_);
     blindBottomPour_.Add(other.blindBottomPour_);
     playerCard_.Add(other.playerCard_);
     _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
