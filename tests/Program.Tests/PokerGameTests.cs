@@ -324,4 +324,43 @@ public class PokerGameTests
         }
         finally { Object.DestroyImmediate(go); }
     }
+
+    // Heartbeat: on a quiet link whose server speaks only to answer the client's heartbeat, the manager sends its
+    // heartbeat each interval, gets the ack, and keeps the link alive past the timeout.
+    [Fact]
+    public void TheHeartbeatKeepsAQuietLinkAliveByAskingForAnAck()
+    {
+        using var server = new LocalWebSocketServer();
+        Task<WebSocket> accepted = server.Accept();
+        var socket = new BestHTTP.WebSocket.WebSocket(new Uri("wss://www.poker-server.example/api/v1/lobby/ws/player-1"));
+        socket.Open();
+        WebSocket ws = Await(accepted);
+        Assert.True(Frames.TickUntil(() => socket.IsOpen, inStep: true));
+        var heartbeat = new WebSocketHeartbeatManager(socket) { HeartbeatIntervalMs = 100, HeartbeatTimeoutMs = 800 };
+        var dead = new TaskCompletionSource();
+        heartbeat.OnHeartbeatDisconnect += () => dead.TrySetResult();
+        var answering = new CancellationTokenSource();
+        Task acks = Task.Run(async () =>
+        {
+            while (!answering.IsCancellationRequested)
+            {
+                var frame = await LocalWebSocketServer.Receive(ws);
+                if (Encoding.UTF8.GetString(frame.Data).Contains("\"op\":\"heartbeat\""))
+                    await ws.SendAsync(Encoding.UTF8.GetBytes("{\"op\":\"heartbeat_ack\"}"), WebSocketMessageType.Text, true, CancellationToken.None);
+            }
+        });
+        try
+        {
+            heartbeat.StartHeartbeat();
+            var quiet = Task.Delay(3000);
+            Assert.True(Frames.TickUntil(() => quiet.IsCompleted || dead.Task.IsCompleted, inStep: true));
+            Assert.False(dead.Task.IsCompleted);
+        }
+        finally
+        {
+            answering.Cancel();
+            heartbeat.StopHeartbeat();
+            socket.Close();
+        }
+    }
 }

@@ -155,5 +155,23 @@ namespace StartupAndUi
             Assert.True(tree == null);   // the old scene's objects are gone
             Assert.True(fw != null);
         }
+
+        // A main panel closed from its own code while another is on top (UIBase.Close fires UIMgr's Pop): its own entry
+        // leaves the back stack; the top panel stays current and the closed one does not come back.
+        [Fact]
+        public void ClosingAMainPanelUnderTheTopLeavesTheTopCurrent()
+        {
+            var first = Open<UINotLogin>(UIType.UINotLogin);
+            var second = Open<UIGameInstruct>(UIType.UIGameInstruct);
+
+            first.Close();
+            Assert.False(first.IsOpen);
+            Assert.True(second.IsOpen);
+            Assert.Equal(UIType.UIGameInstruct, ui.CurrUI);
+
+            ui.Close(UIType.UIGameInstruct);
+            Assert.False(first.IsOpen);
+            Assert.Equal(UIType.None, ui.CurrUI);
+        }
     }
 }
