@@ -399,4 +399,19 @@ public class GameCodeMendTests : IDisposable
         Assert.Equal(2, pgc.currPlayerLivesCount);
         Assert.Equal(y, Player.position.y, 1);
     }
+
+    // A second missile that lands on the falling wreck of a downed enemy jet credits no second kill.
+    [Fact]
+    public void AHitOnADownedJetCreditsNoSecondKill()
+    {
+        using var session = new GameSession();
+        session.EnterMap();
+        var enemy = OfflineBattle()[0];
+        ShootDown(enemy);
+        var pgc = Player.GetComponent<PlayerGameController>();
+        int kills = pgc.killCount;
+        enemy.TakeDamage(Player.gameObject, 100);
+        Assert.Equal(kills, pgc.killCount);
+        Assert.Equal(1, enemy.deathCount);
+    }
 }
