@@ -256,6 +256,8 @@ public class UIShowPictDescribeAndUrl : UIBase
         catch (System.Exception ex)
         {
             Debugger.Log(" saveOrUpdateProdoct error:ex!" + ex.ToString());
+            SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, " Update failed .");
+            return;
         }
         Debugger.Log(" saveOrUpdateProdoct requestJosn:" + requestJosn);
         // Runs outside the try; the reply must be JSON with a "data" field.
@@ -334,10 +336,11 @@ public class UIShowPictDescribeAndUrl : UIBase
             catch (System.Exception ex)
             {
                 Debugger.Log(" AddShoppingCart  error ! error:" + ex.ToString());
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, "Failed to add to shopping cart.");
+                return;
             }
 
-            // The tip and the close happen whenever productPrice is non-empty; exceptions from the
-            // cart requests above are only logged.
+            // The tip and the close happen only when the cart requests above did not throw.
             SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, "Successfully  to add to shopping cart.");
             AudioMgr.Ins.PlayClickAudio("Close");
             Close();
@@ -426,14 +429,15 @@ public class UIShowPictDescribeAndUrl : UIBase
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
         request.Method = "POST";
         request.ContentType = "application/x-www-form-urlencoded";
-        // ContentLength must match what the writer sends, so both use the same postData.ToString()
+        // ContentLength must match what the writer sends, so both use the same form-encoded
         // string.
-        request.ContentLength = postData.ToString().Length;
+        string body = string.Join("&", Array.ConvertAll(postData.AllKeys, k => Uri.EscapeDataString(k) + "=" + Uri.EscapeDataString(postData[k] ?? "")));
+        request.ContentLength = Encoding.UTF8.GetByteCount(body);
 
         // 写入POST数据
         using (var streamWriter = new StreamWriter(request.GetRequestStream()))
         {
-            streamWriter.Write(postData.ToString());
+            streamWriter.Write(body);
         }
 
         // 接收响应
