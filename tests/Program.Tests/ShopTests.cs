@@ -659,4 +659,19 @@ public class ShopTests : IDisposable
         Assert.Equal(before, OpenedUrls.Count);
         Assert.True(tips.IsOpen);
     }
+
+    // A cart row taken out of the selection stays out of the total to pay when its + changes its amount.
+    [Fact]
+    public void AnUnselectedCartRowsAmountLeavesTheTotalToPay()
+    {
+        Buyer();
+        Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30002&amount=1&bChecked=1");
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        var row = Assert.Single(Rows(cart.productPayListItemObj));
+        row.toggleIsSelect.isOn = false;
+        Assert.Equal("$15.00", cart.textPayTotalPrice.text);   // the express fee alone
+
+        row.btnAddPrd.onClick.Invoke();
+        Assert.Equal(("2", "$15.00", "2"), (row.txtproductAmount.text, cart.textPayTotalPrice.text, (string)Cart()[0]["amount"]));
+    }
 }

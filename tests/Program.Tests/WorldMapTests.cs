@@ -532,4 +532,17 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
         }
         finally { Object.DestroyImmediate(tileset); }
     }
+
+    // The search event with only "latitude,longitude" (no height field) flies the player there, and the controls come back.
+    [Fact]
+    public void TheSearchEventTakesATwoFieldCoordinate()
+    {
+        LocalData.isGoogleMapsTeleport = true;
+        Settle();
+        var (lng, lat) = Km(Camera, 2.2945, 48.8584) > 100 ? (2.2945, 48.8584) : (TaipeiLng, TaipeiLat);
+
+        EventMgr.Ins.ExecuteEvent(EventTypes.BtnInputSearchGeocode, $"{lat},{lng}");
+
+        Assert.True(Frames.TickUntil(() => ArrivedAt(lng, lat), 20000));
+    }
 }
