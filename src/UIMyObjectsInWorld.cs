@@ -539,7 +539,7 @@ public class UIMyObjectsInWorld : UIBase
             curPlayerObjData.singleObjectsData.Add(singleObjectInWorld);
         }
 
-        string coordinate = string.Format("{0},{1},{2}", lon, lat, height);
+        string coordinate = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", lon, lat, height);
 
         GlobalObjectsInWorldNetData globalObjectsInWorldNetData = null;
 
