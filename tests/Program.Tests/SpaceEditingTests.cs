@@ -1187,5 +1187,34 @@ namespace SpaceEditing
             Assert.Equal(expected, task.Result?.name);
             if (task.Result != null) Object.DestroyImmediate(task.Result);
         }
+
+        // A visitor replies to one comment and, with its replies still open, deletes another, top-level comment of theirs:
+        // the deleted one goes and the first comment keeps its reply.
+        [Fact]
+        public void DeletingATopLevelCommentLeavesTheRepliesOfAnother()
+        {
+            var (_, space) = WalkIntoHarbourGallery();
+            Click(space.spaceLikesAndViews.btnSpaceMessageBoard);
+            var board = Panel<UISpaceMessageBoard>();
+            string run = Guid.NewGuid().ToString("N")[..6];   // the board keeps the comments of earlier runs
+            MessageBoardItem Post(string text)
+            {
+                text += " " + run;
+                Type(board.inputFieldSpaceMessage, text);
+                Click(board.btnSendMessage);
+                MessageBoardItem item = null;
+                Assert.True(Frames.TickUntil(() => (item = board.GetComponentsInChildren<MessageBoardItem>().FirstOrDefault(i => i.txtMessage.text == text)) != null));
+                return item;
+            }
+            var other = Post("Second thoughts");
+            var first = Post("Which harbour is this?");
+            Click(first.btnReply);
+            Post("The old one");
+            Assert.True(Frames.TickUntil(() => first.repliesCount == 1));
+
+            Click(other.btnDelete);
+            Assert.True(Frames.TickUntil(() => other == null));
+            Assert.Equal(1, first.repliesCount);
+        }
     }
 }
