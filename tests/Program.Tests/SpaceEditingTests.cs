@@ -1216,5 +1216,48 @@ namespace SpaceEditing
             Assert.True(Frames.TickUntil(() => other == null));
             Assert.Equal(1, first.repliesCount);
         }
+
+        // A treasure setting left empty keeps its default: the save and the re-save of the space still reach the server.
+        [Fact]
+        public void ASpaceWithAnEmptyTreasureFieldIsSavedAndReSaved()
+        {
+            CreateSpace("00003-Gallery");
+            Panel<UIEditorSpace>().repeateSpawnTime_Normal.text = "";
+            string id = SaveNewSpace("Empty field " + Guid.NewGuid().ToString("N").Substring(0, 6));
+            Assert.Equal(2, (int)Space(id).Detail["normalSpaceConfig"]["repeateSpawnTime"]);
+
+            ReEdit(id);
+            var toolbar = Panel<UIEditorSpace>();
+            toolbar.repeateSpawnTime_Normal.text = "";
+            toolbar.chestRatio_Party.text = "3";
+            Click(toolbar.btnSave);
+            Click(Panel<UISetExtraFunction>().btnConfirm);
+            Assert.True(Frames.TickUntil(() => (int)Space(id).Detail["partySpaceConfig"]["chestRatio"] == 3, 10000), "the re-save was lost");
+            Assert.Equal(2, (int)Space(id).Detail["normalSpaceConfig"]["repeateSpawnTime"]);
+        }
+
+        // A comment with "&", "#" and "=" in it is stored as typed: the board opened again reads it back whole.
+        [Fact]
+        public void ACommentWithQueryCharactersIsStoredAsTyped()
+        {
+            var (_, space) = WalkIntoHarbourGallery();
+            var bar = space.spaceLikesAndViews;
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6), text = tag + " fish & chips #1 = 2";
+            Click(bar.btnSpaceMessageBoard);
+            var board = Panel<UISpaceMessageBoard>();
+            Type(board.inputFieldSpaceMessage, text);
+            Click(board.btnSendMessage);
+            Assert.True(Frames.TickUntil(() => board.firstLevelMessBoardContentTf.GetComponentsInChildren<MessageBoardItem>().Any(i => i.txtMessage.text == text)));
+            Click(board.btnCloseMessageBoardWin);
+            Assert.True(Frames.TickUntil(() => !board.gameObject.activeSelf));
+
+            Click(bar.btnSpaceMessageBoard);
+            board = Panel<UISpaceMessageBoard>();
+            MessageBoardItem item = null;
+            Assert.True(Frames.TickUntil(() => (item = board.firstLevelMessBoardContentTf.GetComponentsInChildren<MessageBoardItem>().FirstOrDefault(i => i.txtMessage.text.StartsWith(tag))) != null, 10000));
+            Assert.Equal(text, item.txtMessage.text);
+            Click(item.btnDelete);
+            Assert.True(Frames.TickUntil(() => item == null));
+        }
     }
 }
