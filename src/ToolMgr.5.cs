@@ -11,6 +11,8 @@ using MS;
 
 public partial class ToolMgr : Entity
 {
+    private Dictionary<string, GameObject> musicPlayRowDict = new Dictionary<string, GameObject>();
+
     IEnumerator getPlayMusicList(string url, Action<string> callback)
     {
         Debugger.Log("getPlayMusicList  !url:" + url);
@@ -125,11 +127,18 @@ public partial class ToolMgr : Entity
         }
         else
         {
-            // Switching off removes the id from musicDict only. The row already shown stays on
-            // screen.
+            // Switching off removes the id from musicDict and destroys the row shown for it.
             if (Constant.musicDict.ContainsKey(model.MusicId))
             {
                 Constant.musicDict.Remove(model.MusicId);
+            }
+            if (musicPlayRowDict.TryGetValue(model.MusicId, out GameObject oldRow))
+            {
+                musicPlayRowDict.Remove(model.MusicId);
+                if (oldRow != null)
+                {
+                    Destroy(oldRow);
+                }
             }
         }
     }
@@ -152,6 +161,7 @@ public partial class ToolMgr : Entity
     private void addMusicForPalyList(MusicModel model)
     {
         GameObject go_MusicPlayRow = Instantiate(pfb_MusicPlayRow);
+        musicPlayRowDict[model.MusicId] = go_MusicPlayRow;
         // The array starts with the root itself and includes inactive children. Indices 3, 7 and 8
         // depend on the prefab's exact child order, so reordering the prefab breaks these lookups.
         Transform[] trans = go_MusicPlayRow.transform.GetComponentsInChildren<Transform>(true);
@@ -347,32 +357,27 @@ public partial class ToolMgr : Entity
             }
             else//本地不存在
             {
-                // This yield lets the frame finish before the blocking download below. The
-                // download runs synchronously on the main thread until the whole body is read.
+                // This yield lets the frame finish before the download below. The download runs
+                // asynchronously until the whole body is read.
                 yield return new WaitForEndOfFrame();
                 if (!Constant.musicMemoryStreamDict.ContainsKey(musicId))
                 {
-                    System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                    System.IO.Stream mytemptStream = (System.Net.HttpWebRequest.Create(url) as System.Net.HttpWebRequest).GetResponse().GetResponseStream();
-                    byte[] mytempByte = new byte[1024];
-                    int mylength = 0;
-                    // The body is read in 1024-byte chunks until Read returns 0, which marks the
-                    // end of the stream.
-                    int mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
-                    while (mycurpos > 0)
+                    using (UnityWebRequest downloadRequest = UnityWebRequest.Get(url))
                     {
-                        mylength += mycurpos;
-                        ms.Write(mytempByte, 0, mycurpos);
-                        mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
+                        yield return downloadRequest.SendWebRequest();
+                        if (downloadRequest.result != UnityWebRequest.Result.Success)
+                        {
+                            Debugger.Log("DownloadSingleMusicFromService error! error:" + downloadRequest.error);
+                            DownloadEditSpaceSingleMusicCallBack(null);
+                            yield break;
+                        }
+                        //3.2 再组合得到的音频字节数
+                        byte[] mytempbuffer = downloadRequest.downloadHandler.data;
+                        Debugger.Log("DownloadSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musicId);
+                        // The raw bytes are kept for the rest of the session. Later calls for this id
+                        // skip the network even after the clip cache is cleared.
+                        Constant.musicMemoryStreamDict[musicId] = mytempbuffer;
                     }
-                    //3.2 再组合得到的音频字节数
-                    byte[] mytempbuffer = ms.ToArray();
-                    ms.Read(mytempbuffer, 0, mytempbuffer.Length);
-                    Debugger.Log("DownloadSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musicId);
-                    // The raw bytes are kept for the rest of the session. Later calls for this id
-                    // skip the network even after the clip cache is cleared.
-                    Constant.musicMemoryStreamDict.Add(musicId, mytempbuffer);
-                    mytemptStream.Close();
                 }
                 byte[] buffer = Constant.musicMemoryStreamDict[musicId];
                 File.WriteAllBytes(musicPath, buffer);
@@ -492,28 +497,25 @@ public partial class ToolMgr : Entity
             }
             else//本地不存在
             {
-                // This yield lets the frame finish before the blocking download below. The
-                // download runs synchronously on the main thread until the whole body is read.
+                // This yield lets the frame finish before the download below. The download runs
+                // asynchronously until the whole body is read.
                 yield return new WaitForEndOfFrame();
                 if (!Constant.musicMemoryStreamDict.ContainsKey(musiceId))
                 {
-                    System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                    System.IO.Stream mytemptStream = (System.Net.HttpWebRequest.Create(url) as System.Net.HttpWebRequest).GetResponse().GetResponseStream();
-                    byte[] mytempByte = new byte[1024];
-                    int mylength = 0;
-                    int mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
-                    while (mycurpos > 0)
+                    using (UnityWebRequest downloadRequest = UnityWebRequest.Get(url))
                     {
-                        mylength += mycurpos;
-                        ms.Write(mytempByte, 0, mycurpos);
-                        mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
+                        yield return downloadRequest.SendWebRequest();
+                        if (downloadRequest.result != UnityWebRequest.Result.Success)
+                        {
+                            Debugger.Log("DownloadBindSpaceSingleMusicFromService error! error:" + downloadRequest.error);
+                            DownloadBindSpaceSingleMusicCallBack(spaceId, null);
+                            yield break;
+                        }
+                        //3.2 再组合得到的音频字节数
+                        byte[] mytempbuffer = downloadRequest.downloadHandler.data;
+                        Debugger.Log("DownloadBindSpaceSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musiceId);
+                        Constant.musicMemoryStreamDict[musiceId] = mytempbuffer;
                     }
-                    //3.2 再组合得到的音频字节数
-                    byte[] mytempbuffer = ms.ToArray();
-                    ms.Read(mytempbuffer, 0, mytempbuffer.Length);
-                    Debugger.Log("DownloadBindSpaceSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musiceId);
-                    Constant.musicMemoryStreamDict.Add(musiceId, mytempbuffer);
-                    mytemptStream.Close();
                 }
                 byte[] buffer = Constant.musicMemoryStreamDict[musiceId];
                 File.WriteAllBytes(musicPath, buffer);
