@@ -321,11 +321,21 @@ public partial class ToolMgr : MS.Entity
                 if (!Constant.musicMemoryStreamDict.ContainsKey(musicId))
                 {
                     MemoryStream ms = new MemoryStream();
-                    // The download reads the whole response synchronously on the main thread and
+                    // The download waits for the whole response without blocking the main thread and
                     // keeps the raw bytes in Constant.musicMemoryStreamDict, so a second request
                     // for the same musicId reuses the cached bytes instead of hitting the server
                     // again.
-                    Stream requestBody = ((WebRequest.Create(serverCheckUrl) as HttpWebRequest).GetResponse() as HttpWebResponse).GetResponseStream();
+                    UnityWebRequest downloadRequest = UnityWebRequest.Get(serverCheckUrl);
+                    yield return downloadRequest.SendWebRequest();
+                    if (downloadRequest.result != UnityWebRequest.Result.Success)
+                    {
+                        Debugger.Log(downloadRequest.error);
+                        downloadRequest.Dispose();
+                        MS.AudioMgr.Ins.StopBGM();
+                        yield break;
+                    }
+                    Stream requestBody = new MemoryStream(downloadRequest.downloadHandler.data);
+                    downloadRequest.Dispose();
                     var bufferLen = 1024;
                     var loadsize = bufferLen;
                     var loaded = 0;
@@ -343,7 +353,7 @@ public partial class ToolMgr : MS.Entity
                     var arrays = ms.ToArray();
                     ms.Read(arrays, 0, arrays.Length);
                     Debugger.Log("DownloadBindSpaceSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musicId);
-                    Constant.musicMemoryStreamDict.Add(musicId, arrays);
+                    Constant.musicMemoryStreamDict[musicId] = arrays;
                     requestBody.Close();
                 }
                 // By this point the bytes are always in the dictionary, either from the loop above
