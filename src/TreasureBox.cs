@@ -36,9 +36,9 @@ public class TreasureBox
             // coordinates are converted too.
             if (!string.IsNullOrEmpty(lng.ToString()) && !string.IsNullOrEmpty(lat.ToString()))
             {
-                // Formatting as "lat,lng" relies on the current culture writing a dot decimal
-                // separator; a comma-decimal culture would yield extra commas.
-                var tempLatLng = Conversions.StringToLatLon(lat + "," + lng);
+                // Formatting as "lat,lng" uses the invariant culture, so the decimal separator
+                // is always a dot.
+                var tempLatLng = Conversions.StringToLatLon(lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 return tempLatLng;
             }
             return Vector2d.zero;
