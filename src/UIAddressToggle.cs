@@ -94,7 +94,7 @@ public class UIAddressToggle : MonoBehaviour
             Debugger.Log(" deleteAddress error:ex!" + ex.ToString());
         }
         Debugger.Log(" deleteAddress requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
+        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
 
         // The local cache entry is removed only if it exists, so deleting an address that was
         // never cached does not throw.
