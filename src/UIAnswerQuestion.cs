@@ -30,6 +30,7 @@ public class UIAnswerQuestion : UIBase
         btnReady.onClick.AddListener(() =>
         {
             AudioMgr.Ins.PlayClickAudio("Click", false);
+            if (questParObj.transform.childCount == 0) return;   // 题目尚未加载
             prologueObj.SetActive(false);
             TreasureMgr.Ins.LookAtNPC_OldMan();   // 相机朝向NPC
 
@@ -64,8 +65,8 @@ public class UIAnswerQuestion : UIBase
 
     private IEnumerator IELoadAnswerQuest()
     {
-        // An empty server list creates no items, and ShowQuestByIndex then fails because there is
-        // no child to pick.
+        // An empty server list creates no items, and the ready button then does nothing because
+        // there is no child to pick.
         List<QustionAnswer> questlist = NetData.serverAnswerQuestList;
         if (questlist.Count > 0) {
 
