@@ -147,6 +147,8 @@ public class UICarController : UIBase
             }
             else
             {
+                foreach (AudioSource audioSource in rCCP_Audio.GetComponentsInChildren<AudioSource>(true))
+                    audioSource.gameObject.SetActive(true);
                 rCCP_Audio.enabled = true;
 
                 RCCP_WheelCollider[] AllWheelColliders = rCCP_CarController.AllWheelColliders;
@@ -216,6 +218,8 @@ public class UICarController : UIBase
             }
             else
             {
+                foreach (AudioSource audioSource in rCCP_Audio.GetComponentsInChildren<AudioSource>(true))
+                    audioSource.gameObject.SetActive(true);
                 rCCP_Audio.enabled = true;
 
                 RCCP_WheelCollider[] AllWheelColliders = rCCP_CarController.AllWheelColliders;
