@@ -162,11 +162,12 @@ public class UIDirectTip : UIBase
             else
             {
                 ImgArrow.gameObject.SetActive(true);
-                // A point behind the camera projects mirrored, so it is negated to point the right
-                // way.
+                // A point behind the camera projects mirrored, so it is mirrored about the screen
+                // centre to point the right way.
                 if (targetScreenPoint.z < 0)
                 {
-                    targetScreenPoint *= -1;
+                    targetScreenPoint.x = Screen.width - targetScreenPoint.x;
+                    targetScreenPoint.y = Screen.height - targetScreenPoint.y;
                 }
 
                 Vector3 centerScreenPoint = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
