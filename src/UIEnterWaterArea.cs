@@ -14,7 +14,7 @@ public class UIEnterWaterArea : UIBase
 
     protected override void Awake()
     {
-        base.Start();
+        base.Awake();
 
         btnConfirm.onClick.AddListener(() =>
         {
