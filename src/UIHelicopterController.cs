@@ -16,13 +16,15 @@ public class UIHelicopterController : UIBase
 
         // The first frame with no player only finds the player and the helicopter. The speed text
         // starts updating on the next frame.
-        if (player == null)
+        if (player == null || driveHelicopterObj == null)
         {
             player = PlayerRolesMaster.Ins.localPlayer;
 
             if (player.GetComponent<MirrorPlayer>().currentDriveHelicopter != null)
+            {
                 driveHelicopterObj = player.GetComponent<MirrorPlayer>().currentDriveHelicopter;
-            driveHelicopter = driveHelicopterObj.GetComponent<DriveHelicopter>();
+                driveHelicopter = driveHelicopterObj.GetComponent<DriveHelicopter>();
+            }
 
             return;
         }
