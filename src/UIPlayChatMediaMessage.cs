@@ -76,7 +76,9 @@ public class UIPlayChatMediaMessage : UIBase
         base.OnDisable();
         if (rendTextPlayerAppear != null)
         {
-            rendTextPlayerAppear.Release();
+            videoPlayer.targetTexture = null;
+            RenderTexture.ReleaseTemporary(rendTextPlayerAppear);
+            rendTextPlayerAppear = null;
         }
     }
 
