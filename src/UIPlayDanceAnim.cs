@@ -90,9 +90,9 @@ public class UIPlayDanceAnim : UIBase
             mirrorPlayer.CmdSetPlayDanceAnimBool(false);
         }
 
-        // Calls localPlayer without the null check used above, so this throws if there is no local
-        // player.
-        PlayerRolesMaster.Ins.localPlayer.GetComponent<NetPlayerControl>().PlayDanceAnim(lastDanceAnimName, "");
+        // Stops the last dance on the local player, when there is one.
+        if (playerTf != null)
+            playerTf.GetComponent<NetPlayerControl>().PlayDanceAnim(lastDanceAnimName, "");
         lastDanceAnimName = "";
         LocalData.isPlayDanceAnim = false;
     }
