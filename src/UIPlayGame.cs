@@ -119,7 +119,7 @@ public class UIPlayGame : UIBase
         {
             case GameBattleType.Online:
                 // The 0.5 s delay gives Update a chance to pick up the local player; both delayed
-                // starts return early if it is still null.
+                // starts try again later if it is still null.
                 Invoke("DelayStartOnlineBattle", 0.5f);
                 break;
             case GameBattleType.Offline:
@@ -131,7 +131,10 @@ public class UIPlayGame : UIBase
     void DelayStartOnlineBattle()
     {
         if (player == null)
+        {
+            Invoke("DelayStartOnlineBattle", 0.5f);
             return;
+        }
 
         // If the synced battle is no longer running, the screen closes with a tip instead of
         // building icons for a finished battle.
@@ -194,7 +197,10 @@ public class UIPlayGame : UIBase
     void DelayStartOfflineBattle()
     {
         if (player == null)
+        {
+            Invoke("DelayStartOfflineBattle", 0.5f);
             return;
+        }
 
         btnBattleRanking.interactable = true;
 
