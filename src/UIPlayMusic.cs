@@ -382,7 +382,7 @@ public class UIPlayMusic : UIBase
         Debugger.Log("this.musicModels Count====" + this.musicModels.Count);
 
         // Picks the track that just finished uploading: a list of one is used as is, otherwise the
-        // first fetched id that differs from a local one.
+        // first fetched id that no local track has.
         if (musicModels.Count == 0)
         {
             return;
@@ -393,21 +393,16 @@ public class UIPlayMusic : UIBase
             {
                 newMusicModel = musicModels[0];
             }
-            if(musicModels.Count > 1 && this.musicModels.Count > 0)
+            if(musicModels.Count > 1)
             {
                 for (int i = 0; i < musicModels.Count; i++)
                 {
-                    for (int j = 0; j < this.musicModels.Count; j++)
+                    MusicModel fetched = musicModels[i];
+                    // A fetched item is new only when no local track has the same id.
+                    if (!this.musicModels.Any(m => m.MusicId == fetched.MusicId))
                     {
-                        // Matches as soon as any local id differs, so with two or more local
-                        // tracks almost every fetched item counts as new and the last one wins.
-                        // When the local list is empty and more than one track is fetched, nothing
-                        // is picked.
-                        if (musicModels[i].MusicId != this.musicModels[j].MusicId)
-                        {
-                            newMusicModel = musicModels[i];
-                            break;
-                        }
+                        newMusicModel = fetched;
+                        break;
                     }
                 }
             }
