@@ -192,14 +192,20 @@ public class UIPlaySpaceRadio: UIBase
         Debugger.Log("getAudioSource start   ! time:" + startTime);
         Debugger.Log("getAudioSource start  !");
         int downloadTimes = 0;
-        // GetResponse and Read block the main thread here, because this code runs before the
-        // coroutine's first yield.
+        // GetResponse and Read run on a pool thread, and the coroutine yields until they finish.
         WebRequest wbRequest = WebRequest.Create(url);
-        WebResponse wbResponse = wbRequest.GetResponse();
+        Task<WebResponse> responseTask = Task.Run(() => wbRequest.GetResponse());
+        while (!responseTask.IsCompleted)
+        {
+            yield return null;
+        }
+        WebResponse wbResponse = responseTask.Result;
         MemoryStream ms = new MemoryStream();
 
         if (wbResponse.ContentType.ToLower().Length > 0)
         {
+            Task readTask = Task.Run(() =>
+            {
             using (Stream stream = wbResponse.GetResponseStream())
             {
                 Debugger.Log("getAudioSource 2.1  !");
@@ -219,6 +225,12 @@ public class UIPlaySpaceRadio: UIBase
                 }
                 Debugger.Log("getAudioSource 2.2  !");
             }
+            });
+            while (!readTask.IsCompleted)
+            {
+                yield return null;
+            }
+            readTask.Wait();
             Debugger.Log("getAudioSource 2.3  !");
             var data = ms.ToArray();
 
@@ -389,6 +401,9 @@ public class UIPlaySpaceRadio: UIBase
         bool isSuccessLoad = true;
         // 下载失败尝试次数
         int failLoadingQuestTimes = 0;
+        while (true)
+        {
+        isSuccessLoad = true;
         try
         {
             int downloadTimes = 0;
@@ -435,6 +450,9 @@ public class UIPlaySpaceRadio: UIBase
         {
             failLoadingQuestTimes++;
             Debugger.Log("downloadMusic error ! dowanload again  number:" + failLoadingQuestTimes);
+            continue;
+        }
+        break;
         }
         Debugger.Log("downloadMusic end  !");
     }
@@ -806,6 +824,7 @@ public class UIPlaySpaceRadio: UIBase
             File.WriteAllBytes(realPath, data);
             UnityWebRequest musicRequest = UnityWebRequestMultimedia.GetAudioClip("file://" + realPath, AudioType.MPEG);
             yield return musicRequest.SendWebRequest();
+            File.Delete(realPath);
             if (musicRequest.result != UnityWebRequest.Result.Success)
                 Debugger.Log(musicRequest.error);
             else
