@@ -221,6 +221,7 @@ public class UIRadioStationControl:UIBase
             File.WriteAllBytes(musicFilePath, buffer);
             UnityWebRequest musicRequest = UnityWebRequestMultimedia.GetAudioClip("file://" + musicFilePath, AudioType.MPEG);
             yield return musicRequest.SendWebRequest();
+            File.Delete(musicFilePath);
             if (musicRequest.result != UnityWebRequest.Result.Success)
             {
                 Debugger.Log(musicRequest.error);
@@ -301,11 +302,12 @@ public class UIRadioStationControl:UIBase
         var num = 0;
 
         // When the station changes, bytes queued for the old URL are discarded so they are not
-        // played after the switch. Clips already decoded into musicRadioSourceQ are not cleared
-        // here.
+        // played after the switch. Clips already decoded into musicRadioSourceQ are cleared
+        // too.
         if (!string.IsNullOrEmpty(lastUrl) && lastUrl != url)
         {
             Constant.musicByteSourceQ.Clear();
+            Constant.musicRadioSourceQ.Clear();
             Constant.radioByteSourceQ.Clear();
         }
 
@@ -593,6 +595,7 @@ public class UIRadioStationControl:UIBase
         Debugger.Log("downloadMusicPool start  !");
         bool flag = true;
         int number = 0;
+        retry:
         try
         {
             var num = 0;
@@ -647,6 +650,8 @@ public class UIRadioStationControl:UIBase
         {
             number = number + 1;
             Debugger.Log("downloadMusicPool error ! dowanload again  number:" + number);
+            flag = true;
+            goto retry;
         }
         Debugger.Log("downloadMusicPool end  !");
     }
