@@ -84,8 +84,8 @@ public class UIRouletteCarryChips : UIBase
   
 
     /// <summary>
-    /// If the request fails, requestJosn stays empty and JObject.Parse below throws outside the
-    /// try, so the exception leaves Open.
+    /// If the request fails, requestJosn stays empty and the parse error below is logged
+    /// rather than leaving Open.
     /// </summary>
     private   void DoMandatorysettlement()
     {
@@ -121,7 +121,11 @@ public class UIRouletteCarryChips : UIBase
              Debugger.Log(" DoMandatorysettlement error:ex!"  + ex.ToString());
          }
         Debugger.Log(" DoMandatorysettlement requestJosn:" + requestJosn);
-        string messages = JObject.Parse(requestJosn)["data"].ToString();
+        try {
+            string messages = JObject.Parse(requestJosn)["data"].ToString();
+        } catch (Exception ex) {
+            Debugger.Log(" DoMandatorysettlement parse error:ex!"  + ex.ToString());
+        }
     }
     private void GetUserTreasure()
     {
@@ -153,11 +157,11 @@ public class UIRouletteCarryChips : UIBase
               Debugger.Log(" GetUserTreasure error:ex!"  + ex.ToString());
           }
           Debugger.Log(" GetUserTreasure requestJosn:" + requestJosn);
-          // Parsing "data" sits outside the try, so a failed request or a response without "data"
-          // throws here rather than being logged.
-          string messages = JObject.Parse(requestJosn)["data"].ToString();
+          // Parsing "data" sits inside the try, so a failed request or a response without "data"
+          // is logged rather than thrown.
           //解析
           try {
+              string messages = JObject.Parse(requestJosn)["data"].ToString();
               if (!string.IsNullOrEmpty(messages)) {
                   JObject dataObject =  JObject.Parse(messages);
                   // Only the four names below are stored; any other treasure name is logged and
