@@ -89,9 +89,17 @@ public class UISearchYoutubeVideoByUrl : UIBase
             // the old video.
             videoPlayer.Stop();
             videoRenderTexture.Release();
+            LocalData.isSearchVideoSuccessed = false;
+            text2DThumbnail = null;
             rawImgYoutubeVideo.texture = spriteYoutubeLogo.texture;
             simpleYoutubeVideo.VideoPreparePlay(inputYoutubeUrl.text, SearchVideoSuccessedCallBack);
             UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Searching video, please wait......");
+        });
+
+        inputYoutubeUrl.onValueChanged.AddListener((string value) =>
+        {
+            LocalData.isSearchVideoSuccessed = false;
+            text2DThumbnail = null;
         });
 
         btnSave.onClick.AddListener(() =>
