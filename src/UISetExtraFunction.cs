@@ -98,7 +98,7 @@ public class UISetExtraFunction : UIBase
         
         btnDeletePDF.onClick.AddListener(() =>
         {
-            ToolMgr.Ins.DeleteSpaceFile("1897", DeleteSpaceFileCallBack, DeleteSpaceFileErrorCallBack);
+            ToolMgr.Ins.DeleteSpaceFile(fileId, DeleteSpaceFileCallBack, DeleteSpaceFileErrorCallBack);
         });
         
         btnOpenLocalResume.onClick.AddListener(() =>
