@@ -41,6 +41,7 @@ public class UISetObjTextContent : UIBase
     {
         txtTitle.text = title;
         inputTextContent.text = content;
+        this.content = content;
         this.currSelectedObj = currSelectedObj;
     }
 
@@ -95,7 +96,8 @@ public class UISetObjTextContent : UIBase
 
                         // The loaded prefab is placed and filled in LoadArtAssetCompletedCallBack,
                         // using the input text at that moment.
-                        AssetMgr.Ins.LoadAsset<GameObject>(removeChildName, LoadArtAssetCompletedCallBack);
+                        GameObject textTargetObj = currSelectedObj;
+                        AssetMgr.Ins.LoadAsset<GameObject>(removeChildName, assetObj => LoadArtAssetCompletedCallBack(assetObj, textTargetObj));
                     }
                 }
                 if (currSelectedObj.GetComponent<ObjectCtrl>() != null)
@@ -121,11 +123,15 @@ public class UISetObjTextContent : UIBase
     }
 
     /// <summary>
-    /// currSelectedObj must still be set when the load finishes; OnDisable nulls it, so closing the
-    /// panel during the load leaves it null here.
+    /// currSelectedObj is the object the text was confirmed for, so closing the panel during the
+    /// load (OnDisable nulls the field) still places the text; a target destroyed meanwhile gets none.
     /// </summary>
-    private void LoadArtAssetCompletedCallBack(UnityEngine.Object assetObj)
+    private void LoadArtAssetCompletedCallBack(UnityEngine.Object assetObj, GameObject currSelectedObj)
     {
+        if (currSelectedObj == null)
+        {
+            return;
+        }
         textObj = Instantiate(assetObj as GameObject);
         textObj.name = assetObj.name;
         if (currSelectedObj.GetComponent<TextCtrl>() != null)
