@@ -174,7 +174,7 @@ public class UISetPictDescribeAndUrl : UIBase {
 
                             Debugger.Log(" UISetPictDescribeAndUrl    dataValue===" + dataValue);
 
-                            if (uploadFileInfo.uploadFileType == UploadFileType.Default || uploadFileInfo.uploadFileType == UploadFileType.ObjectPict) {
+                            if (uploadFileInfo.uploadFileType == UploadFileType.Default || uploadFileInfo.uploadFileType == UploadFileType.ObjectPict || uploadFileInfo.uploadFileType == UploadFileType.CustomImg) {
                                 UploadFileData uploadFileData = JsonConvert.DeserializeObject<UploadFileData>(dataValue);
 
                                 SpaceProduct model = new SpaceProduct();
@@ -254,6 +254,7 @@ public class UISetPictDescribeAndUrl : UIBase {
                     }
                 } else {
                         Debugger.Log(result);
+                        throw new Exception(result);
                 }
 
 
@@ -336,6 +337,7 @@ public class UISetPictDescribeAndUrl : UIBase {
                     }
                 } else {
                         Debugger.Log(result);
+                        throw new Exception(result);
                 }
 
 
@@ -345,6 +347,9 @@ public class UISetPictDescribeAndUrl : UIBase {
 
             } catch (Exception er) {
                 Debugger.Log("SavePicture  error ! error:" + er.ToString());
+                UIMgr.Ins.Close(UIType.UIOperateWaitHint);
+                UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Upload image failed!");
+                return;
             }
             Debugger.Log("SavePicture  end !");
 
