@@ -38,6 +38,8 @@ public class UISetSpaceInfo : UIBase
 
     private GameObject currSelectedObj;
 
+    private GameObject artInfoCopy;
+
     protected override void Awake()
     {
         base.Awake();
@@ -143,13 +145,14 @@ public class UISetSpaceInfo : UIBase
 
         if (artCtrl != null && artCtrl.enabled && objectCtrl != null && objectCtrl.enabled)
         {
-            GameObject uIArt = null;
+            GameObject uIArt = artInfoCopy;
             if (uIArt == null)
             {
-                var handle = YooAssets.LoadAssetAsync<GameObject>("UISetSpaceInfo");
+                var handle = YooAssets.LoadAssetSync<GameObject>("UISetSpaceInfo");
 
                 uIArt = Instantiate(handle.AssetObject as GameObject);
                 uIArt.name = handle.AssetObject.name;
+                artInfoCopy = uIArt;
                 Transform uiInGameDetForthRoot = SingletonMono<UIMgr>.Ins.GetLayerRoot(UILayer.Main2D);
                 ToolThis.SetParentReset(uIArt.transform, uiInGameDetForthRoot);
                 RectTransform detRect1 = uIArt.GetComponent<RectTransform>();

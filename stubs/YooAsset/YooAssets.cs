@@ -205,6 +205,13 @@ namespace YooAsset
 
         public static AssetHandle LoadAssetAsync(string location, uint priority = 0) => Default.LoadAssetAsync(location, priority);
 
+        public static AssetHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object
+        {
+            var handle = LoadAssetAsync<TObject>(location);
+            handle.WaitForAsyncComplete();
+            return handle;
+        }
+
         public static SceneHandle LoadSceneAsync(string location, LoadSceneMode sceneMode = LoadSceneMode.Single, LocalPhysicsMode physicsMode = LocalPhysicsMode.None, bool suspendLoad = false, uint priority = 0)
             => Default.LoadSceneAsync(location, sceneMode, physicsMode, suspendLoad, priority);
 
