@@ -50,6 +50,7 @@ public class UIShippingRecord : UIBase
         // Cleared first so line items from a previous filter never mix into the new result;
         // entries are appended again by getPayClientInfo.
         productList.Clear();
+        currentPage = 1;
         try
         {
             // Destroy only takes effect at the end of the frame, so childCount stays the same
@@ -172,8 +173,8 @@ public class UIShippingRecord : UIBase
 
                 Debugger.Log(" setPageInfo 1.1  productCount:" + productCount);
                 Debugger.Log(" setPageInfo 1.2 currentPage:" + currentPage);
-                // currentPage is not reset when the filter changes, so it can point past the last
-                // page of a shorter list.
+                // currentPage is reset to 1 whenever a list is fetched, so a shorter list starts
+                // on its first page.
                 if (currentPage > 1)
                 {
                     if (currentPage < productCount)
@@ -469,8 +470,8 @@ public class UIShippingRecord : UIBase
         {
             Debugger.Log("btnPendingList  Click:");
             AudioMgr.Ins.PlayClickAudio("Click");
-            // The pending filter uses the unpaid-records endpoint. It changes neither payStatus,
-            // productList nor currentPage, so the page buttons keep acting on the last paged list.
+            // The pending filter uses the unpaid-records endpoint. It leaves payStatus as it was
+            // and empties the paged list, so the page buttons do not redraw it.
             getUnpaidRecordsList();
         });
 
@@ -525,8 +526,11 @@ public class UIShippingRecord : UIBase
     /// </summary>
     public void getUnpaidRecordsList()
     {
-        // Children are removed here, but productList is left untouched. A later page click redraws
-        // the previous paged list over these entries.
+        // Children are removed here and the paged list is emptied, so a later page click does not
+        // redraw the previous paged list over these entries.
+        productList.Clear();
+        currentPage = 1;
+        productCount = 0;
         for (int i = 0; i < shippingProductListObj.transform.childCount; i++)
         {
             Destroy(shippingProductListObj.transform.GetChild(i).gameObject);
