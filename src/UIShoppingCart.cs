@@ -195,8 +195,9 @@ public class UIShoppingCart : MS.UIBase
         //邮件方式绑定事件
         expressToggle.onValueChanged.AddListener((a) =>
         {
+            if (!a || expressType == 2) return;
             expressType = 2;
-            totalPrice += expressFee;
+            totalPrice = totalPrice + expressFee - ordinaryExpressFee;
             expressFeeTxt.text = "$" + expressFee.ToString();
             textTotalPrice.text = "$:" + totalPrice.ToString("G15");
             textPayTotalPrice.text = "$:" + totalPrice.ToString("G15");
@@ -204,8 +205,9 @@ public class UIShoppingCart : MS.UIBase
         });
         ordinaryExpressToggle.onValueChanged.AddListener((a) =>
         {
+            if (!a || expressType == 1) return;
             expressType = 1;
-            totalPrice += ordinaryExpressFee;
+            totalPrice = totalPrice - expressFee + ordinaryExpressFee;
             expressFeeTxt.text = ordinaryExpressFee.ToString() + "$";
             textTotalPrice.text = totalPrice.ToString("G15") + "$";
             textPayTotalPrice.text = "$:" + totalPrice.ToString("G15");
@@ -842,6 +844,7 @@ public class UIShoppingCart : MS.UIBase
                 if (unityWebRequest.result != UnityWebRequest.Result.Success)
                 {
                     Debugger.Log("getPayInfo result:" + unityWebRequest.error);
+                    StartCoroutine(getPayInfo());
                 }
                 else
                 {
@@ -881,6 +884,7 @@ public class UIShoppingCart : MS.UIBase
                     catch (Exception ex)
                     {
                         Debugger.Log("getPayInfo error ！ error:" + ex.ToString());
+                        StartCoroutine(getPayInfo());
                     }
                 }
             }
@@ -1112,7 +1116,7 @@ public class UIShoppingCart : MS.UIBase
             // the free-text field.
             if (string.IsNullOrEmpty(country) || country.Equals("US"))
             {
-                state = stateName;
+                state = zhouDropdown.captionText.text;
             }
             else
             {
@@ -1258,9 +1262,8 @@ public class UIShoppingCart : MS.UIBase
         }
 
         Debugger.Log(" getMailingList requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
-        // If the request fails, requestJosn stays empty and JObject.Parse throws, so nothing after
-        // the parse runs.
+        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
+        // If the request fails, requestJosn stays empty and nothing after the parse runs.
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
@@ -1653,7 +1656,7 @@ public class UIShoppingCart : MS.UIBase
         }
 
         Debugger.Log(" getState requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
+        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
@@ -1712,7 +1715,7 @@ public class UIShoppingCart : MS.UIBase
         }
 
         Debugger.Log(" getShoppingCartList requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
+        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
