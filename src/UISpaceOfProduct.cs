@@ -313,6 +313,7 @@ public class UISpaceOfProduct : UIBase
 
         }
         // Products are gathered and drawn before base.Open runs.
+        currentPage = 1;
         getSpaceFilesInfo();
         base.Open(args);
     }
