@@ -43,7 +43,7 @@ public class UITakePhotos : UIBase
 
             int width = UnityEngine.Screen.width;
             int height = UnityEngine.Screen.height;
-            RenderTexture rt = new RenderTexture(width, height, 0);
+            RenderTexture rt = new RenderTexture(width, height, 24);
             Camera.main.targetTexture = rt;
             Camera.main.Render();
             RenderTexture.active = rt;
