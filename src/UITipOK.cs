@@ -18,13 +18,13 @@ public class UITipOK : UIBase
     public override void Open(params object[] args)
     {
         base.Open(args);
-        if (args.Length < 2)
+        if (args.Length < 1)
         {
             return;
         }
 
         var title = args[0].ToString();
-        var okEvent = args[1] as Action;
+        var okEvent = args.Length > 1 ? args[1] as Action : null;
         SetContent(title, okEvent);
     }
 
