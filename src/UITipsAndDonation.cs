@@ -219,11 +219,11 @@ public class UITipsAndDonation : UIBase
 
             yield return webRequest.SendWebRequest();
 
-            // A failed request ends polling, because no next round is started on this path.
+            // A failed request starts another round, as an unfinished payment does.
             if (webRequest.result != UnityWebRequest.Result.Success)
             {
                 Debugger.Log("getPayInfo result:" + webRequest.error);
-
+                StartCoroutine(getPayInfo());
             }
             else
             {
@@ -260,6 +260,7 @@ public class UITipsAndDonation : UIBase
                 catch (Exception ex)
                 {
                     Debugger.Log("getPayInfo error ！ error:" + ex);
+                    StartCoroutine(getPayInfo());
                 }
 
             }
@@ -326,7 +327,7 @@ public class UITipsAndDonation : UIBase
             request.Method = "POST";
             request.ContentType = "application/json";
             //发送请求并获取相应回应数据
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             // 在这里对接收到的页面内容进行处理
             string charSet = response.ContentEncoding;
 
@@ -334,7 +335,8 @@ public class UITipsAndDonation : UIBase
             {
                 charSet = "UTF-8";
             }
-            responseContent = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charSet)).ReadToEnd();
+            using StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charSet));
+            responseContent = reader.ReadToEnd();
 
         }
         catch (System.Exception ex)
