@@ -60,11 +60,16 @@ public class UploadABPanel : UIBase
 
     private List<UploadFileInfo_AssetBundle> uploadFileInfos_AssetBundle = new List<UploadFileInfo_AssetBundle>();
     /// <summary>
-    /// Filled only by a full, non-simplified upload. Holding exactly 5 entries is what switches the
-    /// next upload into "child of previous upload" mode, in which each slot's parent is the id at
-    /// the same index.
+    /// Filled only by a full, non-simplified upload, and emptied when the next full upload starts.
+    /// Holding exactly 5 entries is what switches the simplified upload into "child of previous
+    /// upload" mode, in which each slot's parent is the id at the same index.
     /// </summary>
     private List<string> lastUploadedIds = new List<string>();
+
+    /// <summary>
+    /// Ids created on the server by the most recent upload round, in either mode.
+    /// </summary>
+    private List<string> currentUploadIds = new List<string>();
 
     private string userCahceDataPath;
 
@@ -196,6 +201,9 @@ public class UploadABPanel : UIBase
         ios_FilePathInput.text = string.Empty;
         webgl_FilePathInput.text = string.Empty;
         btnUpload.interactable = false;
+        thumbnailBtn.enabled = true;
+        fileNameInput.enabled = true;
+        isUploadLowQualityModle = false;
 
         OperationPanel.SetActive(true);
         UploadingPanel.SetActive(false);
@@ -404,8 +412,7 @@ public class UploadABPanel : UIBase
         UploadinSucessPanel.SetActive(false);
 
         // The thumbnail is named after the Windows package, for example "windows_chair.ab" gives
-        // "chair.png". DeleteAllAssetBundleFile_IE later uses this name to find the server entries
-        // to delete.
+        // "chair.png". The same name is stored in every slot as thumbnailName.
         string thumbnailName = Path.GetFileNameWithoutExtension(all_FilePathInput[0].text).Split('_').Last() + ".png";
         string thumbnailPath = userCahceDataPath + "/" + thumbnailName;
         if (!ToolMgr.Ins.ExportTexture2DToFile(thumbnailPath, (Texture2D)thumbnailImage.texture))
@@ -520,6 +527,11 @@ public class UploadABPanel : UIBase
 
         bool uploadAllFileResult = true;
         string errorMessage = string.Empty;
+        currentUploadIds.Clear();
+        if (!isUploadLowQualityModle)
+        {
+            lastUploadedIds.Clear();
+        }
         for (int i = 0; i < uploadFileInfos_AssetBundle.Count; i++)
         {
             var info_AssetBundle = uploadFileInfos_AssetBundle[i];
@@ -589,6 +601,8 @@ public class UploadABPanel : UIBase
                     }
 
                     Debug.Log("上传AssetBundle包结束了了！========66666666666666666666666666");
+
+                    currentUploadIds.Add(JObject.Parse(dataValue)["id"].ToString());
 
                     // Ids are recorded only for the full upload. After a partial failure the list
                     // holds fewer than 5 entries, so the next upload gets no parent ids.
@@ -665,14 +679,11 @@ public class UploadABPanel : UIBase
     }
 
     /// <summary>
-    /// Deletes every AssetBundle on the server whose name ends with the thumbnail base name, across
-    /// all platforms. For "chair" this matches "windows_chair", "ios_chair" and so on, including
-    /// any earlier upload that shares that suffix.
+    /// Deletes every AssetBundle on the server whose id was created by the most recent upload
+    /// round, across all platforms. Earlier uploads are left untouched.
     /// </summary>
     private IEnumerator DeleteAllAssetBundleFile_IE()
     {
-        string fileName = Path.GetFileNameWithoutExtension(uploadFileInfos_AssetBundle[0].thumbnailName);
-
         WaitForEndOfFrame sleep = new WaitForEndOfFrame();
 
         spaceFiles_AssetBundle = null;
@@ -695,7 +706,7 @@ public class UploadABPanel : UIBase
 
         foreach (var item in spaceFiles_AssetBundle.data)
         {
-            if (fileName == Path.GetFileNameWithoutExtension(item.fileName).Split('_').Last())
+            if (currentUploadIds.Contains(item.id))
             {
                 deleteIds.Add(item.id);
             }
@@ -918,15 +929,14 @@ public class UploadABPanel : UIBase
                 foreach (string key in nameValueCollection.Keys)
                 {
                     // Each form field is preceded by a boundary that starts with CRLF. The last
-                    // field is followed by another boundary, and the file part then adds its own
-                    // boundary on top of that one.
+                    // field is ended by a CRLF, and the file part then adds its own boundary.
                     requestStream.Write(beginData, 0, beginData.Length);
                     string keyHeader = string.Format(keyHeaderTemplate, key, nameValueCollection[key]);
                     byte[] keyHeaderBytes = System.Text.Encoding.UTF8.GetBytes(keyHeader);
                     requestStream.Write(keyHeaderBytes, 0, keyHeaderBytes.Length);
                 }
 
-                requestStream.Write(beginData, 0, beginData.Length);
+                requestStream.Write(System.Text.Encoding.ASCII.GetBytes("\r\n"), 0, 2);
 
                 #endregion
 
