@@ -651,7 +651,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
                     stream.Write(formitembytes, 0, formitembytes.Length);
                 }
 
-                stream.Write(beginBoundary, 0, beginBoundary.Length);
+                stream.Write(Encoding.ASCII.GetBytes("\r\n"), 0, 2);
                 //写入文件
                 var boundarybytes = Encoding.UTF8.GetBytes("--" + boundary + "\r\n");
                 var endbytes = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
