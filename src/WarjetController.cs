@@ -307,6 +307,7 @@ public class WarjetController : NetworkBehaviour
                                                 CmdJudgeWhetherLocked(currEnemyPlayersList[i], true);
                                             }
                                         }
+                                        break;
                                     }
                                     else
                                     {
@@ -323,7 +324,6 @@ public class WarjetController : NetworkBehaviour
                             {
                                 BattleMgr.Ins.enemyPlayersList.Remove(currEnemyPlayersList[i]);
                             }
-                            break;
                         }
                         if (UIMgr.Ins.GetUI<UIWarjetController>() != null)
                         {
@@ -479,7 +479,7 @@ public class WarjetController : NetworkBehaviour
         if (target == null)
             return;
         NetworkIdentity opponentIdentity = target.GetComponent<NetworkIdentity>();
-        TargetJudgeWhetherLocked(opponentIdentity, isLocked);
+        opponentIdentity.GetComponent<WarjetController>().TargetJudgeWhetherLocked(opponentIdentity, isLocked);
     }
     /// <summary>
     /// 被击中目标判断是否被锁定
@@ -812,10 +812,6 @@ public class WarjetController : NetworkBehaviour
     [ClientRpc]
     public void RpcShootHotFlameBomb()
     {
-        if (!isCanShootHotFlameBomb)
-        {
-            return;
-        }
         if (isCamFollowWeapon)
         {
             return;
