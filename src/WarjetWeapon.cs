@@ -377,7 +377,10 @@ public class WarjetWeapon : NetworkBehaviour
                 if (!string.IsNullOrEmpty(playerGameController.campName) && !string.IsNullOrEmpty(this.campName)
                     && !playerGameController.campName.Equals(this.campName))
                 {
-                    playerGameController.attackedByPlayerObj = shootPlayer.gameObject;
+                    if (shootPlayer != null)
+                    {
+                        playerGameController.attackedByPlayerObj = shootPlayer.gameObject;
+                    }
                     float playerHp = playerGameController.playerHp;
                     if (playerHp > 0 && playerHp - damage <= 0)
                     {
@@ -418,7 +421,7 @@ public class WarjetWeapon : NetworkBehaviour
                     }
 
                     string currOtherKillerUID = "";
-                    if (shootPlayer.GetComponent<MirrorPlayer>() != null)
+                    if (shootPlayer != null && shootPlayer.GetComponent<MirrorPlayer>() != null)
                     {
                         currOtherKillerUID = shootPlayer.GetComponent<MirrorPlayer>().serverUserId;
                     }
