@@ -106,6 +106,10 @@ public class WebServiceApplication
         }
         finally
         {
+            if (response != null)
+            {
+                response.Close();
+            }
             webrequest = null;
         }
         return result;
