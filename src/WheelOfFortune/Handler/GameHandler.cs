@@ -270,12 +270,12 @@ namespace WheelOfFortune.Handler
                 using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
                 {
 
-                    var response = client.PostAsync(jsonContent, content).Result;
+                    var response = client.PostAsync(jsonContent, content).GetAwaiter().GetResult();
 
 
                     if (response.IsSuccessStatusCode)
                     {
-                        result = response.Content.ReadAsStringAsync().Result;
+                        result = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 
                     }
                 }
@@ -283,6 +283,10 @@ namespace WheelOfFortune.Handler
             catch (System.Net.Http.HttpRequestException ex)
             {
 
+                result = ex.ToString();
+            }
+            catch (TaskCanceledException ex)
+            {
                 result = ex.ToString();
             }
 
@@ -660,6 +664,9 @@ namespace WheelOfFortune.Handler
                     Debugger.Log("100 setGetButtonIma");
                     this.betOnNumbersText.text = "100";
                     this.txtChipsNumber.text = "100";
+                    this.betNumber = 100;
+                    Debugger.Log(" setGetButtonIma:" + surplusCountChips);
+                    this.textCountChips.text = "  $: " + surplusCountChips;
                     chips100Button.gameObject.GetComponent<UnityEngine.UI.Image>().sprite = newBackgroundSprite;
                     break;
                 default:
@@ -809,7 +816,8 @@ namespace WheelOfFortune.Handler
         {
             string resul = "";
             double value= 0;
-            double boomText = float.Parse(this._inputField.text);
+            float.TryParse(this._inputField.text, out float parsedText);
+            double boomText = parsedText;
             switch (this.buttonSelectIndex)
             {
                 case 1:
@@ -851,7 +859,8 @@ namespace WheelOfFortune.Handler
         string getBetLoseResul()
         {
             string resul = "";
-            double value = float.Parse(this._inputField.text);
+            float.TryParse(this._inputField.text, out float parsedValue);
+            double value = parsedValue;
             try
             {
                 resul = Math.Round(value, 2).ToString();
