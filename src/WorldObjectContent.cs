@@ -218,7 +218,13 @@ public class WorldObjectContent : MonoBehaviour
             request.SetRequestHeader("Access-Control-Allow-Credentials", "true");
             request.SetRequestHeader("Access-Control-Expose-Headers", "*");
             request.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-            await request.SendWebRequest().ToUniTask();
+            try
+            {
+                await request.SendWebRequest().ToUniTask();
+            }
+            catch (UnityWebRequestException)
+            {
+            }
 
             if (request.result == UnityWebRequest.Result.Success)
             {
@@ -228,14 +234,14 @@ public class WorldObjectContent : MonoBehaviour
 
                 GetAllObjectsInWorldNetData getAllObjectsInWorlddata = JsonConvert.DeserializeObject<GetAllObjectsInWorldNetData>(result);
 
-                int currentPage=getAllObjectsInWorlddata.data.currentPage;
-                int total = getAllObjectsInWorlddata.data.total;
-                int pageSize = getAllObjectsInWorlddata.data.pageSize;
-                pageCount = Mathf.CeilToInt((float)total / pageSize);
-                Debugger.Log("All objects pageCount====="+ pageCount);
-
                 if (getAllObjectsInWorlddata.status == "200")
                 {
+                    int currentPage=getAllObjectsInWorlddata.data.currentPage;
+                    int total = getAllObjectsInWorlddata.data.total;
+                    int pageSize = getAllObjectsInWorlddata.data.pageSize;
+                    pageCount = Mathf.CeilToInt((float)total / pageSize);
+                    Debugger.Log("All objects pageCount====="+ pageCount);
+
                     Debugger.Log("开始生成全局物体列表！");
                     List<GameEditorMaterialInfoVO> serverDataItems = getAllObjectsInWorlddata.data.materialInfoVO;
                     
@@ -630,7 +636,13 @@ public class WorldObjectContent : MonoBehaviour
             request.SetRequestHeader("Access-Control-Allow-Credentials", "true");
             request.SetRequestHeader("Access-Control-Expose-Headers", "*");
             request.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-            await request.SendWebRequest().ToUniTask();
+            try
+            {
+                await request.SendWebRequest().ToUniTask();
+            }
+            catch (UnityWebRequestException)
+            {
+            }
 
             if (request.result == UnityWebRequest.Result.Success)
             {
@@ -675,7 +687,7 @@ public class WorldObjectContent : MonoBehaviour
                     }
                     if (currPageIndex < 1)
                     {
-                        currPageIndex = pageCount;
+                        currPageIndex = Mathf.Max(1, pageCount);
                     }
                     //计算当前页中具体的要展示记录数据
                     List<GameEditorMaterialInfo> currentPageGlobalsData = new List<GameEditorMaterialInfo>();
@@ -1269,6 +1281,12 @@ public class WorldObjectContent : MonoBehaviour
         UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Uploading data .....");
 
         bool bOperateSuccess = false;
+        if (!LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey(objectItemInWorld.globalID))
+        {
+            UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Save GlobalObject Failed !");
+            UIMgr.Ins.Close(UIType.UIOperateWaitHint);
+            return;
+        }
         ObjectCtrl selectedCtrl = LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID[objectItemInWorld.globalID];
 
         double longitude = 0f;
@@ -1320,7 +1338,7 @@ public class WorldObjectContent : MonoBehaviour
 
 
         //上传要保存的物体坐标
-        string coordinate = $"{longitude},{latitude},{altitude}";
+        string coordinate = FormattableString.Invariant($"{longitude},{latitude},{altitude}");
         GlobalObjectsInWorldNetData resultData = null;
         if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[selectedCtrl] == ObjectInWorldType.Deployed)
         {
