@@ -217,7 +217,7 @@ public class UIShowPictDescribeAndUrl : UIBase
         // strips it so the label is not saved as part of the description.
         if (describeText.Contains("Description"))
         {
-            describeText = describeText.Replace("Description:", "");
+            describeText = describeText.Replace("<color=blue>Description: </color>", "").Replace("Description:", "");
         }
         Debugger.Log("saveOrUpdateProdoct  describeText :" + describeText);
         
@@ -527,12 +527,12 @@ public class UIShowPictDescribeAndUrl : UIBase
                 
                 yield return request.SendWebRequest();
 
-                // A failed request is only logged and no next poll is started, so polling ends
-                // here.
+                // A failed request is logged and the next poll is started.
                 if (request.result != UnityWebRequest.Result.Success)
                 {
 
                     Debugger.Log("getPayInfo result:" + request.error);
+                    StartCoroutine(getPayInfo());
                 }
                 else
                 {
@@ -563,9 +563,9 @@ public class UIShowPictDescribeAndUrl : UIBase
                     }
                     catch (System.Exception ex)
                     {
-                        // A parse error also ends the polling chain, because no new poll is
-                        // started.
+                        // A parse error also starts the next poll.
                         Debugger.Log("getPayInfo error ！ error:" + ex.ToString());
+                        StartCoroutine(getPayInfo());
                     }
                 }
             }
@@ -736,9 +736,14 @@ public class UIShowPictDescribeAndUrl : UIBase
         }
        
         Debugger.Log(" SetPictObjInfo requestJosn:" + requestJosn);
-        // Parsed outside the try; the reply must be JSON with a "data" field.
-        JObject jsonObject = JObject.Parse(requestJosn);
-        string data = jsonObject["data"].ToString();
+        // Parsed outside the try; an empty reply counts as no listing, otherwise it must be JSON
+        // with a "data" field.
+        string data = "";
+        if (!string.IsNullOrEmpty(requestJosn))
+        {
+            JObject jsonObject = JObject.Parse(requestJosn);
+            data = jsonObject["data"].ToString();
+        }
 
         try
         {
