@@ -251,11 +251,13 @@ public class UITicketPayInfo : UIBase
             catch (Exception e)
             {
                 Debugger.Log("getPayInfo error ！ error:" + e);
+                StartCoroutine(getPayInfo());
             }
         }
         else
         {
             Debugger.Log("getPayInfo result:" + webRequest.error);
+            StartCoroutine(getPayInfo());
         }
 
         webRequest.Dispose();
