@@ -416,6 +416,21 @@ public class ShopTests : IDisposable
         Assert.Contains("Austin Texas 73301", Assert.Single(cart.addressSeleteObj.GetComponentsInChildren<UIAddressToggle>()).textValue.text);
     }
 
+    // A US address keeps the state the form shows (Alabama, as it opens) when the buyer does not change it.
+    [Fact]
+    public void AUsAddressKeepsTheStateTheFormShows()
+    {
+        Buyer();
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        cart.btnPaySelectAddress.onClick.Invoke();   // no address yet: the form
+        (cart.nameInput.text, cart.phoneNumberInput.text, cart.cityInput.text, cart.streetNumberInput.text, cart.postalCodeInput.text) = ("Ann Lee", "0912345678", "Mobile", "7 Main Street", "36602");
+
+        cart.btnAddAndSelectAddress.onClick.Invoke();
+
+        Assert.Equal(("Mobile", "Alabama"), ((string)Assert.Single(Addresses())["city"], (string)Addresses()[0]["state"]));
+        Assert.Contains("Mobile Alabama 36602", cart.textPayAddress.text);
+    }
+
     // ---- order history (UIMain shows no button for it: btnShippingRecord is hidden in UIMain.Awake, so the panel is
     // opened as that button's listener opens it) ----
 
