@@ -172,10 +172,10 @@ public class UIPlaySpaceMusic : UIBase
             }
             else
             {
-                // The text after the first dot is passed on as the file extension, so "song.mp3"
+                // The text after the last dot is passed on as the file extension, so "song.mp3"
                 // gives "mp3".
                 string[] name = info.data.fileName.Split('.');
-                ToolMgr.Ins.DownloadBindSpaceSingleMusic(info.data.id, spaceId, name[1], DownloadEditSpaceSingleMusicCallBack);
+                ToolMgr.Ins.DownloadBindSpaceSingleMusic(info.data.id, spaceId, name.Length > 1 ? name[name.Length - 1] : "", DownloadEditSpaceSingleMusicCallBack);
             }
         }
     }
@@ -189,8 +189,14 @@ public class UIPlaySpaceMusic : UIBase
     {
         // A failed download yields null, and the chain then stops until the button is pressed
         // again.
-        if (audioClip != null)
+        if (audioClip != null && !isPlayMusic)
         {
+            Transform localPlayer = PlayerRolesMaster.Ins.localPlayer;
+            MirrorPlayer mirrorPlayer = localPlayer != null ? localPlayer.GetComponent<MirrorPlayer>() : null;
+            if (mirrorPlayer == null || !mirrorPlayer.isEnterSpace)
+            {
+                return;
+            }
             AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
         }
     }
