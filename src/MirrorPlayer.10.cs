@@ -687,10 +687,10 @@ public partial class MirrorPlayer : NetworkBehaviour
             }
             else
             {
-                // The extension is taken as the text after the first dot: "song.mp3" gives "mp3".
-                // A name with no dot throws here.
+                // The extension is taken as the text after the last dot: "song.mp3" gives "mp3".
+                // A name with no dot gives none.
                 var m_VideoNameArray = info.data.fileName.Split('.');
-                string type = m_VideoNameArray[1];
+                string type = m_VideoNameArray.Length > 1 ? m_VideoNameArray[m_VideoNameArray.Length - 1] : "";
                 ToolMgr.Ins.DownloadBindSpaceSingleMusic(info.data.id, spaceId, type,
                     DownloadEditSpaceSingleMusicCallBack);
             }
