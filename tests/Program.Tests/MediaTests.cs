@@ -346,6 +346,29 @@ namespace Media
             editor.toggleRadioStation.isOn = false;   // closing pauses it
             Assert.True(Frames.TickUntil(() => radio.music.volume == 0f));
         }
+        // Loading another station while the first one's next chunk is decoded and waiting drops that chunk: what plays
+        // at once is the new station's head, not the old station's queued clip.
+        [Fact]
+        public void ANewStationPlaysAtOnceWithoutTheOldStationsQueuedClip()
+        {
+            var editor = Open<UIEditorSpace>(UIType.UIEditorSpace);
+            editor.toggleRadioStation.isOn = true;
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIRadioStationControl>() is UIRadioStationControl r && r.IsOpen));
+            var radio = UIMgr.Ins.GetUI<UIRadioStationControl>();
+            radio.defaultRadioUrlsContentObj.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+            radio.btn_LoadAudioRadio.onClick.Invoke();
+            Assert.True(Frames.TickUntil(() => radio.music.isPlaying && Constant.musicRadioSourceQ.Count > 0));
+            var first = radio.music.clip;
+            var queued = Constant.musicRadioSourceQ.ToArray();
+
+            radio.inputRadioUrl.text = "http://jking.cdnstream1.com/b22139_128mp3";
+            radio.btn_LoadAudioRadio.onClick.Invoke();
+
+            Assert.True(Frames.TickUntil(() => radio.music.clip != first && radio.music.isPlaying));
+            Assert.DoesNotContain(radio.music.clip, queued);
+            editor.toggleRadioStation.isOn = false;
+            Assert.True(Frames.TickUntil(() => radio.music.volume == 0f));
+        }
         // A visitor's radio in a space plays the station saved with the space (the space's record comes from the space
         // server, which the media stand-in does not hold: a local server answers it; the station is the stand-in's): the first press
         // loads and plays it, the next mutes it, the one after turns the same station up again.
