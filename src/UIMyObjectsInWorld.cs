@@ -113,7 +113,13 @@ public class UIMyObjectsInWorld : UIBase
             request.SetRequestHeader("Access-Control-Expose-Headers", "*");
             request.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
 
-            await request.SendWebRequest().ToUniTask();
+            try
+            {
+                await request.SendWebRequest().ToUniTask();
+            }
+            catch (UnityWebRequestException)
+            {
+            }
             if (request.result == UnityWebRequest.Result.Success)
             {
                 Debugger.Log("获取当前用户曾经部署到服务器上的所有全局物体的信息成功：" + request.downloadHandler.text);
@@ -152,7 +158,7 @@ public class UIMyObjectsInWorld : UIBase
                         }
                         if (currentPageIndex_Globals < 1)
                         {
-                            currentPageIndex_Globals = globalsPageCount;
+                            currentPageIndex_Globals = Mathf.Max(1, globalsPageCount);
                         }
 
                         List<GameEditorMaterialInfo> currentPageGlobalsData = new List<GameEditorMaterialInfo>();
@@ -486,6 +492,13 @@ public class UIMyObjectsInWorld : UIBase
         UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Uploading data .....");
 
         bool result = false;
+
+        if (!LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey(objectItemInWorld.globalID))
+        {
+            UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Save GlobalObject Failed !");
+            UIMgr.Ins.Close(UIType.UIOperateWaitHint);
+            return;
+        }
 
         ObjectCtrl thisObjCtrl = LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID[objectItemInWorld.globalID];
 
