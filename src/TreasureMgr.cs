@@ -678,7 +678,7 @@ public class TreasureMgr : Entity
                         {
                             // Mapbox expects "lat,lng" here. It is converted to world space with
                             // the shared map centre and scale.
-                            Vector2d latLng = (tipTreasureBox.point.lat + "," + tipTreasureBox.point.lng).StringToLatLon();
+                            Vector2d latLng = (tipTreasureBox.point.lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + tipTreasureBox.point.lng.ToString(System.Globalization.CultureInfo.InvariantCulture)).StringToLatLon();
                             circleOrbitPos = new Vector2((float)latLng.x, (float)latLng.y).AsUnityPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
 
                         }
