@@ -1259,5 +1259,33 @@ namespace SpaceEditing
             Click(item.btnDelete);
             Assert.True(Frames.TickUntil(() => item == null));
         }
+
+        // A media booth (art lists and object settings) selected again reuses the settings' copy of the panel beside the art
+        // lists: one copy, however often it is selected.
+        [Fact]
+        public void AMediaBoothSelectedAgainKeepsOneCopyOfItsSettingsPanel()
+        {
+            var mgr = CreateSpace("00003-Gallery");
+            Click(Panel<UIEditorSpace>().btnAddObject);
+            var stuff = Tab("Stuff");
+            ObjectItem entry = null;
+            Assert.True(Frames.TickUntil(() => (entry = stuff.GetComponentsInChildren<ObjectItem>().FirstOrDefault(i => i.objectName == "PhotoBooth1")) != null));
+            Drag(entry.imgObjectIcon.transform.parent.gameObject, Template(mgr).Find("Foundation").gameObject, () => LocalData.spaceObjsRoot.transform.Find("PhotoBooth1") != null);
+            Click(Panel<UIObjectModule>().btnClose);
+            var booth = LocalData.spaceObjsRoot.transform.Find("PhotoBooth1").gameObject;
+            var layer = UIMgr.Ins.GetLayerRoot(UILayer.Main2D);
+
+            for (int i = 0; i < 3; i++)
+            {
+                ClickInScene(booth);
+                var info = Panel<UISetSpaceInfo>();
+                Assert.True(Frames.TickUntil(() => layer.GetComponentsInChildren<UISetSpaceInfo>(true).Any(p => p != info && p.gameObject.activeSelf)), "no settings copy beside the art lists");
+                Click(info.btnClose);
+                Assert.True(Frames.TickUntil(() => !info.IsOpen));
+                ClickInScene(Template(mgr).Find("Foundation").gameObject);   // the selection cleared
+            }
+
+            Assert.Single(layer.GetComponentsInChildren<UISetSpaceInfo>(true).Where(p => p != UIMgr.Ins.GetUI<UISetSpaceInfo>()));
+        }
     }
 }
