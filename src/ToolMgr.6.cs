@@ -453,7 +453,7 @@ public partial class ToolMgr : MS.Entity
         int width = Screen.width;
         int height = Screen.height;
         // 创建一个和屏幕大小相同的RenderTexture  
-        RenderTexture rt = new RenderTexture(width, height, 0);
+        RenderTexture rt = new RenderTexture(width, height, 24);
         // 将相机的输出设置为这个RenderTexture  
         Camera.main.targetTexture = rt;
         // 对相机进行一次渲染  
