@@ -183,4 +183,29 @@ public class DrivingTests : IDisposable
         Assert.True(Vector3.Distance(car.position, parked) > 15f);   // off the gallery's floor it drops 3 m to the ground
         Assert.True(Vector3.Distance(seen, car.InverseTransformPoint(view.position)) < 0.01f);   // where it was from the car
     }
+
+    // The hunt's wise man (the shipped OldMan, loaded as on landing at a hunt city) opens UIDirectTip. The walker (G) put
+    // ahead of him, with him behind the camera and to its right, sees the tip's arrow point that way: a point behind the
+    // camera projects mirrored about the screen's centre, and mirrored back it gives his direction from the view.
+    [Fact]
+    public void TheTipsArrowPointsToTheWiseManBehindTheCamera()
+    {
+        Assert.True(Frames.TickUntil(() => !player.isRotateAroundPlayer && player.isCanCtrlUser, 30000));
+        GameSession.Key(KeyCode.G);
+        Assert.True(Frames.TickUntil(() => player.currPlayerState == "Run" && player.isCanCtrlUser));
+        (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan) = ("Athens Greece", true);
+        TreasureMgr.Ins.LoadOldMan();
+        GameObject man = null;
+        Assert.True(Frames.TickUntil(() => (man = GameObject.Find("OldMan")) != null && !man.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIDirectTip>() is UIDirectTip t && t.IsOpen));
+
+        Transform view = Camera.main.transform;
+        Vector3 ahead = new Vector3(view.forward.x, 0, view.forward.z).normalized, right = new Vector3(view.right.x, 0, view.right.z).normalized;
+        player.transform.position = man.transform.position + ahead * 20f - right * 10f;
+        EngineLoop.Run(60);
+        Vector3 seen = view.InverseTransformPoint(man.transform.position);
+        Assert.True(seen.z < 0 && seen.x > 0);   // behind the camera, to its right
+        float arrow = UIMgr.Ins.GetUI<UIDirectTip>().ImgArrow.transform.localEulerAngles.z;
+        Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(seen.y, seen.x) * Mathf.Rad2Deg, arrow), -1f, 1f);
+    }
 }
