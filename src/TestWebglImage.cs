@@ -426,6 +426,10 @@ public class TestWebglImage : MonoBehaviour
         }
         finally
         {
+            if (response != null)
+            {
+                response.Close();
+            }
             webrequest = null;
         }
         return result;
