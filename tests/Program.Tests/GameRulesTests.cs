@@ -347,4 +347,33 @@ public class GameRulesTests
             Debugger.isShowLog = was;
         }
     }
+
+    // ---- the roulette's result line (GameHandler.TextAnimation, repeated every frame as its Start sets it) ----
+
+    // An empty amount field (cleared by the player, or never set by a buy-in) counts as 0: the repeated result line
+    // still comes out.
+    [Fact]
+    public void RouletteResultLineCountsAnEmptyAmountAsZero()
+    {
+        var go = new GameObject("UIRoulette");
+        go.SetActive(false); // a closed panel: only the repeated result line runs
+        try
+        {
+            var game = go.AddComponent<WheelOfFortune.Handler.GameHandler>();
+            var amount = new GameObject("Amount");
+            amount.transform.SetParent(go.transform);
+            var line = Label(go);
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(WheelOfFortune.Handler.GameHandler).GetField("_inputField", flags).SetValue(game, amount.AddComponent<InputField>());
+            typeof(WheelOfFortune.Handler.GameHandler).GetField("animatedText", flags).SetValue(game, line);
+            typeof(WheelOfFortune.Handler.GameHandler).GetField("textAnimationActive", flags).SetValue(game, true);
+
+            game.InvokeRepeating("TextAnimation", 0f, 0.000015f);
+            EngineLoop.Tick();
+            EngineLoop.Tick();
+
+            Assert.Equal("Actual number:1 Played amoun:  Result:+0.00", line.text);
+        }
+        finally { Object.DestroyImmediate(go); }
+    }
 }
