@@ -106,10 +106,10 @@ public class TextScreenTests : IDisposable
         Assert.All(buttons, b => TextScreen.Find(b));
     }
 
-    // An async void click handler that throws (UIMyObjectsInWorld's save of an object that is not near: not in the nearby
-    // objects) is logged on the player loop, and the game plays on.
+    // UIMyObjectsInWorld's save (an async void click handler) of an object that is not near (not in the nearby objects)
+    // tells so ("Save GlobalObject Failed !"), nothing is thrown, and the game plays on.
     [Fact]
-    public void ExceptionOfAClickHandlerIsLoggedAndTheGamePlaysOn()
+    public void SavingAnObjectThatIsNotNearTellsSoAndTheGamePlaysOn()
     {
         using var http = new HttpClient();
         string server = Environment.GetEnvironmentVariable("PROGRAM_SERVER");
@@ -133,7 +133,8 @@ public class TextScreenTests : IDisposable
             TextScreen.Run("click " + name.Substring(0, name.LastIndexOf("/Name")) + "/Buttons/SaveBtn");
             Frames(2);
 
-            Assert.Contains(logged, l => l.Contains("KeyNotFoundException") && l.Contains(id));
+            Assert.True(FramesUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>() is UIAnimTip2D tip && tip.IsOpen && tip.tip == "Save GlobalObject Failed !"));
+            Assert.Empty(logged);
             TextScreen.Run("click UIMyObjectsInWorld/buttonClose");
             TextScreen.Run("click UIMain/btnPlayGames");
             Assert.True(FramesUntil(() => UIMgr.Ins.GetUI<UIJoinOrCreateGame>() is UIJoinOrCreateGame games && games.IsOpen));
