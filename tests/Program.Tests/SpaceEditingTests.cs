@@ -172,6 +172,8 @@ namespace SpaceEditing
         // A left click on a scene object: the mouse on it, pressed for a frame and let go.
         static void ClickInScene(GameObject go)
         {
+            float start = Time.time;
+            Frames.TickUntil(() => Time.time - start > 0.4f);   // further from the last click than a double click
             Input.SetMouse(ScreenPoint(go));
             Input.Press(KeyCode.Mouse0);
             Frames.TickUntil(() => false, 30);

@@ -120,7 +120,7 @@ public class TextScreenTests : IDisposable
         })).Result.Content.ReadAsStringAsync().Result;
         string id = JObject.Parse(reply)["data"]["id"].ToString();
         var logged = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception) logged.Add(condition); };
+        Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Exception && stack.Contains(nameof(UIMyObjectsInWorld))) logged.Add(condition); };   // the save's own
         Application.logMessageReceived += log;
         try
         {
