@@ -135,7 +135,7 @@ namespace EditorShopMedia
         static Vector3 ScreenPoint(GameObject go) => Camera.main.WorldToScreenPoint(go.GetComponent<Collider>()?.bounds.center ?? go.transform.position);
 
         // Left clicks on a scene object: the mouse on it, pressed and let go (two: a double click). A person's separate clicks
-        // are further apart than a double click (ToolMgr's 0.3 s), so the last one's time passes first.
+        // are further apart than a double click (ToolMgr's 0.3 s), so 0.4 s of game time passes first.
         internal static void ClickInScene(GameObject go, int clicks = 1)
         {
             float start = Time.time;
