@@ -336,10 +336,10 @@ public class AIFile : MonoBehaviour
 
     private void CreateEmbeddingsCallback(string postJsonData)
     {
-        StartCoroutine(PostTraningVectorData(postJsonData, UploadFileCallBack));
+        StartCoroutine(PostTrainingVectorData(postJsonData, UploadFileCallBack));
     }
 
-    private IEnumerator PostTraningVectorData(string postJsonData, System.Action uploadCallback)
+    private IEnumerator PostTrainingVectorData(string postJsonData, System.Action uploadCallback)
     {
         string url = "https://www.app-host.example/api/v1/game/ai/train";
         Debugger.Log(url);
@@ -364,7 +364,7 @@ public class AIFile : MonoBehaviour
             }
             else
             {
-                Debugger.Log("PostTraningVectorData succeed.");
+                Debugger.Log("PostTrainingVectorData succeed.");
                 //请求上传成功回调
                 uploadCallback.Invoke();
             }

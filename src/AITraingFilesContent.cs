@@ -138,7 +138,7 @@ public class AITraingFilesContent : MonoBehaviour
     public void CreateUICustomFileItem(FileType fileType, string fileName, string filePath, string id)
     {
         // Only the name-only layout is used here. The icon version below is not started.
-        StartCoroutine(IECreateUIFileItemNameOnley(fileType, fileName, filePath, id));
+        StartCoroutine(IECreateUIFileItemNameOnly(fileType, fileName, filePath, id));
     }
 
     private IEnumerator IECreateUIFileItem(FileType fileType, string fileName, string filePath, string id)
@@ -201,7 +201,7 @@ public class AITraingFilesContent : MonoBehaviour
 
     }
 
-    private IEnumerator IECreateUIFileItemNameOnley(FileType fileType, string fileName, string filePath, string id)
+    private IEnumerator IECreateUIFileItemNameOnly(FileType fileType, string fileName, string filePath, string id)
     {
         yield return new WaitForSeconds(0.01f);
         GameObject customImgGO = null;

@@ -1026,7 +1026,7 @@ public class ArtContent : MonoBehaviour
                 // Page ids are joined with "|". For pages a, b and c the final value is "a|b|c".
                 string allPicFull = "";
                 string firstguid = "";
-                string firstNmae = "";
+                string firstName = "";
                 bool isFirst = true;
                 foreach (JToken jt in bookInfoArray)
                 {
@@ -1040,13 +1040,13 @@ public class ArtContent : MonoBehaviour
                         isFirst = false;
                         firstguid = pageUuid;
                         // The first page's name becomes the display name for the whole book.
-                        firstNmae = bookInfoJB.GetValue("pageName").ToString();
+                        firstName = bookInfoJB.GetValue("pageName").ToString();
                     }
                     if (isPhotoBooth)
                     {
                         // In photo-booth mode each page download gets allPicFull as it stands at
                         // that moment, so page 2 of a, b, c receives "a|b|".
-                        StartCoroutine(downloadImage(pageUuid, firstNmae, allPicFull));
+                        StartCoroutine(downloadImage(pageUuid, firstName, allPicFull));
                     }
 
                 }
@@ -1059,7 +1059,7 @@ public class ArtContent : MonoBehaviour
                 {
                     // Cover mode passes the full page list, so the item's url holds every page id
                     // of the book.
-                    StartCoroutine(downloadImage(firstguid, firstNmae, allPicFull));
+                    StartCoroutine(downloadImage(firstguid, firstName, allPicFull));
                 }
             }
         }

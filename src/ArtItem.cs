@@ -730,7 +730,7 @@ public class ArtItem : MonoBehaviour
 
         artObj.transform.SetParent(LocalData.picturesRoot.transform, false);
         GameObject picObj = artObj.transform.GetChild(0).gameObject;
-        GameObject boradObj = artObj.transform.GetChild(1).gameObject;
+        GameObject boardObj = artObj.transform.GetChild(1).gameObject;
         
         GameObject artPM = LocalData.currSelectedObj;
         if (artPM.GetComponent<MeshRenderer>() != null)
@@ -790,12 +790,12 @@ public class ArtItem : MonoBehaviour
                 
                 obj.GetComponent<MeshRenderer>().material.mainTexture = t2;
                 ToolMgr.Ins.GetObjSize(obj, imgArtIcon.sprite.texture, false, 0.05f);
-                boradObj.transform.localEulerAngles = obj.transform.localEulerAngles;
+                boardObj.transform.localEulerAngles = obj.transform.localEulerAngles;
                 // The board is a bit thinner on X and a bit larger on Y and Z than the page, so it
                 // frames the page.
-                boradObj.transform.localScale = new Vector3(obj.transform.localScale.x-0.01f, obj.transform.localScale.y+0.01f, obj.transform.localScale.z+0.01f);
+                boardObj.transform.localScale = new Vector3(obj.transform.localScale.x-0.01f, obj.transform.localScale.y+0.01f, obj.transform.localScale.z+0.01f);
                 obj.transform.localPosition = Vector3.zero;
-                boradObj.transform.localPosition = Vector3.zero;
+                boardObj.transform.localPosition = Vector3.zero;
             }
         }
     }

@@ -19,7 +19,7 @@ public class BattleRanking : MonoBehaviour
     /// Offline enemies come from this dictionary, whose iteration order sets the order their items
     /// are created in before sorting.
     /// </summary>
-    private SerializedDictionary<string, BattlePlayerData> offineBattleEnemyDatasTempDict = new SerializedDictionary<string, BattlePlayerData>();
+    private SerializedDictionary<string, BattlePlayerData> offlineBattleEnemyDatasTempDict = new SerializedDictionary<string, BattlePlayerData>();
     /// <summary>
     /// Keyed by the player's data object itself, so later updates only find an item when they pass
     /// that same instance.
@@ -64,7 +64,7 @@ public class BattleRanking : MonoBehaviour
         killSum = 0;
         txtKillSum.text = "0";
         battlePlayerObjsTempList = new List<GameObject>();
-        offineBattleEnemyDatasTempDict = new SerializedDictionary<string, BattlePlayerData>();
+        offlineBattleEnemyDatasTempDict = new SerializedDictionary<string, BattlePlayerData>();
         battleRankingItemsUIDict.Clear();
         if (battleRankItemContent.childCount > 0)
         {
@@ -361,13 +361,13 @@ public class BattleRanking : MonoBehaviour
             case CampType.Enemy:
                 killSum = uiPlayGame.enemyPlayers.killSum;
                 txtKillSum.text = killSum.ToString();
-                offineBattleEnemyDatasTempDict = BattleMgr.Ins.offlineBattleEnemyDatasDict;
+                offlineBattleEnemyDatasTempDict = BattleMgr.Ins.offlineBattleEnemyDatasDict;
                 // Ranks are only set when there is at least one enemy; an empty or null dictionary
                 // leaves the panel with just the total.
-                if (offineBattleEnemyDatasTempDict != null && offineBattleEnemyDatasTempDict.Count > 0)
+                if (offlineBattleEnemyDatasTempDict != null && offlineBattleEnemyDatasTempDict.Count > 0)
                 {
                     var index = 0;
-                    foreach (var kvp in offineBattleEnemyDatasTempDict)
+                    foreach (var kvp in offlineBattleEnemyDatasTempDict)
                     {
                         // This count is never read.
                         index++;

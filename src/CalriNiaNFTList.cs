@@ -56,11 +56,11 @@ public class CalriNiaNFTList : MonoBehaviour
 
         // A fresh fetch runs every time this object is enabled, and the result modal stays off
         // until OnDisable turns it back on.
-        LoadNFTContracts(LoadNFTContractsCallAack);
+        LoadNFTContracts(LoadNFTContractsCallBack);
         _controller.enableResultModal = false;
     }
 
-    private void LoadNFTContractsCallAack(CalriNiaNFTCollection calriNiaNFTCollection)
+    private void LoadNFTContractsCallBack(CalriNiaNFTCollection calriNiaNFTCollection)
     {
         // A null result updates no panel.
         if (calriNiaNFTCollection == null) return;
@@ -86,17 +86,17 @@ public class CalriNiaNFTList : MonoBehaviour
     {
     }
 
-    public void LoadNFTContracts(Action<CalriNiaNFTCollection> LoadNFTContractsCallAack)
+    public void LoadNFTContracts(Action<CalriNiaNFTCollection> LoadNFTContractsCallBack)
     {
         // Call without queries
         string reqUrl = "https://api.opensea.io/api/v2/chain/matic/account/" + this._metaMask.Wallet.ConnectedAddress + "/nfts";
         Debugger.Log("reqUrl==========" + reqUrl);
 
-        StartCoroutine(GeNFTContracts(reqUrl, LoadNFTContractsCallAack));
+        StartCoroutine(GeNFTContracts(reqUrl, LoadNFTContractsCallBack));
 
     }
 
-    public IEnumerator GeNFTContracts(string nftContractsReqUrl, Action<CalriNiaNFTCollection> LoadNFTContractsCallAack)
+    public IEnumerator GeNFTContracts(string nftContractsReqUrl, Action<CalriNiaNFTCollection> LoadNFTContractsCallBack)
     {
         using (UnityWebRequest request = UnityWebRequest.Get(nftContractsReqUrl))
         {
@@ -133,7 +133,7 @@ public class CalriNiaNFTList : MonoBehaviour
                     // NetData.
                     NetData.calriNiaNFTCollection = models;
 
-                    LoadNFTContractsCallAack(NetData.calriNiaNFTCollection);
+                    LoadNFTContractsCallBack(NetData.calriNiaNFTCollection);
                 }
                 catch (Exception ex)
                 {

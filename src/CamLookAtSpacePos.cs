@@ -176,8 +176,8 @@ public class CamLookAtSpacePos : MonoBehaviour
         }
 
         Transform objTrans = LocalData.currSelectedObj.transform;
-        float objLenght = 0;
-        float objLenghtScale = 0;
+        float objLength = 0;
+        float objLengthScale = 0;
         // Kill running tweens so a second click does not fight the first one over the camera
         // transform.
         if (tweenLookAt != null)
@@ -199,20 +199,20 @@ public class CamLookAtSpacePos : MonoBehaviour
 
             if (directPos == Vector3.right || directPos == -Vector3.right)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = box.size.x;
+                objLength = objTrans.localScale.x;
+                objLengthScale = box.size.x;
             }
 
             if (directPos == Vector3.forward || directPos == -Vector3.forward)
             {
-                objLenght = objTrans.localScale.z;
-                objLenghtScale = box.size.z;
+                objLength = objTrans.localScale.z;
+                objLengthScale = box.size.z;
             }
 
             if (directPos == Vector3.up || directPos == -Vector3.up)
             {
-                objLenght = objTrans.localScale.y;
-                objLenghtScale = box.size.y;
+                objLength = objTrans.localScale.y;
+                objLengthScale = box.size.y;
             }
         }
 
@@ -222,20 +222,20 @@ public class CamLookAtSpacePos : MonoBehaviour
 
             if (directPos == Vector3.right || directPos == -Vector3.right)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = capsule.radius * 2;
+                objLength = objTrans.localScale.x;
+                objLengthScale = capsule.radius * 2;
             }
 
             if (directPos == Vector3.forward || directPos == -Vector3.forward)
             {
-                objLenght = objTrans.localScale.z;
-                objLenghtScale = capsule.radius * 2;
+                objLength = objTrans.localScale.z;
+                objLengthScale = capsule.radius * 2;
             }
 
             if (directPos == Vector3.up || directPos == -Vector3.up)
             {
-                objLenght = objTrans.localScale.y;
-                objLenghtScale = capsule.height;
+                objLength = objTrans.localScale.y;
+                objLengthScale = capsule.height;
             }
         }
 
@@ -245,27 +245,27 @@ public class CamLookAtSpacePos : MonoBehaviour
 
             if (directPos == Vector3.right || directPos == -Vector3.right)
             {
-                objLenght = objTrans.localScale.x;
+                objLength = objTrans.localScale.x;
             }
 
             if (directPos == Vector3.forward || directPos == -Vector3.forward)
             {
-                objLenght = objTrans.localScale.z;
+                objLength = objTrans.localScale.z;
             }
 
             if (directPos == Vector3.up || directPos == -Vector3.up)
             {
-                objLenght = objTrans.localScale.y;
+                objLength = objTrans.localScale.y;
             }
 
-            objLenghtScale = sphere.radius * 2;
+            objLengthScale = sphere.radius * 2;
         }
 
         tweenLookAt = mainCam.transform.DODynamicLookAt(objTrans.position, animTime);
         // Distance from the centre is scale times half the collider size plus the fixed offset.
         // Example: scale 2, box size 4, offset 30 gives 2*2+30 = 34 units along directPos, plus
         // height.
-        Vector3 targetPos = objTrans.position + directPos * objLenght * (float)(objLenghtScale / 2) + directPos * allAroundOffsetRate + Vector3.up * heightOffsetRate;
+        Vector3 targetPos = objTrans.position + directPos * objLength * (float)(objLengthScale / 2) + directPos * allAroundOffsetRate + Vector3.up * heightOffsetRate;
 
         tweenMove = mainCam.transform.DOMove(targetPos, animTime).OnComplete(() =>
         {
@@ -339,8 +339,8 @@ public class CamLookAtSpacePos : MonoBehaviour
         }
 
         Transform objTrans = LocalData.currSelectedObj.transform;
-        float objLenght = 0;
-        float objLenghtScale = 0;
+        float objLength = 0;
+        float objLengthScale = 0;
         if (tweenLookAt != null)
         {
             tweenLookAt.Kill();
@@ -373,14 +373,14 @@ public class CamLookAtSpacePos : MonoBehaviour
                 // axis is chosen.
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = box.size.z;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = box.size.z;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = box.size.x;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = box.size.x;
                     direct = -objTrans.right;
                 }
             }
@@ -389,50 +389,50 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = box.size.z;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = box.size.z;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = box.size.x;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = box.size.x;
                     direct = objTrans.right;
                 }
             }
             //右后
             if (camIsForward == false && camIsRight == true)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = box.size.x;
+                objLength = objTrans.localScale.x;
+                objLengthScale = box.size.x;
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = box.size.z;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = box.size.z;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = box.size.x;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = box.size.x;
                     direct = -objTrans.right;
                 }
             }
             //左后
             if (camIsForward == false && camIsRight == false)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = box.size.x;
+                objLength = objTrans.localScale.x;
+                objLengthScale = box.size.x;
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = box.size.z;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = box.size.z;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = box.size.x;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = box.size.x;
                     direct = objTrans.right;
                 }
             }
@@ -456,32 +456,32 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = capsule.radius * 2;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = capsule.radius * 2;
                     direct = -objTrans.right;
                 }
             }
             //左前
             if (camIsForward == true && camIsRight == false)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = capsule.radius * 2;
+                objLength = objTrans.localScale.x;
+                objLengthScale = capsule.radius * 2;
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = capsule.radius * 2;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = capsule.radius * 2;
                     direct = objTrans.right;
                 }
             }
@@ -490,32 +490,32 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = capsule.radius * 2;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = capsule.radius * 2;
                     direct = -objTrans.right;
                 }
             }
             //左后
             if (camIsForward == false && camIsRight == false)
             {
-                objLenght = objTrans.localScale.x;
-                objLenghtScale = capsule.radius * 2;
+                objLength = objTrans.localScale.x;
+                objLengthScale = capsule.radius * 2;
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.z;
+                    objLengthScale = capsule.radius * 2;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
-                    objLenghtScale = capsule.radius * 2;
+                    objLength = objTrans.localScale.x;
+                    objLengthScale = capsule.radius * 2;
                     direct = objTrans.right;
                 }
             }
@@ -538,12 +538,12 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
+                    objLength = objTrans.localScale.z;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
+                    objLength = objTrans.localScale.x;
                     direct = -objTrans.right;
                 }
             }
@@ -552,12 +552,12 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
+                    objLength = objTrans.localScale.z;
                     direct = -objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
+                    objLength = objTrans.localScale.x;
                     direct = objTrans.right;
                 }
             }
@@ -566,12 +566,12 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
+                    objLength = objTrans.localScale.z;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
+                    objLength = objTrans.localScale.x;
                     direct = -objTrans.right;
                 }
             }
@@ -580,23 +580,23 @@ public class CamLookAtSpacePos : MonoBehaviour
             {
                 if (Vector3.Angle(-objTrans.forward, camObjDirect) <= 45f)
                 {
-                    objLenght = objTrans.localScale.z;
+                    objLength = objTrans.localScale.z;
                     direct = objTrans.forward;
                 }
                 else
                 {
-                    objLenght = objTrans.localScale.x;
+                    objLength = objTrans.localScale.x;
                     direct = objTrans.right;
                 }
             }
 
-            objLenghtScale = sphere.radius * 2;
+            objLengthScale = sphere.radius * 2;
         }
 
         tweenLookAt = mainCam.transform.DODynamicLookAt(objTrans.position, animTime);
         // Unlike the axis version, the offset is multiplied by scale too. Example: scale 2, size
         // 4, offset 30 gives 2*(2+30) = 64 units.
-        Vector3 targetPos = objTrans.position + direct * objLenght * ((float)(objLenghtScale / 2) + allAroundOffsetRate) + Vector3.up * heightOffsetRate;
+        Vector3 targetPos = objTrans.position + direct * objLength * ((float)(objLengthScale / 2) + allAroundOffsetRate) + Vector3.up * heightOffsetRate;
 
         tweenMove = mainCam.transform.DOMove(targetPos, animTime).OnComplete(() =>
         {
@@ -726,9 +726,9 @@ public class CamLookAtSpacePos : MonoBehaviour
         camLastPos = Vector3.zero;
         gameObject.SetActive(false);
 
-        Vector3 camTransfrom = mainCam.transform.eulerAngles;
+        Vector3 camEulerAngles = mainCam.transform.eulerAngles;
         // Roll is removed in case the look-at tween left the camera tilted.
-        mainCam.transform.eulerAngles = new Vector3(camTransfrom.x, camTransfrom.y, 0);
+        mainCam.transform.eulerAngles = new Vector3(camEulerAngles.x, camEulerAngles.y, 0);
     }
 
     void Update()

@@ -130,15 +130,15 @@ public class CesiumBoxExcluder : CesiumTileExcluder
         if (Input.GetKeyDown(KeyCode.F12))
         {
             Debugger.Log("Exclude customTileBounds start----------------------------");
-            foreach (DictionaryEntry iteim in MathCalc.customTileBounds)
+            foreach (DictionaryEntry item in MathCalc.customTileBounds)
             {
-                Debugger.Log(iteim.Key.ToString() + ":" + MathCalc.customTileBounds[iteim.Key]);
+                Debugger.Log(item.Key.ToString() + ":" + MathCalc.customTileBounds[item.Key]);
 
-                if (MathCalc.CustomTileBoundsTable.ContainsKey(iteim.Key))
+                if (MathCalc.CustomTileBoundsTable.ContainsKey(item.Key))
                 {
-                    foreach (var l in (List<Bounds>)MathCalc.CustomTileBoundsTable[iteim.Key])
+                    foreach (var l in (List<Bounds>)MathCalc.CustomTileBoundsTable[item.Key])
                     {
-                        Debugger.Log(iteim.Key.ToString() + " inteact tile:" + l.ToString());
+                        Debugger.Log(item.Key.ToString() + " inteact tile:" + l.ToString());
                     }
                 }
             }
@@ -260,27 +260,27 @@ public class CesiumBoxExcluder : CesiumTileExcluder
         var newBounds = new Bounds();
         // The first intersecting space decides the result. Each tile's bounds are recorded once
         // under that space key.
-        foreach (DictionaryEntry iteim in MathCalc.customTileBounds)
+        foreach (DictionaryEntry item in MathCalc.customTileBounds)
         {
-            newBounds = (Bounds)iteim.Value;
+            newBounds = (Bounds)item.Value;
             if(newBounds.Intersects(tile.bounds))
             {
                 contains = true;
-                if (!MathCalc.CustomTileBoundsTable.ContainsKey(iteim.Key))
+                if (!MathCalc.CustomTileBoundsTable.ContainsKey(item.Key))
                 {
-                    Debugger.Log(((Bounds)iteim.Value).ToString() + " intersect true " + iteim.Key.ToString());
-                    MathCalc.CustomTileBoundsTable.Add(iteim.Key, new List<Bounds>());
+                    Debugger.Log(((Bounds)item.Value).ToString() + " intersect true " + item.Key.ToString());
+                    MathCalc.CustomTileBoundsTable.Add(item.Key, new List<Bounds>());
                 }
 
                 // Bounds are compared by value, so a reloaded tile with identical bounds is not
                 // added twice.
-                if (((List<Bounds>)MathCalc.CustomTileBoundsTable[iteim.Key]).Contains(tile.bounds))
+                if (((List<Bounds>)MathCalc.CustomTileBoundsTable[item.Key]).Contains(tile.bounds))
                 {
                     break;
                 }
                 else
                 {
-                    ((List<Bounds>)MathCalc.CustomTileBoundsTable[iteim.Key]).Add(tile.bounds);
+                    ((List<Bounds>)MathCalc.CustomTileBoundsTable[item.Key]).Add(tile.bounds);
                 }
 
                 break;

@@ -17,14 +17,14 @@ public class CesiumTerrainMRChangre : MonoBehaviour
 
         if (tileSet != null)
         {
-            tileSet.OnTileGameObjectCreated += SetCustomTileSetMatrail;
+            tileSet.OnTileGameObjectCreated += SetCustomTileSetMaterial;
         }
     }
     /// <summary>
     /// Every renderer of each new tile gets myMaterial as its shared material, so no per-renderer
     /// copy is made.
     /// </summary>
-    private void SetCustomTileSetMatrail(GameObject go)
+    private void SetCustomTileSetMaterial(GameObject go)
     {
         if (go != null)
         {

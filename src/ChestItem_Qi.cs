@@ -15,7 +15,7 @@ public class ChestItem_Qi : MonoBehaviour
 
     string playerTag = "NetPlayer";
 
-    private Action<Transform> DestoryTreasureEvent;
+    private Action<Transform> DestroyTreasureEvent;
 
     void Start()
     {
@@ -27,10 +27,10 @@ public class ChestItem_Qi : MonoBehaviour
         chestCollider.enabled = true;
     }
 
-    public void Init(string summaryId, Action<Transform> DestoryTreasureEvent) 
+    public void Init(string summaryId, Action<Transform> DestroyTreasureEvent) 
     {
         this.summaryId = summaryId;
-        this.DestoryTreasureEvent = DestoryTreasureEvent;
+        this.DestroyTreasureEvent = DestroyTreasureEvent;
     }
 
     private void OnTriggerEnter(Collider other)
@@ -39,12 +39,12 @@ public class ChestItem_Qi : MonoBehaviour
         {
             if (PlayerRolesMaster.Ins.localPlayer == other.transform)
             {               
-                PlayeOpenChest();
+                PlayerOpenChest();
             }
         }
     }
 
-    async void PlayeOpenChest() 
+    async void PlayerOpenChest() 
     {
         chestCollider.enabled = false;
         chestMesh.SetActive(false);
@@ -92,8 +92,8 @@ public class ChestItem_Qi : MonoBehaviour
             Debugger.LogError("打开宝箱时出错: " + webRequest.error);
         }
 
-        DestoryTreasureEvent?.Invoke(transform);
-        DestoryTreasureEvent = null;
+        DestroyTreasureEvent?.Invoke(transform);
+        DestroyTreasureEvent = null;
         Destroy(gameObject);      
     }
 }

@@ -17,7 +17,7 @@ public class CoinItem_Qi : MonoBehaviour
 
     string playerTag = "NetPlayer";
 
-    private Action<Transform> DestoryTreasureEvent;
+    private Action<Transform> DestroyTreasureEvent;
 
     void Start()
     {
@@ -30,10 +30,10 @@ public class CoinItem_Qi : MonoBehaviour
     }
   
   
-    public void Init(float randomSpeed, Action<Transform> DestoryTreasureEvent) 
+    public void Init(float randomSpeed, Action<Transform> DestroyTreasureEvent) 
     {       
         speed = rotateSpeed + randomSpeed;
-        this.DestoryTreasureEvent = DestoryTreasureEvent;
+        this.DestroyTreasureEvent = DestroyTreasureEvent;
     }
 
     void Update()
@@ -47,12 +47,12 @@ public class CoinItem_Qi : MonoBehaviour
         {
             if (PlayerRolesMaster.Ins.localPlayer == other.transform)
             {              
-                PlayeAddCoin(); 
+                PlayerAddCoin(); 
             }
         }
     }
 
-    async void PlayeAddCoin() 
+    async void PlayerAddCoin() 
     {
         GetComponent<Collider>().enabled = false;
         coinModel.gameObject.SetActive(false);
@@ -111,8 +111,8 @@ public class CoinItem_Qi : MonoBehaviour
             Debugger.LogError("保存金币时出错: " + webRequest.error);
         }
 
-        DestoryTreasureEvent?.Invoke(transform);
-        DestoryTreasureEvent = null;
+        DestroyTreasureEvent?.Invoke(transform);
+        DestroyTreasureEvent = null;
         Destroy(gameObject);
     }
 }

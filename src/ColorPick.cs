@@ -26,7 +26,7 @@ public class ColorPick : MonoBehaviour
     private void Awake()
     {
         if (hueClick != null) hueClick.Click.AddListener(OnHueClick);
-        if (staurationClick != null) staurationClick.Click.AddListener(OnStaurationClick);
+        if (staurationClick != null) staurationClick.Click.AddListener(OnSaturationClick);
     }
 
     private void OnHueClick()
@@ -43,7 +43,7 @@ public class ColorPick : MonoBehaviour
         UpdateColor();
     }
 
-    private void OnStaurationClick()
+    private void OnSaturationClick()
     {
         RectTransform panel = staurationClick.transform as RectTransform;
         Rect rect = panel.rect;

@@ -94,7 +94,7 @@ public class CommonFunction : MonoBehaviour
     //获取Mac地址
     public static string GetMacAddress()
     {
-        string macAdressStr = "";
+        string macAddressStr = "";
 
         NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
 
@@ -104,7 +104,7 @@ public class CommonFunction : MonoBehaviour
 
         foreach (NetworkInterface adapter in networkInterfaces)
         {
-            macAdressStr = string.Empty;
+            macAddressStr = string.Empty;
             if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback)
             {
                 continue;
@@ -113,13 +113,13 @@ public class CommonFunction : MonoBehaviour
             var bytes = adapter.GetPhysicalAddress().GetAddressBytes();
             foreach (var bty in bytes)
             {
-                macAdressStr += bty.ToString("X2");
+                macAddressStr += bty.ToString("X2");
 
             }
 
-            Debugger.Log("MAC Address: " + macAdressStr);
+            Debugger.Log("MAC Address: " + macAddressStr);
 
-            if (macAdressStr.Length > 0)
+            if (macAddressStr.Length > 0)
             {
                 break;
             }
@@ -128,6 +128,6 @@ public class CommonFunction : MonoBehaviour
 
 
 
-        return macAdressStr;
+        return macAddressStr;
     }
 }

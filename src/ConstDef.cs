@@ -26,14 +26,14 @@ public class ConstDef
     /// <summary>
     /// These API paths carry no host. The constants further down are complete URLs.
     /// </summary>
-    public const string ModleQueryAPI = "/api/v1/upload3d/publish";
+    public const string ModelQueryAPI = "/api/v1/upload3d/publish";
     public const string ImageQueryAPI = "/api/v1/upload/image/query";
-    public const string ModleDownloadAPI = "/api/v1/upload3d/publish/download";
+    public const string ModelDownloadAPI = "/api/v1/upload3d/publish/download";
     public const string ImageDownloadAPI = "/api/v1/upload/image";
 
     public const string AssetServerUrl = "https://game.geoverse.example:19528/game";    //资源服务器地址
-    public const string FlyModeGameObjetName = "PlayerFly";
-    public const string RunModeGameObjetName = "PlayerRun";
+    public const string FlyModeGameObjectName = "PlayerFly";
+    public const string RunModeGameObjectName = "PlayerRun";
     /// <summary>
     /// UnwrappedTileId casts this value to int, which drops the fraction: 15.7 becomes tile zoom
     /// 15.

@@ -137,11 +137,11 @@ public class CreateCustomImage : CreateCustomObjets
     /// </summary>
     private void SetImage(CustomImage csb)
     {
-        GameObject spawedImage = null;
+        GameObject spawnedImage = null;
         if (csb.ImageBytes != null)
         {
-            spawedImage = GameObject.Instantiate(m_prefabOfPhotoFrame);
-            if (spawedImage != null)
+            spawnedImage = GameObject.Instantiate(m_prefabOfPhotoFrame);
+            if (spawnedImage != null)
             {
                 string positionStr = csb.position;
                 positionStr = positionStr.Replace("(", "");
@@ -162,14 +162,14 @@ public class CreateCustomImage : CreateCustomObjets
 
                 // The frame is parented before any localPosition is set, so those values are
                 // relative to this map object.
-                spawedImage.transform.SetParent(this.transform);
+                spawnedImage.transform.SetParent(this.transform);
 
                 try
                 {
                     string[] splitScale = scaleStr.Split(',');
                     // X is fixed at 0.01 and only y and z come from the data. For example,
                     // "(1,2,3)" gives (0.01, 2, 3).
-                    spawedImage.transform.localScale = new Vector3(0.01f, float.Parse(splitScale[1]), float.Parse(splitScale[2]));
+                    spawnedImage.transform.localScale = new Vector3(0.01f, float.Parse(splitScale[1]), float.Parse(splitScale[2]));
                 }
                 catch (System.Exception ex)
                 {
@@ -177,14 +177,14 @@ public class CreateCustomImage : CreateCustomObjets
                 }
 
                 // The "customImage" marker lets _map_OnUpdated find and destroy this frame.
-                spawedImage.name = csb.id + "|" + csb.userId + "|customImage" + csb.imageName + csb.lat + csb.lng;
+                spawnedImage.name = csb.id + "|" + csb.userId + "|customImage" + csb.imageName + csb.lat + csb.lng;
                 try
                 {
                     Texture2D texture = new Texture2D(100, 100);
                     // LoadImage resizes the texture to the decoded image, so 100x100 is only the
                     // initial size.
                     ImageConversion.LoadImage(texture, imageBytes);
-                    spawedImage.gameObject.GetComponent<MeshRenderer>().material.mainTexture = texture;
+                    spawnedImage.gameObject.GetComponent<MeshRenderer>().material.mainTexture = texture;
                     NetData.uploadedPictsList.Add(texture);
                 }
                 catch (System.Exception ex)
@@ -196,13 +196,13 @@ public class CreateCustomImage : CreateCustomObjets
                 // The horizontal position is derived from lat/lng through the Mercator centre and
                 // the world scale. The y set here is replaced below.
                 Vector3 vec = new Vector2((float)csb.LatLng.x, (float)csb.LatLng.y).AsUnityPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
-                spawedImage.transform.localPosition = vec;
+                spawnedImage.transform.localPosition = vec;
 
                 // Only the owner's frames get MovePhoto.
                 if (csb.userId.Equals(GameStart.CurrentUserId))
                 {
                     Debugger.Log("imageId :" + csb.id + "csb.userId:" + csb.userId + " GameStart.CurrentUserId:" + GameStart.CurrentUserId + "  isMoveImage = true ");
-                    spawedImage.AddComponent<MovePhoto>();
+                    spawnedImage.AddComponent<MovePhoto>();
                 }
                 else
                 {
@@ -211,7 +211,7 @@ public class CreateCustomImage : CreateCustomObjets
                 try
                 {
                     string[] splitRotation = rotationStr.Split(',');
-                    spawedImage.transform.rotation = Quaternion.Euler(float.Parse(splitRotation[0]), float.Parse(splitRotation[1]), float.Parse(splitRotation[2]));
+                    spawnedImage.transform.rotation = Quaternion.Euler(float.Parse(splitRotation[0]), float.Parse(splitRotation[1]), float.Parse(splitRotation[2]));
                 }
                 catch (System.Exception ex)
                 {
@@ -219,11 +219,11 @@ public class CreateCustomImage : CreateCustomObjets
                 }
                 try
                 {
-                    string[] splitposion = positionStr.Split(',');
+                    string[] splitPosition = positionStr.Split(',');
                     // The local y is the second position component minus this object's world y.
                     // For example, "(5,12,7)" with a parent y of 2 gives 10.
-                    float a = float.Parse(splitposion[1]) - this.transform.position.y;
-                    spawedImage.transform.localPosition = new Vector3(spawedImage.transform.localPosition.x, a, spawedImage.transform.localPosition.z);
+                    float a = float.Parse(splitPosition[1]) - this.transform.position.y;
+                    spawnedImage.transform.localPosition = new Vector3(spawnedImage.transform.localPosition.x, a, spawnedImage.transform.localPosition.z);
                 }
                 catch (System.Exception ex)
                 {

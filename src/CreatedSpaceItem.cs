@@ -100,12 +100,12 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 				AudioMgr.Ins.PlayClickAudio("Click", false);
 				// Existing SpaceTemplate objects are destroyed before the editor scene loads, so
 				// no template object from the map scene is left behind.
-				var spaceTempates = FindObjectsOfType<SpaceTemplate>();
-				if (spaceTempates.Length != 0)
+				var spaceTemplates = FindObjectsOfType<SpaceTemplate>();
+				if (spaceTemplates.Length != 0)
 				{
-					for (int i = 0; i < spaceTempates.Length; i++)
+					for (int i = 0; i < spaceTemplates.Length; i++)
 					{
-						Destroy(spaceTempates[i].gameObject);
+						Destroy(spaceTemplates[i].gameObject);
 					}
 				}
 
@@ -387,7 +387,7 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 		Destroy(this.gameObject);
 	}
 
-	public void SetCreatedSpaceInfo(CreatedSpaceStateType createdSpaceStateType, GameObject createdSpaceContentOsbj,
+	public void SetCreatedSpaceInfo(CreatedSpaceStateType createdSpaceStateType, GameObject createdSpaceContentObj,
 		Sprite sprite, string name, string spaceId, TemplateData templateData, NewSpaceData newSpaceData,
 		bool isDeployedSpace, CreatedSpaceContent createdSpaceContent)
 	{
@@ -467,7 +467,7 @@ public class CreatedSpaceItem : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 			}
 		}
 
-		this.createdSpaceContentObj = createdSpaceContentOsbj;
+		this.createdSpaceContentObj = createdSpaceContentObj;
 		this.createdSpaceContent = createdSpaceContent;
 	}
 

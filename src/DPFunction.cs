@@ -55,7 +55,7 @@ public class DPFunction : MonoBehaviour
                 break;
             case 2:
                 Debugger.Log("Save Image:" + dropdown.value);
-                SavaImage();
+                SaveImage();
                 break;
             case 3:
                 Debugger.Log("Delete Image:" + dropdown.value);
@@ -63,7 +63,7 @@ public class DPFunction : MonoBehaviour
                 break;
             case 4:
                 Debugger.Log("Change Image size:" + dropdown.value);
-                ChangImageSize();
+                ChangeImageSize();
                 break;
             case 5:
                 Debugger.Log("close:" + dropdown.value);
@@ -82,7 +82,7 @@ public class DPFunction : MonoBehaviour
     /// Steps the selected frame's size up one step and saves it. The stored scale string must have
     /// at least three comma-separated parts, otherwise indexing throws and is logged.
     /// </summary>
-    private void ChangImageSize()
+    private void ChangeImageSize()
     {
         try
         {
@@ -109,11 +109,11 @@ public class DPFunction : MonoBehaviour
             m_selectCube.transform.localScale = new Vector3(0.01f, float.Parse(imageSite_y), float.Parse(imageSite_z));
             ImageConstants.imagelocalScale = local;
 
-            SavaImage();
+            SaveImage();
         }
         catch (Exception e)
         {
-            Debugger.Log("ChangImageSize error ! error:" + e);
+            Debugger.Log("ChangeImageSize error ! error:" + e);
         }
     }
 
@@ -283,7 +283,7 @@ public class DPFunction : MonoBehaviour
 
         }
     }
-    private void SavaImage()
+    private void SaveImage()
     {
         SaveAndUpPhotoFrame();
     }

@@ -69,9 +69,9 @@ internal class Downloader
         return this;
     }
 
-    public Downloader DownloadMultipleFileAsync(List<string> urls, Action<int, int> currenDownloadCont = null, Action<DownloadTracker> downloadTracker = null, Action<string> downLoadError = null)
+    public Downloader DownloadMultipleFileAsync(List<string> urls, Action<int, int> currentDownloadCount = null, Action<DownloadTracker> downloadTracker = null, Action<string> downLoadError = null)
     {
-        DownloadMultipleFiles(urls, currenDownloadCont, downloadTracker, downLoadError).Forget();
+        DownloadMultipleFiles(urls, currentDownloadCount, downloadTracker, downLoadError).Forget();
 
         return this;
     }
@@ -150,7 +150,7 @@ internal class Downloader
     /// Files download one after another, not in parallel; each awaits the previous one before
     /// starting.
     /// </summary>
-    private async UniTask DownloadMultipleFiles(List<string> urls, Action<int, int> currenDownCont, Action<DownloadTracker> downloadTracker, Action<string> downLoadError)
+    private async UniTask DownloadMultipleFiles(List<string> urls, Action<int, int> currentDownloadCount, Action<DownloadTracker> downloadTracker, Action<string> downLoadError)
     {
         if (urls == null || urls.Count == 0)
         {
@@ -165,7 +165,7 @@ internal class Downloader
         for (int i = 0; i < resUrls.Count; i++)
         {
             // The index is reported 1-based, for example 1 of 3, then 2 of 3, then 3 of 3.
-            currenDownCont?.Invoke(i+1, resUrls.Count);
+            currentDownloadCount?.Invoke(i+1, resUrls.Count);
             await DownloadFile(resUrls[i], PathConfig.ResSavePath(resUrls[i]), downloadTracker, downLoadError, true);
         }
 

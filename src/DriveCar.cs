@@ -39,7 +39,7 @@ public class DriveCar : MonoBehaviour
     private string lastDirection = "";
 
     private float maxRunTimeInterval = 0.2f;
-    private float maxRunDitance = 0.1f;
+    private float maxRunDistance = 0.1f;
     Vector3 currPos = Vector3.zero;
     Vector3 lastPos = Vector3.zero;
 
@@ -554,7 +554,7 @@ public class DriveCar : MonoBehaviour
                     if (currRunTimeInterval >= maxRunTimeInterval)
                     {
                         var currDistance = Vector3.Distance(lastPos, currPos);
-                        if (currDistance < maxRunDitance)
+                        if (currDistance < maxRunDistance)
                         {
                             wheelRotateSpeed = Mathf.Lerp(wheelRotateSpeed, 0f, 0.5f);
                         }

@@ -405,7 +405,7 @@ public class DriveDragonManager_Elvinix : MonoBehaviour
                 x_Camera += Input.GetAxis("Mouse X") * xSpeed * 0.02f;
                 y_Camera -= Input.GetAxis("Mouse Y") * ySpeed * 0.02f;
 
-                y_Camera = ClamAngle(y_Camera, yMinLimit, yMaxLimit);
+                y_Camera = ClampAngle(y_Camera, yMinLimit, yMaxLimit);
 
 
                 targetDir = target.TransformDirection(Quaternion.Euler(y_Camera, x_Camera, 0) * Vector3.forward).normalized;
@@ -451,7 +451,7 @@ public class DriveDragonManager_Elvinix : MonoBehaviour
     /// The angle is wrapped by 360 at most once and then clamped. For example, -370 becomes -10 and
     /// is then clamped to the range.
     /// </summary>
-    private float ClamAngle(float angle, float min, float max)
+    private float ClampAngle(float angle, float min, float max)
     {
         if (angle < -360)
         {

@@ -103,8 +103,8 @@ public class DriveHelicopter : MonoBehaviour
             airplaneSpeed += Time.deltaTime * 30;
             airplaneSpeed = Mathf.Clamp(airplaneSpeed, minSpeed, maxSpeed);
         }
-        applayForwardMovement();
-        handleRotatoin();
+        applyForwardMovement();
+        handleRotation();
         handleBoost();
     }
 
@@ -150,13 +150,13 @@ public class DriveHelicopter : MonoBehaviour
         tailSlurryTf.Rotate(Vector3.up, Time.deltaTime * fanRotateSpeed * 10, Space.Self);
     }
 
-    void applayForwardMovement()
+    void applyForwardMovement()
     {
         // Boost adds only while speed is positive, so it never pushes backwards.
         transform.parent.position += transform.parent.forward * (airplaneSpeed + (airplaneSpeed > 0 ? boostValue : 0)) * Time.deltaTime;
     }
 
-    void handleRotatoin()
+    void handleRotation()
     {
         float rotationX = 0;
         float rotationY = 0;

@@ -67,8 +67,8 @@ public class DriveWarjet : MonoBehaviour
             airplaneSpeed = Mathf.Clamp(airplaneSpeed, minSpeed, maxSpeed);
         }
 
-        applayForwardMovement();
-        handleRotatoin();
+        applyForwardMovement();
+        handleRotation();
         handleBoost();
 
         BodyShake();
@@ -89,14 +89,14 @@ public class DriveWarjet : MonoBehaviour
         }
     }
 
-    private void applayForwardMovement()
+    private void applyForwardMovement()
     {
         // Boost is added only while speed is positive, so it never speeds up a stopped or
         // reversing jet.
         transform.parent.position = transform.parent.position + transform.parent.forward * (airplaneSpeed + (airplaneSpeed > 0 ? boostValue : 0)) * Time.deltaTime;
     }
 
-    private void handleRotatoin()
+    private void handleRotation()
     {
         float yawInput = 0;
         float pitchInput = 0;

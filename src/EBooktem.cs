@@ -242,11 +242,11 @@ public class EBooktem : MonoBehaviour
     }
 
 
-    private void printPaht() {
+    private void printPath() {
 
         foreach (string item in BookConstants.fileFullNames)
         {
-            Debugger.Log("EBooktem printPaht path:" + item);
+            Debugger.Log("EBooktem printPath path:" + item);
         }
     }
     /// <summary>
@@ -259,7 +259,7 @@ public class EBooktem : MonoBehaviour
             btnDelete.onClick.AddListener(() =>
             {
                 Debugger.Log("EBooktem btnDelete Index:" + txtproductAmount.text + "  path:" + txtProductName.text);
-                printPaht();
+                printPath();
                 // The amount text is used as a one-based position in BookConstants.fileFullNames,
                 // e.g. "3" removes index 2; the Count check skips indexes past the end, and a
                 // non-numeric text throws inside the handler.
@@ -268,7 +268,7 @@ public class EBooktem : MonoBehaviour
                 {
                     BookConstants.fileFullNames.RemoveAt(index);
                 }
-                printPaht();
+                printPath();
                 Destroy(gameObject);
               
             });
@@ -402,7 +402,7 @@ public class EBooktem : MonoBehaviour
     {
        
         // Blocks until the user picks a folder; the file is written to that folder plus fileName.
-        string floderInfo = Elvinix_FileBrowserManager.SelectSingleFolder("Choose Folder .",ConstDef.DownloadTempFilePath);
+        string folderInfo = Elvinix_FileBrowserManager.SelectSingleFolder("Choose Folder .",ConstDef.DownloadTempFilePath);
        
         Downloader downloader = new Downloader();
         string postUrl = "https://www.shopworld.example/api/v1/game/editor/material/download?" + "userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + materialId + "&thumbnail=" + true;
@@ -411,7 +411,7 @@ public class EBooktem : MonoBehaviour
                + GameStart.SessionId + "&id=" + materialId + "&thumbnail=" + true; ;
         string modelFilePath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/";
       
-        modelFilePath = floderInfo+"/"+fileName;
+        modelFilePath = folderInfo+"/"+fileName;
         Debugger.Log("ProductItem btnDownload modelFilePath:" + modelFilePath);
         MS.SingletonMono<MS.UIMgr>.Ins.Close(UIType.UIAnimTip2D);
         MS.AudioMgr.Ins.PlayClickAudio("Click");

@@ -50,12 +50,12 @@ public class Enemy : MonoBehaviour
 
     private LightShaderController lightShader;//打击闪屏效果
 
-    private float inimoveSpeed;//记录初始速度
+    private float initMoveSpeed;//记录初始速度
 
     void Start()
     {
         // Stores the inspector speed so wandering can restore it after the chase speed of 3.
-        inimoveSpeed = moveSpeed;
+        initMoveSpeed = moveSpeed;
         animation = GetComponent<Animation>();
         lightShader = GetComponent<LightShaderController>();
         randomTarget = GetRandomTarget(); // 设置初始的随机目标位置
@@ -173,7 +173,7 @@ public class Enemy : MonoBehaviour
             }
             else
             {
-                moveSpeed = inimoveSpeed;
+                moveSpeed = initMoveSpeed;
                 MoveRandomly(); // 未检测到玩家时进行随机/单轴移动
             }
 

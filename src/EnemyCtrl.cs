@@ -100,11 +100,11 @@ public class EnemyCtrl : MonoBehaviour
     }
     void DelayCreate()
     {
-        CreateEnmeyUIInfo();
+        CreateEnemyUIInfo();
         CreateEnemyMapWarjet();
         CreateBattlePlayerItemUI();
     }
-    void CreateEnmeyUIInfo()
+    void CreateEnemyUIInfo()
     {
         string assetName = "PlayerUIInfo";
         AssetMgr.Ins.LoadAsset<GameObject>(assetName, LoadPlayerUIInfoCompletedCallBack);

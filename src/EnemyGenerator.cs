@@ -147,7 +147,7 @@ public class EnemyGenerator : MonoBehaviour
     }
 
     // 清除所有敌人
-    public void DestoryAllEnemy()
+    public void DestroyAllEnemy()
     {
         // Destroy takes effect at the end of the frame, so childCount stays the same during the
         // loop and every index stays valid.
