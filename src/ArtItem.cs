@@ -570,7 +570,7 @@ public class ArtItem : MonoBehaviour
         artObj.transform.localEulerAngles = Vector3.zero;
         // The frame's ArtCtrl.artScale sets the art's uniform size, for example artScale 2 gives a
         // scale of (2,2,2).
-        artObj.transform.localScale = Vector3.one * (float)artCtrl.artScale;
+        artObj.transform.localScale = Vector3.one * artCtrl.artScale;
         artCtrl.targetObj = artObj;
         
         GameObject obj = artObj.transform.GetChild(0).gameObject;
@@ -751,7 +751,7 @@ public class ArtItem : MonoBehaviour
         artObj.transform.SetParent(artRoot, false);
         artObj.transform.localPosition = Vector3.zero;
         artObj.transform.localEulerAngles = Vector3.zero;
-        artObj.transform.localScale = Vector3.one * (float)artCtrl.artScale;
+        artObj.transform.localScale = Vector3.one * artCtrl.artScale;
         artCtrl.targetObj = artObj;
         
         GameObject obj = artObj.transform.GetChild(0).gameObject;
@@ -1168,8 +1168,7 @@ public class ArtItem : MonoBehaviour
         ofn.fileTitle = new string(new char[64]);
         ofn.maxFileTitle = ofn.fileTitle.Length;
 
-        string path = filePath;
-        FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
+        FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
         byte[] filebytes = new byte[fileStream.Length];
         fileStream.Read(filebytes, 0, (int)fileStream.Length); //读取后，filebytes保存文件全部数据
         fileStream.Close();
@@ -1308,12 +1307,12 @@ public class ArtItem : MonoBehaviour
         if (origX > origY)
         {
             newX = fixedLength;
-            newY = (float)(origY * fixedLength / origX);
+            newY = origY * fixedLength / origX;
         }
         if (origY > origX)
         {
             newY = fixedLength;
-            newX = (float)(origX * fixedLength / origY);
+            newX = origX * fixedLength / origY;
         }
         if (origX == origY)
             newX = newY = fixedLength;

@@ -137,9 +137,7 @@ public class AssetBundleCachePool
                 return c1;
             }
 
-            int c2 = a.creationTime.CompareTo(b.creationTime);
-
-            return c2;
+            return a.creationTime.CompareTo(b.creationTime);
         });
 
         ulong HasRemoveSpaceSize = 0; //已经删除掉的预制体大小

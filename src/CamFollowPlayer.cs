@@ -180,8 +180,7 @@ public class CamFollowPlayer : MonoBehaviour
                     else
                     {
                         transform.rotation = rotation;
-                        Vector3 vector = transform.rotation * disVector + target.position + offsetPos;
-                        transform.position = vector;
+                        transform.position = transform.rotation * disVector + target.position + offsetPos;
                     }
 
                 }

@@ -265,7 +265,7 @@ public class CamLookAtSpacePos : MonoBehaviour
         // Distance from the centre is scale times half the collider size plus the fixed offset.
         // Example: scale 2, box size 4, offset 30 gives 2*2+30 = 34 units along directPos, plus
         // height.
-        Vector3 targetPos = objTrans.position + directPos * objLength * (float)(objLengthScale / 2) + directPos * allAroundOffsetRate + Vector3.up * heightOffsetRate;
+        Vector3 targetPos = objTrans.position + directPos * objLength * (objLengthScale / 2) + directPos * allAroundOffsetRate + Vector3.up * heightOffsetRate;
 
         tweenMove = mainCam.transform.DOMove(targetPos, animTime).OnComplete(() =>
         {
@@ -596,7 +596,7 @@ public class CamLookAtSpacePos : MonoBehaviour
         tweenLookAt = mainCam.transform.DODynamicLookAt(objTrans.position, animTime);
         // Unlike the axis version, the offset is multiplied by scale too. Example: scale 2, size
         // 4, offset 30 gives 2*(2+30) = 64 units.
-        Vector3 targetPos = objTrans.position + direct * objLength * ((float)(objLengthScale / 2) + allAroundOffsetRate) + Vector3.up * heightOffsetRate;
+        Vector3 targetPos = objTrans.position + direct * objLength * (objLengthScale / 2 + allAroundOffsetRate) + Vector3.up * heightOffsetRate;
 
         tweenMove = mainCam.transform.DOMove(targetPos, animTime).OnComplete(() =>
         {

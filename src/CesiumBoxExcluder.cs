@@ -105,8 +105,7 @@ public class CesiumBoxExcluder : CesiumTileExcluder
     {
         if (ConstDef.IsDestroyMode)
         {
-            var deltaTime = Time.deltaTime;
-            passedTime = passedTime + deltaTime;
+            passedTime = passedTime + Time.deltaTime;
             if (passedTime >= uptoTime)
             {
                 passedTime = passedTime - uptoTime;
@@ -211,8 +210,7 @@ public class CesiumBoxExcluder : CesiumTileExcluder
         };
         // Heightmap resolution 513 is 2^9 + 1; the terrain spans 50 units on each axis.
         td.SetDetailResolution(32, 8);
-        var caseClone = Terrain.CreateTerrainGameObject(td).GetComponent<Terrain>();
-        return caseClone;
+        return Terrain.CreateTerrainGameObject(td).GetComponent<Terrain>();
     }
 
     /// <summary>

@@ -24,7 +24,6 @@ public class ChatGptPosition : MonoBehaviour
         Vector2 screenPosition = Camera.main.WorldToScreenPoint(playerPosition);
 
         // The z value is the player's world z and not a screen depth.
-        Vector3 position = new Vector3(screenPosition.x + objectWidth / 2, screenPosition.y + objectHeight / 2, playerPosition.z);
-        transform.position = position;
+        transform.position = new Vector3(screenPosition.x + objectWidth / 2, screenPosition.y + objectHeight / 2, playerPosition.z);
     }
 }

@@ -11,8 +11,7 @@ public class CommonFunction : MonoBehaviour
 
     public static int GetRandomNumber(int min, int max)
     {
-        var rand = new System.Random();
-        return rand.Next(min, max);
+        return new System.Random().Next(min, max);
     }
 
 

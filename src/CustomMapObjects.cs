@@ -30,8 +30,7 @@ public class CustomMapObjects : MonoBehaviour
             removedTilesCount = 0;
         }
         // Adds a MeshCollider if missing, so raycasts and triggers can hit this object.
-        var ms = this.transform.GetComponent<MeshCollider>();
-        if (ms == null)
+        if (this.transform.GetComponent<MeshCollider>() == null)
         {
             this.transform.GetOrAddComponent<MeshCollider>();
         }

@@ -202,9 +202,9 @@ public class DoPhotoFrame : MonoBehaviour
 
         // Reduces to 1/targetWidth, so each target pixel samples the source at an evenly spaced UV
         // from 0 up to just under 1.
-        float incX = (1.0f / (float)source.width) * ((float)source.width / targetWidth);
+        float incX = (1.0f / source.width) * ((float)source.width / targetWidth);
 
-        float incY = (1.0f / (float)source.height) * ((float)source.height / targetHeight);
+        float incY = (1.0f / source.height) * ((float)source.height / targetHeight);
 
         for (int px = 0; px < rpixels.Length; px++)
         {

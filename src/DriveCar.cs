@@ -122,7 +122,7 @@ public class DriveCar : MonoBehaviour
                     {
                         // Runs on every call in run state, always from the first-seen volumes:
                         // 1.0 becomes 0.4.
-                        engineSounds[i].maxVolume = (float)(baseEngineVolumes[i] / 2f - 0.1f);
+                        engineSounds[i].maxVolume = baseEngineVolumes[i] / 2f - 0.1f;
                     }
                 }
             }

@@ -73,8 +73,7 @@ public class Elvinix_FileBrowserManager
             // A trailing '/' is removed, so "C:/data/" becomes "C:/data".
             if (resultPath.Last() == '/')
             {
-                int resultPathLength = resultPath.Length - 1;
-                resultPath = resultPath.Remove(resultPathLength);
+                resultPath = resultPath.Remove(resultPath.Length - 1);
             }
         }
         return resultPath;

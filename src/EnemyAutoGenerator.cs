@@ -39,8 +39,7 @@ public class EnemyAutoGenerator : MonoBehaviour
         // 若未设置父节点，则创建一个空物体
         if (enemyParent == null)
         {
-            GameObject parent = new GameObject("EnemyParent");
-            enemyParent = parent.transform;
+            enemyParent = new GameObject("EnemyParent").transform;
         }
 
         // 创建一个敌人对象

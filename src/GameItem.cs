@@ -38,9 +38,8 @@ public class GameItem : MonoBehaviour
             var uijoinOrCreateGame = UIMgr.Ins.GetUI<UIJoinOrCreateGame>();
             if (uijoinOrCreateGame != null)
             {
-                var tempBattleLoction = uijoinOrCreateGame.battleLocatListContentObj;
                 // The scroll view is pointed at the location list before it can be shown below.
-                uijoinOrCreateGame.scrollRect.content = tempBattleLoction.GetComponent<RectTransform>();
+                uijoinOrCreateGame.scrollRect.content = uijoinOrCreateGame.battleLocatListContentObj.GetComponent<RectTransform>();
 
                 uijoinOrCreateGame.SetTitle("Select battle location");
 
