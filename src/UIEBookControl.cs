@@ -59,7 +59,7 @@ public class UIEBookControl : UIBase, IPointerClickHandler
         {
             Debugger.Log("UIEBookControl  Awake  !");
             AudioMgr.Ins.PlayClickAudio("Click");
-            RigthHotSpot();
+            RightHotSpot();
         });
 
 
@@ -93,11 +93,11 @@ public class UIEBookControl : UIBase, IPointerClickHandler
             Debugger.Log("setEBookInfo    !fileID:" + fileID + " bookPages:"+ arrayListTemp.Count.ToString());
             for (int i = 0; i < arrayListTemp.Count; i++)
             {
-                string imagePaht = arrayListTemp[i];
-                Debugger.Log("setEBookInfo    !fileID:" + fileID + "  imagePaht:" + imagePaht);
+                string imagePath = arrayListTemp[i];
+                Debugger.Log("setEBookInfo    !fileID:" + fileID + "  imagePaht:" + imagePath);
                 // Reads the whole file into memory. A missing or unreadable path throws here and
                 // stops loading the rest of the pages.
-                FileStream fileStream = new FileStream(imagePaht, FileMode.Open, FileAccess.Read);
+                FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read);
                 byte[] fileBytes = new byte[fileStream.Length];
                 fileStream.Read(fileBytes, 0, (int)fileStream.Length);
                 fileStream.Close();
@@ -155,7 +155,7 @@ public class UIEBookControl : UIBase, IPointerClickHandler
         txtPageNumber.text = (indexCount + 1).ToString();
     }
 
-    public void RigthHotSpot()
+    public void RightHotSpot()
     {
         Debugger.Log("键点击触发！indexCount：" + indexCount.ToString());
         // With zero pages, Length - 1 is -1, so this returns before any index is read.

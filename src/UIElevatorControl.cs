@@ -12,7 +12,7 @@ public class UIElevatorControl : UIBase
 {
     public Transform elevatorListContent;
     private ToggleGroup floorToggleGroup;
-    private ElevetorCtrl currElevetorCtrl;
+    private ElevetorCtrl currElevatorCtrl;
     protected override void Awake()
     {
         base.Awake();
@@ -39,15 +39,15 @@ public class UIElevatorControl : UIBase
         }
 
         // Without a current elevator the list is left empty.
-        StartCoroutine(IECreateUIElevetorfloorItems());
+        StartCoroutine(IECreateUIElevatorFloorItems());
     }
 
-    private IEnumerator IECreateUIElevetorfloorItems()
+    private IEnumerator IECreateUIElevatorFloorItems()
     {
         // The short wait lets the Destroy calls above take effect before new items are added.
         yield return new WaitForSeconds(0.01f);
-        currElevetorCtrl = LocalData.currEnterElevetorObj.GetComponent<ElevetorCtrl>();
-        int floorCount = currElevetorCtrl.floorCount;
+        currElevatorCtrl = LocalData.currEnterElevetorObj.GetComponent<ElevetorCtrl>();
+        int floorCount = currElevatorCtrl.floorCount;
         var floorItemName = "ElevatorFloorItem";
         GameObject prefab = null;
         // Starts one above floorCount so that the first item is labelled with the top floor. With

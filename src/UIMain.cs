@@ -123,8 +123,8 @@ public class UIMain : UIBase
     /// </summary>
     public RectTransform rectTfCarPosHint;
 
-    GraphicRaycaster grapRaycaCanvas2D;
-    GameObject currgrapRaycaObj;
+    GraphicRaycaster graphicRaycasterCanvas2D;
+    GameObject currGraphicRaycastObj;
 
     InputField currInputField;
 
@@ -164,7 +164,7 @@ public class UIMain : UIBase
     public GameObject donationObj;
     public Button btnTips;
     public Button btndonation;
-    bool isShowTipsAndTonation;
+    bool isShowTipsAndDonation;
 
     public Button btnShippingRecord;
     public Button btnBuyProduct;
@@ -892,13 +892,13 @@ public class UIMain : UIBase
 
         // The camera's rotation is saved and restored so that moving it behind the player keeps
         // the current view direction.
-        Vector3 cemraEuler = Camera.main.transform.eulerAngles;
+        Vector3 cameraEuler = Camera.main.transform.eulerAngles;
         player.transform.position = new Vector3(currPos.x, pos0 + targetY, currPos.z);
         // Places the camera at the drone's usual follow offset from the moved player, so the view
         // does not jump when following resumes.
         Camera.main.transform.position =
             player.transform.position + player.transform.forward * drone.positionBehindDrone.z + Vector3.up * drone.positionBehindDrone.y;
-        Camera.main.transform.eulerAngles = cemraEuler;
+        Camera.main.transform.eulerAngles = cameraEuler;
 
         // The string overloads are used so StopCoroutine actually finds and cancels a delay
         // started by an earlier release. A second release then restarts the 0.5 s wait instead of
@@ -955,8 +955,8 @@ public class UIMain : UIBase
             // differs.
             if (!string.IsNullOrEmpty(currGradeName) && !currGradeName.Equals(GameStart.grade))
             {
-                var livelDateAssetName = "Text_Effect_41";
-                AssetMgr.Ins.LoadAsset<GameObject>(livelDateAssetName, LoadAssetCompletedCallBack);
+                var levelUpEffectAssetName = "Text_Effect_41";
+                AssetMgr.Ins.LoadAsset<GameObject>(levelUpEffectAssetName, LoadAssetCompletedCallBack);
                 // The text starts invisible and at zero scale. LoadAssetCompletedCallBack scales
                 // and fades it in once the effect prefab has loaded.
                 personalGradeText.transform.localScale = Vector3.zero;
@@ -1050,10 +1050,10 @@ public class UIMain : UIBase
     /// Maps the server's grade name to an icon index. Unknown or differently spelled names fall
     /// back to 0, the Beginner icon.
     /// </summary>
-    int getPersonalGrade(string personalGradeVlaue)
+    int getPersonalGrade(string personalGradeValue)
     {
         int personalGrade = 0;
-        switch (personalGradeVlaue)
+        switch (personalGradeValue)
         {
             case "Beginner":
                 personalGrade = 0;
@@ -1154,7 +1154,7 @@ public class UIMain : UIBase
     public override void FocusIn()
     {
         base.FocusIn();
-        grapRaycaCanvas2D = SingletonMono<UIMgr>.Ins.canvas2D.GetComponent<GraphicRaycaster>();
+        graphicRaycasterCanvas2D = SingletonMono<UIMgr>.Ins.canvas2D.GetComponent<GraphicRaycaster>();
 
         // 初始化关闭显示藏宝箱距离的Obj
         if (NetData.serverTreasureBoxObj == null)
@@ -1352,8 +1352,8 @@ public class UIMain : UIBase
 
     private void SetAddImgBtnActive(object args)
     {
-        bool isAdtive = bool.Parse(args.ToString());
-        if (isAdtive)
+        bool isActive = bool.Parse(args.ToString());
+        if (isActive)
         {
             btnAddImg.enabled = true;
         }
@@ -1562,16 +1562,16 @@ public class UIMain : UIBase
 
         if (mirrorPlayer.isEnterSpace)
         {
-            if (!isShowTipsAndTonation)
+            if (!isShowTipsAndDonation)
             {
-                isShowTipsAndTonation = true;
+                isShowTipsAndDonation = true;
             }
         }
         else
         {
-            if (isShowTipsAndTonation)
+            if (isShowTipsAndDonation)
             {
-                isShowTipsAndTonation = false;
+                isShowTipsAndDonation = false;
                 if (LocalData.isSupportTips)
                     tipsObj.SetActive(false);
                 if (LocalData.isSupportDonation)

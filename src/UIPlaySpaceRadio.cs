@@ -136,7 +136,7 @@ public class UIPlaySpaceRadio: UIBase
     /// <summary>
     /// 创建日志目录
     /// </summary>
-    private void initFilePaht()
+    private void initFilePath()
     {
         try
         {
@@ -268,8 +268,8 @@ public class UIPlaySpaceRadio: UIBase
                     playMusic();
                 }
         }
-        DateTime entdTime = DateTime.Now;
-        Debugger.Log("getAudioSource end  ! entdTime:" + entdTime);
+        DateTime endTime = DateTime.Now;
+        Debugger.Log("getAudioSource end  ! entdTime:" + endTime);
     }
 
     /// <summary>
@@ -607,9 +607,9 @@ public class UIPlaySpaceRadio: UIBase
                 }
             }
             //从队列中取出MP3音频并播放
-            var musicDatra = (AudioClip)Constant.musicSourceQ.Dequeue();
-            Debugger.Log("playMusic   !music length :" + musicDatra.length);
-            music.clip = musicDatra;
+            var musicData = (AudioClip)Constant.musicSourceQ.Dequeue();
+            Debugger.Log("playMusic   !music length :" + musicData.length);
+            music.clip = musicData;
             Debugger.Log("playMusic Play start !");
             //播放
             music.Play();
@@ -651,18 +651,18 @@ public class UIPlaySpaceRadio: UIBase
                     }
                     Debugger.Log("downloadFile 2.2  !");
                 }
-                String filePaht = ConstDef.DownloadTempFilePath + GetTimeStamp() + ".mp3";
-                Debugger.Log("filePaht  !filePaht1:" +filePaht);
-                using (FileStream file = File.Create(filePaht))
+                String filePath = ConstDef.DownloadTempFilePath + GetTimeStamp() + ".mp3";
+                Debugger.Log("filePaht  !filePaht1:" +filePath);
+                using (FileStream file = File.Create(filePath))
                 {
                     ms.Seek(0, SeekOrigin.Begin);
                     ms.CopyTo(file);
                 }
                 var data = ms.ToArray();
                 ms.Read(data, 0, data.Length);
-                String filePaht1 = Directory.GetCurrentDirectory()+@"\"+GetTimeStamp()+ ".mp3";
-                Debugger.Log("filePaht  !filePaht1:" +filePaht1);
-                WriteByteToFile(data, filePaht1);
+                String filePath1 = Directory.GetCurrentDirectory()+@"\"+GetTimeStamp()+ ".mp3";
+                Debugger.Log("filePaht  !filePaht1:" +filePath1);
+                WriteByteToFile(data, filePath1);
             }
         }
         catch (Exception e)
@@ -730,9 +730,9 @@ public class UIPlaySpaceRadio: UIBase
                 }
             }
             //从队列中取出MP3音频并播放
-            var musicDatra = (AudioClip)Constant.musicSourceQ.Dequeue();
-            Debugger.Log("playMusic   !music length :" + musicDatra.length);
-            music.clip = musicDatra;
+            var musicData = (AudioClip)Constant.musicSourceQ.Dequeue();
+            Debugger.Log("playMusic   !music length :" + musicData.length);
+            music.clip = musicData;
             Debugger.Log("playMusic Play start !");
             //播放
             music.Play();
@@ -744,7 +744,7 @@ public class UIPlaySpaceRadio: UIBase
 
     }
 
-    private void openAndclssURl()
+    private void openUrlInChrome()
     {
         System.Diagnostics.Process.Start("C:\\Program Files (x86)\\Google\\Chrome\\Application\\chrome.exe",
                                              "https://www.blog.example/someone");

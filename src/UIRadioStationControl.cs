@@ -242,7 +242,7 @@ public class UIRadioStationControl:UIBase
         }
     }
 
-    void initFilePaht()
+    void initFilePath()
     {
         try
         {
@@ -957,7 +957,7 @@ public class UIRadioStationControl:UIBase
         }
     }
 
-    void openAndclssURl()
+    void openUrlInChrome()
      {
          //打开指定客户端
          Process.Start("C:\\Program Files (x86)\\Google\\Chrome\\Application\\chrome.exe", "https://blog.example/radio-user");

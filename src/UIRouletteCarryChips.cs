@@ -29,7 +29,7 @@ public class UIRouletteCarryChips : UIBase
     protected override void Awake()
     {
         base.Awake();
-        btnSave.onClick.AddListener(OnBtnSava);
+        btnSave.onClick.AddListener(OnBtnSave);
         btnCancel.onClick.AddListener(() =>
         {
             AudioMgr.Ins.PlayClickAudio("Click", false);
@@ -47,7 +47,7 @@ public class UIRouletteCarryChips : UIBase
         GetUserTreasure();
     }
 
-    private void OnBtnSava()
+    private void OnBtnSave()
     {
         AudioMgr.Ins.PlayClickAudio("Click", false);
 
@@ -84,12 +84,12 @@ public class UIRouletteCarryChips : UIBase
   
 
     /// <summary>
-    /// If the request fails, requestJosn stays empty and the parse error below is logged
+    /// If the request fails, requestJson stays empty and the parse error below is logged
     /// rather than leaving Open.
     /// </summary>
     private   void DoMandatorysettlement()
     {
-        string requestJosn = "";
+        string requestJson = "";
         try {
             string serverUrl = "https://www.game-server.example/api/v1/roulette/game/roulette/mandatorysettlement?";
             serverUrl += "userId=";
@@ -116,20 +116,20 @@ public class UIRouletteCarryChips : UIBase
              // A missing Content-Encoding header falls back to UTF-8 for decoding the body.
              if (contentEncoding == null || contentEncoding.Length < 1)
                  contentEncoding = "UTF-8";
-             requestJosn = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+             requestJson = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
          } catch (Exception ex) {
              Debugger.Log(" DoMandatorysettlement error:ex!"  + ex.ToString());
          }
-        Debugger.Log(" DoMandatorysettlement requestJosn:" + requestJosn);
+        Debugger.Log(" DoMandatorysettlement requestJosn:" + requestJson);
         try {
-            string messages = JObject.Parse(requestJosn)["data"].ToString();
+            string messages = JObject.Parse(requestJson)["data"].ToString();
         } catch (Exception ex) {
             Debugger.Log(" DoMandatorysettlement parse error:ex!"  + ex.ToString());
         }
     }
     private void GetUserTreasure()
     {
-        string requestJosn = "";
+        string requestJson = "";
           try {
               string serverUrl = "https://www.game-server.example/api/v1/roulette/game/user/treasure?";
               serverUrl += "userId=";
@@ -152,16 +152,16 @@ public class UIRouletteCarryChips : UIBase
               string contentEncoding = httpWebResponse.ContentEncoding;
               if (contentEncoding == null || contentEncoding.Length < 1)
                   contentEncoding = "UTF-8";
-              requestJosn = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+              requestJson = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
           } catch (Exception ex) {
               Debugger.Log(" GetUserTreasure error:ex!"  + ex.ToString());
           }
-          Debugger.Log(" GetUserTreasure requestJosn:" + requestJosn);
+          Debugger.Log(" GetUserTreasure requestJosn:" + requestJson);
           // Parsing "data" sits inside the try, so a failed request or a response without "data"
           // is logged rather than thrown.
           //解析
           try {
-              string messages = JObject.Parse(requestJosn)["data"].ToString();
+              string messages = JObject.Parse(requestJson)["data"].ToString();
               if (!string.IsNullOrEmpty(messages)) {
                   JObject dataObject =  JObject.Parse(messages);
                   // Only the four names below are stored; any other treasure name is logged and
@@ -228,7 +228,7 @@ public class UIRouletteCarryChips : UIBase
                   string dollarCount= dataObject["dollar"].ToString();
                   if (!string.IsNullOrEmpty(dollarCount)) {
                       Debugger.Log(" GetUserTreasure dollarCount:" + dollarCount);
-                      // This string is the upper bound OnBtnSava parses, so it must stay a plain
+                      // This string is the upper bound OnBtnSave parses, so it must stay a plain
                       // number.
                       CommonRoulette.totalDollars = dollarCount;
                   }
@@ -262,11 +262,11 @@ public class UIRouletteCarryChips : UIBase
          
             serverUrl += "&buyindollar=";
             // The raw input text goes into the query unencoded; it has already passed the numeric
-            // range check in OnBtnSava.
+            // range check in OnBtnSave.
             serverUrl += curryChipsInputField.text;
             Debugger.Log("BuyinDollars  serverUrl :" + HideSessionId(serverUrl));
 
-            string requestJosn = "";
+            string requestJson = "";
             try {
                 string url = serverUrl;
             
@@ -281,12 +281,12 @@ public class UIRouletteCarryChips : UIBase
                 string contentEncoding = httpWebResponse.ContentEncoding;
                 if (contentEncoding == null || contentEncoding.Length < 1)
                     contentEncoding = "UTF-8";
-                requestJosn = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+                requestJson = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
             } catch (Exception ex) {
                 Debugger.Log(" BuyinDollars error:ex!"  + ex.ToString());
             }
-            Debugger.Log(" BuyinDollars requestJosn:" + requestJosn);
-            string messages = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" BuyinDollars requestJosn:" + requestJson);
+            string messages = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" BuyinDollars data:" + messages);
             
            //解析
@@ -313,7 +313,7 @@ public class UIRouletteCarryChips : UIBase
     
     private void BuyinDollar()
     {
-        string requestJosn = "";
+        string requestJson = "";
         try {
             string serverUrl = "https://www.game-server.example/api/v1/roulette/game/buyindollar?";
             serverUrl += "userId=";
@@ -340,13 +340,13 @@ public class UIRouletteCarryChips : UIBase
             string contentEncoding = httpWebResponse.ContentEncoding;
             if (contentEncoding == null || contentEncoding.Length < 1)
                 contentEncoding = "UTF-8";
-            requestJosn = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+            requestJson = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
         } catch (Exception ex) {
             Debugger.Log(" BuyinDollar error:ex!"  + ex.ToString());
         }
-        Debugger.Log(" BuyinDollar requestJosn:" + requestJosn);
-        string messages = JObject.Parse(requestJosn)["data"].ToString();
-        Debugger.Log(" BuyinDollar requestJosn:" + requestJosn);
+        Debugger.Log(" BuyinDollar requestJosn:" + requestJson);
+        string messages = JObject.Parse(requestJson)["data"].ToString();
+        Debugger.Log(" BuyinDollar requestJosn:" + requestJson);
     }
 
     private void BetRoulette()
@@ -391,7 +391,7 @@ public class UIRouletteCarryChips : UIBase
         Debugger.Log("update space data result :" + str);
     }
 
-    private void Settleaccounts()
+    private void SettleAccounts()
     {
 
         try {
@@ -408,7 +408,7 @@ public class UIRouletteCarryChips : UIBase
         
             Debugger.Log("Settleaccounts  serverUrl :" + HideSessionId(serverUrl));
             
-            string requestJosn = "";
+            string requestJson = "";
             try {
                 string url = serverUrl;
             
@@ -423,12 +423,12 @@ public class UIRouletteCarryChips : UIBase
                 string contentEncoding = httpWebResponse.ContentEncoding;
                 if (contentEncoding == null || contentEncoding.Length < 1)
                     contentEncoding = "UTF-8";
-                requestJosn = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+                requestJson = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
             } catch (Exception ex) {
                 Debugger.Log(" Settleaccounts error:ex!"  + ex.ToString());
             }
-            Debugger.Log(" Settleaccounts requestJosn:" + requestJosn);
-            string messages = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" Settleaccounts requestJosn:" + requestJson);
+            string messages = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" Settleaccounts data:" + messages);
       
            

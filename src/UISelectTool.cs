@@ -41,11 +41,11 @@ public class UISelectTool : UIBase
                 LocalData.isCanCtrlUser = false;
                 LocalData.isOtherInterac = true;
 
-                Transform localPlayeTrans = PlayerRolesMaster.Ins.localPlayer;
-                if (localPlayeTrans != null
-                    && localPlayeTrans.GetComponent<MirrorPlayer>() != null)
+                Transform localPlayerTrans = PlayerRolesMaster.Ins.localPlayer;
+                if (localPlayerTrans != null
+                    && localPlayerTrans.GetComponent<MirrorPlayer>() != null)
                 {
-                    MirrorPlayer localPlayer = localPlayeTrans.GetComponent<MirrorPlayer>();
+                    MirrorPlayer localPlayer = localPlayerTrans.GetComponent<MirrorPlayer>();
                     localPlayer.CmdSetOtherInteracBool(true);
                     localPlayer.CmdSetCanCtrlUserBool(false);
                 }

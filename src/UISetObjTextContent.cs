@@ -241,11 +241,11 @@ public class UISetObjTextContent : UIBase
 
         LocalData.isOtherInterac = false;
         LocalData.isCanCtrlUser = true;
-        Transform localPlayeTrans = PlayerRolesMaster.Ins.localPlayer;
-        if (localPlayeTrans != null
-            && localPlayeTrans.GetComponent<MirrorPlayer>() != null)
+        Transform localPlayerTrans = PlayerRolesMaster.Ins.localPlayer;
+        if (localPlayerTrans != null
+            && localPlayerTrans.GetComponent<MirrorPlayer>() != null)
         {
-            MirrorPlayer localPlayer = localPlayeTrans.GetComponent<MirrorPlayer>();
+            MirrorPlayer localPlayer = localPlayerTrans.GetComponent<MirrorPlayer>();
             localPlayer.CmdSetOtherInteracBool(false);
             localPlayer.CmdSetCanCtrlUserBool(true);
         }

@@ -70,7 +70,7 @@ public class UIShippingRecord : UIBase
 
             // Stays empty if the request throws. JObject.Parse then fails on it, the outer catch
             // logs the error and setPageInfo is skipped.
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -97,7 +97,7 @@ public class UIShippingRecord : UIBase
                     encoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
                     .ReadToEnd();
             }
             catch (System.Exception ex)
@@ -105,10 +105,10 @@ public class UIShippingRecord : UIBase
                 Debugger.Log(" getPayClientList error:ex!" + ex);
             }
 
-            Debugger.Log(" getPayClientList requestJosn:" + requestJosn);
+            Debugger.Log(" getPayClientList requestJosn:" + requestJson);
             // A missing "data" key yields null here and throws. That lands in the outer catch, so
             // the page is left empty rather than partly filled.
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getPayClientList data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -270,7 +270,7 @@ public class UIShippingRecord : UIBase
                                "&offset=0&limit=1000";
             Debugger.Log("getPayClientInfo  serverUrl :" + hideSessionId(serverUrl));
 
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -290,7 +290,7 @@ public class UIShippingRecord : UIBase
                     encoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
                     .ReadToEnd();
             }
             catch (System.Exception ex)
@@ -298,8 +298,8 @@ public class UIShippingRecord : UIBase
                 Debugger.Log(" getPayClientInfo error:ex!" + ex);
             }
 
-            Debugger.Log(" getPayClientInfo requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getPayClientInfo requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getPayClientInfo data:" + data);
             // Each detail response is expected to be an array of line items. One order can
             // contribute several entries to productList.
@@ -545,7 +545,7 @@ public class UIShippingRecord : UIBase
                                "&searchDays=360";
             Debugger.Log("UnpaidRecords  serverUrl :" + hideSessionId(serverUrl));
 
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -566,7 +566,7 @@ public class UIShippingRecord : UIBase
                     encoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
                     .ReadToEnd();
             }
             catch (System.Exception ex)
@@ -574,8 +574,8 @@ public class UIShippingRecord : UIBase
                 Debugger.Log(" UnpaidRecords error:ex!" + ex);
             }
 
-            Debugger.Log(" UnpaidRecords requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" UnpaidRecords requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" UnpaidRecords data:" + data);
             // Here "data" is itself the array of records, unlike the list endpoint, which nests
             // the array under "records".
@@ -630,7 +630,7 @@ public class UIShippingRecord : UIBase
                                "&payInvokeGUID=" + payInvokeGUID;
             Debugger.Log("getPayClientListDetail  serverUrl :" + hideSessionId(serverUrl));
 
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -651,7 +651,7 @@ public class UIShippingRecord : UIBase
                     encoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
                     .ReadToEnd();
             }
             catch (System.Exception ex)
@@ -659,8 +659,8 @@ public class UIShippingRecord : UIBase
                 Debugger.Log(" getPayClientListDetail error:ex!" + ex);
             }
 
-            Debugger.Log(" getPayClientListDetail requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getPayClientListDetail requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getPayClientListDetail data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -734,7 +734,7 @@ public class UIShippingRecord : UIBase
 
             Debugger.Log("getUnpaidRecordsInfo  serverUrl :" + hideSessionId(serverUrl));
 
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -754,7 +754,7 @@ public class UIShippingRecord : UIBase
                     encoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding))
                     .ReadToEnd();
             }
             catch (System.Exception ex)
@@ -762,8 +762,8 @@ public class UIShippingRecord : UIBase
                 Debugger.Log(" getUnpaidRecordsInfo error:ex!" + ex);
             }
 
-            Debugger.Log(" getUnpaidRecordsInfo requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getUnpaidRecordsInfo requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getUnpaidRecordsInfo data:" + data);
             // "data" is read as an array of line items. A non-array value throws in JArray.Parse
             // and is logged by the outer catch.

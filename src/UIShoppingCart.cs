@@ -476,7 +476,7 @@ public class UIShoppingCart : MS.UIBase
                           + "&payMethod=" + payMethod
                           + "&platform=" + platform;
             Debugger.Log("iosPay  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -491,17 +491,17 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" iosPay error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" iosPay requestJosn:" + requestJosn);
-            // If the request failed, requestJosn is empty and Parse throws; the outer catch only
+            Debugger.Log(" iosPay requestJosn:" + requestJson);
+            // If the request failed, requestJson is empty and Parse throws; the outer catch only
             // logs it.
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" iosPay data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -514,7 +514,7 @@ public class UIShoppingCart : MS.UIBase
                     //eth支付  amount是精确到小数点4位传给后端的Eth支付是直接发送 amountDollar是传给后端
                     //matic支付  都可以用可以直接发送并且要显示在界面上
                     string amountDollar = null;
-                    string totalValve = null;
+                    string totalValue = null;
                     string amounts = null;
                     string ratio = jsonObj["ratio"].ToString();
                     // Method "3" reads amountDollar and the others read amount, but both must also
@@ -528,8 +528,8 @@ public class UIShoppingCart : MS.UIBase
                         amounts = jsonObj["amount"].ToString();
                     }
                     Debugger.Log(" iosPay totalValve:");
-                    totalValve = jsonObj["totalValue"].ToString();
-                    Debugger.Log(" iosPay amountDollar:" + amountDollar + " amount:" + amounts + " ratio:" + ratio + " totalValve:" + totalValve + " amount:" + amounts);
+                    totalValue = jsonObj["totalValue"].ToString();
+                    Debugger.Log(" iosPay amountDollar:" + amountDollar + " amount:" + amounts + " ratio:" + ratio + " totalValve:" + totalValue + " amount:" + amounts);
                     openIOSPayInfo(payInvokeGUID, data);
                 }
                 else
@@ -572,7 +572,7 @@ public class UIShoppingCart : MS.UIBase
                           + "&payMethod=" + payMethod
                           + "&platform=" + platform;
             Debugger.Log("androidPay  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -586,15 +586,15 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" androidPay error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" androidPay requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" androidPay requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" androidPay data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -619,7 +619,7 @@ public class UIShoppingCart : MS.UIBase
                     {
                         amounts = jsonObj["amount"].ToString();
                     }
-                    string totalValve = jsonObj["totalValue"].ToString();
+                    string totalValue = jsonObj["totalValue"].ToString();
                     openAndroidPayInfo(payInvokeGUID, data);
                 }
                 else
@@ -735,7 +735,7 @@ public class UIShoppingCart : MS.UIBase
                           + "&payInvokeGUID=" + payInvokeGUID
                           + "&payStatus=" + payStatus;
             Debugger.Log("appAfterPay  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -749,15 +749,15 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" appAfterPay error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" appAfterPay requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" appAfterPay requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" appAfterPay data:" + data);
         }
         catch (Exception ex)
@@ -904,7 +904,7 @@ public class UIShoppingCart : MS.UIBase
                         + "&expressType=" + expressType
                         + "&payMethod=" + payTypeFlag;
             Debugger.Log("changPayMethod  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -918,15 +918,15 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" changPayMethod error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" changPayMethod requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" changPayMethod requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" changPayMethod data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -979,7 +979,7 @@ public class UIShoppingCart : MS.UIBase
                           + "&sessionId=" + GameStart.SessionId
                           + "&payInvokeGUID=" + payInvokeGUID;
             Debugger.Log("getInitPayStatus  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -993,15 +993,15 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getInitPayStatus error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" getInitPayStatus requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getInitPayStatus requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getInitPayStatus data:" + data);
         }
         catch (Exception ex)
@@ -1020,7 +1020,7 @@ public class UIShoppingCart : MS.UIBase
                           + "&sessionId=" + GameStart.SessionId
                           + "&payInvokeGUID=" + payInvokeGUID;
             Debugger.Log("getPayStatus  serverUrl :" + hideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1034,15 +1034,15 @@ public class UIShoppingCart : MS.UIBase
                 {
                     encoding = "UTF-8";
                 }
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getPayStatus error:ex!" + ex.ToString());
             }
             //获取后端数据 获取到序列号
-            Debugger.Log(" getPayStatus requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getPayStatus requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getPayStatus data:" + data);
         }
         catch (Exception ex)
@@ -1157,7 +1157,7 @@ public class UIShoppingCart : MS.UIBase
         List<Sprite> sprites = new List<Sprite>();
         //state
         stateDropdown.options.Clear();
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1171,15 +1171,15 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
             Debugger.Log(" saveAddressInfo error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" saveAddressInfo requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
+        Debugger.Log(" saveAddressInfo requestJosn:" + requestJson);
+        string data = JObject.Parse(requestJson)["data"].ToString();
         try
         {
             // The response data is taken as the new address GUID and becomes the current selection
@@ -1240,7 +1240,7 @@ public class UIShoppingCart : MS.UIBase
         List<string> stateDisplayNameList = new List<string>();
         List<Sprite> sprites = new List<Sprite>();
         //state
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1254,16 +1254,16 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
             Debugger.Log(" getMailingList error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" getMailingList requestJosn:" + requestJosn);
-        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
-        // If the request fails, requestJosn stays empty and nothing after the parse runs.
+        Debugger.Log(" getMailingList requestJosn:" + requestJson);
+        string data = string.IsNullOrEmpty(requestJson) ? "" : JObject.Parse(requestJson)["data"].ToString();
+        // If the request fails, requestJson stays empty and nothing after the parse runs.
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
@@ -1407,7 +1407,7 @@ public class UIShoppingCart : MS.UIBase
         List<string> stateDisplayNameList = new List<string>();
         List<Sprite> sprites = new List<Sprite>();
         //state
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1421,15 +1421,15 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
             Debugger.Log(" IsSettingPrice error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" IsSettingPrice requestJosn:" + requestJosn);
-        string data = JObject.Parse(requestJosn)["data"].ToString();
+        Debugger.Log(" IsSettingPrice requestJosn:" + requestJson);
+        string data = JObject.Parse(requestJson)["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
@@ -1452,7 +1452,7 @@ public class UIShoppingCart : MS.UIBase
         List<string> stateDisplayNameList = new List<string>();
         List<Sprite> sprites = new List<Sprite>();
         //state
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1466,7 +1466,7 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
@@ -1475,8 +1475,8 @@ public class UIShoppingCart : MS.UIBase
 
         try
         {
-            Debugger.Log(" getExpressFee requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getExpressFee requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getExpressFee data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -1634,7 +1634,7 @@ public class UIShoppingCart : MS.UIBase
         List<Sprite> sprites = new List<Sprite>();
         //state
         stateDropdown.options.Clear();
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1648,15 +1648,15 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
             Debugger.Log(" getState error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" getState requestJosn:" + requestJosn);
-        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
+        Debugger.Log(" getState requestJosn:" + requestJson);
+        string data = string.IsNullOrEmpty(requestJson) ? "" : JObject.Parse(requestJson)["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);
@@ -1693,7 +1693,7 @@ public class UIShoppingCart : MS.UIBase
                       + "&sessionId=" + GameStart.SessionId;
         Debugger.Log("getShoppingCartList  serverUrl :" + hideSessionId(serverUrl));
 
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -1707,15 +1707,15 @@ public class UIShoppingCart : MS.UIBase
             {
                 encoding = "UTF-8";
             }
-            requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+            requestJson = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
         }
         catch (Exception ex)
         {
             Debugger.Log(" getShoppingCartList error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" getShoppingCartList requestJosn:" + requestJosn);
-        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
+        Debugger.Log(" getShoppingCartList requestJosn:" + requestJson);
+        string data = string.IsNullOrEmpty(requestJson) ? "" : JObject.Parse(requestJson)["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {
             JArray jsonObj = JArray.Parse(data);

@@ -195,7 +195,7 @@ public class UIShowPictDescribeAndUrl : UIBase
         });
         btnSave.onClick.AddListener(delegate ()
         {
-            saveOrUpdateProdoct();
+            saveOrUpdateProduct();
         });
     }
 
@@ -205,7 +205,7 @@ public class UIShowPictDescribeAndUrl : UIBase
     /// Sends the owner's price, discount and description to the server; on a non-empty "data" reply
     /// the panel closes.
     /// </summary>
-    private void saveOrUpdateProdoct()
+    private void saveOrUpdateProduct()
     {
 
         string productPrice = inputProductPrice.text;
@@ -231,7 +231,7 @@ public class UIShowPictDescribeAndUrl : UIBase
         // The session id is masked so it never appears in logs.
         Debugger.Log("saveOrUpdateProdoct  serverUrl :" + HideSessionId(serverUrl));
 
-         string requestJosn = "";
+         string requestJson = "";
         try
         {
             // These settings are process-wide on ServicePointManager and affect every
@@ -251,7 +251,7 @@ public class UIShowPictDescribeAndUrl : UIBase
                 encode = "UTF-8";
             }
 
-            requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
+            requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
         }
         catch (System.Exception ex)
         {
@@ -259,9 +259,9 @@ public class UIShowPictDescribeAndUrl : UIBase
             SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, " Update failed .");
             return;
         }
-        Debugger.Log(" saveOrUpdateProdoct requestJosn:" + requestJosn);
+        Debugger.Log(" saveOrUpdateProdoct requestJosn:" + requestJson);
         // Runs outside the try; the reply must be JSON with a "data" field.
-        JObject jsonObject = JObject.Parse(requestJosn);
+        JObject jsonObject = JObject.Parse(requestJson);
         string data = jsonObject["data"].ToString();
         Debugger.Log(" saveOrUpdateProdoct data:" + data);
         // Any non-empty "data" value counts as a successful update.
@@ -362,7 +362,7 @@ public class UIShowPictDescribeAndUrl : UIBase
             string serverUrl = "https://www.shop-platform.example/api/v1/shopping/cart/query?buyerId=" + GameStart.CurrentUserId
                                 + "&sessionId=" + GameStart.SessionId + "&productUUID=" + uuid;
             Debugger.Log("isProductExistShoppingCart  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -378,9 +378,9 @@ public class UIShowPictDescribeAndUrl : UIBase
                     encode = "UTF-8";
                 }
 
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
-                Debugger.Log(" isProductExistShoppingCart requestJosn:" + requestJosn);
-                JObject jsonObject = JObject.Parse(requestJosn);
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
+                Debugger.Log(" isProductExistShoppingCart requestJosn:" + requestJson);
+                JObject jsonObject = JObject.Parse(requestJson);
                 string data = jsonObject["data"].ToString();
                 if (!string.IsNullOrEmpty(data))
                 {
@@ -635,9 +635,9 @@ public class UIShowPictDescribeAndUrl : UIBase
             mailingPriceValue = ordinaryExpressFee;
             mailingPrice.text = mailingPriceValue.ToString() + "$";
             // productPrice must hold a number; an empty value would throw here.
-            double totalpric = double.Parse(productPrice) + mailingPriceValue;
-            totalPrice.text = totalpric.ToString() + "$";
-            Debugger.Log("Toggle  totalpric:" + totalpric);
+            double totalPriceValue = double.Parse(productPrice) + mailingPriceValue;
+            totalPrice.text = totalPriceValue.ToString() + "$";
+            Debugger.Log("Toggle  totalpric:" + totalPriceValue);
         }
     }
 
@@ -651,9 +651,9 @@ public class UIShowPictDescribeAndUrl : UIBase
         {
             mailingPriceValue = expressFee;
             mailingPrice.text = mailingPriceValue.ToString() + "$";
-            double totalpric = double.Parse(productPrice) + mailingPriceValue;
-            totalPrice.text = totalpric.ToString() + "$";
-            Debugger.Log("Toggle  totalpric:" + totalpric);
+            double totalPriceValue = double.Parse(productPrice) + mailingPriceValue;
+            totalPrice.text = totalPriceValue.ToString() + "$";
+            Debugger.Log("Toggle  totalpric:" + totalPriceValue);
         }
     }
 
@@ -710,7 +710,7 @@ public class UIShowPictDescribeAndUrl : UIBase
         Debugger.Log("SetPictObjInfo  serverUrl :" + HideSessionId(serverUrl));
 
 
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string requestUrl = serverUrl;
@@ -728,20 +728,20 @@ public class UIShowPictDescribeAndUrl : UIBase
                 encode = "UTF-8";
             }
 
-            requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
+            requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
         }
         catch (System.Exception ex)
         {
             Debugger.Log(" SetPictObjInfo error:ex!" + ex.ToString());
         }
        
-        Debugger.Log(" SetPictObjInfo requestJosn:" + requestJosn);
+        Debugger.Log(" SetPictObjInfo requestJosn:" + requestJson);
         // Parsed outside the try; an empty reply counts as no listing, otherwise it must be JSON
         // with a "data" field.
         string data = "";
-        if (!string.IsNullOrEmpty(requestJosn))
+        if (!string.IsNullOrEmpty(requestJson))
         {
-            JObject jsonObject = JObject.Parse(requestJosn);
+            JObject jsonObject = JObject.Parse(requestJson);
             data = jsonObject["data"].ToString();
         }
 
@@ -816,7 +816,7 @@ public class UIShowPictDescribeAndUrl : UIBase
                         }
                         else
                         {
-                            // The label is put into the editable text; saveOrUpdateProdoct removes
+                            // The label is put into the editable text; saveOrUpdateProduct removes
                             // the "Description:" part before saving.
                             inputDescribe.text ="<color=blue>Description: </color>"+this.describe;
                             textDescribes.text ="<color=blue>Description: </color>"+this.describe;
@@ -1041,9 +1041,9 @@ public class UIShowPictDescribeAndUrl : UIBase
             textProductPrice.text = productPrice + "$";
             mailingPrice.text = mailingPriceValue.ToString() + "$";
             // productPrice must be a number double.Parse accepts.
-            double totalpric = double.Parse(productPrice) + mailingPriceValue;
-            totalPrice.text = totalpric.ToString() + "$";
-            Debugger.Log("SetPictObjInfo  totalpric:" + totalpric);
+            double totalPriceValue = double.Parse(productPrice) + mailingPriceValue;
+            totalPrice.text = totalPriceValue.ToString() + "$";
+            Debugger.Log("SetPictObjInfo  totalpric:" + totalPriceValue);
         }
         else
         {
@@ -1132,7 +1132,7 @@ public class UIShowPictDescribeAndUrl : UIBase
         Debugger.Log("getExpressFee  serverUrl :" + serverUrl);
 
 
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string url = serverUrl;
@@ -1148,16 +1148,16 @@ public class UIShowPictDescribeAndUrl : UIBase
                 encode = "UTF-8";
             }
 
-            requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
+            requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encode)).ReadToEnd();
         }
         catch (System.Exception ex)
         {
             Debugger.Log(" getExpressFee error:ex!" + ex.ToString());
         }
        
-        Debugger.Log(" getExpressFee requestJosn:" + requestJosn);
+        Debugger.Log(" getExpressFee requestJosn:" + requestJson);
         // Parsed outside the try; the reply must be JSON with a "data" field.
-        JObject jsonObject = JObject.Parse(requestJosn);
+        JObject jsonObject = JObject.Parse(requestJson);
         string data = jsonObject["data"].ToString();
         if (!string.IsNullOrEmpty(data))
         {

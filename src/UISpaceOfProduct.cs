@@ -326,7 +326,7 @@ public class UISpaceOfProduct : UIBase
         string serverUrl = "https://www.spaceshop.example/api/v1/game/product/listSpaceProducts?userId=" + GameStart.CurrentUserId + "&spaceld=" + LocalData.currSpaceId + "&sessionId=" + GameStart.SessionId;
         serverUrl = "https://www.spaceshop.example/api/v1/game/product/listProducts?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
         Debugger.Log("GetSpaceProductsData  serverUrl :" + serverUrl.Split('?')[0]);
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string posturl = serverUrl;
@@ -347,16 +347,16 @@ public class UISpaceOfProduct : UIBase
                 charSet = "UTF-8";
             }
 
-            requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charSet)).ReadToEnd();
+            requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charSet)).ReadToEnd();
 
-            Debugger.Log(" GetSpaceProductsData requestJosn:" + requestJosn);
+            Debugger.Log(" GetSpaceProductsData requestJosn:" + requestJson);
 
-            string dataJosn = JObject.Parse(requestJosn)["data"].ToString();
-            if (!string.IsNullOrEmpty(dataJosn))
+            string dataJson = JObject.Parse(requestJson)["data"].ToString();
+            if (!string.IsNullOrEmpty(dataJson))
             {
-                JArray shopingCartData = JArray.Parse(dataJosn);
-                Debugger.Log(" GetSpaceProductsData shopingCartData:" + shopingCartData.Count);
-                foreach (JToken item in shopingCartData)
+                JArray spaceProductsData = JArray.Parse(dataJson);
+                Debugger.Log(" GetSpaceProductsData shopingCartData:" + spaceProductsData.Count);
+                foreach (JToken item in spaceProductsData)
                 {
                     JObject dataObject = (JObject)item;
                     SpaceProduct product = new SpaceProduct();

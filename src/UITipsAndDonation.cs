@@ -348,9 +348,9 @@ public class UITipsAndDonation : UIBase
         try
         {
 
-            string dataJosn = JObject.Parse(responseContent)["data"].ToString();
-            Debugger.Log(" getDonation data:" + dataJosn);
-            JObject dataObject = JObject.Parse(dataJosn);
+            string dataJson = JObject.Parse(responseContent)["data"].ToString();
+            Debugger.Log(" getDonation data:" + dataJson);
+            JObject dataObject = JObject.Parse(dataJson);
 
             string name = dataObject["name"].ToString();
             textName.text = name;

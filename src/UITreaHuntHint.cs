@@ -33,10 +33,10 @@ public class UITreaHuntHint: MS.UIBase
 
 			// Copy the index so each listener keeps its own value; capturing i would give every
 			// button i's final value, addressBtns.Length.
-			int dempIndex = i;
+			int tempIndex = i;
 			addressBtns[i].onClick.AddListener(() =>
 			{
-				OnBtnsAddressClick(addressBtns[dempIndex]);
+				OnBtnsAddressClick(addressBtns[tempIndex]);
 			});
 		}
 	}
@@ -75,7 +75,7 @@ public class UITreaHuntHint: MS.UIBase
 				return;
 			}
 			// For example, "Cape Town" becomes "Cape Town South Africa".
-			string allCurAddress = GetAllAdreesName(currAddress);
+			string allCurAddress = GetAllAddressName(currAddress);
 
 			if(LocalData.currLocationAddress != allCurAddress)
             {
@@ -121,29 +121,29 @@ public class UITreaHuntHint: MS.UIBase
 	/// <summary>
 	/// Returns an empty string for any city not listed below.
 	/// </summary>
-	string GetAllAdreesName(string partName)
+	string GetAllAddressName(string partName)
 	{
-		string allnName = "";
+		string allName = "";
 		switch (partName)
 		{
 			case "Athens":
-				allnName = partName + " Greece";
+				allName = partName + " Greece";
 				break;
 			case "New York":
-				allnName = partName + " America";
+				allName = partName + " America";
 				break;
 			case "Beijing":
-				allnName = partName + " China";
+				allName = partName + " China";
 				break;
 			case "Cape Town":
-				allnName = partName + " South Africa";
+				allName = partName + " South Africa";
 				break;
 			case "Dubai":
-				allnName = partName + " United Arab Emirates";
+				allName = partName + " United Arab Emirates";
 				break;
 			default:
 				break;
 		}
-		return allnName;
+		return allName;
 	}
 }

@@ -32,7 +32,7 @@ public class UploadABPanel : UIBase
     /// Set by the add-simple button. While it is true, a successful upload does not record new ids,
     /// so the ids from the previous full upload stay available as parent ids.
     /// </summary>
-    private bool isUploadLowQualityModle;
+    private bool isUploadLowQualityModel;
 
 
     public InputField[] all_FilePathInput;
@@ -71,7 +71,7 @@ public class UploadABPanel : UIBase
     /// </summary>
     private List<string> currentUploadIds = new List<string>();
 
-    private string userCahceDataPath;
+    private string userCacheDataPath;
 
     private SpaceFiles spaceFiles_AssetBundle;
 
@@ -128,17 +128,17 @@ public class UploadABPanel : UIBase
             uploadFileInfos_AssetBundle[i].fileType = fileType;
         }
 
-        // userCahceDataPath is set only for the AssetBundle type. For any other type it keeps its
+        // userCacheDataPath is set only for the AssetBundle type. For any other type it keeps its
         // previous value, or stays null on the first open, which makes Directory.Exists return
         // false and CreateDirectory throw.
         if (fileType == FileType.AssetBundle)
         {
-            userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/AssetBundle";
+            userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/AssetBundle";
         }
 
-        if (!Directory.Exists(userCahceDataPath))
+        if (!Directory.Exists(userCacheDataPath))
         {
-            Directory.CreateDirectory(userCahceDataPath);
+            Directory.CreateDirectory(userCacheDataPath);
         }
 
         // Takes input away from the player while the panel is open, both locally and on the server
@@ -203,7 +203,7 @@ public class UploadABPanel : UIBase
         btnUpload.interactable = false;
         thumbnailBtn.enabled = true;
         fileNameInput.enabled = true;
-        isUploadLowQualityModle = false;
+        isUploadLowQualityModel = false;
 
         OperationPanel.SetActive(true);
         UploadingPanel.SetActive(false);
@@ -272,7 +272,7 @@ public class UploadABPanel : UIBase
         thumbnailBtn.enabled = false;
         fileNameInput.enabled = false;
 
-        isUploadLowQualityModle = true;
+        isUploadLowQualityModel = true;
     }
 
     private void OnClickthumbnailBtn()
@@ -414,7 +414,7 @@ public class UploadABPanel : UIBase
         // The thumbnail is named after the Windows package, for example "windows_chair.ab" gives
         // "chair.png". The same name is stored in every slot as thumbnailName.
         string thumbnailName = Path.GetFileNameWithoutExtension(all_FilePathInput[0].text).Split('_').Last() + ".png";
-        string thumbnailPath = userCahceDataPath + "/" + thumbnailName;
+        string thumbnailPath = userCacheDataPath + "/" + thumbnailName;
         if (!ToolMgr.Ins.ExportTexture2DToFile(thumbnailPath, (Texture2D)thumbnailImage.texture))
         {
             OperationPanel.SetActive(false);
@@ -528,7 +528,7 @@ public class UploadABPanel : UIBase
         bool uploadAllFileResult = true;
         string errorMessage = string.Empty;
         currentUploadIds.Clear();
-        if (!isUploadLowQualityModle)
+        if (!isUploadLowQualityModel)
         {
             lastUploadedIds.Clear();
         }
@@ -606,7 +606,7 @@ public class UploadABPanel : UIBase
 
                     // Ids are recorded only for the full upload. After a partial failure the list
                     // holds fewer than 5 entries, so the next upload gets no parent ids.
-                    if (!isUploadLowQualityModle)
+                    if (!isUploadLowQualityModel)
                     {
                         lastUploadedIds.Add(JObject.Parse(dataValue)["id"].ToString());
                         Debug.Log("Upoaded id:" + JObject.Parse(dataValue)["id"].ToString());
@@ -640,12 +640,12 @@ public class UploadABPanel : UIBase
 
             Debug.Log("Upload all assetBundle success");
 
-            if (isUploadLowQualityModle)
+            if (isUploadLowQualityModel)
             {
                 // Once the simplified round succeeds, the parent link is used up. The ids and the
                 // mode are reset so the next upload is a normal full upload.
                 lastUploadedIds.Clear();
-                isUploadLowQualityModle = false;
+                isUploadLowQualityModel = false;
 
                 addSimpleBtn.gameObject.SetActive(false);
                 if (simpleVerionNotice != null)
@@ -666,9 +666,9 @@ public class UploadABPanel : UIBase
             File.Delete(thumbnailPath);
             foreach (var item in uploadFileInfos_AssetBundle)
             {
-                if (File.Exists(userCahceDataPath + "/" + item.assetBundleName))
+                if (File.Exists(userCacheDataPath + "/" + item.assetBundleName))
                 {
-                    File.Delete(userCahceDataPath + "/" + item.assetBundleName);
+                    File.Delete(userCacheDataPath + "/" + item.assetBundleName);
                 }
             }
 
@@ -797,16 +797,16 @@ public class UploadABPanel : UIBase
                 }
                 else
                 {
-                    string responceText = request.downloadHandler.text;
+                    string responseText = request.downloadHandler.text;
                     // A substring check rather than parsing the status field. The result is then
                     // filtered down to AssetBundle entries only.
-                    if (responceText.Contains("{\"status\":200"))
+                    if (responseText.Contains("{\"status\":200"))
                     {
                         // Created before the filter loop, so a success response with no
                         // AssetBundles still produces a non-null object with empty data. Only a
                         // failure leaves it null.
                         spaceFiles_AssetBundle = new SpaceFiles();
-                        var space = JsonConvert.DeserializeObject<SpaceFiles>(responceText);
+                        var space = JsonConvert.DeserializeObject<SpaceFiles>(responseText);
                         var filelist = space.data;
                         Debug.Log(string.Format("当前用户上传文件总数：{0}", filelist.Count));
 
@@ -830,7 +830,7 @@ public class UploadABPanel : UIBase
                     }
                     else
                     {
-                        Debug.Log("获取用户资源库AssetBundle列表数据服务器返回错误信息：" + responceText);
+                        Debug.Log("获取用户资源库AssetBundle列表数据服务器返回错误信息：" + responseText);
                     }
                 }
             }
@@ -895,8 +895,8 @@ public class UploadABPanel : UIBase
                     string ab_platformName = Path.GetFileNameWithoutExtension(info_AssetBundle.assetBundleSourceFilePath);
                     if (ab_platformName.Contains(platformNameToUpdateOrNotEqual))
                     {
-                        bool copySucess = FileHelper.CopyFileWithFile(info_AssetBundle.assetBundleSourceFilePath, userCahceDataPath + "/" + info_AssetBundle.assetBundleName);
-                        if (!copySucess)
+                        bool copySuccess = FileHelper.CopyFileWithFile(info_AssetBundle.assetBundleSourceFilePath, userCacheDataPath + "/" + info_AssetBundle.assetBundleName);
+                        if (!copySuccess)
                         {
                             request = null;
                             return result;
@@ -942,13 +942,13 @@ public class UploadABPanel : UIBase
 
                 #region 上传文件
 
-                byte[] startingBouds = System.Text.Encoding.UTF8.GetBytes("--" + boundary + "\r\n");
+                byte[] startingBounds = System.Text.Encoding.UTF8.GetBytes("--" + boundary + "\r\n");
                 byte[] endingBounds = System.Text.Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
                 byte[] newLineBounds = System.Text.Encoding.UTF8.GetBytes("\r\n");
 
                 string fileHeader = string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: application/octet-stream\r\n\r\n", "file", info_AssetBundle.assetBundleName);
                 byte[] fileHeaderBounds = System.Text.Encoding.UTF8.GetBytes(fileHeader);
-                requestStream.Write(startingBouds, 0, startingBouds.Length);
+                requestStream.Write(startingBounds, 0, startingBounds.Length);
                 requestStream.Write(fileHeaderBounds, 0, fileHeaderBounds.Length);
 
                 // The package is streamed in 100 KB chunks, so the whole file is never held in
@@ -971,7 +971,7 @@ public class UploadABPanel : UIBase
 
                 fileHeader = string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: application/octet-stream\r\n\r\n", "thumbnail", info_AssetBundle.thumbnailName);
                 fileHeaderBounds = System.Text.Encoding.UTF8.GetBytes(fileHeader);
-                requestStream.Write(startingBouds, 0, startingBouds.Length);
+                requestStream.Write(startingBounds, 0, startingBounds.Length);
                 requestStream.Write(fileHeaderBounds, 0, fileHeaderBounds.Length);
                 requestStream.WriteArray(info_AssetBundle.thumbnailData);
 

@@ -98,7 +98,7 @@ public class UploadEBookPanel : UIBase
             string guid = "7046b58f-5210-427a-9e2a-5f8983c92365";
             string serverUrl = Constant.processUrl + "/game/ebook/ebookInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&guid=" + guid;
             Debugger.Log("getBookImages  serverUrl :" + serverUrl);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -113,14 +113,14 @@ public class UploadEBookPanel : UIBase
                 {
                     content = "UTF-8";
                 }
-                requestJosn = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
+                requestJson = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getBookImages error:ex!" + ex.ToString());
             }
-            Debugger.Log(" getBookImages requestJosn:" + requestJosn);
-            JObject jsonObj = JObject.Parse(requestJosn);
+            Debugger.Log(" getBookImages requestJosn:" + requestJson);
+            JObject jsonObj = JObject.Parse(requestJson);
             string data = jsonObj["data"].ToString();
             Debugger.Log(" getBookImages data:" + data);
         }
@@ -138,7 +138,7 @@ public class UploadEBookPanel : UIBase
             string guid = "ca18ca1c-af28-44a9-9c7f-1945e3cca410";
             string serverUrl = Constant.processUrl + "/game/ebook/update?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&guid=" + guid + "&pageUuid=df4bda0b3234450a8c4100c246dd53c1&indexId=4";
             Debugger.Log("getBookImages  serverUrl :" + serverUrl);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -153,14 +153,14 @@ public class UploadEBookPanel : UIBase
                 {
                     content = "UTF-8";
                 }
-                requestJosn = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
+                requestJson = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getBookImages error:ex!" + ex.ToString());
             }
-            Debugger.Log(" getBookImages requestJosn:" + requestJosn);
-            JObject jsonObj = JObject.Parse(requestJosn);
+            Debugger.Log(" getBookImages requestJosn:" + requestJson);
+            JObject jsonObj = JObject.Parse(requestJson);
             string data = jsonObj["data"].ToString();
             Debugger.Log(" getBookImages data:" + data);
         }
@@ -179,7 +179,7 @@ public class UploadEBookPanel : UIBase
             string guid = "7046b58f-5210-427a-9e2a-5f8983c92365";
             string serverUrl = Constant.processUrl + "/game/ebook/delete?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&guid=" + guid + "&deleteFile=1&pageUuid=4";
             Debugger.Log("getBookImages  serverUrl :" + serverUrl);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -194,14 +194,14 @@ public class UploadEBookPanel : UIBase
                 {
                     content = "UTF-8";
                 }
-                requestJosn = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
+                requestJson = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getBookImages error:ex!" + ex.ToString());
             }
-            Debugger.Log(" getBookImages requestJosn:" + requestJosn);
-            JObject jsonObj = JObject.Parse(requestJosn);
+            Debugger.Log(" getBookImages requestJosn:" + requestJson);
+            JObject jsonObj = JObject.Parse(requestJson);
             string data = jsonObj["data"].ToString();
             Debugger.Log(" getBookImages data:" + data);
         }
@@ -217,7 +217,7 @@ public class UploadEBookPanel : UIBase
         {
             string serverUrl = Constant.processUrl + "/game/ebook/userEBookInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
             Debugger.Log("getAllEooks  serverUrl :" + serverUrl);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -232,14 +232,14 @@ public class UploadEBookPanel : UIBase
                 {
                     content = "UTF-8";
                 }
-                requestJosn = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
+                requestJson = new StreamReader(rep.GetResponseStream(), Encoding.GetEncoding(content)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getBookImages error:ex!" + ex.ToString());
             }
-            Debugger.Log(" getAllEooks requestJosn:" + requestJosn);
-            JObject jsonObj = JObject.Parse(requestJosn);
+            Debugger.Log(" getAllEooks requestJosn:" + requestJson);
+            JObject jsonObj = JObject.Parse(requestJson);
             string data = jsonObj["data"].ToString();
             Debugger.Log(" getAllEooks data:" + data);
         }

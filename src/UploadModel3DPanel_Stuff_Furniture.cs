@@ -68,7 +68,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
     public Action<int,string> Upload3DModelSuccessEvent;
 
 
-    private string userCahceDataPath = string.Empty;
+    private string userCacheDataPath = string.Empty;
 
     //下拉菜单
     public Dropdown dropdownModelTypes;
@@ -260,22 +260,22 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
         switch (uploadFileInfo_Model.fileType)
         {
             case FileType.Model3D_Stuff:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId+ "/Model3D_Stuff";
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId+ "/Model3D_Stuff";
                 break;
             case FileType.Model3D_Furniture:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Furniture";
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Furniture";
                 break;
             case FileType.Model3D_Chair:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Chair";
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Chair";
                 break;
             default:
                 break;
         }
         // The per-user cache folder for this file type is created on demand. Thumbnails and copied
         // models are written there.
-        if (!Directory.Exists(userCahceDataPath))
+        if (!Directory.Exists(userCacheDataPath))
         {
-            Directory.CreateDirectory(userCahceDataPath);
+            Directory.CreateDirectory(userCacheDataPath);
         }
 
         //锁定玩家位置
@@ -427,7 +427,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
         // id, then the first 12 hex characters of a dashless GUID. The model and thumbnail names
         // both share this id.
         string assetID = string.Format("{0}-{1}-{2}-{3}-{4}-{5}_{6}_{7}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, GameStart.CurrentUserId, Guid.NewGuid().ToString().Replace("-", "").Substring(0, 12));
-        string thumbnailPath = userCahceDataPath + "/" + assetID + ".png";
+        string thumbnailPath = userCacheDataPath + "/" + assetID + ".png";
         // The thumbnail is written to the cache as PNG and read back as bytes. Those bytes are
         // what the multipart body sends as the thumbnail part.
         if (!ToolMgr.Ins.ExportTexture2DToFile(thumbnailPath, (Texture2D)(object)thumbnailImage.texture))
@@ -585,7 +585,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
                 UploadinFailedPanel.SetActive(true);
                 UploadinSucessPanel.SetActive(false);
                 File.Delete(thumbnailPath);
-                File.Delete(userCahceDataPath + "/" + uploadFileInfo_Model.modelName);
+                File.Delete(userCacheDataPath + "/" + uploadFileInfo_Model.modelName);
                 Debugger.Log("Upload 3DModel Failed：" + result);
             }
         }
@@ -596,7 +596,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
             UploadinFailedPanel.SetActive(true);
             UploadinSucessPanel.SetActive(false);
             File.Delete(thumbnailPath);
-            File.Delete(userCahceDataPath + "/" + uploadFileInfo_Model.modelName);
+            File.Delete(userCacheDataPath + "/" + uploadFileInfo_Model.modelName);
             Debugger.Log("Save3DModel  error ! error:" + ex.ToString());
         }
     }
@@ -617,7 +617,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
                 // The model is copied into the cache under its asset-id name before any request is
                 // built. If the copy fails, the empty result is returned, which the caller treats
                 // as a failed upload.
-                if (!FileHelper.CopyFileWithFile(uploadFileInfo_Model.modelSourceFilePath, userCahceDataPath + "/" + uploadFileInfo_Model.modelName))
+                if (!FileHelper.CopyFileWithFile(uploadFileInfo_Model.modelSourceFilePath, userCacheDataPath + "/" + uploadFileInfo_Model.modelName))
                 {
                     request = null;
                     return result;

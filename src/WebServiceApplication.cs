@@ -190,7 +190,7 @@ public class WebServiceApplication
     // WebMethod  
     private string getcheckImage(string serverUrl)
     {
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             Debugger.Log(" getcheckImage start !  serverUrl:" + serverUrl);
@@ -201,15 +201,15 @@ public class WebServiceApplication
             IRestResponse response = client.Execute(request);
 
 
-            requestJosn = response.Content;
+            requestJson = response.Content;
         }
         catch (Exception ex)
         {
             Debugger.Log(" getcheckImage error:ex!" + ex.ToString());
         }
 
-        Debugger.Log(" getcheckImage end !  requestJosn:" + requestJosn);
-        return requestJosn;
+        Debugger.Log(" getcheckImage end !  requestJosn:" + requestJson);
+        return requestJson;
     }
     
     
