@@ -783,14 +783,14 @@ public class UIMain : UIBase
                 droneCamRotateXStep = 1 - sliderValue;
                 // Worked through with a range of 80: slider 0.75 gives a step of 0.25, which is 20
                 // degrees, so the pitch is min + 20.
-                camDroneRotateX = -(-camDrone.minDroneCamRotateX - (float)droneCamRotateXStep / sliderValueInterval);
+                camDroneRotateX = -(-camDrone.minDroneCamRotateX - droneCamRotateXStep / sliderValueInterval);
             }
             else
             {
                 droneCamRotateXStep = sliderValue;
                 // Worked through with a range of 80: slider 0.25 gives a step of 0.25, so the
                 // pitch is max - 20.
-                camDroneRotateX = camDrone.maxDroneCamRotateX - (float)droneCamRotateXStep / sliderValueInterval;
+                camDroneRotateX = camDrone.maxDroneCamRotateX - droneCamRotateXStep / sliderValueInterval;
             }
 
 
@@ -1103,7 +1103,7 @@ public class UIMain : UIBase
 
         var arrowPos = rectTfArrow.localPosition;
         // float.Parse throws on non-numeric text, so callers must pass a plain number.
-        float arrow_Y = (float)(float.Parse(playerHeight) / 2);
+        float arrow_Y = float.Parse(playerHeight) / 2;
         if (arrow_Y >= 500)
             arrow_Y = 500;
         
@@ -1230,20 +1230,17 @@ public class UIMain : UIBase
 
     private void UpdateModelInfo(object args)
     {
-        var value = args.ToString();
-        txtModelInfo.text = value;
+        txtModelInfo.text = args.ToString();
     }
 
     private void UpdatePlayerKeysNumber(object args)
     {
-        var value = args.ToString();
-        txtKeysNum.text = value.ToString();//玩家拥有钥匙数量
+        txtKeysNum.text = args.ToString();//玩家拥有钥匙数量
     }
 
     private void UpdatePlayerCoinsNumber(object args)
     {
-        var value = args.ToString();
-        txtCoinsNum.text = value.ToString();//玩家拥有金币数量
+        txtCoinsNum.text = args.ToString();//玩家拥有金币数量
     }
 
     /// <summary>
@@ -1680,8 +1677,7 @@ public class UIMain : UIBase
     {
         if (assetObj == null)
             return;
-        Sprite tempSprite = assetObj as Sprite;
-        btnScreenInteract.transform.GetChild(0).GetComponent<Image>().sprite = tempSprite;
+        btnScreenInteract.transform.GetChild(0).GetComponent<Image>().sprite = assetObj as Sprite;
         if (assetObj.name == "TakePhotos")
         {
             // 截图

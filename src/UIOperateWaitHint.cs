@@ -24,8 +24,7 @@ public class UIOperateWaitHint : UIBase
         else
         {
             imgLoadingIcon.gameObject.SetActive(true);
-            string content = args[0].ToString();
-            textHintContent.text = content;
+            textHintContent.text = args[0].ToString();
             Invoke("DelayCloseUIOperateWaitHint", time);
         }
     }

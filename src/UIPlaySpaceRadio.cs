@@ -262,7 +262,7 @@ public class UIPlaySpaceRadio: UIBase
                 else
                 {
                     a = DownloadHandlerAudioClip.GetContent(musicRequest);
-                    Constant.musicRadioSourceQ.Enqueue((AudioClip)a);
+                    Constant.musicRadioSourceQ.Enqueue(a);
                     Debugger.Log("getAudioSource 2.6  !");
                     // Playing the first clip also starts the next background download.
                     playMusic();
@@ -314,7 +314,7 @@ public class UIPlaySpaceRadio: UIBase
                 Debugger.Log("downloadMusicNoPool 2.3  !bytes lenth:" + data.Length + " Constant.musicRadioSourceQ Count:" + Constant.musicRadioSourceQ.Count);
                 AudioClip a = null;
                 a = NAudioPlayer.FromWavData(data, "mp3");
-                Constant.musicRadioSourceQ.Enqueue((AudioClip)a);
+                Constant.musicRadioSourceQ.Enqueue(a);
                 Debugger.Log("downloadMusicNoPool 2.5 ! ");
             }
         }
@@ -831,7 +831,7 @@ public class UIPlaySpaceRadio: UIBase
             {
                 a = DownloadHandlerAudioClip.GetContent(musicRequest);
                 Debugger.Log("isFromWavFlag 1.2 !");
-                Constant.musicRadioSourceQ.Enqueue((AudioClip)a);
+                Constant.musicRadioSourceQ.Enqueue(a);
                 Debugger.Log("isFromWavFlag 1. 3");
                 isFromWavFlag = false;
                 Debugger.Log("isFromWavFlag 1. 4");

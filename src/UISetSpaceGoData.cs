@@ -15,8 +15,7 @@ public class UISetSpaceGoData : UIBase
         base.Open(args);
 
         // args[0] must be a GameObject; any other type passes null through.
-        GameObject obj = args[0] as GameObject;
-        UpdateCurrSelectedObj(obj);
+        UpdateCurrSelectedObj(args[0] as GameObject);
     }
 
     public void UpdateCurrSelectedObj(GameObject currSelectedObj)

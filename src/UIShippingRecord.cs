@@ -114,7 +114,7 @@ public class UIShippingRecord : UIBase
             {
                 string payClientList = JObject.Parse(data)["records"].ToString();
                 Debugger.Log(" getPayClientList payClientList:" + payClientList);
-                JArray payClientListArray = (JArray)JArray.Parse(payClientList);
+                JArray payClientListArray = JArray.Parse(payClientList);
                 Debugger.Log(" getPayClientList payClientListArray.Count:" + payClientListArray.Count);
                 for (int i = 0; i < payClientListArray.Count; i++)
                 {
@@ -307,7 +307,7 @@ public class UIShippingRecord : UIBase
             {
                 Debugger.Log(" getPayClientInfo data 1.0 ");
 
-                JArray payClientInfoListArray = (JArray)JArray.Parse(data);
+                JArray payClientInfoListArray = JArray.Parse(data);
                 Debugger.Log(" getPayClientInfo data 1.1  Count:" + payClientInfoListArray.Count);
 
                 ProductModel item;
@@ -581,7 +581,7 @@ public class UIShippingRecord : UIBase
             // the array under "records".
             if (!string.IsNullOrEmpty(data))
             {
-                JArray payClientListArray = (JArray)JArray.Parse(data);
+                JArray payClientListArray = JArray.Parse(data);
                 Debugger.Log(" UnpaidRecords payClientListArray.Count:" + payClientListArray.Count);
                 for (int i = 0; i < payClientListArray.Count; i++)
                 {
@@ -664,7 +664,7 @@ public class UIShippingRecord : UIBase
             Debugger.Log(" getPayClientListDetail data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
-                JArray payClientListArray = (JArray)JArray.Parse(data);
+                JArray payClientListArray = JArray.Parse(data);
                 Debugger.Log(" getPayClientListDetail payClientListArray.Count:" + payClientListArray.Count);
                 for (int i = 0; i < payClientListArray.Count; i++)
                 {
@@ -674,7 +674,7 @@ public class UIShippingRecord : UIBase
                     // key throws and ends the whole method in the outer catch.
                     string payClientModelListString = JObject.Parse(payClientModelList)["detailList"].ToString();
                     Debugger.Log(" getPayClientListDetail payClientModelListString:" + payClientModelListString);
-                    JArray payClientModelListArray = (JArray)JArray.Parse(payClientModelListString);
+                    JArray payClientModelListArray = JArray.Parse(payClientModelListString);
                     for (int j = 0; j < payClientModelListArray.Count; j++)
                     {
                         Debugger.Log(" getPayClientInfo data 1.2 ");
@@ -771,7 +771,7 @@ public class UIShippingRecord : UIBase
             {
                 Debugger.Log(" getUnpaidRecordsInfo data 1.0 ");
 
-                JArray payClientInfoListArray = (JArray)JArray.Parse(data);
+                JArray payClientInfoListArray = JArray.Parse(data);
                 Debugger.Log(" getUnpaidRecordsInfo data 1.1  Count:" + payClientInfoListArray.Count);
 
                 for (int i = 0; i < payClientInfoListArray.Count; i++)

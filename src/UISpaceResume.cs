@@ -57,14 +57,12 @@ public class UISpaceResume : UIBase
             if (resumeData.fileName.Length >= maxResumeNameLength)
             {
                 string fileName = resumeData.fileName.Substring(0, maxResumeNameLength);
-                string a = fileName + "….pdf";
-                txtSpaceResume.text = a;
+                txtSpaceResume.text = fileName + "….pdf";
             }
             else
             {
                 string fileName = resumeData.fileName;
-                string a = fileName + ".pdf";
-                txtSpaceResume.text = a;
+                txtSpaceResume.text = fileName + ".pdf";
             }
         }
         fileOriginalPath = resumeData.fileOriginalPath;

@@ -140,7 +140,7 @@ public class UIWarjetController : UIBase
                 {
                     // Shown as a whole percentage of max speed; e.g. 180 of 240 gives 75. The
                     // label is not updated while the jet object is inactive.
-                    float speedRate = (float)driveWarjet.airplaneSpeed / driveWarjet.maxSpeed;
+                    float speedRate = driveWarjet.airplaneSpeed / driveWarjet.maxSpeed;
                     textSpeed.text = "Speed:" + Math.Truncate(speedRate * 100);
                 }
                

@@ -564,8 +564,7 @@ public class UploadABPanel : UIBase
                 string registerUrl = "https://www.calrinia.earth/api/v1/game/editor/material";
                 Debug.Log($"开始上传AssetBundle包了！");
 
-                var task = UploadAssetBundleFileToServer(registerUrl, info_AssetBundle, nameValueCollection);
-                string json = await task;
+                string json = await UploadAssetBundleFileToServer(registerUrl, info_AssetBundle, nameValueCollection);
                 Debug.Log("上传AssetBundle包结束了了！");
 
                 Debug.Log("上传AssetBundle包结束了了！========111111111111111111111111111111");

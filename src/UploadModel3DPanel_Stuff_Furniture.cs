@@ -430,7 +430,7 @@ public class UploadModel3DPanel_Stuff_Furniture : MS.UIBase
         string thumbnailPath = userCacheDataPath + "/" + assetID + ".png";
         // The thumbnail is written to the cache as PNG and read back as bytes. Those bytes are
         // what the multipart body sends as the thumbnail part.
-        if (!ToolMgr.Ins.ExportTexture2DToFile(thumbnailPath, (Texture2D)(object)thumbnailImage.texture))
+        if (!ToolMgr.Ins.ExportTexture2DToFile(thumbnailPath, (Texture2D)thumbnailImage.texture))
         {
             OperationPanel.SetActive(false);
             UploadingPanel.SetActive(false);

@@ -28,7 +28,7 @@ public class WAV
         pos += 8;
         dataSize = Math.Max(0, Math.Min(dataSize, wav.Length - pos));
 
-        int channels = Math.Max(1, (int)ChannelCount);
+        int channels = Math.Max(1, ChannelCount);
         SampleCount = dataSize / 2 / channels;
         LeftChannel = new float[SampleCount];
         RightChannel = channels == 2 ? new float[SampleCount] : null;

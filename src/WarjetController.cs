@@ -668,8 +668,7 @@ public class WarjetController : NetworkBehaviour
         {
             bulletCtrl.bulletLockedPlayer = bulletLockedPlayer;
         }
-        var campInfo = GetComponent<PlayerGameController>().campName;
-        bulletCtrl.campName = campInfo;
+        bulletCtrl.campName = GetComponent<PlayerGameController>().campName;
         bulletCtrl.InitWarjetWeapon();
         if (bulletsList.Count >= maxBulletsCount)
         {
@@ -788,8 +787,7 @@ public class WarjetController : NetworkBehaviour
                     break;
             }
         }
-        var campInfo = GetComponent<PlayerGameController>().campName;
-        missileCtrl.campName = campInfo;
+        missileCtrl.campName = GetComponent<PlayerGameController>().campName;
         missileCtrl.InitWarjetWeapon();
         if (missilesList.Count >= maxMissilesCount)
         {
