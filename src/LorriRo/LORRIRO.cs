@@ -1226,8 +1226,8 @@ namespace LorriRo
 
                                 // currentWaypoint stores the sibling index, which matches the
                                 // array index because the array was filled in child order.
-                                int siblingDistance = Waypoint.waypoints[d].transform.transform.GetSiblingIndex();
-                                Waypoint.currentWaypoint = siblingDistance;
+                                int siblingIndex = Waypoint.waypoints[d].transform.transform.GetSiblingIndex();
+                                Waypoint.currentWaypoint = siblingIndex;
 
                                 Waypoint.waypointmp = Waypoint.waypoints[d];
                                 Waypoint.WaypointPosition = Waypoint.waypoints[d].transform.position;
@@ -1536,8 +1536,8 @@ namespace LorriRo
                             if (Settings.Speed > 20)
                             {
                                 Settings.rb.rotation = Quaternion.Lerp(Settings.rb.rotation, Settings.mainRot, Time.fixedDeltaTime * Settings.RotationSpeed);
-                                Vector3 relativePostion = transform.InverseTransformPoint(0, transform.position.y + 45, 0).normalized;
-                                Settings.rb.rotation *= Quaternion.Euler(-relativePostion.y * Settings.Speed * 1.5f, 0, 0);
+                                Vector3 relativePosition = transform.InverseTransformPoint(0, transform.position.y + 45, 0).normalized;
+                                Settings.rb.rotation *= Quaternion.Euler(-relativePosition.y * Settings.Speed * 1.5f, 0, 0);
                             }
                             else
                             {
@@ -1555,8 +1555,8 @@ namespace LorriRo
                             if (Settings.Speed > 20)
                             {
                                 Settings.rb.rotation = Quaternion.Lerp(Settings.rb.rotation, Settings.mainRot, Time.fixedDeltaTime * Settings.RotationSpeed);
-                                Vector3 relativePostion = transform.InverseTransformPoint(0, transform.position.y + 45, 0).normalized;
-                                Settings.rb.rotation *= Quaternion.Euler(-relativePostion.y * Settings.Speed * 1.5f, 0, 0);
+                                Vector3 relativePosition = transform.InverseTransformPoint(0, transform.position.y + 45, 0).normalized;
+                                Settings.rb.rotation *= Quaternion.Euler(-relativePosition.y * Settings.Speed * 1.5f, 0, 0);
                             }
                             else
                             {
@@ -1756,8 +1756,8 @@ namespace LorriRo
                     GameObject closest = go;
                     Waypoint.waypointmp = go;
                     distance = curDistance;
-                    int siblingDistance = closest.transform.transform.GetSiblingIndex();
-                    Waypoint.currentWaypoint = siblingDistance;
+                    int siblingIndex = closest.transform.transform.GetSiblingIndex();
+                    Waypoint.currentWaypoint = siblingIndex;
                     Waypoint.WaypointPosition = Waypoint.waypointmp.transform.position;
 
 
@@ -1823,8 +1823,8 @@ namespace LorriRo
             float moveX = Mathf.Lerp(Keyboard.hMove.x, Keyboard.hMove.x * (Keyboard.turnTiltForcePercent - Mathf.Abs(Keyboard.hMove.y)), Mathf.Max(0, Keyboard.hMove.y));
 
             Settings.rb.rotation = Quaternion.Lerp(Settings.rb.rotation, Settings.mainRot, Time.fixedDeltaTime * (Settings.RotationSpeed * 0.05f));
-            Vector3 relativePostion = transform.InverseTransformPoint(Settings.positionTarget).normalized;
-            Settings.rb.rotation *= Quaternion.Euler((relativePostion.y) * 5, 0, (relativePostion.x) * 10);
+            Vector3 relativePosition = transform.InverseTransformPoint(Settings.positionTarget).normalized;
+            Settings.rb.rotation *= Quaternion.Euler((relativePosition.y) * 5, 0, (relativePosition.x) * 10);
         }
 
         void MoveProcess()

@@ -50,7 +50,7 @@ namespace LorriRo
 		[Header("Aircraft Settings")]
 		public Type type;
 		[HideInInspector]
-		private float Speed2;
+		private float StartSpeed;
 		[HideInInspector]
 		public float DampTarget;
 		private float MoveSpeedTmp;
@@ -135,9 +135,9 @@ namespace LorriRo
 			Source = GetComponent<AudioSource>();
 			mainRot = base.transform.rotation;
 			GetComponent<Rigidbody>().mass = Mass;
-			// Speed2 keeps the inspector cruise speed before the clamp below, and SpeedNormal
+			// StartSpeed keeps the inspector cruise speed before the clamp below, and SpeedNormal
 			// decays info.Speed back toward it.
-			Speed2 = info.Speed;
+			StartSpeed = info.Speed;
 			// The integer Random.Range excludes its upper bound, so DampTarget is 3 to 6 and
 			// TimeToLock is 5 to 9 seconds.
 			DampTarget = UnityEngine.Random.Range(3, 7);
@@ -694,7 +694,7 @@ namespace LorriRo
 				return;
 			}
 			Quaternion quaternion = Quaternion.identity;
-			Vector3 zero = Vector3.zero;
+			Vector3 velocity = Vector3.zero;
 			if (AutoPilot)
 			{
 				if (FollowTarget)
@@ -731,7 +731,7 @@ namespace LorriRo
 					}
 				}
 				// Forward speed is cruise plus MoveSpeed. For example, 120 + 100 gives 220.
-				zero = GetComponent<Rigidbody>().rotation * Vector3.forward * (info.Speed + MoveSpeed);
+				velocity = GetComponent<Rigidbody>().rotation * Vector3.forward * (info.Speed + MoveSpeed);
 			}
 			else
 			{
@@ -745,15 +745,15 @@ namespace LorriRo
 					mainRot = Quaternion.Lerp(mainRot, quaternion2, Time.fixedDeltaTime * 1f);
 				}
 				GetComponent<Rigidbody>().rotation = Quaternion.Lerp(GetComponent<Rigidbody>().rotation, mainRot, Time.fixedDeltaTime * RotationSpeed);
-				zero = GetComponent<Rigidbody>().rotation * Vector3.forward * (info.Speed + MoveSpeed);
+				velocity = GetComponent<Rigidbody>().rotation * Vector3.forward * (info.Speed + MoveSpeed);
 			}
 			if (DirectVelocity)
 			{
-				GetComponent<Rigidbody>().velocity = zero;
+				GetComponent<Rigidbody>().velocity = velocity;
 			}
 			else
 			{
-				GetComponent<Rigidbody>().velocity = Vector3.Lerp(GetComponent<Rigidbody>().velocity, zero, Time.fixedDeltaTime * DampingVelocity);
+				GetComponent<Rigidbody>().velocity = Vector3.Lerp(GetComponent<Rigidbody>().velocity, velocity, Time.fixedDeltaTime * DampingVelocity);
 			}
 			yaw = Mathf.Lerp(yaw, 0f, Time.deltaTime);
 			// MoveSpeed keeps easing toward SpeedMax every physics step.
@@ -806,7 +806,7 @@ namespace LorriRo
 		public void SpeedNormal()
 		{
 			// Each call removes 0.05 while info.Speed is above the starting cruise speed.
-			if (info.Speed > Speed2)
+			if (info.Speed > StartSpeed)
 			{
 				info.Speed -= 0.05f;
 			}

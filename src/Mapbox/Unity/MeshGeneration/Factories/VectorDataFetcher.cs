@@ -16,24 +16,24 @@ namespace Mapbox.Unity.MeshGeneration.Factories
     {
         public override void FetchData(DataFetcherParameters parameters)
         {
-            VectorDataFetcherParameters vectorDaraParameters = parameters as VectorDataFetcherParameters;
-            if (vectorDaraParameters == null) { return; }
+            VectorDataFetcherParameters vectorDataParameters = parameters as VectorDataFetcherParameters;
+            if (vectorDataParameters == null) { return; }
 
             // The optimized-style constructor reads style.Id and style.Modified, so style must be
             // non-null when useOptimizedStyle is true.
-            VectorTile vectorTile = vectorDaraParameters.useOptimizedStyle ? new VectorTile(vectorDaraParameters.style.Id, vectorDaraParameters.style.Modified) : new VectorTile();
+            VectorTile vectorTile = vectorDataParameters.useOptimizedStyle ? new VectorTile(vectorDataParameters.style.Id, vectorDataParameters.style.Modified) : new VectorTile();
             // The vector tile is added to the UnityTile before the request starts.
-            vectorDaraParameters.tile.AddTile(vectorTile);
-            vectorTile.Initialize(_fileSource, vectorDaraParameters.tile.CanonicalTileId, vectorDaraParameters.tilesetId, () =>
+            vectorDataParameters.tile.AddTile(vectorTile);
+            vectorTile.Initialize(_fileSource, vectorDataParameters.tile.CanonicalTileId, vectorDataParameters.tilesetId, () =>
             {
                 // A result for a tile that now has a different id is dropped, with no callback.
-                if (vectorDaraParameters.tile.CanonicalTileId != vectorTile.Id) { return; }
+                if (vectorDataParameters.tile.CanonicalTileId != vectorTile.Id) { return; }
                 if (vectorTile.HasError)
                 {
-                    FetchingError(vectorDaraParameters.tile, vectorTile, new TileErrorEventArgs(vectorDaraParameters.tile.CanonicalTileId, vectorTile.GetType(), vectorDaraParameters.tile, vectorTile.Exceptions));
+                    FetchingError(vectorDataParameters.tile, vectorTile, new TileErrorEventArgs(vectorDataParameters.tile.CanonicalTileId, vectorTile.GetType(), vectorDataParameters.tile, vectorTile.Exceptions));
                     return;
                 }
-                DataRecieved(vectorDaraParameters.tile, vectorTile);
+                DataRecieved(vectorDataParameters.tile, vectorTile);
             });
         }
 
