@@ -1269,8 +1269,7 @@ namespace LorriRo
                                 Sensors.Engine = true;
 
                                 float angleofattack = Vector3.Angle(TargPosDistance, fwd);
-                                float e = fAngl;
-                                TargetInfo.angleOfAttack.x = e;
+                                TargetInfo.angleOfAttack.x = fAngl;
                                 TargetInfo.angleOfAttack.y = angleofattack;
                                 if (weapons.Gun)
                                 {
@@ -1771,7 +1770,7 @@ namespace LorriRo
         /// </summary>
         void OnCollisionEnter(Collision hit)
         {
-            Debugger.Log(("Hit" + AirInfo.Health).ToString());
+            Debugger.Log("Hit" + AirInfo.Health);
             if (AirInfo.Health > 0)
             {
                 float force = hit.relativeVelocity.magnitude;

@@ -172,7 +172,7 @@ namespace LorriRo
 			{
 				info.Speed = SpeedMax;
 			}
-			if ((bool)WaypointBase)
+			if (WaypointBase)
 			{
 				waypoints = new GameObject[WaypointBase.transform.childCount];
 				for (int i = 0; i < WaypointBase.transform.childCount; i++)
@@ -214,7 +214,7 @@ namespace LorriRo
 			if (!WaypointBase)
 			{
 				WaypointBase = GameObject.FindGameObjectWithTag("Enemy");
-				if ((bool)WaypointBase)
+				if (WaypointBase)
 				{
 					waypoints = new GameObject[WaypointBase.transform.childCount];
 					for (int i = 0; i < WaypointBase.transform.childCount; i++)
@@ -228,7 +228,7 @@ namespace LorriRo
 					FindNearWay();
 				}
 			}
-			if ((bool)Terrain.activeTerrain)
+			if (Terrain.activeTerrain)
 			{
 				// Height above the terrain under the aircraft. Without a terrain, world y is used.
 				info.Alt = Mathf.Round(base.transform.position.y) - Terrain.activeTerrain.SampleHeight(base.transform.position);
@@ -247,7 +247,7 @@ namespace LorriRo
 					HP -= 0.001f;
 				}
 			}
-			if ((bool)waypointmp)
+			if (waypointmp)
 			{
 				WayDistance = Vector3.Distance(waypointmp.transform.position, base.transform.position);
 				// Advance through the route while the current marker is closer than
@@ -280,15 +280,14 @@ namespace LorriRo
 			if (IWeapons.Length != 0)
 			{
 				TargetBehaviorCal();
-				if ((bool)info.Target)
+				if (info.Target)
 				{
 					// angleOfAttack.y is the angle in degrees between the nose and the target.
 					// shootTarget compares it against the per-weapon limits.
 					Vector3 from = base.transform.TransformDirection(Vector3.forward) * Time.time;
-					float num2 = Vector3.Angle(info.Target.transform.position - base.transform.position, from);
-					angleOfAttack.y = num2;
+					angleOfAttack.y = Vector3.Angle(info.Target.transform.position - base.transform.position, from);
 					info.EnemyDistance = Vector3.Distance(info.Target.transform.position, base.transform.position);
-					if ((bool)IWeapons[WeaponsIndex].GetComponent<IWeapon>())
+					if (IWeapons[WeaponsIndex].GetComponent<IWeapon>())
 					{
 						IWeapons[WeaponsIndex].GetComponent<IWeapon>().Target = info.Target.transform;
 						info.AmmoCount = IWeapons[WeaponsIndex].GetComponent<IWeapon>().numberOfBullets;
@@ -308,7 +307,7 @@ namespace LorriRo
 			{
 			case State.Attacking:
 			{
-				if ((bool)info.Target)
+				if (info.Target)
 				{
 					PositionTarget = info.Target.transform.position;
 					// PositionTargetDelta.y is the height of this aircraft above the target, with
@@ -347,7 +346,7 @@ namespace LorriRo
 					{
 						GetClosestEnemy();
 					}
-					if ((bool)waypointmp)
+					if (waypointmp)
 					{
 						PositionTarget = waypointmp.transform.position;
 					}
@@ -449,7 +448,7 @@ namespace LorriRo
 			case State.Patrol:
 			{
 				SpeedNormal();
-				if ((bool)waypointmp)
+				if (waypointmp)
 				{
 					PositionTarget = waypointmp.transform.position;
 				}
@@ -458,7 +457,7 @@ namespace LorriRo
 					break;
 				}
 				// An enemy already inside range switches the aircraft straight to Attacking.
-				if (info.EnemyDistance < MaxAttackRange && (bool)info.Target && info.AIstate != State.TakeOff)
+				if (info.EnemyDistance < MaxAttackRange && info.Target && info.AIstate != State.TakeOff)
 				{
 					info.AIstate = State.Attacking;
 				}
@@ -473,7 +472,7 @@ namespace LorriRo
 					{
 						// A target is only locked after TimeToLock seconds from start, and only
 						// while a target is already set.
-						if (timetolockcount + TimeToLock < Time.time && (bool)info.Target)
+						if (timetolockcount + TimeToLock < Time.time && info.Target)
 						{
 							if (info.EnemyDistance < MaxAttackRange)
 							{
@@ -504,7 +503,7 @@ namespace LorriRo
 				}
 				info.AIstate = State.Patrol;
 				timestatetemp = Time.time;
-				if ((bool)waypointmp)
+				if (waypointmp)
 				{
 					PositionTarget = waypointmp.transform.position;
 				}
@@ -512,7 +511,7 @@ namespace LorriRo
 				{
 					PositionTarget = StartPos;
 				}
-				if (info.EnemyDistance < MaxAttackRange && (bool)info.Target && info.AIstate != State.TakeOff)
+				if (info.EnemyDistance < MaxAttackRange && info.Target && info.AIstate != State.TakeOff)
 				{
 					info.AIstate = State.Attacking;
 				}
@@ -537,7 +536,7 @@ namespace LorriRo
 				{
 					for (int i = 0; i < IWeapons.Length; i++)
 					{
-						if ((bool)IWeapons[WeaponsIndex].GetComponent<IWeapon>() && (bool)info.Target)
+						if (IWeapons[WeaponsIndex].GetComponent<IWeapon>() && info.Target)
 						{
 							IWeapons[WeaponsIndex].GetComponent<IWeapon>().Target = info.Target.transform;
 						}
@@ -552,19 +551,19 @@ namespace LorriRo
 						// Each weapon Index has its own aim cone: 2 fires within 2.5 degrees, 1
 						// within 5.5, and 0 within 1.5. SelectWeapone locks in the first match
 						// until Turn or gotoCenter clears it.
-						if (angleOfAttack.y < 2.5f && (bool)info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 2 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
+						if (angleOfAttack.y < 2.5f && info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 2 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
 						{
 							WeaponsIndex = i;
 							SelectWeapone = true;
 							IWeapons[i].GetComponent<IWeapon>().fire = true;
 						}
-						if (angleOfAttack.y < 5.5f && (bool)info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 1 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
+						if (angleOfAttack.y < 5.5f && info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 1 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
 						{
 							WeaponsIndex = i;
 							SelectWeapone = true;
 							IWeapons[i].GetComponent<IWeapon>().fire = true;
 						}
-						if (angleOfAttack.y < 1.5f && (bool)info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 0 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
+						if (angleOfAttack.y < 1.5f && info.Target && IWeapons[i].GetComponent<IWeapon>().Index == 0 && IWeapons[i].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
 						{
 							WeaponsIndex = i;
 							SelectWeapone = true;
@@ -576,7 +575,7 @@ namespace LorriRo
 				{
 					for (int j = 0; j < IWeapons.Length; j++)
 					{
-						if ((bool)IWeapons[WeaponsIndex].GetComponent<IWeapon>() && (bool)info.Target)
+						if (IWeapons[WeaponsIndex].GetComponent<IWeapon>() && info.Target)
 						{
 							IWeapons[WeaponsIndex].GetComponent<IWeapon>().Target = info.Target.transform;
 						}
@@ -595,13 +594,13 @@ namespace LorriRo
 						// SpeedUp runs once per weapon per frame here, so info.Speed rises by 0.5
 						// times the weapon count each frame.
 						SpeedUp();
-						if (angleOfAttack.y < 1.5f && (bool)info.Target && IWeapons[j].GetComponent<IWeapon>().Index == 0 && IWeapons[j].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
+						if (angleOfAttack.y < 1.5f && info.Target && IWeapons[j].GetComponent<IWeapon>().Index == 0 && IWeapons[j].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
 						{
 							WeaponsIndex = j;
 							SelectWeapone = true;
 							IWeapons[j].GetComponent<IWeapon>().fire = true;
 						}
-						if (angleOfAttack.y < 5.5f && (bool)info.Target && IWeapons[j].GetComponent<IWeapon>().Index == 1 && IWeapons[j].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
+						if (angleOfAttack.y < 5.5f && info.Target && IWeapons[j].GetComponent<IWeapon>().Index == 1 && IWeapons[j].GetComponent<IWeapon>().numberOfBullets > 0 && !SelectWeapone)
 						{
 							WeaponsIndex = j;
 							SelectWeapone = true;
@@ -646,7 +645,7 @@ namespace LorriRo
 		
 		private void TargetBehaviorCal()
 		{
-			if ((bool)info.Target)
+			if (info.Target)
 			{
 				// Movement since the last frame. The checks run in order and the last match wins.
 				// A vertical change above 0.5 per frame always classes the target as Flying.
@@ -839,8 +838,7 @@ namespace LorriRo
 					Target = PlayerRolesMaster.Ins.localPlayer.gameObject;
 					if (Target != null)
 					{
-						float num = Vector3.Distance(Target.transform.position, base.transform.position);
-						if (MaxAttackRange > num)
+						if (MaxAttackRange > Vector3.Distance(Target.transform.position, base.transform.position))
 						{
 							info.Target = Target;
 						}
