@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs that slips in the game's code stopped (issues 35 and 43), run as the program joins them: the start scene, the login, the
+// Jobs that slips in the game's code stopped, run as the program joins them: the start scene, the login, the
 // map and the editor from their builders, the shipped prefab data and the game-server stand-in. The treasure hunt's city
 // buttons and the map player's water contact are run in TreasureGameTests and ContactAndDialogTests.
 public class GameCodeMendTests : IDisposable

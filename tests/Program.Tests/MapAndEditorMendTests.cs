@@ -19,7 +19,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs of the world map and the space editor that stopped on slips in the game's code (issue 35), run in the map as the
+// Jobs of the world map and the space editor that stopped on slips in the game's code, run in the map as the
 // seeded player enters it (WorldMapTests.Map: the start scene, the platform login, the map scene the start program
 // builds, against the stand-in). A job that goes into the editor comes back to the map as the player does.
 public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposable
