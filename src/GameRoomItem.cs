@@ -348,7 +348,7 @@ public class GameRoomItem : MonoBehaviour
                     Regex.IsMatch(coordinateParams[1], @"^[-+]?\d+(\.\d*)?$"))
                 {
                     StopAllCoroutines();
-                    StartCoroutine(GetElavationOfLatlng(double.Parse(coordinateParams[1]),
+                    StartCoroutine(GetElevationOfLatlng(double.Parse(coordinateParams[1]),
                         double.Parse(coordinateParams[0]), coordinateParams.Length > 2 ? coordinateParams[2] : ""));
                     Debugger.Log("数字");
                     PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
@@ -389,7 +389,7 @@ public class GameRoomItem : MonoBehaviour
         }
     }
 
-    IEnumerator GetElavationOfLatlng(double lng, double lat, string hei)
+    IEnumerator GetElevationOfLatlng(double lng, double lat, string hei)
     {
         double latitude = 37.7749;
         double longitude = -122.4194;
@@ -940,7 +940,7 @@ public class GameRoomItem : MonoBehaviour
         var pilotController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumCameraController>();
         pilotController.enableMovement = false;
         pilotController.enableRotation = false;
-        StartCoroutine(IEDeleayComplete());
+        StartCoroutine(IEDelayComplete());
         OnFlyToPlaceEvent(toLocation);
     }
 
@@ -956,7 +956,7 @@ public class GameRoomItem : MonoBehaviour
         PlayerPrefs.SetString(LocalData.currHeightPre, doubleZ);
     }
 
-    IEnumerator IEDeleayComplete()
+    IEnumerator IEDelayComplete()
     {
         yield return new WaitForSeconds(1f);
         var targetObj = PlayerCoordinates.Ins.transmitTargetPointObj;

@@ -286,37 +286,37 @@ public class LightInfoBase : MonoBehaviour
     /// </summary>
     private void OnInputFieldChangePosX(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容为"-"的时候，直接返回
-        if (inputNunber.Contains("-") && inputNunber.Length == 1)
+        if (inputNumber.Contains("-") && inputNumber.Length == 1)
             return;
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         // Only out-of-range input is replaced. For example, 150 becomes "100", -250 becomes
         // "-100", and 42.5 is kept as typed.
         if (tempValue >= 100)
         {
-            inputNunber = "100";
+            inputNumber = "100";
         }
 
         if (tempValue <= -100)
         {
-            inputNunber = "-100";
+            inputNumber = "-100";
         }
 
         //3. 滑动模块值处理
-        sliderPosX.value = float.Parse(inputNunber);
+        sliderPosX.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
             GameObject currObject = currSelectedObj;
-            Vector3 pos = new Vector3(float.Parse(inputNunber), currObject.transform.position.y,
+            Vector3 pos = new Vector3(float.Parse(inputNumber), currObject.transform.position.y,
                 currObject.transform.position.z);
             currObject.transform.position = pos;
         }
@@ -328,36 +328,36 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangePosY(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容为"-"的时候，直接返回
-        if (inputNunber.Contains("-") && inputNunber.Length == 1)
+        if (inputNumber.Contains("-") && inputNumber.Length == 1)
             return;
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         if (tempValue >= 100)
         {
-            inputNunber = "100";
+            inputNumber = "100";
         }
 
         if (tempValue <= -100)
         {
-            inputNunber = "-100";
+            inputNumber = "-100";
         }
 
         //3. 滑动模块值处理
-        sliderPosY.value = float.Parse(inputNunber);
+        sliderPosY.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = new Vector3(currObject.transform.position.x, float.Parse(inputNunber),
+            Vector3 pos = new Vector3(currObject.transform.position.x, float.Parse(inputNumber),
                 currObject.transform.position.z);
             currObject.transform.position = pos;
         }
@@ -369,29 +369,29 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangePosZ(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容为"-"的时候，直接返回
-        if (inputNunber.Contains("-") && inputNunber.Length == 1)
+        if (inputNumber.Contains("-") && inputNumber.Length == 1)
             return;
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         if (tempValue >= 100)
         {
-            inputNunber = "100";
+            inputNumber = "100";
         }
 
         if (tempValue <= -100)
         {
-            inputNunber = "-100";
+            inputNumber = "-100";
         }
 
         //3. 滑动模块值处理
-        sliderPosZ.value = float.Parse(inputNunber);
+        sliderPosZ.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
@@ -399,7 +399,7 @@ public class LightInfoBase : MonoBehaviour
             GameObject currObject = currSelectedObj;
 
             Vector3 pos = new Vector3(currObject.transform.position.x,
-                currObject.transform.position.y, float.Parse(inputNunber));
+                currObject.transform.position.y, float.Parse(inputNumber));
             currObject.transform.position = pos;
         }
     }
@@ -414,36 +414,36 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangeRotate(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容含"-"的时候，直接替换为空字符
-        if (inputNunber.Contains("-"))
+        if (inputNumber.Contains("-"))
         {
-            inputNunber = inputNunber.Replace("-", "");
+            inputNumber = inputNumber.Replace("-", "");
 
         }
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         // Values of 360 and above become 359.99. Only the Y Euler angle is driven; X and Z are
         // kept.
         if (tempValue >= 360)
         {
-            inputNunber = "359.99";
+            inputNumber = "359.99";
         }
 
         //3. 滑动模块值处理
-        sliderRotate.value = float.Parse(inputNunber);
+        sliderRotate.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = new Vector3(currObject.transform.localEulerAngles.x, float.Parse(inputNunber),
+            Vector3 pos = new Vector3(currObject.transform.localEulerAngles.x, float.Parse(inputNumber),
                 currObject.transform.localEulerAngles.z);
             currObject.transform.localEulerAngles = pos;
         }
@@ -460,36 +460,36 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangeScale(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容含"-"的时候，直接替换为空字符
-        if (inputNunber.Contains("-"))
+        if (inputNumber.Contains("-"))
         {
-            inputNunber = inputNunber.Replace("-", "");
+            inputNumber = inputNumber.Replace("-", "");
 
         }
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         // One number scales all three axes equally. For example, 12 becomes 10, and "-2" is
         // applied as 2.
         if (tempValue >= 10)
         {
-            inputNunber = "10";
+            inputNumber = "10";
         }
 
         //3. 滑动模块值处理
-        sliderScale.value = float.Parse(inputNunber);
+        sliderScale.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = Vector3.one * float.Parse(inputNunber);
+            Vector3 pos = Vector3.one * float.Parse(inputNumber);
             currObject.transform.localScale = pos;
         }
     }
@@ -504,33 +504,33 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangeLightRange(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容含"-"的时候，直接替换为空字符
-        if (inputNunber.Contains("-"))
+        if (inputNumber.Contains("-"))
         {
-            inputNunber = inputNunber.Replace("-", "");
+            inputNumber = inputNumber.Replace("-", "");
 
         }
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         // Range is capped at 100 but has no lower limit beyond dropping the minus sign.
         if (tempValue >= 100)
         {
-            inputNunber = "100";
+            inputNumber = "100";
         }
 
         //3. 滑动模块值处理
-        sliderLightRange.value = float.Parse(inputNunber);
+        sliderLightRange.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
-            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.range = float.Parse(inputNunber);
+            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.range = float.Parse(inputNumber);
         }
     }
     #endregion
@@ -546,56 +546,56 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangeSpotAngle(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容含"-"的时候，直接替换为空字符
-        if (inputNunber.Contains("-"))
+        if (inputNumber.Contains("-"))
         {
-            inputNunber = inputNunber.Replace("-", "");
+            inputNumber = inputNumber.Replace("-", "");
 
         }
 
         // This field does its own decimal-point handling instead of SwitchPiontStr. A trailing
         // point is dropped, so "12." parses as 12.
-        if (inputNunber.Contains("."))
+        if (inputNumber.Contains("."))
         {
-            string[] tempStr = inputNunber.Split('.');
+            string[] tempStr = inputNumber.Split('.');
 
             if (string.IsNullOrEmpty(tempStr[1]))
             {
-                inputNunber = tempStr[0];
+                inputNumber = tempStr[0];
             }
             else
             {
-                inputNunber = str;
+                inputNumber = str;
             }
         }
 
         // Empty input or "0" becomes 1. The clamp below then keeps the angle between 1 and 179, so
         // "200" becomes 179 and "0.5" becomes 1.
-        if (string.IsNullOrEmpty(inputNunber) || inputNunber.Equals("0"))
+        if (string.IsNullOrEmpty(inputNumber) || inputNumber.Equals("0"))
         {
-            inputNunber = "1.00";
+            inputNumber = "1.00";
         }
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         if (tempValue <= 1)
         {
-            inputNunber = "1";
+            inputNumber = "1";
         }
 
         if (tempValue >= 179)
         {
-            inputNunber = "179";
+            inputNumber = "179";
         }
         //3. 滑动模块值处理
-        sliderSpotAngle.value = float.Parse(inputNunber);
+        sliderSpotAngle.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
-            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.spotAngle = float.Parse(inputNunber);
+            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.spotAngle = float.Parse(inputNumber);
         }
     }
     #endregion
@@ -610,33 +610,33 @@ public class LightInfoBase : MonoBehaviour
 
     private void OnInputFieldChangeIntensity(string str)
     {
-        string inputNunber = str;
+        string inputNumber = str;
 
         //当输入框的内容含"-"的时候，直接替换为空字符
-        if (inputNunber.Contains("-"))
+        if (inputNumber.Contains("-"))
         {
-            inputNunber = inputNunber.Replace("-", "");
+            inputNumber = inputNumber.Replace("-", "");
 
         }
 
         //1. 处理小数点逻辑
-        inputNunber = ToolMgr.Ins.SwitchPiontStr(inputNunber);
+        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
 
         //2. 限制文本框数据大小
-        float tempValue = float.Parse(inputNunber);
+        float tempValue = float.Parse(inputNumber);
         // Intensity is capped at 15. For example, "20" becomes 15 and "-3" is applied as 3.
         if (tempValue >= 15)
         {
-            inputNunber = "15";
+            inputNumber = "15";
         }
 
         //3. 滑动模块值处理
-        sliderIntensity.value = float.Parse(inputNunber);
+        sliderIntensity.value = float.Parse(inputNumber);
 
         //4. 把对应的值传给当前选中的物体
         if (currSelectedObj != null)
         {
-            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.intensity = float.Parse(inputNunber);
+            currSelectedObj.GetComponent<ObjectCtrl>().spaceLight.intensity = float.Parse(inputNumber);
         }
     }
     #endregion

@@ -53,18 +53,18 @@ public class ListHelper_CreateSpace : MonoBehaviour
     /// <summary>
     /// 打开刷新面板；点击刷新时先关闭面板再调用 refresh。
     /// </summary>
-    public void OpenRefeshPanel(Action refresh)
+    public void OpenRefreshPanel(Action refresh)
     {
         btnRefresh.onClick.RemoveAllListeners();
         btnRefresh.onClick.AddListener(() =>
         {
-            CloseRefeshPanel();
+            CloseRefreshPanel();
             refresh?.Invoke();
         });
         refreshPanel.SetActive(true);
     }
 
-    public void CloseRefeshPanel()
+    public void CloseRefreshPanel()
     {
         btnRefresh.onClick.RemoveAllListeners();
         refreshPanel.SetActive(false);

@@ -221,11 +221,11 @@ public class LoadAB : MonoBehaviour
             // sharedMaterials can hold empty slots, so null entries are skipped.
             if (null == material)
                 continue;
-            string sharderName = material.shader.name;
-            Debugger.Log("shader ！shaderName:" + sharderName);
-            Shader sharder = Shader.Find(sharderName);
-            if (sharder != null)
-                material.shader = sharder;
+            string shaderName = material.shader.name;
+            Debugger.Log("shader ！shaderName:" + shaderName);
+            Shader shader = Shader.Find(shaderName);
+            if (shader != null)
+                material.shader = shader;
         }
     }
 

@@ -45,7 +45,7 @@ public class LocalPlayerControl : MonoBehaviour
     public GameObject currSitPointObj = null;
     [System.NonSerialized]
     public GameObject standHintObj;
-    private GameObject particaleBoiling;
+    private GameObject particleBoiling;
     private GameObject toolPointObj;
 
 

@@ -12,7 +12,7 @@ using UnityEngine;
 public class MapboxBuildingCtrl : MonoBehaviour
 {
     private bool isStartRayDetect = false;
-    Vector3 groudPointPos = Vector3.zero;
+    Vector3 groundPointPos = Vector3.zero;
     Dictionary<GameObject,Vector3> buildingsBottomPointPosDict = new Dictionary<GameObject, Vector3>();
     void OnEnable()
     {
@@ -23,7 +23,7 @@ public class MapboxBuildingCtrl : MonoBehaviour
     
     void OnDisable()
     {
-        groudPointPos = Vector3.zero;
+        groundPointPos = Vector3.zero;
         buildingsBottomPointPosDict.Clear();
         // Clearing here makes each re-enable redo detection from scratch.
         isStartRayDetect = false;
@@ -62,7 +62,7 @@ public class MapboxBuildingCtrl : MonoBehaviour
                 {
                     // Zero means "no ground found yet". A real ground hit exactly at y, x and z
                     // zero would block the check below.
-                    groudPointPos = hit.point;
+                    groundPointPos = hit.point;
                 }
 
                 Ray ray2 = new Ray(transform.position - Vector3.up * 1000, Vector3.up);
@@ -86,7 +86,7 @@ public class MapboxBuildingCtrl : MonoBehaviour
                 }
 
                 // The comparison runs only after both ground and at least one layer-10 hit exist.
-                if(groudPointPos != Vector3.zero && buildingsBottomPointPosDict.Count > 0)
+                if(groundPointPos != Vector3.zero && buildingsBottomPointPosDict.Count > 0)
                 {
                     foreach (KeyValuePair<GameObject, Vector3> item in buildingsBottomPointPosDict)
                     {
@@ -94,11 +94,11 @@ public class MapboxBuildingCtrl : MonoBehaviour
                         Vector3 bottomPoint = item.Value;
                         if(gameObject == obj)
                         {
-                            float currDistance = Mathf.Abs(bottomPoint.y - groudPointPos.y);
+                            float currDistance = Mathf.Abs(bottomPoint.y - groundPointPos.y);
                             // Bottom 3.2 over ground 2.5 differs by 0.7, so the building is
                             // hidden. Bottom 2.8 differs by 0.3, so it is kept and detection
                             // stops.
-                            if(bottomPoint.y > groudPointPos.y && currDistance > 0.5f)
+                            if(bottomPoint.y > groundPointPos.y && currDistance > 0.5f)
                             {
                                 //建筑底部高度大于地面高度，说明是藏在地里面的，则隐藏
                                 gameObject.SetActive(false);

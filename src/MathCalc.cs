@@ -37,7 +37,7 @@ public class MathCalc
     public static bool IsModelControll = true;
     public static bool IsTileFinished = false;
     public static bool IsMapInitilized = false;
-    public static float TerrainRelativeHight = 20f;
+    public static float TerrainRelativeHeight = 20f;
     public static float WorldRelativeScale = 0f;
     public static float EarthRadius = 0f;
     public static bool IsLargeModel = false;
@@ -343,7 +343,7 @@ public class MathCalc
     /// while its size magnitude is at least the largest seen so far; smaller ones are destroyed.
     /// The largest size is returned.
     /// </summary>
-    public static Vector3 SetBoxCollider1(Transform transform, Vector3 preversColliderVector)
+    public static Vector3 SetBoxCollider1(Transform transform, Vector3 previousColliderVector)
     {
         for (int i = 0; i < transform.childCount; i++)
         {
@@ -356,9 +356,9 @@ public class MathCalc
                 _bc = child.gameObject.AddComponent<BoxCollider>();
             }
 
-            if (preversColliderVector.magnitude <= _bc.size.magnitude)
+            if (previousColliderVector.magnitude <= _bc.size.magnitude)
             {
-                preversColliderVector = _bc.size;
+                previousColliderVector = _bc.size;
             }
             else
             {
@@ -366,9 +366,9 @@ public class MathCalc
                 // exists during the rest of this walk.
                 UnityEngine.Object.Destroy(_bc);
             }
-            preversColliderVector = SetBoxCollider1(child, preversColliderVector);
+            previousColliderVector = SetBoxCollider1(child, previousColliderVector);
         }
-        return preversColliderVector;
+        return previousColliderVector;
     }
 
     //初始化绘制视图[建筑物]
@@ -733,8 +733,8 @@ public class MathCalc
     public static Hashtable customTileBounds = new Hashtable();
     public static Hashtable CustomTileBoundsTable = new Hashtable();
     public static List<string> RemovedTiles = new List<string>();
-    public static List<SpwanedCustomBuilidng> spwanedCustomBuilidngs = new List<SpwanedCustomBuilidng>();
-    public static Dictionary<string, string> SpawanedPrefab = new Dictionary<string, string>();
+    public static List<SpwanedCustomBuilidng> spawnedCustomBuildings = new List<SpwanedCustomBuilidng>();
+    public static Dictionary<string, string> SpawnedPrefab = new Dictionary<string, string>();
 
     public static List<TileObjectEntity> TempRemovedTiles = new List<TileObjectEntity>();
 }

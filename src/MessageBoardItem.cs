@@ -142,10 +142,10 @@ public class MessageBoardItem : MonoBehaviour
         }
     }
 
-    private void LikeSpaceMessageCallBack(string lickCount, string noLikeCount)
+    private void LikeSpaceMessageCallBack(string likeCount, string noLikeCount)
     {
         // Only the like count is shown; the dislike count from the server is unused here.
-        txtLikeCount.text = lickCount;
+        txtLikeCount.text = likeCount;
         if (isLike)
         {
             // Child 0 is the highlight; scale one shows it and scale zero hides it without
@@ -164,9 +164,9 @@ public class MessageBoardItem : MonoBehaviour
         btnNoLike.enabled = true;
     }
 
-    private void NoLikeSpaceMessageCallBack(string lickCount, string noLikeCount)
+    private void NoLikeSpaceMessageCallBack(string likeCount, string noLikeCount)
     {
-        txtLikeCount.text = lickCount;
+        txtLikeCount.text = likeCount;
         if (isNoLike)
         {
             btnNoLike.transform.GetChild(0).localScale = Vector3.one;
@@ -248,7 +248,7 @@ public class MessageBoardItem : MonoBehaviour
     /// Fills a top-level comment; a null message leaves the item unchanged.
     /// </summary>
     public void SetFirstLevelMessageBoardItemInfo(MessageBoardLevelType messageBoardLevelType, SpaceMessage firstLevelSpaceMessage,
-                                                  List<SubSpaceMessage> secondLevelSpacMess, RectTransform parentRect)
+                                                  List<SubSpaceMessage> secondLevelSpaceMessages, RectTransform parentRect)
     {
         if (firstLevelSpaceMessage == null)
         {
@@ -395,7 +395,7 @@ public class MessageBoardItem : MonoBehaviour
         this.firstLevelSpaceMessage = firstLevelSpaceMessage;
         // The list is stored by reference, so reply changes made through this item show up in the
         // caller's list.
-        secondLevelSpaceMessageList = secondLevelSpacMess;
+        secondLevelSpaceMessageList = secondLevelSpaceMessages;
     }
 
     /// <summary>

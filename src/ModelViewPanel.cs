@@ -60,7 +60,7 @@ public class ModelViewPanel : UIBase
     private float previousDistance_Phone_TwoTouchZoom;
     private float currentDistance_Phone_TwoTouchZoom;
 
-    private System.Action closeModelViewPanleEvent;
+    private System.Action closeModelViewPanelEvent;
 
     private Mapbox.Json.Linq.JObject productData_M;
 
@@ -113,7 +113,7 @@ public class ModelViewPanel : UIBase
         var model = args[0] as GameObject;
         var method = args.Length > 1 ? args[1] as System.Action : null;
 
-        closeModelViewPanleEvent = method;
+        closeModelViewPanelEvent = method;
         modelObj = model;
         modelTrans = modelObj.transform;
         var objectCtrl = modelObj.GetComponent<ObjectCtrl>();
@@ -237,8 +237,8 @@ public class ModelViewPanel : UIBase
         working = false;
 
         // The callback is cleared after invoking so a second Close cannot fire it again.
-        closeModelViewPanleEvent?.Invoke();
-        closeModelViewPanleEvent = null;
+        closeModelViewPanelEvent?.Invoke();
+        closeModelViewPanelEvent = null;
 
         LocalData.isOtherInterac = false;
         LocalData.isCanCtrlUser = true;
@@ -286,8 +286,8 @@ public class ModelViewPanel : UIBase
             }
             else if (isInRT && Input.mouseScrollDelta != Vector2.zero)
             {
-                var scroolSpeed = Input.GetAxis("Mouse ScrollWheel");
-                curDistance -= damping * scroolSpeed;
+                var scrollSpeed = Input.GetAxis("Mouse ScrollWheel");
+                curDistance -= damping * scrollSpeed;
                 curDistance = Mathf.Clamp(curDistance, minDistance, maxDistance);
                 // Zoom keeps the camera's direction from the look centre and changes only its
                 // length.
@@ -309,7 +309,7 @@ public class ModelViewPanel : UIBase
                     //镜头的垂直方向的旋转角度等于鼠标垂直移动的距离 * 镜头垂直移动速度 * 帧数
                     y_Camera -= Input.GetAxis("Mouse Y") * ySpeed * 0.02f;
                     //调用ClampAngle方法限制镜头垂直的最大和最大视野；
-                    y_Camera = ClamAngle(y_Camera, yMinLimit, yMaxLimit);
+                    y_Camera = ClampAngle(y_Camera, yMinLimit, yMaxLimit);
                     //镜头的方向等于模型本地坐标系的朝向（以镜头所看的物体为中心点）乘以镜头旋转后的方向
                     var dir = cameraLookCenter.TransformDirection(Quaternion.Euler(y_Camera, x_Camera, 0) * Vector3.forward).normalized;
                     var targetRotation = Quaternion.LookRotation(dir, Vector3.up);
@@ -341,7 +341,7 @@ public class ModelViewPanel : UIBase
                     //镜头的垂直方向的旋转角度等于手指垂直移动的距离 * 镜头垂直移动速度 * 帧时间 * 调整阈值
                     y_Camera -= t.deltaPosition.y * ySpeed * Time.deltaTime * 0.04f;
                     //调用ClampAngle方法限制镜头垂直的最大和最大视野；
-                    y_Camera = ClamAngle(y_Camera, yMinLimit, yMaxLimit);
+                    y_Camera = ClampAngle(y_Camera, yMinLimit, yMaxLimit);
                     //镜头的方向等于模型本地坐标系的朝向（以镜头所看的物体为中心点）乘以镜头旋转后的方向
                     var dir = cameraLookCenter.TransformDirection(Quaternion.Euler(y_Camera, x_Camera, 0) * Vector3.forward).normalized;
                     var targetRotation = Quaternion.LookRotation(dir, Vector3.up);
@@ -427,7 +427,7 @@ public class ModelViewPanel : UIBase
     /// Wraps a single turn beyond ±360 before clamping to min and max; with the default −50..50
     /// limits, 400 becomes 40.
     /// </summary>
-    private float ClamAngle(float angle, float min, float max)
+    private float ClampAngle(float angle, float min, float max)
     {
         if (angle < -360)
         {

@@ -104,7 +104,7 @@ public class MyWebSocketServer : WebSocketServer.WebSocketServer
     /// <summary>
     /// The connection is created and opened once, on the first call, then reused.
     /// </summary>
-    public void TestSendReceieve() {
+    public void TestSendReceive() {
         if (networking == null)
         {
             networking = new BesttHttpController();

@@ -35,13 +35,13 @@ public class NationalFlagItem : MonoBehaviour
                     MirrorPlayer player = localPlayerTf.GetComponent<MirrorPlayer>();
                     PlayerGameController gameController = localPlayerTf.GetComponent<PlayerGameController>();
                     PlayerVehicleController vehicleController = localPlayerTf.GetComponent<PlayerVehicleController>();
-                    GameBattleType gameBattlType = BattleMgr.Ins.gameBattleType;
-                    Debugger.Log("NationalFlagItem  Awake gameBattleType：" + gameBattlType);
+                    GameBattleType gameBattleType = BattleMgr.Ins.gameBattleType;
+                    Debugger.Log("NationalFlagItem  Awake gameBattleType：" + gameBattleType);
                     string syncOnlineBattleLocation = BattleMgr.Ins.syncOnlineBattleLocation;
                     string battleLocation = GameData.currRoomData.battleLocation;
                     // Any battle type other than Online or Offline leaves the panels open and the
                     // player untouched.
-                    switch (gameBattlType)
+                    switch (gameBattleType)
                     {
                         case GameBattleType.Online:
                             SingletonMono<UIMgr>.Ins.Close(UIType.UIMain);

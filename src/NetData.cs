@@ -115,8 +115,8 @@ public class NetData
     /// </summary>
     public static string RemoveNumber(string key)
     {
-        string patten = "\\d";
-        return Regex.Replace(key, $@"{patten}", "");
+        string pattern = "\\d";
+        return Regex.Replace(key, $@"{pattern}", "");
     }
 
     /// <summary>

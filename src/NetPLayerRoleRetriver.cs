@@ -15,16 +15,16 @@ public class NetPlayerRoleRetriver
     public IEnumerator DownloadNetPlayer(System.Action<AssetBundle> taskCompletedCallBack)
     {
 
-        string yooAssebundName = "https://assets-host.example:19528/game/prefab/prefabbuddle";
+        string yooAssetBundleUrl = "https://assets-host.example:19528/game/prefab/prefabbuddle";
 
         Debugger.Log("Platform: Windows");
         // This overwrites the URL above, so the Windows bundle is always requested whatever the
         // platform.
-        yooAssebundName = "https://assets-host.example:19528/game/prefab/prefabbuddlewindows";
+        yooAssetBundleUrl = "https://assets-host.example:19528/game/prefab/prefabbuddlewindows";
 
 
-        Debugger.Log(yooAssebundName);
-        using (UnityWebRequest cbWebRequest = UnityWebRequestAssetBundle.GetAssetBundle(yooAssebundName))
+        Debugger.Log(yooAssetBundleUrl);
+        using (UnityWebRequest cbWebRequest = UnityWebRequestAssetBundle.GetAssetBundle(yooAssetBundleUrl))
         {
             // These are response-style CORS header names sent on the request; the download does
             // not depend on them.

@@ -84,7 +84,7 @@ public class NetPlayerControl : NetworkBehaviour
     [SyncVar]
     public double3 CurrentLocation = new double3(0, 0, 0);
 
-    GameObject particaleBoiling = null;
+    GameObject particleBoiling = null;
 
     private void OnEnable()
     {

@@ -30,7 +30,7 @@ public class ObjectContent : MonoBehaviour
     private int totalDownloadFilesCount;
 
     //用户默认下载的缓存数据存储目录
-    private string userCahceDataPath;
+    private string userCacheDataPath;
     //是否正在加载模型文件中
     private bool LoadingModel;
 
@@ -125,19 +125,19 @@ public class ObjectContent : MonoBehaviour
         switch (objectType)
         {
             case ObjectType.Stuff:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Stuff";
-                if (!Directory.Exists(userCahceDataPath))
-                    Directory.CreateDirectory(userCahceDataPath);
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Stuff";
+                if (!Directory.Exists(userCacheDataPath))
+                    Directory.CreateDirectory(userCacheDataPath);
                 break;
             case ObjectType.Furniture:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Furniture";
-                if (!Directory.Exists(userCahceDataPath))
-                    Directory.CreateDirectory(userCahceDataPath);
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/Model3D_Furniture";
+                if (!Directory.Exists(userCacheDataPath))
+                    Directory.CreateDirectory(userCacheDataPath);
                 break;
             case ObjectType.AssetBundle:
-                userCahceDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/AssetBundle";
-                if (!Directory.Exists(userCahceDataPath))
-                    Directory.CreateDirectory(userCahceDataPath);
+                userCacheDataPath = ConstDef.DownloadTempFilePath + "/UserCahceData/" + GameStart.CurrentUserId + "/AssetBundle";
+                if (!Directory.Exists(userCacheDataPath))
+                    Directory.CreateDirectory(userCacheDataPath);
                 break;
         }
     }
@@ -289,7 +289,7 @@ public class ObjectContent : MonoBehaviour
                     }
                 }
             }
-            GetAllEooks();
+            GetAllEbooks();
         }
     }
 
@@ -340,10 +340,10 @@ public class ObjectContent : MonoBehaviour
                     {
                         Debugger.Log("DownloadSpaceFiles isDownloadThumbnailFile ");
 
-                        string thumbnailIocalSaveFolderPath = ConstDef.DownloadTempFilePath + "/UploadedThumbnails/" + GameStart.username;
-                        if (!Directory.Exists(thumbnailIocalSaveFolderPath))
+                        string thumbnailLocalSaveFolderPath = ConstDef.DownloadTempFilePath + "/UploadedThumbnails/" + GameStart.username;
+                        if (!Directory.Exists(thumbnailLocalSaveFolderPath))
                         {
-                            Directory.CreateDirectory(thumbnailIocalSaveFolderPath);
+                            Directory.CreateDirectory(thumbnailLocalSaveFolderPath);
                         }
                         string thumbnailFileLocalSavePath = "";
                         Debugger.Log("DownloadSpaceFiles isDownloadThumbnailFile fileData[i].id:"+ fileDatas[i].id);
@@ -363,10 +363,10 @@ public class ObjectContent : MonoBehaviour
                         switch (fileDatas[i].fileType)
                         {
                             case "Picture":     
-                                thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/Picture thumbnail_" + GameStart.CurrentUserId + "_" + fileDatas[i].id +".png" ;
+                                thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/Picture thumbnail_" + GameStart.CurrentUserId + "_" + fileDatas[i].id +".png" ;
                                 break;
                             case "Video":      
-                                thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/Video thumbnail_" + GameStart.CurrentUserId + "_" + fileDatas[i].id + ".png";
+                                thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/Video thumbnail_" + GameStart.CurrentUserId + "_" + fileDatas[i].id + ".png";
                                 break;
                         }
                         if (File.Exists(thumbnailFileLocalSavePath))
@@ -440,22 +440,22 @@ public class ObjectContent : MonoBehaviour
             new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 
         string nameHead = "";
-        string thumbnailIocalSaveFolderPath =
+        string thumbnailLocalSaveFolderPath =
             ConstDef.DownloadTempFilePath + "/UploadedThumbnails/" + GameStart.username;
-        if (!Directory.Exists(thumbnailIocalSaveFolderPath))
+        if (!Directory.Exists(thumbnailLocalSaveFolderPath))
         {
-            Directory.CreateDirectory(thumbnailIocalSaveFolderPath);
+            Directory.CreateDirectory(thumbnailLocalSaveFolderPath);
         }
         string thumbnailFileLocalSavePath = "";
         switch (fileType)
         {
             case FileType.Picture:
                 nameHead = "Picture";
-                thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/Picture thumbnail_" + GameStart.CurrentUserId + "_" + id +".png";
+                thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/Picture thumbnail_" + GameStart.CurrentUserId + "_" + id +".png";
                 break;
             case FileType.Video:
                 nameHead = "Video";
-                thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/Video thumbnail_" + GameStart.CurrentUserId + "_" + id + ".png";
+                thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/Video thumbnail_" + GameStart.CurrentUserId + "_" + id + ".png";
                 break;
         }
 
@@ -604,14 +604,14 @@ public class ObjectContent : MonoBehaviour
         Sprite newSprite = Sprite.Create(texture2D,
             new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 
-        string thumbnailIocalSaveFolderPath =
+        string thumbnailLocalSaveFolderPath =
             ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username;
-        if (!Directory.Exists(thumbnailIocalSaveFolderPath))
+        if (!Directory.Exists(thumbnailLocalSaveFolderPath))
         {
-            Directory.CreateDirectory(thumbnailIocalSaveFolderPath);
+            Directory.CreateDirectory(thumbnailLocalSaveFolderPath);
         }
         Debugger.Log(" IECreateEBookUIObjectItem ObjectItem  1.5!");
-        string thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + id + ".png";
+        string thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + id + ".png";
         if (!File.Exists(thumbnailFileLocalSavePath))
         {
             File.WriteAllBytes(thumbnailFileLocalSavePath, texture2D.EncodeToPNG());
@@ -663,7 +663,7 @@ public class ObjectContent : MonoBehaviour
     {
         var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
         helper.CloseFlipPage();
-        helper.CloseRefeshPanel();
+        helper.CloseRefreshPanel();
     }
 
     private void NextPage_Stuff()
@@ -851,7 +851,7 @@ public class ObjectContent : MonoBehaviour
             MS.UIMgr.Ins.Close(UIType.UIOperateWaitHint);
             MS.UIMgr.Ins.GetUI<UIObjectModule>().refreshObj.SetActive(false);
             var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-            helper.OpenRefeshPanel(() =>
+            helper.OpenRefreshPanel(() =>
             {
                 GetUserModel3DData_Stuff(0);
                 AudioMgr.Ins.PlayClickAudio("Click");
@@ -943,7 +943,7 @@ public class ObjectContent : MonoBehaviour
             }
 
             string thumbnailFileLocalSavePath =
-                userCahceDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
+                userCacheDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
 
             byte[] thumbnailFileDownloadResult = null;
 
@@ -1135,7 +1135,7 @@ public class ObjectContent : MonoBehaviour
                         if (hasSprite[i])
                         {
                             string thumbnailFileLocalSavePath =
-                                userCahceDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
+                                userCacheDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
                             if (!File.Exists(thumbnailFileLocalSavePath))
                             {
                                 File.WriteAllBytes(thumbnailFileLocalSavePath, thumbnailFileDatas[i]);
@@ -1187,7 +1187,7 @@ public class ObjectContent : MonoBehaviour
                 Debugger.Log("缓存Stuff模型到内存池失败啦！");
                 MS.UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Refreshing Page Error !");
                 var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-                helper.OpenRefeshPanel(() =>
+                helper.OpenRefreshPanel(() =>
                 {
                     RefreshCurrentPage_Stuff();
                     AudioMgr.Ins.PlayClickAudio("Click");
@@ -1208,7 +1208,7 @@ public class ObjectContent : MonoBehaviour
             sprites = null;
             MS.UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Refreshing Page Error !");
             var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-            helper.OpenRefeshPanel(() =>
+            helper.OpenRefreshPanel(() =>
             {
                 RefreshCurrentPage_Stuff();
                 AudioMgr.Ins.PlayClickAudio("Click");
@@ -1253,7 +1253,7 @@ public class ObjectContent : MonoBehaviour
     {
         var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
         helper.CloseFlipPage();
-        helper.CloseRefeshPanel();
+        helper.CloseRefreshPanel();
     }
 
     private void NextPage_Furniture()
@@ -1442,7 +1442,7 @@ public class ObjectContent : MonoBehaviour
             MS.UIMgr.Ins.Close(UIType.UIOperateWaitHint);
             MS.UIMgr.Ins.GetUI<UIObjectModule>().refreshObj.SetActive(false);
             var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-            helper.OpenRefeshPanel(() =>
+            helper.OpenRefreshPanel(() =>
             {
                 GetUserModel3DData_Furniture(0);
                 AudioMgr.Ins.PlayClickAudio("Click");
@@ -1535,7 +1535,7 @@ public class ObjectContent : MonoBehaviour
             }
 
             string thumbnailFileLocalSavePath =
-                userCahceDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
+                userCacheDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
 
             byte[] thumbnailFileDownloadResult = null;
 
@@ -1727,7 +1727,7 @@ public class ObjectContent : MonoBehaviour
                         if (hasSprite[i])
                         {
                             string thumbnailFileLocalSavePath =
-                                userCahceDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
+                                userCacheDataPath + "/" + Path.GetFileNameWithoutExtension(fileDatas[i].fileName) + ".png";
                             if (!File.Exists(thumbnailFileLocalSavePath))
                             {
                                 File.WriteAllBytes(thumbnailFileLocalSavePath, thumbnailFileDatas[i]);
@@ -1779,7 +1779,7 @@ public class ObjectContent : MonoBehaviour
                 Debugger.Log("缓存Furniture模型到内存池失败啦！");
                 MS.UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Refreshing Page Error !");
                 var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-                helper.OpenRefeshPanel(() =>
+                helper.OpenRefreshPanel(() =>
                 {
                     RefreshCurrentPage_Furniture();
                     AudioMgr.Ins.PlayClickAudio("Click");
@@ -1801,7 +1801,7 @@ public class ObjectContent : MonoBehaviour
             Debugger.Log("获取Furniture模型缩略图失败啦！");
             MS.UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Refreshing Page Error !");
             var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
-            helper.OpenRefeshPanel(() =>
+            helper.OpenRefreshPanel(() =>
             {
                 RefreshCurrentPage_Furniture();
                 AudioMgr.Ins.PlayClickAudio("Click");
@@ -1841,14 +1841,14 @@ public class ObjectContent : MonoBehaviour
     {
         var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
         helper.CloseFlipPage();
-        helper.CloseRefeshPanel();
+        helper.CloseRefreshPanel();
     }
 
     private void OnDisableHandler_3DLibrary()
     {
         var helper = transform.parent.parent.parent.GetComponentInChildren<ListHelper_CreateSpace>();
         helper.CloseFlipPage();
-        helper.CloseRefeshPanel();
+        helper.CloseRefreshPanel();
     }
 
     private void NextPage_AssetBundle()
@@ -2113,7 +2113,7 @@ public class ObjectContent : MonoBehaviour
 
         openAssetBundlePageNeedServerData = false;
         RefreshCurrentPage_AssetBundle();
-        helper.OpenRefeshPanel(() =>
+        helper.OpenRefreshPanel(() =>
         {
             GetUserAssetBundleData(0);
             AudioMgr.Ins.PlayClickAudio("Click");
@@ -2446,7 +2446,7 @@ public class ObjectContent : MonoBehaviour
                 else
                 {
                     string thumbnailFileLocalSavePath =
-                        userCahceDataPath + "/" +
+                        userCacheDataPath + "/" +
                         Path.GetFileNameWithoutExtension(fileDatas[i].fileName).Split('_').Last() + ".png";
 
                     byte[] thumbnailFileDownloadResult = null;
@@ -2738,7 +2738,7 @@ public class ObjectContent : MonoBehaviour
                 if (hasSprite[i])
                 {
                     string thumbnailFileLocalSavePath =
-                        userCahceDataPath + "/" +
+                        userCacheDataPath + "/" +
                         Path.GetFileNameWithoutExtension(fileDatas[i].fileName).Split('_').Last() + ".png";
                     if (!File.Exists(thumbnailFileLocalSavePath) && thumbnailFileDatas[i] != null)
                     {
@@ -2785,7 +2785,7 @@ public class ObjectContent : MonoBehaviour
             mirrorPlayer = player.GetComponent<MirrorPlayer>();
         }
 
-        bool dowloadResult = false;
+        bool downloadResult = false;
         GameObject prefab_Qi = null;
         string assetBundleFilePath = GetCacheFilePath(fileData.fileName);
         string downloadUrl = "https://www.metaspace.example/api/v1/game/editor/material/download?userId=" +
@@ -2807,10 +2807,10 @@ public class ObjectContent : MonoBehaviour
             MS.GameMgr.Ins.loadingFilesDict.Add(fileData.fileName, downloadFile);
         }
 
-        dowloadResult = true;
+        downloadResult = true;
         downloadFile.completeCallback = async file =>
         {
-            if (dowloadResult)
+            if (downloadResult)
             {
                 await Task.Delay(100);
                 Debugger.Log("下载低清文件到本地磁盘成功 " + DateTime.Now + "！");
@@ -2874,7 +2874,7 @@ public class ObjectContent : MonoBehaviour
 
     private string GetCacheFilePath(string fileName)
     {
-        return userCahceDataPath + "/" + Path.GetFileName(fileName);
+        return userCacheDataPath + "/" + Path.GetFileName(fileName);
     }
 
     private bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain,
@@ -2883,7 +2883,7 @@ public class ObjectContent : MonoBehaviour
         return errors == SslPolicyErrors.None;
     }
 
-    private async void GetAllEooks()
+    private async void GetAllEbooks()
     {
         string postUrl = "https://www.metaspace.example/api/v1/game/ebook/userEBookInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
 
@@ -2961,14 +2961,14 @@ public class ObjectContent : MonoBehaviour
     {
         Texture2D texture2D = new Texture2D(100, 100);
         //从服务器下载图
-        string thumbnailIocalSaveFolderPath =
+        string thumbnailLocalSaveFolderPath =
             ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username;
-        if (!Directory.Exists(thumbnailIocalSaveFolderPath))
+        if (!Directory.Exists(thumbnailLocalSaveFolderPath))
         {
-            Directory.CreateDirectory(thumbnailIocalSaveFolderPath);
+            Directory.CreateDirectory(thumbnailLocalSaveFolderPath);
         }
 
-        string thumbnailFileLocalSavePath = thumbnailIocalSaveFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + guid + ".png";
+        string thumbnailFileLocalSavePath = thumbnailLocalSaveFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + guid + ".png";
         byte[] thumbnailFileDownloadResult = null;
         if (File.Exists(thumbnailFileLocalSavePath))
         {

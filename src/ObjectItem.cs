@@ -270,8 +270,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         imgObjectIcon.sprite = sprite;
         imgObjectIcon.SetNativeSize();
         Texture texture = imgObjectIcon.sprite.texture;
-        int[] wihgtHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
-        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(wihgtHeights[0], wihgtHeights[1]);
+        int[] widthHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
+        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(widthHeights[0], widthHeights[1]);
         this.objectName = objectName;
         this.objectType = objectType;
         fileId = id;
@@ -368,12 +368,12 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         yield return new WaitForEndOfFrame();
         string deleteUrl = "https://www.server.example/api/v1/game/editor/material?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + fileData.id;
         bool DeleteResult = false;
-        int hasRefence = 0;
+        int hasReference = 0;
         if (LocalData.modelPrefabsCachePool.Contains(fileId) && LocalData.modelPrefabsCachePool.GetReferenceCount(fileId) > 0)
         {
             Debugger.Log("Stuff模型无法删除，因为其被当前制作的场景引用！");
             DeleteResult = false;
-            hasRefence = 2;
+            hasReference = 2;
         }
         else
         {
@@ -414,7 +414,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             {
                                 Debugger.Log("Stuff模型无法删除，因为其被已保存或已发布的场景引用！");
                                 DeleteResult = false;
-                                hasRefence = 1;
+                                hasReference = 1;
                             }
                             else
                             {
@@ -456,11 +456,11 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
         else
         {
-            if (hasRefence == 1)
+            if (hasReference == 1)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete in reference ....." });
             }
-            else if (hasRefence == 2)
+            else if (hasReference == 2)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete, local scene references this model ....." });
             }
@@ -530,12 +530,12 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         yield return new WaitForEndOfFrame();
         string deleteUrl = "https://www.server.example/api/v1/game/editor/material?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + fileData.id;
         bool DeleteResult = false;
-        int hasRefence = 0;
+        int hasReference = 0;
         if (LocalData.modelPrefabsCachePool.Contains(fileId) && LocalData.modelPrefabsCachePool.GetReferenceCount(fileId) > 0)
         {
             Debugger.Log("Furniture模型无法删除，因为其被当前制作的场景引用！");
             DeleteResult = false;
-            hasRefence = 2;
+            hasReference = 2;
         }
         else
         {
@@ -575,7 +575,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             {
                                 Debugger.Log("Furniture模型无法删除，因为其被已保存或已发布的场景引用！");
                                 DeleteResult = false;
-                                hasRefence = 1;
+                                hasReference = 1;
                             }
                             else
                             {
@@ -616,11 +616,11 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
         else
         {
-            if (hasRefence == 1)
+            if (hasReference == 1)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete in reference ....." });
             }
-            else if (hasRefence == 2)
+            else if (hasReference == 2)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete, local scene references this model ....." });
             }
@@ -638,8 +638,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         imgObjectIcon.sprite = sprite;
         imgObjectIcon.SetNativeSize();
         Texture texture = imgObjectIcon.sprite.texture;
-        int[] wihgtHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
-        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(wihgtHeights[0], wihgtHeights[1]);
+        int[] widthHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
+        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(widthHeights[0], widthHeights[1]);
         this.objectName = objectName;
         this.objectType = objectType;
         fileId = id;
@@ -750,12 +750,12 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         yield return new WaitForEndOfFrame();
         string deleteUrl = "https://www.server.example/api/v1/game/editor/material?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + fileData.id;
         bool DeleteResult = false;
-        int hasRefence = 0;
+        int hasReference = 0;
         if (LocalData.assetBundlePrefabsCachePool.Contains(fileId) && LocalData.assetBundlePrefabsCachePool.GetReferenceCount(fileId) > 0)
         {
             Debugger.Log("AssetBundleAB包无法删除，因为其被当前制作的场景引用！");
             DeleteResult = false;
-            hasRefence = 2;
+            hasReference = 2;
         }
         else
         {
@@ -796,7 +796,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             {
                                 Debugger.Log("AssetBundle包无法删除，因为其被已保存或已发布的场景引用！");
                                 DeleteResult = false;
-                                hasRefence = 1;
+                                hasReference = 1;
                             }
                             else
                             {
@@ -912,11 +912,11 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         }
         else
         {
-            if (hasRefence == 1)
+            if (hasReference == 1)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete in reference ....." });
             }
-            else if (hasRefence == 2)
+            else if (hasReference == 2)
             {
                 MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(UIType.UIAnimTip2D, new object[] { "Unable to delete, local scene references this assetBundle ....." });
             }
@@ -948,7 +948,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             string serverUrl = "https://www.server.example/api/v1/order/client/list/detail" + "?buyerId=" + GameStart.CurrentUserId + "&" + "sessionId=" + GameStart.SessionId +
             "&fileId=" + fileId;
             Debugger.Log("ObjectItem CastingNFT  serverUrl :" + serverUrl.Split('?')[0]);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -964,14 +964,14 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                     encoding = "UTF-8"; //默认编码
                 }
                 StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding(encoding));
-                requestJosn = reader.ReadToEnd();
+                requestJson = reader.ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" ObjectItem CastingNFT error:ex!" + ex.ToString());
             }
-            Debugger.Log(" ObjectItem CastingNFT requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" ObjectItem CastingNFT requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" ObjectItem CastingNFT data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -992,7 +992,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             string serverUrl = "https://www.server.example/api/v1/order/client/list/detail" + "?buyerId=" + GameStart.CurrentUserId + "&" + "sessionId=" + GameStart.SessionId +
                         "&fileId=" + fileId;
             Debugger.Log("ObjectItem GetCastNFTInfo  serverUrl :" + serverUrl.Split('?')[0]);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -1008,14 +1008,14 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                     encoding = "UTF-8"; //默认编码
                 }
                 StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding(encoding));
-                requestJosn = reader.ReadToEnd();
+                requestJson = reader.ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" ObjectItem GetCastNFTInfo error:ex!" + ex.ToString());
             }
-            Debugger.Log(" ObjectItem GetCastNFTInfo requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" ObjectItem GetCastNFTInfo requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" ObjectItem GetCastNFTInfo data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -1056,7 +1056,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                    "&guid=null&deleteAllBook=1&pageUuid=" + guid;
                     Debugger.Log("deleteBookImages  serverUrl :" + serverUrl.Split('?')[0]);
 
-                    string requestJosn = "";
+                    string requestJson = "";
                     try
                     {
                         string url = serverUrl;
@@ -1072,14 +1072,14 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             encoding = "UTF-8"; //默认编码
                         }
                         StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.GetEncoding(encoding));
-                        requestJosn = reader.ReadToEnd();
+                        requestJson = reader.ReadToEnd();
                     }
                     catch (Exception ex)
                     {
                         Debugger.Log(" deleteBookImages error:ex!" + ex.ToString());
                     }
-                    Debugger.Log(" deleteBookImages requestJosn:" + requestJosn);
-                    string message = JObject.Parse(requestJosn)["message"].ToString();
+                    Debugger.Log(" deleteBookImages requestJosn:" + requestJson);
+                    string message = JObject.Parse(requestJson)["message"].ToString();
                     if ("OK".Equals(message))
                     {
                         DeleteSpaceFileCallBack();
@@ -1159,15 +1159,15 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         Texture2D texture2D = new Texture2D(i_width, i_height);
         texture2D.LoadImage(fileBytes);
         Sprite sprite = Sprite.Create(texture2D, new Rect(0.0f, 0.0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
-        int[] wihgtHeights = SetRelativeLength(120, sprite.texture);
+        int[] widthHeights = SetRelativeLength(120, sprite.texture);
 
         texture2D.filterMode = FilterMode.Point;
-        RenderTexture temprt = RenderTexture.GetTemporary(wihgtHeights[0], wihgtHeights[1]);
+        RenderTexture temprt = RenderTexture.GetTemporary(widthHeights[0], widthHeights[1]);
         temprt.filterMode = FilterMode.Point;
         RenderTexture.active = temprt;
         Graphics.Blit(texture2D, temprt);
-        Texture2D texture2D_1 = new Texture2D(wihgtHeights[0], wihgtHeights[1]);
-        texture2D_1.ReadPixels(new Rect(0.0f, 0.0f, wihgtHeights[0], wihgtHeights[1]), 0, 0);
+        Texture2D texture2D_1 = new Texture2D(widthHeights[0], widthHeights[1]);
+        texture2D_1.ReadPixels(new Rect(0.0f, 0.0f, widthHeights[0], widthHeights[1]), 0, 0);
         texture2D_1.Apply();
         string[] splitStrs = ofn.fileTitle.Split('.');
         string thumbnailName = "Picture thumbnail_" + splitStrs[0];
@@ -1216,26 +1216,26 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     /// <param name="origTexture">用于缩放的图片数据</param>
     public int[] SetRelativeLength(float fixedLength, Texture origTexture)
     {
-        float wRestult = 0;
+        float wResult = 0;
         float hResult = 0;
         //获取宽高
-        var origWeith = origTexture.width;
+        var origWidth = origTexture.width;
         var origHeight = origTexture.height;
-        if (origWeith > origHeight)
+        if (origWidth > origHeight)
         {
-            wRestult = fixedLength;
-            hResult = origHeight * fixedLength / origWeith;
+            wResult = fixedLength;
+            hResult = origHeight * fixedLength / origWidth;
         }
-        if (origHeight > origWeith)
+        if (origHeight > origWidth)
         {
             hResult = fixedLength;
-            wRestult = origWeith * fixedLength / origHeight;
+            wResult = origWidth * fixedLength / origHeight;
         }
-        if (origWeith == origHeight)
+        if (origWidth == origHeight)
         {
-            wRestult = hResult = fixedLength;
+            wResult = hResult = fixedLength;
         }
-        return new int[] { (int)Math.Truncate(wRestult), (int)Math.Truncate(hResult) };
+        return new int[] { (int)Math.Truncate(wResult), (int)Math.Truncate(hResult) };
     }
 
 
@@ -1281,8 +1281,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         imgObjectIcon.sprite = sprite;
         imgObjectIcon.SetNativeSize();
         Texture texture = imgObjectIcon.sprite.texture;
-        int[] wihgtHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
-        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(wihgtHeights[0], wihgtHeights[1]);
+        int[] widthHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
+        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(widthHeights[0], widthHeights[1]);
         this.objectName = objectName;
         this.objectType = objectType;
         fileId = id;
@@ -1351,8 +1351,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         imgObjectIcon.sprite = sprite;
         imgObjectIcon.SetNativeSize();
         Texture texture = imgObjectIcon.sprite.texture;
-        int[] wihgtHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
-        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(wihgtHeights[0], wihgtHeights[1]);
+        int[] widthHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
+        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(widthHeights[0], widthHeights[1]);
         this.objectName = objectName;
         this.objectType = objectType;
         fileId = id;
@@ -1391,8 +1391,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         imgObjectIcon.sprite = sprite;
         imgObjectIcon.SetNativeSize();
         Texture texture = imgObjectIcon.sprite.texture;
-        int[] wihgtHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
-        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(wihgtHeights[0], wihgtHeights[1]);
+        int[] widthHeights = ToolMgr.Ins.SetRelativeLength(maxLength, texture);
+        imgObjectIcon.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(widthHeights[0], widthHeights[1]);
         objectName = artName;
         txtFileName.text = artName;
         this.objectType = objectType;

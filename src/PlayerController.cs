@@ -65,7 +65,7 @@ public class PlayerController : MonoBehaviour
 
         if ((Mathf.Abs(moveX) > 0.05f || Mathf.Abs(moveY) > 0.05f) && !OpenAIStatic.isTaking)             //如果有按任何键
         {
-            OpenAIStatic.isRuning = true;
+            OpenAIStatic.isRunning = true;
 
             float distY = Mathf.Sin(cameraRotate);
             float distX = Mathf.Cos(cameraRotate);
@@ -75,8 +75,8 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            if (OpenAIStatic.isRuning)
-                OpenAIStatic.isRuning = false;
+            if (OpenAIStatic.isRunning)
+                OpenAIStatic.isRunning = false;
         }
     }
 

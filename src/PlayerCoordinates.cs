@@ -567,36 +567,36 @@ public class PlayerCoordinates : MonoBehaviour
         {
             var lon = "";
             var lat = "";
-            var heigh = "";
+            var height = "";
 
             var camGeoPos = dynCamGlobeAnchor.longitudeLatitudeHeight;
             lon = camGeoPos.x.ToString();
             lat = camGeoPos.y.ToString();
-            heigh = camGeoPos.z.ToString();
+            height = camGeoPos.z.ToString();
 
             PlayerPrefs.SetString(LocalData.currLongitudePre, lon);
             PlayerPrefs.SetString(LocalData.currLatitudePre, lat);
-            PlayerPrefs.SetString(LocalData.currHeightPre, heigh);
+            PlayerPrefs.SetString(LocalData.currHeightPre, height);
         }
         else
         {
             var lon = "";
             var lat = "";
-            var heigh = "";
+            var height = "";
             
             lon = AbstractMap.Instance.CenterLatitudeLongitude.y.ToString();
             lat = AbstractMap.Instance.CenterLatitudeLongitude.x.ToString();
             // Mapbox mode has no height, so "0" is stored to keep all three keys written.
-            heigh = "0";
+            height = "0";
             
             PlayerPrefs.SetString(LocalData.currLongitudePre, lon);
             PlayerPrefs.SetString(LocalData.currLatitudePre, lat);
-            PlayerPrefs.SetString(LocalData.currHeightPre, heigh);
+            PlayerPrefs.SetString(LocalData.currHeightPre, height);
         }
     }
 
-    private float maxSaveLonLatTimeInte = 1;
-    private float currSaveLonLatTimeInte = 0;
+    private float maxSaveLonLatTimeInterval = 1;
+    private float currSaveLonLatTimeInterval = 0;
     private Transform player;
     private MirrorPlayer mirrorPlayer;
 }

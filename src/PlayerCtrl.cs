@@ -47,7 +47,7 @@ public class PlayerCtrl : SingletonMono<PlayerCtrl>
         }
     }
 
-    private void PlayMove(Vector3 directtion)
+    private void PlayMove(Vector3 direction)
     {
         if(GetComponent<Animation>() != null)
         {
@@ -56,7 +56,7 @@ public class PlayerCtrl : SingletonMono<PlayerCtrl>
 
         // Translate defaults to local space, so world space is given for the world-space forward
         // and right passed here.
-        transform.Translate(directtion * moveSpeed * Time.deltaTime, Space.World);
+        transform.Translate(direction * moveSpeed * Time.deltaTime, Space.World);
     }
 
     public void SetPlayerPos(Vector3 pos)

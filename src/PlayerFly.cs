@@ -156,32 +156,32 @@ public class PlayerFly : MonoBehaviour
                     magicaWindZoneObj.SetActive(true);
                 }
 
-                var webJigglePostion = Mathf.Abs(direction.magnitude);
+                var moveMagnitude = Mathf.Abs(direction.magnitude);
                 // Below 0.1 the timer resets and root motion returns, so near-still input hands
                 // control back to the animation.
-                if (webJigglePostion < 0.1f)
+                if (moveMagnitude < 0.1f)
                 {
                     currStartMoveTime = 0;
                     animator.applyRootMotion = true;
                     var localPos = transform.localPosition.y;
-                    var locaRotY = transform.localEulerAngles.y;
+                    var localRotY = transform.localEulerAngles.y;
 
                     tweenBodyMove = transform.DOLocalMove(new Vector3(0,localPos,0), 0.5f);
-                    tweenBodyRotate = transform.DOLocalRotate(new Vector3(0, locaRotY, 0), 0.5f);
+                    tweenBodyRotate = transform.DOLocalRotate(new Vector3(0, localRotY, 0), 0.5f);
 
                     magicaWindZoneObj.SetActive(false);
                 }
-                if (webJigglePostion >= 0.1f)
+                if (moveMagnitude >= 0.1f)
                 {
                     animator.applyRootMotion = false;
                 }
                 // FlyingFloat is capped at 1 even when Shift raises the magnitude above it.
-                if (webJigglePostion >= 1)
+                if (moveMagnitude >= 1)
                 {
-                    webJigglePostion = 1;
+                    moveMagnitude = 1;
                 }
 
-                animator.SetFloat("FlyingFloat", webJigglePostion);
+                animator.SetFloat("FlyingFloat", moveMagnitude);
             }
             else
             {

@@ -154,12 +154,12 @@ public class PlayerInteraction : MonoBehaviour
     /// </summary>
     private void CreateEmbeddingsCallback(string postJsonData)
     {
-        StartCoroutine(PostTraningVectorData(postJsonData));
+        StartCoroutine(PostTrainingVectorData(postJsonData));
     }
 
 
 
-    IEnumerator PostTraningVectorData(string postJsonData)
+    IEnumerator PostTrainingVectorData(string postJsonData)
     {
       
         string url = "https://www.metaverse-host.example/api/v1/game/ai/train";
