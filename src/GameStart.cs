@@ -78,8 +78,7 @@ public class GameStart : MonoBehaviour
     void Awake()
     {
         // Placeholder id. MSGoogleLogin replaces it with the server id after sign-in.
-        int num = CommonFunction.GetRandomNumber(1, 1000);
-        CurrentUserId = num.ToString();
+        CurrentUserId = CommonFunction.GetRandomNumber(1, 1000).ToString();
      
         DroneUrl = "https://game-host.example:19528/game/flying_drone.glb";
      

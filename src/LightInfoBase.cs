@@ -489,8 +489,7 @@ public class LightInfoBase : MonoBehaviour
         {
             GameObject currObject = currSelectedObj;
 
-            Vector3 pos = Vector3.one * float.Parse(inputNumber);
-            currObject.transform.localScale = pos;
+            currObject.transform.localScale = Vector3.one * float.Parse(inputNumber);
         }
     }
     #endregion

@@ -160,8 +160,7 @@ public class ModelViewPanel : UIBase
 
         cameraTrans.position = modelRealPos + modelTrans.forward * curDistance;
 
-        var lookRotation = Quaternion.LookRotation(modelRealPos - cameraTrans.position);
-        cameraTrans.rotation = lookRotation;
+        cameraTrans.rotation = Quaternion.LookRotation(modelRealPos - cameraTrans.position);
 
         cameraTrans.gameObject.SetActive(true);
 

@@ -42,7 +42,7 @@ public class MusicsListContent : MonoBehaviour
                 // seen by the later items.
                 if (dict.ContainsKey(musicItemName))
                 {
-                    tempGo = (GameObject)GameObject.Instantiate(dict[musicItemName] as GameObject);
+                    tempGo = GameObject.Instantiate(dict[musicItemName] as GameObject);
                     tempGo.name = musicItemName;
                 }
                 else
@@ -55,7 +55,7 @@ public class MusicsListContent : MonoBehaviour
                         MS.AssetMgr.Ins.assetObjsDict.Add(musicItemName, handle.AssetObject);
                     }
 
-                    tempGo = (GameObject)GameObject.Instantiate(handle.AssetObject as GameObject);
+                    tempGo = GameObject.Instantiate(handle.AssetObject as GameObject);
                     tempGo.name = handle.AssetObject.name;
                 }
 

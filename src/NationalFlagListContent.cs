@@ -60,7 +60,7 @@ public class NationalFlagListContent : MonoBehaviour
                 // waits on YooAsset.
                 if (dict.ContainsKey(itemName))
                 {
-                    tempGO = (GameObject)GameObject.Instantiate(dict[itemName] as GameObject);
+                    tempGO = GameObject.Instantiate(dict[itemName] as GameObject);
                     tempGO.name = dict[itemName].name;
 
                 }
@@ -76,7 +76,7 @@ public class NationalFlagListContent : MonoBehaviour
                         MS.AssetMgr.Ins.assetObjsDict.Add(itemName, handle.AssetObject);
                     }
 
-                    tempGO = (GameObject)GameObject.Instantiate(handle.AssetObject as GameObject);
+                    tempGO = GameObject.Instantiate(handle.AssetObject as GameObject);
                     tempGO.name = handle.AssetObject.name;
                 }
 

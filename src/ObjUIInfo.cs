@@ -228,7 +228,7 @@ public class ObjUIInfo : MonoBehaviour
                     // The offset along forward follows both art-root scales, so nested frames push
                     // the panel out by the same proportion; for example size 1, scales 1 and 2
                     // give 2 × 0.53 = 1.06 units.
-                    rectContainerTf.transform.position = objPos + targetObj.transform.forward * artRootParScale * artRootParScale2 * ((float)size / 2f + 0.03f)
+                    rectContainerTf.transform.position = objPos + targetObj.transform.forward * artRootParScale * artRootParScale2 * (size / 2f + 0.03f)
                         + targetObj.transform.right * 0.2f;
                     Transform artRoot = targetObjCtrl.artRootPar;
                     var artCtrl = artRoot.GetComponent<ArtCtrl>();
@@ -248,7 +248,7 @@ public class ObjUIInfo : MonoBehaviour
                 {
                     // Free-standing objects sit 0.3 beyond half their size; for example size 2
                     // puts the panel 1.3 units in front.
-                    rectContainerTf.transform.position = objPos + targetObj.transform.forward * ((float)size / 2f + 0.3f)
+                    rectContainerTf.transform.position = objPos + targetObj.transform.forward * (size / 2f + 0.3f)
                         + targetObj.transform.right * 0.1f;
                     Transform artRoot = targetObjCtrl.artRootPar;
                     var artCtrl = artRoot == null ? null : artRoot.GetComponent<ArtCtrl>();

@@ -62,8 +62,7 @@ public class ObjUIInfo_Qi : MonoBehaviour
             myTrans.LookAt(playerTrans.transform);
             // LookAt points the label's forward at the player; adding 180 degrees of yaw and
             // dropping pitch keeps it upright, facing the player's way.
-            Vector3 eul = new Vector3(0, myTrans.eulerAngles.y + 180f, 0);
-            myTrans.eulerAngles = eul;
+            myTrans.eulerAngles = new Vector3(0, myTrans.eulerAngles.y + 180f, 0);
         }
 
     }

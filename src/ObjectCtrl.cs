@@ -325,8 +325,7 @@ public class ObjectCtrl : MonoBehaviour
             Dictionary<string, Object> dictionary = AssetMgr.Ins.assetObjsDict;
             if (dictionary.ContainsKey(assetName))
             {
-                Object o = dictionary[assetName];
-                LoadAssetCompletedCallBack(o);
+                LoadAssetCompletedCallBack(dictionary[assetName]);
             }
             else
             {
@@ -398,7 +397,7 @@ public class ObjectCtrl : MonoBehaviour
                     // This lowers the cube from the collider centre by half its scaled mesh
                     // height. For example, a y scale of 2 and a mesh height of 1 give an offset of
                     // center − (0, 1, 0).
-                    positionOffset = boxCollider.center + -Vector3.up * scale * (float)meshBounds.size.y / 2f;
+                    positionOffset = boxCollider.center + -Vector3.up * scale * meshBounds.size.y / 2f;
                 }
                 else
                 {
@@ -476,8 +475,7 @@ public class ObjectCtrl : MonoBehaviour
         string assetName = "ABObjLikesAndViews";
         if (dictionary.ContainsKey(assetName)) //已有
         {
-            Object obj = dictionary[assetName];
-            ABObjLikesAndViewsObj = Instantiate(obj as GameObject);
+            ABObjLikesAndViewsObj = Instantiate(dictionary[assetName] as GameObject);
             ABObjLikesAndViewsObj.name = dictionary[assetName].name;
         }
         else  //没有
@@ -729,8 +727,7 @@ public class ObjectCtrl : MonoBehaviour
         if (dictionary.ContainsKey(objUIInfoAssetName)) //已有
         {
      
-            Object obj2 = dictionary[objUIInfoAssetName];
-            uIInfoObj = Instantiate(obj2 as GameObject);
+            uIInfoObj = Instantiate(dictionary[objUIInfoAssetName] as GameObject);
         }
         else  //没有
         {

@@ -1562,7 +1562,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             artFrameObj.transform.localEulerAngles = artQuadObj.transform.localEulerAngles;
             artFrameObj.transform.localScale = new Vector3(artQuadObj.transform.localScale.x - 0.01f, artQuadObj.transform.localScale.y + 0.01f,
                 artQuadObj.transform.localScale.z + 0.01f);
-            obj.GetComponent<BoxCollider>().center = Vector3.up * ((float)artQuadObj.transform.localScale.y / 2.0f);
+            obj.GetComponent<BoxCollider>().center = Vector3.up * (artQuadObj.transform.localScale.y / 2.0f);
         }
         if (objectType == ObjectType.PhotoBooth)
         {
@@ -2635,8 +2635,8 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             obj.transform.position = hit.point;
                             Transform quad = obj.transform.GetChild(0);
                             Transform frame = obj.transform.GetChild(1);
-                            quad.transform.localPosition = Vector3.up * ((float)quad.transform.localScale.y / 2.0f);
-                            frame.transform.localPosition = Vector3.up * ((float)quad.transform.localScale.y / 2.0f);
+                            quad.transform.localPosition = Vector3.up * (quad.transform.localScale.y / 2.0f);
+                            frame.transform.localPosition = Vector3.up * (quad.transform.localScale.y / 2.0f);
                             if (currRayArtCollider != null)
                             {
                                 if (currRayArtCollider.GetComponent<ArtCtrl>() != null)

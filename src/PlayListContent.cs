@@ -98,7 +98,7 @@ public class PlayListContent : MonoBehaviour
         Dictionary<string, UnityEngine.Object> dict = MS.AssetMgr.Ins.assetObjsDict;
         if (dict.ContainsKey(playItemName))
         {
-            tempGo = (GameObject)GameObject.Instantiate(dict[playItemName] as GameObject);
+            tempGo = GameObject.Instantiate(dict[playItemName] as GameObject);
             tempGo.name = playItemName;
         }
         else
@@ -111,7 +111,7 @@ public class PlayListContent : MonoBehaviour
                 MS.AssetMgr.Ins.assetObjsDict.Add(playItemName, handle.AssetObject);
             }
 
-            tempGo = (GameObject)GameObject.Instantiate(handle.AssetObject as GameObject);
+            tempGo = GameObject.Instantiate(handle.AssetObject as GameObject);
             tempGo.name = handle.AssetObject.name;
         }
 
@@ -149,7 +149,7 @@ public class PlayListContent : MonoBehaviour
             {
                 if (dict.ContainsKey(playItemName))
                 {
-                    tempGo = (GameObject)GameObject.Instantiate(dict[playItemName] as GameObject);
+                    tempGo = GameObject.Instantiate(dict[playItemName] as GameObject);
                     tempGo.name = playItemName;
                 }
                 else
@@ -162,7 +162,7 @@ public class PlayListContent : MonoBehaviour
                         MS.AssetMgr.Ins.assetObjsDict.Add(playItemName, handle.AssetObject);
                     }
 
-                    tempGo = (GameObject)GameObject.Instantiate(handle.AssetObject as GameObject);
+                    tempGo = GameObject.Instantiate(handle.AssetObject as GameObject);
                     tempGo.name = handle.AssetObject.name;
                 }
 

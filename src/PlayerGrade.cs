@@ -40,11 +40,11 @@ public class PlayerGrade : MonoBehaviour
         this.currGradeMaxValue = currGradeMaxValue;
         // Fill is value/max, e.g. 30 of 120 gives 0.25; a max of zero yields infinity or NaN for
         // the fill.
-        imgEXPProgress.fillAmount = (float)this.currGradeValue / this.currGradeMaxValue;
+        imgEXPProgress.fillAmount = this.currGradeValue / this.currGradeMaxValue;
 
         imgGradeIcon_Win.sprite = currGradeSprite;
         txtGradeName_Win.text = currGradeName;
-        imgEXPProgress_Win.fillAmount = (float)this.currGradeValue / this.currGradeMaxValue;
+        imgEXPProgress_Win.fillAmount = this.currGradeValue / this.currGradeMaxValue;
         imgNextGradeIcon_Win.sprite = nextGradeSprite;
     }
 
