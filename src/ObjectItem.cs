@@ -2017,7 +2017,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                     obj.AddComponent<Battlehub.RTCommon.ExposeToEditor>();
                 }
                 objLoadEffectObj.SetActive(false);
-                ToolMgr.Ins.ChangeLayer(obj, 17);
+                ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
 
                 if (obj.GetComponent<GlobalObjectItem>() == null)
                 {
@@ -2102,7 +2102,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                 obj.AddComponent<Battlehub.RTCommon.ExposeToEditor>();
             }
             objLoadEffectObj.SetActive(false);
-            ToolMgr.Ins.ChangeLayer(obj, 17);
+            ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
 
             if (obj.GetComponent<GlobalObjectItem>() == null)
             {
@@ -2190,7 +2190,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                     obj.AddComponent<Battlehub.RTCommon.ExposeToEditor>();
                 }
                 objLoadEffectObj.SetActive(false);
-                ToolMgr.Ins.ChangeLayer(obj, 17);
+                ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
 
                 if (obj.GetComponent<GlobalObjectItem>() == null)
                 {
@@ -2267,7 +2267,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                     obj.AddComponent<Battlehub.RTCommon.ExposeToEditor>();
                 }
                 objLoadEffectObj.SetActive(false);
-                ToolMgr.Ins.ChangeLayer(obj, 17);
+                ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
                 if (obj.GetComponent<GlobalObjectItem>() == null)
                 {
                     obj.AddComponent<GlobalObjectItem>().Init(fileData.id, GameStart.CurrentUserId);
@@ -2407,7 +2407,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
                             obj.AddComponent<Battlehub.RTCommon.ExposeToEditor>();
                         }
                         objLoadEffectObj.SetActive(false);
-                        ToolMgr.Ins.ChangeLayer(obj, 17);
+                        ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
 
                         if (obj.GetComponent<GlobalObjectItem>() == null)
                         {
@@ -2726,7 +2726,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             obj.AddComponent<ModelViewTrigger>();
         }
-        ToolMgr.Ins.ChangeLayer(obj, 17);
+        ToolMgr.Ins.ChangeLayer(obj, (int)LayerID.ClickableObject);
 
         if (objectType == ObjectType.AIManager)
         {
