@@ -66,7 +66,7 @@ public class DroneCamera : MonoBehaviour
     public bool pickedMyDrone;
     public Vector3 positionBehindDrone = new Vector3(0, 2, -4);
     // The pitch at which the view from 4 m behind, 3.7 m up looks at 2 m over the drone, where the game's returns to
-    // this camera look before easing to this pitch (UIMain, MirrorPlayer.5): atan(1.7 / 4), until the slider sets it.
+    // this camera look before easing to this pitch (UIMain, MirrorPlayer.DelayedMovesAndFlyMode): atan(1.7 / 4), until the slider sets it.
     public float currDroneCamRotateX = 23f;
     public float minDroneCamRotateX = -10f;
     public float maxDroneCamRotateX = 70f;

@@ -65,7 +65,7 @@ namespace UnityEngine
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
         public float humanScale => 1f;
-        // Not Unity members; MirrorPlayer.14's log line reads them.
+        // Not Unity members; MirrorPlayer.MovementAndMotionSync's log line reads them.
         public float deltaSpeed => 0f;
         public Quaternion deltaRootRotation => Quaternion.identity;
         public float speed

@@ -116,7 +116,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         networkIdentity.AssignClientAuthority(networkConnectionToClient);
     }
 
-#if false // RpcCreateSpaceAllObjs and CmdDownloadSpaceAllMusics are built once, in MirrorPlayer.8.cs
+#if false // RpcCreateSpaceAllObjs and CmdDownloadSpaceAllMusics are built once, in MirrorPlayer.SpaceCreationAndData.cs
     //客户端创建场景
     [ClientRpc]
     public void RpcCreateSpaceAllObjs(GameObject space, TemplateData data)

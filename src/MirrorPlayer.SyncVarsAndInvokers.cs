@@ -620,7 +620,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         ((MirrorPlayer)obj).UserCode_CmdPlayDriveCarAnim();
     }
 
-#if false // UserCode_RpcPlayDriveCarAnim is built once, in MirrorPlayer.7.cs
+#if false // UserCode_RpcPlayDriveCarAnim is built once, in MirrorPlayer.VehicleCreationAndSitting.cs
     protected void UserCode_RpcPlayDriveCarAnim()
     {
         DriveCar driveCar = currentDriveCar.GetComponent<DriveCar>();

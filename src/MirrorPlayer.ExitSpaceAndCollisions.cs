@@ -438,7 +438,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         Debugger.Log("Player left space success!");
     }
 
-#if false // CmdSetPlayerState and CmdSetPlayerSitPos are built once, in MirrorPlayer.12.cs
+#if false // CmdSetPlayerState and CmdSetPlayerSitPos are built once, in MirrorPlayer.CommandsAndRpcs.cs
     /// <summary>
     /// 玩家状态
     /// </summary>

@@ -117,7 +117,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         NetworkIdentity identity = space.GetComponent<NetworkIdentity>();
         CmdSetSpaceAuthority(identity, connectionToClient);
     }
-#if false // CmdSetSpaceAuthority is built once, in MirrorPlayer.12.cs
+#if false // CmdSetSpaceAuthority is built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void CmdSetSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
     {
@@ -356,7 +356,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         dict = musicAudioClipsDict;
         LocalData.currSpaceMusicAudioClipsDict = musicAudioClipsDict;
     }
-#if false // CmdSetMusicClips and RpcSetMusicClips are built once, in MirrorPlayer.12.cs
+#if false // CmdSetMusicClips and RpcSetMusicClips are built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void CmdSetMusicClips()
     {
@@ -459,7 +459,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
 
 
-#if false // CmdUpdateSpaceId, CmdSpaceId and RpcUpdateSpaceLikesAndViewsInfo are built once, in MirrorPlayer.12.cs
+#if false // CmdUpdateSpaceId, CmdSpaceId and RpcUpdateSpaceLikesAndViewsInfo are built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void CmdUpdateSpaceId(string spaceId)
     {

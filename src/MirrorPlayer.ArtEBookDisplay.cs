@@ -638,7 +638,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     }
 
-#if false // IsPathInsideFolder is built once, in MirrorPlayer.15.cs
+#if false // IsPathInsideFolder is built once, in MirrorPlayer.ArtAndEBookData.cs
     /// <summary>
     /// Both paths go through Path.GetFullPath, so any ".." segments are resolved before comparing.
     /// The base gets exactly one trailing separator, so a folder "/x/bob" does not match a file

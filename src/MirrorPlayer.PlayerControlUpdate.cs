@@ -123,7 +123,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         return false;
     }
 
-    // MirrorPlayer.4.cs's part of Update (the Update in MirrorPlayer.14.cs calls it first).
+    // MirrorPlayer.PlayerControlUpdate.cs's part of Update (the Update in MirrorPlayer.MovementAndMotionSync.cs calls it first).
     void UpdatePlayerCtrl()
     {
         // Every frame the walking model is pinned to the player root at 0.8 scale while the

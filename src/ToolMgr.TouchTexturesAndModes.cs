@@ -65,7 +65,7 @@ public partial class ToolMgr : Entity
             this.seconds = 0;
         }
     }
-#if false // Mp3Frame is built once, in ToolMgr.4.cs
+#if false // Mp3Frame is built once, in ToolMgr.SpaceQueriesAndMp3.cs
     private struct Mp3Frame
     {
         public int version;          //MPEG1=1 or MEPG2=2 bit in Mp3Frame Header
@@ -656,7 +656,7 @@ public partial class ToolMgr : Entity
         }
     }
 
-#if false // DeleteMusicById and GetMusicList are built once, in ToolMgr.5.cs
+#if false // DeleteMusicById and GetMusicList are built once, in ToolMgr.MusicApi.cs
     public IEnumerator DeleteMusicById(string musicId, Action DeleteMusicByIdCallBack)
     {
         var baseUrl = "https://www.calrinia.example/api/v1/game/music";

@@ -317,7 +317,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void Update()
     {
-        // MirrorPlayer.4.cs's part: its early returns (remote players, loading) end only that part.
+        // MirrorPlayer.PlayerControlUpdate.cs's part: its early returns (remote players, loading) end only that part.
         UpdatePlayerCtrl();
 
         // Camera references are taken from PlayerCoordinates again on every frame.

@@ -227,7 +227,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     #endregion 
 
     #region 火球攻击
-#if false // FireballAttack is built once, in MirrorPlayer.12.cs
+#if false // FireballAttack is built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void FireballAttack(Vector3 hitInfoPoint)
     {
@@ -259,7 +259,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     #endregion
 
     #region 玩家状态同步
-#if false // SwitchPlayerState and SendPlayerStateToClient are built once, in MirrorPlayer.12.cs
+#if false // SwitchPlayerState and SendPlayerStateToClient are built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void SwitchPlayerState(string playerStateName)
     {

@@ -3,7 +3,7 @@ using Mirror.RemoteCalls;
 using UnityEngine;
 
 public partial class MirrorPlayer : NetworkBehaviour {
-#if false // the 21 [SyncVar] fields are built once, in MirrorPlayer.cs and MirrorPlayer.11.cs (with the hooks that exist)
+#if false // the 21 [SyncVar] fields are built once, in MirrorPlayer.cs and MirrorPlayer.SyncVarsAndInvokers.cs (with the hooks that exist)
 	/// <summary>
 	/// The hook runs on clients when this value changes, including when a new client first receives
 	/// the initial state.
@@ -122,7 +122,7 @@ public partial class MirrorPlayer : NetworkBehaviour {
         RemoteProcedureCalls.RegisterRpc(typeof(MirrorPlayer), "System.Void MirrorPlayer::SendPlayerStateToClient(System.String)", InvokeUserCode_SendPlayerStateToClient__String);
     }
 
-    // The invokers registered above that MirrorPlayer.11.cs does not hold: each reads the arguments in
+    // The invokers registered above that MirrorPlayer.SyncVarsAndInvokers.cs does not hold: each reads the arguments in
     // the call's order and runs the call (a NetworkConnectionToClient argument is the sender).
     protected static void InvokeUserCode_CmdCreateAirplane__String(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
     {

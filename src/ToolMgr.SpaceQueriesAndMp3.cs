@@ -1008,7 +1008,7 @@ public partial class ToolMgr : MS.Entity
         }
     }
 
-#if false // MP3 is built once, in ToolMgr.7.cs
+#if false // MP3 is built once, in ToolMgr.TouchTexturesAndModes.cs
     //MP3信息
     public struct MP3
     {

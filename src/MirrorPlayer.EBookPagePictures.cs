@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 
 public partial class MirrorPlayer
 {
-#if false // IsPathInsideFolder is built once, in MirrorPlayer.15.cs
+#if false // IsPathInsideFolder is built once, in MirrorPlayer.ArtAndEBookData.cs
     /// <summary>
     /// Returns true only when path resolves under folder. A separator is appended to the base so
     /// that a sibling folder sharing the prefix fails: with folder "/c/a" the base is "/c/a/", so

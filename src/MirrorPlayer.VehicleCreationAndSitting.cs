@@ -518,7 +518,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         resetObj.GetComponent<CarCtrl>().flameThrowerRootObj.SetActive(false);
     }
 
-#if false // CmdCreateAirplane and RpcCreateAirplane are built once, in MirrorPlayer.12.cs
+#if false // CmdCreateAirplane and RpcCreateAirplane are built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     public void CmdCreateAirplane(string airplaneName)
     {
@@ -630,7 +630,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         bodyObj.transform.localScale = Vector3.one;
     }
 
-#if false // CmdShowOrHideCurrSitPoint, RpcShowOrHideCurrSitPoint, CmdHideSitPointObj and RpcHideSitPointObj are built once, in MirrorPlayer.12.cs
+#if false // CmdShowOrHideCurrSitPoint, RpcShowOrHideCurrSitPoint, CmdHideSitPointObj and RpcHideSitPointObj are built once, in MirrorPlayer.CommandsAndRpcs.cs
     [Command]
     void CmdShowOrHideCurrSitPoint(bool isShow)
     {
