@@ -120,9 +120,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                             // the JObject. A missing key throws a NullReferenceException, and a
                             // malformed number or bool throws a FormatException. Either one ends
                             // the whole coroutine, so the remaining ids are never built.
-                            JObject test = JObject.Parse(respText);
+                            JObject respJson = JObject.Parse(respText);
                             NewSpaceData newSpaceData = JsonConvert.DeserializeObject<NewSpaceData>(respText);
-                            string dataElement = test["data"].ToString();
+                            string dataElement = respJson["data"].ToString();
                             JObject jsonObject = JObject.Parse(dataElement);
                             // id, userId and templateId are parsed with the current culture's
                             // rules, like every other numeric field here.
@@ -567,11 +567,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                             drawBoardsRoot.transform.localEulerAngles = Vector3.zero;
                             drawBoardsRoot.transform.localScale = Vector3.one;
                             //实例化Pictures父物体
-                            var pictruesRoot = new GameObject("PicturesRoot");
-                            pictruesRoot.transform.parent = spaceObj.transform;
-                            pictruesRoot.transform.localPosition = Vector3.zero;
-                            pictruesRoot.transform.localEulerAngles = Vector3.zero;
-                            pictruesRoot.transform.localScale = Vector3.one;
+                            var picturesRoot = new GameObject("PicturesRoot");
+                            picturesRoot.transform.parent = spaceObj.transform;
+                            picturesRoot.transform.localPosition = Vector3.zero;
+                            picturesRoot.transform.localEulerAngles = Vector3.zero;
+                            picturesRoot.transform.localScale = Vector3.one;
                             //实例化Objects父物体
                             var objectsRoot = new GameObject("ObjectsRoot");
                             objectsRoot.transform.parent = spaceObj.transform;
@@ -611,7 +611,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 newSpaceData.detail.isSupportTips,
                                 newSpaceData.detail.isSupportDonation,
                                 newSpaceData.detail.isSupportTicket,
-                                drawBoardsRoot, pictruesRoot, objectsRoot, lightsRoot, customImgRoot, aiManagerRoot,
+                                drawBoardsRoot, picturesRoot, objectsRoot, lightsRoot, customImgRoot, aiManagerRoot,
                                 newSpaceData.detail, newSpaceData,
                                 newSpaceData.gameType, newSpaceData.spaceId);
                             // InitDetailFunction runs after SetSpaceTemplateInfo, so it sees the

@@ -33,12 +33,12 @@ public partial class MirrorPlayer : NetworkBehaviour
         Texture texture = null;
         Dictionary<string, UnityEngine.Object> assetObjsDict = new Dictionary<string, UnityEngine.Object>();
         assetObjsDict = AssetMgr.Ins.assetObjsDict;
-        string objveType = eBookObjData.objectType.ToString();
-        Debugger.Log("<color=red>eBookDatasTempList objectType============:" + objveType + "++++++++++++++</color>");
+        string objectTypeName = eBookObjData.objectType.ToString();
+        Debugger.Log("<color=red>eBookDatasTempList objectType============:" + objectTypeName + "++++++++++++++</color>");
         Debugger.Log("<color=red>eBookDatasTempList fileID============:" + eBookObjData.fileID + "++++++++++++++</color>");
         // The type is matched by comparing enum names as strings, so it depends on both enums
         // using the same name.
-        if (objveType == EBookType.ArtEBook.ToString())
+        if (objectTypeName == EBookType.ArtEBook.ToString())
         {
             string eBookPictSavePath = ConstDef.DownloadTempFilePath + "/UploadedPictures/" + GameStart.username;
             //直接把上传图片备份下载到本地
@@ -187,8 +187,8 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 Debugger.Log("localPosition:" + (eBookObjData.posData.posX).ToString() + ": :" + (eBookObjData.posData.posY).ToString() + ": :" + (eBookObjData.posData.posZ).ToString() + "</color>");
                 Debugger.Log("localEulerAngles:" + (eBookObjData.rotaData.rotaX).ToString() + ": :" + (eBookObjData.rotaData.rotaY).ToString() + ": :" + (eBookObjData.rotaData.rotaZ).ToString() + "</color>");
-                string s = objveType;
-                // objveType equals ArtEBook's name in this branch, so the parsed type is always
+                string s = objectTypeName;
+                // objectTypeName equals ArtEBook's name in this branch, so the parsed type is always
                 // ObjectType.ArtEBook here. Enum.Parse throws if the name is not in ObjectType.
                 ObjectType type = (ObjectType)Enum.Parse(typeof(ObjectType), s);
                 // objectType is set to EBook even though SetSpaceObjInfo below receives the parsed
@@ -630,10 +630,10 @@ public partial class MirrorPlayer : NetworkBehaviour
             objctrl.enabled = false;
         }
 
-        var boxColloider = parentObj.GetComponent<BoxCollider>();
-        if (boxColloider != null)
+        var parentBoxCollider = parentObj.GetComponent<BoxCollider>();
+        if (parentBoxCollider != null)
         {
-            boxColloider.enabled = false;
+            parentBoxCollider.enabled = false;
         }
 
     }

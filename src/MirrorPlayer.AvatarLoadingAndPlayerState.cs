@@ -607,7 +607,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         StartCoroutine(GoToEarthSurface(e));
     }
 
-    private bool IsMapInitielized()
+    private bool IsMapInitialized()
     {
         bool isVisible = false;
         // These conversions discard their results; the visibility check rests only on the raycasts
@@ -618,7 +618,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         }
         else
         {
-            var cameraPosistions = new double3(AbstractMap.Instance.CenterLatitudeLongitude.y,
+            var cameraPosition = new double3(AbstractMap.Instance.CenterLatitudeLongitude.y,
                 AbstractMap.Instance.CenterLatitudeLongitude.x, 0);
         }
 
@@ -657,16 +657,16 @@ public partial class MirrorPlayer : NetworkBehaviour
         return isVisible;
     }
 
-    private IEnumerator GoToEarthSurface(double3 toLoacation)
+    private IEnumerator GoToEarthSurface(double3 toLocation)
     {
-        // Lifts the player 200 units first, so the downward ray in IsMapInitielized starts above
+        // Lifts the player 200 units first, so the downward ray in IsMapInitialized starts above
         // terrain that may still be streaming in.
         transform.position = transform.position + new Vector3(0, 200, 0);
         yield return new WaitForSeconds(1f);
 
         // Polled every frame until a ray hits within 5000 units of origin height; if no ground
         // ever loads, this coroutine never finishes.
-        yield return new WaitUntil(IsMapInitielized);
+        yield return new WaitUntil(IsMapInitialized);
         // When the only hit was above the player (started underground), the drop is 100 units over
         // the hit point, double the 50 used from above.
         if (isUnderGround)

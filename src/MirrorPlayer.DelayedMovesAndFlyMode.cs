@@ -141,7 +141,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     IEnumerator IEDelayMoveToTargetPos(Vector3 hitPointPos)
     {
-        Transform coiling = null;
+        Transform lookAtTarget = null;
         bool isNeedFlying = false;
 
         if (currentFlyPlayer.activeSelf)
@@ -155,7 +155,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             lookAtOffset = Vector3.up * 2f;
             // The drone and car land 2 units above the picked point.
             targetPos = hitPointPos + Vector3.up * 2f;
-            coiling = transform.Find("PlayerFly");
+            lookAtTarget = transform.Find("PlayerFly");
         }
 
         if (currentDriveCar.activeSelf)
@@ -182,7 +182,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 // 位移
                 hoverThrusters.enabled = false;
             }
-            coiling = transform.Find("DriveCar");
+            lookAtTarget = transform.Find("DriveCar");
         }
 
         if (currentRunPlayer.activeSelf)
@@ -246,7 +246,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 GetComponent<NetPlayerControl>().enabled = false;
                 GetComponent<NetworkAnimator>().animator.SetBool("Grounded", false);
             }
-            coiling = transform;
+            lookAtTarget = transform;
         }
 
         if (isNeedFlying)
@@ -305,7 +305,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             firstTween = Camera.main.transform.DOMove(targetCamPos, 1f).SetEase(easeType);
             // The look-at runs 1.2 s, longer than the 1 s move, so its OnComplete only fires after
             // the camera has reached targetCamPos.
-            secondTween = Camera.main.transform.DODynamicLookAt(coiling.transform.position + lookAtOffset, 1.2f, AxisConstraint.None, null).OnComplete(() =>
+            secondTween = Camera.main.transform.DODynamicLookAt(lookAtTarget.transform.position + lookAtOffset, 1.2f, AxisConstraint.None, null).OnComplete(() =>
             {
                 if (currentFlyPlayer.activeSelf)
                 {

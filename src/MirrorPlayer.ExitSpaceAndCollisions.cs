@@ -780,8 +780,8 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void OnDestroy()
     {
-        // The flag is set on destroy so that code checking hasDestory can tell this player is
+        // The flag is set on destroy so that code checking hasDestroyed can tell this player is
         // gone.
-        hasDestory = true;
+        hasDestroyed = true;
     }
 }

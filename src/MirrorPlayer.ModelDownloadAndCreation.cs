@@ -94,9 +94,9 @@ using Dorsalin;
             // The callback runs when the download completes. The PlayerPrefs marker is written
             // only after OnDownLoadAssetBundleToLocalDisk_4 has been started, and that async
             // method returns at its first await.
-            file.Start((dowloadResult) =>
+            file.Start((downloadResult) =>
             {
-                if (dowloadResult)
+                if (downloadResult)
                 {
                     Debugger.Log("3.加载---------(AssetBundle文件从服务器获取)httpClient下载文件成功!");
                     OnDownLoadAssetBundleToLocalDisk_4(item, filePath, fileName, bly);
@@ -165,9 +165,9 @@ using Dorsalin;
             downloadMgr.AddDownloadFile(file);
             // A successful download is always handed to OnCreateModelFromDisk_5, including on
             // pico. On a later call, though, that same "_AB" file is treated as an asset bundle.
-            file.Start((dowloadResult) =>
+            file.Start((downloadResult) =>
             {
-                if (dowloadResult)
+                if (downloadResult)
                 {
                     Debugger.Log("3.加载---------httpClient下载文件成功!");
                     OnCreateModelFromDisk_5(item, filePath, bly);
@@ -199,13 +199,13 @@ using Dorsalin;
 
             DownloadFile file = new DownloadFile(item.tempFile.url, filePath);
             downloadMgr.AddDownloadFile(file);
-            file.Start(async (dowloadResult) =>
+            file.Start(async (downloadResult) =>
             {
-                if (dowloadResult)
+                if (downloadResult)
                 {
                     Debugger.Log("403-1   下载文件到本地磁盘成功   " + DateTime.Now.ToString() + "！");
 
-                    GameObject newDownloadPreafab = null;
+                    GameObject newDownloadPrefab = null;
                     if (bly.objectType_Qi is ObjectType.Stuff or ObjectType.Furniture or ObjectType.Chair
                         or ObjectType.EBook)
                     {
@@ -240,7 +240,7 @@ using Dorsalin;
 
                         if (LoadModelFromDiskResult)
                         {
-                            newDownloadPreafab = assetLoaderContext.RootGameObject;
+                            newDownloadPrefab = assetLoaderContext.RootGameObject;
                             Debugger.Log("404-1   读取模型文件并加载到内存中生成物体成功   " + DateTime.Now.ToString() + "！");
                         }
                         else
@@ -284,7 +284,7 @@ using Dorsalin;
                                     // bundle stays loaded but unrecorded.
                                     GameMgr.Ins.assetBundlesDict.Add(bly.fileName_Qi, ab);
                                     Debugger.Log("从ab包生成游戏物体成功");
-                                    newDownloadPreafab = go;
+                                    newDownloadPrefab = go;
                                     bly.ab_Qi = ab;
                                     Debugger.Log("404-2   解压AB文件并加载到内存中生成物体成功   " + DateTime.Now.ToString() +
                                                  "！");
@@ -314,7 +314,7 @@ using Dorsalin;
                                 if (go != null)
                                 {
                                     Debugger.Log("从ab包生成游戏物体成功");
-                                    newDownloadPreafab = go;
+                                    newDownloadPrefab = go;
                                     bly.ab_Qi = ab;
                                     Debugger.Log("404-2   解压AB文件并加载到内存中生成物体成功   " + DateTime.Now.ToString() +
                                                  "！");
@@ -334,14 +334,14 @@ using Dorsalin;
                     // Everything below acts on the loaded prefab itself, which is the cached
                     // template. The copy placed in the world is made later with Instantiate and
                     // inherits every component added here.
-                    if (newDownloadPreafab != null)
+                    if (newDownloadPrefab != null)
                     {
                         Debugger.Log("405   对即将添加到内存池的预制体做初始化工作   " + DateTime.Now.ToString() + "！");
-                        newDownloadPreafab.name = bly.displayName_Qi;
-                        var objCtrl = newDownloadPreafab.AddComponent<ObjectCtrl>();
+                        newDownloadPrefab.name = bly.displayName_Qi;
+                        var objCtrl = newDownloadPrefab.AddComponent<ObjectCtrl>();
 
                         //这个脚本允许在运行时修改或查看其属性。包括编辑器新加的物体也会有
-                        newDownloadPreafab.AddComponent<ExposeToEditor>();
+                        newDownloadPrefab.AddComponent<ExposeToEditor>();
 
                         if (bly.objectType_Qi is ObjectType.Stuff or ObjectType.Furniture or ObjectType.Chair
                             or ObjectType.EBook)
@@ -349,15 +349,15 @@ using Dorsalin;
                             // Model prefabs are parked inactive under the cache pool root with
                             // identity placement. This undoes the hidden y=1000, zero-scale
                             // placement from the TriLib callback.
-                            newDownloadPreafab.SetActive(false);
-                            newDownloadPreafab.transform.parent = LocalData.modelPrefabsCachePool.PrefabsRoot;
-                            newDownloadPreafab.transform.localPosition = Vector3.zero;
-                            newDownloadPreafab.transform.localScale = Vector3.one;
+                            newDownloadPrefab.SetActive(false);
+                            newDownloadPrefab.transform.parent = LocalData.modelPrefabsCachePool.PrefabsRoot;
+                            newDownloadPrefab.transform.localPosition = Vector3.zero;
+                            newDownloadPrefab.transform.localScale = Vector3.one;
                             Model3DPrefabData model3DPrefabData = new Model3DPrefabData();
                             model3DPrefabData.id = bly.fileID_Qi;
                             model3DPrefabData.size = bly.fileSize_Qi;
                             model3DPrefabData.creationTime = DateTime.Now;
-                            model3DPrefabData.prefab = newDownloadPreafab;
+                            model3DPrefabData.prefab = newDownloadPrefab;
                             LocalData.modelPrefabsCachePool.AddModelPrefab(model3DPrefabData);
                         }
                         else if (bly.objectType_Qi is ObjectType.AssetBundle)
@@ -405,21 +405,21 @@ using Dorsalin;
                             assetBundlePrefabData.id = bly.fileID_Qi;
                             assetBundlePrefabData.size = bly.fileSize_Qi;
                             assetBundlePrefabData.creationTime = DateTime.Now;
-                            assetBundlePrefabData.prefab = newDownloadPreafab;
+                            assetBundlePrefabData.prefab = newDownloadPrefab;
                             assetBundlePrefabData.AB = bly.ab_Qi;
                             LocalData.assetBundlePrefabsCachePool.AddAssetBundlePrefab(assetBundlePrefabData);
                             Debugger.Log("添加到内存池ab:" + bly.fileID_Qi);
                         }
 
                         //给物体添加生命周期脚本
-                        newDownloadPreafab.AddComponent<SpaceObj_Life_Qi>().Init(bly.fileID_Qi,
+                        newDownloadPrefab.AddComponent<SpaceObj_Life_Qi>().Init(bly.fileID_Qi,
                             bly.objectType_Qi, false);
 
                         if (bly.objectType_Qi != ObjectType.PhotoBooth)
                         {
                             // PhotoBooth objects are the only ones that get no enclosing box
                             // collider.
-                            ToolMgr.Ins.AddEnclosingBoxCollider(newDownloadPreafab);
+                            ToolMgr.Ins.AddEnclosingBoxCollider(newDownloadPrefab);
                         }
 
                         Debugger.Log("406   对即将添加到内存池的预制体做初始化工作结束，并以此实例化一个物体   " + DateTime.Now.ToString() +
@@ -427,7 +427,7 @@ using Dorsalin;
 
                         // The world copy is a clone of the cached prefab. ObjectCtrl.fileDataList
                         // is copied across explicitly because Unity only clones serialized fields.
-                        bly.spaceObject_Qi = GameObject.Instantiate(newDownloadPreafab);
+                        bly.spaceObject_Qi = GameObject.Instantiate(newDownloadPrefab);
                         bly.spaceObject_Qi.GetComponent<ObjectCtrl>().fileDataList = objCtrl.fileDataList;
                         bly.spaceObject_Qi.GetComponent<ObjectCtrl>().isDeployed = true;
                         bly.spaceObject_Qi.SetActive(true);
@@ -617,9 +617,9 @@ using Dorsalin;
 
                 DownloadFile file = new DownloadFile(item.tempFile.url, tempModelFilePath);
                 downloadMgr.AddDownloadFile(file);
-                file.Start(async (dowloadResult) =>
+                file.Start(async (downloadResult) =>
                 {
-                    if (dowloadResult)
+                    if (downloadResult)
                     {
                         Debugger.Log("下载低清文件到本地磁盘成功 " + DateTime.Now.ToString() + "！");
                         if (!GameMgr.Ins.assetBundlesDict.ContainsKey(bly.fileName_Qi + "_TempAB"))

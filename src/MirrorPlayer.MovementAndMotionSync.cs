@@ -77,7 +77,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     public float rotationSpeed = 0.05f;
 
-    private float rotationSpeed_Noraml = 0.05f;
+    private float rotationSpeed_Normal = 0.05f;
     private float rotationSpeed_Sit = 0.02f;
 
     [SyncVar]
@@ -89,7 +89,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// 获取玩家坐标
     /// </summary>
     /// <returns></returns>
-    private IEnumerator GetPlayerPositonsCo()
+    private IEnumerator GetPlayerPositionsCo()
     {
         while (true)
         {
@@ -412,7 +412,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     public void SyncMotion(MotionItem motionItem)
     {
-        SetUppperLayerAni(motionItem);
+        SetUpperLayerAni(motionItem);
         SetLowerLayerAni(motionItem);
     }
 
@@ -421,7 +421,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// Layer 1 is the upper body; its weight drops to 0 whenever the motion's first state name is
     /// not on that layer, so an older upper-body clip does not linger.
     /// </summary>
-    private void SetUppperLayerAni(MotionItem motionItem)
+    private void SetUpperLayerAni(MotionItem motionItem)
     {
         ani.SetLayerWeight(1, 1);
         var isAble = ani.CheckStateExistOnAnimatorUpperLayer(motionItem.animatorState[0]);

@@ -68,11 +68,11 @@ public partial class MirrorPlayer : NetworkBehaviour
             voicePlayerItemGoj.transform.localEulerAngles = Vector3.zero;
             voicePlayerItemGoj.transform.localScale = Vector3.one;
             VoicePlayerItem tempVoicePlayerItem = voicePlayerItemGoj.GetComponent<VoicePlayerItem>();
-            var namaAndSkin = playerNameAndSkinCode.Split('_')[0];
-            tempVoicePlayerItem.SetVoicePlayerInfo(namaAndSkin);
-            if (!voicePlayerItemsDict.ContainsKey(namaAndSkin))
+            var nameAndSkin = playerNameAndSkinCode.Split('_')[0];
+            tempVoicePlayerItem.SetVoicePlayerInfo(nameAndSkin);
+            if (!voicePlayerItemsDict.ContainsKey(nameAndSkin))
             {
-                voicePlayerItemsDict.Add(namaAndSkin, tempVoicePlayerItem.gameObject);
+                voicePlayerItemsDict.Add(nameAndSkin, tempVoicePlayerItem.gameObject);
             }
         }
     }

@@ -20,7 +20,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// objInWorldId. coordinate must be "lon,lat,height" with at least three comma-separated parts,
     /// each parseable as a double, or Split and double.Parse throw before anything is built.
     /// </summary>
-    private IEnumerator loadScenObject(SingleObjectInWorld singleObjectInWorld, string coordinate, string objInWorldId,
+    private IEnumerator loadSceneObject(SingleObjectInWorld singleObjectInWorld, string coordinate, string objInWorldId,
         string userId)
     {
         // Waiting zero seconds still yields once, so the work starts on a later frame instead of
@@ -108,9 +108,9 @@ public partial class MirrorPlayer : NetworkBehaviour
             // and height are resolved in that georeference's frame.
             Transform oss = PlayerCoordinates.Ins.georeference.transform;
             objInWorldGlobal.transform.parent = oss;
-            CesiumGlobeAnchor csptgobj = objInWorldGlobal.GetComponent<CesiumGlobeAnchor>();
+            CesiumGlobeAnchor cesiumGlobeAnchor = objInWorldGlobal.GetComponent<CesiumGlobeAnchor>();
             objInWorldGlobal.transform.position = Vector3.zero;
-            csptgobj.longitudeLatitudeHeight =
+            cesiumGlobeAnchor.longitudeLatitudeHeight =
                 new Unity.Mathematics.double3(double.Parse(lon),
                     double.Parse(lat), double.Parse(height));
 

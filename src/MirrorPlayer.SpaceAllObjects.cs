@@ -388,7 +388,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 objCtrl.SetSpaceObjInfo(spaceTemplate.newSpaceData.spaceId, artDatasList[i].artID, artDatasList[i].artName,
                     artDatasList[i].describe, artDatasList[i].url, artDatasList[i].seo, objType, artDatasList[i].productPrice);
 
-                GameObject cavans = artobj.transform.GetChild(0).gameObject;
+                GameObject canvas = artobj.transform.GetChild(0).gameObject;
 
                 List<double> meshSize = new List<double>();
                 switch (artType)
@@ -397,9 +397,9 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                         Material newMat1 = new Material(Shader.Find("Custom/NewSurfaceShader"));
                         newMat1.SetColor("_MainTint", Color.white);
-                        cavans.GetComponent<MeshRenderer>().material = newMat1;
+                        canvas.GetComponent<MeshRenderer>().material = newMat1;
                         newMat1.mainTexture = imgTexture;
-                        cavans.transform.localPosition = new Vector3(0f,0f,0f);
+                        canvas.transform.localPosition = new Vector3(0f,0f,0f);
                         break;
 
                     case ArtType.ArtNFTPict:
@@ -410,8 +410,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                         objCtrl.imgURL = artDatasList[i].imgURL;
                         objCtrl.openSeaURL = artDatasList[i].openSeaURL;
 
-                        cavans.GetComponent<MeshRenderer>().material.mainTexture = imgTexture;
-                        cavans.transform.localPosition = new Vector3(0f,0f,0f);
+                        canvas.GetComponent<MeshRenderer>().material.mainTexture = imgTexture;
+                        canvas.transform.localPosition = new Vector3(0f,0f,0f);
                         break;
 
                     case ArtType.Video:
@@ -419,9 +419,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                         if (artobj.activeSelf)
                         {
                             Material newMat3 = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
-                            cavans.GetComponent<MeshRenderer>().material = newMat3;
+                            canvas.GetComponent<MeshRenderer>().material = newMat3;
 
-                            VideoPlayer vp = cavans.GetComponentInChildren<VideoPlayer>();
+                            VideoPlayer vp = canvas.GetComponentInChildren<VideoPlayer>();
                             vp.source = VideoSource.Url;
 
                             vp.url = abPath;
@@ -434,7 +434,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
 
                             vp.targetTexture = objCtrl.videoRenderTexture;
-                            cavans.GetComponent<MeshRenderer>().material.mainTexture = vp.targetTexture;
+                            canvas.GetComponent<MeshRenderer>().material.mainTexture = vp.targetTexture;
                             objCtrl.CreateUIInfojObj();
                         }
 
@@ -445,15 +445,15 @@ public partial class MirrorPlayer : NetworkBehaviour
                         if (artobj.activeSelf)
                         {
                             Material newMat2 = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
-                            cavans.GetComponent<MeshRenderer>().material = newMat2;
-                            if (cavans.activeSelf)
-                                cavans.GetComponent<YoutubePlayer.SimpleYoutubeVideo>().VideoPreparePlay(artDatasList[i].url, SearchVideoSuccessedCallBack);
+                            canvas.GetComponent<MeshRenderer>().material = newMat2;
+                            if (canvas.activeSelf)
+                                canvas.GetComponent<YoutubePlayer.SimpleYoutubeVideo>().VideoPreparePlay(artDatasList[i].url, SearchVideoSuccessedCallBack);
                         }
                         break;
                 }
 
                 //缩放引用图片
-                meshSize = ToolMgr.Ins.GetObjSize(cavans, imgTexture, false, 0.005f);
+                meshSize = ToolMgr.Ins.GetObjSize(canvas, imgTexture, false, 0.005f);
 
 
                 //美术画框放一边加载好，否则需要多加一个对路径上的资源的管理器
@@ -724,16 +724,16 @@ public partial class MirrorPlayer : NetworkBehaviour
                     }
                 }
 
-                GameObject cavans = pictobj.transform.GetChild(0).gameObject;
-                GameObject cavans2 = pictobj.transform.GetChild(1).gameObject;
+                GameObject canvas = pictobj.transform.GetChild(0).gameObject;
+                GameObject canvas2 = pictobj.transform.GetChild(1).gameObject;
 
                 Material newMat2 = new Material(Shader.Find("Custom/NewSurfaceShader"));
                 newMat2.SetColor("_MainTint", Color.white);
-                cavans.GetComponent<MeshRenderer>().material = newMat2;
+                canvas.GetComponent<MeshRenderer>().material = newMat2;
 
                 newMat2.mainTexture = imgTexture;
 
-                ToolMgr.Ins.GetObjSize(cavans, imgTexture, true, 0.05f);
+                ToolMgr.Ins.GetObjSize(canvas, imgTexture, true, 0.05f);
 
                 //NFT Picture
                 if (objType == ObjectType.ObjNFTPict)
@@ -751,9 +751,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                     objectCtrl.openSeaURL = pictDatasList[i].openSeaURL;
                 }
 
-                cavans2.transform.localPosition = cavans.transform.localPosition;
-                cavans2.transform.localEulerAngles = cavans.transform.localEulerAngles;
-                cavans2.transform.localScale = new Vector3(cavans.transform.localScale.x - 0.01f, cavans.transform.localScale.y + 0.01f, cavans.transform.localScale.z + 0.01f);
+                canvas2.transform.localPosition = canvas.transform.localPosition;
+                canvas2.transform.localEulerAngles = canvas.transform.localEulerAngles;
+                canvas2.transform.localScale = new Vector3(canvas.transform.localScale.x - 0.01f, canvas.transform.localScale.y + 0.01f, canvas.transform.localScale.z + 0.01f);
             }
 
             //清掉图片资源
@@ -907,7 +907,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         string modelFilePath = string.Empty;
                         bool downloading = false;
-                        bool dowloadResult = false;
+                        bool downloadResult = false;
                         int downloadProgress = 0;
                         GameObject modelPrefab = null;
                         AssetBundle assetBundle = null;
@@ -936,8 +936,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                         #region  检查本地下载目录
                         //本地磁盘上已经存储该文件，则直接进行加载。
                         bool checkIntact = false;
-                        var fileLenth = FileHelper.GetFileSize(modelFilePath, out checkIntact);
-                        if (File.Exists(modelFilePath) && checkIntact && fileLenth == fileSize)
+                        var fileLength = FileHelper.GetFileSize(modelFilePath, out checkIntact);
+                        if (File.Exists(modelFilePath) && checkIntact && fileLength == fileSize)
                         {
                             WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame();
                             switch (objectType)
@@ -985,11 +985,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         if (loadedBundle != null)
                                         {
                                             Debugger.Log("获取ab包成功");
-                                            var loadAssetAsyn = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
+                                            var loadAssetAsync = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
 
-                                            yield return loadAssetAsyn.ToUniTask();
+                                            yield return loadAssetAsync.ToUniTask();
 
-                                            GameObject abAsset = loadAssetAsyn.asset as GameObject;
+                                            GameObject abAsset = loadAssetAsync.asset as GameObject;
                                             if (abAsset != null)
                                             {
                                                 MS.GameMgr.Ins.assetBundlesDict.Add(fileName, loadedBundle);
@@ -1008,11 +1008,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                             Debugger.Log("获取ab包成功");
                                             //根据名字获取资源包中的东西
                                             //LoadAsset跨域问题 使用LoadAssetAsync或者UniTask替代
-                                            var loadAssetAsyn = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
+                                            var loadAssetAsync = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
 
-                                            yield return loadAssetAsyn.ToUniTask();
+                                            yield return loadAssetAsync.ToUniTask();
 
-                                            GameObject abAsset = loadAssetAsyn.asset as GameObject;
+                                            GameObject abAsset = loadAssetAsync.asset as GameObject;
                                             if (abAsset != null)
                                             {
                                                 Debugger.Log("从ab包生成游戏物体成功");
@@ -1199,7 +1199,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 string assetBundlePath = "https://www.metaspace.example/api/v1/game/editor/material/download?userId=" + GameStart.CurrentUserId
                                     + "&sessionId=" + GameStart.SessionId + "&id=" + fileID + "&thumbnail=" + false;
                                 downloading = true;
-                                dowloadResult = false;
+                                downloadResult = false;
                                 GameObject obj = new GameObject("downloader");
 
                                 HttpDownloadBigFile httpDownloadBigFile = obj.AddComponent<HttpDownloadBigFile>();
@@ -1211,7 +1211,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     () =>
                                     {
                                         downloading = false;
-                                        dowloadResult = true;
+                                        downloadResult = true;
                                     },
                                     (progressValue) =>
                                     {
@@ -1224,7 +1224,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 {
                                     yield return waitForEndOfFrame;
                                 }
-                                if (dowloadResult)
+                                if (downloadResult)
                                 {
                                     switch (objectType)
                                     {
@@ -1268,11 +1268,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 if (loadedBundle != null)
                                                 {
                                                     Debugger.Log("获取ab包成功");
-                                                    var loadAssetAsyn = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
+                                                    var loadAssetAsync = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
 
-                                                    yield return loadAssetAsyn.ToUniTask();
+                                                    yield return loadAssetAsync.ToUniTask();
 
-                                                    GameObject abAsset = loadAssetAsyn.asset as GameObject;
+                                                    GameObject abAsset = loadAssetAsync.asset as GameObject;
                                                     if (abAsset != null)
                                                     {
                                                         MS.GameMgr.Ins.assetBundlesDict.Add(fileName, loadedBundle);
@@ -1291,10 +1291,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                     Debugger.Log("获取ab包成功");
                                                     //根据名字获取资源包中的东西
                                                     //LoadAsset跨域问题 使用LoadAssetAsync或者UniTask替代
-                                                    var loadAssetAsyn = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
+                                                    var loadAssetAsync = loadedBundle.LoadAssetAsync<GameObject>(prefabName);
 
-                                                    yield return loadAssetAsyn.ToUniTask();
-                                                    GameObject abAsset = loadAssetAsyn.asset as GameObject;
+                                                    yield return loadAssetAsync.ToUniTask();
+                                                    GameObject abAsset = loadAssetAsync.asset as GameObject;
                                                     if (abAsset != null)
                                                     {
                                                         Debugger.Log("从ab包生成游戏物体成功");
@@ -1833,11 +1833,11 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 string keyString = "CustomImgPrefab";
 
-                GameObject customImgbj = null;
+                GameObject customImgObj = null;
                 if (assetObjsDict.ContainsKey(keyString))
                 {
-                    customImgbj = Instantiate(assetObjsDict[keyString] as GameObject);
-                    customImgbj.name = assetObjsDict[keyString].name;
+                    customImgObj = Instantiate(assetObjsDict[keyString] as GameObject);
+                    customImgObj.name = assetObjsDict[keyString].name;
                 }
                 else
                 {
@@ -1848,29 +1848,29 @@ public partial class MirrorPlayer : NetworkBehaviour
                         AssetMgr.Ins.assetObjsDict.Add(keyString, handle.AssetObject);
                     }
 
-                    customImgbj = Instantiate(handle.AssetObject as GameObject);
-                    customImgbj.name = handle.AssetObject.name;
+                    customImgObj = Instantiate(handle.AssetObject as GameObject);
+                    customImgObj.name = handle.AssetObject.name;
                     handle = null;
                 }
 
-                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && customImgbj.GetComponent<ExposeToEditor>() != null)
+                if (SceneMgr.Ins.GetCurrSceneName() != "EditorSpace" && customImgObj.GetComponent<ExposeToEditor>() != null)
                 {
-                    Destroy(customImgbj.GetComponent<ExposeToEditor>());
+                    Destroy(customImgObj.GetComponent<ExposeToEditor>());
                 }
 
                 if (space == null)
                 {
-                    Destroy(customImgbj);
+                    Destroy(customImgObj);
                     yield return null;
                     continue;
                 }
 
                 GameObject customImgRootObj = space.GetComponent<SpaceTemplate>().customImgRootObj;
-                customImgbj.transform.parent = customImgRootObj.transform;
+                customImgObj.transform.parent = customImgRootObj.transform;
 
                 #region 处理图片资源
 
-                var spriteRenderer = customImgbj.transform.GetChild(0).gameObject;
+                var spriteRenderer = customImgObj.transform.GetChild(0).gameObject;
 
                 Sprite newSprite = Sprite.Create(imgTexture, new Rect(0, 0, imgTexture.width, imgTexture.height), new Vector2(0.5f, 0.5f));
                 spriteRenderer.GetComponent<SpriteRenderer>().sprite = newSprite;
@@ -1898,19 +1898,19 @@ public partial class MirrorPlayer : NetworkBehaviour
                 spriteRenderer.transform.localScale = Vector3.one * rateTemp;
                 spriteRenderer.transform.localPosition = Vector3.up * goalY / 2f;
 
-                customImgbj.GetComponent<BoxCollider>().size = new Vector3(goalX, goalY, 0.01f);
-                customImgbj.GetComponent<BoxCollider>().center = Vector3.up * goalY / 2f;
+                customImgObj.GetComponent<BoxCollider>().size = new Vector3(goalX, goalY, 0.01f);
+                customImgObj.GetComponent<BoxCollider>().center = Vector3.up * goalY / 2f;
 
 
                 Debugger.Log("SetSpaceObjInfo productPrice==============");
-                customImgbj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(space.GetComponent<SpaceTemplate>().newSpaceData.spaceId, customImgDatasList[i].customImgID, customImgDatasList[i].customImgName,
+                customImgObj.GetComponent<ObjectCtrl>().SetSpaceObjInfo(space.GetComponent<SpaceTemplate>().newSpaceData.spaceId, customImgDatasList[i].customImgID, customImgDatasList[i].customImgName,
                         customImgDatasList[i].describe, customImgDatasList[i].url, customImgDatasList[i].seo, objectType, customImgDatasList[i].productPrice);
 
                 #endregion
 
-                customImgbj.transform.localPosition = new Vector3(customImgDatasList[i].posData.posX, customImgDatasList[i].posData.posY, customImgDatasList[i].posData.posZ);
-                customImgbj.transform.localEulerAngles = new Vector3(customImgDatasList[i].rotaData.rotaX, customImgDatasList[i].rotaData.rotaY, customImgDatasList[i].rotaData.rotaZ);
-                customImgbj.transform.localScale = Vector3.one * customImgDatasList[i].scale;
+                customImgObj.transform.localPosition = new Vector3(customImgDatasList[i].posData.posX, customImgDatasList[i].posData.posY, customImgDatasList[i].posData.posZ);
+                customImgObj.transform.localEulerAngles = new Vector3(customImgDatasList[i].rotaData.rotaX, customImgDatasList[i].rotaData.rotaY, customImgDatasList[i].rotaData.rotaZ);
+                customImgObj.transform.localScale = Vector3.one * customImgDatasList[i].scale;
             }
 
             //清掉图片资源
@@ -2367,8 +2367,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 cols[j].isTrigger = false;
                             }
                         }
-                        GameObject cavans = EBookObj.transform.GetChild(0).gameObject;
-                        GameObject cavans2 = EBookObj.transform.GetChild(1).gameObject;
+                        GameObject canvas = EBookObj.transform.GetChild(0).gameObject;
+                        GameObject canvas2 = EBookObj.transform.GetChild(1).gameObject;
                         GameObject imgCube = EBookObj.transform.GetChild(0).gameObject;
                         List<double> meshSize = new List<double>();
 
@@ -2376,25 +2376,25 @@ public partial class MirrorPlayer : NetworkBehaviour
                         newMat2.SetColor("_MainTint", Color.white);
                         imgCube.GetComponent<MeshRenderer>().material = newMat2;
                         newMat2.mainTexture = imgTexture2D;
-                        cavans.GetComponent<MeshRenderer>().material = newMat2;
+                        canvas.GetComponent<MeshRenderer>().material = newMat2;
 
-                        ToolMgr.Ins.GetObjSize(cavans, imgTexture2D, true, 0.05f);
-                        cavans2.transform.localEulerAngles = cavans.transform.localEulerAngles;
-                        cavans2.transform.localScale = new Vector3((cavans.transform.localScale.x - 0.01f) * 0.001f, cavans.transform.localScale.y + 0.01f, cavans.transform.localScale.z + 0.01f);
+                        ToolMgr.Ins.GetObjSize(canvas, imgTexture2D, true, 0.05f);
+                        canvas2.transform.localEulerAngles = canvas.transform.localEulerAngles;
+                        canvas2.transform.localScale = new Vector3((canvas.transform.localScale.x - 0.01f) * 0.001f, canvas.transform.localScale.y + 0.01f, canvas.transform.localScale.z + 0.01f);
 
                         imgCube.transform.localPosition = new Vector3(0, 0f, 0f);
                         var boxCol = EBookObj.GetComponent<BoxCollider>();
                         if (objType == ObjectType.EBook)
                         {
-                            cavans.transform.localPosition = Vector3.up * (cavans.transform.localScale.y / 2);
-                            cavans2.transform.localPosition = Vector3.up * (cavans2.transform.localScale.y / 2);
+                            canvas.transform.localPosition = Vector3.up * (canvas.transform.localScale.y / 2);
+                            canvas2.transform.localPosition = Vector3.up * (canvas2.transform.localScale.y / 2);
 
-                            boxCol.center = Vector3.up * (cavans.transform.localScale.y / 2);
+                            boxCol.center = Vector3.up * (canvas.transform.localScale.y / 2);
                         }
                         if (objType == ObjectType.ArtEBook)
                         {
-                            cavans.transform.localPosition = Vector3.zero;
-                            cavans2.transform.localPosition = Vector3.zero;
+                            canvas.transform.localPosition = Vector3.zero;
+                            canvas2.transform.localPosition = Vector3.zero;
 
                             boxCol.center = Vector3.zero;
                         }
@@ -2607,31 +2607,31 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
                         }
 
-                        GameObject cavans = spaceAIRoleObj.transform.GetChild(0).gameObject;
-                        GameObject cavans2 = spaceAIRoleObj.transform.GetChild(1).gameObject;
+                        GameObject canvas = spaceAIRoleObj.transform.GetChild(0).gameObject;
+                        GameObject canvas2 = spaceAIRoleObj.transform.GetChild(1).gameObject;
 
                         Material newMat2 = new Material(Shader.Find("Custom/NewSurfaceShader"));
                         newMat2.SetColor("_MainTint", Color.white);
-                        cavans.GetComponent<MeshRenderer>().material = newMat2;
+                        canvas.GetComponent<MeshRenderer>().material = newMat2;
                         newMat2.mainTexture = imgTexture2D;
 
-                        ToolMgr.Ins.GetObjSize(cavans, imgTexture2D, true, 0.05f);
-                        cavans2.transform.localPosition = cavans.transform.localPosition;
-                        cavans2.transform.localEulerAngles = cavans.transform.localEulerAngles;
-                        cavans2.transform.localScale = new Vector3((cavans.transform.localScale.x - 0.01f) * 0.001f, cavans.transform.localScale.y + 0.01f, cavans.transform.localScale.z + 0.01f);
+                        ToolMgr.Ins.GetObjSize(canvas, imgTexture2D, true, 0.05f);
+                        canvas2.transform.localPosition = canvas.transform.localPosition;
+                        canvas2.transform.localEulerAngles = canvas.transform.localEulerAngles;
+                        canvas2.transform.localScale = new Vector3((canvas.transform.localScale.x - 0.01f) * 0.001f, canvas.transform.localScale.y + 0.01f, canvas.transform.localScale.z + 0.01f);
 
                         var boxCol = spaceAIRoleObj.GetComponent<BoxCollider>();
                         if (objectCtrl.objectType == ObjectType.EBook)
                         {
-                            cavans.transform.localPosition = Vector3.up * (cavans.transform.localScale.y / 2);
-                            cavans2.transform.localPosition = Vector3.up * (cavans2.transform.localScale.y / 2);
+                            canvas.transform.localPosition = Vector3.up * (canvas.transform.localScale.y / 2);
+                            canvas2.transform.localPosition = Vector3.up * (canvas2.transform.localScale.y / 2);
 
-                            boxCol.center = Vector3.up * (cavans.transform.localScale.y / 2);
+                            boxCol.center = Vector3.up * (canvas.transform.localScale.y / 2);
                         }
                         if (objectCtrl.objectType == ObjectType.ArtEBook)
                         {
-                            cavans.transform.localPosition = Vector3.zero;
-                            cavans2.transform.localPosition = Vector3.zero;
+                            canvas.transform.localPosition = Vector3.zero;
+                            canvas2.transform.localPosition = Vector3.zero;
 
                             boxCol.center = Vector3.zero;
                         }

@@ -51,8 +51,8 @@ public partial class MirrorPlayer : NetworkBehaviour
     public GameObject currentRunPlayer;
     public GameObject clonePlayerObj;
 
-    private GameObject currentFlyPlayerCamearRoot;
-    private GameObject currentRunPlayerCamearRoot;
+    private GameObject currentFlyPlayerCameraRoot;
+    private GameObject currentRunPlayerCameraRoot;
     private bool isUnderGround = false;
 
     private void SyncPlayerNameAndSkinCode(string oldPlayerName, string newPlayerName)
@@ -178,7 +178,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     private GameObject dropDetectObj;
     private float currdropDetectTime;
     private float startDropDetectHeight;
-    private bool hasDestory;
+    private bool hasDestroyed;
 
     public override void OnStartLocalPlayer()
     {
