@@ -338,8 +338,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             case ArtType.Video:
                 if (spawnObj.activeSelf)
                 {
-                    Material mat_ = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
-                    objGO.GetComponent<MeshRenderer>().material = mat_;
+                    objGO.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
                     VideoPlayer video = objGO.GetComponentInChildren<VideoPlayer>();
                     video.source = VideoSource.Url;
                     video.url = videoUrl;
@@ -355,8 +354,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             case ArtType.YoutubeVideo:
                 if (spawnObj.activeSelf)
                 {
-                    Material mat__ = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
-                    objGO.GetComponent<MeshRenderer>().material = mat__;
+                    objGO.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
                     objGO.GetComponent<YoutubePlayer.SimpleYoutubeVideo>().VideoPreparePlay(artData.url, SearchVideoSuccessedCallBack);
                 }
                 break;
@@ -505,9 +503,8 @@ public partial class MirrorPlayer : NetworkBehaviour
             {
                 if (www_2.result == UnityWebRequest.Result.Success)
                 {
-                    byte[] bytes_2 = www_2.downloadHandler.data;
                     Texture2D texture_2 = new Texture2D(100, 100);
-                    ImageConversion.LoadImage(texture_2, bytes_2);
+                    ImageConversion.LoadImage(texture_2, www_2.downloadHandler.data);
                     img = texture_2;
                 }
                 else

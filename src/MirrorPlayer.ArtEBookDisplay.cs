@@ -233,9 +233,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                     // The page is raised by half its height so its bottom edge sits at the pivot.
                     // For example, a height of 1.5 gives a y position of 0.75. The collider center
                     // moves the same way.
-                    lineObj1.transform.localPosition = Vector3.up * (float)(lineObj1.transform.localScale.y / 2);
-                    lineObj2.transform.localPosition = Vector3.up * (float)(lineObj2.transform.localScale.y / 2);
-                    boxCollider.center = Vector3.up * (float)(lineObj1.transform.localScale.y / 2);
+                    lineObj1.transform.localPosition = Vector3.up * (lineObj1.transform.localScale.y / 2);
+                    lineObj2.transform.localPosition = Vector3.up * (lineObj2.transform.localScale.y / 2);
+                    boxCollider.center = Vector3.up * (lineObj1.transform.localScale.y / 2);
                 }
 
                 if (type == ObjectType.ArtEBook)
@@ -493,9 +493,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                 // runs in this branch. The ArtEBook block below does not.
                 if (objectCtrl.objectType == ObjectType.EBook)
                 {
-                    lineObj1.transform.localPosition = Vector3.up * (float)(lineObj1.transform.localScale.y / 2);
-                    lineObj2.transform.localPosition = Vector3.up * (float)(lineObj2.transform.localScale.y / 2);
-                    boxCollider.center = Vector3.up * (float)(lineObj1.transform.localScale.y / 2);
+                    lineObj1.transform.localPosition = Vector3.up * (lineObj1.transform.localScale.y / 2);
+                    lineObj2.transform.localPosition = Vector3.up * (lineObj2.transform.localScale.y / 2);
+                    boxCollider.center = Vector3.up * (lineObj1.transform.localScale.y / 2);
                 }
 
                 if (objectCtrl.objectType == ObjectType.ArtEBook)

@@ -356,8 +356,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                               currEnterSpaceId;
 
         Debugger.Log("CheckUserAllowedTalkTime spaceId:" + currEnterSpaceId);
-        var requester = new ServerResRequester();
-        yield return StartCoroutine(requester.CheckAITalkTimes(callcheckUrl));
+        yield return StartCoroutine(new ServerResRequester().CheckAITalkTimes(callcheckUrl));
     }
 
     /// <summary>

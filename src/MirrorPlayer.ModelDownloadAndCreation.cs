@@ -218,9 +218,7 @@ using Dorsalin;
                         var assetLoaderContext = AssetLoader.LoadModelFromFile(bly.modelFilePath,
                             (b) =>
                             {
-                                Vector3 pos = new Vector3(0, 1000, 0);
-
-                                b.RootGameObject.transform.position = pos;
+                                b.RootGameObject.transform.position = new Vector3(0, 1000, 0);
                                 b.RootGameObject.transform.localScale = Vector3.zero;
                             },
                             (context) => { LoadingModel = false; LoadModelFromDiskResult = true; },

@@ -139,14 +139,12 @@ public partial class MirrorPlayer : NetworkBehaviour
         {
             if (currPlayerState.Contains("Warjet"))
             {
-                var currAirplaneName = playerVehicleController.currAirplaneName;
-                InitAirplane(currAirplaneName);
+                InitAirplane(playerVehicleController.currAirplaneName);
             }
 
             if (currPlayerState.Contains("Car"))
             {
-                var currCarName = playerVehicleController.currCarName;
-                InitCar(currCarName);
+                InitCar(playerVehicleController.currCarName);
             }
             camPlayerFront.targetTexture = null;
             camPlayerFront.gameObject.SetActive(false);

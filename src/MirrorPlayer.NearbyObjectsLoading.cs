@@ -36,8 +36,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         if (GameStart.isMapbox)
         {
             Vector2d mapboxPos = Mapbox.Unity.Utilities.Conversions.LatLonToMeters(AbstractMap.Instance.WorldToGeoPosition(playerPos));
-            string log = "位置距离为 = " + Vector2d.Distance(mapboxPos, LocalData.GlobalObjectInWorldManagerCom.lastGetGlobalObjectsDataMapboxPos_Player);
-            Debugger.Log(log);
+            Debugger.Log("位置距离为 = " + Vector2d.Distance(mapboxPos, LocalData.GlobalObjectInWorldManagerCom.lastGetGlobalObjectsDataMapboxPos_Player));
             isGetPosDistanceOk = Vector2d.Distance(mapboxPos, LocalData.GlobalObjectInWorldManagerCom.lastGetGlobalObjectsDataMapboxPos_Player)
                 > LocalData.GlobalObjectInWorldManagerCom.checkDistance_GlobalObjects;
         }

@@ -623,9 +623,9 @@ public partial class MirrorPlayer : NetworkBehaviour
         GameObject artSpaceObj = null;
         if (!GameMgr.Ins.artObjsDict.ContainsKey(id.ToString()))
         {
-            Debugger.Log("artForm ==11==" + (int)artData.artFrameType);
+            Debugger.Log("artForm ==11==" + artData.artFrameType);
             string ArtSpaceObjAssetName = "";
-            switch ((int)artData.artFrameType)
+            switch (artData.artFrameType)
             {
                 case 1:
                 case 2:
@@ -698,8 +698,8 @@ public partial class MirrorPlayer : NetworkBehaviour
         ObjectCtrl tempObjectCtrl1 = artSpaceObj.GetComponent<ObjectCtrl>();
         tempObjectCtrl1.SetLocalInfo(artData.id.ToString(), GameStart.CurrentUserId, artData.title, "");
         tempObjectCtrl1.isDeployed = true;
-        artSpaceObj.transform.localEulerAngles = new Vector3(0, (float)artData.rotaData.rotaY, 0);
-        artSpaceObj.transform.localScale = Vector3.one * (float)artData.scaleData.scaleX;
+        artSpaceObj.transform.localEulerAngles = new Vector3(0, artData.rotaData.rotaY, 0);
+        artSpaceObj.transform.localScale = Vector3.one * artData.scaleData.scaleX;
         if (!GameMgr.Ins.threeDLibraryObjsInWorldDict.ContainsKey(id.ToString()))
         {
             GameMgr.Ins.threeDLibraryObjsInWorldDict.Add(id.ToString(), artSpaceObj);

@@ -550,9 +550,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     Material material1 = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
                                     gobj.GetComponent<MeshRenderer>().material = material1;
 
-                                    var _simpleYoutubeVideo = gobj.GetComponent<YoutubePlayer.SimpleYoutubeVideo>();
-
-                                    _simpleYoutubeVideo.VideoPreparePlay(photoBoothObjData.url,SearchPhotoBoothVideoSuccessedCallBack);
+                                    gobj.GetComponent<YoutubePlayer.SimpleYoutubeVideo>().VideoPreparePlay(photoBoothObjData.url,SearchPhotoBoothVideoSuccessedCallBack);
                                 }
 
                                 break;
