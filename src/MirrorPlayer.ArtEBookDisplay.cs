@@ -195,7 +195,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 // ArtEBook type.
                 prefbase.GetComponent<ObjectCtrl>().objectType = ObjectType.EBook;//修改时的初始化会使用到
                 prefbase.GetComponent<ObjectCtrl>().SetSpaceObjInfo("0000", eBookObjData.fileID, eBookObjData.fileName, eBookObjData.describe, eBookObjData.url, eBookObjData.seo, type, "");
-                prefbase.layer = 17;
+                prefbase.layer = (int)LayerID.ClickableObject;
                 Collider[] eBookcolliders = prefbase.GetComponents<Collider>();
                 if (eBookcolliders.Length > 0)
                 {
@@ -467,7 +467,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 Debugger.Log(" pictureDatasList[i].url：" + eBookObjData.url);
                 // seo is passed both as seo and as the last argument.
                 prefbase.GetComponent<ObjectCtrl>().SetSpaceObjInfo("0000", eBookObjData.fileID, eBookObjData.fileName, eBookObjData.describe, eBookObjData.url, eBookObjData.seo, ObjectType.EBook, eBookObjData.seo);
-                prefbase.layer = 17;
+                prefbase.layer = (int)LayerID.ClickableObject;
                 Collider[] eBookcolliders = prefbase.GetComponents<Collider>();
                 if (eBookcolliders.Length > 0)
                 {

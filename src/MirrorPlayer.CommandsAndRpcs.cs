@@ -51,7 +51,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     Ray ray = new Ray(fromVector, -Vector3.up);
                     RaycastHit raycastHit;
 
-                    LayerMask layerMask = 1 << 21;
+                    LayerMask layerMask = 1 << (int)LayerID.HitObject;
                     bool isHit = Physics.Raycast(ray, out raycastHit, Mathf.Infinity, layerMask);
                     if (isHit)
                     {

@@ -549,7 +549,7 @@ using Dorsalin;
                                 for (int i = 0; i < sitPointCtrls.Length; i++)
                                 {
                                     sitPointCtrls[i].GetComponent<Collider>().enabled = true;
-                                    sitPointCtrls[i].gameObject.layer = 21;
+                                    sitPointCtrls[i].gameObject.layer = (int)LayerID.HitObject;
                                 }
                             }
                         }
@@ -840,7 +840,7 @@ using Dorsalin;
                     for (int i = 0; i < sitPointCtrls.Length; i++)
                     {
                         sitPointCtrls[i].GetComponent<Collider>().enabled = true;
-                        sitPointCtrls[i].gameObject.layer = 21;
+                        sitPointCtrls[i].gameObject.layer = (int)LayerID.HitObject;
                     }
                 }
             }

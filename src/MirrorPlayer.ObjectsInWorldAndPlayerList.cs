@@ -206,7 +206,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             threeDLibraryObj.transform.localEulerAngles = new Vector3(0, float.Parse(singleObjectInWorld.rotaData.rotaY.ToString()), 0);
 
             threeDLibraryObj.transform.localScale = Vector3.one * float.Parse(singleObjectInWorld.scale.ToString());
-            threeDLibraryObj.layer = 17;
+            threeDLibraryObj.layer = (int)LayerID.ClickableObject;
             ObjectCtrl objectCtrl = threeDLibraryObj.GetComponent<ObjectCtrl>();
             objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), singleObjectInWorld.displayName, describe, "", "", objectType);
 
@@ -441,7 +441,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             ga.longitudeLatitudeHeight =new Unity.Mathematics.double3(double.Parse(lat), double.Parse(lng), double.Parse(height));
 
             photoBoothObj.transform.localScale = Vector3.one * float.Parse(singleObjectInWorld.scale.ToString());
-            photoBoothObj.layer = 17;
+            photoBoothObj.layer = (int)LayerID.ClickableObject;
             ObjectCtrl objectCtrl = photoBoothObj.GetComponent<ObjectCtrl>();
             objectCtrl.SetThreeDLibraryInfo(objInWorldId, userId, "", fileId, singleObjectInWorld.fileName, singleObjectInWorld.fileSize.ToString(), singleObjectInWorld.displayName, describe, "", "", objectType);
 

@@ -523,7 +523,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 // The e-book ray is cast on every left press, whether or not it is a double click.
                 Ray ray4 = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-                LayerMask LMask4 = 1 << 17;
+                LayerMask LMask4 = 1 << (int)LayerID.ClickableObject;
                 if (Physics.Raycast(ray4, out RaycastHit raycastHit4, float.PositiveInfinity, LMask4))
                 {
                     Debugger.Log("raycastHit.collider.tag=====" + raycastHit4.collider.tag);

@@ -682,7 +682,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         // one found.
         Ray ray = new Ray(new Vector3(playerSitPosTemp.x, 10000, playerSitPosTemp.z), -Vector3.up);
         // This bit mask selects layer 21 only.
-        LayerMask layerMask = 1 << 21;
+        LayerMask layerMask = 1 << (int)LayerID.HitObject;
         RaycastHit raycastHit;
         if (Physics.Raycast(ray, out raycastHit, Mathf.Infinity, layerMask))
         {
