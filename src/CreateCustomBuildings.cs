@@ -122,14 +122,14 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
     }
     
     //加载模型
-    private IEnumerator LoadCustomModels(List<CustomModle> modles)
+    private IEnumerator LoadCustomModels(List<CustomModle> models)
     {
         MathCalc.IsResRequestFinish = false;
         ServerResRequester srvRequester = new ServerResRequester();
 
         // Models are handled one at a time. Missing bytes cost a 1 s wait and a download before
         // the next model starts.
-        foreach (CustomModle csb in modles)
+        foreach (CustomModle csb in models)
         {
             if (csb.GltfBytes == null)//基本不会走到这里，已预加载
             {

@@ -95,18 +95,18 @@ public partial class EditorSpaceMgr : Entity
                     {
                         Debugger.Log("getAudioSource 2.1  !");
                         byte[] buffer = new byte[1024];
-                        int echoNumb = 0;
+                        int chunkCount = 0;
                         // Read returns 0 at end of stream, so a short stream ends the loop before
                         // 128 chunks.
                         while ((bufferSize = stream.Read(buffer, 0, buffer.Length)) > 0)
                         {
-                            echoNumb++;
+                            chunkCount++;
 
                             responseBackupStream.Write(buffer, 0, bufferSize);
 
                             //复制128次之后退出
                             
-                            if (echoNumb == 128)
+                            if (chunkCount == 128)
                             {
                                 break;
                             }

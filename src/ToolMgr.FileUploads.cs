@@ -52,11 +52,11 @@ public partial class ToolMgr : Entity
             {
                 UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Uploading, please wait......");
                 Debugger.Log("Selected picture with full path: " + openfilename.file);
-                FileStream openFileStramItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read);
-                Byte[] fByte = new Byte[openFileStramItem.Length];
-                openFileStramItem.Read(fByte, 0, (int)(openFileStramItem.Length));
-                openFileStramItem.Close();
-                openFileStramItem.Dispose();
+                FileStream openFileStreamItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read);
+                Byte[] fByte = new Byte[openFileStreamItem.Length];
+                openFileStreamItem.Read(fByte, 0, (int)(openFileStreamItem.Length));
+                openFileStreamItem.Close();
+                openFileStreamItem.Dispose();
                 int width = 100;
                 int height = 100;
                 Texture2D t2d = new Texture2D(width, height);
@@ -91,7 +91,7 @@ public partial class ToolMgr : Entity
                     File.WriteAllBytes(thumbnailPath, nTex.EncodeToPNG());//将图片转为二进制存储在文件路径中
                 }
                 Debugger.Log("thumbnailPath======="+ thumbnailPath);
-                openFileStramItem.Close();
+                openFileStreamItem.Close();
 
                 Debugger.Log("SavePicture  start  !");
 
@@ -169,9 +169,9 @@ public partial class ToolMgr : Entity
                 Debugger.Log("Selected pdf file with full path: " + openfilename.file);
 
                 string ByteConversionGBMBKB = "";
-                using (FileStream openFileStramItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream openFileStreamItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    ByteConversionGBMBKB = ToolMgr.ByteConversionMB(openFileStramItem.Length);
+                    ByteConversionGBMBKB = ToolMgr.ByteConversionMB(openFileStreamItem.Length);
                 }
 
                 // Keeps only digits and dots, so "12.5MB" becomes "12.5" before the numeric check
@@ -307,9 +307,9 @@ public partial class ToolMgr : Entity
                 Debugger.Log("Selected video with full path: " + openfilename.file);
 
                 string ByteConversionGBMBKB = "";
-                using (FileStream openFileStramItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream openFileStreamItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    ByteConversionGBMBKB = ToolMgr.ByteConversionMB(openFileStramItem.Length);
+                    ByteConversionGBMBKB = ToolMgr.ByteConversionMB(openFileStreamItem.Length);
                 }
 
                 // Keeps only digits and dots, so "12.5MB" becomes "12.5" before the numeric check
@@ -622,7 +622,7 @@ public partial class ToolMgr : Entity
         // 文件列表
         foreach (string file in fileList)
         {
-            string fileNmae = new FileInfo(file).Name;// 文件的名字
+            string fileName = new FileInfo(file).Name;// 文件的名字
             // The list order decides the part names. The first entry goes out as "file" and the
             // second as "thumbnail". When filePath is empty, the thumbnail is sent under "file".
             if (i == 0)
@@ -635,7 +635,7 @@ public partial class ToolMgr : Entity
             }
             string headerTemplate = "Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\n" +
             "Content-Type: application/octet-stream\r\n\r\n";
-            string fileheaderstr = string.Format(headerTemplate, paramName, fileNmae);
+            string fileheaderstr = string.Format(headerTemplate, paramName, fileName);
             byte[] fileheaderbytes = Encoding.UTF8.GetBytes(fileheaderstr);
             // A part after the first needs a CRLF to end the previous file's bytes before the next
             // delimiter starts.
@@ -733,11 +733,11 @@ public partial class ToolMgr : Entity
             if (WindowDll.GetOpenFileName(openfilename))
             {
                 Debugger.Log("Selected picture with full path: " + openfilename.file);
-                FileStream openFileStramItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read);
-                Byte[] fByte = new Byte[openFileStramItem.Length];
-                openFileStramItem.Read(fByte, 0, (int)(openFileStramItem.Length));
-                openFileStramItem.Close();
-                openFileStramItem.Dispose();
+                FileStream openFileStreamItem = new FileStream(openfilename.file, FileMode.Open, FileAccess.Read);
+                Byte[] fByte = new Byte[openFileStreamItem.Length];
+                openFileStreamItem.Read(fByte, 0, (int)(openFileStreamItem.Length));
+                openFileStreamItem.Close();
+                openFileStreamItem.Dispose();
                 int width = 100;
                 int height = 100;
                 Texture2D t2d = new Texture2D(width, height);
@@ -768,7 +768,7 @@ public partial class ToolMgr : Entity
                     File.WriteAllBytes(thumbnailPath, nTex.EncodeToPNG());//将图片转为二进制存储在文件路径中
                 }
                 Debugger.Log("thumbnailPath======="+ thumbnailPath);
-                openFileStramItem.Close();
+                openFileStreamItem.Close();
 
                 Debugger.Log("SavePicture  start  !");
 

@@ -45,7 +45,7 @@ public partial class ToolMgr : Entity
         }
     }
 
-    private void setPlauMusicList(string resultText)
+    private void setPlayMusicList(string resultText)
     {
         Debugger.Log("setPlauMusicList: " + resultText);
 
@@ -89,17 +89,17 @@ public partial class ToolMgr : Entity
                             }
                         }
 
-                        string coutA = Constant.musicDict.Count.ToString();
-                        string coutB = Constant.musicMemoryStreamDict.Count.ToString();
-                        string coutC = musicList.Count.ToString();
-                        Debugger.Log(" musicList cout:" + coutA + " downloadMusicList cout:" + coutB + " allMusices cout:" + coutC);
+                        string countA = Constant.musicDict.Count.ToString();
+                        string countB = Constant.musicMemoryStreamDict.Count.ToString();
+                        string countC = musicList.Count.ToString();
+                        Debugger.Log(" musicList cout:" + countA + " downloadMusicList cout:" + countB + " allMusices cout:" + countC);
                         // A row is instantiated for every entry in musicDict, including ones added
                         // before this call. Calling this twice creates duplicate rows.
                         if (Constant.musicDict.Count > 0)
                         {
                             foreach (MusicModel item in Constant.musicDict.Values)
                             {
-                                addMusicForPalyList(item);
+                                addMusicForPlayList(item);
                             }
                         }
                     }
@@ -122,7 +122,7 @@ public partial class ToolMgr : Entity
             if (!Constant.musicDict.ContainsKey(model.MusicId))
             {
                 Constant.musicDict.Add(model.MusicId, model);
-                addMusicForPalyList(model);
+                addMusicForPlayList(model);
             }
         }
         else
@@ -158,7 +158,7 @@ public partial class ToolMgr : Entity
         }
     }
 
-    private void addMusicForPalyList(MusicModel model)
+    private void addMusicForPlayList(MusicModel model)
     {
         GameObject go_MusicPlayRow = Instantiate(pfb_MusicPlayRow);
         musicPlayRowDict[model.MusicId] = go_MusicPlayRow;
@@ -204,7 +204,7 @@ public partial class ToolMgr : Entity
     }
     IEnumerator IEGetMusicList(string url, Action<List<MusicModel>> GetMusicListCallBack)
     {
-        Utility.JSONObject reult;
+        Utility.JSONObject resultJson;
         using (UnityWebRequest request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET))
         {
             request.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
@@ -229,11 +229,11 @@ public partial class ToolMgr : Entity
                 // callback. The caller cannot tell this apart from a request still in progress.
                 if (resultText.Length > 0)
                 {
-                    reult = (Utility.JSONObject)Utility.JSON.DeserializeObject(resultText);
-                    Debugger.Log("GetMusicList   !var:" + reult);
-                    if (reult["status"].ToString().Equals("200"))
+                    resultJson = (Utility.JSONObject)Utility.JSON.DeserializeObject(resultText);
+                    Debugger.Log("GetMusicList   !var:" + resultJson);
+                    if (resultJson["status"].ToString().Equals("200"))
                     {
-                        Utility.JSONArray resultData = (Utility.JSONArray)reult["data"];
+                        Utility.JSONArray resultData = (Utility.JSONArray)resultJson["data"];
                         Debugger.Log("GetMusicList  !resultData:" + resultData);
 
                         if (resultData.Count > 0)
@@ -301,16 +301,16 @@ public partial class ToolMgr : Entity
     }
 
     //下载空间单首音乐 可编辑
-    public void DownloadEditSpaceSingleMusic(string musiceId, string musicExtensions, Action<AudioClip> DownloadEditSpaceSingleMusicCallBack)
+    public void DownloadEditSpaceSingleMusic(string musicId, string musicExtensions, Action<AudioClip> DownloadEditSpaceSingleMusicCallBack)
     {
         string serverAudioHttp = "https://www.spacehub.example/api/v1/game/music";
         string jsonUrl = serverAudioHttp + "/download";
         jsonUrl += "?userId=" + GameStart.CurrentUserId
              + "&sessionId=" + GameStart.SessionId
-             + "&id=" + musiceId;
+             + "&id=" + musicId;
         Debugger.Log("DownloadSingleMusic  !url:" + serverAudioHttp + "/download");
 
-        StartCoroutine(IEDownloadEditSpaceSingleMusic(jsonUrl, musiceId, musicExtensions, DownloadEditSpaceSingleMusicCallBack));
+        StartCoroutine(IEDownloadEditSpaceSingleMusic(jsonUrl, musicId, musicExtensions, DownloadEditSpaceSingleMusicCallBack));
     }
     IEnumerator IEDownloadEditSpaceSingleMusic(string url,string musicId, string musicExtensions, Action<AudioClip> DownloadEditSpaceSingleMusicCallBack)
     {
@@ -407,7 +407,7 @@ public partial class ToolMgr : Entity
         }
     }
 
-    public AudioClip GetAudioClipByByte(byte[] buffer, string musiceId, string musicExtensions)
+    public AudioClip GetAudioClipByByte(byte[] buffer, string musicId, string musicExtensions)
     {
         // The track id is not used. The conversion depends only on the bytes and the extension.
         return NAudioPlayer.FromWavData(buffer, musicExtensions);
@@ -439,19 +439,19 @@ public partial class ToolMgr : Entity
         return s / 32768.0F;
     }
 
-    public void DownloadBindSpaceSingleMusic(string musiceId, string spaceId, string musicExtensions, Action<string, AudioClip> DownloadBindSpaceSingleMusicCallBack)
+    public void DownloadBindSpaceSingleMusic(string musicId, string spaceId, string musicExtensions, Action<string, AudioClip> DownloadBindSpaceSingleMusicCallBack)
     {
-        StartCoroutine(IEDownloadBindSpaceSingleMusic(musiceId, spaceId, musicExtensions, DownloadBindSpaceSingleMusicCallBack));
+        StartCoroutine(IEDownloadBindSpaceSingleMusic(musicId, spaceId, musicExtensions, DownloadBindSpaceSingleMusicCallBack));
     }
 
-    IEnumerator IEDownloadBindSpaceSingleMusic(string musiceId, string spaceId,string musicExtensions, Action<string, AudioClip> DownloadBindSpaceSingleMusicCallBack)
+    IEnumerator IEDownloadBindSpaceSingleMusic(string musicId, string spaceId,string musicExtensions, Action<string, AudioClip> DownloadBindSpaceSingleMusicCallBack)
     {
         AudioClip audioClip = null;
         string serverAudioHttp = @"https://www.spacehub.example/api/v1/game/editor/space/play/music/download";
         string url = serverAudioHttp +
             "?userId=" + GameStart.CurrentUserId
                 + "&sessionId=" + GameStart.SessionId
-                + "&musicId=" + musiceId
+                + "&musicId=" + musicId
                 + "&spaceId=" + spaceId;
         AudioType audioType = AudioType.UNKNOWN;
         // Any extension other than "mp3" or "wav" is loaded with AudioType.UNKNOWN.
@@ -465,7 +465,7 @@ public partial class ToolMgr : Entity
         }
         Debugger.Log("DownloadBindSpaceSingleMusic  !url:" + serverAudioHttp);
 
-        if (!Constant.musicAudioClipDict.ContainsKey(musiceId))
+        if (!Constant.musicAudioClipDict.ContainsKey(musicId))
         {
             Debugger.Log("DownloadBindSpaceSingleMusicFromService start   ! url:" + serverAudioHttp);
             string tempMusicPath = ConstDef.DownloadTempFilePath + "/UploadedMusics/" + GameStart.username;
@@ -475,7 +475,7 @@ public partial class ToolMgr : Entity
             }
             // The path matches the one used by the edit download, so a file saved by either is
             // reused by the other.
-            string musicPath = tempMusicPath + "/Music_" + GameStart.CurrentUserId + "_" + musiceId + "." + musicExtensions;
+            string musicPath = tempMusicPath + "/Music_" + GameStart.CurrentUserId + "_" + musicId + "." + musicExtensions;
             if (System.IO.File.Exists(musicPath))//本地存在
             {
                 UnityWebRequest musicRequest = UnityWebRequestMultimedia.GetAudioClip("file://" + musicPath, audioType);
@@ -487,10 +487,10 @@ public partial class ToolMgr : Entity
                 else
                 {
                     audioClip = DownloadHandlerAudioClip.GetContent(musicRequest);
-                    Constant.musicAudioClipDict[musiceId] = audioClip;//保存字典
+                    Constant.musicAudioClipDict[musicId] = audioClip;//保存字典
                     // The clip is also mirrored into the current space's dictionary, so space
                     // playback can find it without the global cache.
-                    LocalData.currSpaceMusicAudioClipsDict[musiceId] = audioClip;
+                    LocalData.currSpaceMusicAudioClipsDict[musicId] = audioClip;
 
                     DownloadBindSpaceSingleMusicCallBack(spaceId, audioClip);
                 }
@@ -500,7 +500,7 @@ public partial class ToolMgr : Entity
                 // This yield lets the frame finish before the download below. The download runs
                 // asynchronously until the whole body is read.
                 yield return new WaitForEndOfFrame();
-                if (!Constant.musicMemoryStreamDict.ContainsKey(musiceId))
+                if (!Constant.musicMemoryStreamDict.ContainsKey(musicId))
                 {
                     using (UnityWebRequest downloadRequest = UnityWebRequest.Get(url))
                     {
@@ -513,11 +513,11 @@ public partial class ToolMgr : Entity
                         }
                         //3.2 再组合得到的音频字节数
                         byte[] mytempbuffer = downloadRequest.downloadHandler.data;
-                        Debugger.Log("DownloadBindSpaceSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musiceId);
-                        Constant.musicMemoryStreamDict[musiceId] = mytempbuffer;
+                        Debugger.Log("DownloadBindSpaceSingleMusicFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musicId);
+                        Constant.musicMemoryStreamDict[musicId] = mytempbuffer;
                     }
                 }
-                byte[] buffer = Constant.musicMemoryStreamDict[musiceId];
+                byte[] buffer = Constant.musicMemoryStreamDict[musicId];
                 File.WriteAllBytes(musicPath, buffer);
 
                 UnityWebRequest musicRequest = UnityWebRequestMultimedia.GetAudioClip("file://" + musicPath, audioType);
@@ -532,8 +532,8 @@ public partial class ToolMgr : Entity
                 }
                 // This runs even when loading failed, so audioClip may be stored as null. Later
                 // calls for the same id then take the cache branch and receive that null.
-                Constant.musicAudioClipDict[musiceId] = audioClip;//保存字典
-                LocalData.currSpaceMusicAudioClipsDict[musiceId] = audioClip;
+                Constant.musicAudioClipDict[musicId] = audioClip;//保存字典
+                LocalData.currSpaceMusicAudioClipsDict[musicId] = audioClip;
 
                 DownloadBindSpaceSingleMusicCallBack(spaceId, audioClip);
                 Debugger.Log("DownloadBindSpaceSingleMusic end   !audioClip.length=" + audioClip.length);
@@ -542,7 +542,7 @@ public partial class ToolMgr : Entity
         }
         else
         {
-            audioClip = Constant.musicAudioClipDict[musiceId];
+            audioClip = Constant.musicAudioClipDict[musicId];
             DownloadBindSpaceSingleMusicCallBack(spaceId, audioClip);
         }
     }
@@ -595,22 +595,22 @@ public partial class ToolMgr : Entity
                         if (!Constant.musicMemoryStreamDict.ContainsKey(musicModels[i].MusicId))
                         {
                             System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                            System.IO.Stream mytemptStream = (System.Net.HttpWebRequest.Create(url) as System.Net.HttpWebRequest).GetResponse().GetResponseStream();
+                            System.IO.Stream mytempStream = (System.Net.HttpWebRequest.Create(url) as System.Net.HttpWebRequest).GetResponse().GetResponseStream();
                             byte[] mytempByte = new byte[1024];
                             int mylength = 0;
-                            int mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
+                            int mycurpos = mytempStream.Read(mytempByte, 0, mytempByte.Length);
                             while (mycurpos > 0)
                             {
                                 mylength += mycurpos;
                                 ms.Write(mytempByte, 0, mycurpos);
-                                mycurpos = mytemptStream.Read(mytempByte, 0, mytempByte.Length);
+                                mycurpos = mytempStream.Read(mytempByte, 0, mytempByte.Length);
                             }
                             //3.2 再组合得到的音频字节数
                             byte[] mytempbuffer = ms.ToArray();
                             ms.Read(mytempbuffer, 0, mytempbuffer.Length);
                             Debugger.Log("DownloadSpaceAllMusicsFromService ! Constant.musicMemoryStreamDict.ContainsKey(musiceId) musiceId:" + musicModels[i].MusicId);
                             Constant.musicMemoryStreamDict.Add(musicModels[i].MusicId, mytempbuffer);
-                            mytemptStream.Close();
+                            mytempStream.Close();
                         }
                         byte[] buffer = Constant.musicMemoryStreamDict[musicModels[i].MusicId];
                         if (musicModels[i].MusicExtensions == "ogg")
@@ -696,13 +696,13 @@ public partial class ToolMgr : Entity
                 Debugger.Log("GetPlayList  !respText:" + resultText);
                 if (resultText.Length > 0)
                 {
-                    Utility.JSONObject reult = (Utility.JSONObject)Utility.JSON.DeserializeObject(resultText);
-                    Debugger.Log("GetPlayList  !var:" + reult);
-                    if (reult != null)
+                    Utility.JSONObject resultJson = (Utility.JSONObject)Utility.JSON.DeserializeObject(resultText);
+                    Debugger.Log("GetPlayList  !var:" + resultJson);
+                    if (resultJson != null)
                     {
-                        if (reult["status"] != null)
+                        if (resultJson["status"] != null)
                         {
-                            if (reult["status"].ToString().Equals("200"))
+                            if (resultJson["status"].ToString().Equals("200"))
                             {
                                 result = true;
                             }

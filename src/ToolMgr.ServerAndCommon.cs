@@ -183,8 +183,8 @@ public partial class ToolMgr : MS.Entity
             else
             {
                 // When the custom music file is not on disk it is downloaded, and
-                // DownloadeMusicCallBack plays it once the download completes.
-                DownloadEditSpaceSingleMusic(musicId, musicSuffix, DownloadeMusicCallBack);
+                // DownloadMusicCallBack plays it once the download completes.
+                DownloadEditSpaceSingleMusic(musicId, musicSuffix, DownloadMusicCallBack);
             }
 
         }
@@ -243,7 +243,7 @@ public partial class ToolMgr : MS.Entity
     /// 下载音乐完成后播放（回调）
     /// </summary>
     /// <param name="audioClip"></param>
-    void DownloadeMusicCallBack(AudioClip audioClip)
+    void DownloadMusicCallBack(AudioClip audioClip)
     {
         // The settings panel may not be open; when it is, it is given the clip so it can replay it
         // later without another download.
@@ -442,13 +442,13 @@ public partial class ToolMgr : MS.Entity
         int year = DateTime.Now.Year, month = DateTime.Now.Month, day = DateTime.Now.Day, hour = DateTime.Now.Hour, minute = DateTime.Now.Minute, second = DateTime.Now.Second;
         // The name has one-second resolution, so two photos taken in the same second write to the
         // same file and the second replaces the first.
-        string photName = "Photo" + "_" + year.ToString() + "-" + month.ToString() + "-" + day.ToString() + "_" + hour.ToString() + "-" + minute.ToString() + "-" + second.ToString();
+        string photoName = "Photo" + "_" + year.ToString() + "-" + month.ToString() + "-" + day.ToString() + "_" + hour.ToString() + "-" + minute.ToString() + "-" + second.ToString();
         string folderpath = ConstDef.DownloadTempFilePath + "/" + GameStart.username + "/Photos/";
         if (!Directory.Exists(folderpath))
         {
             Directory.CreateDirectory(folderpath);
         }
-        string fileName = photName + ".jpg";
+        string fileName = photoName + ".jpg";
         string filePath = folderpath + fileName;
         int width = Screen.width;
         int height = Screen.height;

@@ -577,7 +577,7 @@ public partial class ToolMgr : MS.Entity
     }
 
 
-    public float GetMusiceLength(string path, string musicExtensions)
+    public float GetMusicLength(string path, string musicExtensions)
     {
         float length = 0;
         try
@@ -640,7 +640,7 @@ public partial class ToolMgr : MS.Entity
         byte[] FrameHeader = new byte[10];
         fs.Seek(0, SeekOrigin.Begin);
         fs.Read(FrameHeader, 0, 10);
-        long fileLieng = fs.Length;//文件长度
+        long fileLength = fs.Length;//文件长度
         //文件信息-------------------------------------------------------
         if (str_TAG.Substring(0, 3) == "ID3")
         {
@@ -652,7 +652,7 @@ public partial class ToolMgr : MS.Entity
             fs.Seek(audio_offset + 10, SeekOrigin.Begin);//跳转到FrameHeader
             fs.Read(header, 0, 4);
             fs.Close();
-            GetTimeInfo(path, ref MP3, header, audio_offset, fileLieng, musicExtensions);
+            GetTimeInfo(path, ref MP3, header, audio_offset, fileLength, musicExtensions);
             // Minutes below 10 get a leading zero, so 5 shows as "05" and 10 as "10".
             tags[4] = MP3.minutes > 9 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
             tags[5] = MP3.seconds.ToString();
@@ -665,7 +665,7 @@ public partial class ToolMgr : MS.Entity
             fs.Seek(0, SeekOrigin.Begin);
             fs.Read(header, 0, 4);
             fs.Close();
-            GetTimeInfo(path, ref MP3, header, 0, fileLieng, musicExtensions);
+            GetTimeInfo(path, ref MP3, header, 0, fileLength, musicExtensions);
             tags[4] = MP3.minutes > 9 ? MP3.minutes.ToString() : ("0" + MP3.minutes.ToString());
             tags[5] = MP3.seconds.ToString();
             Debugger.Log("2tags[4]=============" + tags[4]);
@@ -678,17 +678,17 @@ public partial class ToolMgr : MS.Entity
         return tags;
     }
 
-    private static void GetTimeInfo(string filePath, ref MP3 paramMP3, byte[] FrameHeader, int ID3V2_frame_size, long fileLieng, string musicExtensions)
+    private static void GetTimeInfo(string filePath, ref MP3 paramMP3, byte[] FrameHeader, int ID3V2_frame_size, long fileLength, string musicExtensions)
     {
         Debugger.Log("GetTimeInfo 6 !filePath:" + filePath);
-        paramMP3.FileLength = fileLieng;
+        paramMP3.FileLength = fileLength;
         Mp3Frame mp3Frame = getFrameInfo(FrameHeader);
         //计算1桢大小
         mp3Frame.CalcFrameSize();
         double secs = 0;
         // The duration comes from decoding the whole file with NAudio. The frame header fields
-        // above do not feed it. If decoding fails, GetMusiceLength returns 0 and the time is 0:0.
-        secs = double.Parse(ToolMgr.Ins.GetMusiceLength(filePath, musicExtensions).ToString());
+        // above do not feed it. If decoding fails, GetMusicLength returns 0 and the time is 0:0.
+        secs = double.Parse(ToolMgr.Ins.GetMusicLength(filePath, musicExtensions).ToString());
 
         Debugger.Log("GetTimeInfo secs ！ secs:" + secs.ToString());
 
@@ -719,7 +719,7 @@ public partial class ToolMgr : MS.Entity
        {  0,   0,   0,  0,   0,   0 }          //bad  不合法
    };
         //Simpling rate 索引表  
-        int[,] table_simpling_rate = { { 44100, 22050, 11025 },
+        int[,] table_sampling_rate = { { 44100, 22050, 11025 },
        { 48000, 24000, 12000 },
        { 32000, 16000,  8000 },
        {     0,     0,     0 }       //reserved 保留的
@@ -834,7 +834,7 @@ public partial class ToolMgr : MS.Entity
                 file_byte3 = 2;  //Version 2.5
                 break;
         }
-        frame.simplingRate = table_simpling_rate[file_byte2, file_byte3];
+        frame.simplingRate = table_sampling_rate[file_byte2, file_byte3];
         //获取PaddingBits
         frame.paddingBits = (FrameHeader[2] & 0x02) >> 1;
         //获取Channel
@@ -879,7 +879,7 @@ public partial class ToolMgr : MS.Entity
 
             // Byte 0 of a text frame is the encoding marker, so the text starts at offset 1 and is
             // framesize - 1 bytes long.
-            string str = GetFrameInfoByEcoding(fileload, fileload[0], framesize - 1);
+            string str = GetFrameInfoByEncoding(fileload, fileload[0], framesize - 1);
             if (identifier.CompareTo("TIT2") == 0)
             {
                 tags_temp[0] = str;
@@ -933,10 +933,10 @@ public partial class ToolMgr : MS.Entity
         return tags_temp;
     }
 
-    public static string GetFrameInfoByEcoding(byte[] b, byte conde, int length)
+    public static string GetFrameInfoByEncoding(byte[] b, byte encodingByte, int length)
     {
         string str = "";
-        switch (conde)
+        switch (encodingByte)
         {
             // Encoding 0 is decoded as gb2312 rather than Latin-1. GetEncoding throws if that code
             // page is not available on the runtime.
@@ -997,7 +997,7 @@ public partial class ToolMgr : MS.Entity
                         string getPlayMusicListURL = "https://www.gameserver.example/api/v1/game/music/playlist/music";
                         string urlParameters = "userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&playlistId=" + id;
                         string url = getPlayMusicListURL + "?" + urlParameters;
-                        StartCoroutine(getPlayMusicList(url, setPlauMusicList));
+                        StartCoroutine(getPlayMusicList(url, setPlayMusicList));
                     }
                 }
             }

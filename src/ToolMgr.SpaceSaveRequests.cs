@@ -48,11 +48,11 @@ public partial class ToolMgr : MS.Entity
         // The detail is encoded with the platform default encoding before Base64, not UTF-8. The
         // server has to decode it the same way, or any non-ASCII text in the detail will come back
         // changed.
-        byte[] bytess = System.Text.Encoding.Default.GetBytes(desc);
+        byte[] descBytes = System.Text.Encoding.Default.GetBytes(desc);
         // The template is parsed from the raw JSON before it is Base64-encoded. If the detail is
         // not valid JSON, this throws before any request is sent.
         TemplateData templateData = JsonConvert.DeserializeObject<TemplateData>(detail);
-        desc = Convert.ToBase64String(bytess);
+        desc = Convert.ToBase64String(descBytes);
 
         Texture2D tempTexture2D=null;
         if (LocalData.spaceThumbTexture2D != null)
@@ -67,20 +67,20 @@ public partial class ToolMgr : MS.Entity
         Debugger.Log("update space data isSupportTicket :" + isSupportTicket);
         // Each flag is sent as "1" or "0", not as a boolean. For example, isSupportTips=true
         // becomes "1".
-        int tipsperamter = 0;
-        int donationperamter = 0;
-        int ticketperamter = 0;
+        int tipsParameter = 0;
+        int donationParameter = 0;
+        int ticketParameter = 0;
         if (isSupportTips)
         {
-            tipsperamter = 1;
+            tipsParameter = 1;
         }
         if (isSupportDonation)
         {
-            donationperamter = 1;
+            donationParameter = 1;
         }
         if (isSupportTicket)
         {
-            ticketperamter = 1;
+            ticketParameter = 1;
         }
 
         // The session id travels in both the query string and the JSON body.
@@ -93,9 +93,9 @@ public partial class ToolMgr : MS.Entity
                 { "name", name },
                 { "detail", desc },
                 { "thumbnail", thumbnail2 },
-                { "isSupportTips", tipsperamter.ToString() },
-                { "isSupportDonation", donationperamter.ToString() },
-                { "isSupportTicket", ticketperamter.ToString() }
+                { "isSupportTips", tipsParameter.ToString() },
+                { "isSupportDonation", donationParameter.ToString() },
+                { "isSupportTicket", ticketParameter.ToString() }
             };
         // Only HttpRequestException is caught. Any other exception propagates to the caller.
         try
@@ -212,7 +212,7 @@ public partial class ToolMgr : MS.Entity
              + "&enable=" + isTicketEnable
               + "&description=" + Uri.EscapeDataString(LocalDataOther.description ?? string.Empty);
             Debugger.Log("SavaTicketData  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -234,16 +234,16 @@ public partial class ToolMgr : MS.Entity
                 {
                     encoding = "UTF-8"; //默认编码  
                 }
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" SavaTicketData error:ex!" + ex.ToString());
             }
-            Debugger.Log(" SavaTicketData requestJosn:" + requestJosn);
-            // If the request failed, requestJosn is empty and this parse throws. The outer catch
+            Debugger.Log(" SavaTicketData requestJosn:" + requestJson);
+            // If the request failed, requestJson is empty and this parse throws. The outer catch
             // then logs it.
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            string data = JObject.Parse(requestJson)["data"].ToString();
         }
         catch (Exception ex)
         {
@@ -264,7 +264,7 @@ public partial class ToolMgr : MS.Entity
              + "&spaceId=" + spaceId;
                
             Debugger.Log("GetTicketData  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -279,14 +279,14 @@ public partial class ToolMgr : MS.Entity
                 {
                     encoding = "UTF-8"; //默认编码  
                 }
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" SavaTicketData error:ex!" + ex.ToString());
             }
-            Debugger.Log(" GetTicketData requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" GetTicketData requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" GetTicketData data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -324,7 +324,7 @@ public partial class ToolMgr : MS.Entity
              + "&spaceId=" + spaceId;
 
             Debugger.Log("GetTicketData  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -339,14 +339,14 @@ public partial class ToolMgr : MS.Entity
                 {
                     encoding = "UTF-8"; //默认编码  
                 }
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" SavaTicketData error:ex!" + ex.ToString());
             }
-            Debugger.Log(" GetTicketData requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" GetTicketData requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" GetTicketData data:" + data);
             if (!string.IsNullOrEmpty(data))
             {
@@ -392,7 +392,7 @@ public partial class ToolMgr : MS.Entity
              + "&spaceId=" + spaceId;
 
             Debugger.Log("GetTicketPayInfo  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -407,14 +407,14 @@ public partial class ToolMgr : MS.Entity
                 {
                     encoding = "UTF-8"; //默认编码  
                 }
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" GetTicketPayInfo error:ex!" + ex.ToString());
             }
-            Debugger.Log(" GetTicketPayInfo requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" GetTicketPayInfo requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
             if (!string.IsNullOrEmpty(data))
             {
                 if (int.Parse(JObject.Parse(data)["ticketValid"].ToString()) == 1)
@@ -455,7 +455,7 @@ public partial class ToolMgr : MS.Entity
               + "&description=" + Uri.EscapeDataString(LocalDataOther.descriptionOfDonation ?? string.Empty)
              + "&enable=" + isDonationEnable;
             Debugger.Log("SavaDonationData  serverUrl :" + HideSessionId(serverUrl));
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -470,14 +470,14 @@ public partial class ToolMgr : MS.Entity
                 {
                     encoding = "UTF-8"; //默认编码  
                 }
-                requestJosn = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
+                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" SavaDonationData error:ex!" + ex.ToString());
             }
-            Debugger.Log(" SavaDonationData requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" SavaDonationData requestJosn:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
         }
         catch (Exception ex)
         {
@@ -514,8 +514,8 @@ public partial class ToolMgr : MS.Entity
         Debugger.Log("spaceId====="+ spaceId);
         Debugger.Log("HttpEditSpaceData detail====="+detail);
         Debugger.Log("HttpEditSpaceData lan====="+posX+"      lon====="+posY);
-        byte[] bytess = System.Text.Encoding.Default.GetBytes(desc);
-        desc = Convert.ToBase64String(bytess);
+        byte[] descBytes = System.Text.Encoding.Default.GetBytes(desc);
+        desc = Convert.ToBase64String(descBytes);
         // audioURL is always sent as an empty string from this method.
         string audioURL= "";
         Debugger.Log("audioURL:"+audioURL);
@@ -524,20 +524,20 @@ public partial class ToolMgr : MS.Entity
         Debugger.Log("update space data isSupportTips :" + isSupportTips);
         Debugger.Log("update space data isSupportDonation :" + isSupportDonation);
         Debugger.Log("update space data isSupportTicket :" + isSupportTicket);
-        int tipsperamter = 0;
-        int donationperamter = 0;
-        int ticketperamter = 0;
+        int tipsParameter = 0;
+        int donationParameter = 0;
+        int ticketParameter = 0;
         if (isSupportTips)
         {
-            tipsperamter = 1;
+            tipsParameter = 1;
         }
         if (isSupportDonation)
         {
-            donationperamter = 1;
+            donationParameter = 1;
         }
         if (isSupportTicket)
         {
-            ticketperamter = 1;
+            ticketParameter = 1;
         }
         Dictionary<string, string> parameters=new Dictionary<string, string>();
         // The two dictionaries differ only in the "detail" entry.
@@ -558,9 +558,9 @@ public partial class ToolMgr : MS.Entity
                 { "scale", scale },
                 { "rotaY", rotaY },
                  { "status", spaceStatus },
-                { "isSupportTips", tipsperamter.ToString() },
-                { "isSupportDonation", donationperamter.ToString() },
-                { "isSupportTicket", ticketperamter.ToString() },
+                { "isSupportTips", tipsParameter.ToString() },
+                { "isSupportDonation", donationParameter.ToString() },
+                { "isSupportTicket", ticketParameter.ToString() },
                 { "audioURL", audioURL },
                 { "country", country },
                 { "address", address }
@@ -582,9 +582,9 @@ public partial class ToolMgr : MS.Entity
                 { "scale", scale },
                 { "rotaY", rotaY },
                  { "status", spaceStatus },
-                { "isSupportTips", tipsperamter.ToString() },
-                { "isSupportDonation", donationperamter.ToString() },
-                { "isSupportTicket", ticketperamter.ToString() },
+                { "isSupportTips", tipsParameter.ToString() },
+                { "isSupportDonation", donationParameter.ToString() },
+                { "isSupportTicket", ticketParameter.ToString() },
                 { "audioURL", audioURL },
                  { "country", country },
                 { "address", address }
@@ -659,8 +659,8 @@ public partial class ToolMgr : MS.Entity
         var url = "https://www.spaceserver.example/api/v1/game/editor/space/edit";
         string desc = detail;
 
-        byte[] bytess = System.Text.Encoding.Default.GetBytes(desc);
-        desc = Convert.ToBase64String(bytess);
+        byte[] descBytes = System.Text.Encoding.Default.GetBytes(desc);
+        desc = Convert.ToBase64String(descBytes);
         Dictionary<string, string> parameters=new Dictionary<string, string>
         {
 

@@ -706,9 +706,9 @@ public partial class ToolMgr : Entity
             UIMgr.Ins.Open2DUI(UIType.UIOperateWaitHint, "Uploading, please wait......");
             Debugger.Log("Selected video with full path: " + ofn.file);
             string beginSize;
-            using (FileStream fileStramStart = new FileStream(ofn.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream fileStreamStart = new FileStream(ofn.file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                beginSize = ByteConversionMB(fileStramStart.Length);
+                beginSize = ByteConversionMB(fileStreamStart.Length);
             }
             // Strips everything but digits and dots from the formatted size before it is parsed as
             // megabytes.
@@ -775,10 +775,10 @@ public partial class ToolMgr : Entity
     #region 视频录制
     public void ScreenShot_WebGL()
     {
-        StartCoroutine(ScrrenCapture(new Rect(0, 0, Screen.width, Screen.height)));
+        StartCoroutine(IEScreenCapture(new Rect(0, 0, Screen.width, Screen.height)));
     }
 
-    IEnumerator ScrrenCapture(Rect rect)
+    IEnumerator IEScreenCapture(Rect rect)
     {
         // Reading must wait for WaitForEndOfFrame so the frame is fully drawn. The RGB24 texture
         // matches the whole screen.

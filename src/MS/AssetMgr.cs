@@ -155,12 +155,12 @@ namespace MS
         /// Replaces every open scene; completion is only logged, so callers get no notice when it
         /// is done.
         /// </summary>
-        public void LoadScene(string scenneName)
+        public void LoadScene(string sceneName)
         {
             LoadSceneMode sceneMode = LoadSceneMode.Single;
             LocalPhysicsMode localPhysicsMode = LocalPhysicsMode.None;
             bool suspendLoad = false;
-            YooAssets.LoadSceneAsync(scenneName, sceneMode, localPhysicsMode, suspendLoad).Completed += (value) =>
+            YooAssets.LoadSceneAsync(sceneName, sceneMode, localPhysicsMode, suspendLoad).Completed += (value) =>
             {
                 Debugger.Log("加载场景成功");
             };

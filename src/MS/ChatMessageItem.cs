@@ -113,8 +113,8 @@ namespace MS
             if (rect_pictureMessageTf.sizeDelta.x >= maxPictureWidth)
             {
                 Image imgPicture = pictureMessageTf.GetComponent<Image>();
-                int[] relativelengthh = ToolMgr.Ins.SetRelativeLength(maxPictureWidth, imgPicture.sprite.texture);
-                rect_pictureMessageTf.sizeDelta = new Vector2(relativelengthh[0], relativelengthh[1]);
+                int[] relativeLength = ToolMgr.Ins.SetRelativeLength(maxPictureWidth, imgPicture.sprite.texture);
+                rect_pictureMessageTf.sizeDelta = new Vector2(relativeLength[0], relativeLength[1]);
             }
             
             // The media goes under the top text so it draws inside the bubble.
@@ -155,8 +155,8 @@ namespace MS
             if (rect_videoMessageTf.sizeDelta.x >= maxPictureWidth)
             {
                 Image imgPicture = videoMessageTf.GetComponent<Image>();
-                int[] relativelengthh = ToolMgr.Ins.SetRelativeLength(maxPictureWidth, imgPicture.sprite.texture);
-                rect_videoMessageTf.sizeDelta = new Vector2(relativelengthh[0], relativelengthh[1]);
+                int[] relativeLength = ToolMgr.Ins.SetRelativeLength(maxPictureWidth, imgPicture.sprite.texture);
+                rect_videoMessageTf.sizeDelta = new Vector2(relativeLength[0], relativeLength[1]);
             }
 
             videoMessageTf.parent = txtMessageTop.transform;

@@ -46,7 +46,7 @@ namespace MS
         private string mapUpdateCustomUrl = "";
 
         private Vector2dBounds currentBounds;
-        private bool IsMapInitilized = false;
+        private bool IsMapInitialized = false;
         private bool isOnUpdated = false;
 
         private float maxTimeInterval = 1.0f;          //设定的间隔时间
@@ -490,10 +490,10 @@ namespace MS
                 // panel does not count as a scene click.
                 if (EventSystem.current.IsPointerOverGameObject())
                 {
-                    GameObject currentSeleteObj = EventSystem.current.currentSelectedGameObject;
-                    if (currentSeleteObj != null)
+                    GameObject currentSelectedObj = EventSystem.current.currentSelectedGameObject;
+                    if (currentSelectedObj != null)
                     {
-                        if (currentSeleteObj.tag == "SetObjectInfo")
+                        if (currentSelectedObj.tag == "SetObjectInfo")
                         {
                             LocalData.isClickObject = false;
                         }
@@ -1919,28 +1919,28 @@ namespace MS
                                 // again.
                                 if (mirrorPlayer.currHeight <= ConstDef.setSpaceHeight)
                                 {
-                                    DroneCamera droneCamer = Camera.main.GetComponent<DroneCamera>();
+                                    DroneCamera droneCamera = Camera.main.GetComponent<DroneCamera>();
                                     DroneMovement droneMovement = this.GetComponent<DroneMovement>();
                                     Rigidbody playerRigidbody = this.GetComponent<Rigidbody>();
                                     playerRigidbody.isKinematic = true;
                                     droneMovement.enabled = false;
-                                    droneCamer.ourDrone = null;
-                                    droneCamer.pickedMyDrone = false;
+                                    droneCamera.ourDrone = null;
+                                    droneCamera.pickedMyDrone = false;
                                     this.transform.position = new Vector3(this.transform.position.x, hit.point.y + ConstDef.setSpaceHeight + 1, this.transform.position.z);
-                                    Camera.main.transform.position = this.transform.position + this.transform.forward * droneCamer.positionBehindDrone.z + Vector3.up * droneCamer.positionBehindDrone.y;
+                                    Camera.main.transform.position = this.transform.position + this.transform.forward * droneCamera.positionBehindDrone.z + Vector3.up * droneCamera.positionBehindDrone.y;
                                     droneMovement.tiltAmountSideways = 0;
                                     droneMovement.tiltVelocitySideways = 0;
                                     droneMovement.tiltAmountForward = 0;
                                     droneMovement.tiltVelocityForward = 0;
-                                    droneCamer.zScrollValue = 0f;
-                                    droneCamer.yScrollValue = 0f;
-                                    droneCamer.zScrollAmountSensitivityTemp = 0f;
-                                    droneCamer.yScrollAmountSensitivityTemp = 0f;
-                                    droneCamer.pickedMyDrone = true;
-                                    droneCamer.ourDrone = this.gameObject;
+                                    droneCamera.zScrollValue = 0f;
+                                    droneCamera.yScrollValue = 0f;
+                                    droneCamera.zScrollAmountSensitivityTemp = 0f;
+                                    droneCamera.yScrollAmountSensitivityTemp = 0f;
+                                    droneCamera.pickedMyDrone = true;
+                                    droneCamera.ourDrone = this.gameObject;
                                     droneMovement.enabled = true;
                                     playerRigidbody.isKinematic = false;
-                                    droneCamer.enabled = true;
+                                    droneCamera.enabled = true;
                                     playerRigidbody.isKinematic = false;
                                 }
                             }
@@ -2017,7 +2017,7 @@ namespace MS
 
         private bool IsMapInited()
         {
-            return IsMapInitilized;
+            return IsMapInitialized;
         }
 
         private void _map_OnUpdated()

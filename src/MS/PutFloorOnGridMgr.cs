@@ -314,13 +314,13 @@ namespace MS
             {
                 if (lastGridTempl_FloorContainer != null)
                 {
-                    GameObject currGridTemplatContainer = lastGridTempl_FloorContainer.gridTemplContainer.gameObject;
+                    GameObject currGridTemplateContainer = lastGridTempl_FloorContainer.gridTemplContainer.gameObject;
 
-                    if (currGridTemplatContainer.activeSelf)
+                    if (currGridTemplateContainer.activeSelf)
                     {
                         currGridTempl_FloorContainer.StopUpdateGridTemplates();
 
-                        currGridTemplatContainer.gameObject.SetActive(false);
+                        currGridTemplateContainer.gameObject.SetActive(false);
                     }
                 }
 
@@ -430,11 +430,11 @@ namespace MS
                 lastAdjacCornerDist = 0;
             }
 
-            GameObject currGridTemplatContainer2 = currGridTempl_FloorContainer.gridTemplContainer.gameObject;
+            GameObject currGridTemplateContainer2 = currGridTempl_FloorContainer.gridTemplContainer.gameObject;
 
-            if (currGridTemplatContainer2.activeSelf == false)
+            if (currGridTemplateContainer2.activeSelf == false)
             {
-                currGridTemplatContainer2.gameObject.SetActive(true);
+                currGridTemplateContainer2.gameObject.SetActive(true);
             }
 
             currGridTempl_FloorContainer.transform.position = currGridFloorRoot.transform.position;

@@ -188,19 +188,19 @@ namespace MS
         */
         private Vector3[] GetBoxColliderBottomVertexPositions(BoxCollider boxcollider)
         {
-            Vector3[] vertexs = new Vector3[8];
+            Vector3[] vertices = new Vector3[8];
             // The corners are the bottom face of the box (-size.y/2), taken in local space and
             // then transformed. This way rotation and scale are applied.
-            vertexs[0] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(boxcollider.size.x, -boxcollider.size.y, boxcollider.size.z) * 0.5f);
-            vertexs[1] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(-boxcollider.size.x, -boxcollider.size.y, boxcollider.size.z) * 0.5f);
-            vertexs[2] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(-boxcollider.size.x, -boxcollider.size.y, -boxcollider.size.z) * 0.5f);
-            vertexs[3] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(boxcollider.size.x, -boxcollider.size.y, -boxcollider.size.z) * 0.5f);
+            vertices[0] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(boxcollider.size.x, -boxcollider.size.y, boxcollider.size.z) * 0.5f);
+            vertices[1] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(-boxcollider.size.x, -boxcollider.size.y, boxcollider.size.z) * 0.5f);
+            vertices[2] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(-boxcollider.size.x, -boxcollider.size.y, -boxcollider.size.z) * 0.5f);
+            vertices[3] = boxcollider.transform.TransformPoint(boxcollider.center + new Vector3(boxcollider.size.x, -boxcollider.size.y, -boxcollider.size.z) * 0.5f);
             //----------------------------------------------------------------------------------------
-            vertexs[4] = (vertexs[0] + vertexs[1]) / 2;
-            vertexs[5] = (vertexs[1] + vertexs[2]) / 2;
-            vertexs[6] = (vertexs[2] + vertexs[3]) / 2;
-            vertexs[7] = (vertexs[3] + vertexs[0]) / 2;
-            return vertexs;
+            vertices[4] = (vertices[0] + vertices[1]) / 2;
+            vertices[5] = (vertices[1] + vertices[2]) / 2;
+            vertices[6] = (vertices[2] + vertices[3]) / 2;
+            vertices[7] = (vertices[3] + vertices[0]) / 2;
+            return vertices;
         }
         #endregion 获取包围盒底部8个顶点坐标
 

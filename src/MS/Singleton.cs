@@ -11,7 +11,7 @@ namespace MS
     {
         private static T ins;
         private static GameObject root;
-        private const string SINGTON = "Sington";
+        private const string SINGLETON_ROOT_NAME = "Sington";
 
         /// <summary>
         /// 单例对象
@@ -60,13 +60,13 @@ namespace MS
             {
                 if (root == null)
                 {
-                    root = GameObject.Find(SINGTON);
+                    root = GameObject.Find(SINGLETON_ROOT_NAME);
 
                     if (root == null)
                     {
                         // The root is created only when none exists by name, and it is kept across
                         // scene loads.
-                        root = new GameObject(SINGTON);
+                        root = new GameObject(SINGLETON_ROOT_NAME);
 
                         // 切换场景不销毁
                         UnityEngine.Object.DontDestroyOnLoad(root);
