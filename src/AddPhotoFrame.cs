@@ -115,7 +115,7 @@ public partial class AddPhotoFrame : MonoBehaviour
             WebRequestCertHandle certHandle = new WebRequestCertHandle();
             // A custom certificate handler decides whether the server's TLS certificate is
             // accepted for this request.
-            request.certificateHandler = (UnityEngine.Networking.CertificateHandler)certHandle;
+            request.certificateHandler = certHandle;
             // These Access-Control headers are sent on the request itself.
             request.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
             request.SetRequestHeader("Access-Control-Max-Age", "3600");

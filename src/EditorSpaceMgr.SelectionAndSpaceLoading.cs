@@ -122,8 +122,7 @@ public partial class EditorSpaceMgr : Entity
                             // Maps ArtType to ObjectType by enum name. Enum.Parse throws
                             // ArgumentException if ObjectType has no member with the same name, so
                             // every ArtType value needs a matching ObjectType member.
-                            var enumArtType = (ObjectType)Enum.Parse(typeof(ObjectType), strArt);
-                            objectType1 = enumArtType;
+                            objectType1 = (ObjectType)Enum.Parse(typeof(ObjectType), strArt);
                         }
                         // The same three-way pattern appears throughout. A panel that was never
                         // created or is hidden is opened through Open2DUI, and a visible one is
@@ -184,8 +183,7 @@ public partial class EditorSpaceMgr : Entity
                                 else
                                 {
                                     var strArt = artCtrl.artType.ToString();
-                                    var enumArtType = (ObjectType)Enum.Parse(typeof(ObjectType), strArt);
-                                    objectType1 = enumArtType;
+                                    objectType1 = (ObjectType)Enum.Parse(typeof(ObjectType), strArt);
                                 }
                                 Debugger.Log("objectType1========" + objectType1.ToString());
                                 Debugger.Log("currSelectedObj.name1========" + LocalData.currSelectedObj.name);

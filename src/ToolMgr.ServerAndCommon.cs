@@ -799,7 +799,7 @@ public partial class ToolMgr : MS.Entity
     }
     private static double Rad(double d)
     {
-        return (double)d * Math.PI / 180d;
+        return d * Math.PI / 180d;
     }
 
     /// <summary>
@@ -888,8 +888,7 @@ public partial class ToolMgr : MS.Entity
             catch
             {
                 // Falls back to MeshRenderer only, if collecting every Renderer type throws.
-                Renderer[] meshRenderers = gameObject_P.GetComponentsInChildren<MeshRenderer>(true);
-                renderers = meshRenderers;
+                renderers = gameObject_P.GetComponentsInChildren<MeshRenderer>(true);
             }
 
             if (renderers.Length == 0)

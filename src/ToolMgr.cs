@@ -548,7 +548,7 @@ public partial class ToolMgr : Entity
                 RenderTexture.active = rt;
                 Graphics.Blit(tex, rt);
                 Texture2D nTexture = new Texture2D(cellTexNormalSize[0], cellTexNormalSize[1]);
-                nTexture.ReadPixels(new Rect(0, 0, (int)cellTexNormalSize[0], (int)cellTexNormalSize[1]), 0, 0);
+                nTexture.ReadPixels(new Rect(0, 0, cellTexNormalSize[0], cellTexNormalSize[1]), 0, 0);
                 nTexture.Apply();
 
                 // The name passed on is the file title up to its first dot, so "a.b.jpg" gives
@@ -638,7 +638,7 @@ public partial class ToolMgr : Entity
                 RenderTexture.active = rt;
                 Graphics.Blit(tex, rt);
                 Texture2D nTexture = new Texture2D(cellTexNormalSize[0], cellTexNormalSize[1]);
-                nTexture.ReadPixels(new Rect(0, 0, (int)cellTexNormalSize[0], (int)cellTexNormalSize[1]), 0, 0);
+                nTexture.ReadPixels(new Rect(0, 0, cellTexNormalSize[0], cellTexNormalSize[1]), 0, 0);
                 nTexture.Apply();
 
                 var cellNormalName = ofn.fileTitle.Split('.')[0];
@@ -756,7 +756,7 @@ public partial class ToolMgr : Entity
                 RenderTexture.active = rt;
                 Graphics.Blit(posterTexture, rt);
                 Texture2D nTexture = new Texture2D(myTexNormalSize[0], myTexNormalSize[1]);
-                nTexture.ReadPixels(new Rect(0, 0, (int)myTexNormalSize[0], (int)myTexNormalSize[1]), 0, 0);
+                nTexture.ReadPixels(new Rect(0, 0, myTexNormalSize[0], myTexNormalSize[1]), 0, 0);
                 nTexture.Apply();
 
                 string cellNormalName = System.IO.Path.GetFileNameWithoutExtension(ofn.file);

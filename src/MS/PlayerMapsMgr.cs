@@ -840,8 +840,7 @@ namespace MS
                                 string artTypeStr = LocalData.currSelectedObj.GetComponent<ArtCtrl>().artType.ToString();
                                 // Enum.Parse needs the ArtType name to also exist in ObjectType,
                                 // or it throws ArgumentException.
-                                ObjectType artTypeObjType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
-                                objType = artTypeObjType;
+                                objType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
                             }
 
                             // The same pattern is used throughout: open the panel when it is
@@ -992,8 +991,7 @@ namespace MS
                                             {
                                                 currArtCtrl = LocalData.currSelectedObj.GetComponent<ArtCtrl>();
                                                 string artTypeStr = currArtCtrl.artType.ToString();
-                                                ObjectType artTypeObjType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
-                                                objType = artTypeObjType;
+                                                objType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
                                             }
 
                                             if (SingletonMono<UIMgr>.Ins.GetUI<UISetSpaceInfo>() != null)
@@ -1072,8 +1070,7 @@ namespace MS
                                             else
                                             {
                                                 string artTypeStr = currArtCtrl.artType.ToString();
-                                                ObjectType artTypeObjType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
-                                                objType = artTypeObjType;
+                                                objType = (ObjectType)Enum.Parse(typeof(ObjectType), artTypeStr);
                                             }
 
 

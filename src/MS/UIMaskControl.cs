@@ -34,8 +34,7 @@ namespace MS
         {
             // The value is a fraction from 0 to 1. For example, 0.456 shows as "45.6%" and sets
             // the slider to 0.456.
-            string s = (value * 100).ToString("f1");
-            textProgress.text = s + "%";
+            textProgress.text = (value * 100).ToString("f1") + "%";
             sliderProgress.value = value;
             rootProgress.SetActive(true);
             Show(true);

@@ -337,8 +337,7 @@ namespace MS
             // Projects through the effects camera to the screen, then back out through the main
             // camera. Depth comes from the screen z of the first projection.
             Vector3 posScreen = cameraEffects.WorldToScreenPoint(pos2);
-            Vector3 pos3 = ConvertScreen2World(posScreen);
-            return pos3;
+            return ConvertScreen2World(posScreen);
         }
 
         /// <summary>
@@ -347,16 +346,14 @@ namespace MS
         public Vector3 ConvertPos3To2(Vector3 pos3)
         {
             Vector3 posScreen = Camera.main.WorldToScreenPoint(pos3);
-            Vector3 pos2 = ConvertScreen2UI(posScreen);
-            return pos2;
+            return ConvertScreen2UI(posScreen);
         }
 
         public Vector3 ConvertScreen2World(Vector3 posScreen)
         {
             // posScreen.z is the distance from the main camera; with z 0 every point lands at the
             // camera position.
-            Vector3 pos3 = Camera.main.ScreenToWorldPoint(posScreen);
-            return pos3;
+            return Camera.main.ScreenToWorldPoint(posScreen);
         }
 
         public Vector3 ConvertScreen2UI(Vector3 posScreen)

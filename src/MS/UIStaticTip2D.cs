@@ -85,7 +85,7 @@ namespace MS
             // args[0] must be present; Open with no arguments throws here.
             content = args[0].ToString();
 
-            SetContent((string) content);
+            SetContent(content);
         }
 
         #region 按钮点击事件
