@@ -52,6 +52,6 @@ namespace TexasHoldemPoker
         public const byte Ranking = 127;
         public const byte DediciencyChips = 128;
         public const byte AbNormalTerminationGameOver = 130;
-        public const byte MachSettlement = 131;
+        public const byte MatchSettlement = 131;
     }
 }

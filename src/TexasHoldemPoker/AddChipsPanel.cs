@@ -46,7 +46,7 @@ namespace TexasHoldemPoker
             {
                 // The panel stays open after this request; closing it is left to whatever handles
                 // the response.
-                MessageSendScript.RequsetAddChip();
+                MessageSendScript.RequestAddChip();
             });
         }
 

@@ -49,7 +49,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 亮牌：以原色完整显示
         /// </summary>
-        public void LightCardPerfab()
+        public void LightCardPrefab()
         {
             gameObject.SetActive(true);
             mCardImage.color = Color.white;

@@ -29,7 +29,7 @@ namespace TexasHoldemPoker
 
         private PlayerChipsPool mPlayerChipsPool;
         
-        public PlayerChipsPool BetPlayerid
+        public PlayerChipsPool PlayerChipsPool
         {
             set
             {
@@ -41,7 +41,7 @@ namespace TexasHoldemPoker
         {
             set
             {
-                // Setting the pot starts the move at once, so assign BetPlayerid first or the
+                // Setting the pot starts the move at once, so assign PlayerChipsPool first or the
                 // stack is destroyed instead of returned when it arrives.
                 mMainPot = value;
                 MoveToMainPot();
@@ -57,7 +57,7 @@ namespace TexasHoldemPoker
         }
 
         /// <summary>
-        /// Cleared on enable because pooled instances come back from PutBetChipsChips carrying the
+        /// Cleared on enable because pooled instances come back from PutBetChipsPoint carrying the
         /// previous round's pot target.
         /// </summary>
         private void OnEnable()
@@ -108,7 +108,7 @@ namespace TexasHoldemPoker
                 TexasDesk.instance.DestroyGameObject(this.gameObject);
                 return;
             }
-            mPlayerChipsPool.PutBetChipsChips(this.gameObject);
+            mPlayerChipsPool.PutBetChipsPoint(this.gameObject);
             
         }
 
@@ -137,9 +137,9 @@ namespace TexasHoldemPoker
         }
 
         /// <summary>
-        /// Moves every chip out of its slot into _list and under _perfab, leaving all slots empty.
+        /// Moves every chip out of its slot into _list and under _parent, leaving all slots empty.
         /// </summary>
-        public void AddBetChipList(List<GameObject> _list, Transform _perfab)
+        public void AddBetChipList(List<GameObject> _list, Transform _parent)
 
         {
             for (int i = 0; i < mChipPointList.Count; i++)
@@ -149,7 +149,7 @@ namespace TexasHoldemPoker
 
                 {
                     _list.Add(mChipPointList[i].transform.GetChild(0).gameObject);
-                    _list.Last().transform.SetParent(_perfab);
+                    _list.Last().transform.SetParent(_parent);
                     _list.Last().transform.localPosition = Vector3.zero;
                 }
             }

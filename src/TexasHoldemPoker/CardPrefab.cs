@@ -83,7 +83,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Waits one frame before reparenting to the fold target and starting the move.
         /// </summary>
-        public System.Collections.IEnumerator SetFlodTransform(Transform transform)
+        public System.Collections.IEnumerator SetFoldTransform(Transform transform)
         {
             yield return null;
             mSendCD = SendCD.Start;
@@ -209,7 +209,7 @@ namespace TexasHoldemPoker
                         }
 
                         //告诉服务器发公共牌发完了
-                        MessageSendScript.RequsetPublicCarddisplayCompleted(mCard);
+                        MessageSendScript.RequestPublicCarddisplayCompleted(mCard);
                         break;
                     case CardAction.UnPublicCard:
                         Debugger.Log("发牌到达玩家座位");

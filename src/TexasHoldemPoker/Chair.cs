@@ -212,7 +212,7 @@ namespace TexasHoldemPoker
             if (mPlayerCardPool.PlayerInfo.UserId == TexasDesk.instance.CurrentPlayerID)
             {
                 // While the countdown animation already runs it is not restarted.
-                if (!mPlayerCardPool.CoundDownAnimetionAction)
+                if (!mPlayerCardPool.CountDownAnimationAction)
                 {
                     mPlayerCardPool.DesktopCalculatorShows(GameInfoConfig.GetBool(playerInfo.IsBot), playerInfo.RestTime);
                     if (mPlayerCardPool.PlayerInfo.UserId == GameInfoManager.PlayerId)

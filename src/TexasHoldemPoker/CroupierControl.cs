@@ -363,7 +363,7 @@ namespace TexasHoldemPoker
                 mPublicCardDic.Add(_card, await PlayingCardsPool.instance.TakeOutCard(_card));
                 mPublicCardDic[_card].GetComponent<CardPrefab>().PublicCard(_card, false,mDealPos.transform);
             }
-            TexasDeskInfoManager.UpdatePublicCerdInfo(GameControl.instance.HandId, _card);
+            TexasDeskInfoManager.UpdatePublicCardInfo(GameControl.instance.HandId, _card);
         }
         /// <summary>
         /// 发玩家牌
@@ -567,7 +567,7 @@ namespace TexasHoldemPoker
                 {
                     StartCoroutine(TexasDesk.instance.ChairList[i].PlayerCardPool.CloseNumberText());
                     TexasDesk.instance.ChairList[i].PlayerCardPool.ReturnMainPot(mBettingArea.transform);
-                    PlayerLeaveTexakDeskChipsPool.instance.CllectChips(mBettingArea.transform);
+                    PlayerLeaveTexakDeskChipsPool.instance.CollectChips(mBettingArea.transform);
                 }
             }
             // Waits longer, 2 s, when any seated player still has a bet pending on their stack, so
@@ -708,7 +708,7 @@ namespace TexasHoldemPoker
                     {
                         // Clears the previous winner's chips from the list first, so the WinChair
                         // loop below only points this winner's share at their chair.
-                        CloesWinChipList();
+                        CloseWinChipList();
                         if (mSettleUesrList[j].UpdateChip > 0)
                         {
                             GameControl.instance.GetPlayerControl(mSettleUesrList[j].UserId).GameAction = PlayerAnimationType.Win;
@@ -785,7 +785,7 @@ namespace TexasHoldemPoker
                 }
             }
         }
-        private void CloesWinChipList()
+        private void CloseWinChipList()
         {
             if (mWinChipList.Count > 0)
             {

@@ -162,15 +162,15 @@ namespace TexasHoldemPoker
                 //Show publicCard ui
                 GameBasePanel.instance.UILightPublicCard(joinGameResp.PublicCard[i]);
 
-                TexasDeskInfoManager.UpdatePublicCerdInfo(joinGameResp.HandId, joinGameResp.PublicCard[i]);
+                TexasDeskInfoManager.UpdatePublicCardInfo(joinGameResp.HandId, joinGameResp.PublicCard[i]);
             }
             TexasDeskInfoManager.InitPublicCardInfoDic(GameControl.instance.HandId);
             TexasDeskInfoManager.InitPlayerCardInfoDic();
             TexasDesk.instance.GamePlayerInfoList.Clear();
-            List<string> playerIDlIST = new List<string>(joinGameResp.PlayerInfo.Keys);
-            for (int i = 0; i < playerIDlIST.Count; i++)
+            List<string> playerIDList = new List<string>(joinGameResp.PlayerInfo.Keys);
+            for (int i = 0; i < playerIDList.Count; i++)
             {
-                TexasDesk.instance.GamePlauerInfo = joinGameResp.PlayerInfo[playerIDlIST[i]];
+                TexasDesk.instance.GamePlayerInfo = joinGameResp.PlayerInfo[playerIDList[i]];
             }
             // Pot chips are drawn only when the display board countdown has run out (zero or
             // below).

@@ -92,7 +92,7 @@ namespace TexasHoldemPoker
             });  
             mRankingButton.onClick.AddListener(() => 
             {
-                MessageSendScript.RequsetRanking();
+                MessageSendScript.RequestRanking();
             });      
             mOperatingecordButton.onClick.AddListener(() => 
             {
@@ -187,7 +187,7 @@ namespace TexasHoldemPoker
             {
                 mChooseBettingMethod.SetActive(_value);
             }
-            mUICountDown.GetComponent<UICountDown>().ConutDownAction(_value,_time);
+            mUICountDown.GetComponent<UICountDown>().CountDownAction(_value,_time);
             if(!_value)
             {
                 if(mBettingPanel.activeSelf)
@@ -293,7 +293,7 @@ namespace TexasHoldemPoker
                 {
                     if(mUICardList[i].Layout == _layout)
                     {
-                        mUICardList[i].LightCardPerfab();
+                        mUICardList[i].LightCardPrefab();
                     }
                 }
             }

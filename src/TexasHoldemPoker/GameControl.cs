@@ -159,7 +159,7 @@ namespace TexasHoldemPoker
         /// Drains queued join responses, at most nine per call with a 100 ms pause between them;
         /// anything left stays queued for the next call.
         /// </summary>
-        public  async Task LoadPlayerAvawtar(Dictionary<string, PlayerInfo> _gamePlayerDic)
+        public  async Task LoadPlayerAvatar(Dictionary<string, PlayerInfo> _gamePlayerDic)
         {
             int counter = 0;
             while (GameManager.LoadPlayerInfoQueue.Count > 0)
@@ -223,7 +223,7 @@ namespace TexasHoldemPoker
             else
             {
                 mPlayerDic[_newplayer.UserId].PlayerInfo = _newplayer;
-                mPlayerDic[_newplayer.UserId].PleaseReceiveFollowingInfor();
+                mPlayerDic[_newplayer.UserId].PleaseReceiveFollowingInfo();
             }
         }
 

@@ -337,9 +337,9 @@ namespace TexasHoldemPoker
             {
                 // One chip prefab stands for 50 chips, and the count is capped at 180. Example:
                 // 4000 gives 80, 500 gives 10, 9000 or more gives 180.
-                if (_dragInChip / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER < ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS)
+                if (_dragInChip / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER < ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS)
                 {
-                    int dragInChip = _dragInChip / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER;
+                    int dragInChip = _dragInChip / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER;
                     // Amounts under 100, including 0, still show 2 prefabs. Negative amounts fall
                     // through and give 0 or a negative count.
                     if (dragInChip >= 0 && dragInChip <= 1)
@@ -348,7 +348,7 @@ namespace TexasHoldemPoker
                     }
                     else
                     {
-                        return _dragInChip / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER;
+                        return _dragInChip / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER;
                     }
                 }
                 else
@@ -370,18 +370,18 @@ namespace TexasHoldemPoker
         {
             if (LoadGameInfoConfig() != null)
             {
-                if (_dragInChip / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER < ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS)
+                if (_dragInChip / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER < ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS)
                 {
                     // Number of stacks of 30 prefabs, plus one. Example: 4000 gives 80 prefabs, 80
                     // / 30 = 2, plus 1 gives 3 stacks.
-                    return (_dragInChip / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER) / ROOM_INFO.SRACK_CHIPS_QUANTITY_CHIPS + 1;
+                    return (_dragInChip / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER) / ROOM_INFO.STACK_CHIPS_QUANTITY_CHIPS + 1;
 
                 }
                 else
                 {
                     // At the cap a flat 6 is returned. Below the cap the largest result is 179 /
                     // 30 + 1 = 6, so both branches agree at the limit.
-                    return ROOM_INFO.MAXIMUN_LOADING_START_CHIPS_NUMBER;
+                    return ROOM_INFO.MAXIMUM_LOADING_START_CHIPS_NUMBER;
                 }
             }
 

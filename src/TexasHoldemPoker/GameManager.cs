@@ -92,7 +92,7 @@ namespace TexasHoldemPoker
                     card.GetComponent<CardPrefab>().PublicCard(mJoinGameResp.PublicCard[i],
                         true, TexasDesk.instance.GetPublicCardPos(mJoinGameResp.PublicCard[i].CardIndex).transform);
                     GameBasePanel.instance.UILightPublicCard(mJoinGameResp.PublicCard[i]);
-                    TexasDeskInfoManager.UpdatePublicCerdInfo(mJoinGameResp.HandId, mJoinGameResp.PublicCard[i]);
+                    TexasDeskInfoManager.UpdatePublicCardInfo(mJoinGameResp.HandId, mJoinGameResp.PublicCard[i]);
                 }
                 TexasDeskInfoManager.InitPublicCardInfoDic(GameControl.instance.HandId);
                 TexasDeskInfoManager.InitPlayerCardInfoDic();
@@ -100,9 +100,9 @@ namespace TexasHoldemPoker
                 List<string> playerid = new List<string>(mJoinGameResp.PlayerInfo.Keys);
                 for (int i = 0; i < playerid.Count; i++)
                 {
-                    // GamePlauerInfo is assigned once per player. Each assignment hands one player
+                    // GamePlayerInfo is assigned once per player. Each assignment hands one player
                     // to the desk after GamePlayerInfoList was cleared above.
-                    TexasDesk.instance.GamePlauerInfo = mJoinGameResp.PlayerInfo[playerid[i]];
+                    TexasDesk.instance.GamePlayerInfo = mJoinGameResp.PlayerInfo[playerid[i]];
                 }
                 // This repeats the participation check from the enclosing block on the same player
                 // id, after the desk player list has been rebuilt.
@@ -113,7 +113,7 @@ namespace TexasHoldemPoker
             }
             if (GameControl.instance != null)
             {
-                await GameControl.instance.LoadPlayerAvawtar(mGamePlayerDic);
+                await GameControl.instance.LoadPlayerAvatar(mGamePlayerDic);
             }
             // The next-step decision is replayed only for a player not in this hand. 100 is the
             // action number passed on to UpdatePlayerCards.
@@ -260,7 +260,7 @@ namespace TexasHoldemPoker
                     {
                         mGamePlayerDic[idList[i]] = joinGameResp.PlayerInfo[idList[i]];
                         playerControl.PlayerInfo = joinGameResp.PlayerInfo[idList[i]];
-                        playerControl.PleaseReceiveFollowingInfor();
+                        playerControl.PleaseReceiveFollowingInfo();
                         // TakenSeatList is appended to, not deduplicated, so calling this twice
                         // for the same id adds the player twice.
                         mTakenSeatList.Add(joinGameResp.PlayerInfo[idList[i]]);
@@ -323,13 +323,13 @@ namespace TexasHoldemPoker
                 // Cards are dealt round by round: every player's card with CardIndex 1, then every
                 // player's card with CardIndex 2. This matches dealing one card around the table
                 // at a time.
-                for (int positon = 0; positon < 2; positon++)
+                for (int position = 0; position < 2; position++)
                 {
                     for (int index = 0; index < _PlayerCard.Count; index++)
                     {
                         for (int i = 0; i < _PlayerCard[index].Card.Count; i++)
                         {
-                            if (_PlayerCard[index].Card[i].CardIndex == (positon + 1))
+                            if (_PlayerCard[index].Card[i].CardIndex == (position + 1))
                             {
                                 //有玩家牌发
                                 await TexasDesk.instance.CroupierControl.GetPlayerCard(_PlayerCard[index].Card[i], _PlayerCard[index].UserId);
@@ -399,7 +399,7 @@ namespace TexasHoldemPoker
                             //显示牌
                             await TexasDesk.instance.UpdatePlayerCards(joinGameResp.UserSettlementResult, actionNum);
                             //播放 牌动画
-                            await TexasDesk.instance.StartAccont(GameInfoConfig.GetBool(joinGameResp.WhetherShowCards), 0);
+                            await TexasDesk.instance.StartAccount(GameInfoConfig.GetBool(joinGameResp.WhetherShowCards), 0);
                         }
                         else
                         {
@@ -814,7 +814,7 @@ namespace TexasHoldemPoker
             return false;
         }
 
-        public static void CloseDicPanal()
+        public static void CloseDicPanel()
         {
             if (LoadedPanelDic.Count > 0)
             {

@@ -79,7 +79,7 @@ namespace TexasHoldemPoker
                 {
                     GameUIManage.ShowUIPanel(PanelName.Set); 
                 }
-                MessageSendScript.RequsetSet(GetSetAction.Game);
+                MessageSendScript.RequestSet(GetSetAction.Game);
                 GameUIManage.DisPanel(PanelName.MianMenuList);
             });
         }

@@ -43,7 +43,7 @@ namespace TexasHoldemPoker
         private AudioClip mChipAudioClip;
 
         //数据初始化
-        public static GameMusicConfig LoadGameMuiceConfig()
+        public static GameMusicConfig LoadGameMusicConfig()
         {
             // Same loading rule as GameInfoConfig: mConfig is never set here, so the asset comes
             // through Resources.Load and is null if missing.
@@ -63,7 +63,7 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         public static AudioClip GetChipMusic()
         {
-            GameMusicConfig config = LoadGameMuiceConfig();
+            GameMusicConfig config = LoadGameMusicConfig();
             if (config != null)
             {
                 // Returns null if the clip is not assigned; callers should handle that before
@@ -81,7 +81,7 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         public static AudioClip GetGameBGMusic(PanelName _panelName)
         {
-            GameMusicConfig config = LoadGameMuiceConfig();
+            GameMusicConfig config = LoadGameMusicConfig();
             if (config != null)
             {
                 // First entry whose panel matches wins; a panel with no entry gets null, so no
@@ -105,7 +105,7 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         public static AudioClip GetGamePlayerMusic(PlayerAction _playerAction, OutfitGender _outfitGender)
         {
-            GameMusicConfig config = LoadGameMuiceConfig();
+            GameMusicConfig config = LoadGameMusicConfig();
             if (config != null)
             {
                 for (int i = 0; i < config.mPlayerBotMusicList.Count; i++)
@@ -130,7 +130,7 @@ namespace TexasHoldemPoker
         /// <returns></returns>
         public static AudioClip GetRaiseSoundEffectList(RaiseSoundEffectAction _raiseSoundEffectAction, OutfitGender _outfitGender)
         {
-            GameMusicConfig config = LoadGameMuiceConfig();
+            GameMusicConfig config = LoadGameMusicConfig();
             if (config != null)
             {
                 for (int i = 0; i < config.mRaiseSoundEffectList.Count; i++)

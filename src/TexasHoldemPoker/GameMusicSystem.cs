@@ -7,7 +7,7 @@ namespace TexasHoldemPoker
     /// </summary>
     public class GameMusicSystem : MonoBehaviour
     {
-        Dictionary<GameMusic, AudioSource> mGameMuiceDic = new Dictionary<GameMusic, AudioSource>();
+        Dictionary<GameMusic, AudioSource> mGameMusicDic = new Dictionary<GameMusic, AudioSource>();
         public static GameMusicSystem instance;
         void Awake()
         {
@@ -16,48 +16,48 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Rebuilt as a new list on every access, including each loop iteration below.
         /// </summary>
-        List<GameMusic> mGameMuiceList => new List<GameMusic>(mGameMuiceDic.Keys);
+        List<GameMusic> mGameMusicList => new List<GameMusic>(mGameMusicDic.Keys);
         public void BuildAudioSource(GameMusic _gameMusic)
         {
             // Add throws on a channel that already exists; PlayMusic only calls this for new
             // channels.
-            mGameMuiceDic.Add(_gameMusic, gameObject.AddComponent<AudioSource>()) ;
+            mGameMusicDic.Add(_gameMusic, gameObject.AddComponent<AudioSource>()) ;
         }
         public void PlayMusic(GameMusic _gameMusic, AudioClip _audioClip)
         {
-            if (mGameMuiceDic.ContainsKey(_gameMusic))
+            if (mGameMusicDic.ContainsKey(_gameMusic))
             {
-                mGameMuiceDic[_gameMusic].clip = _audioClip;
+                mGameMusicDic[_gameMusic].clip = _audioClip;
                 UpdateAudioSource(_gameMusic);   
-                mGameMuiceDic[_gameMusic].Play();
+                mGameMusicDic[_gameMusic].Play();
                 // Only background music loops; other channels play once.
                 if(_gameMusic == GameMusic.BGMuice)
                 {
-                    mGameMuiceDic[GameMusic.BGMuice].loop = true;
+                    mGameMusicDic[GameMusic.BGMuice].loop = true;
                 }
             }
             else
             {
                 BuildAudioSource(_gameMusic);
-                mGameMuiceDic[_gameMusic].clip = _audioClip;
+                mGameMusicDic[_gameMusic].clip = _audioClip;
                 UpdateAudioSource(_gameMusic);
-                mGameMuiceDic[_gameMusic].Play();
+                mGameMusicDic[_gameMusic].Play();
                 if (_gameMusic == GameMusic.BGMuice)
                 {
-                    mGameMuiceDic[GameMusic.BGMuice].loop = true;
+                    mGameMusicDic[GameMusic.BGMuice].loop = true;
                 }
             }
         }
         public void UpdateAudioSource(GameMusic _gameMusic)
         {
             // Stored volume is a 0–100 value; e.g. 50 gives an AudioSource volume of 0.5.
-            mGameMuiceDic[_gameMusic].volume = GameInfoManager.GetAudioSourceVolume(_gameMusic) / 100f;
+            mGameMusicDic[_gameMusic].volume = GameInfoManager.GetAudioSourceVolume(_gameMusic) / 100f;
         }
-        public void UpdateAllAudioSourceVloume()
+        public void UpdateAllAudioSourceVolume()
         {
-            for (int i = 0; i < mGameMuiceList.Count; i++)
+            for (int i = 0; i < mGameMusicList.Count; i++)
             {
-                mGameMuiceDic[mGameMuiceList[i]].volume = GameInfoManager.GetAudioSourceVolume(mGameMuiceList[i]) / 100f;
+                mGameMusicDic[mGameMusicList[i]].volume = GameInfoManager.GetAudioSourceVolume(mGameMusicList[i]) / 100f;
             }
         }
     }

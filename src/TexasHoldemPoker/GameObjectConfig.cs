@@ -101,9 +101,9 @@ namespace TexasHoldemPoker
         // 牌桌预制体
         public static GameObject LoadTexasDesk => LoadGameObjectConfig().mTexasDesk;
         //玩家头像
-        public static Sprite GetPlayerHaedImage => LoadGameObjectConfig().mPlayerHeadImage;
+        public static Sprite GetPlayerHeadImage => LoadGameObjectConfig().mPlayerHeadImage;
         // 结算玩家信息
-        public static GameObject PlayerHaveShewdown => LoadGameObjectConfig().mPlayerHaveShewdown;
+        public static GameObject PlayerHaveShowdown => LoadGameObjectConfig().mPlayerHaveShewdown;
         
         // 所有动作名称
         public static List<AnimatorNameClass> AnimatorNameClassList => LoadGameObjectConfig().mAnimatorNameClassList;

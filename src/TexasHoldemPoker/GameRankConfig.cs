@@ -52,11 +52,11 @@ namespace TexasHoldemPoker
                 {
                     return _content.sizeDelta.y;
                 }
-                var rankInfoContentConfig = rankContentConfig.mRankInfoPerfab.GetComponent<RectTransform>().sizeDelta.y;
+                var rankInfoHeight = rankContentConfig.mRankInfoPerfab.GetComponent<RectTransform>().sizeDelta.y;
 
-                if (_rankPlayerNumber * rankInfoContentConfig + (_rankPlayerNumber - 1) * 5 > _content.sizeDelta.y)
+                if (_rankPlayerNumber * rankInfoHeight + (_rankPlayerNumber - 1) * 5 > _content.sizeDelta.y)
                 {
-                    return _rankPlayerNumber * rankInfoContentConfig + (_rankPlayerNumber - 1) * 5;
+                    return _rankPlayerNumber * rankInfoHeight + (_rankPlayerNumber - 1) * 5;
                 }
                 else
                 {
@@ -80,11 +80,11 @@ namespace TexasHoldemPoker
                 if (matchPlayerNumber == 0)
                     return content.sizeDelta.y;
                 
-                float rankInfoContentConfig = rankContentConfig.mRankElement.GetComponent<RectTransform>().sizeDelta.y;
+                float rankElementHeight = rankContentConfig.mRankElement.GetComponent<RectTransform>().sizeDelta.y;
 
-                if (matchPlayerNumber * rankInfoContentConfig + (matchPlayerNumber - 1) * 5 > content.sizeDelta.y)
+                if (matchPlayerNumber * rankElementHeight + (matchPlayerNumber - 1) * 5 > content.sizeDelta.y)
                 {
-                    return matchPlayerNumber * rankInfoContentConfig + (matchPlayerNumber - 1) * 5;
+                    return matchPlayerNumber * rankElementHeight + (matchPlayerNumber - 1) * 5;
                 }
                 else
                 {

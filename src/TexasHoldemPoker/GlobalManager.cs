@@ -439,10 +439,10 @@ namespace TexasHoldemPoker {
                 {
                     // Every public card is recorded for the current hand before the missing slots
                     // are redrawn from it.
-                    TexasDeskInfoManager.UpdatePublicCerdInfo(GameControl.instance.HandId, globalControl.PublicCard[i]);
+                    TexasDeskInfoManager.UpdatePublicCardInfo(GameControl.instance.HandId, globalControl.PublicCard[i]);
                 }
 
-                TexasDeskInfoManager.PublicCardInfoDicede(GameControl.instance.HandId, globalControl.PublicCard);
+                TexasDeskInfoManager.PublicCardInfoDecide(GameControl.instance.HandId, globalControl.PublicCard);
                 // The keys are copied because the awaited JudgePublicCard calls may change the
                 // dictionary.
                 List<int> list = new List<int>(mPublicCardDeficiencyDic.Keys);

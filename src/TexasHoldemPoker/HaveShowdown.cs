@@ -144,13 +144,13 @@ namespace TexasHoldemPoker
             for (int i = 0; i < playerCard.Card.Count; i++)
 
             {
-                UICard mSCard =
+                UICard uiCard =
                     mPlayerCardList.Find((UICard s) => s.CardIndex == playerCard.Card[i].CardIndex);
 
-                if (mSCard != null)
+                if (uiCard != null)
 
                 {
-                    mSCard.CardSprite = playerCard.Card[i];
+                    uiCard.CardSprite = playerCard.Card[i];
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace TexasHoldemPoker
         void Awake()
         {
             instance = this;
-            // Uses the one-player layout at load. LoadingSettleUserPerfab resizes it later for the
+            // Uses the one-player layout at load. LoadingSettleUserPrefab resizes it later for the
             // real count. A null context leaves the prefab's own layout as it is.
             HaveShowdownContext haveShowdownContext = GamePopUIConfig.GetHaveShowdownContext(1);
             if (haveShowdownContext == null)
@@ -136,7 +136,7 @@ namespace TexasHoldemPoker
         /// Adds a row for each settled user not already shown, matched by UserId. Calling it again
         /// for the same hand therefore adds no duplicates. Rows are not removed here.
         /// </summary>
-        public async Task LoadingSettleUserPerfab()
+        public async Task LoadingSettleUserPrefab()
         {
             ContentHeight(GamePopUIConfig.GetHaveShowdownContext(TexasDesk.instance.CroupierControl.SettleUesrList.Count));
             for (int i = 0; i < TexasDesk.instance.CroupierControl.SettleUesrList.Count; i++)
@@ -145,7 +145,7 @@ namespace TexasHoldemPoker
                 // settlement order.
                 if (mHaveShowdownList.Find(s => s.UserId == TexasDesk.instance.CroupierControl.SettleUesrList[i].UserId) == null)
                 {
-                    GameObject player = await LoadGameObjectManager.LoadGameObject(GameObjectConfig.PlayerHaveShewdown, mContent.transform);
+                    GameObject player = await LoadGameObjectManager.LoadGameObject(GameObjectConfig.PlayerHaveShowdown, mContent.transform);
                     player.transform.localScale = Vector3.one;
                     player.transform.localPosition = Vector3.zero;
                     // Added to the list before its info is set, so a later lookup by UserId finds

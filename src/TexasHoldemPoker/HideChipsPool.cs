@@ -23,7 +23,7 @@ namespace TexasHoldemPoker
         /// Loads a pool object when the id is missing or its stored object is null; an existing
         /// object is kept.
         /// </summary>
-        public async Task BuildPlayerCardPool(string _id)
+        public async Task BuildPlayerChipsPool(string _id)
         {
             if (!mPlayerChipsPoolDic.ContainsKey(_id))
             {
@@ -46,14 +46,14 @@ namespace TexasHoldemPoker
         {
             if (!mPlayerChipsPoolDic.ContainsKey(_id))
             {
-                BuildPlayerCardPool(_id);
+                BuildPlayerChipsPool(_id);
                 return DecidePlayerChipsPool(_id);
             }
             else
             {
                 if (mPlayerChipsPoolDic[_id] is null)
                 {
-                    BuildPlayerCardPool(_id);
+                    BuildPlayerChipsPool(_id);
                 }
                 return DecidePlayerChipsPool(_id);
             }

@@ -164,7 +164,7 @@ namespace TexasHoldemPoker {
         /// <returns></returns>
         public static void LoadImageFromUrl(Image _image)
         {
-            _image.sprite = GameObjectConfig.GetPlayerHaedImage;
+            _image.sprite = GameObjectConfig.GetPlayerHeadImage;
         }
 
 

@@ -99,14 +99,14 @@ namespace TexasHoldemPoker
         /// </summary>
         public void BuildPlayerRankElement()
         {
-            Google.Protobuf.Collections.RepeatedField<PlayerSettlement> mPlayerSettlementList = mMatchSettlementResp.PlayerSettlement;
+            Google.Protobuf.Collections.RepeatedField<PlayerSettlement> playerSettlementList = mMatchSettlementResp.PlayerSettlement;
             // Content is resized before the rows are added, using the height GameRankConfig
             // reports for this count.
-            ContentHeight(GameRankConfig.GetRankElementHeight(mPlayerSettlementList.Count, mContent.GetComponent<RectTransform>()));
-            if (mPlayerSettlementList.Count > 0)
+            ContentHeight(GameRankConfig.GetRankElementHeight(playerSettlementList.Count, mContent.GetComponent<RectTransform>()));
+            if (playerSettlementList.Count > 0)
             {
                 mMatchIdText.text = mMatchSettlementResp.MatchId;
-                for (int i = 0; i < mPlayerSettlementList.Count; i++)
+                for (int i = 0; i < playerSettlementList.Count; i++)
                 {
                     GameObject rankelement = Instantiate(GameRankConfig.RankElement);
                     // The row is parented after Instantiate, so its local position and scale are
@@ -114,11 +114,11 @@ namespace TexasHoldemPoker
                     rankelement.transform.SetParent(mContent);
                     rankelement.transform.localPosition = Vector3.zero;
                     rankelement.transform.localScale = Vector3.one;
-                    rankelement.GetComponent<RankElement>().PlayerSettlement = mPlayerSettlementList[i];
+                    rankelement.GetComponent<RankElement>().PlayerSettlement = playerSettlementList[i];
                     rankelement.GetComponent<RankElement>().SetRankElementInfo();
                     // Dictionary.Add throws on a repeated PlayerId. This happens if the response
                     // lists a player twice or if this runs again without clearing.
-                    mPlayerRankElementDic.Add(mPlayerSettlementList[i].PlayerId, rankelement.GetComponent<RankElement>());
+                    mPlayerRankElementDic.Add(playerSettlementList[i].PlayerId, rankelement.GetComponent<RankElement>());
                 }
             }
         }

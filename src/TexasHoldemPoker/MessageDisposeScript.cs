@@ -72,7 +72,7 @@ namespace TexasHoldemPoker
         /// 100
         /// </summary>
         /// <param name="matchTimeResp"></param>
-        public void DisPoseMatchTimeResp(MatchTimeResp matchTimeResp)
+        public void DisposeMatchTimeResp(MatchTimeResp matchTimeResp)
         {
             GameUIManage.ShowUIPanel(PanelName.SelectChairPanel);
             Scene _scene = SceneManager.GetSceneByName("PlayerMaps");
@@ -330,7 +330,7 @@ namespace TexasHoldemPoker
             {
                 GameInfoConfig.UpdateRoomPlayerInfo(_sendMessage.JoinGameResp);
                 GameManager.LoadPlayerInfoQueue.Enqueue(_sendMessage.JoinGameResp);
-                await GameControl.instance.LoadPlayerAvawtar(GameManager.GamePlayerDis);
+                await GameControl.instance.LoadPlayerAvatar(GameManager.GamePlayerDis);
             }
 
         }
@@ -580,7 +580,7 @@ namespace TexasHoldemPoker
         /// 108
         /// </summary>
         /// <param name="sendMessage"></param>
-        public void DispoePublicCard(SendMessage sendMessage)
+        public void DisposePublicCard(SendMessage sendMessage)
         {
 
             if (TexasDesk.instance == null) return;
@@ -633,7 +633,7 @@ namespace TexasHoldemPoker
                 GameManager.GameUserChipUpdate(_haveShowdownResp.UserSettlementResult);
                 TexasDesk.instance.CroupierControl.PublicCard = _haveShowdownResp.PublicCard;
                 await TexasDesk.instance.UpdatePlayerCards(_haveShowdownResp.UserSettlementResult, ActionNum.HaveShowdown);
-                await TexasDesk.instance.StartAccont(GetBool(_haveShowdownResp.WhetherShowCards), 2000);
+                await TexasDesk.instance.StartAccount(GetBool(_haveShowdownResp.WhetherShowCards), 2000);
             }
         }
 
@@ -752,7 +752,7 @@ namespace TexasHoldemPoker
                 case GetSetAction.Game:
                     GameInfoManager.SetResp = _setResp;
                     SetPanel.instance.InitSet = _setResp.Backgroud;
-                    GameMusicSystem.instance.UpdateAllAudioSourceVloume();
+                    GameMusicSystem.instance.UpdateAllAudioSourceVolume();
                     break;
 
             }
@@ -808,7 +808,7 @@ namespace TexasHoldemPoker
             if (operatingecordResp.HandId == GameControl.instance.HandId) return;
             Operatingecord.instance.PublicCardNumber = operatingecordResp.PublicCardNumber;
             Operatingecord.instance.SendMessageList = operatingecordResp.SendMessage;
-            Operatingecord.instance.LoadOperatingGrcordObjcet(operatingecordResp.OperatingecordHaveShowdown);
+            Operatingecord.instance.LoadOperatingRecordObject(operatingecordResp.OperatingecordHaveShowdown);
             Operatingecord.instance.SetMatchTime(operatingecordResp);
         }
 
@@ -872,7 +872,7 @@ namespace TexasHoldemPoker
             {
                 case NetworkDisconnectionAction.LinkNormal:
                     // A heartbeat is sent only while the socket object exists.
-                    if (MessageSendScript.Controller._webSocket != null) MessageSendScript.RequsetRespiratorySystem();
+                    if (MessageSendScript.Controller._webSocket != null) MessageSendScript.RequestRespiratorySystem();
                     App.instance.UpdatePlayerNetworkAction(PlayerNetworkAction.LinkNormal);
                     if (!TexasDesk.instance.IsGamePlayAnimator())
                     {
@@ -959,7 +959,7 @@ namespace TexasHoldemPoker
                     else
                     {
                         // A user with no chair is removed by id alone.
-                        TexasDesk.instance.LeaveTexasDaskString(pleaseExitGameResp.UserId[i]);
+                        TexasDesk.instance.LeaveTexasDeskString(pleaseExitGameResp.UserId[i]);
                     }
                 }
             }
@@ -1032,7 +1032,7 @@ namespace TexasHoldemPoker
 
 
 
-        public void DisposeMachSettlementResp(MatchSettlementResp matchSettlementResp)
+        public void DisposeMatchSettlementResp(MatchSettlementResp matchSettlementResp)
         {
             if (TexasDesk.instance == null) return;
 

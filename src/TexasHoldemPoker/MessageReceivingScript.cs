@@ -165,7 +165,7 @@ namespace TexasHoldemPoker
             switch (byte.Parse(_sendMessage.ActionNum))
             {
                 case 50://比赛报名倒计时响应
-                    MessageDisposeScript.instance.DisPoseMatchTimeResp(_sendMessage.MatchTimeResp);
+                    MessageDisposeScript.instance.DisposeMatchTimeResp(_sendMessage.MatchTimeResp);
                     break;
                 case 254://处理 websocket 响应  
                     MessageDisposeScript.instance.DisposeServiceResponse(_sendMessage.ServiceResponse);
@@ -193,7 +193,7 @@ namespace TexasHoldemPoker
                     await MessageDisposeScript.instance.DisposeBottomPour(_sendMessage);
                     break;
                 case 108://第一张公共牌
-                    MessageDisposeScript.instance.DispoePublicCard(_sendMessage);
+                    MessageDisposeScript.instance.DisposePublicCard(_sendMessage);
                     break;
                 case 109://结算
                     MessageDisposeScript.instance.DisposeHaveShowdown(_sendMessage.HandId, _sendMessage.HaveShowdownResp);
@@ -241,7 +241,7 @@ namespace TexasHoldemPoker
                     await MessageDisposeScript.instance.DisposeAbNormalTerminationGameOver(_sendMessage.AbNormalTerminationGameOverResp);
                     break;
                 case 131://比赛结算响应
-                    MessageDisposeScript.instance.DisposeMachSettlementResp(_sendMessage.MatchSettlementResp);
+                    MessageDisposeScript.instance.DisposeMatchSettlementResp(_sendMessage.MatchSettlementResp);
                     break;
                 default:
                     break;
@@ -267,7 +267,7 @@ namespace TexasHoldemPoker
                 App.instance.UpdateNetworkDisconnectionAction(true);
             if (GameControl.instance != null && GameControl.instance.GameAction == GameAction.Game_Playing)
             {
-                if (SendMessageHandidDeside(sendMessage.HandId))
+                if (SendMessageHandidDecide(sendMessage.HandId))
                 {
                     mGlobalControlList.Clear();
                     return;
@@ -305,7 +305,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// True only for a hand id of "0" or empty while exactly one player is in GamePlayerDis.
         /// </summary>
-        private bool SendMessageHandidDeside(string handid)
+        private bool SendMessageHandidDecide(string handid)
         {
             if (handid == "0" || handid == string.Empty)
             {

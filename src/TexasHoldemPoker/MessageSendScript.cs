@@ -99,7 +99,7 @@ namespace TexasHoldemPoker
             mController.SendMsg(sendMessage);
         }
 
-        public static void RequsetChooseSeatRep()
+        public static void RequestChooseSeatRep()
         {
             Debugger.Log(" 61 选择座位" + mController._webSocket);
             SendMessage sendMessage = new SendMessage();
@@ -143,8 +143,8 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 新玩家加入游戏
         /// </summary>
-        /// <param name="_playerActon"></param>
-        public static void HasAlreadyTakenSeat(int _playerActon)
+        /// <param name="_playerAction"></param>
+        public static void HasAlreadyTakenSeat(int _playerAction)
         {
             // Returns early while the link is broken, and during a crash-reconnect once a join
             // reply is already stored.
@@ -164,7 +164,7 @@ namespace TexasHoldemPoker
             joinGameReq.PlayerInfo = GameManager.GamePlayerInfo;
             // Writes the action onto the shared GamePlayerInfo object itself as well as onto the
             // request.
-            joinGameReq.PlayerInfo.PlayerAction = _playerActon;
+            joinGameReq.PlayerInfo.PlayerAction = _playerAction;
             Debugger.Log(GameInfoConfig.GetGameCrashedBool(TexasDesk.instance.GameCrashed));
             joinGameReq.NetworkReconnect = GameInfoConfig.GetGameCrashedBool(TexasDesk.instance.GameCrashed);
             sendMessage.JoinGameReq = joinGameReq;
@@ -209,17 +209,17 @@ namespace TexasHoldemPoker
             sendMessage.UserId = GameInfoConfig.PlayerInfo.UserId;
             sendMessage.HandId = GameControl.instance.HandId;
             sendMessage.SessionId = GameInfoManager.Session;
-            BottomPourReq batchBottomPourIng = new BottomPourReq();
-            batchBottomPourIng.SelectType = _selectType;
-            batchBottomPourIng.BottomPourNumber = _bottomPourNumber;
-            batchBottomPourIng.BottomPourStage = (int)TexasDesk.instance.AtPresentBotAction;
+            BottomPourReq bottomPourReq = new BottomPourReq();
+            bottomPourReq.SelectType = _selectType;
+            bottomPourReq.BottomPourNumber = _bottomPourNumber;
+            bottomPourReq.BottomPourStage = (int)TexasDesk.instance.AtPresentBotAction;
             // A bet equal to the chips brought to the table (DragInChip) is flagged as all-in; for
             // example 500 bet with 500 DragInChip gives "yes".
-            batchBottomPourIng.IsAllIn = _bottomPourNumber == GameBasePanel.instance.Chair.PlayerCardPool.PlayerInfo.DragInChip ? "yes" : "no";
-            batchBottomPourIng.NestUserId = TexasDesk.instance.NestBotPlayer(sendMessage.UserId);
-            batchBottomPourIng.AtPresentBotAction = GameObjectConfig.GetAtPresentBotAction(TexasDesk.instance.AtPresentBotAction);
-            batchBottomPourIng.HowManyTimesbottomPour = GameBasePanel.instance.Chair.PlayerCardPool.HowManyTimesbottomPour;
-            sendMessage.BottomPourReq = batchBottomPourIng;
+            bottomPourReq.IsAllIn = _bottomPourNumber == GameBasePanel.instance.Chair.PlayerCardPool.PlayerInfo.DragInChip ? "yes" : "no";
+            bottomPourReq.NestUserId = TexasDesk.instance.NestBotPlayer(sendMessage.UserId);
+            bottomPourReq.AtPresentBotAction = GameObjectConfig.GetAtPresentBotAction(TexasDesk.instance.AtPresentBotAction);
+            bottomPourReq.HowManyTimesbottomPour = GameBasePanel.instance.Chair.PlayerCardPool.HowManyTimesbottomPour;
+            sendMessage.BottomPourReq = bottomPourReq;
             // Stored before sending so the same request object can be resent by AgainBot.
             mBotSendMessage = sendMessage;
             Debugger.Log("发送下注信息" + sendMessage);
@@ -279,12 +279,12 @@ namespace TexasHoldemPoker
             Debugger.Log(" 108发送 handid ：" + GameControl.instance.HandId);
             sendMessage.HandId = GameControl.instance.HandId;
             sendMessage.SessionId = GameInfoManager.Session;
-            PublicCardReq publicCardHttp = new PublicCardReq();
-            publicCardHttp.AtPresentBotAction = _Action;
+            PublicCardReq publicCardReq = new PublicCardReq();
+            publicCardReq.AtPresentBotAction = _Action;
             // Sends the number of bet chips in this round along with the stage name from the
             // caller.
-            publicCardHttp.ChipCount = TexasDesk.instance.CroupierControl.RoundBetChipListCount;
-            sendMessage.PublicCardReq = publicCardHttp;
+            publicCardReq.ChipCount = TexasDesk.instance.CroupierControl.RoundBetChipListCount;
+            sendMessage.PublicCardReq = publicCardReq;
             mController.SendMsg(sendMessage);
         }
 
@@ -310,7 +310,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 公共牌展示完成  111 角色完成动画播放 并展示完毕 
         /// </summary>
-        public static void RequsetPublicCarddisplayCompleted(Card _card)
+        public static void RequestPublicCarddisplayCompleted(Card _card)
         {
             if (GameManager.GamePlayerInfo == null) return;
             // Only a player who takes part in this hand reports that a public card finished
@@ -355,7 +355,7 @@ namespace TexasHoldemPoker
         /// 113 游戏本局结束请求
         /// </summary>
         /// <param name="_handid"></param>
-        public static void RequsetCurrentGameOver(string _handid)
+        public static void RequestCurrentGameOver(string _handid)
         {
             // An empty hand id sends nothing, since the round-over request is tied to a hand.
             if (_handid == string.Empty) return;
@@ -376,7 +376,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 心跳  114
         /// </summary>
-        public static void RequsetRespiratorySystem()
+        public static void RequestRespiratorySystem()
         {
             if (GameManager.GamePlayerInfo == null) return;
             Debugger.Log(" 网络状态 " + mController._webSocket?.IsOpen);
@@ -411,7 +411,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 充值测试
         /// </summary>
-        public static void RequsetAddChip()
+        public static void RequestAddChip()
         {
             if (GameManager.GamePlayerInfo == null) return;
             SendMessage sendMessage = new SendMessage();
@@ -428,7 +428,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 设置
         /// </summary>
-        public static void RequsetSet(GetSetAction _getSetAction)
+        public static void RequestSet(GetSetAction _getSetAction)
         {
             // Stores the requested kind of setting before sending, apparently so the 120 reply can
             // be matched to it.
@@ -448,7 +448,7 @@ namespace TexasHoldemPoker
         /// 更新设置
         /// </summary>
         /// <param name="_set"></param>
-        public static void RequsetUpdateSet(Backgroud _set)
+        public static void RequestUpdateSet(Backgroud _set)
         {
             SendMessage sendMessage = new SendMessage();
             sendMessage.HandleNum = "1";
@@ -525,7 +525,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 获取全服排行榜
         /// </summary>
-        public static void RequsetRanking()
+        public static void RequestRanking()
         {
             if (GameManager.GamePlayerInfo == null) return;
             SendMessage sendMessage = new SendMessage();

@@ -143,14 +143,14 @@ namespace TexasHoldemPoker
         }
 
         // 返回操作记录序号
-        public static string GetHandidIndex(string _hangid)
+        public static string GetHandidIndex(string _handid)
         {
             var operatingRecordConfig = LoadOperatingRecordConfig();
             if (operatingRecordConfig != null)
             {
                 for (int i = 0; i < operatingRecordConfig.mHandIdList.Count; i++)
                 {
-                    if (operatingRecordConfig.mHandIdList[i] == _hangid)
+                    if (operatingRecordConfig.mHandIdList[i] == _handid)
                     {
                         return (i + 1).ToString();
                     }
@@ -186,7 +186,7 @@ namespace TexasHoldemPoker
         /// 获取Icon对象
         /// </summary>
         /// <param name="_byte"></param>
-        public static CardBotAction LoadCardAtionIcon(int _byte)
+        public static CardBotAction LoadCardActionIcon(int _byte)
         {
             var operatingRecordConfig = LoadOperatingRecordConfig();
             if (operatingRecordConfig != null)

@@ -202,7 +202,7 @@ namespace TexasHoldemPoker
         /// Rebuilds the list: old rows are destroyed first, the content is resized for the new
         /// count, then one row is created per showdown entry.
         /// </summary>
-        public void LoadOperatingGrcordObjcet(RepeatedField<OperatingecordHaveShowdown> _operatingecordHaveShowdown)
+        public void LoadOperatingRecordObject(RepeatedField<OperatingecordHaveShowdown> _operatingecordHaveShowdown)
         {
             CloseList();
             ContentHeight(GamePopUIConfig.GetOperatingRecordContent(_operatingecordHaveShowdown.Count));

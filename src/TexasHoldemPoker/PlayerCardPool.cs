@@ -78,7 +78,7 @@ namespace TexasHoldemPoker
         /// </summary>
         [SerializeField] private List<PokerLayout> mDardCardTable;
 
-        private List<GameObject> mStrckChipList = new List<GameObject>();
+        private List<GameObject> mStackChipList = new List<GameObject>();
         /// <summary>
         /// 下注的筹码
         /// </summary>
@@ -100,7 +100,7 @@ namespace TexasHoldemPoker
         private Dictionary<GameObject, ChipType> mChipDis = new Dictionary<GameObject, ChipType>();
         private List<BottomPourResp> mBottomPourRespList = new List<BottomPourResp>();
         private int mCardCount;
-        private int mBotResidueeTime;
+        private int mBotResidueTime;
         private PlayerAllIn mPlayerAllIn;
         private RoleAssignment mRoleAssignment;
 
@@ -145,7 +145,7 @@ namespace TexasHoldemPoker
         /// </summary>
         public int BotResidueTime
         {
-            get { return mBotResidueeTime; }
+            get { return mBotResidueTime; }
         }
         /// <summary>
         /// 看牌状态
@@ -182,7 +182,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 桌面倒计时是否显示
         /// </summary>
-        public bool CoundDownAnimetionAction
+        public bool CountDownAnimationAction
         {
             get { return mCoundDownAnimetion.gameObject.activeSelf; }
         }
@@ -205,7 +205,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 重连时桌面计时停止需要跟随服务器的倒计时进行
         /// </summary>
-        public void StopCoundDown()
+        public void StopCountDown()
         {
             // Freezing the animator keeps the seat ring from running ahead of the countdown the
             // server sends after a reconnect.
@@ -420,7 +420,7 @@ namespace TexasHoldemPoker
         {
             mBotChip = 0;
             mCardCount = 0;
-            mBotResidueeTime = 0;
+            mBotResidueTime = 0;
             mBlindInjection = false;
             misBlind = false;
             mIsCheck = false;
@@ -850,7 +850,7 @@ namespace TexasHoldemPoker
         /// </summary>
         public void DesktopCalculatorShows(bool _bool, int _time)
         {
-            mBotResidueeTime = _time;
+            mBotResidueTime = _time;
             mCoundDownAnimetion.gameObject.SetActive(_bool);
             // A zero time with the flag on is treated like hiding: the clip is reset to "Null" and
             // stopped, though the text follows the flag.
@@ -951,21 +951,21 @@ namespace TexasHoldemPoker
             List<GameObject> _chipList = await mPlayerChipsPool.TakeOutChip(_ragStackchipCount);
             for (int i = 0; i < _pileChips; i++)
             {
-                GameObject _strckChipList = await mPlayerChipsPool.GetStrckChipList();
-                _strckChipList.transform.SetParent(mCoinArea);
-                _strckChipList.transform.localPosition = Vector3.zero;
-                _strckChipList.transform.localScale = Vector3.one;
-                _strckChipList.transform.eulerAngles = new Vector3(90, TexasDesk.instance.GetUserChair(mUserId).Rotation, 0);
-                _strckChipList.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(_strckChipList.GetComponent<RectTransform>().anchoredPosition3D.x, _strckChipList.GetComponent<RectTransform>().anchoredPosition3D.y, 0);
-                mStrckChipList.Add(_strckChipList);
-                for (int j = 0; j < _strckChipList.GetComponent<StackChips>().ChipListCount; j++)
+                GameObject _stackChipList = await mPlayerChipsPool.GetStackChipList();
+                _stackChipList.transform.SetParent(mCoinArea);
+                _stackChipList.transform.localPosition = Vector3.zero;
+                _stackChipList.transform.localScale = Vector3.one;
+                _stackChipList.transform.eulerAngles = new Vector3(90, TexasDesk.instance.GetUserChair(mUserId).Rotation, 0);
+                _stackChipList.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(_stackChipList.GetComponent<RectTransform>().anchoredPosition3D.x, _stackChipList.GetComponent<RectTransform>().anchoredPosition3D.y, 0);
+                mStackChipList.Add(_stackChipList);
+                for (int j = 0; j < _stackChipList.GetComponent<StackChips>().ChipListCount; j++)
                 {
 
                     // When the pending list empties, the remaining slots of this stack are left
                     // empty.
                     if (_chipList.Count > 0 && _chipList.FirstOrDefault() != null)
                     {
-                        GameObject _obj = _strckChipList.GetComponent<StackChips>().BuildChip(_chipList.FirstOrDefault(), TexasDesk.instance.GetUserChair(mUserId).Rotation);
+                        GameObject _obj = _stackChipList.GetComponent<StackChips>().BuildChip(_chipList.FirstOrDefault(), TexasDesk.instance.GetUserChair(mUserId).Rotation);
                         if (_obj == null)
                         {
                             // A chip that BuildChip did not place (null result) is kept in
@@ -1086,7 +1086,7 @@ namespace TexasHoldemPoker
             {
                 var _betChipsPoint = await mPlayerChipsPool.TakeOutBetChipsPoint();
                 _betChipsPoint.SetActive(isShowChips);
-                _betChipsPoint.GetComponent<BetChipPoints>().BetPlayerid = mPlayerChipsPool;
+                _betChipsPoint.GetComponent<BetChipPoints>().PlayerChipsPool = mPlayerChipsPool;
                 _betChipsPoint.transform.SetParent(mBettingArea);
                 _betChipsPoint.transform.localPosition = Vector3.zero;
                 _betChipsPoint.transform.localScale = Vector3.one * 3;
@@ -1125,9 +1125,9 @@ namespace TexasHoldemPoker
 
                     break;
                 case PlayerAllIn.No:
-                    for (int i = 0; i < mStrckChipList.Count; i++)
+                    for (int i = 0; i < mStackChipList.Count; i++)
                     {
-                        mStrckChipList[i].GetComponent<StackChips>().UpdateChip();
+                        mStackChipList[i].GetComponent<StackChips>().UpdateChip();
                     }
                     break;
             }
@@ -1152,13 +1152,13 @@ namespace TexasHoldemPoker
         {
             // Only the first key is checked; if its type differs from the one asked for, null is
             // returned even if a later key matches.
-            List<GameObject> _kys = new List<GameObject>(mChipDis.Keys);
-            if (_kys.FirstOrDefault() != null)
+            List<GameObject> _keys = new List<GameObject>(mChipDis.Keys);
+            if (_keys.FirstOrDefault() != null)
             {
-                if (mChipDis[_kys.FirstOrDefault()] == _chipType)
+                if (mChipDis[_keys.FirstOrDefault()] == _chipType)
                 {
-                    GameObject _obj = _kys.FirstOrDefault();
-                    mChipDis.Remove(_kys.FirstOrDefault());
+                    GameObject _obj = _keys.FirstOrDefault();
+                    mChipDis.Remove(_keys.FirstOrDefault());
 
                     return _obj;
                 }
@@ -1461,12 +1461,12 @@ namespace TexasHoldemPoker
                     }
                 }
             }
-            if (mStrckChipList.Count > 0)
+            if (mStackChipList.Count > 0)
             {
-                mPlayerChipsPool.PutStrckChips(mStrckChipList);
+                mPlayerChipsPool.PutStackChips(mStackChipList);
             }
             mChipDis.Clear();
-            mStrckChipList.Clear();
+            mStackChipList.Clear();
         }
 
         public void ExitGame()
@@ -1519,7 +1519,7 @@ namespace TexasHoldemPoker
         /// 决定是否需要连接服务器给玩家发牌
         /// </summary>
         /// <returns></returns>
-        public List<Layout> DeciedeDeficiencyCard()
+        public List<Layout> DecideDeficiencyCard()
         {
             List<Layout> layouts = new List<Layout>();
             for (int i = 0; i < mMemorialTabletList.Count; i++)

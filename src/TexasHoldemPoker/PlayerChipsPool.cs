@@ -23,7 +23,7 @@ namespace TexasHoldemPoker
 
         private List<GameObject> mTakeOutChipsList = new List<GameObject>();
 
-        private List<GameObject> mStrckChipList = new List<GameObject>();
+        private List<GameObject> mStackChipList = new List<GameObject>();
 
         private List<GameObject> mBetChipPointList = new List<GameObject>();
 
@@ -57,7 +57,7 @@ namespace TexasHoldemPoker
             }
             // The count is recomputed each pass; e.g. 1000 chips gives 20 objects and anything
             // from 9000 up gives 180.
-            for(int i = 0; i < BulidChipsCount(_dragInChip); i++)
+            for(int i = 0; i < BuildChipsCount(_dragInChip); i++)
             {
                 mPlayerChipsDic[ChipType.Chip_1].Add(await LoadGameObjectManager.LoadGameChips(GameObjectConfig.LoadChipObject(ChipType.Chip_1),
                     mChipsParent.transform));
@@ -72,24 +72,24 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 查看有无废弃筹码列表
         /// </summary>
-        public async Task<GameObject> GetStrckChipList()
+        public async Task<GameObject> GetStackChipList()
         {
             // Reuses the first stored stack when there is one and reactivates it; otherwise loads
             // a new one.
-            if(mStrckChipList.Count == 0)//如果筹码列表无东西
+            if(mStackChipList.Count == 0)//如果筹码列表无东西
             {
                 return await LoadGameObjectManager.LoadGameObject(GameObjectConfig.StackChips, mStrckChipParent.transform);
             }
             else
             {
-                if (mStrckChipList.FirstOrDefault() is null)
+                if (mStackChipList.FirstOrDefault() is null)
                 {
                     return await LoadGameObjectManager.LoadGameObject(GameObjectConfig.StackChips, mStrckChipParent.transform);
                 }
                 else
                 {
-                    GameObject chip = mStrckChipList.FirstOrDefault();
-                    mStrckChipList.Remove(mStrckChipList.FirstOrDefault());
+                    GameObject chip = mStackChipList.FirstOrDefault();
+                    mStackChipList.Remove(mStackChipList.FirstOrDefault());
                     chip.SetActive(true);
                     return chip;
                 }
@@ -141,9 +141,9 @@ namespace TexasHoldemPoker
                     }
                     else if(mPlayerChipsDic[ChipType.Chip_1] == null)
                     {
-                        List<GameObject> ie = new List<GameObject>();
-                        ie.Add(await LoadGameObjectManager.LoadGameChips(false, mChipsParent.transform));
-                        mPlayerChipsDic[ChipType.Chip_1] = ie;
+                        List<GameObject> chipList = new List<GameObject>();
+                        chipList.Add(await LoadGameObjectManager.LoadGameChips(false, mChipsParent.transform));
+                        mPlayerChipsDic[ChipType.Chip_1] = chipList;
                     }
                     else
                     {
@@ -184,29 +184,29 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 放回损坏的筹码
         /// </summary>
-        public void PutStrckChips(List<GameObject> _putStrckChip)
+        public void PutStackChips(List<GameObject> _putStackChip)
         {
-            if(mStrckChipList == null)
+            if(mStackChipList == null)
             {
-                mStrckChipList = new List<GameObject>();
+                mStackChipList = new List<GameObject>();
             }
             // Each pass takes the head of the input list, so the input is emptied; chips already
             // stored are dropped, not added twice.
-            for (int i = _putStrckChip.Count - 1; i >= 0 ; i--)
+            for (int i = _putStackChip.Count - 1; i >= 0 ; i--)
             {
-                if(!(_putStrckChip.FirstOrDefault() is null))
+                if(!(_putStackChip.FirstOrDefault() is null))
                 {
-                    if(mStrckChipList.Find(s=>s == _putStrckChip.FirstOrDefault()) is null)
+                    if(mStackChipList.Find(s=>s == _putStackChip.FirstOrDefault()) is null)
                     {
-                        mStrckChipList.Add(_putStrckChip.FirstOrDefault());
-                        mStrckChipList.Last().transform.SetParent(mStrckChipParent.transform);
-                        mStrckChipList.Last().transform.localPosition = Vector3.zero;
-                        mStrckChipList.Last().SetActive(false);
-                        _putStrckChip.Remove(_putStrckChip.FirstOrDefault());
+                        mStackChipList.Add(_putStackChip.FirstOrDefault());
+                        mStackChipList.Last().transform.SetParent(mStrckChipParent.transform);
+                        mStackChipList.Last().transform.localPosition = Vector3.zero;
+                        mStackChipList.Last().SetActive(false);
+                        _putStackChip.Remove(_putStackChip.FirstOrDefault());
                     }
                     else
                     {
-                        _putStrckChip.Remove(_putStrckChip.FirstOrDefault());
+                        _putStackChip.Remove(_putStackChip.FirstOrDefault());
                     }
                 }
             }
@@ -232,7 +232,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 放入筹码托列表
         /// </summary>
-        public void PutBetChipsChips(GameObject _betChipPoint)
+        public void PutBetChipsPoint(GameObject _betChipPoint)
         {
             // A tray not yet stored is hidden and kept for reuse; passing a tray that is already
             // stored destroys it and removes it from the list.
@@ -313,7 +313,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 构建取出筹码数量
         /// </summary>
-        private int BulidChipsCount(int _count)
+        private int BuildChipsCount(int _count)
         {
             // Caps the count at 180 objects; each object stands for 50 chips, e.g. 120 chips gives
             // 2.

@@ -202,10 +202,10 @@ namespace TexasHoldemPoker
                 // come from the shared pool, as CloseCard shows.
                 if (value.UserId != GameInfoManager.PlayerId)
                 {
-                    PlayingCardsPool.instance.LoadPlayerCountereitCardPool(mPlayerInfo.UserId);
+                    PlayingCardsPool.instance.LoadPlayerCounterfeitCardPool(mPlayerInfo.UserId);
                 }
 
-                HideChipsPool.instance.BuildPlayerCardPool(mPlayerInfo.UserId);
+                HideChipsPool.instance.BuildPlayerChipsPool(mPlayerInfo.UserId);
                 mPlayerSitOut = PlayerSitOut.Order;
                 // PlayerAction 1 turns an unset sit-down action into No; a value already set is
                 // kept.
@@ -786,7 +786,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 当已经有玩家在座位上时，再进一次玩家，将该座位上的玩家赋值给新进来的玩家
         /// </summary>
-        public void PleaseReceiveFollowingInfor()
+        public void PleaseReceiveFollowingInfo()
         {
 
             switch ((PlayerState)mPlayerInfo.PlayerAction)
@@ -999,7 +999,7 @@ namespace TexasHoldemPoker
                 {
                     // Each card flies to the dealer's fold position one after another; null
                     // entries are skipped and the list is emptied when all are done.
-                    yield return StartCoroutine(mDrawCardList[i].SetFlodTransform(TexasDesk.instance.CroupierControl.FoldCardPosition));
+                    yield return StartCoroutine(mDrawCardList[i].SetFoldTransform(TexasDesk.instance.CroupierControl.FoldCardPosition));
                 }
             }
             mDrawCardList.Clear();

@@ -13,46 +13,46 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 存储牌资源 利用牌的 Key 存储牌 其实派型就是54张牌而已 不存在免疫牌牌型等等
         /// </summary>
-        private Dictionary<Layout, GameObject> mCardPerfabDic = new Dictionary<Layout, GameObject>();
+        private Dictionary<Layout, GameObject> mCardPrefabDic = new Dictionary<Layout, GameObject>();
         private GameObject mTakeOutCard;
 
         [SerializeField]
         private int mCardCount;
 
         /// <summary>
-        /// mCardPerfabDic 转List 以数量提供数组为枚举判断
+        /// mCardPrefabDic 转List 以数量提供数组为枚举判断
         /// </summary>
         private List<Layout> mLayoutCardList
         {
             get
             {
-                return new List<Layout>(mCardPerfabDic.Keys);
+                return new List<Layout>(mCardPrefabDic.Keys);
             }
         }
 
         /// <summary>
         /// 加载假牌
         /// </summary>
-        public async Task<GameObject> LoadCounterfeiteCard(PlayerCardInfo _playerCardInfo)
+        public async Task<GameObject> LoadCounterfeitCard(PlayerCardInfo _playerCardInfo)
         {
             // Returns on the first pass, so mCardCount only matters when it is zero or less, which
             // yields null.
             for (int i = 0; i < mCardCount; i++)
             {
                 //一般牌
-                if (mCardPerfabDic.ContainsKey((Layout)_playerCardInfo.mCard.CardIndex))
+                if (mCardPrefabDic.ContainsKey((Layout)_playerCardInfo.mCard.CardIndex))
                 {
                     //取出牌到牌的提供位置
                     return await TakeOutPlayerCard(_playerCardInfo);
                 }
                 else
                 {
-                    mCardPerfabDic.Add((Layout)_playerCardInfo.mCard.CardIndex,
+                    mCardPrefabDic.Add((Layout)_playerCardInfo.mCard.CardIndex,
                       await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform));
-                    mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex].GetComponent<CardPrefab>().PlayerCardInfo(_playerCardInfo);
-                    mTakeOutCard = mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex];
+                    mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex].GetComponent<CardPrefab>().PlayerCardInfo(_playerCardInfo);
+                    mTakeOutCard = mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex];
                     // The key stays in the dictionary with a null value to mark the card as taken.
-                    mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex] = null;
+                    mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex] = null;
                     return mTakeOutCard;
                 }
             }
@@ -62,31 +62,31 @@ namespace TexasHoldemPoker
         public async Task<GameObject> TakeOutPlayerCard(PlayerCardInfo _playerCardInfo)
         {
             //判断是否已有牌
-            if (mCardPerfabDic.ContainsKey((Layout)_playerCardInfo.mCard.CardIndex))
+            if (mCardPrefabDic.ContainsKey((Layout)_playerCardInfo.mCard.CardIndex))
             {
                 Layout _layout = (Layout)_playerCardInfo.mCard.CardIndex;
                 //判断牌的事物是否被销毁过
-                if (mCardPerfabDic.TryGetValue(_layout, out GameObject cdGameObject) == false || cdGameObject == null)//Tryget() 中文翻译：尝试拿 
+                if (mCardPrefabDic.TryGetValue(_layout, out GameObject cdGameObject) == false || cdGameObject == null)//Tryget() 中文翻译：尝试拿 
                 {
-                    mCardPerfabDic[_layout] = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform);
-                    mCardPerfabDic[_layout].GetComponent<CardPrefab>().PlayerCardInfo(_playerCardInfo);
-                    mTakeOutCard = mCardPerfabDic[_layout];
-                    mCardPerfabDic[_layout] = null;
+                    mCardPrefabDic[_layout] = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform);
+                    mCardPrefabDic[_layout].GetComponent<CardPrefab>().PlayerCardInfo(_playerCardInfo);
+                    mTakeOutCard = mCardPrefabDic[_layout];
+                    mCardPrefabDic[_layout] = null;
                     return mTakeOutCard;
                 }
                 else
                 {
                     mTakeOutCard = cdGameObject;
-                    mCardPerfabDic[_layout] = null;
+                    mCardPrefabDic[_layout] = null;
                     mTakeOutCard.SetActive(true);
                     return mTakeOutCard;
                 }
             }
             else
             {
-                mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex] = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform);
-                mTakeOutCard = mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex];
-                mCardPerfabDic[(Layout)_playerCardInfo.mCard.CardIndex] = null;
+                mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex] = await LoadGameObjectManager.LoadPlayerCard(GameObjectConfig.CounterfeitCard, transform);
+                mTakeOutCard = mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex];
+                mCardPrefabDic[(Layout)_playerCardInfo.mCard.CardIndex] = null;
                 return mTakeOutCard;
             }
         }
@@ -98,22 +98,22 @@ namespace TexasHoldemPoker
         {
             // Returns a card to its slot; if the slot already holds a card, that one is destroyed
             // and the slot is filled with the returned card.
-            if (mCardPerfabDic.ContainsKey((Layout)_card.GetComponent<CardPrefab>().Card.CardIndex))
+            if (mCardPrefabDic.ContainsKey((Layout)_card.GetComponent<CardPrefab>().Card.CardIndex))
             {
-                if (mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] is null)//判断是否没有
+                if (mCardPrefabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] is null)//判断是否没有
                 {
                     _card.transform.SetParent(transform);
                     _card.transform.localPosition = Vector3.zero;
                     _card.SetActive(false);
-                    mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] = _card;
+                    mCardPrefabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] = _card;
                 }
                 else
                 {
-                    GameObject oldCard = mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex];
+                    GameObject oldCard = mCardPrefabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex];
                     _card.transform.SetParent(transform);
                     _card.transform.localPosition = Vector3.zero;
                     _card.SetActive(false);
-                    mCardPerfabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] = _card;
+                    mCardPrefabDic[(Layout)_card.GetComponent<CardPrefab>().Card.CardIndex] = _card;
                     TexasDesk.instance.DestroyGameObject(oldCard);
                 }
             }
@@ -122,7 +122,7 @@ namespace TexasHoldemPoker
                 _card.transform.SetParent(transform);
                 _card.transform.localPosition = Vector3.zero;
                 _card.SetActive(false);
-                mCardPerfabDic.Add((Layout)_card.GetComponent<CardPrefab>().Card.CardIndex, _card);
+                mCardPrefabDic.Add((Layout)_card.GetComponent<CardPrefab>().Card.CardIndex, _card);
             }
         }
 
@@ -131,18 +131,18 @@ namespace TexasHoldemPoker
         /// </summary>
         public void DicCounterfeitCardPool()
         {
-            if (mCardPerfabDic.Count != 0)
+            if (mCardPrefabDic.Count != 0)
             {
                 List<Layout> layoutCardList = mLayoutCardList;
                 for (int i = 0; i < layoutCardList.Count; i++)
                 {
                     // Stops at the first taken card, so entries after it in key order are kept.
-                    if (mCardPerfabDic[layoutCardList[i]] is null)
+                    if (mCardPrefabDic[layoutCardList[i]] is null)
                     {
                         return;
                     }
-                    Destroy(mCardPerfabDic[layoutCardList[i]]);
-                    mCardPerfabDic.Remove(layoutCardList[i]);
+                    Destroy(mCardPrefabDic[layoutCardList[i]]);
+                    mCardPrefabDic.Remove(layoutCardList[i]);
                 }
             }
         }
@@ -151,12 +151,12 @@ namespace TexasHoldemPoker
         /// Destroys child objects that are not stored in the dictionary, such as cards still out of
         /// the pool.
         /// </summary>
-        public void InspectCounterfrit()
+        public void InspectCounterfeit()
         {
             int childrensCount = transform.childCount;
             for (int i = 0; i < childrensCount; i++)
             {
-                if (mCardPerfabDic.ContainsValue(transform.GetChild(i).gameObject) == false)
+                if (mCardPrefabDic.ContainsValue(transform.GetChild(i).gameObject) == false)
                 {
                     TexasDesk.instance.DestroyGameObject(transform.GetChild(i).gameObject);
                 }

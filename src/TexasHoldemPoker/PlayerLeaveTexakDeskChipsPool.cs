@@ -25,7 +25,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 收集赌桌上的筹码
         /// </summary>
-        public void CllectChips(Transform _mainPot)
+        public void CollectChips(Transform _mainPot)
         {
             if (mBetChipPointList.Count != 0)
             {

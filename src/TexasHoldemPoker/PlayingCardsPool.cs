@@ -63,7 +63,7 @@ namespace TexasHoldemPoker
             }
         }
 
-        public async Task LoadPlayerCountereitCardPool(string _id)
+        public async Task LoadPlayerCounterfeitCardPool(string _id)
         {
             // One pool object per player id; repeated calls for the same id do nothing.
             if (!mPlayerCardPool.ContainsKey(_id))
@@ -132,8 +132,8 @@ namespace TexasHoldemPoker
                 //判断牌的类型和面值是否与预制体字典一致
                 if (_list[i].mCardNumber == _card.CardNumber && (int)_list[i].mSuit == _card.Type)
                 {
-                    GameObject _perfab = mTexasDeskCardDic[_list[i]];
-                    if (_perfab == null || _perfab.GetComponent<CardPrefab>() == null)
+                    GameObject _prefab = mTexasDeskCardDic[_list[i]];
+                    if (_prefab == null || _prefab.GetComponent<CardPrefab>() == null)
                     {
                         // A destroyed or broken instance is dropped and reloaded, so the lookup on
                         // the next line always finds a fresh object under this key.
@@ -209,13 +209,13 @@ namespace TexasHoldemPoker
             if (!mPlayerCardPool.ContainsKey(_playerCardInfo.mUserId))
             {
                 // The pool is created first so the lookup on the next line cannot miss.
-                await LoadPlayerCountereitCardPool(_playerCardInfo.mUserId);
-                _object = await mPlayerCardPool[_playerCardInfo.mUserId].GetComponent<PlayerCounterfeitCardPool>().LoadCounterfeiteCard(_playerCardInfo);
+                await LoadPlayerCounterfeitCardPool(_playerCardInfo.mUserId);
+                _object = await mPlayerCardPool[_playerCardInfo.mUserId].GetComponent<PlayerCounterfeitCardPool>().LoadCounterfeitCard(_playerCardInfo);
                 return _object;
             }
             else
             {
-                _object = await mPlayerCardPool[_playerCardInfo.mUserId].GetComponent<PlayerCounterfeitCardPool>().LoadCounterfeiteCard(_playerCardInfo);
+                _object = await mPlayerCardPool[_playerCardInfo.mUserId].GetComponent<PlayerCounterfeitCardPool>().LoadCounterfeitCard(_playerCardInfo);
                 return _object;
             }
         }
@@ -236,7 +236,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 检查玩家身上是否有生成的卡池
         /// </summary>
-        public async Task InspectPlayerCounterfietCard()
+        public async Task InspectPlayerCounterfeitCard()
         {
             for (int i = 0; i < PlayerIdList.Count; i++)
             {
@@ -248,7 +248,7 @@ namespace TexasHoldemPoker
                 }
                 else
                 {
-                    mPlayerCardPool[PlayerIdList[i]].GetComponent<PlayerCounterfeitCardPool>().InspectCounterfrit();
+                    mPlayerCardPool[PlayerIdList[i]].GetComponent<PlayerCounterfeitCardPool>().InspectCounterfeit();
                 }
             }
         }

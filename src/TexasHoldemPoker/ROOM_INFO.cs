@@ -13,17 +13,17 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 一个筹码预设体相当于50个筹码
         /// </summary>
-        public const int CHIP_PERFAB_EQUICALENT_CHIP_NUMBER = 50;
+        public const int CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER = 50;
 
         /// <summary>
         /// 一个筹码筹码相当于50个,一整叠都为30个
         /// </summary>
-        public const int SRACK_CHIPS_QUANTITY_CHIPS = 30;
+        public const int STACK_CHIPS_QUANTITY_CHIPS = 30;
 
         /// <summary>
         /// 一个玩家加载几个筹码
         /// </summary>
-        public const int MAXIMUN_LOADING_START_CHIPS_NUMBER = 6;
+        public const int MAXIMUM_LOADING_START_CHIPS_NUMBER = 6;
 
         /// <summary>
         /// 发牌员发筹码表演展示

@@ -90,7 +90,7 @@ namespace TexasHoldemPoker
                 if (!SetPanel.instance) {
                     GameUIManage.ShowUIPanel(PanelName.Set);
                 }
-                MessageSendScript.RequsetSet(GetSetAction.Game);
+                MessageSendScript.RequestSet(GetSetAction.Game);
             });
         }
 
@@ -153,7 +153,7 @@ namespace TexasHoldemPoker
                     mWayPointType = WayPointType.None;
                     for (int i = 0; i < mUiSelectChairList.Count; i++)
                     {
-                        mUiSelectChairList[i].NoBadyPlayer();
+                        mUiSelectChairList[i].NoBodyPlayer();
                     }
                 }
                 else

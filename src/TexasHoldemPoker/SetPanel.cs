@@ -44,7 +44,7 @@ namespace TexasHoldemPoker
             mMusicSlider.SetValueWithoutNotify(GameInfoManager.SetResp.Backgroud.MusicNumber);
             mSoundSlider.SetValueWithoutNotify(GameInfoManager.SetResp.Backgroud.SoundNumber);
             mVoiceSlider.SetValueWithoutNotify(GameInfoManager.SetResp.Backgroud.VoiceNumber);
-            GameMusicSystem.instance.UpdateAllAudioSourceVloume();
+            GameMusicSystem.instance.UpdateAllAudioSourceVolume();
         }
         private void Awake()
         {
@@ -60,27 +60,27 @@ namespace TexasHoldemPoker
             {
                 // Flips the stored string flag through bool and back.
                 mSet.Vibrate = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Vibrate));
-                MessageSendScript.RequsetUpdateSet(mSet);
+                MessageSendScript.RequestUpdateSet(mSet);
             });
             mChipsAlwaysApera.onClick.AddListener(()=>
             {
                 mSet.ChipsAlwaysApera = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.ChipsAlwaysApera));
-                MessageSendScript.RequsetUpdateSet(mSet);
+                MessageSendScript.RequestUpdateSet(mSet);
             });
             mMusic.onClick.AddListener(() =>
             {
                 mSet.Music = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Music));
-                MessageSendScript.RequsetUpdateSet(mSet);
+                MessageSendScript.RequestUpdateSet(mSet);
             });
             mSound.onClick.AddListener(() =>
             {
                 mSet.Sound = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Sound));
-                MessageSendScript.RequsetUpdateSet(mSet);
+                MessageSendScript.RequestUpdateSet(mSet);
             });
             mVoice.onClick.AddListener(()=>
             {
                 mSet.Voice = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Voice));
-                MessageSendScript.RequsetUpdateSet(mSet);
+                MessageSendScript.RequestUpdateSet(mSet);
             });
         }
 
@@ -88,19 +88,19 @@ namespace TexasHoldemPoker
         {
             // The slider value is truncated toward zero: 3.7 becomes 3.
             mSet.MusicNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
 
         public void UpdateSoundSlider(Slider _slider)
         {
             mSet.SoundNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
 
         public void UpdateVoiceSlider(Slider _slider)
         {
             mSet.VoiceNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
     }
 }

@@ -188,7 +188,7 @@ namespace TexasHoldemPoker
 
         public static TexasDesk instance;
 
-        public PlayerInfo GamePlauerInfo
+        public PlayerInfo GamePlayerInfo
         {
             set
             {
@@ -807,7 +807,7 @@ namespace TexasHoldemPoker
         /// </summary>
         /// <param name="whetherShowCards"></param>
         /// <param name="time"></param>
-        public async Task StartAccont(bool whetherShowCards, int time)
+        public async Task StartAccount(bool whetherShowCards, int time)
         {
             await Task.Delay(time);
 
@@ -840,7 +840,7 @@ namespace TexasHoldemPoker
                     HaveShowdownPanel.instance.HaveShowdownList.Clear();
                 }
 
-                await HaveShowdownPanel.instance.LoadingSettleUserPerfab();
+                await HaveShowdownPanel.instance.LoadingSettleUserPrefab();
             }
 
             await mCroupierControl.Win();
@@ -911,7 +911,7 @@ namespace TexasHoldemPoker
         {
             Debugger.Log("游戏结束");
             // The table is cleared before the reset, so the cards are back in the pool before
-            // InspectPlayerCounterfietCard runs.
+            // InspectPlayerCounterfeitCard runs.
             this.ClearDesktop();
             Debugger.Log("游戏结束");
             await this.ResetTexasInformationAsync();
@@ -935,7 +935,7 @@ namespace TexasHoldemPoker
                         TexasDeskInfoManager.UpdateHandIdGameOver(GameControl.instance.HandId);
                         
                         this.CroupierControl.DealPlayerCard = DealPlayerCard.GameNotStarted;
-                        MessageSendScript.RequsetCurrentGameOver(GameControl.instance.HandId);
+                        MessageSendScript.RequestCurrentGameOver(GameControl.instance.HandId);
                         break;
                 }
                 
@@ -976,7 +976,7 @@ namespace TexasHoldemPoker
             GameBasePanel.instance.PotNumber = 0;
             this.mEndGameEarly = false;
 
-            await PlayingCardsPool.instance.InspectPlayerCounterfietCard();
+            await PlayingCardsPool.instance.InspectPlayerCounterfeitCard();
         }
 
 
@@ -1078,7 +1078,7 @@ namespace TexasHoldemPoker
         }
 
 
-        public void LeaveTexasDaskString(string _userId)
+        public void LeaveTexasDeskString(string _userId)
         {
             Debugger.Log(_userId);
             var player = GameControl.instance.GetPlayerControl(_userId);
@@ -1208,7 +1208,7 @@ namespace TexasHoldemPoker
                     pokerTransform.GetComponent<CardPrefab>().PublicCard(_publicCard[i], true,
                         GetPublicCardPos(_publicCard[i].CardIndex).transform);
                     GameBasePanel.instance.UILightPublicCard(_publicCard[i]);
-                    TexasDeskInfoManager.UpdatePublicCerdInfo(GameControl.instance.HandId, _publicCard[i]);
+                    TexasDeskInfoManager.UpdatePublicCardInfo(GameControl.instance.HandId, _publicCard[i]);
                 }
             }
         }
@@ -1223,7 +1223,7 @@ namespace TexasHoldemPoker
                 if (this.GetUserChair(GamePlayerInfoList[i].UserId) != null)
                 {
                     var layouts = this.GetUserChair(GamePlayerInfoList[i].UserId).PlayerCardPool
-                        .DeciedeDeficiencyCard();
+                        .DecideDeficiencyCard();
 
                     if (layouts != null)
                     {
@@ -1297,7 +1297,7 @@ namespace TexasHoldemPoker
         {
             if (mCurrentPlayerID != string.Empty && GetUserChair(mCurrentPlayerID) != null)
             {
-                GetUserChair(mCurrentPlayerID).PlayerCardPool.StopCoundDown();
+                GetUserChair(mCurrentPlayerID).PlayerCardPool.StopCountDown();
             }
         }
 

@@ -482,7 +482,7 @@ namespace TexasHoldemPoker
         /// 更新公共卡牌
         /// </summary>
         /// <param name="_handid"></param>
-        public static void UpdatePublicCerdInfo(string _handid, Card _card)
+        public static void UpdatePublicCardInfo(string _handid, Card _card)
         {
             // Cards for a hand that was never initialised are dropped silently, with no duplicate
             // check.
@@ -497,7 +497,7 @@ namespace TexasHoldemPoker
         /// </summary>
         /// <param name="_handid"></param>
         /// <param name="_PublicCard"></param>
-        public static void PublicCardInfoDicede(string _handid, Google.Protobuf.Collections.RepeatedField<Card> _PublicCard)
+        public static void PublicCardInfoDecide(string _handid, Google.Protobuf.Collections.RepeatedField<Card> _PublicCard)
         {
             //记录打开过的公共牌 
             for (int i = 0; i < _PublicCard.Count; i++)

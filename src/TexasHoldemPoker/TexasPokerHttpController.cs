@@ -260,7 +260,7 @@ namespace TexasHoldemPoker
             if (!GameManager.GamePlayerDis.ContainsKey(GameInfoManager.PlayerId))
             {
                 Debugger.Log("玩家第一次登录游戏");
-                MessageSendScript.RequsetSet(GetSetAction.Login);
+                MessageSendScript.RequestSet(GetSetAction.Login);
             }
             else
             {

@@ -203,7 +203,7 @@ namespace TexasHoldemPoker
             {
                 Debugger.Log("玩家第一次登录游戏");
                 // 说明玩家不在服务器:第一次登录游戏,
-                MessageSendScript.RequsetSet(GetSetAction.Login);
+                MessageSendScript.RequestSet(GetSetAction.Login);
             }
             else
             {

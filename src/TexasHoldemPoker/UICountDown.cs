@@ -23,7 +23,7 @@ namespace TexasHoldemPoker
         /// </summary>
         /// <param name="_value">是否播放</param>
         /// <param name="_time">从数值开始</param>
-        public void ConutDownAction(bool _value, int _time)
+        public void CountDownAction(bool _value, int _time)
         {
             if (_value)
             {

@@ -28,7 +28,7 @@ namespace TexasHoldemPoker
                     // The chosen seat is stored before the request is sent, since the request
                     // reads the seat from GameInfoConfig.
                     GameInfoConfig.UpdatePlayerChair(mWayPointType);
-                    MessageSendScript.RequsetChooseSeatRep();
+                    MessageSendScript.RequestChooseSeatRep();
                     Debugger.Log("选择座");
                 }
             );
@@ -36,7 +36,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 没有人
         /// </summary>
-        public void NoBadyPlayer()
+        public void NoBodyPlayer()
         {
             mPlayerID = string.Empty;
             mChairIconImage.gameObject.SetActive(false);

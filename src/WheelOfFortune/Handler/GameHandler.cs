@@ -328,7 +328,7 @@ namespace WheelOfFortune.Handler
                         ZoneLevel++;
                         SetWheelHandler();
                         this.setButtonInteractable(true);
-                        this.setChaipsInfo();
+                        this.setChipsInfo();
                     });
 
                     wheelHandler.SpinWheel();
@@ -341,51 +341,51 @@ namespace WheelOfFortune.Handler
             }
         }
 
-        private void setChaipsInfo()
+        private void setChipsInfo()
         {
-            float countChipsVlaue =0f;
+            float countChipsValue =0f;
             string ratio = ((float)Math.Round(countChipsHalf, 2)).ToString();
             if (betNumber == selectNumber)
             {
-                countChipsVlaue= float.Parse(textCountChips.text.Replace("$", "").Replace(":", ""))+this.betNumber* countChipsHalf;
-                Debugger.Log("setChaipsInfo   赢！ 总金额countChipsVlaue：" + countChipsVlaue.ToString());
+                countChipsValue= float.Parse(textCountChips.text.Replace("$", "").Replace(":", ""))+this.betNumber* countChipsHalf;
+                Debugger.Log("setChipsInfo   赢！ 总金额countChipsVlaue：" + countChipsValue.ToString());
             }
             else
             {
-                countChipsVlaue = float.Parse(textCountChips.text.Replace("$", "").Replace(":", ""));
-                Debugger.Log("setChaipsInfo   输！ 总金额countChipsVlaue：" + countChipsVlaue.ToString());
+                countChipsValue = float.Parse(textCountChips.text.Replace("$", "").Replace(":", ""));
+                Debugger.Log("setChipsInfo   输！ 总金额countChipsVlaue：" + countChipsValue.ToString());
             }
-            if (countChipsVlaue > 0)
+            if (countChipsValue > 0)
             {
-                if (countChipsVlaue > countChipsHalf)
+                if (countChipsValue > countChipsHalf)
                 {
-                    Debugger.Log("setChaipsInfo   ！countChipsVlaue >1  countChipsVlaue：" + countChipsVlaue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
-                    this.ChipsNumberInit(0f, countChipsVlaue, this.countChipsHalf, 2);
+                    Debugger.Log("setChipsInfo   ！countChipsValue >1  countChipsValue：" + countChipsValue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
+                    this.ChipsNumberInit(0f, countChipsValue, this.countChipsHalf, 2);
                 }
-                else if (countChipsVlaue <= countChipsHalf)
+                else if (countChipsValue <= countChipsHalf)
                 {
-                    this.countChipsHalf = countChipsVlaue;
-                    countChipsVlaue = (float)Math.Round(countChipsVlaue, 2);
-                    Debugger.Log("setChaipsInfo   ！countChipsVlaue >1  countChipsVlaue：" + countChipsVlaue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
+                    this.countChipsHalf = countChipsValue;
+                    countChipsValue = (float)Math.Round(countChipsValue, 2);
+                    Debugger.Log("setChipsInfo   ！countChipsValue >1  countChipsValue：" + countChipsValue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
 
-                    this.ChipsNumberInit(0f, countChipsVlaue, this.countChipsHalf, 2);
+                    this.ChipsNumberInit(0f, countChipsValue, this.countChipsHalf, 2);
 
 
                 }
             }
             else
             {
-                countChipsVlaue = 0;
+                countChipsValue = 0;
                 countChipsHalf = 0;
 
-                Debugger.Log("setChaipsInfo   ！countChipsVlaue <0  countChipsVlaue：" + countChipsVlaue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
-                this.ChipsNumberInit(0f, countChipsVlaue, this.countChipsHalf, 2);
+                Debugger.Log("setChipsInfo   ！countChipsValue <0  countChipsValue：" + countChipsValue.ToString() + "  countChipsHalf:" + countChipsHalf.ToString());
+                this.ChipsNumberInit(0f, countChipsValue, this.countChipsHalf, 2);
 
                 this._scrollBar.interactable = false;
                 this._inputField.interactable = false;
             }
 
-            Debugger.Log("ChipsNumberInit     setChaipsInfo ! countChipsVlaue:" + countChipsVlaue + "  countChipsHalf:" + countChipsHalf);
+            Debugger.Log("ChipsNumberInit     setChipsInfo ! countChipsValue:" + countChipsValue + "  countChipsHalf:" + countChipsHalf);
             BetRoulette(this.betNumber.ToString(), ratio, this.selectNumber.ToString());
         }
         private void setButtonInteractable(bool flag)
@@ -794,27 +794,27 @@ namespace WheelOfFortune.Handler
 
         private void TextAnimation()
         {
-            string textAimationResult = "";
-            textAimationResult = "Actual number:" + selectNumber.ToString() + " Played amoun:" + this._inputField.text + "  Result:";
+            string textAnimationResult = "";
+            textAnimationResult = "Actual number:" + selectNumber.ToString() + " Played amoun:" + this._inputField.text + "  Result:";
             if (betNumber == selectNumber)
             {
 
-                textAimationResult = textAimationResult + "+" + getBetWinResul();
+                textAnimationResult = textAnimationResult + "+" + getBetWinResult();
             }
             else
             {
 
-                textAimationResult = textAimationResult + "-" + getBetLoseResul();
+                textAnimationResult = textAnimationResult + "-" + getBetLoseResult();
             }
             if (this.textAnimationActive)
             {
-                this.animatedText.text = textAimationResult;
+                this.animatedText.text = textAnimationResult;
                 this.textAnimationActive = false;
             }
         }
-        string getBetWinResul()
+        string getBetWinResult()
         {
-            string resul = "";
+            string result = "";
             double value= 0;
             float.TryParse(this._inputField.text, out float parsedText);
             double boomText = parsedText;
@@ -845,34 +845,34 @@ namespace WheelOfFortune.Handler
             }
             try
             {
-                resul = Math.Round(value, 2).ToString();
-                if (double.Parse(resul) == int.Parse(resul))
+                result = Math.Round(value, 2).ToString();
+                if (double.Parse(result) == int.Parse(result))
                 {
-                    resul = value + ".00";
+                    result = value + ".00";
                 }
 
             }
             catch { }
             
-            return resul;
+            return result;
         }
-        string getBetLoseResul()
+        string getBetLoseResult()
         {
-            string resul = "";
+            string result = "";
             float.TryParse(this._inputField.text, out float parsedValue);
             double value = parsedValue;
             try
             {
-                resul = Math.Round(value, 2).ToString();
-                if (double.Parse(resul) == int.Parse(resul))
+                result = Math.Round(value, 2).ToString();
+                if (double.Parse(result) == int.Parse(result))
                 {
-                    resul = value + ".00";
+                    result = value + ".00";
                 }
  
             }
             catch { }
 
-            return resul;
+            return result;
         }
 
 
