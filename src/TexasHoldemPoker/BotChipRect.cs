@@ -40,9 +40,7 @@ namespace TexasHoldemPoker
 
         {
             // Copies the camera's orientation so the canvas always reads flat toward the viewer.
-            Quaternion mTransform = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
-
-            infoCanvas.transform.rotation = mTransform;
+            infoCanvas.transform.rotation = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
         }
     }
 }

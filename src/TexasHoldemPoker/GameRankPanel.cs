@@ -142,8 +142,7 @@ namespace TexasHoldemPoker
             if( _height > mContent.GetComponent<RectTransform>().sizeDelta.y)
             {
                 mScrollRect.GetComponent<ScrollRect>().enabled = true;
-                RectTransform rectTrans = mContent.GetComponent<RectTransform>();
-                mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(rectTrans.sizeDelta.x,_height);
+                mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(mContent.GetComponent<RectTransform>().sizeDelta.x,_height);
                 mContent.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1);
                 mContent.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 1);
                 mContent.GetComponent<RectTransform>().pivot     = new Vector2(0.5f, 1);

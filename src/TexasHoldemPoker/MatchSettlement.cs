@@ -132,8 +132,7 @@ namespace TexasHoldemPoker
             if (_height > mContent.GetComponent<RectTransform>().sizeDelta.y)
             {
                 mScrollRect.GetComponent<ScrollRect>().enabled = true;
-                RectTransform rectTransform = mContent.GetComponent<RectTransform>();
-                mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(rectTransform.sizeDelta.x, _height);
+                mContent.GetComponent<RectTransform>().sizeDelta = new Vector2(mContent.GetComponent<RectTransform>().sizeDelta.x, _height);
                 mContent.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1f);
                 mContent.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 1f);
                 mContent.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 1f);

@@ -172,8 +172,7 @@ namespace TexasHoldemPoker
             {
                 if (!operatingRecordConfig.mOperatingRecord.ContainsKey(_partyID))
                 {
-                    List<SendMessage> sendMessage = new List<SendMessage>() { _sendMessage };
-                    operatingRecordConfig.mOperatingRecord.Add(_partyID,sendMessage);
+                    operatingRecordConfig.mOperatingRecord.Add(_partyID,new List<SendMessage>() { _sendMessage });
                 }
                 else
                 {

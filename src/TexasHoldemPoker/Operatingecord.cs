@@ -260,8 +260,7 @@ namespace TexasHoldemPoker
         {
             DateTime startTime;
             // AdjustToUniversal yields Kind Utc, which ConvertTimeFromUtc requires.
-            bool istrueStartTime = DateTime.TryParse(operatingecordResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime);
-            if (istrueStartTime)
+            if (DateTime.TryParse(operatingecordResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime))
             {
                 // 2. 转换为时区对应的本地时间
                 DateTime   localTime  = TimeZoneInfo.ConvertTimeFromUtc(startTime, IpTimeZoneSwitcher.instance._tz);
@@ -274,8 +273,7 @@ namespace TexasHoldemPoker
                 mStartTime.text = string.Empty;
             }
             DateTime endTime;
-            bool istrueEndTime = DateTime.TryParse(operatingecordResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime);
-            if (istrueEndTime)
+            if (DateTime.TryParse(operatingecordResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime))
             {
                 // 2. 转换为时区对应的本地时间
                 DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(endTime, IpTimeZoneSwitcher.instance._tz);

@@ -490,7 +490,7 @@ namespace TexasHoldemPoker
                         // This LastBot is filled in but never passed to SetLastBot.
                         LastBot lastBot = new LastBot();
                         lastBot.mPlayerID = mPlayerInfo.UserId;
-                        lastBot.mBotAction = (byte)BotAction.Call;
+                        lastBot.mBotAction = BotAction.Call;
                         lastBot.mCurrentMaxBetAmount = GameInfoManager.RoomBigBlind;
                     }
                     await PlayerBlind(true);
@@ -761,7 +761,7 @@ namespace TexasHoldemPoker
             {
                 mLookCardAction = _lookCardAction;
                 // For the score notice the state is updated but does not advance the deal.
-                if (_actionNum == (byte)ActionNum.HaveShowdown)
+                if (_actionNum == ActionNum.HaveShowdown)
                 {
                    
                     return;

@@ -40,8 +40,7 @@ namespace TexasHoldemPoker
         /// </summary>
         public void CameraDirection(Camera _camera)
         {
-            var rot = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
-            infoCanvas.transform.rotation = rot;
+            infoCanvas.transform.rotation = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
         }
     }
 }

@@ -219,8 +219,7 @@ namespace TexasHoldemPoker
         {
             if(mPlayerChipsDic.ContainsKey(ChipType.Chip_1) == false)
             {
-                List<GameObject> iie = new List<GameObject>();
-                mPlayerChipsDic.Add(ChipType.Chip_1, iie);
+                mPlayerChipsDic.Add(ChipType.Chip_1, new List<GameObject>());
                 AdditionForLoop(_putChipsList);
             }
             else

@@ -130,8 +130,7 @@ namespace TexasHoldemPoker
         {
             // Matching the camera's forward and up vectors keeps the text square to the view
             // rather than pointed at the camera position.
-            var rot = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
-            infoCanvas.transform.rotation = rot;
+            infoCanvas.transform.rotation = Quaternion.LookRotation(_camera.transform.forward, _camera.transform.up);
         }
         /// <summary>
         /// 赢得筹码数

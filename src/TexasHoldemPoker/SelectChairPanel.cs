@@ -177,8 +177,7 @@ namespace TexasHoldemPoker
                 mMatchName.text = mRoomInfoResp.MatchName;
                 DateTime startTime;
                 // A time that fails to parse hides its label rather than showing a default date.
-                bool istrueStartTime = DateTime.TryParse(mRoomInfoResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime);
-                if (istrueStartTime)
+                if (DateTime.TryParse(mRoomInfoResp.StartTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startTime))
                 {
                     // 2. 转换为时区对应的本地时间
                     DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(startTime, IpTimeZoneSwitcher.instance._tz);
@@ -192,8 +191,7 @@ namespace TexasHoldemPoker
                 }
 
                 DateTime endTime;
-                bool istrueEndTime = DateTime.TryParse(mRoomInfoResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime);
-                if (istrueEndTime)
+                if (DateTime.TryParse(mRoomInfoResp.OverTime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endTime))
                 {
                     // 2. 转换为时区对应的本地时间
                     DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(endTime, IpTimeZoneSwitcher.instance._tz);

@@ -898,7 +898,7 @@ namespace WheelOfFortune.Handler
 
             this._inputField.contentType = InputField.ContentType.DecimalNumber;
 
-            textCountChips.text = "  $: " + (float)Math.Round((max -(float)cur), 2);
+            textCountChips.text = "  $: " + (float)Math.Round((max -cur), 2);
         }
 
         public void ChipsNumberDestroy()
