@@ -64,12 +64,12 @@ namespace TexasHoldemPoker
             mFoldButton.onClick.AddListener(() =>
             {
                 GameBasePanel.instance.Operation = true;
-                MessageSendScript.RequestBottomPour(1, 0);
+                MessageSendScript.RequestBottomPour(BotAction.Fold, 0);
             });
             mCheckBotton.onClick.AddListener(() =>
             {
                 GameBasePanel.instance.Operation = true;
-                MessageSendScript.RequestBottomPour(4, 0);
+                MessageSendScript.RequestBottomPour(BotAction.Check, 0);
             });
             // Raise only opens the betting panel; the amount is sent from there.
             mRaiseButton.onClick.AddListener(() => { GameBasePanel.instance.BettingPanel.SetActive(true); });
@@ -77,7 +77,7 @@ namespace TexasHoldemPoker
             {
                 Debugger.Log("点击加注信息");
                 GameBasePanel.instance.Operation = true;
-                MessageSendScript.RequestBottomPour(2, 0);
+                MessageSendScript.RequestBottomPour(BotAction.Call, 0);
             });
         }
 
@@ -109,8 +109,8 @@ namespace TexasHoldemPoker
 
                 // After action 2 or 3 check is not allowed; call is offered only when a positive
                 // bet is standing.
-                case 2:
-                case 3:
+                case BotAction.Call:
+                case BotAction.Raise:
                     mCheckBotton.interactable = false;
                     Debugger.Log("LastBetAmountValid  + " + LastBetAmountValid);
                     Debugger.Log("HasChips  + " + HasChips);

@@ -164,83 +164,83 @@ namespace TexasHoldemPoker
             // a case is ignored.
             switch (byte.Parse(_sendMessage.ActionNum))
             {
-                case 50://比赛报名倒计时响应
+                case ActionNum.MatchTime://比赛报名倒计时响应
                     MessageDisposeScript.instance.DisposeMatchTimeResp(_sendMessage.MatchTimeResp);
                     break;
-                case 254://处理 websocket 响应  
+                case ActionNum.ServiceResponse://处理 websocket 响应  
                     MessageDisposeScript.instance.DisposeServiceResponse(_sendMessage.ServiceResponse);
                     break;
-                case 255://处理 websocket 响应 
+                case ActionNum.ErrorResponse://处理 websocket 响应 
                     MessageDisposeScript.instance.DisposeErrorResponse(_sendMessage);
                     break;
-                case 99://处理房间信息响应  
+                case ActionNum.RoomInfo://处理房间信息响应  
                     MessageDisposeScript.instance.DisposeRoomInfo(_sendMessage);
                     // A room-info reply that arrives with nothing queued behind it restores the
                     // flag on App at once, without waiting for the next empty pass of the loop.
                     if (mSendMessageQueue.Count <= 0)
                         App.instance.UpdateNetworkDisconnectionAction(true);
                     break;
-                case 100://处理进入房间响应
+                case ActionNum.JoinRoom://处理进入房间响应
                     MessageDisposeScript.instance.DisposeJoinRoom(_sendMessage);
                     break;
-                case 101://进入房间失败消息处理  
+                case ActionNum.EntryFailed://进入房间失败消息处理  
                     MessageDisposeScript.instance.DisposeEntryFailed(_sendMessage.EntryFailedResp);
                     break;
-                case 102://接收到 游戏房间ID响应 
+                case ActionNum.HandId://接收到 游戏房间ID响应 
                     MessageDisposeScript.instance.DisposeGamblingPartyID(_sendMessage.GamblingPartyIDResp);
                     break;
-                case 106://第一张三张坑底牌
+                case ActionNum.BottomPour://第一张三张坑底牌
                     await MessageDisposeScript.instance.DisposeBottomPour(_sendMessage);
                     break;
-                case 108://第一张公共牌
+                case ActionNum.PublicCard://第一张公共牌
                     MessageDisposeScript.instance.DisposePublicCard(_sendMessage);
                     break;
-                case 109://结算
+                case ActionNum.HaveShowdown://结算
                     MessageDisposeScript.instance.DisposeHaveShowdown(_sendMessage.HandId, _sendMessage.HaveShowdownResp);
                     break;
-                case 110://新玩家进入房间响应
+                case ActionNum.HasAlreadyTakenSeat://新玩家进入房间响应
                     MessageDisposeScript.instance.DisposeNewPlayerJoinRoom(_sendMessage);
                     break;
-                case 112://退出房间 
+                case ActionNum.ExitRoom://退出房间 
                     MessageDisposeScript.instance.DisposeExitRoom(_sendMessage);
                     break;
-                case 113://游戏结束界面返回
+                case ActionNum.CurrentGameOver://游戏结束界面返回
                     MessageDisposeScript.instance.DisposeNestGame(_sendMessage.HandId, _sendMessage.CurrentGameOverResp);
                     break;
-                case 115://处理充值响应
+                case ActionNum.AddChip://处理充值响应
                     MessageDisposeScript.instance.DisposeAddChip(_sendMessage.AddChipResp);
                     break;
-                case 120://设置响应
+                case ActionNum.Set://设置响应
                     MessageDisposeScript.instance.DisposeSetResp(_sendMessage.SetResp);
                     break;
-                case 121://更新设置响应
+                case ActionNum.UpdateSet://更新设置响应
                     MessageDisposeScript.instance.DisposeSetResp(_sendMessage.SetResp);
                     break;
-                case 117://处理玩家筹码不足响应
+                case ActionNum.PlayerInsufficientChips://处理玩家筹码不足响应
                     MessageDisposeScript.instance.DisposePlayerInsufficientChips(_sendMessage.PlayerInsufficientChipsResp);
                     break;
-                case 118://赛事记录响应
+                case ActionNum.Operatingecord://赛事记录响应
                     MessageDisposeScript.instance.DisposeOperatingRecord(_sendMessage.OperatingecordResp);
                     break;
-                case 119://玩家游戏行为响应
+                case ActionNum.PlayerGameAction://玩家游戏行为响应
                     MessageDisposeScript.instance.DisposePlayerGameAction(_sendMessage);
                     break;
-                case 122://处理机器人的相应的下注请求
+                case ActionNum.NextBotPlayer://处理机器人的相应的下注请求
                     MessageDisposeScript.instance.DisposeNextPlayerBot(_sendMessage);
                     break;
-                case 124://一盘游戏结束，发送请离开游戏
+                case ActionNum.PleaseExitGame://一盘游戏结束，发送请离开游戏
                     MessageDisposeScript.instance.DisposePleaseExitGame(_sendMessage.PleaseExitGameResp);
                     break;
-                case 127://比赛排行榜响应
+                case ActionNum.Ranking://比赛排行榜响应
                     MessageDisposeScript.instance.DisposeGameRankInfo(_sendMessage.HistoricalRankingResp);
                     break;
-                case 128://玩家筹码不足提示响应
+                case ActionNum.DediciencyChips://玩家筹码不足提示响应
                     MessageDisposeScript.instance.DisposeDediciencyChips(_sendMessage.DediciencyChipsResp);
                     break;
-                case 130://搏饼异常中断响应
+                case ActionNum.AbNormalTerminationGameOver://搏饼异常中断响应
                     await MessageDisposeScript.instance.DisposeAbNormalTerminationGameOver(_sendMessage.AbNormalTerminationGameOverResp);
                     break;
-                case 131://比赛结算响应
+                case ActionNum.MatchSettlement://比赛结算响应
                     MessageDisposeScript.instance.DisposeMatchSettlementResp(_sendMessage.MatchSettlementResp);
                     break;
                 default:

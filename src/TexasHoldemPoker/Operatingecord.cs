@@ -47,12 +47,12 @@ namespace TexasHoldemPoker
                 {
                     switch (byte.Parse(value[i].ActionNum))
                     {
-                        case 102:
+                        case ActionNum.HandId:
                             mHandText.mHandid = value[i].GamblingPartyIDResp.HandId;
                             mPage.text = OperatingRecordConfig.LoadPage(value[i].GamblingPartyIDResp.HandId);
                             mHandText.GamblingPartyIDText = OperatingRecordConfig.GetHandidIndex(value[i].GamblingPartyIDResp.HandId);
                             break;
-                        case 108:
+                        case ActionNum.PublicCard:
                             // Uses the public card count set through PublicCardNumber, so that
                             // setter must run before this list is assigned.
                             mPublicCard.publicCard(value[i].PublicCardResp.Card, mPublicCardNumber);

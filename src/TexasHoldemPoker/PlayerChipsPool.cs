@@ -316,7 +316,7 @@ namespace TexasHoldemPoker
         {
             // Caps the count at 180 objects; each object stands for 50 chips, e.g. 120 chips gives
             // 2.
-            return _count / 50 > 180 ? 180 : _count / 50;
+            return _count / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER > ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS ? ROOM_INFO.MAXIMUM_LOADING_QUANTITY_CHIPS : _count / ROOM_INFO.CHIP_PREFAB_EQUIVALENT_CHIP_NUMBER;
         }
     }
 }

@@ -371,35 +371,35 @@ namespace TexasHoldemPoker
                         StartCoroutine(PlayAnimation(PlayerAction.LookCard, 1.5f));
 
                         break;
-                    case 9://弃牌
+                    case PlayerAnimationType.Fold://弃牌
 
                         PlayerAction = PlayerAction.Fold;
                         GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetGamePlayerMusic(PlayerAction.Fold, OutfitGender));
                         StartCoroutine(PlayAnimation(PlayerAction.Fold, 1.5f));
 
                         break;
-                    case 10://让牌
+                    case PlayerAnimationType.Check://让牌
                         PlayerAction = PlayerAction.Check;
                         GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetGamePlayerMusic(PlayerAction.Check, OutfitGender));
                         StartCoroutine(PlayAnimation(PlayerAction.Check, 1.5f));
 
                         break;
-                    case 11://摸牌
+                    case PlayerAnimationType.Draw://摸牌
                         PlayerAction = PlayerAction.Draw;
                         StartCoroutine(PlayAnimation(PlayerAction.Draw, 1.5f));
 
                         break;
-                    case 12://跟注
+                    case PlayerAnimationType.Call://跟注
                         PlayerAction = PlayerAction.Call;
                         StartCoroutine(PlayAnimation(PlayerAction.Call, 1.5f));
 
                         break;
-                    case 13://全押
+                    case PlayerAnimationType.AllIn://全押
                         PlayerAction = PlayerAction.All_In;
                         StartCoroutine(PlayAnimation(PlayerAction.All_In, 1.5f));
 
                         break;
-                    case 14://打开底牌
+                    case PlayerAnimationType.Win://打开底牌
                         PlayerAction = PlayerAction.Victory;
                         StartCoroutine(PlayAnimation(PlayerAction.Victory, 1.5f));
 

@@ -134,7 +134,7 @@ namespace TexasHoldemPoker
             int amount = GetRaiseAmount();
             GameBasePanel.instance.Operation = true;
             // Action code 3 is used for raise, all-in and the pot buttons alike.
-            MessageSendScript.RequestBottomPour(3, amount);
+            MessageSendScript.RequestBottomPour(BotAction.Raise, amount);
             SetRaiseInteractable(false);
             Hide();
         }
@@ -149,7 +149,7 @@ namespace TexasHoldemPoker
                 return;
             }
             GameBasePanel.instance.Operation = true;//是否行动
-            MessageSendScript.RequestBottomPour(3, m_MaxChips);
+            MessageSendScript.RequestBottomPour(BotAction.Raise, m_MaxChips);
             SetAllInInteractable(false);
             Hide();
         }

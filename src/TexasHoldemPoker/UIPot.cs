@@ -44,12 +44,12 @@ namespace TexasHoldemPoker
                     if (GameBasePanel.instance.Chair.PlayerCardPool.PlayerInfo.DragInChip < (int)(GameBasePanel.instance.PotNumber * mPot))
                     {
                         GameBasePanel.instance.Operation = true;
-                        MessageSendScript.RequestBottomPour(3, GameBasePanel.instance.Chair.PlayerCardPool.PlayerInfo.DragInChip);
+                        MessageSendScript.RequestBottomPour(BotAction.Raise, GameBasePanel.instance.Chair.PlayerCardPool.PlayerInfo.DragInChip);
                     }
                     else
                     {
                         GameBasePanel.instance.Operation = true;
-                        MessageSendScript.RequestBottomPour(3, (int)(GameBasePanel.instance.PotNumber * mPot));
+                        MessageSendScript.RequestBottomPour(BotAction.Raise, (int)(GameBasePanel.instance.PotNumber * mPot));
                     }
 
                     // Raise is locked so a slider raise cannot be sent in the same turn.
