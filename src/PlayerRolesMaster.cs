@@ -132,7 +132,7 @@ public class PlayerRolesMaster : MonoBehaviour
         InitMasterPlayer(GameStart.CurrentUserId);
     }
 
-    private void RecievePlayerDrone()
+    private void ReceivePlayerDrone()
     {
     }
 
@@ -147,7 +147,7 @@ public class PlayerRolesMaster : MonoBehaviour
     /// the load and the instantiate step, but it is not raised when the instantiate step is
     /// cancelled.
     /// </summary>
-    private async void LoadGltfBinaryFromMemory(byte[] externalDatas, Action<GameObject> onSucces = null, Action onError = null)
+    private async void LoadGltfBinaryFromMemory(byte[] externalDatas, Action<GameObject> onSuccess = null, Action onError = null)
     {
         var gltf = new GltfImport();
         bool _success = false;
@@ -204,7 +204,7 @@ public class PlayerRolesMaster : MonoBehaviour
         if (_success)
         {
             Debugger.Log("success");
-            onSucces?.Invoke(gameObject);
+            onSuccess?.Invoke(gameObject);
 
             // Every child whose name contains "Sketchfab" becomes playerDrone, so with several
             // matches the last one wins, and each match starts its own InitDroneAvatarDirectly
@@ -286,7 +286,7 @@ public class PlayerRolesMaster : MonoBehaviour
         return true;
     }
 
-    private void ShowPersonPlayrer(object sender, InfomationEventArgs arg)
+    private void ShowPersonPlayer(object sender, InfomationEventArgs arg)
     {
         if (GameStart.ComeInState == "person")
         {
@@ -294,7 +294,7 @@ public class PlayerRolesMaster : MonoBehaviour
             {
                 if (playerRun != null)
                 {
-                    StartCoroutine(ChangeStateToPserson());
+                    StartCoroutine(ChangeStateToPerson());
                 }
             }
 
@@ -306,10 +306,10 @@ public class PlayerRolesMaster : MonoBehaviour
     /// collider. The walker is placed 5 units above its parent and shown only after one second, so
     /// it does not drop before the ground is ready.
     /// </summary>
-    IEnumerator ChangeStateToPserson()
+    IEnumerator ChangeStateToPerson()
     {
 
-        yield return new WaitUntil(IsMapInitielized);
+        yield return new WaitUntil(IsMapInitialized);
         playerFly.SetActive(false);
         playerRun.transform.localPosition = new Vector3(0, 5, 0);
         MathCalc.IsFlyMode = false;
@@ -387,7 +387,7 @@ public class PlayerRolesMaster : MonoBehaviour
     /// Uses the camera's localPosition as a ray origin, which equals the world position only when
     /// the camera has no parent.
     /// </summary>
-    bool IsMapInitielized()
+    bool IsMapInitialized()
     {
         bool isInitialized;
         RaycastHit ray;
@@ -571,8 +571,8 @@ public class PlayerRolesMaster : MonoBehaviour
         playerRole.AvatarSkin = GameStart.AvatarSkin;
         playerRole.PlayerUserName = GameStart.username;
 
-        string scenceName = SceneMgr.Ins.GetCurrSceneName();
-        if (scenceName != "PlayerMaps" && scenceName != "PlayerMapsMapBox")
+        string sceneName = SceneMgr.Ins.GetCurrSceneName();
+        if (sceneName != "PlayerMaps" && sceneName != "PlayerMapsMapBox")
         {
             Debugger.Log("PlayerMaps");
             UIMgr.Ins.Open2DUI(UIType.UIEditorSpace);
@@ -1184,13 +1184,13 @@ public class PlayerRolesMaster : MonoBehaviour
             thisPlayer.Player = playerFly;
             thisPlayer.PlayerName = "PlayerFly";
 
-            Rigidbody tempRidigbody = playerFly.GetComponent<Rigidbody>();
-            if (tempRidigbody == null)
+            Rigidbody tempRigidbody = playerFly.GetComponent<Rigidbody>();
+            if (tempRigidbody == null)
             {
-                tempRidigbody = playerFly.AddComponent<Rigidbody>();
+                tempRigidbody = playerFly.AddComponent<Rigidbody>();
             }
 
-            FreezeRigbody(tempRidigbody);
+            FreezeRigbody(tempRigidbody);
 
             PlayersTalbe.Add(playerFlyId, thisPlayer);
         }
@@ -1563,12 +1563,12 @@ public class PlayerRolesMaster : MonoBehaviour
                     Camera.main.GetComponent<CameraController>().enabled = true;
                     Camera.main.GetComponent<FreeForm>().enabled = true;
 
-                    Rigidbody tempRigibody = playerRun.GetComponent<Rigidbody>();
-                    if (tempRigibody != null)
+                    Rigidbody tempRigidbody = playerRun.GetComponent<Rigidbody>();
+                    if (tempRigidbody != null)
                     {
                         // The walker becomes non-kinematic only when control is given back; it is
                         // kinematic while control is blocked.
-                        tempRigibody.isKinematic = false;
+                        tempRigidbody.isKinematic = false;
                     }
                 }
             }
@@ -1615,7 +1615,7 @@ public class PlayerRolesMaster : MonoBehaviour
                 {
                     LocalData.playerLastPos = playerRun.transform.position;
                     LocalData.playerLastRot = playerRun.transform.localEulerAngles;
-                    Rigidbody tempRigibody = playerRun.GetComponent<Rigidbody>();
+                    Rigidbody tempRigidbody = playerRun.GetComponent<Rigidbody>();
                     if (Camera.main.GetComponent<DroneCamera>() != null)
                     {
                         Camera.main.GetComponent<DroneCamera>().pickedMyDrone = false;
@@ -1625,9 +1625,9 @@ public class PlayerRolesMaster : MonoBehaviour
                     Camera.main.GetComponent<CameraController>().enabled = false;
                     Camera.main.GetComponent<FreeForm>().enabled = false;
 
-                    if (tempRigibody != null)
+                    if (tempRigidbody != null)
                     {
-                        tempRigibody.isKinematic = true;
+                        tempRigidbody.isKinematic = true;
                     }
                 }
             }
@@ -1956,8 +1956,8 @@ public class PlayerRolesMaster : MonoBehaviour
                     // The server sends latitude and longitude in this order, matching
                     // SendCreateUserMsg, which swaps the "lng,lat"-style CustomLatLng parts before
                     // sending.
-                    Vector2d latlnt = Mapbox.Unity.Utilities.Conversions.StringToLatLon(playerInfo[0] + "," + playerInfo[1]);
-                    Vector3 curSceneobjPosition = Mapbox.Unity.Utilities.VectorExtensions.AsUnityPosition(new Vector2((float)latlnt.x, (float)latlnt.y), MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
+                    Vector2d latlng = Mapbox.Unity.Utilities.Conversions.StringToLatLon(playerInfo[0] + "," + playerInfo[1]);
+                    Vector3 curSceneobjPosition = Mapbox.Unity.Utilities.VectorExtensions.AsUnityPosition(new Vector2((float)latlng.x, (float)latlng.y), MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
                     Debugger.Log("calc position" + curSceneobjPosition.ToString());
                     // Height is forced to 10 so a remote avatar spawns above the ground whatever
                     // the converted y is; only x and z come from the map conversion.

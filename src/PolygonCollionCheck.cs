@@ -25,7 +25,7 @@ public class PolygonCollionCheck : MonoBehaviour
 
     }
 
-    List<GameObject> collionObjects = new List<GameObject>();
+    List<GameObject> collisionObjects = new List<GameObject>();
     /// <summary>
     /// Cuts the hit SplitObject with four planes taken from this object's bounds: left, front, top
     /// and right. After each cut, pieces whose centre lies inside the bounds are hidden, and the
@@ -105,7 +105,7 @@ public class PolygonCollionCheck : MonoBehaviour
     {
         if (other.gameObject)
         {
-            if (collionObjects.Contains(other.gameObject))
+            if (collisionObjects.Contains(other.gameObject))
             {
                 return;
             }

@@ -96,19 +96,19 @@ public class QuestItem : MonoBehaviour
     /// Exactly four toggles are needed. The correct answers are appended, not replaced, so calling
     /// this twice keeps the earlier answers in the list.
     /// </summary>
-    public void SetQuestInfo(string id,string questName, string qurst1,string qurst2,string qurst3,string qurst4,List<string> list)
+    public void SetQuestInfo(string id,string questName, string option1,string option2,string option3,string option4,List<string> list)
     {
         // The id must be an integer string, or int.Parse throws.
         questId = int.Parse(id);
         this.txtQuestName.text = questName;
-        questToggles[0].name = "Toggle_" + qurst1;
-        questToggles[0].transform.GetChild(1).GetComponent<Text>().text = qurst1;
-        questToggles[1].name = "Toggle_" + qurst2;
-        questToggles[1].transform.GetChild(1).GetComponent<Text>().text = qurst2;
-        questToggles[2].name = "Toggle_" + qurst3;
-        questToggles[2].transform.GetChild(1).GetComponent<Text>().text = qurst3;
-        questToggles[3].name = "Toggle_" + qurst4;
-        questToggles[3].transform.GetChild(1).GetComponent<Text>().text = qurst4;
+        questToggles[0].name = "Toggle_" + option1;
+        questToggles[0].transform.GetChild(1).GetComponent<Text>().text = option1;
+        questToggles[1].name = "Toggle_" + option2;
+        questToggles[1].transform.GetChild(1).GetComponent<Text>().text = option2;
+        questToggles[2].name = "Toggle_" + option3;
+        questToggles[2].transform.GetChild(1).GetComponent<Text>().text = option3;
+        questToggles[3].name = "Toggle_" + option4;
+        questToggles[3].transform.GetChild(1).GetComponent<Text>().text = option4;
         for (int i = 0; i < list.Count; i++)
         {
             rightQuestsList.Add(list[i]);

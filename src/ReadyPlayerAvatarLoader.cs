@@ -16,7 +16,7 @@ public class ReadyPlayerAvatarLoader : MonoBehaviour
 {
     [SerializeField] private string avatarUrl;
 
-    bool IsInitFinis;
+    bool IsInitFinished;
 
     private readonly List<SkinnedMeshRenderer> meshRenderersList = new List<SkinnedMeshRenderer>();
 
@@ -32,11 +32,11 @@ public class ReadyPlayerAvatarLoader : MonoBehaviour
     private bool loading;
 
     /// <summary>
-    /// Returns false until IsInitFinis is set.
+    /// Returns false until IsInitFinished is set.
     /// </summary>
     public bool IsAvatarFinishLoad()
     {
-        if (!IsInitFinis)
+        if (!IsInitFinished)
         {
             return false;
         }

@@ -83,13 +83,13 @@ public class SendFileItem : MonoBehaviour
         //使用RectTransform组件获取image大小为预制体的大小
         RectTransform rectTransform = image.GetComponent<RectTransform>();
         int[] val = null;
-        float sacle = 300;
+        float scale = 300;
         // Only textures at least 300 wide are resized, to a size derived from a 300 reference;
         // narrower ones keep the prefab size.
-        if (texture2D.width >= sacle)
+        if (texture2D.width >= scale)
         {
             //按比例换算
-            val = ToolMgr.Ins.SetRelativeLength(sacle, sprite.texture);
+            val = ToolMgr.Ins.SetRelativeLength(scale, sprite.texture);
             rectTransform.sizeDelta = new Vector2(val[0], val[1]);
         }
         pictureMessageObj.GetComponent<MediaMessage>().SetMediaMessageInfo(fileType,fullPath,texture2D);
@@ -177,11 +177,11 @@ public class SendFileItem : MonoBehaviour
         //使用RectTransform组件获取image大小为预制体的大小
         RectTransform rectTransform = image.GetComponent<RectTransform>();
         int[] val = null;
-        float sacle = 300;
-        if (texture2D.width >= sacle)
+        float scale = 300;
+        if (texture2D.width >= scale)
         {
             //按比例换算
-            val = ToolMgr.Ins.SetRelativeLength(sacle, sprite.texture);
+            val = ToolMgr.Ins.SetRelativeLength(scale, sprite.texture);
             rectTransform.sizeDelta = new Vector2(val[0], val[1]);
         }
        

@@ -389,7 +389,7 @@ public class ServerResRequester
     /// <param name="abResourceUrl"></param>
     /// <param name="taskCompletedCallBack"></param>
     /// <returns></returns>
-    public IEnumerator DownloadAssetbuddle(string abResourceUrl, System.Action<AssetBundle> taskCompletedCallBack)
+    public IEnumerator DownloadAssetBundle(string abResourceUrl, System.Action<AssetBundle> taskCompletedCallBack)
     {
         string assetBundleUrl = abResourceUrl;
         Debugger.Log("DownloadAssetbuddle:" + assetBundleUrl);

@@ -9,7 +9,7 @@ using UnityEngine.Networking;
 
 public class ServerSpaceDataRequester
 {
-    public event EventHandler<InfomationEventArgs> VisitSpaceDataResouceEnd;
+    public event EventHandler<InfomationEventArgs> VisitSpaceDataResourceEnd;
     public IEnumerator GetSpaceData(string spaceId, Action<NewSpaceData> GetSpaceDataCallBack, Action GetErrorSpaceDataCallBack)
     {
         UnityWebRequest webRequest = UnityWebRequest.Get("https://www.calrinia.example/api/v1/game/editor/space?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&spaceId=" + spaceId);
@@ -691,7 +691,7 @@ public class ServerSpaceDataRequester
                     infoArgs = new InfomationEventArgs();
                     infoArgs.VisiteResult = spaceFiles;
                     infoArgs.Information = "GetFilesData";
-                    OnVisitSpaceDataResouceEnd(infoArgs);
+                    OnVisitSpaceDataResourceEnd(infoArgs);
                     GetSpaceFilesDataCallBack(NetData.spaceFiles);
                 }
                 else
@@ -911,7 +911,7 @@ public class ServerSpaceDataRequester
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 DownloadSpaceFileCallBack(fileType, fileData, id, detailResults);
-                OnVisitSpaceDataResouceEnd(infoArgs);
+                OnVisitSpaceDataResourceEnd(infoArgs);
             }
         }
         catch (Exception e)
@@ -953,7 +953,7 @@ public class ServerSpaceDataRequester
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 Download3DLibraryFileCallBack(threeDLibraryInfo, detailResults);
-                OnVisitSpaceDataResouceEnd(infoArgs);
+                OnVisitSpaceDataResourceEnd(infoArgs);
             }
         }
         catch (Exception e)
@@ -996,7 +996,7 @@ public class ServerSpaceDataRequester
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 DownloadSpaceFileCallBack(calriNiaNFT, detailResults);
-                OnVisitSpaceDataResouceEnd(infoArgs);
+                OnVisitSpaceDataResourceEnd(infoArgs);
             }
         }
         catch (Exception e)
@@ -1581,11 +1581,11 @@ public class ServerSpaceDataRequester
         webRequest = null;
     }
 
-    public void OnVisitSpaceDataResouceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitSpaceDataResourceEnd(InfomationEventArgs infoArgs)
     {
-        if (VisitSpaceDataResouceEnd != null)
+        if (VisitSpaceDataResourceEnd != null)
         {
-            VisitSpaceDataResouceEnd(this, infoArgs);
+            VisitSpaceDataResourceEnd(this, infoArgs);
         }
     }
 }

@@ -83,17 +83,17 @@ public class SkinManger : MonoBehaviour
     private Dictionary<string, Dictionary<string, Transform>> data = new Dictionary<string, Dictionary<string, Transform>>();
     private Dictionary<string, SkinnedMeshRenderer> targetSmr = new Dictionary<string, SkinnedMeshRenderer>();
 
-    void ReplacePartsSikns()
+    void ReplacePartsSkins()
     {
         var parts = source.GetComponentsInChildren<SkinnedMeshRenderer>();
         Debugger.Log("SkinnedMeshRenderer parts:" + parts.Length);
 
         foreach (var part in parts)
         {
-            string[] auttStrs = part.name.Split('_');
+            string[] nameParts = part.name.Split('_');
             // Part names need at least three '_'-separated fields or indexing throws; e.g.
             // "a_b_c_d" gives the key "abc".
-            string name = auttStrs[0] + auttStrs[1] + auttStrs[2];
+            string name = nameParts[0] + nameParts[1] + nameParts[2];
 
             if (!data.ContainsKey(name))
             {
@@ -134,7 +134,7 @@ public class SkinManger : MonoBehaviour
 
     public void changeMesh(string part, string item)
     {
-        // Throws KeyNotFoundException if part or item was never registered by ReplacePartsSikns.
+        // Throws KeyNotFoundException if part or item was never registered by ReplacePartsSkins.
         SkinnedMeshRenderer smr = data[part][item].GetComponent<SkinnedMeshRenderer>();
 
         List<Transform> bones = new List<Transform>();

@@ -110,7 +110,7 @@ public class SpaceTemplate : MonoBehaviour
     public float zeroTreasureTimer;
     [Header("获取开会状态计时器")]
     public float getPartyStateTimer = 60f;
-    private float getgetPartyStateRate = 60f;
+    private float getPartyStateRate = 60f;
 
     Transform treasuresPointsRoot_V;
     public Transform TreasuresPointsRoot
@@ -831,7 +831,7 @@ public class SpaceTemplate : MonoBehaviour
             // Any failure, whether transport error, non-200 status or exception, falls back to the
             // normal configuration so currentSpaceConfig has a value before the clamps below read
             // it.
-            if (getPartyStateTimer >= getgetPartyStateRate)
+            if (getPartyStateTimer >= getPartyStateRate)
             {
                 try
                 {
@@ -1098,7 +1098,7 @@ public class SpaceTemplate : MonoBehaviour
                             // Each chest is registered with the server first, and the returned
                             // summaryId is handed to the chest; when a request fails, that point
                             // gets no chest.
-                            string spanwChestViewId = string.Empty;
+                            string spawnChestViewId = string.Empty;
                             string url = "https://www.spaceworld.example/api/v1/space/treasure/into?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
                             using (Network.UnityWebRequest unityWebRequest = Network.UnityWebRequest.Get(url))
                             {
@@ -1126,7 +1126,7 @@ public class SpaceTemplate : MonoBehaviour
                                     if (response.status == "200")
                                     {
                                         Debugger.Log("生成宝箱完全成功：" + response.data.summaryId);
-                                        spanwChestViewId = response.data.summaryId;//后面将使用SpanwChestViewId对宝箱配置信息动态赋值
+                                        spawnChestViewId = response.data.summaryId;//后面将使用spawnChestViewId对宝箱配置信息动态赋值
                                         if (assetObjsDict.ContainsKey(chestPath))
                                         {
                                             GameObject go = Instantiate(assetObjsDict[chestPath] as GameObject);
@@ -1134,7 +1134,7 @@ public class SpaceTemplate : MonoBehaviour
                                             transform.parent = chests[i];
                                             transform.localPosition = Vector3.zero;
                                             transform.localEulerAngles = Vector3.zero;
-                                            go.GetComponent<ChestItem_Qi>().Init(spanwChestViewId, OnDestroyTreasureItem);
+                                            go.GetComponent<ChestItem_Qi>().Init(spawnChestViewId, OnDestroyTreasureItem);
                                             treasureList.Add(transform);
                                         }
                                         else
@@ -1152,7 +1152,7 @@ public class SpaceTemplate : MonoBehaviour
                                             transform.parent = chests[i];
                                             transform.localPosition = Vector3.zero;
                                             transform.localEulerAngles = Vector3.zero;
-                                            go.GetComponent<ChestItem_Qi>().Init(spanwChestViewId, OnDestroyTreasureItem);
+                                            go.GetComponent<ChestItem_Qi>().Init(spawnChestViewId, OnDestroyTreasureItem);
                                             treasureList.Add(transform);
                                         }
                                     }

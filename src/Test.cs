@@ -151,7 +151,7 @@ public class Test : MonoBehaviour
         if (obj != null)
         {
             obj.AddComponent<ModelViewTrigger>();
-            var copo = obj.AddComponent<CesiumForUnity.CesiumGlobeAnchor>();
+            var globeAnchor = obj.AddComponent<CesiumForUnity.CesiumGlobeAnchor>();
             Transform parent = PlayerCoordinates.Ins.georeference.transform;
 
             // Detach to the scene root. The georeference parent read just above is not applied.

@@ -150,10 +150,10 @@ public class TestPlayerFly : MonoBehaviour
                 currStartMoveTime = 0;                
                 animator.applyRootMotion = true;
                 
-                float localy= transform.localPosition.y;
+                float localY= transform.localPosition.y;
                 float localYEuler= transform.localEulerAngles.y;
 
-                tweenBodyMove = transform.DOLocalMove( new Vector3(0f,localy,0), 0.5f);
+                tweenBodyMove = transform.DOLocalMove( new Vector3(0f,localY,0), 0.5f);
                 tweenBodyRotate = transform.DOLocalRotate(new Vector3(0,localYEuler,0), 0.5f);
             }
 

@@ -169,7 +169,7 @@ public class TestWebglImage : MonoBehaviour
                             {
                                 Debugger.Log("LoadImage succeed.");
                             }
-                            int heigh = tex.height;
+                            int height = tex.height;
                             int width = tex.width;
 
                             double temph = 0;

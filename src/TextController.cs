@@ -52,9 +52,9 @@ public class TextController : MonoBehaviour
             if (!string.IsNullOrEmpty(text.Trim()) && text.Contains("...")) {
                 // If the only "..." starts at index 0, IndexOf returns -1 and the whole text is
                 // kept.
-                var ddd = text.IndexOf("...", 1);
-                var lenth = text.Length;
-                textModel.text = text.Substring(ddd + 1, lenth - ddd - 1);
+                var ellipsisIndex = text.IndexOf("...", 1);
+                var length = text.Length;
+                textModel.text = text.Substring(ellipsisIndex + 1, length - ellipsisIndex - 1);
             }
             // Subtracting instead of zeroing carries the overshoot into the next period.
             passedTime = passedTime - uptoTime;

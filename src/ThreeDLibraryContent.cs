@@ -217,10 +217,10 @@ public class ThreeDLibraryContent : MonoBehaviour
                         Transform secondItemTf = tempObj.transform;
                         Debugger.Log("secondItemTf.id========" + secondItemTf.GetComponent<ThreeDLibraryItem>().id);
                         contentGridsObj.transform.SetParent(secondItemTf, false);
-                        RectTransform contentRectTransfrom = contentGridsObj.GetComponent<RectTransform>();
-                        contentRectTransfrom.anchorMin = new Vector2(0.5f, 0.5f);
-                        contentRectTransfrom.anchorMax = new Vector2(0.5f, 0.5f);
-                        contentRectTransfrom.localPosition = Vector3.zero;
+                        RectTransform contentRectTransform = contentGridsObj.GetComponent<RectTransform>();
+                        contentRectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+                        contentRectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+                        contentRectTransform.localPosition = Vector3.zero;
                         contentGridsObj.transform.SetAsFirstSibling();
                         contentGridsObj.transform.localScale = Vector3.one;
                     }
@@ -303,10 +303,10 @@ public class ThreeDLibraryContent : MonoBehaviour
                                     Transform secondItemTf = tempObj.transform;
                                     Debugger.Log("secondItemTf.id========" + secondItemTf.GetComponent<ThreeDLibraryItem>().id);
                                     contentGridsObj.transform.SetParent(secondItemTf, false);
-                                    RectTransform contentRectTransfrom = contentGridsObj.GetComponent<RectTransform>();
-                                    contentRectTransfrom.anchorMin = new Vector2(0.5f, 0.5f);
-                                    contentRectTransfrom.anchorMax = new Vector2(0.5f, 0.5f);
-                                    contentRectTransfrom.localPosition = Vector3.zero;
+                                    RectTransform contentRectTransform = contentGridsObj.GetComponent<RectTransform>();
+                                    contentRectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+                                    contentRectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+                                    contentRectTransform.localPosition = Vector3.zero;
                                     contentGridsObj.transform.SetAsFirstSibling();
                                     contentGridsObj.transform.localScale = Vector3.one;
                                 }

@@ -22,9 +22,9 @@ public class Trasinational : MonoBehaviour
     [SerializeField]
     private GameObject notice;
     [SerializeField]
-    private bool isLoaidngResource;
+    private bool isLoadingResource;
     [SerializeField]
-    private bool isDownlodingResource;
+    private bool isDownloadingResource;
     private float process;
     private float value;
 
@@ -35,7 +35,7 @@ public class Trasinational : MonoBehaviour
         // ShowNotice would never finish.
         Time.timeScale = 1;
         // Keeps the bar animating until the version callback clears this flag.
-        isDownlodingResource = true;
+        isDownloadingResource = true;
         // Must run before slider is used.
         FindChild();
         slider.value = 0;
@@ -125,14 +125,14 @@ public class Trasinational : MonoBehaviour
         {
             // Shows the failure text and fills the bar.
             tip.text = version;
-            isDownlodingResource = false;
+            isDownloadingResource = false;
         }
     }
 
     IEnumerator GotoLogin()
     {
         tip.text = "Version is up to date";
-        isDownlodingResource = false;
+        isDownloadingResource = false;
         // Short pause so the message stays readable before the scene changes.
         yield return new WaitForSeconds(2.0F);
         SceneManager.LoadScene("Login");
@@ -146,7 +146,7 @@ public class Trasinational : MonoBehaviour
         obj.transform.SetParent(this.transform);
         obj.transform.localPosition = new Vector3(5, 0, 0);
         obj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-        isDownlodingResource = false;
+        isDownloadingResource = false;
         // Relies on the notice's UIUpgrade Awake having set Ins during Instantiate.
         UIUpgrade.Ins.newGameVersion = gameVersion;
     }
@@ -182,7 +182,7 @@ public class Trasinational : MonoBehaviour
         }
         processTime += Time.deltaTime / 10;
 
-        if (isDownlodingResource)
+        if (isDownloadingResource)
         {
             // A positive process replaces the idle animation.
             if (process > 0)

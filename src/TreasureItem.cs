@@ -9,16 +9,16 @@ public class TreasureItem : MonoBehaviour
     /// </summary>
     public void PlayLightAndEffectAnim(bool isShow)//宝藏飞向玩家时，灯光和粒子特效消失
     {
-        float inte = 0f;
+        float intensity = 0f;
         Vector3 effectScale = Vector3.zero;
         if (isShow)
         {
-            inte = 1f;
+            intensity = 1f;
             effectScale = Vector3.one;
         }
         else
         {
-            inte = 0f;
+            intensity = 0f;
             effectScale = Vector3.zero;
         }
         // Includes lights on the item's own object and on all active children.
@@ -27,7 +27,7 @@ public class TreasureItem : MonoBehaviour
         {
             for (int i = 0; i < lightArr.Length; i++)
             {
-                lightArr[i].DOIntensity(inte, 1.0f);
+                lightArr[i].DOIntensity(intensity, 1.0f);
             }
         }
         ParticleSystem[] particleSystemArr = gameObject.GetComponentsInChildren<ParticleSystem>(); //宝藏粒子特效

@@ -393,7 +393,7 @@ public class TreasureMgr : Entity
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
         // A new requester is created for each call, so each request has its own handler
         // subscription.
-        srvRequester.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
 
 
         yield return StartCoroutine(srvRequester.TipTreasureBox(LocalData.currSceneName, TipTreasureCallBack));
@@ -404,7 +404,7 @@ public class TreasureMgr : Entity
 
        
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
-        srvRequester.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
 
 
         yield return StartCoroutine(srvRequester.OpenTreasureBox(cm.summaryId, null));
@@ -496,14 +496,14 @@ public class TreasureMgr : Entity
     {
 
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
-        srvRequester.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
 
 
-        yield return StartCoroutine(srvRequester.OpenTreasureBox(cm.summaryId, SetTteasureDataCallBack));
+        yield return StartCoroutine(srvRequester.OpenTreasureBox(cm.summaryId, SetTreasureDataCallBack));
     }
 
 
-    private void SetTteasureDataCallBack(Treasure treasure)
+    private void SetTreasureDataCallBack(Treasure treasure)
     {
 
         if (NetData.serverTreasureBoxObj != null)
@@ -525,7 +525,7 @@ public class TreasureMgr : Entity
         if (e.Information == "GetTreasureBoxes")
         {
             List<TreasureBox> treasureBoxes = (e.VisiteResult as TreasureBoxData).data;
-            StartCoroutine(SetTreaureModels(treasureBoxes));
+            StartCoroutine(SetTreasureModels(treasureBoxes));
 
         }
 
@@ -568,12 +568,12 @@ public class TreasureMgr : Entity
     IEnumerator IEPickTreasure(Treasure treasure)
     {
 
-        TreasureResourceRetriver srvRquestor = new TreasureResourceRetriver();
-        srvRquestor.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
 
         // Uses the hint summary and treasure type stored in NetData rather than the treasure
         // argument.
-        yield return StartCoroutine(srvRquestor.PickTreasureBox(NetData.tipTreasureBoxData.data.summaryId, NetData.treasure.type));
+        yield return StartCoroutine(srvRequester.PickTreasureBox(NetData.tipTreasureBoxData.data.summaryId, NetData.treasure.type));
 
     }
 
@@ -850,7 +850,7 @@ public class TreasureMgr : Entity
     }
 
 
-    private IEnumerator SetTreaureModels(List<TreasureBox> modles)
+    private IEnumerator SetTreasureModels(List<TreasureBox> modles)
     {
         // Waits three seconds before placing models.
         yield return new WaitForSeconds(3);

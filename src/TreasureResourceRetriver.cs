@@ -19,12 +19,12 @@ public class TreasureResourceRetriver
     /// The Information string names which request finished, and VisiteResult's type differs for
     /// each request, so handlers must switch on Information before casting.
     /// </summary>
-    public event EventHandler<InfomationEventArgs> VisitTreasureResouceEnd;
+    public event EventHandler<InfomationEventArgs> VisitTreasureResourceEnd;
 
     /// <summary>
     /// This coroutine must be run with StartCoroutine. lng, lat and distance are concatenated into
     /// the URL without escaping, so they must already be URL-safe. Results arrive only through the
-    /// VisitTreasureResouceEnd event.
+    /// VisitTreasureResourceEnd event.
     /// </summary>
     public IEnumerator GetTreasureBoxes(string lng, string lat, int distance)
     {
@@ -58,12 +58,12 @@ public class TreasureResourceRetriver
                 // fails the second.
                 if (resultContent.Contains("{\"status\":200") && !resultContent.Contains("{\"status\":2001"))
                 {
-                    TreasureBoxData treassureBoxData = new TreasureBoxData();
-                    treassureBoxData = JsonUtility.FromJson<TreasureBoxData>(resultContent);
+                    TreasureBoxData treasureBoxData = new TreasureBoxData();
+                    treasureBoxData = JsonUtility.FromJson<TreasureBoxData>(resultContent);
                     InfomationEventArgs infoArgs = new InfomationEventArgs();
-                    infoArgs.VisiteResult = treassureBoxData;
+                    infoArgs.VisiteResult = treasureBoxData;
                     infoArgs.Information = "GetTreasureBoxes";
-                    OnVisitTreasureResouceEnd(infoArgs);
+                    OnVisitTreasureResourceEnd(infoArgs);
                 }
                 else
                 {
@@ -80,7 +80,7 @@ public class TreasureResourceRetriver
     /// This fills NetData.treasure on success. On transport failure or a limit status it sets
     /// NetData.isNullTreasData so the UI can tell there is no chest.
     /// </summary>
-    public IEnumerator OpenTreasureBox(string summaryId, Action<Treasure> SetTreassureDataCallBack = null)
+    public IEnumerator OpenTreasureBox(string summaryId, Action<Treasure> SetTreasureDataCallBack = null)
     {
         string url = "https://api.treasure.example/api/v1/game/treasure/open?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId+ "&summaryId=" + summaryId + "&gameMode="+NetData.gameDifficValue;
         Debugger.Log("OpenTreasureBox:" + url);
@@ -129,7 +129,7 @@ public class TreasureResourceRetriver
                             NetData.treasure.type = int.Parse(jcont["type"].ToString());
                             // The callback receives the shared NetData.treasure instance, which
                             // PickTreasureBox later replaces, not a private copy.
-                            SetTreassureDataCallBack?.Invoke(NetData.treasure);
+                            SetTreasureDataCallBack?.Invoke(NetData.treasure);
                         }
                         OpenTreasureBoxData openTreasureBoxData = new OpenTreasureBoxData();
                         openTreasureBoxData = JsonUtility.FromJson<OpenTreasureBoxData>(resultContent);
@@ -138,7 +138,7 @@ public class TreasureResourceRetriver
                         infoArgs.Information = "OpenTreasureBox";
                         // Listeners get the whole body deserialized by JsonUtility, while
                         // NetData.treasure was filled from the Newtonsoft parse above.
-                        OnVisitTreasureResouceEnd(infoArgs);
+                        OnVisitTreasureResourceEnd(infoArgs);
                         //调用数据返回委托
                     }
                 }
@@ -247,7 +247,7 @@ public class TreasureResourceRetriver
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
                 infoArgs.VisiteResult = tipTreasureBoxData;
                 infoArgs.Information = "TipTreasureBox";
-                OnVisitTreasureResouceEnd(infoArgs);
+                OnVisitTreasureResourceEnd(infoArgs);
                 TipTreasureBoxCallBack?.Invoke();
                 //调用数据返回委托
 
@@ -306,7 +306,7 @@ public class TreasureResourceRetriver
                         infoArgs.Information = "PickTreasureBox";
                         // The event fires with a plain bool for any non-2001 200 body, including
                         // when "true" was absent, so listeners can see a false result.
-                        OnVisitTreasureResouceEnd(infoArgs);
+                        OnVisitTreasureResourceEnd(infoArgs);
                         //调用数据返回委托
                     }
                 }
@@ -379,7 +379,7 @@ public class TreasureResourceRetriver
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
                             infoArgs.VisiteResult = playerKeysData;
                             infoArgs.Information = "QueryKeysFromServer";
-                            OnVisitTreasureResouceEnd(infoArgs);//调用数据返回委托       
+                            OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
                         }
                     }
                 }
@@ -442,7 +442,7 @@ public class TreasureResourceRetriver
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
                             infoArgs.VisiteResult = playerKeysData;
                             infoArgs.Information = "AddKeysToServer";
-                            OnVisitTreasureResouceEnd(infoArgs);//调用数据返回委托     
+                            OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
                             // The announced count is the cached key count plus one, not a value
                             // read back from the server. For example, a cached 3 is announced as
                             // 4. It stays at the cached value until QueryKeysFromServer refreshes
@@ -512,7 +512,7 @@ public class TreasureResourceRetriver
                     InfomationEventArgs infoArgs = new InfomationEventArgs();
                     infoArgs.VisiteResult = playerKeysData;
                     infoArgs.Information = "QueryCoinsFromServer";
-                    OnVisitTreasureResouceEnd(infoArgs);//调用数据返回委托       
+                    OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
                 }
                 else
                 {
@@ -570,7 +570,7 @@ public class TreasureResourceRetriver
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
                             infoArgs.VisiteResult = addplayerCoinsData;
                             infoArgs.Information = "AddCoinsToServer";
-                            OnVisitTreasureResouceEnd(infoArgs);//调用数据返回委托     
+                            OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
                             // As with keys, the announced coin count is the cached value plus one.
                             // For example, a cached 10 is announced as 11 until
                             // QueryCoinsFromServer refreshes it.
@@ -637,7 +637,7 @@ public class TreasureResourceRetriver
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
                 infoArgs.VisiteResult = isLandUser;
                 infoArgs.Information = "QueryIsLandOwner";
-                OnVisitTreasureResouceEnd(infoArgs);
+                OnVisitTreasureResourceEnd(infoArgs);
                
             }
             catch (Exception ex)
@@ -650,11 +650,11 @@ public class TreasureResourceRetriver
     /// The null check keeps raising from throwing when nobody has subscribed. Handlers run
     /// synchronously, inside the caller's try block.
     /// </summary>
-    public void OnVisitTreasureResouceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitTreasureResourceEnd(InfomationEventArgs infoArgs)
     {
-        if (VisitTreasureResouceEnd != null)
+        if (VisitTreasureResourceEnd != null)
         {
-            VisitTreasureResouceEnd(this, infoArgs);
+            VisitTreasureResourceEnd(this, infoArgs);
         }
     }
     private string rsaKeyValue = "YOUR_AUTH_TOKEN";

@@ -17,7 +17,7 @@ public class TreasureSetter : MonoBehaviour
     private AbstractMap _map;
     private string mapUpdateCustomUrl = "";
     private Vector2dBounds currentBounds;
-    private bool IsMapInitilized;
+    private bool IsMapInitialized;
     private string currentSummaryId = "";
     void Start()
     {
@@ -40,7 +40,7 @@ public class TreasureSetter : MonoBehaviour
     }
 
 
-    private void ShowQuastions(AnswerQuestions qa)
+    private void ShowQuestions(AnswerQuestions qa)
     {
         foreach (var q in qa.qas)
         {
@@ -66,7 +66,7 @@ public class TreasureSetter : MonoBehaviour
             if (s == ModuleState.Finished)
             {
                 MathCalc.IsMapInitilized = true;
-                IsMapInitilized = true;
+                IsMapInitialized = true;
             }
 
         };
@@ -74,7 +74,7 @@ public class TreasureSetter : MonoBehaviour
 
     private bool IsMapInited()
     {
-        return IsMapInitilized;
+        return IsMapInitialized;
     }
 
     #region NewReg
@@ -85,7 +85,7 @@ public class TreasureSetter : MonoBehaviour
     private IEnumerator LoadResources()
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
         yield return StartCoroutine(treasureResource.TipTreasureBox(LocalData.currSceneName));
     }
     /// <summary>
@@ -94,14 +94,14 @@ public class TreasureSetter : MonoBehaviour
     private IEnumerator OpenTreasureBox(TreasureBox cm)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
         yield return StartCoroutine(treasureResource.OpenTreasureBox(cm.summaryId));
     }
 
     private IEnumerator OpenTreasureBoxByTip(TipTreasureBox cm)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
         yield return StartCoroutine(treasureResource.OpenTreasureBox(cm.summaryId));
     }
 
@@ -119,7 +119,7 @@ public class TreasureSetter : MonoBehaviour
         if (e.Information == "GetTreasureBoxes")
         {
             var modles = ((TreasureBoxData)e.VisiteResult).data;
-            StartCoroutine(SetTreaureModels(modles));
+            StartCoroutine(SetTreasureModels(modles));
             
             return;
         }
@@ -167,7 +167,7 @@ public class TreasureSetter : MonoBehaviour
     private IEnumerator PickTreasure(Treasure modle)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
         // The summary id comes from the last tip reply, not from modle; the type is read from
         // NetData.treasure.
         yield return StartCoroutine(treasureResource.PickTreasureBox(this.currentSummaryId, NetData.treasure.type));
@@ -180,7 +180,7 @@ public class TreasureSetter : MonoBehaviour
     {
         yield return new WaitForSeconds(3);
         MathCalc.IsResRequestFinish = false;
-        ServerResRequester serRqster = new ServerResRequester();
+        ServerResRequester serRequester = new ServerResRequester();
         if (modle.point != null)
         {
             StartCoroutine(OpenTreasureBoxByTip(modle));
@@ -188,12 +188,12 @@ public class TreasureSetter : MonoBehaviour
     }
 
 
-    private IEnumerator SetTreaureModels(List<TreasureBox> modles)
+    private IEnumerator SetTreasureModels(List<TreasureBox> modles)
     {
         yield return new WaitForSeconds(3);
         MathCalc.IsResRequestFinish = false;
 
-        ServerResRequester serRqster = new ServerResRequester();
+        ServerResRequester serRequester = new ServerResRequester();
         foreach (var model in modles)
         {
             if (!string.IsNullOrEmpty(model.lng.ToString()) && !string.IsNullOrEmpty(model.lat.ToString()))

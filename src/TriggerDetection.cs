@@ -10,7 +10,7 @@ public class TriggerDetection : MonoBehaviour
     public bool isCompleteDetect;
 
     bool isOutTrigger;
-    bool isAreadyInTrigger;
+    bool isAlreadyInTrigger;
     bool isInTrigger;
 
     /// <summary>
@@ -93,7 +93,7 @@ public class TriggerDetection : MonoBehaviour
         {
             
             // Case one: the spirit touched a matching trigger and has since left it.
-            if (!isInTrigger && isOutTrigger && isAreadyInTrigger)       //检测到水面后离开
+            if (!isInTrigger && isOutTrigger && isAlreadyInTrigger)       //检测到水面后离开
             {
                
                 currCountDown += Time.deltaTime;
@@ -142,7 +142,7 @@ public class TriggerDetection : MonoBehaviour
             }
             // Case two: the spirit has not touched any matching trigger since it spawned, so
             // settling waits until the countdown ends.
-            if (!isInTrigger && !isOutTrigger && !isAreadyInTrigger)
+            if (!isInTrigger && !isOutTrigger && !isAlreadyInTrigger)
             {
                 
                 
@@ -198,7 +198,7 @@ public class TriggerDetection : MonoBehaviour
             {
                 if (other.gameObject.tag.Contains(triggerContainNames[i]))
                 {
-                    isAreadyInTrigger = true;
+                    isAlreadyInTrigger = true;
                     isInTrigger = true;
                     isOutTrigger = false;
                     currRayHitTime = 0;
@@ -239,7 +239,7 @@ public class TriggerDetection : MonoBehaviour
             {
                 if (other.gameObject.tag.Contains(triggerContainNames[i]))
                 {
-                    // Exit only clears the inside flag; isAreadyInTrigger stays set, and that is
+                    // Exit only clears the inside flag; isAlreadyInTrigger stays set, and that is
                     // what selects case one in FixedUpdate.
                     isInTrigger = false;
                     isOutTrigger = true;

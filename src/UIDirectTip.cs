@@ -171,15 +171,15 @@ public class UIDirectTip : UIBase
                 }
 
                 Vector3 centerScreenPoint = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-                Vector3 xxx = targetScreenPoint - centerScreenPoint;
-                float rotateAngle = (Mathf.Atan2(xxx.y, xxx.x)) * Mathf.Rad2Deg;
+                Vector3 direction = targetScreenPoint - centerScreenPoint;
+                float rotateAngle = (Mathf.Atan2(direction.y, direction.x)) * Mathf.Rad2Deg;
                 ImgArrow.transform.localEulerAngles = new Vector3(0, 0, rotateAngle);
 
                 // Compares the direction slope with the screen's aspect, e.g. 1080/1920 = 0.5625,
                 // to tell whether the ray leaves through a side edge or through the top or bottom.
                 float k = (float)Screen.height / (float)Screen.width;
                 float guideHeight = (float)ImgArrow.GetComponent<RectTransform>().sizeDelta.x;
-                if (System.Math.Abs(xxx.y / xxx.x) <= k)
+                if (System.Math.Abs(direction.y / direction.x) <= k)
                 {
                     if (targetScreenPoint.x < 0)
                     {
@@ -213,9 +213,9 @@ public class UIDirectTip : UIBase
         // 当前点坐标
         pos = new Vector3(pos.x, pos.y, 0);
         // 当前点与起点坐标差
-        Vector3 xxx = pos - startpos;
+        Vector3 direction = pos - startpos;
         // Example: centre y 540, v 20, target y -200 gives a factor of 520/740.
-        Vector3 posHave = xxx * (Mathf.Abs(startpos.y - v) / Mathf.Abs(pos.y - startpos.y));
+        Vector3 posHave = direction * (Mathf.Abs(startpos.y - v) / Mathf.Abs(pos.y - startpos.y));
         return startpos + posHave;
     }
     /// <summary>
@@ -226,8 +226,8 @@ public class UIDirectTip : UIBase
         // 当前点坐标
         pos = new Vector3(pos.x, pos.y, 0);
         // 当前点与起点坐标差
-        Vector3 xxx = pos - startpos;
-        Vector3 posHave = xxx * (Mathf.Abs(startpos.x - v) / Mathf.Abs(pos.x - startpos.x));
+        Vector3 direction = pos - startpos;
+        Vector3 posHave = direction * (Mathf.Abs(startpos.x - v) / Mathf.Abs(pos.x - startpos.x));
         return startpos + posHave;
     }
 }
