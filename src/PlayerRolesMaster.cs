@@ -578,8 +578,7 @@ public class PlayerRolesMaster : MonoBehaviour
             UIMgr.Ins.Open2DUI(UIType.UIEditorSpace);
             await UniTask.WaitUntil(() => UIMgr.Ins.GetUI<UIEditorSpace>() != null);   // the skin's WATER branch opens UIMain over it
 
-            string tempSkinName2 = GameMgr.Ins.currSkinName;
-            AssetMgr.Ins.LoadAsset<GameObject>(tempSkinName2, LoadAssetCallBack);
+            AssetMgr.Ins.LoadAsset<GameObject>(GameMgr.Ins.currSkinName, LoadAssetCallBack);
         }
     }
     void LoadLocalReadyPlayerMeAvatar()
@@ -609,8 +608,7 @@ public class PlayerRolesMaster : MonoBehaviour
         }
         else
         {
-            string tempSkinName2 = GameMgr.Ins.currSkinName;
-            AssetMgr.Ins.LoadAsset<GameObject>(tempSkinName2, LoadAssetCallBack);
+            AssetMgr.Ins.LoadAsset<GameObject>(GameMgr.Ins.currSkinName, LoadAssetCallBack);
         }
     }
 
@@ -866,8 +864,7 @@ public class PlayerRolesMaster : MonoBehaviour
     /// </summary>
     void OnError(IContextualizedError obj)
     {
-        string tempSkinName2 = GameMgr.Ins.currSkinName; 
-        AssetMgr.Ins.LoadAsset<GameObject>(tempSkinName2, LoadAssetCallBack);
+        AssetMgr.Ins.LoadAsset<GameObject>(GameMgr.Ins.currSkinName, LoadAssetCallBack);
         Debugger.LogError($"OnError   An error occurred while loading your Model: {obj.GetInnerException()}");
     }
 

@@ -24,7 +24,7 @@ public class PressAndReleaseButton : MonoBehaviour, IPointerDownHandler, IPointe
 
         // Needs a child named notice with a Text; without it Find returns null and later uses of
         // notice throw.
-        notice = (Text)gameObject.transform.Find("notice").GetComponent<Text>();
+        notice = gameObject.transform.Find("notice").GetComponent<Text>();
     }
 
     public void OnPointerDown(PointerEventData eventData)

@@ -138,8 +138,7 @@ public class SendWebRequest : MonoBehaviour
     /// </summary>
     IEnumerator SendGetRequest(string message, bool history, string act, System.Action<string> callback)
     {
-        string temp = message;
-        message = EncodeBase64(temp);
+        message = EncodeBase64(message);
 
 
         message = UnityWebRequest.EscapeURL(message);

@@ -41,10 +41,10 @@ public class ServerSpaceDataRequester
                 {
                     JObject respObject = JObject.Parse(respText);
 
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     NewSpaceData newSpaceData = new NewSpaceData();
                     JObject joData = JObject.Parse(data);
-                    string detail = ((object)joData["detail"]).ToString();
+                    string detail = joData["detail"].ToString();
                     byte[] bytesDetail = Convert.FromBase64String(detail);
                     string Base64Detail = System.Text.Encoding.Default.GetString(bytesDetail);
                     TemplateData detailInfo = JsonConvert.DeserializeObject<TemplateData>(Base64Detail);
@@ -52,7 +52,7 @@ public class ServerSpaceDataRequester
 
                     try
                     {
-                        newSpaceData.gameType = int.Parse(((object)joData["gameType"]).ToString());
+                        newSpaceData.gameType = int.Parse(joData["gameType"].ToString());
                     }
                     catch
                     {
@@ -92,32 +92,32 @@ public class ServerSpaceDataRequester
                         Debugger.Log("newSpaceData.detail.productPrice：" + newSpaceData.detail.picture[0].productPrice);
                     }
 
-                    Debugger.Log("audio  Url============" + ((object)joData["audioUrl"]).ToString());
-                    MathCalc.RadioURL = ((object)joData["audioUrl"]).ToString();
+                    Debugger.Log("audio  Url============" + joData["audioUrl"].ToString());
+                    MathCalc.RadioURL = joData["audioUrl"].ToString();
                     
 
                     Debugger.Log("ownerName============" + detailInfo.ownerName);
                     Debugger.Log("spaceBaseMaterialName============" + detailInfo.spaceBaseMaterialName);
 
-                    newSpaceData.id = Convert.ToInt32(((object)joData["id"]).ToString());
-                    newSpaceData.spaceId = ((object)joData["spaceId"]).ToString();
-                    newSpaceData.userId = long.Parse(((object)joData["userId"]).ToString());
-                    newSpaceData.templateId = Convert.ToInt32(((object)joData["templateId"]).ToString());
-                    newSpaceData.name = ((object)joData["name"]).ToString();
-                    newSpaceData.posX = ((object)joData["posX"]).ToString();
-                    newSpaceData.posY = ((object)joData["posY"]).ToString();
-                    newSpaceData.posZ = ((object)joData["posZ"]).ToString();
-                    newSpaceData.scale = ((object)joData["scale"]).ToString();
-                    newSpaceData.rotaY = ((object)joData["rotaY"]).ToString();
-                    newSpaceData.status = ((object)joData["status"]).ToString();
-                    newSpaceData.likes = ((object)joData["likes"]).ToString();
-                    newSpaceData.views = ((object)joData["views"]).ToString();
-                    newSpaceData.thumbnail = ((object)joData["thumbnail"]).ToString();
-                    newSpaceData.spaceDeploy = bool.Parse(((object)joData["spaceDeploy"]).ToString());
-                    newSpaceData.spaceInit = bool.Parse(((object)joData["spaceInit"]).ToString());
-                    newSpaceData.spaceSeoUrl = ((object)joData["spaceSeoUrl"]).ToString();
-                    newSpaceData.country = ((object)joData["country"]).ToString();
-                    newSpaceData.address = ((object)joData["address"]).ToString();
+                    newSpaceData.id = Convert.ToInt32(joData["id"].ToString());
+                    newSpaceData.spaceId = joData["spaceId"].ToString();
+                    newSpaceData.userId = long.Parse(joData["userId"].ToString());
+                    newSpaceData.templateId = Convert.ToInt32(joData["templateId"].ToString());
+                    newSpaceData.name = joData["name"].ToString();
+                    newSpaceData.posX = joData["posX"].ToString();
+                    newSpaceData.posY = joData["posY"].ToString();
+                    newSpaceData.posZ = joData["posZ"].ToString();
+                    newSpaceData.scale = joData["scale"].ToString();
+                    newSpaceData.rotaY = joData["rotaY"].ToString();
+                    newSpaceData.status = joData["status"].ToString();
+                    newSpaceData.likes = joData["likes"].ToString();
+                    newSpaceData.views = joData["views"].ToString();
+                    newSpaceData.thumbnail = joData["thumbnail"].ToString();
+                    newSpaceData.spaceDeploy = bool.Parse(joData["spaceDeploy"].ToString());
+                    newSpaceData.spaceInit = bool.Parse(joData["spaceInit"].ToString());
+                    newSpaceData.spaceSeoUrl = joData["spaceSeoUrl"].ToString();
+                    newSpaceData.country = joData["country"].ToString();
+                    newSpaceData.address = joData["address"].ToString();
 
                     Debugger.Log("newSpaceData.likes============="+ newSpaceData.likes);
                     Debugger.Log("newSpaceData.views=============" + newSpaceData.views);
@@ -266,7 +266,7 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string bo = ((object)respObject["data"]).ToString();
+                    string bo = respObject["data"].ToString();
                     if (bo.Contains("True") || bo.Contains("true"))
                     {
                         AddSpaceViewsCallBack(spaceId);
@@ -452,7 +452,7 @@ public class ServerSpaceDataRequester
                 {
                     JObject respObject = JObject.Parse(respText);
                  
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     AroundSpacesId playerAroundSpaceData = JsonConvert.DeserializeObject<AroundSpacesId>(respText);
                     GetPlayerAroundSpacesDataCallBack(playerAroundSpaceData);
                 }
@@ -502,7 +502,7 @@ public class ServerSpaceDataRequester
                 {
                     JObject respObject = JObject.Parse(respText);
 
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     Debugger.Log("data========" + data);
                     OriginalServerSpacesData originalServerSpacesData = JsonConvert.DeserializeObject<OriginalServerSpacesData>(respText);
                     NewServerSpacesData newServerSpacesData = new NewServerSpacesData();
@@ -613,9 +613,9 @@ public class ServerSpaceDataRequester
                 {
                     JObject respObject = JObject.Parse(respText);
 
-                    string data = ((object)respObject["data"]).ToString();
-                    string status= ((object)respObject["status"]).ToString();
-                    string message=((object)respObject["message"]).ToString();
+                    string data = respObject["data"].ToString();
+                    string status= respObject["status"].ToString();
+                    string message=respObject["message"].ToString();
                     AllDeployedSpacesData allDeployedSpacesData = JsonConvert.DeserializeObject<AllDeployedSpacesData>(respText);
 
                     GetAllDeployedSpacesDataCallBack(allDeployedSpacesData);
@@ -740,7 +740,7 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     productinfos = JsonConvert.DeserializeObject<List<SpaceProduct>>(data);
 
                     Constant.productDict.Clear();
@@ -801,7 +801,7 @@ public class ServerSpaceDataRequester
                 if (respText.Contains("{\"status\":200"))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     productinfos = JsonConvert.DeserializeObject<List<SpaceProduct>>(data);
 
                     Constant.productDict.Clear();
@@ -1074,7 +1074,7 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     SpaceLikeOrNoLikeCallBack(spaceId);
                 }
                 else
@@ -1120,7 +1120,7 @@ public class ServerSpaceDataRequester
                 if ((RespText.Contains("{\"status\":200") && !RespText.Contains("{\"status\":2001")))
                 {
                     JObject RespObject = JObject.Parse(RespText);
-                    string data = ((object)RespObject["data"]).ToString();
+                    string data = RespObject["data"].ToString();
                     bool result = bool.Parse(data);
                     CheckWhetherLikeSpaceCallBack(spaceId, result);
                 }
@@ -1170,7 +1170,7 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string mid = ((object)respObject["data"]).ToString();
+                    string mid = respObject["data"].ToString();
                     SpaceBindPlayListCallBack();
                 }
                 else
@@ -1338,7 +1338,7 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     AddSpaceMessageCallBack(data, currtime);
                 }
                 else
@@ -1434,10 +1434,10 @@ public class ServerSpaceDataRequester
                 if ((respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001")))
                 {
                     JObject respObject = JObject.Parse(respText);
-                    string data = ((object)respObject["data"]).ToString();
+                    string data = respObject["data"].ToString();
                     JObject dataObject = JObject.Parse(data);
-                    string likeCount = ((object)dataObject["likeCount"]).ToString();
-                    string noLikeCount = ((object)dataObject["notLikeCount"]).ToString();
+                    string likeCount = dataObject["likeCount"].ToString();
+                    string noLikeCount = dataObject["notLikeCount"].ToString();
                     Debugger.Log("likeCount======" + likeCount);
                     Debugger.Log("noLikeCount======" + noLikeCount);
 

@@ -688,7 +688,7 @@ public class SpaceGoData : MonoBehaviour
     private void OnSliderChangeRotate(float value)
     {
         // Setting the text fires OnInputFieldChangeRotate, which applies the angle to the object.
-        inputFieldRotate.text = ((float)sliderRotate.value).ToString();
+        inputFieldRotate.text = sliderRotate.value.ToString();
     }
 
     /// <summary>
@@ -726,7 +726,7 @@ public class SpaceGoData : MonoBehaviour
     /// <param name="value"></param>
     private void OnSliderChangeScale(float value)
     {
-        inputFieldScale.text = ((float)sliderScale.value).ToString();
+        inputFieldScale.text = sliderScale.value.ToString();
     }
 
     /// <summary>
@@ -808,7 +808,7 @@ public class SpaceGoData : MonoBehaviour
 
     private void OnSliderChangeBaseScale(float value)
     {
-        inputFieldBaseScale.text = ((float)sliderBaseScale.value).ToString();
+        inputFieldBaseScale.text = sliderBaseScale.value.ToString();
         if (currSelectedObj != null)
         {
 

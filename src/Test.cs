@@ -378,7 +378,7 @@ public class Test : MonoBehaviour
     /// </summary>
     private static double Rad(double d)
     {
-        return (double)d * Math.PI / 180.0;
+        return d * Math.PI / 180.0;
     }
 
 

@@ -42,8 +42,7 @@ public class TextController : MonoBehaviour
     void Update()
     {
 
-        var deltaTime = Time.deltaTime;
-        passedTime = passedTime + deltaTime;
+        passedTime = passedTime + Time.deltaTime;
         // The text is trimmed once per 30-second period with no new message, cutting text just
         // past the first "..." found from index 1.
         if (passedTime >= uptoTime)
@@ -53,8 +52,7 @@ public class TextController : MonoBehaviour
                 // If the only "..." starts at index 0, IndexOf returns -1 and the whole text is
                 // kept.
                 var ellipsisIndex = text.IndexOf("...", 1);
-                var length = text.Length;
-                textModel.text = text.Substring(ellipsisIndex + 1, length - ellipsisIndex - 1);
+                textModel.text = text.Substring(ellipsisIndex + 1, text.Length - ellipsisIndex - 1);
             }
             // Subtracting instead of zeroing carries the overshoot into the next period.
             passedTime = passedTime - uptoTime;

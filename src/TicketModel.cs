@@ -15,9 +15,9 @@ public class TicketModel
 
     private string seasonTicket;
 
-    private string annualTicket;
+    private string anualTicket;
 
-    private string lifetimeTicket;
+    private string lifetimeTicke;
 
     private string payTicketType;
 
@@ -31,8 +31,8 @@ public class TicketModel
     public string DayTicket { get => ticketPrice; set => ticketPrice = value; }
     public string MonthTicket { get => monthTicket; set => monthTicket = value; }
     public string SeasonTicket { get => seasonTicket; set => seasonTicket = value; }
-    public string AnualTicket { get => annualTicket; set => annualTicket = value; }
-    public string LifetimeTicke { get => lifetimeTicket; set => lifetimeTicket = value; }
+    public string AnualTicket { get => anualTicket; set => anualTicket = value; }
+    public string LifetimeTicke { get => lifetimeTicke; set => lifetimeTicke = value; }
     public string PayTicketType { get => payTicketType; set => payTicketType = value; }
     public string PayTime { get => payTime; set => payTime = value; }
 

@@ -38,8 +38,7 @@ public class TreasureBox
             {
                 // Formatting as "lat,lng" uses the invariant culture, so the decimal separator
                 // is always a dot.
-                var tempLatLng = Conversions.StringToLatLon(lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                return tempLatLng;
+                return Conversions.StringToLatLon(lat.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
             return Vector2d.zero;
         }
@@ -56,8 +55,7 @@ public class TreasureBox
             {
                 // Converts through float, so precision drops to roughly seven significant digits
                 // before projection.
-                var tempPosition = new Vector2((float) LatLng.x, (float) LatLng.y).AsUnityPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
-                return tempPosition;
+                return new Vector2((float) LatLng.x, (float) LatLng.y).AsUnityPosition(MathCalc.CenterMercator, MathCalc.WorldRelativeScale);
             }
             return Vector3.zero;
         }

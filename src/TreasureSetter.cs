@@ -133,8 +133,7 @@ public class TreasureSetter : MonoBehaviour
                 Debugger.Log("没有购买地块的用户，已经捡了一个宝箱了，那么就不让捡宝箱了，返回的结果中 status：6004");
             }
       
-             var fly = opendata.data;
-            ShowTreasures(fly);
+            ShowTreasures(opendata.data);
             return;
         }
 

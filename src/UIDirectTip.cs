@@ -178,7 +178,7 @@ public class UIDirectTip : UIBase
                 // Compares the direction slope with the screen's aspect, e.g. 1080/1920 = 0.5625,
                 // to tell whether the ray leaves through a side edge or through the top or bottom.
                 float k = (float)Screen.height / (float)Screen.width;
-                float guideHeight = (float)ImgArrow.GetComponent<RectTransform>().sizeDelta.x;
+                float guideHeight = ImgArrow.GetComponent<RectTransform>().sizeDelta.x;
                 if (System.Math.Abs(direction.y / direction.x) <= k)
                 {
                     if (targetScreenPoint.x < 0)
