@@ -660,7 +660,7 @@ public class ArtItem : MonoBehaviour
                         videoPlayer.isLooping = true;
                         videoPlayer.targetTexture = _objectItem.videoRenderTexture;
                         obj.GetComponent<MeshRenderer>().material.mainTexture = videoPlayer.targetTexture;
-                        _objectItem.CreateUIInfojObj();
+                        _objectItem.CreateUIInfoObj();
                     }
                     else
                     {
@@ -685,7 +685,7 @@ public class ArtItem : MonoBehaviour
                     videoPlayer.isLooping = true;
                     videoPlayer.targetTexture = _objectItem.videoRenderTexture;
                     obj.GetComponent<MeshRenderer>().material.mainTexture = videoPlayer.targetTexture;
-                    _objectItem.CreateUIInfojObj();
+                    _objectItem.CreateUIInfoObj();
                 }
                 break;
             case ArtType.YoutubeVideo:
@@ -879,7 +879,7 @@ public class ArtItem : MonoBehaviour
                         videoPlayer.isLooping = true;
                         videoPlayer.targetTexture = _objectItem.videoRenderTexture;
                         obj.GetComponent<MeshRenderer>().material.mainTexture = videoPlayer.targetTexture;
-                        _objectItem.CreateUIInfojObj();
+                        _objectItem.CreateUIInfoObj();
                     }
                     else
                     {
@@ -901,7 +901,7 @@ public class ArtItem : MonoBehaviour
                     videoPlayer.isLooping = true;
                     videoPlayer.targetTexture = _objectItem.videoRenderTexture;
                     obj.GetComponent<MeshRenderer>().material.mainTexture = videoPlayer.targetTexture;
-                    _objectItem.CreateUIInfojObj();
+                    _objectItem.CreateUIInfoObj();
                 }
                 break;
             case ArtType.YoutubeVideo:
@@ -927,7 +927,7 @@ public class ArtItem : MonoBehaviour
     //通过YoutubeVideo 获取视频内容
     private void SearchVideoSuccessedCallBack(GameObject obj)
     {
-        artObj.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+        artObj.GetComponent<ObjectCtrl>().CreateUIInfoObj();
         obj.GetComponent<MeshRenderer>().material.mainTexture = obj.GetComponent<VideoPlayer>().texture;
         obj.GetComponent<VideoPlayer>().Play();
     }
@@ -1014,7 +1014,7 @@ public class ArtItem : MonoBehaviour
         videoPlayer.Play();
         videoPlayer.targetTexture = _objectItem.videoRenderTexture;
         obj.GetComponent<MeshRenderer>().material.mainTexture = videoPlayer.targetTexture;
-        _objectItem.CreateUIInfojObj();
+        _objectItem.CreateUIInfoObj();
     }
     
     /// <summary>
@@ -1244,7 +1244,7 @@ public class ArtItem : MonoBehaviour
                 {
                     string serverUrl = "https://www.artspace.example/api/v1/game/ebook/delete?userId="+GameStart.CurrentUserId+ "&sessionId="+GameStart.SessionId+"&guid=null&deleteAllBook=1&pageUuid="+pageUuid;
                     Debugger.Log("deleteBookImages  serverUrl :" + serverUrl.Split('?')[0]);
-                    string requestJosn = "";
+                    string requestJson = "";
                     try
                     {
                         string url = serverUrl;
@@ -1266,16 +1266,16 @@ public class ArtItem : MonoBehaviour
                             strEncoding = "UTF-8"; //默认编码
                         }
 
-                        requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.GetEncoding(strEncoding)).ReadToEnd();
+                        requestJson = new StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.GetEncoding(strEncoding)).ReadToEnd();
                     }
                     catch (Exception ex)
                     {
                         Debugger.Log(" deleteBookImages error:ex!" + ex);
                     }
-                    Debugger.Log(" deleteBookImages requestJosn:" + requestJosn);
-                    // A failed request leaves requestJosn empty, so parsing throws. The outer
+                    Debugger.Log(" deleteBookImages requestJosn:" + requestJson);
+                    // A failed request leaves requestJson empty, so parsing throws. The outer
                     // catch logs that and moves on to the next page id.
-                    string message = Mapbox.Json.Linq.JObject.Parse(requestJosn)["message"].ToString();
+                    string message = Mapbox.Json.Linq.JObject.Parse(requestJson)["message"].ToString();
                     // The callback runs once for every page whose response message is "OK". It
                     // removes the cached files and destroys this item.
                     if ("OK".Equals(message))
@@ -1326,7 +1326,7 @@ public class ArtItem : MonoBehaviour
             string uuid = "7046b58f-5210-427a-9e2a-5f8983c92365";
             string serverUrl = "https://www.artspace.example/api/v1/game/ebook/ebookInfo?userId="+GameStart.CurrentUserId+ "&sessionId="+GameStart.SessionId+"&guid="+uuid;
             Debugger.Log("getBookImages  serverUrl :" + serverUrl.Split('?')[0]);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string url = serverUrl;
@@ -1345,14 +1345,14 @@ public class ArtItem : MonoBehaviour
                     strEncoding = "UTF-8"; //默认编码
                 }
 
-                requestJosn = new StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.GetEncoding(strEncoding)).ReadToEnd();
+                requestJson = new StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.GetEncoding(strEncoding)).ReadToEnd();
             }
             catch (Exception ex)
             {
                 Debugger.Log(" getBookImages error:ex!" + ex);
             }
-            Debugger.Log(" getBookImages requestJosn:" + requestJosn);
-            string data = Mapbox.Json.Linq.JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getBookImages requestJosn:" + requestJson);
+            string data = Mapbox.Json.Linq.JObject.Parse(requestJson)["data"].ToString();
             Debugger.Log(" getBookImages data:" + data);
         }
         catch (Exception e)

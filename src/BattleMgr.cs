@@ -934,11 +934,11 @@ public class BattleMgr : NetworkBehaviour
             Debugger.Log("NoUseGoogleMapsGeocResp PlaceName=========" + res.Features[0].PlaceName + "       _coordinate=========" + _coordinate);
             double longitude = _coordinate.y;
             double latitude = _coordinate.x;
-            StartCoroutine(NoUseGoogleMpasTeleport(longitude, latitude, 0));
+            StartCoroutine(NoUseGoogleMapsTeleport(longitude, latitude, 0));
         }
         Response = res;
     }
-    IEnumerator NoUseGoogleMpasTeleport(double longitude, double latitude,double height)
+    IEnumerator NoUseGoogleMapsTeleport(double longitude, double latitude,double height)
     {
         yield return new WaitForSeconds(0);
 
@@ -1043,10 +1043,10 @@ public class BattleMgr : NetworkBehaviour
             PlayerRolesMaster.Ins.DestroyDemoHall();
             CarMgr.Ins.DestroyCar();
             TreasureMgr.Ins.DestroyAllTreasureBox();
-            TreasureMgr.Ins.DestroyCelebratEffect();
+            TreasureMgr.Ins.DestroyCelebrateEffect();
             TreasureMgr.Ins.DestroyCoins();
             UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
-            #region NoUseGoogleMpasTeleport
+            #region NoUseGoogleMapsTeleport
             PlayerRolesMaster.Ins.ResetLocaData();
             if (LocalData.isStartGroundTreasHunt)
             {
@@ -1110,10 +1110,10 @@ public class BattleMgr : NetworkBehaviour
                     PlayerRolesMaster.Ins.DestroyDemoHall();
                     CarMgr.Ins.DestroyCar();
                     TreasureMgr.Ins.DestroyAllTreasureBox();
-                    TreasureMgr.Ins.DestroyCelebratEffect();
+                    TreasureMgr.Ins.DestroyCelebrateEffect();
                     TreasureMgr.Ins.DestroyCoins();
                     UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
-                    #region NoUseGoogleMpasTeleport
+                    #region NoUseGoogleMapsTeleport
                     PlayerRolesMaster.Ins.ResetLocaData();
                     if (LocalData.isStartGroundTreasHunt)
                     {
@@ -1251,10 +1251,10 @@ public class BattleMgr : NetworkBehaviour
                     PlayerRolesMaster.Ins.DestroyDemoHall();
                     CarMgr.Ins.DestroyCar();
                     TreasureMgr.Ins.DestroyAllTreasureBox();
-                    TreasureMgr.Ins.DestroyCelebratEffect();
+                    TreasureMgr.Ins.DestroyCelebrateEffect();
                     TreasureMgr.Ins.DestroyCoins();
                     UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
-                    #region NoUseGoogleMpasTeleport
+                    #region NoUseGoogleMapsTeleport
                     PlayerRolesMaster.Ins.ResetLocaData();
                     if (LocalData.isStartGroundTreasHunt)
                     {
@@ -1411,7 +1411,7 @@ public class BattleMgr : NetworkBehaviour
                         double longitude = location.Lng;
                         Debugger.Log(string.Format("Latitude: {0}", latitude));
                         Debugger.Log(string.Format("Longitude: {0}", longitude));
-                        StartCoroutine(GetElavationOfLatlng(longitude, latitude, ""));
+                        StartCoroutine(GetElevationOfLatlng(longitude, latitude, ""));
                     }
                     else
                     {
@@ -1463,7 +1463,7 @@ public class BattleMgr : NetworkBehaviour
             }
         }
     }
-    IEnumerator GetElavationOfLatlng(double lng, double lat, string hei)
+    IEnumerator GetElevationOfLatlng(double lng, double lat, string hei)
     {
         double latitude = 37.7749; // 示例纬度  
         double longitude = -122.4194; // 示例经度  
@@ -1633,7 +1633,7 @@ public class BattleMgr : NetworkBehaviour
                             PlayerRolesMaster.Ins.DestroyDemoHall();
                             CarMgr.Ins.DestroyCar();
                             TreasureMgr.Ins.DestroyAllTreasureBox();
-                            TreasureMgr.Ins.DestroyCelebratEffect();
+                            TreasureMgr.Ins.DestroyCelebrateEffect();
                             TreasureMgr.Ins.DestroyCoins();
                             UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
                             #region 清除之前方式传送玩家进入场景后当前存在的所有数据，比如：旧的建筑等
@@ -1697,7 +1697,7 @@ public class BattleMgr : NetworkBehaviour
                                     PlayerRolesMaster.Ins.DestroyDemoHall();
                                     CarMgr.Ins.DestroyCar();
                                     TreasureMgr.Ins.DestroyAllTreasureBox();
-                                    TreasureMgr.Ins.DestroyCelebratEffect();
+                                    TreasureMgr.Ins.DestroyCelebrateEffect();
                                     TreasureMgr.Ins.DestroyCoins();
                                     UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
                                     #region 清除之前方式传送玩家进入场景后当前存在的所有数据，比如：旧的建筑等
@@ -1838,7 +1838,7 @@ public class BattleMgr : NetworkBehaviour
                                     PlayerRolesMaster.Ins.DestroyDemoHall();
                                     CarMgr.Ins.DestroyCar();
                                     TreasureMgr.Ins.DestroyAllTreasureBox();
-                                    TreasureMgr.Ins.DestroyCelebratEffect();
+                                    TreasureMgr.Ins.DestroyCelebrateEffect();
                                     TreasureMgr.Ins.DestroyCoins();
                                     UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0f;
                                     #region 清除之前方式传送玩家进入场景后当前存在的所有数据，比如：旧的建筑等
@@ -2048,7 +2048,7 @@ public class BattleMgr : NetworkBehaviour
         CesiumCameraController cesiumCameraController = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumCameraController>();
         cesiumCameraController.enableMovement = false;
         cesiumCameraController.enableRotation = false;
-        StartCoroutine(IEDeleayComplete());
+        StartCoroutine(IEDelayComplete());
 
         OnFlyToPlaceEvent(toLocation);
     }
@@ -2056,7 +2056,7 @@ public class BattleMgr : NetworkBehaviour
     {
         FlyToPlaceEvent?.Invoke(this, location);
     }
-    IEnumerator IEDeleayComplete()
+    IEnumerator IEDelayComplete()
     {
         yield return new WaitForSeconds(1f);
         GameObject transTargetPointObj = PlayerCoordinates.Ins.transmitTargetPointObj;

@@ -26,7 +26,7 @@ public class ControlChat : MonoBehaviour
     {
         ShowTextInfo();
 
-        playerRolesMaster.ChatMessageReciever += PlayerRolesMaster_ChatMessageReciever;
+        playerRolesMaster.ChatMessageReceiver += PlayerRolesMaster_ChatMessageReceiver;
     }
 
     private void ShowTextInfo()
@@ -102,7 +102,7 @@ public class ControlChat : MonoBehaviour
         }
 
     }
-    private void PlayerRolesMaster_ChatMessageReciever(object sender, InfomationEventArgs e)
+    private void PlayerRolesMaster_ChatMessageReceiver(object sender, InfomationEventArgs e)
     {
         Debugger.Log("-----------------------------------------------------------------------------chatMessage：" + e.Information);
 

@@ -79,7 +79,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
         // Polls every frame until mapUpdateCustomUrl is non-empty.
         yield return new WaitUntil(IsUrlUpdated);
         ServerResRequester srvRequester = new ServerResRequester();
-        srvRequester.VisitSrvResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitSrvResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(srvRequester.GetModelResources(mapUpdateCustomUrl));
     }
 
@@ -87,28 +87,28 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
     private IEnumerator LoadResources(string resourceUrl)
     {
         ServerResRequester srvRequester = new ServerResRequester();
-        srvRequester.VisitSrvResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitSrvResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(srvRequester.GetModelResources(resourceUrl));
     }
 
-    private void SrvRequester1_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
     {
         // Clearing the flag makes IsGetCustomBuildingList return false until it is set again
         // elsewhere.
         MathCalc.IsResRequestFinish = false;
-        StartCoroutine(LoadCustomModels((List<CustomModle>)e.VisiteResult));
+        StartCoroutine(LoadCustomModels((List<CustomModle>)e.VisitResult));
 
     }
 
     void _map_OnUpdated()
     {      
         srvRequester = new ServerResRequester();
-        srvRequester.VisitSrvResouceEnd += SrvRequester_VisitSrvResouceEnd;
+        srvRequester.VisitSrvResourceEnd += SrvRequester_VisitSrvResourceEnd;
      }
 
     ServerResRequester srvRequester;
 
-    private void SrvRequester_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
     {
         downloadCount += 1;
     }
@@ -249,7 +249,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
             Vector3 center = MathCalc.SetBoxCollider1(go.transform, Vector3.zero);
             Debugger.Log("1111111111111111111111" + center.ToString());
             InfomationEventArgs e = new InfomationEventArgs();
-            e.VisiteResult = cm.LatLng;
+            e.VisitResult = cm.LatLng;
             e.Information = "0";
             OnCustomBuildingLoadFinished(e);
         }

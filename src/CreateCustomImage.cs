@@ -85,7 +85,7 @@ public class CreateCustomImage : CreateCustomObjets
             if (s == Mapbox.Unity.Map.ModuleState.Finished)
             {
                 // The flags are set only once the visualizer reports Finished.
-                MathCalc.IsMapInitilized = true;
+                MathCalc.IsMapInitialized = true;
                 _isInitialized = true;
                 return;
             }
@@ -101,13 +101,13 @@ public class CreateCustomImage : CreateCustomObjets
     private IEnumerator LoadResources(string resourceUrl)
     {
         ServerResRequester srvRequester = new ServerResRequester();
-        srvRequester.VisitSrvResouceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitSrvResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(srvRequester.GetImageResources(resourceUrl));
     }
-    private void SrvRequester1_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
     {
         MathCalc.IsResRequestFinish = false;
-        StartCoroutine(LoadCustomImages((List<CustomImage>)e.VisiteResult));
+        StartCoroutine(LoadCustomImages((List<CustomImage>)e.VisitResult));
 
     }
     private IEnumerator LoadCustomImages(List<CustomImage> modles)

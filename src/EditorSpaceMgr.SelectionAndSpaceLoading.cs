@@ -735,7 +735,7 @@ public partial class EditorSpaceMgr : Entity
     /// </summary>
     void SearchVideoSuccessedCallBack(GameObject obj)
     {
-        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfoObj();
         obj.GetComponent<MeshRenderer>().material.mainTexture = obj.GetComponent<UnityEngine.Video.VideoPlayer>().texture;
         if (LocalData.isEnterSpace)
         {

@@ -544,7 +544,7 @@ public class GameRoomItem : MonoBehaviour
                         PlayerRolesMaster.Ins.DestroyDemoHall();
                         CarMgr.Ins.DestroyCar();
                         TreasureMgr.Ins.DestroyAllTreasureBox();
-                        TreasureMgr.Ins.DestroyCelebratEffect();
+                        TreasureMgr.Ins.DestroyCelebrateEffect();
                         TreasureMgr.Ins.DestroyCoins();
                         SingletonMono<UIMgr>.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                         PlayerRolesMaster.Ins.ResetLocaData();
@@ -604,7 +604,7 @@ public class GameRoomItem : MonoBehaviour
                             PlayerRolesMaster.Ins.DestroyDemoHall();
                             CarMgr.Ins.DestroyCar();
                             TreasureMgr.Ins.DestroyAllTreasureBox();
-                            TreasureMgr.Ins.DestroyCelebratEffect();
+                            TreasureMgr.Ins.DestroyCelebrateEffect();
                             TreasureMgr.Ins.DestroyCoins();
                             SingletonMono<UIMgr>.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>()
                                 .alpha = 0;
@@ -738,7 +738,7 @@ public class GameRoomItem : MonoBehaviour
                             PlayerRolesMaster.Ins.DestroyDemoHall();
                             CarMgr.Ins.DestroyCar();
                             TreasureMgr.Ins.DestroyAllTreasureBox();
-                            TreasureMgr.Ins.DestroyCelebratEffect();
+                            TreasureMgr.Ins.DestroyCelebrateEffect();
                             TreasureMgr.Ins.DestroyCoins();
                             SingletonMono<UIMgr>.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>()
                                 .alpha = 0;

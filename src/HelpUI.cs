@@ -20,7 +20,7 @@ public class HelpUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(MathCalc.IsGameInitilized == true)
+        if(MathCalc.IsGameInitialized == true)
         {
             DestroyImmediate(this.gameObject);
         }

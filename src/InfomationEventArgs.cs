@@ -7,7 +7,7 @@ public class InfomationEventArgs : EventArgs
     /// <summary>
     /// Not set by either constructor, so it stays null unless assigned.
     /// </summary>
-    public object VisiteResult;
+    public object VisitResult;
 
     public InfomationEventArgs(string messageText)
     {

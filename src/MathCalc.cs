@@ -30,13 +30,13 @@ public class MathCalc
     public static bool IsResRequestFinish = false;
 
     public static bool IsFlyMode = true;
-    public static bool IsGameInitilized = false;
+    public static bool IsGameInitialized = false;
 
     public static bool IsWaterMode = false;
     public static bool IsDriveMode = false;
-    public static bool IsModelControll = true;
+    public static bool IsModelControl = true;
     public static bool IsTileFinished = false;
-    public static bool IsMapInitilized = false;
+    public static bool IsMapInitialized = false;
     public static float TerrainRelativeHeight = 20f;
     public static float WorldRelativeScale = 0f;
     public static float EarthRadius = 0f;

@@ -348,7 +348,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     video.Play();
                     video.targetTexture = spawnObj.GetComponent<ObjectCtrl>().videoRenderTexture;
                     objGO.GetComponent<MeshRenderer>().material.mainTexture = video.targetTexture;
-                    spawnObj.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+                    spawnObj.GetComponent<ObjectCtrl>().CreateUIInfoObj();
                 }
                 break;
             case ArtType.YoutubeVideo:

@@ -736,7 +736,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void SearchVideoSuccessedCallBack(GameObject obj)
     {
-        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfoObj();
         obj.GetComponent<MeshRenderer>().material.mainTexture = obj.GetComponent<VideoPlayer>().texture;
         // A video that finishes loading after the player left stays paused. It only gets its
         // texture.
@@ -748,7 +748,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void SearchPhotoBoothVideoSuccessedCallBack(GameObject obj)
     {
-        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfoObj();
         obj.GetComponent<MeshRenderer>().material.mainTexture = obj.GetComponent<VideoPlayer>().texture;
         // Photo booth videos play as soon as they load, whether or not the player is inside.
         obj.GetComponent<VideoPlayer>().Play();
@@ -756,7 +756,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void EnterSpaceSearchVideoSuccessedCallBack(GameObject obj)
     {
-        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfojObj();
+        obj.transform.parent.GetComponent<ObjectCtrl>().CreateUIInfoObj();
         obj.GetComponent<MeshRenderer>().material.mainTexture = obj.GetComponent<VideoPlayer>().texture;
         if (isEnterSpace)
         {

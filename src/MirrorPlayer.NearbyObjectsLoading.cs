@@ -733,7 +733,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 ModelRouteMatrixInfo_DownholdFile modelRouteMatrixInfo_DownholdFile = new ModelRouteMatrixInfo_DownholdFile();
                                                 modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId = spaceObjWithUserId_Qi;
                                                 Debugger.Log("401   本地无缓存文件或者文件不完整   " + DateTime.Now.ToString() + "！");
-                                                modelRouteMatrixInfo_DownholdFile.dowloadResult = false;
+                                                modelRouteMatrixInfo_DownholdFile.downloadResult = false;
                                                 if (!string.IsNullOrEmpty(modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.item.lowClearJson)
                                                       && modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.objectType_Qi == ObjectType.AssetBundle)
                                                 {
@@ -755,7 +755,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                     {
                                                         MS.GameMgr.Ins.loadingFilesDict.Add(spaceObjData_Qi.fileName, df_Qi);
                                                     }
-                                                    modelRouteMatrixInfo_DownholdFile2_Qi.modelRouteMatrixInfo_DownholdFile.dowloadResult = true;
+                                                    modelRouteMatrixInfo_DownholdFile2_Qi.modelRouteMatrixInfo_DownholdFile.downloadResult = true;
                                                     df_Qi.completeCallback = modelRouteMatrixInfo_DownholdFile2_Qi.LoadModelAndCacheToMemoryPoolFromDisk;
                                                 }
                                                 //本地已有不完整的文件则先删除，删除失败则换用新文件名
@@ -784,7 +784,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 {
                                                     MS.GameMgr.Ins.loadingFilesDict.Add(modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.fileName_Qi, df);
                                                 }
-                                                modelRouteMatrixInfo_DownholdFile.dowloadResult = true;
+                                                modelRouteMatrixInfo_DownholdFile.downloadResult = true;
                                                 //下载成功后会自动加载文件并生成物体
                                                 df.completeCallback = modelRouteMatrixInfo_DownholdFile.LoadModelAndCacheToMemoryPoolFromDisk;
                                                 continue;
@@ -795,7 +795,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                             ModelRouteMatrixInfo_DownholdFile modelRouteMatrixInfo_DownholdFile = new ModelRouteMatrixInfo_DownholdFile();
                                             modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId = spaceObjWithUserId_Qi;
                                             Debugger.Log("401   本地无缓存文件或者文件不完整   " + DateTime.Now.ToString() + "！");
-                                            modelRouteMatrixInfo_DownholdFile.dowloadResult = false;
+                                            modelRouteMatrixInfo_DownholdFile.downloadResult = false;
                                             if (!string.IsNullOrEmpty(modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.item.lowClearJson)
                                                   && modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.objectType_Qi == ObjectType.AssetBundle)
                                             {
@@ -817,7 +817,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 {
                                                     MS.GameMgr.Ins.loadingFilesDict.Add(spaceObjData_Qi.fileName, df_Qi);
                                                 }
-                                                modelRouteMatrixInfo_DownholdFile2_Qi.modelRouteMatrixInfo_DownholdFile.dowloadResult = true;
+                                                modelRouteMatrixInfo_DownholdFile2_Qi.modelRouteMatrixInfo_DownholdFile.downloadResult = true;
                                                 df_Qi.completeCallback = modelRouteMatrixInfo_DownholdFile2_Qi.LoadModelAndCacheToMemoryPoolFromDisk;
                                             }
                                             //本地已有不完整的文件则先删除，删除失败则换用新文件名
@@ -846,7 +846,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                             {
                                                 MS.GameMgr.Ins.loadingFilesDict.Add(modelRouteMatrixInfo_DownholdFile.spaceObjWithUserId.fileName_Qi, df);
                                             }
-                                            modelRouteMatrixInfo_DownholdFile.dowloadResult = true;
+                                            modelRouteMatrixInfo_DownholdFile.downloadResult = true;
                                             //下载成功后会自动加载文件并生成物体
                                             df.completeCallback = modelRouteMatrixInfo_DownholdFile.LoadModelAndCacheToMemoryPoolFromDisk;
                                             continue;

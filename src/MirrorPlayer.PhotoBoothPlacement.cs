@@ -540,7 +540,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
 
                                     //加载弹出物体
-                                    objCtrl1.CreateUIInfojObj();
+                                    objCtrl1.CreateUIInfoObj();
                                 }
                                 break;
                             case ArtType.YoutubeVideo:

@@ -435,7 +435,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                             vp.targetTexture = objCtrl.videoRenderTexture;
                             canvas.GetComponent<MeshRenderer>().material.mainTexture = vp.targetTexture;
-                            objCtrl.CreateUIInfojObj();
+                            objCtrl.CreateUIInfoObj();
                         }
 
                         break;

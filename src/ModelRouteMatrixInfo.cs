@@ -81,7 +81,7 @@ public class ModelRouteMatrixInfo_DownholdFile : ModelRouteMatrixInfo
 {
     public SingleObjectsWithUserId spaceObjWithUserId;
     /// <summary>下载是否已发起</summary>
-    public bool dowloadResult;
+    public bool downloadResult;
     /// <summary>旧文件删不掉时，新文件名追加的后缀</summary>
     public string tempFileSuffix = string.Empty;
     /// <summary>低清文件的本地路径</summary>

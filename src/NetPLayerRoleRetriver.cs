@@ -76,7 +76,7 @@ public class NetPlayerRoleRetriver
 /// </summary>
 public class PlayerRoles
 {
-    public string NetClinetID { set; get; }
+    public string NetClientID { set; get; }
     public string PlayerName { set; get; }
     public string PlayerUserName { set; get; }
     public string AvatarSkin { set; get; }

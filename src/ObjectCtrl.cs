@@ -84,7 +84,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
         if (objectType == ObjectType.AssetBundle)
@@ -127,7 +127,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.EBook:
             case ObjectType.EDescription:
             case ObjectType.ArtEBook:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
 
         }
@@ -196,7 +196,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
         if (objectType == ObjectType.AssetBundle)
@@ -239,7 +239,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
         if (objectType == ObjectType.AssetBundle)
@@ -286,7 +286,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
         if (objectType == ObjectType.PhotoBooth)
@@ -574,10 +574,10 @@ public class ObjectCtrl : MonoBehaviour
             // The panel is built or re-bound 5 s after enabling, which gives the setter and the
             // asset loaders time to fill the fields first. OnDisable cancels this call, so a quick
             // enable and disable creates nothing.
-            Invoke("DelayCreateUIInfojObj", 5f);
+            Invoke("DelayCreateUIInfoObj", 5f);
         }
         // Starts the pin timer, first run at 0.2 s and then every 0.5 s. Nothing here cancels it,
-        // because OnDisable only cancels DelayCreateUIInfojObj. Unity stops invoke timers while
+        // because OnDisable only cancels DelayCreateUIInfoObj. Unity stops invoke timers while
         // the behaviour is disabled, though, so each OnEnable adds a fresh timer.
         InvokeRepeating("UpdateObjectPos_Euler", 0.2f, 0.5f);
 
@@ -623,7 +623,7 @@ public class ObjectCtrl : MonoBehaviour
 
     private void OnDisable()
     {
-        CancelInvoke("DelayCreateUIInfojObj");
+        CancelInvoke("DelayCreateUIInfoObj");
         // When this object is disabled, the touch control it points to is shown again.
         if (touchArtCtrlObj != null)
         {
@@ -636,7 +636,7 @@ public class ObjectCtrl : MonoBehaviour
         }
 
     }
-    private void DelayCreateUIInfojObj()
+    private void DelayCreateUIInfoObj()
     {
         Debugger.Log("DelayCreateUIInfojObj objectType==============" + objectType.ToString());
         // The list being non-empty means the panel already exists, so it is only re-parented and
@@ -657,10 +657,10 @@ public class ObjectCtrl : MonoBehaviour
         }
         else
         {
-            CreateUIInfojObj();
+            CreateUIInfoObj();
         }
     }
-    public void CreateUIInfojObj()
+    public void CreateUIInfoObj()
     {
         Debugger.Log("uIInfoObjList.Count====="+ uIInfoObjList.Count);
         // Because of this check, a second call never instantiates a second panel. The asynchronous
@@ -720,7 +720,7 @@ public class ObjectCtrl : MonoBehaviour
         }
     }//物体模型，上创建UI界面
 
-    IEnumerator IECreateUIInfojObj()
+    IEnumerator IECreateUIInfoObj()
     {
         string objUIInfoAssetName = "ObjUIInfo";
         Dictionary<string, Object> dictionary = AssetMgr.Ins.assetObjsDict;
@@ -791,7 +791,7 @@ public class ObjectCtrl : MonoBehaviour
         {
             Destroy(uIInfoObj);
             uIInfoObj = null;
-            // The list is cleared together with the panel, so a later CreateUIInfojObj would build
+            // The list is cleared together with the panel, so a later CreateUIInfoObj would build
             // a new one.
             uIInfoObjList.Clear();
         }
@@ -868,7 +868,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
     }
@@ -919,7 +919,7 @@ public class ObjectCtrl : MonoBehaviour
             case ObjectType.Picture:
             case ObjectType.Painting:
             case ObjectType.CustomImg:
-                CreateUIInfojObj();
+                CreateUIInfoObj();
                 break;
         }
         // Stuff, Furniture and Chair get a camera-visibility cube only through this setter.

@@ -2313,7 +2313,7 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     async Task AsyncLoadServerABFile()
     {
         string assetBundleFilePath = string.Empty;
-        bool dowloadResult = false;
+        bool downloadResult = false;
         GameObject prefab_Qi = null;
         GameObject lowQuaObj = null;
         assetBundleFilePath = GetCacheFilePath(string.Format("{0}/UserCahceData/{1}/{2}", ConstDef.DownloadTempFilePath, GameStart.CurrentUserId, objectType), fileName);
@@ -2335,11 +2335,11 @@ public class ObjectItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             MS.GameMgr.Ins.loadingFilesDict.Add(fileData.fileName, fileDownload);
         }
 
-        dowloadResult = true;
+        downloadResult = true;
         fileDownload.completeCallback = async (@file) =>
         {
 
-            if (dowloadResult)
+            if (downloadResult)
             {
                 await Task.Delay(100);
                 Debugger.Log("下载低清文件到本地磁盘成功 " + DateTime.Now.ToString() + "！");

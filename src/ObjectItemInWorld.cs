@@ -74,7 +74,7 @@ public class ObjectItemInWorld : MonoBehaviour
         }
     }
 
-    public void DestroySlef()
+    public void DestroySelf()
     {
         // The row is removed from the content dictionary before it is destroyed so the dictionary
         // never holds a destroyed row. Rows of UIMyObjectsInWorld belong to no content (null).

@@ -19,7 +19,7 @@ using Newtonsoft.Json;
 
 public class PlayerRolesMaster : MonoBehaviour
 {
-    public event EventHandler<InfomationEventArgs> ChatMessageReciever;
+    public event EventHandler<InfomationEventArgs> ChatMessageReceiver;
     private float uptoTime = 0.08f;
     private float passedTime;
     private BesttHttpController networking;
@@ -327,7 +327,7 @@ public class PlayerRolesMaster : MonoBehaviour
     bool IsMapLoaded()
     {
         bool isLoaded = false;
-        if (MathCalc.IsTileFinished && MathCalc.IsMapInitilized)
+        if (MathCalc.IsTileFinished && MathCalc.IsMapInitialized)
         {
             isLoaded = true;
             var tempTrans = GameObject.Find("CitySimulatorMap").transform.GetComponentsInRealChildren<Transform>(false);
@@ -428,10 +428,10 @@ public class PlayerRolesMaster : MonoBehaviour
 
                 if (!player.IsPlayerMe)
                 {
-                    myPlayerFly.name = "PlayerOthersDron" + player.NetClinetID;
+                    myPlayerFly.name = "PlayerOthersDron" + player.NetClientID;
                     myPlayerFly.transform.localPosition = player.PlayerPosition;
                     myPlayerFly.transform.parent = transform;
-                    PlayersTalbe.Add(player.NetClinetID + "Fly", player);
+                    PlayersTalbe.Add(player.NetClientID + "Fly", player);
 
                     Debugger.Log("CreateOtherPlayerRole done.");
 
@@ -473,10 +473,10 @@ public class PlayerRolesMaster : MonoBehaviour
                 }
 
                 player.Player = myPlayerRun;
-                myPlayerRun.name = "PlayerOthersMain" + player.NetClinetID;
+                myPlayerRun.name = "PlayerOthersMain" + player.NetClientID;
                 myPlayerRun.transform.localPosition = player.PlayerPosition;
                 myPlayerRun.transform.parent = transform;
-                PlayersTalbe.Add(player.NetClinetID + "Run", player);
+                PlayersTalbe.Add(player.NetClientID + "Run", player);
 
                 myPlayerRun.SetActive(false);
 
@@ -525,7 +525,7 @@ public class PlayerRolesMaster : MonoBehaviour
                 myPlayerFly.transform.localPosition = new Vector3(0, 10, 0);
 
                 flyPlayerRoles.Player = myPlayerFly;
-                myPlayerFly.name = "PlayerOthersDron" + player.NetClinetID;
+                myPlayerFly.name = "PlayerOthersDron" + player.NetClientID;
                 myPlayerFly.transform.localPosition = player.PlayerPosition;
                 // The PlayerState is lower-cased when parsed, so it is compared with "run".
                 if (player.PlayerState == "Run".ToLower())
@@ -538,7 +538,7 @@ public class PlayerRolesMaster : MonoBehaviour
                 }
 
                 // This key has no "other" suffix, unlike the ids built in ProcessServerMessage.
-                PlayersTalbe.Add(player.NetClinetID + "Fly", flyPlayerRoles);
+                PlayersTalbe.Add(player.NetClientID + "Fly", flyPlayerRoles);
 
                 Debugger.Log("CreateOtherPlayerRole done.");
             }
@@ -730,12 +730,12 @@ public class PlayerRolesMaster : MonoBehaviour
                 Camera.main.GetComponent<FreeForm>().enabled = false;
 
                 playerRole.PlayerPosition = playerRun.transform.localPosition;
-                playerRole.NetClinetID = GameStart.CurrentUserId;
+                playerRole.NetClientID = GameStart.CurrentUserId;
                 playerRole.Player = playerRun.gameObject;
                 playerRole.PlayerName = "PlayerRun";
                 // The local walker is keyed as id+"Run"; a second load for the same user throws on
                 // this Add.
-                PlayersTalbe.Add(playerRole.NetClinetID + "Run", playerRole);
+                PlayersTalbe.Add(playerRole.NetClientID + "Run", playerRole);
 
                 if (GameStart.ComeInState == "person")
                 {
@@ -749,7 +749,7 @@ public class PlayerRolesMaster : MonoBehaviour
                     {
                         if (!NetData.isLimitOpenTreasureBox)
                         {
-                            TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);
+                            TreasureMgr.Ins.SetTreasureModelsByTip(NetData.tipTreasureBoxData.data);
                         }
                         else
                         {
@@ -953,10 +953,10 @@ public class PlayerRolesMaster : MonoBehaviour
         Camera.main.GetComponent<FreeForm>().enabled = false;
 
         playerRole.PlayerPosition = playerRun.transform.localPosition;
-        playerRole.NetClinetID = GameStart.CurrentUserId;
+        playerRole.NetClientID = GameStart.CurrentUserId;
         playerRole.Player = playerRun.gameObject;
         playerRole.PlayerName = "PlayerRun";
-        PlayersTalbe.Add(playerRole.NetClinetID + "Run", playerRole);
+        PlayersTalbe.Add(playerRole.NetClientID + "Run", playerRole);
 
         if (GameStart.ComeInState == "person")
         {
@@ -970,7 +970,7 @@ public class PlayerRolesMaster : MonoBehaviour
             {
                 if (!NetData.isLimitOpenTreasureBox)
                 {
-                    TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);
+                    TreasureMgr.Ins.SetTreasureModelsByTip(NetData.tipTreasureBoxData.data);
                 }
                 else
                 {
@@ -1127,7 +1127,7 @@ public class PlayerRolesMaster : MonoBehaviour
 
             thisPlayer.IsPlayerMe = true;
             thisPlayer.PlayerPosition = playerFly.transform.localPosition;
-            thisPlayer.NetClinetID = GameStart.CurrentUserId;
+            thisPlayer.NetClientID = GameStart.CurrentUserId;
             thisPlayer.Player = playerFly;
             thisPlayer.PlayerName = "PlayerFly";
 
@@ -1177,7 +1177,7 @@ public class PlayerRolesMaster : MonoBehaviour
 
             thisPlayer.IsPlayerMe = true;
             thisPlayer.PlayerPosition = playerFly.transform.localPosition;
-            thisPlayer.NetClinetID = GameStart.CurrentUserId;
+            thisPlayer.NetClientID = GameStart.CurrentUserId;
             thisPlayer.Player = playerFly;
             thisPlayer.PlayerName = "PlayerFly";
 
@@ -1200,7 +1200,7 @@ public class PlayerRolesMaster : MonoBehaviour
     public async UniTask GetReadyPlayerAvatar(PlayerRoles player, Action<GameObject, PlayerRoles> taskCompletedCallBack)
     {
         await avatarLoader.LoadLodAvatar(player.AvatarSkin);
-        Debugger.Log("rpLoader.NetClinetID=" + player.NetClinetID);
+        Debugger.Log("rpLoader.NetClinetID=" + player.NetClientID);
         Debugger.Log("rpLoader.PlayerName=" + player.PlayerName);
         Debugger.Log("rpLoader.PlayerUserName=" + player.PlayerUserName);
         Debugger.Log("rpLoader.AvatarSkin=" + player.AvatarSkin);
@@ -1326,10 +1326,10 @@ public class PlayerRolesMaster : MonoBehaviour
         Camera.main.GetComponent<FreeForm>().enabled = false;
 
         playerRole.PlayerPosition = playerRun.transform.localPosition;
-        playerRole.NetClinetID = GameStart.CurrentUserId;
+        playerRole.NetClientID = GameStart.CurrentUserId;
         playerRole.Player = playerRun.gameObject;
         playerRole.PlayerName = "PlayerRun";
-        PlayersTalbe.Add(playerRole.NetClinetID + "Run", playerRole);
+        PlayersTalbe.Add(playerRole.NetClientID + "Run", playerRole);
 
         if (GameStart.ComeInState == "person")
         {
@@ -1343,7 +1343,7 @@ public class PlayerRolesMaster : MonoBehaviour
             {
                 if (!NetData.isLimitOpenTreasureBox)
                 {
-                    TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);
+                    TreasureMgr.Ins.SetTreasureModelsByTip(NetData.tipTreasureBoxData.data);
                 }
                 else
                 {
@@ -1698,12 +1698,12 @@ public class PlayerRolesMaster : MonoBehaviour
             instantiateAvatar.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 
             player.Player = instantiateAvatar;
-            instantiateAvatar.name = "PlayerOthersMain" + player.NetClinetID;
+            instantiateAvatar.name = "PlayerOthersMain" + player.NetClientID;
             instantiateAvatar.transform.localPosition = player.PlayerPosition;
             instantiateAvatar.transform.parent = transform;
             // The key uses "otherRun", which differs from both the "other"+"Run" ids from
             // ProcessServerMessage and the id+"Fly" key used for the drone.
-            PlayersTalbe.Add(player.NetClinetID + "otherRun", player);
+            PlayersTalbe.Add(player.NetClientID + "otherRun", player);
             if (player.PlayerState == "Run".ToLower())
             {
                 instantiateAvatar.SetActive(true);
@@ -1948,7 +1948,7 @@ public class PlayerRolesMaster : MonoBehaviour
                 {
                     PlayerRoles newPlayer = new PlayerRoles();
                     newPlayer.IsPlayerMe = false;
-                    newPlayer.NetClinetID = commandMsg.id;
+                    newPlayer.NetClientID = commandMsg.id;
 
                     // The server sends latitude and longitude in this order, matching
                     // SendCreateUserMsg, which swaps the "lng,lat"-style CustomLatLng parts before
@@ -2011,7 +2011,7 @@ public class PlayerRolesMaster : MonoBehaviour
                 // The raw message text, not the parsed value, is passed to chat listeners through
                 // the shared infoArgs instance, which is reused for every message.
                 infoArgs.Information = srvMsg;
-                OnChatMessageReciever();
+                OnChatMessageReceiver();
                 return;
             }
             else if (commandMsg.cmd == PlayerCMD.SwitchPlayerMode)
@@ -2186,11 +2186,11 @@ public class PlayerRolesMaster : MonoBehaviour
 
 
     public InfomationEventArgs infoArgs = new InfomationEventArgs();
-    public void OnChatMessageReciever()
+    public void OnChatMessageReceiver()
     {
-        if (ChatMessageReciever != null)
+        if (ChatMessageReceiver != null)
         {
-            ChatMessageReciever(this, infoArgs);
+            ChatMessageReceiver(this, infoArgs);
         }
     }
 

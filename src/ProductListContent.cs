@@ -91,7 +91,7 @@ public class ProductListContent : MonoBehaviour
     {
         var url = "https://www.metaspace.example/api/v1" + "/shopping/cart/list" + "?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
         Debugger.Log("getShoppingCartList  serverUrl :" + url.Split('?')[0]);
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string serverUrl = url;
@@ -109,20 +109,20 @@ public class ProductListContent : MonoBehaviour
                 if (charset == null || charset.Length < 1)
                     charset = "UTF-8";
                 using (System.IO.StreamReader reader = new System.IO.StreamReader(result.GetResponseStream(), Encoding.GetEncoding(charset)))
-                    requestJosn = reader.ReadToEnd();
+                    requestJson = reader.ReadToEnd();
             }
         }
         catch (System.Exception ex)
         {
             Debugger.Log(" getShoppingCartList error:ex!" + ex.ToString());
         }
-        Debugger.Log(" getShoppingCartList requestJosn:" + requestJosn);
+        Debugger.Log(" getShoppingCartList requestJosn:" + requestJson);
 
-        if (string.IsNullOrEmpty(requestJosn))
-            return requestJosn;
+        if (string.IsNullOrEmpty(requestJson))
+            return requestJson;
 
         //把返回的JSON转成对象
-        var data = JObject.Parse(requestJosn)["data"]?.ToString() ?? "";
+        var data = JObject.Parse(requestJson)["data"]?.ToString() ?? "";
         List<MusicModel> musicModels = new List<MusicModel>();
         if (!string.IsNullOrEmpty(data))
         {

@@ -202,7 +202,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             //车辆销毁
             CarMgr.Ins.DestroyCar();
             TreasureMgr.Ins.DestroyAllTreasureBox();
-            TreasureMgr.Ins.DestroyCelebratEffect();
+            TreasureMgr.Ins.DestroyCelebrateEffect();
             TreasureMgr.Ins.DestroyCoins();
             UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
 
@@ -341,14 +341,14 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                         // This path reads a third comma field as the height, and the second field
                         // is passed as the first argument. A missing third field is treated as an
                         // empty height.
-                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
+                        StartCoroutine(GetElevationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
                     }
                     else
                     {
                         // The non-Google path parses the third field as a double, so the height
                         // must be numeric here. On the Google path it stays a string and may be
                         // empty.
-                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
+                        StartCoroutine(NoUseGoogleMapsTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
                     }
                     Debugger.Log("数字");
                     PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
@@ -459,11 +459,11 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                     StopAllCoroutines();
                     if (LocalData.isGoogleMapsTeleport)
                     {
-                        StartCoroutine(GetElavationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
+                        StartCoroutine(GetElevationOfLatlng(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? splitArr[2] : ""));
                     }
                     else
                     {
-                        StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
+                        StartCoroutine(NoUseGoogleMapsTeleport(double.Parse(splitArr[1]), double.Parse(splitArr[0]), splitArr.Length > 2 ? double.Parse(splitArr[2]) : 0));
                     }
                     Debugger.Log("数字");
                     PlayerRolesMaster.Ins.playerCoordinates.gameObject.SetActive(true);
@@ -575,11 +575,11 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                                     // as "Center.y,Center.x" to fit this order. An empty height
                                     // makes the elevation lookup place the camera 100 m above the
                                     // ground.
-                                    StartCoroutine(GetElavationOfLatlng(double.Parse(latitudeWhiteSpace), double.Parse(longitudeWhiteSpace), ""));
+                                    StartCoroutine(GetElevationOfLatlng(double.Parse(latitudeWhiteSpace), double.Parse(longitudeWhiteSpace), ""));
                                 }
                                 else
                                 {
-                                    StartCoroutine(NoUseGoogleMpasTeleport(double.Parse(latitudeWhiteSpace), double.Parse(longitudeWhiteSpace), 0));
+                                    StartCoroutine(NoUseGoogleMapsTeleport(double.Parse(latitudeWhiteSpace), double.Parse(longitudeWhiteSpace), 0));
                                 }
                             }
                             else
@@ -651,7 +651,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
         }
     }
 
-    private IEnumerator NoUseGoogleMpasTeleport(double longitude, double latitude, double height)
+    private IEnumerator NoUseGoogleMapsTeleport(double longitude, double latitude, double height)
     {
         yield return new WaitForSeconds(0);
         Unity.Mathematics.double3 doubleData = new Unity.Mathematics.double3(longitude, latitude, height);
@@ -767,7 +767,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             //车辆销毁
             CarMgr.Ins.DestroyCar();
             TreasureMgr.Ins.DestroyAllTreasureBox();
-            TreasureMgr.Ins.DestroyCelebratEffect();
+            TreasureMgr.Ins.DestroyCelebrateEffect();
             TreasureMgr.Ins.DestroyCoins();
             mirrorPlayer.ResetDetect50MetersTime();
             UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
@@ -834,7 +834,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                 //车辆销毁
                 CarMgr.Ins.DestroyCar();
                 TreasureMgr.Ins.DestroyAllTreasureBox();
-                TreasureMgr.Ins.DestroyCelebratEffect();
+                TreasureMgr.Ins.DestroyCelebrateEffect();
                 TreasureMgr.Ins.DestroyCoins();
                 UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                 PlayerRolesMaster.Ins.ResetLocaData();
@@ -968,7 +968,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                 //车辆销毁
                 CarMgr.Ins.DestroyCar();
                 TreasureMgr.Ins.DestroyAllTreasureBox();
-                TreasureMgr.Ins.DestroyCelebratEffect();
+                TreasureMgr.Ins.DestroyCelebrateEffect();
                 TreasureMgr.Ins.DestroyCoins();
                 UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                 PlayerRolesMaster.Ins.ResetLocaData();
@@ -1118,7 +1118,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                 //车辆销毁
                 CarMgr.Ins.DestroyCar();
                 TreasureMgr.Ins.DestroyAllTreasureBox();
-                TreasureMgr.Ins.DestroyCelebratEffect();
+                TreasureMgr.Ins.DestroyCelebrateEffect();
                 TreasureMgr.Ins.DestroyCoins();
                 UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                 PlayerRolesMaster.Ins.ResetLocaData();
@@ -1366,7 +1366,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
         Debugger.Log("Google map go to new place");
         // The elevation lookup starts before the control flags are set. Those assignments run
         // before the coroutine's first yield returns.
-        StartCoroutine(GetElavationOfLatlng(lng, lat, hei));
+        StartCoroutine(GetElevationOfLatlng(lng, lat, hei));
         LocalData.isCanCtrlUser = false;
         LocalData.isOtherInterac = true;
         Transform localPlayerTs = PlayerRolesMaster.Ins.localPlayer;
@@ -1380,7 +1380,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
 
     
 
-    IEnumerator GetElavationOfLatlng(double lng, double lat, string hei)
+    IEnumerator GetElevationOfLatlng(double lng, double lat, string hei)
     {
         double longitude = lng;
         double latitude = lat;
@@ -1500,7 +1500,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
 
                             Camera.main.transform.parent = null;
                             // For the long flight the near plane moves to 130 and the far plane to
-                            // 1e8, so the globe can be drawn from orbit. IEDeleayComplete restores
+                            // 1e8, so the globe can be drawn from orbit. IEDelayComplete restores
                             // 0.5 and 2000 when the flight ends.
                             Camera.main.nearClipPlane = 130;
                             Camera.main.farClipPlane = 100000000;
@@ -1568,7 +1568,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                             //车辆销毁
                             CarMgr.Ins.DestroyCar();
                             TreasureMgr.Ins.DestroyAllTreasureBox();
-                            TreasureMgr.Ins.DestroyCelebratEffect();
+                            TreasureMgr.Ins.DestroyCelebrateEffect();
                             TreasureMgr.Ins.DestroyCoins();
                             mirrorPlayer.ResetDetect50MetersTime();
                             UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
@@ -1639,7 +1639,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                                 //车辆销毁
                                 CarMgr.Ins.DestroyCar();
                                 TreasureMgr.Ins.DestroyAllTreasureBox();
-                                TreasureMgr.Ins.DestroyCelebratEffect();
+                                TreasureMgr.Ins.DestroyCelebrateEffect();
                                 TreasureMgr.Ins.DestroyCoins();
                                 UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                                 PlayerRolesMaster.Ins.ResetLocaData();
@@ -1787,7 +1787,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                                 //车辆销毁
                                 CarMgr.Ins.DestroyCar();
                                 TreasureMgr.Ins.DestroyAllTreasureBox();
-                                TreasureMgr.Ins.DestroyCelebratEffect();
+                                TreasureMgr.Ins.DestroyCelebrateEffect();
                                 TreasureMgr.Ins.DestroyCoins();
                                 UIMgr.Ins.GetUI<UIMain>().rectTfCarPosHint.GetComponent<CanvasGroup>().alpha = 0;
                                 PlayerRolesMaster.Ins.ResetLocaData();
@@ -1955,9 +1955,9 @@ public class SearchGeocodeUserInput : CreateCustomObjets
         CesiumCameraController cameraControllerFly = PlayerCoordinates.Ins.CesiumDynamicCam.GetComponent<CesiumCameraController>();
         cameraControllerFly.enableMovement = false;
         cameraControllerFly.enableRotation = false;
-        // The fly controller's own movement and rotation are disabled first. IEDeleayComplete then
+        // The fly controller's own movement and rotation are disabled first. IEDelayComplete then
         // re-anchors the camera after a 1-second wait.
-        StartCoroutine(IEDeleayComplete());
+        StartCoroutine(IEDelayComplete());
         OnFlyToPlaceEvent(toLocation);
     }
     void SaveLonLatHeightPrefs()
@@ -1987,7 +1987,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
         }
         #endregion
     }
-    IEnumerator IEDeleayComplete()
+    IEnumerator IEDelayComplete()
     {
         yield return new WaitForSeconds(1);
         GameObject transTargetPointObj = PlayerCoordinates.Ins.transmitTargetPointObj;
@@ -2125,8 +2125,8 @@ public class SearchGeocodeUserInput : CreateCustomObjets
                         Debugger.Log($"Latitude: {latitude}");
                         Debugger.Log($"Longitude: {longitude}");
                         // Google returns lat/lng. Longitude is passed first to match
-                        // GetElavationOfLatlng's parameter order, with an empty height.
-                        StartCoroutine(GetElavationOfLatlng(longitude, latitude, ""));
+                        // GetElevationOfLatlng's parameter order, with an empty height.
+                        StartCoroutine(GetElevationOfLatlng(longitude, latitude, ""));
                     }
                     else
                     {
@@ -2267,7 +2267,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             double latitude = _coordinate.y;
             // The feature centre's y is passed as the first argument and x as the second, with a
             // height of 0.
-            StartCoroutine(NoUseGoogleMpasTeleport(latitude, longitude, 0));
+            StartCoroutine(NoUseGoogleMapsTeleport(latitude, longitude, 0));
         }
         Response = res;
     }

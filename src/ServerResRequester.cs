@@ -10,7 +10,7 @@ using UnityEngine.Networking;
 
 public class ServerResRequester
 {
-    public event System.EventHandler<InfomationEventArgs> VisitSrvResouceEnd;
+    public event System.EventHandler<InfomationEventArgs> VisitSrvResourceEnd;
 
     public IEnumerator GetResources(string serverUrl)
     {
@@ -119,8 +119,8 @@ public class ServerResRequester
                     MathCalc.IsResRequestFinish = true;
 
                     InfomationEventArgs args = new InfomationEventArgs();
-                    args.VisiteResult = result;
-                    OnVisitSrvResouceEnd(args);
+                    args.VisitResult = result;
+                    OnVisitSrvResourceEnd(args);
 
                 }
                 else
@@ -189,8 +189,8 @@ public class ServerResRequester
                     MathCalc.IsResRequestFinish = true;
 
                     InfomationEventArgs args = new InfomationEventArgs();
-                    args.VisiteResult = result;
-                    OnVisitSrvResouceEnd(args);
+                    args.VisitResult = result;
+                    OnVisitSrvResourceEnd(args);
                 }
                 else
                 {
@@ -235,7 +235,7 @@ public class ServerResRequester
 
                 InfomationEventArgs args = new InfomationEventArgs();
                 args.Information = ci.ImageUrl + " has downloaded.size:"+data.Length +"\r\n";
-                OnVisitSrvResouceEnd(args);
+                OnVisitSrvResourceEnd(args);
             }
         }
         catch (System.Exception ex)
@@ -271,7 +271,7 @@ public class ServerResRequester
 
             InfomationEventArgs args = new InfomationEventArgs();
             args.Information = url + " has downloaded.size:"+data.Length +"\r\n";
-            OnVisitSrvResouceEnd(args);
+            OnVisitSrvResourceEnd(args);
         }
 
     }
@@ -332,7 +332,7 @@ public class ServerResRequester
 
             InfomationEventArgs args = new InfomationEventArgs();
             args.Information = csb.GltfUrl + " has downloaded.size:"+data.Length +"\r\n";
-            OnVisitSrvResouceEnd(args);
+            OnVisitSrvResourceEnd(args);
         }
     }
 
@@ -372,7 +372,7 @@ public class ServerResRequester
                 
                 InfomationEventArgs args = new InfomationEventArgs();
                 args.Information = csb.GltfUrl + " has downloaded.size:" + data.Length + "\r\n";
-                OnVisitSrvResouceEnd(args);
+                OnVisitSrvResourceEnd(args);
 
 
             }
@@ -679,11 +679,11 @@ public class ServerResRequester
         return result;
     }
 
-    public void OnVisitSrvResouceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitSrvResourceEnd(InfomationEventArgs infoArgs)
     {
-        if (VisitSrvResouceEnd != null)
+        if (VisitSrvResourceEnd != null)
         {
-            VisitSrvResouceEnd(this, infoArgs);
+            VisitSrvResourceEnd(this, infoArgs);
         }
     }
 

@@ -689,7 +689,7 @@ public class ServerSpaceDataRequester
 
                     Debugger.Log(NetData.spaceFiles.data.Count);
                     infoArgs = new InfomationEventArgs();
-                    infoArgs.VisiteResult = spaceFiles;
+                    infoArgs.VisitResult = spaceFiles;
                     infoArgs.Information = "GetFilesData";
                     OnVisitSpaceDataResourceEnd(infoArgs);
                     GetSpaceFilesDataCallBack(NetData.spaceFiles);

@@ -158,9 +158,9 @@ public class SwitchPlayer : MonoBehaviour
         UIMgr.Ins.Close(UIType.UISelectTool); //选择工具
         if (transDrone != null)
         {
-            if (!MathCalc.IsModelControll)
+            if (!MathCalc.IsModelControl)
             {
-                MathCalc.IsModelControll = true;
+                MathCalc.IsModelControl = true;
             }
             // 2. 将Fly变为启用状态
             transDrone.gameObject.SetActive(true);
@@ -200,9 +200,9 @@ public class SwitchPlayer : MonoBehaviour
     {
         if (transPerson != null)
         {
-            if (!MathCalc.IsModelControll)
+            if (!MathCalc.IsModelControl)
             {
-                MathCalc.IsModelControll = true;
+                MathCalc.IsModelControl = true;
             }
             // 2. 让角色控制绑定为Person
             transDrone.gameObject.tag = "Untagged";

@@ -345,7 +345,7 @@ public class TreasureBoxItem : MonoBehaviour
 
            });
 
-        TreasureMgr.Ins.LoadCelebratEffect();
+        TreasureMgr.Ins.LoadCelebrateEffect();
         AudioMgr.Ins.PlaySpecificAudio_VolumeAnim("Celebrate", true);
         AudioMgr.Ins.PauseBGM();
     }
@@ -365,7 +365,7 @@ public class TreasureBoxItem : MonoBehaviour
         gameObject.GetComponent<SphereCollider>().enabled = false;
         LocalData.isOpenTreasure = false;
         NetData.serverTreasureBoxObj = null;
-        TreasureMgr.Ins.DestroyCelebratEffect();
+        TreasureMgr.Ins.DestroyCelebrateEffect();
         TreasureMgr.Ins.DestroyOldMan();
         AudioMgr.Ins.StopSpecificAudio();
         SingletonMono<UIMgr>.Ins.Close(UIType.UIRaycastMask);

@@ -74,7 +74,7 @@ public class TreasureMgr : Entity
     }
 
     private string currentSummaryId = "";
-    public void LoadCelebratEffect()
+    public void LoadCelebrateEffect()
     {
         var playerObj = LocalData.currPlayer;
         effectParObj.transform.position = playerObj.transform.position;
@@ -110,7 +110,7 @@ public class TreasureMgr : Entity
 
     }
 
-    public void DestroyCelebratEffect()
+    public void DestroyCelebrateEffect()
     {
         if (effectParObj.transform.childCount > 0)
         {
@@ -393,7 +393,7 @@ public class TreasureMgr : Entity
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
         // A new requester is created for each call, so each request has its own handler
         // subscription.
-        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
 
 
         yield return StartCoroutine(srvRequester.TipTreasureBox(LocalData.currSceneName, TipTreasureCallBack));
@@ -404,7 +404,7 @@ public class TreasureMgr : Entity
 
        
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
-        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
 
 
         yield return StartCoroutine(srvRequester.OpenTreasureBox(cm.summaryId, null));
@@ -496,7 +496,7 @@ public class TreasureMgr : Entity
     {
 
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
-        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
 
 
         yield return StartCoroutine(srvRequester.OpenTreasureBox(cm.summaryId, SetTreasureDataCallBack));
@@ -518,13 +518,13 @@ public class TreasureMgr : Entity
 
 
 
-    private void SrvRequester1_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
     {
         Debugger.Log("start to load TreaureModels");
         MathCalc.IsResRequestFinish = false;
         if (e.Information == "GetTreasureBoxes")
         {
-            List<TreasureBox> treasureBoxes = (e.VisiteResult as TreasureBoxData).data;
+            List<TreasureBox> treasureBoxes = (e.VisitResult as TreasureBoxData).data;
             StartCoroutine(SetTreasureModels(treasureBoxes));
 
         }
@@ -532,7 +532,7 @@ public class TreasureMgr : Entity
         if (e.Information == "OpenTreasureBox")
         {
 
-            OpenTreasureBoxData result = (e.VisiteResult as OpenTreasureBoxData);
+            OpenTreasureBoxData result = (e.VisitResult as OpenTreasureBoxData);
             Debugger.Log("<color=green>opt--------------------------" + result + "</color>");
             // A status of 6004 means a user who owns no land parcel has already picked one box, so
             // no further box may be picked.
@@ -548,12 +548,12 @@ public class TreasureMgr : Entity
         if (e.Information == "PickTreasureBox")
         {
 
-            Debugger.Log(e.VisiteResult);
+            Debugger.Log(e.VisitResult);
         }
 
         if (e.Information == "QueryKeysFromServer")
         {
-            KeysData keysData = (e.VisiteResult as PlayerKeysData).data;
+            KeysData keysData = (e.VisitResult as PlayerKeysData).data;
             Debugger.Log("number=" + keysData.keysNumber);
         }
 
@@ -569,7 +569,7 @@ public class TreasureMgr : Entity
     {
 
         TreasureResourceRetriver srvRequester = new TreasureResourceRetriver();
-        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        srvRequester.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
 
         // Uses the hint summary and treasure type stored in NetData rather than the treasure
         // argument.
@@ -583,7 +583,7 @@ public class TreasureMgr : Entity
 
 
     //...............................................GroundMode
-    public void SetTreaureModelsByTip(TipTreasureBox tipTreasureBox)
+    public void SetTreasureModelsByTip(TipTreasureBox tipTreasureBox)
     {
         // Ground boxes are placed near the player using the hint's PlayerPosition. If the prefab
         // is not cached yet, it is loaded and placed from the lat/lng point instead.

@@ -16,7 +16,7 @@ using UnityEngine.Networking;
 public class TreasureResourceRetriver
 {
     /// <summary>
-    /// The Information string names which request finished, and VisiteResult's type differs for
+    /// The Information string names which request finished, and VisitResult's type differs for
     /// each request, so handlers must switch on Information before casting.
     /// </summary>
     public event EventHandler<InfomationEventArgs> VisitTreasureResourceEnd;
@@ -61,7 +61,7 @@ public class TreasureResourceRetriver
                     TreasureBoxData treasureBoxData = new TreasureBoxData();
                     treasureBoxData = JsonUtility.FromJson<TreasureBoxData>(resultContent);
                     InfomationEventArgs infoArgs = new InfomationEventArgs();
-                    infoArgs.VisiteResult = treasureBoxData;
+                    infoArgs.VisitResult = treasureBoxData;
                     infoArgs.Information = "GetTreasureBoxes";
                     OnVisitTreasureResourceEnd(infoArgs);
                 }
@@ -134,7 +134,7 @@ public class TreasureResourceRetriver
                         OpenTreasureBoxData openTreasureBoxData = new OpenTreasureBoxData();
                         openTreasureBoxData = JsonUtility.FromJson<OpenTreasureBoxData>(resultContent);
                         InfomationEventArgs infoArgs = new InfomationEventArgs();
-                        infoArgs.VisiteResult = openTreasureBoxData;
+                        infoArgs.VisitResult = openTreasureBoxData;
                         infoArgs.Information = "OpenTreasureBox";
                         // Listeners get the whole body deserialized by JsonUtility, while
                         // NetData.treasure was filled from the Newtonsoft parse above.
@@ -245,7 +245,7 @@ public class TreasureResourceRetriver
                 // NetData flags to tell the cases apart.
                 tipTreasureBoxData = JsonUtility.FromJson<TipTreasureBoxData>(resultContent);
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
-                infoArgs.VisiteResult = tipTreasureBoxData;
+                infoArgs.VisitResult = tipTreasureBoxData;
                 infoArgs.Information = "TipTreasureBox";
                 OnVisitTreasureResourceEnd(infoArgs);
                 TipTreasureBoxCallBack?.Invoke();
@@ -302,7 +302,7 @@ public class TreasureResourceRetriver
                             NetData.treasure = new Treasure();
                         }
                         InfomationEventArgs infoArgs = new InfomationEventArgs();
-                        infoArgs.VisiteResult = isSucceed;
+                        infoArgs.VisitResult = isSucceed;
                         infoArgs.Information = "PickTreasureBox";
                         // The event fires with a plain bool for any non-2001 200 body, including
                         // when "true" was absent, so listeners can see a false result.
@@ -377,7 +377,7 @@ public class TreasureResourceRetriver
                             PlayerKeysData playerKeysData = new PlayerKeysData();
                             playerKeysData = JsonUtility.FromJson<PlayerKeysData>(resultContent);
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
-                            infoArgs.VisiteResult = playerKeysData;
+                            infoArgs.VisitResult = playerKeysData;
                             infoArgs.Information = "QueryKeysFromServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
                         }
@@ -440,7 +440,7 @@ public class TreasureResourceRetriver
                         {
                             playerKeysData = JsonUtility.FromJson<AddPlayerKeysNumber>(resultContent);
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
-                            infoArgs.VisiteResult = playerKeysData;
+                            infoArgs.VisitResult = playerKeysData;
                             infoArgs.Information = "AddKeysToServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
                             // The announced count is the cached key count plus one, not a value
@@ -510,7 +510,7 @@ public class TreasureResourceRetriver
                     PlayerCoinsData playerKeysData = new PlayerCoinsData();
                     playerKeysData = JsonUtility.FromJson<PlayerCoinsData>(resultContent);
                     InfomationEventArgs infoArgs = new InfomationEventArgs();
-                    infoArgs.VisiteResult = playerKeysData;
+                    infoArgs.VisitResult = playerKeysData;
                     infoArgs.Information = "QueryCoinsFromServer";
                     OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
                 }
@@ -568,7 +568,7 @@ public class TreasureResourceRetriver
                         {
                             addplayerCoinsData = JsonUtility.FromJson<AddPlayerCoinsNumber>(resultContent);
                             InfomationEventArgs infoArgs = new InfomationEventArgs();
-                            infoArgs.VisiteResult = addplayerCoinsData;
+                            infoArgs.VisitResult = addplayerCoinsData;
                             infoArgs.Information = "AddCoinsToServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
                             // As with keys, the announced coin count is the cached value plus one.
@@ -635,7 +635,7 @@ public class TreasureResourceRetriver
                 // The event fires after any response that arrived, whatever its status. A non-200
                 // body leaves isAlreadyBoughtLandUser at its previous value.
                 InfomationEventArgs infoArgs = new InfomationEventArgs();
-                infoArgs.VisiteResult = isLandUser;
+                infoArgs.VisitResult = isLandUser;
                 infoArgs.Information = "QueryIsLandOwner";
                 OnVisitTreasureResourceEnd(infoArgs);
                

@@ -65,7 +65,7 @@ public class TreasureSetter : MonoBehaviour
             }
             if (s == ModuleState.Finished)
             {
-                MathCalc.IsMapInitilized = true;
+                MathCalc.IsMapInitialized = true;
                 IsMapInitialized = true;
             }
 
@@ -79,13 +79,13 @@ public class TreasureSetter : MonoBehaviour
 
     #region NewReg
     /// <summary>
-    /// Every retriever created here reports back through SrvRequester1_VisitSrvResouceEnd, which
+    /// Every retriever created here reports back through SrvRequester1_VisitSrvResourceEnd, which
     /// starts the next step of the chain.
     /// </summary>
     private IEnumerator LoadResources()
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(treasureResource.TipTreasureBox(LocalData.currSceneName));
     }
     /// <summary>
@@ -94,14 +94,14 @@ public class TreasureSetter : MonoBehaviour
     private IEnumerator OpenTreasureBox(TreasureBox cm)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(treasureResource.OpenTreasureBox(cm.summaryId));
     }
 
     private IEnumerator OpenTreasureBoxByTip(TipTreasureBox cm)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(treasureResource.OpenTreasureBox(cm.summaryId));
     }
 
@@ -111,14 +111,14 @@ public class TreasureSetter : MonoBehaviour
     /// All replies arrive here and are routed by e.Information. IsResRequestFinish is cleared on
     /// every reply, whatever its kind.
     /// </summary>
-    void SrvRequester1_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
+    void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
     {
         Debugger.Log("start to load TreaureModels");
         MathCalc.IsResRequestFinish = false;
 
         if (e.Information == "GetTreasureBoxes")
         {
-            var modles = ((TreasureBoxData)e.VisiteResult).data;
+            var modles = ((TreasureBoxData)e.VisitResult).data;
             StartCoroutine(SetTreasureModels(modles));
             
             return;
@@ -126,7 +126,7 @@ public class TreasureSetter : MonoBehaviour
 
         if (e.Information == "OpenTreasureBox")
         {
-            var opendata = (OpenTreasureBoxData)e.VisiteResult;
+            var opendata = (OpenTreasureBoxData)e.VisitResult;
             // Status 6004 is only logged; the reply data is still shown and picked below.
             if(opendata.status == 6004)
             {
@@ -139,8 +139,8 @@ public class TreasureSetter : MonoBehaviour
 
         if (e.Information == "TipTreasureBox")
         {
-            var modle = ((TipTreasureBoxData)e.VisiteResult).data;
-            StartCoroutine(SetTreaureModelsByTip(modle));
+            var modle = ((TipTreasureBoxData)e.VisitResult).data;
+            StartCoroutine(SetTreasureModelsByTip(modle));
 
             // PickTreasure sends this id, so a pick uses the box from the latest tip reply.
             currentSummaryId = modle.summaryId;
@@ -150,7 +150,7 @@ public class TreasureSetter : MonoBehaviour
 
         if (e.Information == "PickTreasureBox")
         {
-            Debugger.Log(e.VisiteResult);
+            Debugger.Log(e.VisitResult);
         }
     }
 
@@ -166,7 +166,7 @@ public class TreasureSetter : MonoBehaviour
     private IEnumerator PickTreasure(Treasure modle)
     {
         TreasureResourceRetriver treasureResource = new TreasureResourceRetriver();
-        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResouceEnd;
+        treasureResource.VisitTreasureResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         // The summary id comes from the last tip reply, not from modle; the type is read from
         // NetData.treasure.
         yield return StartCoroutine(treasureResource.PickTreasureBox(this.currentSummaryId, NetData.treasure.type));
@@ -175,7 +175,7 @@ public class TreasureSetter : MonoBehaviour
     #endregion
 
     #region Old
-    private IEnumerator SetTreaureModelsByTip(TipTreasureBox modle)
+    private IEnumerator SetTreasureModelsByTip(TipTreasureBox modle)
     {
         yield return new WaitForSeconds(3);
         MathCalc.IsResRequestFinish = false;

@@ -65,7 +65,7 @@ public class UIAddressToggle : MonoBehaviour
 
         Debugger.Log("deleteAddress  serverUrl :" + url);
 
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string serverUrl = url;
@@ -86,15 +86,15 @@ public class UIAddressToggle : MonoBehaviour
                 encoding = "UTF-8"; //默认编码  
             }
             StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-            requestJosn = reader.ReadToEnd();
+            requestJson = reader.ReadToEnd();
 
         }
         catch (Exception ex)
         {
             Debugger.Log(" deleteAddress error:ex!" + ex.ToString());
         }
-        Debugger.Log(" deleteAddress requestJosn:" + requestJosn);
-        string data = string.IsNullOrEmpty(requestJosn) ? "" : JObject.Parse(requestJosn)["data"].ToString();
+        Debugger.Log(" deleteAddress requestJosn:" + requestJson);
+        string data = string.IsNullOrEmpty(requestJson) ? "" : JObject.Parse(requestJson)["data"].ToString();
 
         // The local cache entry is removed only if it exists, so deleting an address that was
         // never cached does not throw.

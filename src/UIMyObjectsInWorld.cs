@@ -94,7 +94,7 @@ public class UIMyObjectsInWorld : UIBase
         {
             foreach (var item in objectItemInWorlds)
             {
-                item.DestroySlef();
+                item.DestroySelf();
             }
             objectItemInWorlds.Clear();
         }
@@ -465,7 +465,7 @@ public class UIMyObjectsInWorld : UIBase
         {
             foreach (var item in objectItemInWorlds)
             {
-                item.DestroySlef();
+                item.DestroySelf();
             }
             objectItemInWorlds.Clear();
         }

@@ -436,7 +436,7 @@ namespace MS
                 {
                     // Once loading ends, the game is marked initialized and any open loading
                     // screen is closed.
-                    MathCalc.IsGameInitilized = true;
+                    MathCalc.IsGameInitialized = true;
                     _isInitialized = true;
 
                     if (SingletonMono<UIMgr>.Ins.GetUI<UILoading>() != null)
@@ -1853,7 +1853,7 @@ namespace MS
             SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Generating treasure chest, please wait.");
             // Waits 5 seconds before placing the boxes from the latest tip data.
             yield return new WaitForSeconds(5.0f);
-            TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);
+            TreasureMgr.Ins.SetTreasureModelsByTip(NetData.tipTreasureBoxData.data);
         }
 
 

@@ -41,7 +41,7 @@ namespace EditorShopMedia
                 : c.Cast<object>().ToArray());
         readonly Dictionary<string, SpaceProduct> products = new(Constant.productDict);
         readonly CalriNiaNFTCollection nfts = NetData.calriNiaNFTCollection;
-        readonly (string, bool, bool) playerState = (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized);
+        readonly (string, bool, bool) playerState = (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitialized);
         readonly (SearchGeocodeUserInput, PlayerCoordinates, SendChatMessage) scene = (SearchGeocodeUserInput.Ins, PlayerCoordinates.Ins, SendChatMessage.Ins);
         readonly string picture = Path.Combine(Path.GetTempPath(), "market-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".png");
         readonly string text = "The harbour at noon " + Guid.NewGuid().ToString("N").Substring(0, 6) + ".";   // this run's upload among earlier ones
@@ -95,7 +95,7 @@ namespace EditorShopMedia
                 if (c is System.Collections.IList list) { list.Clear(); foreach (var i in items) list.Add(i); }
                 else if (c is System.Collections.IDictionary d) { d.Clear(); foreach (System.Collections.DictionaryEntry e in items) d.Add(e.Key, e.Value); }
             }
-            (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized) = playerState;
+            (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitialized) = playerState;
             Constant.productDict.Clear();
             foreach (var p in products) Constant.productDict.Add(p.Key, p.Value);
             NetData.calriNiaNFTCollection = nfts;

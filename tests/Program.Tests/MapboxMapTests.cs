@@ -159,7 +159,7 @@ public class MapboxMapTests : IDisposable
         Assert.True(Frames.TickUntil(() => NetData.tipTreasureBoxData.data.summaryId?.StartsWith("hunt-") == true));
         string summaryId = NetData.tipTreasureBoxData.data.summaryId;
 
-        TreasureMgr.Ins.SetTreaureModelsByTip(NetData.tipTreasureBoxData.data);   // PlayerMapsMgr.StartCreateTreasBox's call
+        TreasureMgr.Ins.SetTreasureModelsByTip(NetData.tipTreasureBoxData.data);   // PlayerMapsMgr.StartCreateTreasBox's call
         Assert.True(Frames.TickUntil(() => NetData.serverTreasureBoxObj != null));
         var box = NetData.serverTreasureBoxObj;
         Assert.True(Frames.TickUntil(() => !box.GetComponent<SetBornPos>().isStartSetPos, 20000));

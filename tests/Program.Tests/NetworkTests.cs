@@ -519,7 +519,7 @@ public class NetworkTests
         readonly string[] savedPrefs = prefs.Select(key => PlayerPrefs.GetString(key)).ToArray();
         readonly string loginWindow = PlayerPrefs.GetString(LocalData.childLoginWinName, nameof(SelectLoginType));
         readonly bool isHost = LocalData.isHost, isServer = LocalData.isServer, isClient = LocalData.isClient;
-        readonly (string, bool, bool) playerState = (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized);
+        readonly (string, bool, bool) playerState = (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitialized);
         readonly (SearchGeocodeUserInput, PlayerCoordinates, SendChatMessage) scene = (SearchGeocodeUserInput.Ins, PlayerCoordinates.Ins, SendChatMessage.Ins);
         public readonly MirrorPlayer Player;
 
@@ -561,7 +561,7 @@ public class NetworkTests
             Transport.active = null;
             (LocalData.isHost, LocalData.isServer, LocalData.isClient) = (isHost, isServer, isClient);
             LocalData.isLoading = false;
-            (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitilized) = playerState;
+            (MathCalc.currPlayerState, MathCalc.IsFlyMode, MathCalc.IsGameInitialized) = playerState;
             (LocalData.isCanCtrlUser, LocalData.isOtherInterac, LocalData.isPlayDanceAnim) = (true, false, false);
             LocalData.isFirstLoadPlayerMapsScene = true;
             (GameStart.CurrentUserId, GameStart.SessionId, GameStart.username, GameStart.skin, GameStart.AvatarSkin) = account;

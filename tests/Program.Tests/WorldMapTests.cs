@@ -293,7 +293,7 @@ public class WorldMapTests : IClassFixture<WorldMapTests.Map>
 
     // MirrorPlayer's 5 s search finds the deployed spaces near the player (/editor/space/search), loads each one's record
     // (/editor/space) and places its space object at the record's place. Within a metre: after a flight the game puts each
-    // space back at its CamViewDetectCube (SearchGeocodeUserInput.IEDeleayComplete), whose globe place the cube's anchor
+    // space back at its CamViewDetectCube (SearchGeocodeUserInput.IEDelayComplete), whose globe place the cube's anchor
     // read from its float position, so a space placed before an earlier test's flight may lie some centimetres off.
     [Fact]
     public void TheSpacesAroundThePlayerArePlaced()
