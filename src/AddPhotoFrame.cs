@@ -90,7 +90,7 @@ public partial class AddPhotoFrame : MonoBehaviour
 
                 //上传图片
                 string imgInfoJsonParam = "userId=" + GameStart.CurrentUserId.Replace("u","") + "&sessionId=" + GameStart.SessionId + "&coordinate=" + coordinate + "&outdoor=false";
-                string method = ImageConstants.servieUrl + "/api/v1/upload/image/check";
+                string method = ImageConstants.serviceUrl + "/api/v1/upload/image/check";
                 Debugger.Log("AddPhotoFrame  ! url：" + method + " jsonParam:" + imgInfoJsonParam);
                 // The query is appended unencoded, so the values must not contain '&', '=' or
                 // spaces.

@@ -92,11 +92,11 @@ public class CalriNiaNFTList : MonoBehaviour
         string reqUrl = "https://api.opensea.io/api/v2/chain/matic/account/" + this._metaMask.Wallet.ConnectedAddress + "/nfts";
         Debugger.Log("reqUrl==========" + reqUrl);
 
-        StartCoroutine(GeNFTContracts(reqUrl, LoadNFTContractsCallBack));
+        StartCoroutine(GetNFTContracts(reqUrl, LoadNFTContractsCallBack));
 
     }
 
-    public IEnumerator GeNFTContracts(string nftContractsReqUrl, Action<CalriNiaNFTCollection> LoadNFTContractsCallBack)
+    public IEnumerator GetNFTContracts(string nftContractsReqUrl, Action<CalriNiaNFTCollection> LoadNFTContractsCallBack)
     {
         using (UnityWebRequest request = UnityWebRequest.Get(nftContractsReqUrl))
         {

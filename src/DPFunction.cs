@@ -204,7 +204,7 @@ public class DPFunction : MonoBehaviour
     {
         // The id, session and owner travel in the query string without URL encoding.
         string jsonParam = "id=" + ImageConstants.imageId + "&sessionId=" + GameStart.SessionId+ "&userId="+ ImageConstants.imageUserId;
-        string requestUrl = ImageConstants.servieUrl + "/api/v1/upload/image/delete" + "?" + jsonParam;
+        string requestUrl = ImageConstants.serviceUrl + "/api/v1/upload/image/delete" + "?" + jsonParam;
         StartCoroutine(IeGetRequestDeleteImage(requestUrl, ParseWebResultDeleteImage));
         Debugger.Log("DPFunction DeleteImage   !id:" + ImageConstants.imageId);
     }
@@ -292,7 +292,7 @@ public class DPFunction : MonoBehaviour
         loadFolder();
     }
     /// <summary>
-    /// Builds the record with empty transform fields and only sets the isUpdateImate flag; value
+    /// Builds the record with empty transform fields and only sets the isUpdateImage flag; value
     /// itself is not used.
     /// </summary>
     private void InstantiateWebglPhotoFrame()
@@ -307,7 +307,7 @@ public class DPFunction : MonoBehaviour
         string scale = "";
         string value = userId + "|" + sessionId + "|" + lng + "|" + lat + "|" + position + "|" + rotation + "|" + outdoor;
 
-        ImageConstants.isUpdateImate = true;
+        ImageConstants.isUpdateImage = true;
     }
     /// <summary>
     /// Same dialog flow as in DoPhotoFrame, but it does not save after choosing a file.
@@ -550,7 +550,7 @@ public class DPFunction : MonoBehaviour
 public class ImageConstants
 {
     public static string imageUrl = "";
-    public static string servieUrl = "https://www.geoframes.example";
+    public static string serviceUrl = "https://www.geoframes.example";
     public static string lng = "";
     public static string lat = "";
     public static string position = "";
@@ -570,6 +570,6 @@ public class ImageConstants
     /// </summary>
     public static string fullName = "";
 
-    public static bool isUpdateImate = false;
+    public static bool isUpdateImage = false;
 
 }

@@ -17,7 +17,7 @@ public class DoorCtrl : MonoBehaviour
         originalEuler = transform.localEulerAngles;
     }
 
-    public void PlayEnerAnim()
+    public void PlayEnterAnim()
     {
         if (tweenAnim != null)
         {

@@ -17,10 +17,10 @@ public class ElevatorFloorItem : MonoBehaviour
             if (isOn)
             {
                 AudioMgr.Ins.PlayClickAudio("Click");
-                if (LocalData.currEnterElevetorObj != null)
+                if (LocalData.currEnterElevatorObj != null)
                 {
                     // The floor label text itself is passed as the target floor.
-                    LocalData.currEnterElevetorObj.GetComponent<ElevetorCtrl>().MoveToTargetFloor(textFloorNumber.text);
+                    LocalData.currEnterElevatorObj.GetComponent<ElevetorCtrl>().MoveToTargetFloor(textFloorNumber.text);
                 }
             }
         });

@@ -12,7 +12,7 @@ public class ExitGame : MonoBehaviour
         mEnsure.onClick.AddListener(()=> 
         {
             // The exit request is sent before DisPanel is called for the ForceExit panel.
-            MessageSendScript.RequsetExitRoom();
+            MessageSendScript.RequestExitRoom();
             GameUIManage.DisPanel(PanelName.ForceExit);
         });
     }

@@ -24,7 +24,7 @@ public class GameStart : MonoBehaviour
     public static string CurrentSpaceId = "1";
     public static string CurrentUserId = "1";
     public static string SessionId = "1";
-    public static string CurrrentPlayerModleName = "DefaultAvatar_Male";
+    public static string CurrentPlayerModelName = "DefaultAvatar_Male";
     public static string CustomeVisibleRange = "8";
     public static string CustomeDisposeRange = "8";
     public static string InitCoordinate = "40.701036223513285,-74.04574479515452";//default position
@@ -134,13 +134,13 @@ public class GameStart : MonoBehaviour
                     {
                         if (!string.IsNullOrEmpty(item.Split('=')[1]))
                         {
-                            CurrrentPlayerModleName = item.Split('=')[1];
-                            Debugger.Log("CurrrentPlayerModleName = " + CurrrentPlayerModleName);
+                            CurrentPlayerModelName = item.Split('=')[1];
+                            Debugger.Log("CurrrentPlayerModleName = " + CurrentPlayerModelName);
                         }
                         // Built as "id;model", e.g. "42;DefaultAvatar_Male". It uses CurrentUserId
                         // as already parsed, so a CurrentUserId item later in the string does not
                         // update it.
-                        AvatarSkin = CurrentUserId + ";" + CurrrentPlayerModleName;
+                        AvatarSkin = CurrentUserId + ";" + CurrentPlayerModelName;
                     }
                 }
                 else if (item.Contains("username"))

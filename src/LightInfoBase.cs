@@ -293,7 +293,7 @@ public class LightInfoBase : MonoBehaviour
             return;
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -335,7 +335,7 @@ public class LightInfoBase : MonoBehaviour
             return;
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -376,7 +376,7 @@ public class LightInfoBase : MonoBehaviour
             return;
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -424,7 +424,7 @@ public class LightInfoBase : MonoBehaviour
         }
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -470,7 +470,7 @@ public class LightInfoBase : MonoBehaviour
         }
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -513,7 +513,7 @@ public class LightInfoBase : MonoBehaviour
         }
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);
@@ -554,7 +554,7 @@ public class LightInfoBase : MonoBehaviour
 
         }
 
-        // This field does its own decimal-point handling instead of SwitchPiontStr. A trailing
+        // This field does its own decimal-point handling instead of SwitchPointStr. A trailing
         // point is dropped, so "12." parses as 12.
         if (inputNumber.Contains("."))
         {
@@ -619,7 +619,7 @@ public class LightInfoBase : MonoBehaviour
         }
 
         //1. 处理小数点逻辑
-        inputNumber = ToolMgr.Ins.SwitchPiontStr(inputNumber);
+        inputNumber = ToolMgr.Ins.SwitchPointStr(inputNumber);
 
         //2. 限制文本框数据大小
         float tempValue = float.Parse(inputNumber);

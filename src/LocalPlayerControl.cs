@@ -1043,7 +1043,7 @@ public class LocalPlayerControl : MonoBehaviour
 
         if (other.tag == "Elevetor")
         {
-            LocalData.currEnterElevetorObj = other.gameObject;
+            LocalData.currEnterElevatorObj = other.gameObject;
             UIMgr.Ins.Open2DUI(UIType.UIElevatorControl);
         }
     }
@@ -1087,7 +1087,7 @@ public class LocalPlayerControl : MonoBehaviour
         if (other.tag == "Elevetor")
         {
             UIMgr.Ins.Close(UIType.UIElevatorControl);
-            LocalData.currEnterElevetorObj = null;
+            LocalData.currEnterElevatorObj = null;
         }
     }
 }

@@ -150,7 +150,7 @@ public class MSGoogleLogin : MonoBehaviour
                GameStart.SessionId = sessionId;
                GameStart.username = username;
                GameStart.skin = skin;
-               GameStart.CurrrentPlayerModleName = skin;
+               GameStart.CurrentPlayerModelName = skin;
                GameStart.skinType = skinType;
                GameStart.googleMapKey = googleMapKey;
                GameStart.googleMapKeyUrl = "https://tile.googleapis.com/v1/3dtiles/root.json?key=" + googleMapKey;

@@ -558,7 +558,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 {
                     for (int i = 0; i < doorCtrls.Length; i++)
                     {
-                        doorCtrls[i].PlayEnerAnim();
+                        doorCtrls[i].PlayEnterAnim();
                     }
                 }
             }
@@ -582,7 +582,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         {
             // The elevator object is stored so the elevator UI knows which elevator to drive. It
             // is cleared on trigger exit.
-            LocalData.currEnterElevetorObj = other.transform.gameObject;
+            LocalData.currEnterElevatorObj = other.transform.gameObject;
             SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIElevatorControl);
         }
         #endregion
@@ -642,7 +642,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         if (other.tag == "Elevetor")
         {
             SingletonMono<UIMgr>.Ins.Close(UIType.UIElevatorControl);
-            LocalData.currEnterElevetorObj = null;
+            LocalData.currEnterElevatorObj = null;
             return;
         }
         #endregion

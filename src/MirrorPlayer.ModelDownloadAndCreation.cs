@@ -131,7 +131,7 @@ using Dorsalin;
             string filePath = null;
             // On "pico" the cached file carries an "_AB" suffix and is loaded as an asset bundle.
             // On any other value the file is loaded as a model through OnCreateModelFromDisk_5.
-            if (LocalData.ReadyeModelLoadDevice == "pico")
+            if (LocalData.ReadyModelLoadDevice == "pico")
             {
                 // Example: for fileName "chair.fbx" on pico this path ends in
                 // "/Download/chair_AB". On other devices it ends in "/Download/chair". The

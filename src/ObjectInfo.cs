@@ -1304,7 +1304,7 @@ public class ObjectInfo : MonoBehaviour
         // negative number. Other partial input, such as an empty string, still throws.
         if (valueX.Contains("-") && valueX.Length == 1) return;
 
-        valueX = ToolMgr.Ins.SwitchPiontStr(valueX);
+        valueX = ToolMgr.Ins.SwitchPointStr(valueX);
         
         float X=float.Parse(valueX);
         // Clamping to ±100 applies only in EditorSpace; map scenes accept any value. Example: 150
@@ -1345,7 +1345,7 @@ public class ObjectInfo : MonoBehaviour
 
         if (valueY.Contains("-") && valueY.Length == 1) return;
 
-        valueY = ToolMgr.Ins.SwitchPiontStr(valueY);
+        valueY = ToolMgr.Ins.SwitchPointStr(valueY);
         
         var Y = float.Parse(valueY);
         if (SceneMgr.Ins.GetCurrSceneName() == "EditorSpace")
@@ -1384,7 +1384,7 @@ public class ObjectInfo : MonoBehaviour
 
         if (valueZ.Contains("-") && valueZ.Length == 1) return;
 
-        valueZ = ToolMgr.Ins.SwitchPiontStr(valueZ);
+        valueZ = ToolMgr.Ins.SwitchPointStr(valueZ);
 
         var Z = float.Parse(valueZ);
         if (SceneMgr.Ins.GetCurrSceneName() == "EditorSpace")
@@ -1427,7 +1427,7 @@ public class ObjectInfo : MonoBehaviour
             valueR = valueR.Replace("-", "");
         }
 
-        valueR = ToolMgr.Ins.SwitchPiontStr(valueR);
+        valueR = ToolMgr.Ins.SwitchPointStr(valueR);
 
         if (float.Parse(valueR) >= 360)
         {
@@ -1463,7 +1463,7 @@ public class ObjectInfo : MonoBehaviour
             valueS = valueS.Replace("-", "");
         }
 
-        valueS = ToolMgr.Ins.SwitchPiontStr(valueS);
+        valueS = ToolMgr.Ins.SwitchPointStr(valueS);
 
         if (float.Parse(valueS) >= 10)
         {

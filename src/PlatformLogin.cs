@@ -321,7 +321,7 @@ public class PlatformLogin : MonoBehaviour
                 GameStart.SessionId = sessionId;
                 GameStart.username = username;
                 GameStart.skin = skin;
-                GameStart.CurrrentPlayerModleName = skin;
+                GameStart.CurrentPlayerModelName = skin;
                 GameStart.skinType = skinType + "";
                 GameStart.googleMapKey = googleMapKey;
                 GameStart.googleMapKeyUrl = "https://tile.googleapis.com/v1/3dtiles/root.json?key=" + googleMapKey;
@@ -338,10 +338,10 @@ public class PlatformLogin : MonoBehaviour
                 GameInfoManager.PlayerId = id + "";
                 GameInfoManager.Session = GameStart.SessionId;
                 GameInfoManager.NikeName = username;
-                GameStart.AvatarUrl = "https://models.readyplayer.me/" + GameStart.CurrrentPlayerModleName + ".glb";
+                GameStart.AvatarUrl = "https://models.readyplayer.me/" + GameStart.CurrentPlayerModelName + ".glb";
                 GameInfoManager.PlayerModel = GameStart.AvatarUrl;
-                GameInfoManager.PlayerAvatar = "https://models.readyplayer.me/" + GameStart.CurrrentPlayerModleName + ".jpg";
-                GameInfoManager.PlayerJsonInfo = "https://models.readyplayer.me/" + GameStart.CurrrentPlayerModleName + ".json";
+                GameInfoManager.PlayerAvatar = "https://models.readyplayer.me/" + GameStart.CurrentPlayerModelName + ".jpg";
+                GameInfoManager.PlayerJsonInfo = "https://models.readyplayer.me/" + GameStart.CurrentPlayerModelName + ".json";
 
                 if (!string.IsNullOrEmpty(GameStart.CurrentUserId) && !string.IsNullOrEmpty(GameStart.SessionId))
                 {
@@ -361,9 +361,9 @@ public class PlatformLogin : MonoBehaviour
                     {
                         GameStart.skin = GameStart.skin.Replace("__", "_");
                     }
-                    if (GameStart.CurrrentPlayerModleName.Contains("__"))
+                    if (GameStart.CurrentPlayerModelName.Contains("__"))
                     {
-                        GameStart.CurrrentPlayerModleName = GameStart.CurrrentPlayerModleName.Replace("__", "_");
+                        GameStart.CurrentPlayerModelName = GameStart.CurrentPlayerModelName.Replace("__", "_");
                     }
                     if (GameStart.AvatarSkin.Contains("__"))
                     {

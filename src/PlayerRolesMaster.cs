@@ -1498,7 +1498,7 @@ public class PlayerRolesMaster : MonoBehaviour
 
     private void ClearReadyPlayer()
     {
-        GameObject currReadyPlayer = GameObject.Find(GameStart.CurrrentPlayerModleName + "_LOD");
+        GameObject currReadyPlayer = GameObject.Find(GameStart.CurrentPlayerModelName + "_LOD");
         if (currReadyPlayer != null)
         {
             currReadyPlayer.SetActive(false);
@@ -1855,7 +1855,7 @@ public class PlayerRolesMaster : MonoBehaviour
         CommandMessage othersPrepare = new CommandMessage();
         othersPrepare.cmd = PlayerCMD.OthersPrepare;
         othersPrepare.val = LocalINIReader.CustomLatLng.Split(',')[1] + "," + LocalINIReader.CustomLatLng.Split(',')[0] + "," +
-                            GameStart.CurrrentPlayerModleName;
+                            GameStart.CurrentPlayerModelName;
         othersPrepare.id = GameStart.CurrentUserId;
         string completeMsg = JsonUtility.ToJson(othersPrepare);
         networking.SendMsg(completeMsg);

@@ -648,7 +648,7 @@ public class SpaceGoData : MonoBehaviour
         {
             return;
         }
-        inputStr = ToolMgr.Ins.SwitchPiontStr(inputStr);
+        inputStr = ToolMgr.Ins.SwitchPointStr(inputStr);
         float value = float.Parse(inputStr);
         currSelectedObj.transform.localPosition = new Vector3(value, currSelectedObj.transform.localPosition.y, currSelectedObj.transform.localPosition.z);
         // Moving the space moves its stored crop box with it.
@@ -662,7 +662,7 @@ public class SpaceGoData : MonoBehaviour
         {
             return;
         }
-        inputStr = ToolMgr.Ins.SwitchPiontStr(inputStr);
+        inputStr = ToolMgr.Ins.SwitchPointStr(inputStr);
         float value = float.Parse(inputStr);
         currSelectedObj.transform.localPosition = new Vector3(currSelectedObj.transform.localPosition.x, value, currSelectedObj.transform.localPosition.z);
         ChangeBounds();
@@ -675,7 +675,7 @@ public class SpaceGoData : MonoBehaviour
         {
             return;
         }
-        inputStr = ToolMgr.Ins.SwitchPiontStr(inputStr);
+        inputStr = ToolMgr.Ins.SwitchPointStr(inputStr);
         float value = float.Parse(inputStr);
         currSelectedObj.transform.localPosition = new Vector3(currSelectedObj.transform.localPosition.x, currSelectedObj.transform.localPosition.y, value);
         ChangeBounds();
@@ -703,7 +703,7 @@ public class SpaceGoData : MonoBehaviour
         {
             inputStr = inputStr.Replace("-", "");
         }
-        inputStr = ToolMgr.Ins.SwitchPiontStr(inputStr);
+        inputStr = ToolMgr.Ins.SwitchPointStr(inputStr);
         // The angle is held below 360. Entering 400 gives 359.99.
         if (float.Parse(inputStr) >= 360)
         {
@@ -741,7 +741,7 @@ public class SpaceGoData : MonoBehaviour
         {
             inputStr = inputStr.Replace("-", "");
         }
-        inputStr = ToolMgr.Ins.SwitchPiontStr(inputStr);
+        inputStr = ToolMgr.Ins.SwitchPointStr(inputStr);
         if (float.Parse(inputStr) >= 1000)
         {
             inputStr = "1000";

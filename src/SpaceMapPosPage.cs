@@ -21,7 +21,7 @@ public class SpaceMapPosPage : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        UnityEventCenter.RemoveLister(EnumDefine.EventKey.UpdateSpaceMapPos, SetSpaceMapPos);
+        UnityEventCenter.RemoveListener(EnumDefine.EventKey.UpdateSpaceMapPos, SetSpaceMapPos);
         if(GameStart.isMapbox)
         {
             Destroy(gameObject);

@@ -138,7 +138,7 @@ public class TestWebglImage : MonoBehaviour
                         // When updating an existing picture, the frame is looked up by its stored
                         // full name instead of a new one being created; a failed lookup leaves
                         // item null.
-                        if (ImageConstants.isUpdateImate)
+                        if (ImageConstants.isUpdateImage)
                         {
                             item = GameObject.Find(ImageConstants.fullName);
                         }
@@ -235,12 +235,12 @@ public class TestWebglImage : MonoBehaviour
                             // The id is sent only for a positive numeric id while in update mode;
                             // a non-numeric id throws here and is only logged, so the record is
                             // sent as new.
-                            if (!String.IsNullOrEmpty(imageId) && int.Parse(imageId) > 0 && ImageConstants.isUpdateImate)
+                            if (!String.IsNullOrEmpty(imageId) && int.Parse(imageId) > 0 && ImageConstants.isUpdateImage)
                             {
                                 imageData.id = imageId;
                                 // Update mode is cleared before the request completes, so the next
                                 // picture is uploaded as new.
-                                ImageConstants.isUpdateImate = false;
+                                ImageConstants.isUpdateImage = false;
                             }
                         }
                         catch (Exception e)

@@ -484,7 +484,7 @@ public partial class ToolMgr : Entity
     public string UploadMaterial(string fileUrl, string thumbnailUrl, NameValueCollection nameValueCollection)
     {
         //配置你的服务器上传文件接口URL
-        string URL = ImageConstants.servieUrl + "/api/v1/game/editor/material";
+        string URL = ImageConstants.serviceUrl + "/api/v1/game/editor/material";
 
         Debugger.Log("UploadFile    ! url:" + URL + " fileUrl:" + fileUrl);
         Debugger.Log("UploadThumbnai    ! url:" + URL + " thumbnailUrl:" + thumbnailUrl);
@@ -543,7 +543,7 @@ public partial class ToolMgr : Entity
     public string UploadProductMaterial(string fileUrl, string thumbnailUrl, NameValueCollection nameValueCollection)
     {
         //配置你的服务器上传文件接口URL
-        string URL = ImageConstants.servieUrl + "/api/v1/game/product/save";
+        string URL = ImageConstants.serviceUrl + "/api/v1/game/product/save";
 
         Debugger.Log("UploadFile    ! url:" + URL + " fileUrl:" + fileUrl);
         Debugger.Log("UploadThumbnai    ! url:" + URL + " thumbnailUrl:" + thumbnailUrl);

@@ -736,7 +736,7 @@ public partial class ToolMgr : MS.Entity
     /// </summary>
     /// <param name="str"></param>
     /// <returns></returns>
-    public string SwitchPiontStr(string str)
+    public string SwitchPointStr(string str)
     {
         string switchStr = str;
         // 修正空字符串以及点之后没有小数字符

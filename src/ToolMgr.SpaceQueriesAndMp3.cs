@@ -834,7 +834,7 @@ public partial class ToolMgr : MS.Entity
                 file_byte3 = 2;  //Version 2.5
                 break;
         }
-        frame.simplingRate = table_sampling_rate[file_byte2, file_byte3];
+        frame.samplingRate = table_sampling_rate[file_byte2, file_byte3];
         //获取PaddingBits
         frame.paddingBits = (FrameHeader[2] & 0x02) >> 1;
         //获取Channel
@@ -1026,7 +1026,7 @@ public partial class ToolMgr : MS.Entity
         public int layer;//层号 1bit
         public int protect;//是否被 保护 1bit 
         public int bitrate;//位率 4bits
-        public int simplingRate;//采样率 2bits    
+        public int samplingRate;//采样率 2bits    
         public int paddingBits;//填充位 1bit
         public int channel;//声型 2bit
         /* 计算帧大小 */
@@ -1034,14 +1034,14 @@ public partial class ToolMgr : MS.Entity
         {
             // A layer or sampling rate of 0 marks an invalid header, so frameSize is set to 0 and
             // the division by zero is avoided.
-            if (layer == 0 || simplingRate == 0)
+            if (layer == 0 || samplingRate == 0)
             {
                 frameSize = 0;
                 return;
             }
             // Layer 1 uses 12 × bitrate × 1000 / rate, and the other layers use 144. For example
             // 128 kbps at 44100 Hz layer 3 gives 417 bytes, or 418 with padding.
-            frameSize = (int)((layer == 1 ? 12 : 144) * bitrate * 1000.0 / simplingRate) + paddingBits;
+            frameSize = (int)((layer == 1 ? 12 : 144) * bitrate * 1000.0 / samplingRate) + paddingBits;
         }
         public int frameSize;//帧大小，单位是字节
         public int position;//在文件中的位置，帧头的第一个字节算起，单位是字节

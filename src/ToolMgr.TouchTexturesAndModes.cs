@@ -73,7 +73,7 @@ public partial class ToolMgr : Entity
         public int protect;           //Protect bit=0 has crc16 redudancy code check, =1 no code check
         public int frameSize;         //Mp3Frame size count from up arrayNO
         public int bitrate;           //BitRate Index,divide 1000 is kbps bitrate
-        public int simplingRate;      //MPEG1,MPEG2, or MPEG 2.5 bits in音乐File header音乐Sample Info
+        public int samplingRate;      //MPEG1,MPEG2, or MPEG 2.5 bits in音乐File header音乐Sample Info
         public int paddingBits;       //Padding Bits in Mp3Frame Header Whether (yes 1 no 0)
         public int channel;           //Channel Mode:00- Stereo,01- Signal Channel,10- Dual Channel,11- Mono
 
@@ -81,8 +81,8 @@ public partial class ToolMgr : Entity
         {
             // MPEG1 uses 144 samples-per-byte factor and other versions use 72. Integer division
             // truncates. Example: MPEG1, bitrate 128, rate 44100 gives 144*1000*128/44100 = 417,
-            // plus paddingBits. A simplingRate of 0 throws DivideByZeroException.
-            frameSize = (((version == 1) ? 144 : 72) * 1000 * bitrate / simplingRate) + paddingBits;
+            // plus paddingBits. A samplingRate of 0 throws DivideByZeroException.
+            frameSize = (((version == 1) ? 144 : 72) * 1000 * bitrate / samplingRate) + paddingBits;
             return frameSize;
         }
     }
@@ -404,7 +404,7 @@ public partial class ToolMgr : Entity
     /// <summary>
     /// 切换为界面交互方式
     /// </summary>
-    public void UserInerfaceMode()
+    public void UserInterfaceMode()
     {
         // Local flags change first. The server commands are sent only when the local player has a
         // MirrorPlayer.
@@ -423,7 +423,7 @@ public partial class ToolMgr : Entity
     /// </summary>
     public void PlayerMode()
     {
-        // Mirror image of UserInerfaceMode: local flags first, then the same two commands with the
+        // Mirror image of UserInterfaceMode: local flags first, then the same two commands with the
         // opposite values.
         LocalData.isOtherInterac = false;
         LocalData.isCanCtrlUser = true;

@@ -15,7 +15,7 @@ public class TreasureBoxItem : MonoBehaviour
     public GameObject[] particles;
     public Transform treasureTargetPos;
     float treasDistance = 0.9f;
-    public List<GameObject> currTeasureList = new List<GameObject>();
+    public List<GameObject> currTreasureList = new List<GameObject>();
     List<GameObject> noActiveTreasList = new List<GameObject>();
     Tween tweenTreaCover;
 
@@ -42,7 +42,7 @@ public class TreasureBoxItem : MonoBehaviour
                 }
             }
         }
-        currTeasureList.Clear();
+        currTreasureList.Clear();
         // With a count of zero or less no copies are made and the list stays empty.
         int haveTreaNumber = NetData.treasure.treasureNumber;
         if (haveTreaNumber >= 1)
@@ -57,7 +57,7 @@ public class TreasureBoxItem : MonoBehaviour
                 newTreasureObj.transform.localEulerAngles = currTreasureObj.transform.localEulerAngles;
                 newTreasureObj.transform.position = currTreasureObj.transform.position;
                 newTreasureObj.transform.localScale = currTreasureObj.transform.localScale;
-                currTeasureList.Add(newTreasureObj);
+                currTreasureList.Add(newTreasureObj);
             }
         }
         // The template is hidden after copying, so only the copies stay visible.
@@ -162,23 +162,23 @@ public class TreasureBoxItem : MonoBehaviour
                     });
 
                     //宝箱内物体飞出特效               
-                    if (currTeasureList.Count > 0)
+                    if (currTreasureList.Count > 0)
                     {                      
-                        if (currTeasureList.Count == 1)
+                        if (currTreasureList.Count == 1)
                         {
                             // A single item goes straight to the target's world position, with no
                             // offset.
-                            currTeasureList[0].transform.DOMove(treasureTargetPos.transform.position, 1.0f);
+                            currTreasureList[0].transform.DOMove(treasureTargetPos.transform.position, 1.0f);
                             if (NetData.treasure.treasureName == "ruby")
                             {
-                                currTeasureList[0].transform.DOLocalRotate(new Vector3(180.0f, 0, 0), 1.0f);
+                                currTreasureList[0].transform.DOLocalRotate(new Vector3(180.0f, 0, 0), 1.0f);
                             }
                         }
-                        else if (currTeasureList.Count > 1)
+                        else if (currTreasureList.Count > 1)
                         {
                             Vector3 lastPos = Vector3.zero;
                             float nextXPos = 0;
-                            int count = currTeasureList.Count;
+                            int count = currTreasureList.Count;
                             if (count % 2 == 0)
                             {
                                 int half = count / 2;
@@ -194,13 +194,13 @@ public class TreasureBoxItem : MonoBehaviour
                                 // -0.9, 0, 0.9.
                                 nextXPos = -(treasDistance * (half));
                             }
-                            for (int i = 0; i < currTeasureList.Count; i++)
+                            for (int i = 0; i < currTreasureList.Count; i++)
                             {
                                 // Positions are local, so the row is laid out along the parent's x
                                 // axis at the target's local height, not along world x.
                                 lastPos = new Vector3(nextXPos, treasureTargetPos.transform.localPosition.y, 0.0f);
-                                currTeasureList[i].transform.DOLocalMove(lastPos, 1.0f);
-                                currTeasureList[i].transform.DOLocalRotate(new Vector3(180.0f, 0, 0), 1.0f);
+                                currTreasureList[i].transform.DOLocalMove(lastPos, 1.0f);
+                                currTreasureList[i].transform.DOLocalRotate(new Vector3(180.0f, 0, 0), 1.0f);
                                 nextXPos += treasDistance;
                             }
                         }
@@ -276,29 +276,29 @@ public class TreasureBoxItem : MonoBehaviour
         {
             case 1:
                 itemType = TreasureType.gold;
-                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTeasureList.Count + " " + itemType + " bars!");
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTreasureList.Count + " " + itemType + " bars!");
                 break;
             case 2:
                 itemType = TreasureType.silver;
-                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTeasureList.Count + " " + itemType + " bars!");
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTreasureList.Count + " " + itemType + " bars!");
                 break;
             case 3:
                 itemType = TreasureType.diamond;
-                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTeasureList.Count + " " + itemType + "!");
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTreasureList.Count + " " + itemType + "!");
                 break;
             case 4:
                 itemType = TreasureType.ruby;
-                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTeasureList.Count + " " + itemType + "!");
+                SingletonMono<UIMgr>.Ins.Open2DUI(UIType.UIStaticTip2D, "Congratulations on finding " + currTreasureList.Count + " " + itemType + "!");
                 break;
         }
 
-        if (currTeasureList.Count > 0)
+        if (currTreasureList.Count > 0)
         {
-            for (int i = 0; i < currTeasureList.Count; i++)
+            for (int i = 0; i < currTreasureList.Count; i++)
             {
-                currTeasureList[i].GetComponent<TreasureItem>().PlayLightAndEffectAnim(false);//宝藏飞向玩家时，灯光和粒子特效消失
-                currTeasureList[i].transform.DOMove(LocalData.currPlayer.transform.position + Vector3.up * 0.6f, 1.0f);
-                currTeasureList[i].transform.DOScale(Vector3.zero, 1.0f);
+                currTreasureList[i].GetComponent<TreasureItem>().PlayLightAndEffectAnim(false);//宝藏飞向玩家时，灯光和粒子特效消失
+                currTreasureList[i].transform.DOMove(LocalData.currPlayer.transform.position + Vector3.up * 0.6f, 1.0f);
+                currTreasureList[i].transform.DOScale(Vector3.zero, 1.0f);
             }
         }
 
@@ -320,11 +320,11 @@ public class TreasureBoxItem : MonoBehaviour
                    // The rewards are destroyed only after the camera is back, so they stay visible
                    // while the camera moves.
                    Destroy(currTreasureObj);
-                   if (currTeasureList.Count > 0)
+                   if (currTreasureList.Count > 0)
                    {
-                       for (int i = 0; i < currTeasureList.Count; i++)
+                       for (int i = 0; i < currTreasureList.Count; i++)
                        {
-                           Destroy(currTeasureList[i]);
+                           Destroy(currTreasureList[i]);
                        }
                    }
                    Transform player = PlayerRolesMaster.Ins.GetCurrPlayer();

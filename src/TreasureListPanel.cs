@@ -22,7 +22,7 @@ public class TreasureListPanel : MS.UIBase
     public override void Open(params object[] args)
     {
         // Switches input to UI mode while open; Close switches back to player mode.
-        ToolMgr.Ins.UserInerfaceMode();
+        ToolMgr.Ins.UserInterfaceMode();
         base.Open(args);
         OnOpened();
     }

@@ -33,7 +33,7 @@ public class UIElevatorControl : UIBase
             }
         }
 
-        if (LocalData.currEnterElevetorObj == null)
+        if (LocalData.currEnterElevatorObj == null)
         {
             return;
         }
@@ -46,7 +46,7 @@ public class UIElevatorControl : UIBase
     {
         // The short wait lets the Destroy calls above take effect before new items are added.
         yield return new WaitForSeconds(0.01f);
-        currElevatorCtrl = LocalData.currEnterElevetorObj.GetComponent<ElevetorCtrl>();
+        currElevatorCtrl = LocalData.currEnterElevatorObj.GetComponent<ElevetorCtrl>();
         int floorCount = currElevatorCtrl.floorCount;
         var floorItemName = "ElevatorFloorItem";
         GameObject prefab = null;

@@ -862,7 +862,7 @@ public class UIMain : UIBase
         if (LocalData.isLoading)
             return;
         Slider sliderHeight = heightLineObj.GetComponentInChildren<Slider>();
-        // The slider stays disabled until IEDelayAvtiveDroneCamera re-enables it, so it cannot
+        // The slider stays disabled until IEDelayActiveDroneCamera re-enables it, so it cannot
         // fire another teleport mid-jump.
         sliderHeight.enabled = false;
 
@@ -903,8 +903,8 @@ public class UIMain : UIBase
         // The string overloads are used so StopCoroutine actually finds and cancels a delay
         // started by an earlier release. A second release then restarts the 0.5 s wait instead of
         // running two.
-        StopCoroutine("IEDelayAvtiveDroneCamera");
-        StartCoroutine("IEDelayAvtiveDroneCamera");
+        StopCoroutine("IEDelayActiveDroneCamera");
+        StartCoroutine("IEDelayActiveDroneCamera");
     }
 
     /// <summary>
@@ -912,7 +912,7 @@ public class UIMain : UIBase
     /// values are zeroed first, so the drone does not resume with leftover motion from before the
     /// teleport.
     /// </summary>
-    IEnumerator IEDelayAvtiveDroneCamera()
+    IEnumerator IEDelayActiveDroneCamera()
     {
         yield return new WaitForSeconds(0.5f);
         var drone = Camera.main.GetComponent<DroneCamera>();

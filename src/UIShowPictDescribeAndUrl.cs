@@ -224,7 +224,7 @@ public class UIShowPictDescribeAndUrl : UIBase
        
         // Only the description is escaped; the price, discount, uuid and materialId go into the
         // query as typed.
-        string serverUrl = ImageConstants.servieUrl + "/api/v1/game/product/client/update?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId
+        string serverUrl = ImageConstants.serviceUrl + "/api/v1/game/product/client/update?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId
                           + "&uuid=" + uuid + "&unitPrice=" + productPrice
                           + "&discount=" + discount + "&materialId=" + materialId + "&materialDesc=" + Uri.EscapeDataString(describeText);
 

@@ -44,7 +44,7 @@ public class UITListRoomItem : MS.TItemBase<UITListRoomData>
     {
         string nameSprite = selected ? "RoomItemSelected" : "RoomItemDefault";
         // The selected or default background sprite is picked by name.
-        Sprite sprite = MS.AssetMgr.Ins.LoadAsseAsynct<Sprite>(nameSprite);
+        Sprite sprite = MS.AssetMgr.Ins.LoadAssetAsync<Sprite>(nameSprite);
         imageBackground.sprite = sprite;
     }
 

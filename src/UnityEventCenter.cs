@@ -16,7 +16,7 @@ public static class UnityEventCenter
         listeners[key] = current + listener;
     }
 
-    public static void RemoveLister(EnumDefine.EventKey key, Action<IMessage> listener)
+    public static void RemoveListener(EnumDefine.EventKey key, Action<IMessage> listener)
     {
         if (listeners.TryGetValue(key, out var current))
         {

@@ -17,9 +17,9 @@ public class WebServiceApplication
     public string UploadImage(string imageUrl, NameValueCollection nameValueCollection)
     {
         string ret = null;
-        // Server base comes from ImageConstants.servieUrl; the path is appended without checking
+        // Server base comes from ImageConstants.serviceUrl; the path is appended without checking
         // for a trailing slash.
-        string url = ImageConstants.servieUrl + "/api/v1/upload/image";
+        string url = ImageConstants.serviceUrl + "/api/v1/upload/image";
         Debugger.Log("UploadImage    ! url:" + url + " imageUrl:" + imageUrl);
 
         ret = this.HttpUploadFile(url, imageUrl, "image", "image/jpeg", nameValueCollection);
@@ -120,7 +120,7 @@ public class WebServiceApplication
         var result = "";
         try
         {
-            string url = ImageConstants.servieUrl + "/api/v1/upload/image/check";
+            string url = ImageConstants.serviceUrl + "/api/v1/upload/image/check";
             string allurl = url + "?" + jsonParam;
             Debugger.Log("WebServiceApplication checkImage  !jsonParam:" + allurl);
             // jsonParam is appended as a raw query string, so the caller must supply it already
@@ -140,7 +140,7 @@ public class WebServiceApplication
         var result = "";
         try
         {
-            string url = ImageConstants.servieUrl + "/api/v1/upload/image/query";
+            string url = ImageConstants.serviceUrl + "/api/v1/upload/image/query";
             string allurl = url + "?" + jsonParam;
             Debugger.Log("WebServiceApplication checkImage  !jsonParam:" + allurl);
             var client = new RestClient(allurl);

@@ -572,7 +572,7 @@ namespace MS
         /// <summary>
         /// The load is waited for before returning, so the returned value is the loaded asset.
         /// </summary>
-        public T LoadAsseAsynct<T>(string bundleName) where T : UnityEngine.Object
+        public T LoadAssetAsync<T>(string bundleName) where T : UnityEngine.Object
         {
             T res = null;
             assetHandle = YooAssets.LoadAssetAsync<T>(bundleName);

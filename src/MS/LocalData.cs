@@ -25,7 +25,7 @@ namespace MS
         public static bool isGoogleMapsTeleport = true;
 
         /// <summary>"pico" loads cached models as asset bundles; any other value loads model files.</summary>
-        public static string ReadyeModelLoadDevice = "";
+        public static string ReadyModelLoadDevice = "";
 
         public static GameObject LeftHand;     // VR 左手控制器
         public static GameObject RightHand;    // VR 右手控制器
@@ -81,7 +81,7 @@ namespace MS
 
         public static GameObject currTargetObj;
         public static GameObject currApproachAiPlayerObj;
-        public static GameObject currEnterElevetorObj;
+        public static GameObject currEnterElevatorObj;
         public static int LeftAICallTimes = 0;             // AI 剩余调用次数
         #endregion
 

@@ -29,7 +29,7 @@ namespace MS
         public AudioMixer AudioMixer { get { return audioMixer; } }
         public void LoadAudioMixer()
         {
-            audioMixer = AssetMgr.Ins.LoadAsseAsynct<AudioMixer>("AudioMixer");
+            audioMixer = AssetMgr.Ins.LoadAssetAsync<AudioMixer>("AudioMixer");
         }
 
         // 初始化

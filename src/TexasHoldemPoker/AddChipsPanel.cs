@@ -37,7 +37,7 @@ namespace TexasHoldemPoker
             {
                 // The exit request is sent and the panel closed right away, without waiting for
                 // the server to answer.
-                MessageSendScript.RequsetExitRoom();
+                MessageSendScript.RequestExitRoom();
                 GameUIManage.DisPanel(PanelName.AddChipPanel);
             });
 

@@ -26,7 +26,7 @@ namespace TexasHoldemPoker
 
         #region Instance properties
 
-        string mEamil;
+        string mUserId;
         string mNikeName;
         public string mRoomId;
         public int mPlayerChip;
@@ -49,7 +49,7 @@ namespace TexasHoldemPoker
         #endregion
 
         #region Data access
-        public string UserId => mEamil;
+        public string UserId => mUserId;
 
         public string NikeName => mNikeName;
 
@@ -123,7 +123,7 @@ namespace TexasHoldemPoker
             GameUIManage.InitUIPanelRoot(mBaseRoot, mMenuRoot, mPopRoot);
             mNetworkDisconnection.gameObject.SetActive(false);
             mPlayerNetworkAction = PlayerNetworkAction.None;
-            mEamil = GameInfoManager.PlayerId;
+            mUserId = GameInfoManager.PlayerId;
             mNikeName = GameInfoManager.NikeName;
             Debugger.Log("START GAME");
             MessageSendScript.RegisterGame();

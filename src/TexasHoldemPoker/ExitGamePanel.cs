@@ -26,18 +26,18 @@ namespace TexasHoldemPoker
                 switch(TexasDesk.instance.CroupierControl.DealPlayerCard)
                 {
                     case DealPlayerCard.GameNotStarted: // 游戏还没开始
-                        MessageSendScript.RequsetExitRoom();
+                        MessageSendScript.RequestExitRoom();
                         GameUIManage.DisPanel(PanelName.ExitGame);
                         break;
                     case DealPlayerCard.GameDealCard:   // 正在发牌
                         // Only while cards are being dealt is ClickLeaveGame set; GameMenuPanel
                         // reads it on enable to disable its exit button.
                         TexasDesk.instance.ClickLeaveGame = true;
-                        MessageSendScript.RequsetExitRoom();
+                        MessageSendScript.RequestExitRoom();
                         GameUIManage.DisPanel(PanelName.ExitGame);
                         break;
                     case DealPlayerCard.GameDealOver:   // 发牌结束
-                        MessageSendScript.RequsetExitRoom();
+                        MessageSendScript.RequestExitRoom();
                         GameUIManage.DisPanel(PanelName.ExitGame);
                         break;
                 }

@@ -57,7 +57,7 @@ namespace TexasHoldemPoker
                         }
                         else
                         {
-                            MessageSendScript.RequsetExitRoom();
+                            MessageSendScript.RequestExitRoom();
                         }
                         break;
                     case GameAction.Game_Playing:

@@ -62,7 +62,7 @@ namespace TexasHoldemPoker
             {
                 // Confirming only asks to leave the room. The panel stays open until that request
                 // is handled.
-                MessageSendScript.RequsetExitRoom();
+                MessageSendScript.RequestExitRoom();
             });
 
             // 获取ScrollRect组件

@@ -334,7 +334,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 112 退出房间
         /// </summary>
-        public static bool RequsetExitRoom()
+        public static bool RequestExitRoom()
         {
             SendMessage sendMessage = new SendMessage();
             sendMessage.HandleNum = "1";

@@ -18,7 +18,7 @@ public class ContactAndDialogTests : IDisposable
 {
     readonly List<GameObject> made = new List<GameObject>();
     readonly GameObject prefabs = new GameObject("Prefabs"); // stands for the asset folder: not part of the scene
-    readonly GameObject spaceObj = LocalData.currEnterSpaceObj, elevator = LocalData.currEnterElevetorObj;
+    readonly GameObject spaceObj = LocalData.currEnterSpaceObj, elevator = LocalData.currEnterElevatorObj;
 
     public ContactAndDialogTests()
     {
@@ -38,7 +38,7 @@ public class ContactAndDialogTests : IDisposable
         foreach (var go in made.AsEnumerable().Reverse()) Object.DestroyImmediate(go);
         Object.DestroyImmediate(prefabs);
         EngineLoop.Tick();
-        (LocalData.currEnterSpaceObj, LocalData.currEnterElevetorObj) = (spaceObj, elevator);
+        (LocalData.currEnterSpaceObj, LocalData.currEnterElevatorObj) = (spaceObj, elevator);
         (LocalData.isCurrSpaceAdministrators, LocalData.isOtherInterac, LocalData.isCanCtrlUser) = (false, false, true);
     }
 
@@ -120,14 +120,14 @@ public class ContactAndDialogTests : IDisposable
     public void ContactsReachThePlayerAsUnitySendsThem(string kind, string tag, bool trigger, string opened)
     {
         var target = Box("Target", tag, new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f), trigger);
-        LocalData.currEnterElevetorObj = null;
+        LocalData.currEnterElevatorObj = null;
         var player = Player(kind);
 
         Walk(player, 10f);
 
         Assert.Equal(opened == "water", IsOpen<UIEnterWaterArea>());
         Assert.Equal(opened == "elevator", IsOpen<UIElevatorControl>());
-        Assert.Equal(opened == "elevator" ? target : null, LocalData.currEnterElevetorObj);
+        Assert.Equal(opened == "elevator" ? target : null, LocalData.currEnterElevatorObj);
     }
 
     // CommonFunction.IsOnWaterLayer casts down from 100 above the player: the nearest collider under it decides, a

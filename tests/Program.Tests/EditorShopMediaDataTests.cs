@@ -469,7 +469,7 @@ namespace EditorShopMedia
             Assert.False(wallet.IsConnecting || wallet.IsConnected || canvas.enabled);
 
             CalriNiaNFTCollection got = null;
-            CalriNiaNFTList.Ins.StartCoroutine(CalriNiaNFTList.Ins.GeNFTContracts("https://api.opensea.io/api/v2/chain/matic/account/0xabc/nfts", c => got = c));
+            CalriNiaNFTList.Ins.StartCoroutine(CalriNiaNFTList.Ins.GetNFTContracts("https://api.opensea.io/api/v2/chain/matic/account/0xabc/nfts", c => got = c));
             Assert.True(Frames.TickUntil(() => got != null));
             Assert.Empty(got.nfts);
             Assert.Same(got, NetData.calriNiaNFTCollection);

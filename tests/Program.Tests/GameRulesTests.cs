@@ -95,7 +95,7 @@ public class GameRulesTests
     [InlineData(3, 128, 0, 0, 0)]
     public void Mp3FrameSizeFollowsTheHeaderTable(int layer, int bitrate, int rate, int padding, int size)
     {
-        var frame = new ToolMgr.Mp3Frame { version = 1, layer = layer, bitrate = bitrate, simplingRate = rate, paddingBits = padding };
+        var frame = new ToolMgr.Mp3Frame { version = 1, layer = layer, bitrate = bitrate, samplingRate = rate, paddingBits = padding };
         frame.CalcFrameSize();
         Assert.Equal(size, frame.frameSize);
     }

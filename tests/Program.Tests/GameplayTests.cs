@@ -409,15 +409,15 @@ public class TreasureGameTests : IDisposable
         Transform rewards = item.treasureParObj.transform;
 
         item.SetTreasureType(3);
-        Assert.Equal(count, item.currTeasureList.Count);
+        Assert.Equal(count, item.currTreasureList.Count);
         Assert.All(new[] { "Gold", "Silver", "Diamond", "Ruby" }, n => Assert.False(rewards.Find(n).gameObject.activeSelf));
-        Assert.All(item.currTeasureList, c => Assert.True(c.activeSelf && c.transform.parent == rewards));
+        Assert.All(item.currTreasureList, c => Assert.True(c.activeSelf && c.transform.parent == rewards));
 
         item.treasureTargetPos.localPosition = new Vector3(0f, 1.5f, 0f);
         item.OpenTreaCover();
         EngineLoop.Run(125); // the lid opens in 1 s, the rewards rise in the next
-        Assert.Equal(xs, item.currTeasureList.Select(c => (float)Math.Round(c.transform.localPosition.x, 3)));
-        Assert.All(item.currTeasureList, c => Assert.Equal((1.5f, 0f), (c.transform.localPosition.y, c.transform.localPosition.z)));
+        Assert.Equal(xs, item.currTreasureList.Select(c => (float)Math.Round(c.transform.localPosition.x, 3)));
+        Assert.All(item.currTreasureList, c => Assert.Equal((1.5f, 0f), (c.transform.localPosition.y, c.transform.localPosition.z)));
     }
 
     // A coin of the hunt (the shipped CoinItem) that the walker touches chases them, closing a fifth of the gap to a

@@ -49,7 +49,7 @@ public class PokerGameTests
 
             Scene.SetActive(false);
             App.instance = Scene.AddComponent<App>();
-            Set(App.instance, "mEamil", "player-1"); // App.OnEnable copies GameInfoManager.PlayerId here
+            Set(App.instance, "mUserId", "player-1"); // App.OnEnable copies GameInfoManager.PlayerId here
             var watcher = new GameObject("NetworkDisconnection");
             watcher.SetActive(false);
             watcher.transform.SetParent(Live.transform);

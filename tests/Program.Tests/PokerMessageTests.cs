@@ -24,7 +24,7 @@ public class PokerMessageTests
         var sceneObject = new GameObject("PokerScene");
         sceneObject.SetActive(false);
         App.instance = sceneObject.AddComponent<App>();
-        typeof(App).GetField("mEamil", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.instance, "player-1"); // App.OnEnable copies GameInfoManager.PlayerId here
+        typeof(App).GetField("mUserId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.instance, "player-1"); // App.OnEnable copies GameInfoManager.PlayerId here
         TexasDesk.instance = sceneObject.AddComponent<TexasDesk>();
         TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
 

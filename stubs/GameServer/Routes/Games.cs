@@ -164,7 +164,7 @@ public static class Games
         });
 
         // Settles the player's open round, if any (its uuid, else empty): the chips left go back to the dollars. The chips
-        // are the buy-in, and each stored bet as GameHandler.setChaipsInfo counts it: the stake ("multiple") goes, and
+        // are the buy-in, and each stored bet as GameHandler.setChipsInfo counts it: the stake ("multiple") goes, and
         // when the number bet on ("bet") is the wheel's ("gameResult") the bet times the stake comes back.
         app.MapPost("/api/v1/roulette/game/roulette/mandatorysettlement", (HttpRequest request) =>
         {
