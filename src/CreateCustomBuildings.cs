@@ -238,7 +238,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
         // LatLngHeight is longitude, latitude and height. It is converted to earth-fixed
         // coordinates and then to Unity space through the georeference.
         ecevLocation = CesiumWgs84Ellipsoid.LongitudeLatitudeHeightToEarthCenteredEarthFixed(cm.LatLngHeight);
-        unityLocation = CesuimGeoRef.Instance.georeference.TransformEarthCenteredEarthFixedPositionToUnity(ecevLocation);
+        unityLocation = CesiumGeoRef.Instance.georeference.TransformEarthCenteredEarthFixedPositionToUnity(ecevLocation);
         // Only x and z come from the georeference, and the terrain probes below replace y.
         Vector3 position = new Vector3((float)unityLocation.x, -(float)(cm.LatLngHeight.z), (float)unityLocation.z);
         go.transform.position = position;

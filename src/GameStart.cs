@@ -66,7 +66,7 @@ public class GameStart : MonoBehaviour
     public static HttpClient HttpClientForDownload = new HttpClient();
     #endregion
 
-    BesttHttpController networking;
+    BestHttpController networking;
     public Text InfoText = null;
     int downloadCount = 0;
     ServerResRequester srvRequester;
@@ -201,13 +201,13 @@ public class GameStart : MonoBehaviour
     /// 得到系统唯一的一个网络连接对象
     /// </summary>
     /// <returns></returns>
-    public static BesttHttpController getNetworkingController()
+    public static BestHttpController getNetworkingController()
     {
         // Created lazily on first use. INSTANCE must already be set by Awake, or this throws
         // NullReferenceException.
         if (INSTANCE.networking == null)
         {
-            INSTANCE.networking = new BesttHttpController();
+            INSTANCE.networking = new BestHttpController();
         }
         return INSTANCE.networking;
     }
@@ -215,7 +215,7 @@ public class GameStart : MonoBehaviour
     /// 设置当前系统唯一的网络对象
     /// </summary>
     /// <param name="besttHttpController"></param>
-    public static void SetNetWorkingInstance(BesttHttpController besttHttpController)
+    public static void SetNetWorkingInstance(BestHttpController besttHttpController)
     {
         INSTANCE.networking = besttHttpController;
     }

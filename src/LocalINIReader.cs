@@ -46,16 +46,16 @@ public class LocalINIReader
         }
     }
 
-    private static List<CustomSingleBuilding> _buildingPrefobAndLocations = null;
+    private static List<CustomSingleBuilding> _buildingPrefabAndLocations = null;
     public static List<CustomSingleBuilding> BuildingPrefabsAndTileId
     {
         get
         {
             // The list is rebuilt whenever it is null or empty, so an empty config is re-parsed on
             // every get.
-            if (_buildingPrefobAndLocations == null || _buildingPrefobAndLocations.Count == 0)
+            if (_buildingPrefabAndLocations == null || _buildingPrefabAndLocations.Count == 0)
             {
-                _buildingPrefobAndLocations = new List<CustomSingleBuilding>();
+                _buildingPrefabAndLocations = new List<CustomSingleBuilding>();
                 if (!string.IsNullOrEmpty(LocalINIReader.BuildingPrefabList))
                 {
                     string[] buildingOnTiles = LocalINIReader.BuildingPrefabList.Split(':');
@@ -69,13 +69,13 @@ public class LocalINIReader
                                 CustomSingleBuilding csb = new CustomSingleBuilding();
                                 csb.StrLatLng = prefabLocation[1];
                                 csb.PrefabPath = prefabLocation[0];
-                                _buildingPrefobAndLocations.Add(csb);
+                                _buildingPrefabAndLocations.Add(csb);
                             }
                         }
                     }
                 }
             }
-            return _buildingPrefobAndLocations;
+            return _buildingPrefabAndLocations;
         }
     }
 

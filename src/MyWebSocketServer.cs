@@ -5,7 +5,7 @@ using WebSocketServer;
 
 public class MyWebSocketServer : WebSocketServer.WebSocketServer
 {
-    BesttHttpController networking;
+    BestHttpController networking;
     public override void OnOpen(WebSocketConnection connection)
     {
         Debugger.Log(connection.id);
@@ -107,7 +107,7 @@ public class MyWebSocketServer : WebSocketServer.WebSocketServer
     public void TestSendReceive() {
         if (networking == null)
         {
-            networking = new BesttHttpController();
+            networking = new BestHttpController();
             networking.OpenWebSocket();
             
 

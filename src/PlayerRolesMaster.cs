@@ -22,7 +22,7 @@ public class PlayerRolesMaster : MonoBehaviour
     public event EventHandler<InfomationEventArgs> ChatMessageReceiver;
     private float uptoTime = 0.08f;
     private float passedTime;
-    private BesttHttpController networking;
+    private BestHttpController networking;
 
     private PlayerRoles myPlayer;
     private AssetBundle abNetPlayer;

@@ -25,7 +25,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
     public Image image;
     public InputField inputFieldAddress;
     public InputField inputFieldCoordinates;
-    BesttHttpController networking;
+    BestHttpController networking;
     public static SearchGeocodeUserInput Ins { get; set; }
 
     private ForwardGeocodeResource _resource;

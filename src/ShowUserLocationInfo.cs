@@ -52,7 +52,7 @@ public class ShowUserLocationInfo : CreateCustomObjets
             return _locationProvider;
         }
     }
-    BesttHttpController networking;
+    BestHttpController networking;
 
     Vector3 _targetPosition;
 

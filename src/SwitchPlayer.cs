@@ -18,7 +18,7 @@ public class SwitchPlayer : MonoBehaviour
 
     public AbstractMap _map;
 
-    BesttHttpController networking;
+    BestHttpController networking;
 
     private Transform player;
     private MirrorPlayer mirrorPlayer;

@@ -329,29 +329,29 @@ public class UIMyObjectsInWorld : UIBase
                                     string spritUrl = string.Format("https://www.worldspace.example/api/v1/game/editor/material/download?userId={0}&sessionId={1}&id={2}&thumbnail={3}",
                                         GameStart.CurrentUserId, GameStart.SessionId, fileID, true.ToString());
 
-                                    using (UnityWebRequest spreiteRequest = UnityWebRequest.Get(spritUrl))
+                                    using (UnityWebRequest spriteRequest = UnityWebRequest.Get(spritUrl))
                                     {
-                                        spreiteRequest.certificateHandler = new WebRequestCertHandle();
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
-                                        spreiteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                                        spriteRequest.certificateHandler = new WebRequestCertHandle();
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+                                        spriteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+                                        spriteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+                                        spriteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
 
-                                        await spreiteRequest.SendWebRequest().ToUniTask();
+                                        await spriteRequest.SendWebRequest().ToUniTask();
 
                                         try
                                         {
-                                            if (spreiteRequest.result != UnityWebRequest.Result.Success)
+                                            if (spriteRequest.result != UnityWebRequest.Result.Success)
                                             {
-                                                Debugger.Log("全局物体下载资源库缩略图出错：" + spreiteRequest.error);
+                                                Debugger.Log("全局物体下载资源库缩略图出错：" + spriteRequest.error);
                                                 loadIconResult = false;
                                                 break;
                                             }
 
-                                            data = spreiteRequest.downloadHandler.data;
+                                            data = spriteRequest.downloadHandler.data;
                                         }
                                         catch (Exception e)
                                         {

@@ -455,29 +455,29 @@ public class WorldObjectContent : MonoBehaviour
                                 Debugger.Log("postUrl======== id=" + fileID);
                                 try
                                 {
-                                    using (UnityWebRequest spreiteRequest = UnityWebRequest.Get(postUrl_s))
+                                    using (UnityWebRequest spriteRequest = UnityWebRequest.Get(postUrl_s))
                                     {
-                                        spreiteRequest.certificateHandler = new WebRequestCertHandle();
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
-                                        spreiteRequest.SetRequestHeader("content-type", "application/json");
-                                        spreiteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-                                        spreiteRequest.useHttpContinue = false;
-                                        await spreiteRequest.SendWebRequest().ToUniTask();
+                                        spriteRequest.certificateHandler = new WebRequestCertHandle();
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+                                        spriteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+                                        spriteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+                                        spriteRequest.SetRequestHeader("content-type", "application/json");
+                                        spriteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                                        spriteRequest.useHttpContinue = false;
+                                        await spriteRequest.SendWebRequest().ToUniTask();
 
-                                        if (spreiteRequest.result == UnityWebRequest.Result.Success)
+                                        if (spriteRequest.result == UnityWebRequest.Result.Success)
                                         {
-                                            imageData = spreiteRequest.downloadHandler.data;
-                                            Debugger.Log("全局物体下载资源：" + spreiteRequest.downloadHandler.text);
+                                            imageData = spriteRequest.downloadHandler.data;
+                                            Debugger.Log("全局物体下载资源：" + spriteRequest.downloadHandler.text);
                                             AllDownLoadSuccess = true;
                                         }
                                         else
                                         {
-                                            Debugger.Log("全局物体下载资源库缩略图异常:" + spreiteRequest.error);
+                                            Debugger.Log("全局物体下载资源库缩略图异常:" + spriteRequest.error);
                                             AllDownLoadSuccess = true;
                                         }
                                     }
@@ -876,27 +876,27 @@ public class WorldObjectContent : MonoBehaviour
                                 {
                                     string postUrl_s = "https://www.calrinia.example/api/v1/game/editor/material/download?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + fileID + "&thumbnail=" + true.ToString();
                                     Debugger.Log("1postUrl======== id=" + fileID);
-                                    using (UnityWebRequest spreiteRequest = UnityWebRequest.Get(postUrl_s))
+                                    using (UnityWebRequest spriteRequest = UnityWebRequest.Get(postUrl_s))
                                     {
-                                        spreiteRequest.certificateHandler = new WebRequestCertHandle();
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
-                                        spreiteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
-                                        spreiteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-                                        spreiteRequest.useHttpContinue = false;
-                                        await spreiteRequest.SendWebRequest().ToUniTask();
+                                        spriteRequest.certificateHandler = new WebRequestCertHandle();
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+                                        spriteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+                                        spriteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+                                        spriteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+                                        spriteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                                        spriteRequest.useHttpContinue = false;
+                                        await spriteRequest.SendWebRequest().ToUniTask();
 
-                                        if (spreiteRequest.result == UnityWebRequest.Result.Success)
+                                        if (spriteRequest.result == UnityWebRequest.Result.Success)
                                         {
-                                            imageData = spreiteRequest.downloadHandler.data;
+                                            imageData = spriteRequest.downloadHandler.data;
                                             AllDownLoadSuccess = true;
                                         }
                                         else
                                         {
-                                            Debugger.Log("全局物体下载资源库缩略图出错：" + spreiteRequest.error);
+                                            Debugger.Log("全局物体下载资源库缩略图出错：" + spriteRequest.error);
                                             AllDownLoadSuccess = true;
                                         }
                                     }
@@ -1129,28 +1129,28 @@ public class WorldObjectContent : MonoBehaviour
                         {
                             string postUrl_s = "https://www.calrinia.example/api/v1/game/editor/material/download?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&id=" + fileId + "&thumbnail=" + true.ToString();
                             Debugger.Log("1postUrl======== id=" + fileId);
-                            using (UnityWebRequest spreiteRequest = UnityWebRequest.Get(postUrl_s))
+                            using (UnityWebRequest spriteRequest = UnityWebRequest.Get(postUrl_s))
                             {
-                                spreiteRequest.certificateHandler = new WebRequestCertHandle();
-                                spreiteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
-                                spreiteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
-                                spreiteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
-                                spreiteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
-                                spreiteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
-                                spreiteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
-                                spreiteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
-                                spreiteRequest.useHttpContinue = false;
-                                await spreiteRequest.SendWebRequest().ToUniTask();
+                                spriteRequest.certificateHandler = new WebRequestCertHandle();
+                                spriteRequest.SetRequestHeader("Access-Control-Allow-Methods", "POST, GET, OPTIONS, DELETE");
+                                spriteRequest.SetRequestHeader("Access-Control-Max-Age", "3600");
+                                spriteRequest.SetRequestHeader("Access-Control-Allow-Origin", "*");
+                                spriteRequest.SetRequestHeader("Access-Control-Allow-Headers", "Accept, X-Access-Token, X-Application-Name, X-Request-Sent-Time,x-requested-with,Content-Type,X-Custom-Header");
+                                spriteRequest.SetRequestHeader("Access-Control-Allow-Credentials", "true");
+                                spriteRequest.SetRequestHeader("Access-Control-Expose-Headers", "*");
+                                spriteRequest.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                                spriteRequest.useHttpContinue = false;
+                                await spriteRequest.SendWebRequest().ToUniTask();
 
-                                if (spreiteRequest.result == UnityWebRequest.Result.Success)
+                                if (spriteRequest.result == UnityWebRequest.Result.Success)
                                 {
-                                    byte[] imageData = spreiteRequest.downloadHandler.data;
+                                    byte[] imageData = spriteRequest.downloadHandler.data;
                                     friconTexture2D = new Texture2D(150, 150);
                                     friconTexture2D.LoadImage(imageData);
                                 }
                                 else
                                 {
-                                    Debugger.Log("全局物体下载资源库缩略图出错：" + spreiteRequest.error);
+                                    Debugger.Log("全局物体下载资源库缩略图出错：" + spriteRequest.error);
 
                                     friconTexture2D = defaultTexture2D;
                                 }

@@ -78,7 +78,7 @@ namespace MS
                 return _locationProvider;
             }
         }
-        private BesttHttpController networking;
+        private BestHttpController networking;
 
         private float currRefreshCountdown = 0;        //当前刷新倒计时
 

@@ -15,7 +15,7 @@ namespace TexasHoldemPoker
     /// </summary>
     public class App : Entity
     {
-        static BesttHttpController controller = new BesttHttpController();
+        static BestHttpController controller = new BestHttpController();
 
         #region Individual achievements
 

@@ -150,7 +150,7 @@ public class GameRulesTests
             File.WriteAllText(config, saved);
             // The reader keeps what it read for the whole run; make it read the file again.
             typeof(LocalINIReader).GetField("_buildingPrefabList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
-            typeof(LocalINIReader).GetField("_buildingPrefobAndLocations", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(LocalINIReader).GetField("_buildingPrefabAndLocations", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 

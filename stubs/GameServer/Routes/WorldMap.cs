@@ -1,6 +1,6 @@
 // Stand-in for the game's world-map server (not available here): the Google tiles removed around a place ("tiles"
 // table, seeded); the objects players place in the world ("worldObjects": the record of each
-// object, its JSON description and its place "longitude,latitude,height"); and the game's socket (BesttHttpController,
+// object, its JSON description and its place "longitude,latitude,height"); and the game's socket (BestHttpController,
 // ws://.../), which passes each text message a player sends (the space id, the 3 s coordinate report, ...) on to the
 // other connected players. The HTTP calls need a signed-in user (userId and sessionId, in the query or the form).
 using System.Collections.Concurrent;

@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// An empty component; Start and Update do nothing.
 /// </summary>
-public class UpdateMapbixObjPos : MonoBehaviour
+public class UpdateMapboxObjPos : MonoBehaviour
 {
     // Start is called before the first frame update
     void Start()

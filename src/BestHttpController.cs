@@ -5,7 +5,7 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 
-public class BesttHttpController
+public class BestHttpController
 {
     public delegate void OneParaFunc(string id);
     string address = "ws://127.0.0.1:9527//api/v1/calrinia/ws/";

@@ -1,11 +1,11 @@
 using CesiumForUnity;
 using UnityEngine;
 
-public class CesuimGeoRef : MonoBehaviour
+public class CesiumGeoRef : MonoBehaviour
 {
     public CesiumGeoreference georeference;
 
-    public static CesuimGeoRef Instance { get; set; }
+    public static CesiumGeoRef Instance { get; set; }
 
 
     // Start is called before the first frame update
