@@ -77,7 +77,7 @@ namespace TexasHoldemPoker
     }
 
     [Serializable]
-    public class CardPerfabInfo
+    public class CardPrefabInfo
     {
         public int mCardNumber;
         public CardSuit mSuit;

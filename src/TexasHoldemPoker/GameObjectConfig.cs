@@ -44,7 +44,7 @@ namespace TexasHoldemPoker
         // 牌的预制体
         [Header("牌的预制体")] 
         [SerializeField] 
-        private List<CardPerfabInfo> mCardSuitList;
+        private List<CardPrefabInfo> mCardSuitList;
         //假牌
         [Header("假牌")] [SerializeField] private GameObject mCounterfeitCard;
         //玩家持有的假牌池
@@ -83,7 +83,7 @@ namespace TexasHoldemPoker
         private static Dictionary<PlayerAction, string> _animationNameCache;
         private static Dictionary<PlayerAction, AnimationClip> _animationClipCache;
         
-        public static List<CardPerfabInfo> CardSuitList =>LoadGameObjectConfig().mCardSuitList;
+        public static List<CardPrefabInfo> CardSuitList =>LoadGameObjectConfig().mCardSuitList;
 
         public static GameObject PlayerCardPool => LoadGameObjectConfig().mPlayerCardPool;
 
@@ -185,7 +185,7 @@ namespace TexasHoldemPoker
         /// </summary>
         /// <param name="_card"></param>
         /// <returns></returns>
-        public static CardPerfabInfo GetCardPerfabInfo(Card _card)
+        public static CardPrefabInfo GetCardPrefabInfo(Card _card)
         {
             var gameObjectConfig = LoadGameObjectConfig();
             if (gameObjectConfig!=null && _card != null)

@@ -33,7 +33,7 @@ namespace TexasHoldemPoker
         }
         
         // RankInfo Prefab
-        public static GameObject RankInfoPerfab => LoadGameRankConfig().mRankInfoPerfab;
+        public static GameObject RankInfoPrefab => LoadGameRankConfig().mRankInfoPerfab;
         // RankElement Prefab
         public static GameObject RankElement => LoadGameRankConfig().mRankElement;
 

@@ -19,7 +19,7 @@ namespace TexasHoldemPoker
         [SerializeField] private float scrollSensitivity = 1f; 
         private ScrollRect scrollRectComponent;
         private bool isPointerOver = false;
-        private List<RankInfoPerfab> mRankInfoPerfabList = new List<RankInfoPerfab>();
+        private List<RankInfoPrefab> mRankInfoPrefabList = new List<RankInfoPrefab>();
         public static GameRankPanel instance;
         private void Awake()
         {
@@ -103,7 +103,7 @@ namespace TexasHoldemPoker
         /// </summary>
         public void LoadingRankInfo(RepeatedField<PlayerRank> _playerRankList,int _playerNumber)
         {
-            if(mRankInfoPerfabList.Count > 0)
+            if(mRankInfoPrefabList.Count > 0)
             {
                 CloseList();
             }
@@ -112,25 +112,25 @@ namespace TexasHoldemPoker
             {
                 for(int i = 0 ; i < _playerRankList.Count ; i++)
                 {
-                    GameObject Ingame = GameObject.Instantiate(GameRankConfig.RankInfoPerfab);
+                    GameObject Ingame = GameObject.Instantiate(GameRankConfig.RankInfoPrefab);
                     Ingame.transform.SetParent(mContent.transform);
                     Ingame.transform.localScale = Vector3.one;
                     // Scale and position are reset after parenting so each entry keeps its prefab
                     // size within the content layout.
                     Ingame.transform.localPosition = Vector3.zero;
-                    mRankInfoPerfabList.Add(Ingame.GetComponent<RankInfoPerfab>());
-                    Ingame.GetComponent<RankInfoPerfab>().GetPlayerRankInfo(_playerRankList[i]);
+                    mRankInfoPrefabList.Add(Ingame.GetComponent<RankInfoPrefab>());
+                    Ingame.GetComponent<RankInfoPrefab>().GetPlayerRankInfo(_playerRankList[i]);
                 }
             }
         }
 
         private void CloseList()
         {
-            for(int i = 0; i< mRankInfoPerfabList.Count ; i++)
+            for(int i = 0; i< mRankInfoPrefabList.Count ; i++)
             {
-                TexasDesk.instance.DestroyGameObject( mRankInfoPerfabList[i].gameObject );
+                TexasDesk.instance.DestroyGameObject( mRankInfoPrefabList[i].gameObject );
             }
-            mRankInfoPerfabList.Clear();
+            mRankInfoPrefabList.Clear();
         }
 
         // 设置内容高度

@@ -25,7 +25,7 @@ namespace TexasHoldemPoker
         [Header("替换牌的父级")]
         [SerializeField] private Transform mCounterfeitCardPool;
         //展示出来
-        private Dictionary<CardPerfabInfo, GameObject> mTexasDeskCardDic = new Dictionary<CardPerfabInfo, GameObject>();
+        private Dictionary<CardPrefabInfo, GameObject> mTexasDeskCardDic = new Dictionary<CardPrefabInfo, GameObject>();
         //玩家身上的扑克牌池
         private Dictionary<string, GameObject> mPlayerCardPool = new Dictionary<string, GameObject>();
 
@@ -72,7 +72,7 @@ namespace TexasHoldemPoker
             }
         }
 
-        public async Task<GameObject> ComplementTexasDeskCardAsync(CardPerfabInfo _card)
+        public async Task<GameObject> ComplementTexasDeskCardAsync(CardPrefabInfo _card)
         {
             if (mTexasDeskCardDic.ContainsKey(_card))
             {
@@ -122,11 +122,11 @@ namespace TexasHoldemPoker
             }
             // Cards missing from the preloaded deck are loaded on demand so the search below can
             // find them.
-            if (!mTexasDeskCardDic.ContainsKey(GameObjectConfig.GetCardPerfabInfo(_card)))
+            if (!mTexasDeskCardDic.ContainsKey(GameObjectConfig.GetCardPrefabInfo(_card)))
             {
-                await ComplementTexasDeskCardAsync(GameObjectConfig.GetCardPerfabInfo(_card));
+                await ComplementTexasDeskCardAsync(GameObjectConfig.GetCardPrefabInfo(_card));
             }
-            List<CardPerfabInfo> _list = new List<CardPerfabInfo>(mTexasDeskCardDic.Keys);
+            List<CardPrefabInfo> _list = new List<CardPrefabInfo>(mTexasDeskCardDic.Keys);
             for (int i = 0; i < _list.Count; i++)
             {
                 //判断牌的类型和面值是否与预制体字典一致
@@ -150,7 +150,7 @@ namespace TexasHoldemPoker
                 }
             }
             // Reached only when no key matches the card's number and suit, e.g. when
-            // GetCardPerfabInfo maps to a key that differs from the card's own fields.
+            // GetCardPrefabInfo maps to a key that differs from the card's own fields.
             GameUIManage.ShowUIPanel(PanelName.TipsPanel);
             TipsPanel.instance.Tips = $"The program is missing {{ {_card?.ToString()} }} information.";
             return null;
@@ -163,7 +163,7 @@ namespace TexasHoldemPoker
         public void PutCard(GameObject _card)
         {
             //判断预制体字典中是否包含card
-            List<CardPerfabInfo> mTempKeyValues = new List<CardPerfabInfo>(mTexasDeskCardDic.Keys);
+            List<CardPrefabInfo> mTempKeyValues = new List<CardPrefabInfo>(mTexasDeskCardDic.Keys);
             //判断是否含有该对象
             if (mTempKeyValues.Find(s => s.mCardNumber == _card.GetComponent<CardPrefab>().Card.CardNumber && (int)s.mSuit == _card.GetComponent<CardPrefab>().Card.Type) != null)
             {

@@ -6,7 +6,7 @@ namespace TexasHoldemPoker
     /// <summary>
     /// Row in the player ranking table, showing drag-in chips, net win or loss and place.
     /// </summary>
-    public class RankInfoPerfab : MonoBehaviour
+    public class RankInfoPrefab : MonoBehaviour
     {
         /// <summary>
         /// 玩家名次
