@@ -121,7 +121,7 @@ public class ArtContent : MonoBehaviour
                             }
                             else 
                             {
-                                AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(strItemAssetName, (uint)0);
+                                AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(strItemAssetName, 0);
                                 yield return handle;
                                 // The key is checked again after the yield because another
                                 // coroutine may have cached the same asset while this one waited.
@@ -147,7 +147,7 @@ public class ArtContent : MonoBehaviour
                             }
                             else
                             {
-                                AssetHandle handle = YooAssets.LoadAssetAsync<Sprite>(pictSpriteName, (uint)0);
+                                AssetHandle handle = YooAssets.LoadAssetAsync<Sprite>(pictSpriteName, 0);
                                 yield return handle;
                                 if (!AssetMgr.Ins.assetObjsDict.ContainsKey(pictSpriteName))
                                 {
@@ -183,7 +183,7 @@ public class ArtContent : MonoBehaviour
                             }
                             else
                             {
-                                AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(strItemAssetName, (uint)0);
+                                AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(strItemAssetName, 0);
                                 yield return handle;
                                 if (!AssetMgr.Ins.assetObjsDict.ContainsKey(strItemAssetName))
                                 {
@@ -204,7 +204,7 @@ public class ArtContent : MonoBehaviour
                             }
                             else
                             {
-                                AssetHandle handle = YooAssets.LoadAssetAsync<Sprite>(pictSpriteName, (uint)0);
+                                AssetHandle handle = YooAssets.LoadAssetAsync<Sprite>(pictSpriteName, 0);
                                 yield return handle;
                                 if (!AssetMgr.Ins.assetObjsDict.ContainsKey(pictSpriteName))
                                 {
@@ -280,7 +280,7 @@ public class ArtContent : MonoBehaviour
                                         // from the end until at most three remain.
                                         Material mat = new Material(Shader.Find("Standard"));
                                         mat.name = "test1";
-                                        mat.mainTexture = listTexture[tableIndex] as Texture;
+                                        mat.mainTexture = listTexture[tableIndex];
                                         List<Material> matList = new List<Material>();
 
                                         matList.Add(mat);
@@ -333,7 +333,7 @@ public class ArtContent : MonoBehaviour
                                         {
                                             Material mat = new Material(Shader.Find("Standard"));
                                             mat.name = "test" + (tableIndex * i);
-                                            mat.mainTexture = listTexture[tableIndex * i] as Texture;
+                                            mat.mainTexture = listTexture[tableIndex * i];
                                             List<Material> matList = new List<Material>();
                                             matList.Add(mat);
 
@@ -367,7 +367,7 @@ public class ArtContent : MonoBehaviour
 
                                         Material mat = new Material(Shader.Find("Standard"));
                                         mat.name = "test" + skinnedMeshes.Length * props + tableIndex;
-                                        mat.mainTexture = listTexture[skinnedMeshes.Length * props + tableIndex] as Texture;
+                                        mat.mainTexture = listTexture[skinnedMeshes.Length * props + tableIndex];
                                         List<Material> matList = new List<Material>();
                                         matList.Add(mat);
 
@@ -583,7 +583,7 @@ public class ArtContent : MonoBehaviour
         else
         {
 
-            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(pictAssetName, (uint)0);
+            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(pictAssetName, 0);
             yield return handle;
             if (!AssetMgr.Ins.assetObjsDict.ContainsKey(pictAssetName))
             {
@@ -734,7 +734,7 @@ public class ArtContent : MonoBehaviour
         }
         else
         {
-            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(artItemName, (uint)0);
+            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(artItemName, 0);
             yield return handle;
             if (!AssetMgr.Ins.assetObjsDict.ContainsKey(artItemName))
             {
@@ -776,7 +776,7 @@ public class ArtContent : MonoBehaviour
         }
         else
         {
-            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(pictAssetName, (uint)0);
+            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(pictAssetName, 0);
             yield return handle;
             if (!AssetMgr.Ins.assetObjsDict.ContainsKey(pictAssetName))
             {

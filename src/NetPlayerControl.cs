@@ -875,7 +875,7 @@ public class NetPlayerControl : NetworkBehaviour
         // Jump input is only taken while the player has control and is not in a vehicle.
         if (!mirrorPlayer.isOtherInterac && mirrorPlayer.isCanCtrlUser)
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 // Update the space event jump.     
                 if (Input.GetKey(KeyCode.Space) && !m_jumpInput)
@@ -992,7 +992,7 @@ public class NetPlayerControl : NetworkBehaviour
     {
         if (!mirrorPlayer.isOtherInterac && mirrorPlayer.isCanCtrlUser)
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 // Update the jump input.     
                 if (!m_jumpInput)
@@ -1114,7 +1114,7 @@ public class NetPlayerControl : NetworkBehaviour
             return;
         }
 
-        if ((UnityEngine.Object)mirrorPlayer == (UnityEngine.Object)null)
+        if (mirrorPlayer == null)
         {
             return;
         }
@@ -1133,7 +1133,7 @@ public class NetPlayerControl : NetworkBehaviour
         {
             if (mirrorPlayer.isCanCtrlUser)
             {
-                if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+                if (mirrorPlayer.rCCP_CarController == null)
                 {
                     if (mirrorPlayer.currPlayerState != "Fly")
                     {
@@ -1375,7 +1375,7 @@ public class NetPlayerControl : NetworkBehaviour
 
             isUserInputStart = true;
 
-            if ((UnityEngine.Object)this.m_rigidBody != (UnityEngine.Object)null)
+            if (this.m_rigidBody != null)
             {
                 m_rigidBody.isKinematic = false;
             }
@@ -1434,7 +1434,7 @@ public class NetPlayerControl : NetworkBehaviour
 
         if (other.tag == "NPC")
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 // The first SphereCollider on the object is the interaction range. The order of
                 // colliders on the prefab therefore matters.
@@ -1454,7 +1454,7 @@ public class NetPlayerControl : NetworkBehaviour
 
         if (other.tag == "Treasure")
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 if (other == other.GetComponents<SphereCollider>()[0])
                 {
@@ -1523,7 +1523,7 @@ public class NetPlayerControl : NetworkBehaviour
         // changing in between.
         if (other.tag == "NPC")
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 if (other == other.GetComponents<SphereCollider>()[0])
                 {
@@ -1541,7 +1541,7 @@ public class NetPlayerControl : NetworkBehaviour
 
         if (other.tag == "Treasure")
         {
-            if ((UnityEngine.Object)mirrorPlayer.rCCP_CarController == (UnityEngine.Object)null)
+            if (mirrorPlayer.rCCP_CarController == null)
             {
                 if (other == other.GetComponents<SphereCollider>()[0])
                 {

@@ -75,7 +75,7 @@ public class PlayerGameController : NetworkBehaviour
         Debugger.Log("OnStartServer");
 
         base.OnStartServer();
-        string[] playerNames = ((string)((NetworkConnectionToClient)connectionToClient).authenticationData).Split('_');
+        string[] playerNames = ((string)connectionToClient.authenticationData).Split('_');
         NetworkplayerName = playerNames[0]; //0801
     }
 

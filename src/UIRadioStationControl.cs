@@ -980,7 +980,7 @@ public class UIRadioStationControl:UIBase
         flag = 0;
         // url is replaced here, so getAudioSource compares this value against lastUrl to decide
         // whether to clear queued bytes.
-        url= ((object)inputRadioUrl.text).ToString();
+        url= inputRadioUrl.text.ToString();
         //flag+ url
         string urlParam =  flag + "|" + url;
          urlParam = url;
@@ -999,7 +999,7 @@ public class UIRadioStationControl:UIBase
         flag = 1;
         // Pause and resume also reload url from the text box. An edited but not loaded address
         // therefore becomes the address used by later chunk downloads.
-        url = ((object)inputRadioUrl.text).ToString();
+        url = inputRadioUrl.text.ToString();
         //flag+ url
         string urlParam = flag + "|" + url;
         Debugger.Log("onPauseRadioClick start ! url:" + urlParam);
@@ -1012,7 +1012,7 @@ public class UIRadioStationControl:UIBase
     private void onContinueRadioClick()
     {
         flag = 2;
-        url = ((object)inputRadioUrl.text).ToString();
+        url = inputRadioUrl.text.ToString();
         //flag+ url
         string urlParam = flag+"|" + url;
         urlParam = url;

@@ -833,12 +833,12 @@ namespace TexasHoldemPoker
             switch (_bottomPourResp.SelectType)
             {
                 
-                case (int)BotAction.Call:
+                case BotAction.Call:
                     await PlayerBlind(false);
                     GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetGamePlayerMusic(PlayerAction.Call, mPlayerControl.OutfitGender));
                     mPlayerControl.GameAction = PlayerAnimationType.Call;
                     break;
-                case (int)BotAction.Raise://加注
+                case BotAction.Raise://加注
                     await PlayerBlind(false);
                     GameMusicSystem.instance.PlayMusic(GameMusic.Player, GameMusicConfig.GetRaiseSoundEffectList(mRaiseSoundEffectAction, mPlayerControl.OutfitGender));
                     mPlayerControl.GameAction = PlayerAnimationType.Call;
@@ -861,7 +861,7 @@ namespace TexasHoldemPoker
 
                     // The "20S" clip is treated as a 20 second countdown; starting at normalized
                     // time 1 - t/20 lines it up with the time left, e.g. 15 s left starts at 0.25.
-                    mCoundDownAnimetion.GetComponent<Animator>().Play("20S", 0, 1.0f - (float)_time / 20.0f);
+                    mCoundDownAnimetion.GetComponent<Animator>().Play("20S", 0, 1.0f - _time / 20.0f);
                 }
                 else
                 {

@@ -367,7 +367,7 @@ namespace TexasHoldemPoker
                 {
                     this.mLastBot = new LastBot();
                     mLastBot.mPlayerID = _blindBottomPourList[i].UserId;
-                    mLastBot.mBotAction = (int)BotAction.Call;
+                    mLastBot.mBotAction = BotAction.Call;
                     mLastBot.mCurrentMaxBetAmount = _blindBottomPourList[i].BottomPourNumber;
                     GameBasePanel.instance.SetCallChipText(mLastBot.mCurrentMaxBetAmount);
                 }
@@ -662,7 +662,7 @@ namespace TexasHoldemPoker
 
             switch (_bottomPourResp.SelectType)
             {
-                case (int)BotAction.Fold:
+                case BotAction.Fold:
                     _playerCardPool.FoldCard();
                     if (_bottomPourResp.UserId == GameInfoManager.PlayerId)
                     {
@@ -670,13 +670,13 @@ namespace TexasHoldemPoker
                     }
 
                     break;
-                case (int)BotAction.Call:
-                case (int)BotAction.Raise:
+                case BotAction.Call:
+                case BotAction.Raise:
                     GameBasePanel.instance.PotNumber = _bottomPourResp.CurrentMainChipNumber;
                     _playerCardPool.SetBottomPourResp(_bottomPourResp);
                     break;
                     ///用户放弃这轮下注
-                case (int)BotAction.Check:
+                case BotAction.Check:
                     // A check by the big blind during pre-flop is marked separately, since that is
                     // the only case where that player may pass without calling.
                     if (_playerCardPool.RoleAssignment == RoleAssignment.BigBlind && instance.AtPresentBotAction== AtPresentBotAction.PreFlop)

@@ -490,7 +490,7 @@ namespace WheelOfFortune.Handler
             {
                 Debugger.Log("set CollectHandler   SetZonePanel 1倍筹码");
 
-                GameObject newZone = Instantiate(ZonePrefab) as GameObject;
+                GameObject newZone = Instantiate(ZonePrefab);
                 newZone.transform.SetParent(ZoneContainer.transform, false);
                 newZone.transform.GetComponentInChildren<Text>().text = "  1  ";
                 newZone.gameObject.GetComponent<Image>().sprite = GreenZone;
@@ -505,7 +505,7 @@ namespace WheelOfFortune.Handler
             try
             {
                 Debugger.Log("set CollectHandler   SetZonePanel 2倍筹码");
-                GameObject newZone = Instantiate(ZonePrefab) as GameObject;
+                GameObject newZone = Instantiate(ZonePrefab);
                 newZone.transform.SetParent(ZoneContainer.transform, false);
                 newZone.transform.GetComponentInChildren<Text>().text = "  2  ";
 
@@ -531,7 +531,7 @@ namespace WheelOfFortune.Handler
             {
                 Debugger.Log("set CollectHandler   SetZonePanel 5倍筹码");
 
-                GameObject newZone = Instantiate(ZonePrefab) as GameObject;
+                GameObject newZone = Instantiate(ZonePrefab);
                 newZone.transform.SetParent(ZoneContainer.transform, false);
                 newZone.transform.GetComponentInChildren<Text>().text = "  5  ";
 
@@ -546,7 +546,7 @@ namespace WheelOfFortune.Handler
             try
             {
                 Debugger.Log("set CollectHandler   SetZonePanel 10倍筹码");
-                GameObject newZone = Instantiate(ZonePrefab) as GameObject;
+                GameObject newZone = Instantiate(ZonePrefab);
                 newZone.transform.SetParent(ZoneContainer.transform, false);
                 newZone.transform.GetComponentInChildren<Text>().text = "  15  ";
 
@@ -561,7 +561,7 @@ namespace WheelOfFortune.Handler
             try
             {
                 Debugger.Log("set CollectHandler   SetZonePanel 20倍筹码");
-                GameObject newZone = Instantiate(ZonePrefab) as GameObject;
+                GameObject newZone = Instantiate(ZonePrefab);
                 newZone.transform.SetParent(ZoneContainer.transform, false);
                 newZone.transform.GetComponentInChildren<Text>().text = "  20  ";
 
