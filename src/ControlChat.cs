@@ -102,7 +102,7 @@ public class ControlChat : MonoBehaviour
         }
 
     }
-    private void PlayerRolesMaster_ChatMessageReceiver(object sender, InfomationEventArgs e)
+    private void PlayerRolesMaster_ChatMessageReceiver(object sender, InformationEventArgs e)
     {
         Debugger.Log("-----------------------------------------------------------------------------chatMessage：" + e.Information);
 

@@ -20,7 +20,7 @@ using Camera = UnityEngine.Camera;
 /// <summary>
 /// 该类负责生成定制模型在指定经纬度的地图上。
 /// </summary>
-public partial class CreateCustomBuildings : CreateCustomObjets {
+public partial class CreateCustomBuildings : CreateCustomObjects {
 
     private float uptoTime = 3f;
     private float passedTime = 0f;
@@ -91,7 +91,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
         yield return StartCoroutine(srvRequester.GetModelResources(resourceUrl));
     }
 
-    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         // Clearing the flag makes IsGetCustomBuildingList return false until it is set again
         // elsewhere.
@@ -108,7 +108,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
 
     ServerResRequester srvRequester;
 
-    private void SrvRequester_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         downloadCount += 1;
     }
@@ -135,7 +135,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
             {
                 Debugger.Log("LoadCustomModels GltfUrl " + csb.GltfUrl);
                 yield return new WaitForSeconds(1f);
-                InfomationEventArgs infoLoad = new InfomationEventArgs("Loading:" + csb.name + "...");
+                InformationEventArgs infoLoad = new InformationEventArgs("Loading:" + csb.name + "...");
                 OnCustomBuildingLoad(infoLoad);
                 yield return StartCoroutine(srvRequester.LoadModelGltf(csb, CreatePOILayerVisualizers));
             }
@@ -248,7 +248,7 @@ public partial class CreateCustomBuildings : CreateCustomObjets {
             // and the load-finished event is not raised.
             Vector3 center = MathCalc.SetBoxCollider1(go.transform, Vector3.zero);
             Debugger.Log("1111111111111111111111" + center.ToString());
-            InfomationEventArgs e = new InfomationEventArgs();
+            InformationEventArgs e = new InformationEventArgs();
             e.VisitResult = cm.LatLng;
             e.Information = "0";
             OnCustomBuildingLoadFinished(e);

@@ -22,7 +22,7 @@ using Mapbox.Json;
 /// <summary>
 /// 该类负责生成定制模型在指定经纬度的地图上。
 /// </summary>
-public class CreateCustomImage : CreateCustomObjets
+public class CreateCustomImage : CreateCustomObjects
 {
 
     private float uptoTime = 1f;
@@ -104,7 +104,7 @@ public class CreateCustomImage : CreateCustomObjets
         srvRequester.VisitSrvResourceEnd += SrvRequester1_VisitSrvResourceEnd;
         yield return StartCoroutine(srvRequester.GetImageResources(resourceUrl));
     }
-    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         MathCalc.IsResRequestFinish = false;
         StartCoroutine(LoadCustomImages((List<CustomImage>)e.VisitResult));

@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 [Serializable]
 public class AnswerQuestions
 {
-    public System.Collections.Generic.List<QustionAnswer> qas = new System.Collections.Generic.List<QustionAnswer>();
+    public System.Collections.Generic.List<QuestionAnswer> qas = new System.Collections.Generic.List<QuestionAnswer>();
 }
 
 public class DoAnswerFunction
@@ -48,7 +48,7 @@ public class DoAnswerFunction
                         AnswerQuestions answerQuestions = new AnswerQuestions();
                         // JsonUtility fills only public serializable fields whose names match the
                         // JSON keys exactly, so the file must use the key "qas" and the
-                        // QustionAnswer field names.
+                        // QuestionAnswer field names.
                         answerQuestions = JsonUtility.FromJson<AnswerQuestions>(json);
 
                         // Called inside the try, so an exception thrown by the callback is caught
@@ -105,7 +105,7 @@ public class DoAnswerFunction
 }
 
 [Serializable]
-public class QustionAnswer
+public class QuestionAnswer
 {
     public string QuestionID;
     public string QuestionName;

@@ -20,7 +20,7 @@ public class ElevatorFloorItem : MonoBehaviour
                 if (LocalData.currEnterElevatorObj != null)
                 {
                     // The floor label text itself is passed as the target floor.
-                    LocalData.currEnterElevatorObj.GetComponent<ElevetorCtrl>().MoveToTargetFloor(textFloorNumber.text);
+                    LocalData.currEnterElevatorObj.GetComponent<ElevatorCtrl>().MoveToTargetFloor(textFloorNumber.text);
                 }
             }
         });

@@ -285,7 +285,7 @@ public enum ObjectType
     Photo,
 }
 
-public enum PictureTyp
+public enum PictureType
 {
     LocalPicture,
     NFTPicture,
@@ -360,7 +360,7 @@ public enum ResolutionLevel
     L_3840x2160,
 }
 
-public enum RoatationType
+public enum RotationType
 {
     self,
     user,

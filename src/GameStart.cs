@@ -270,7 +270,7 @@ public class GameStart : MonoBehaviour
         }
         return INSTANCE.PlayerDrone;
     }
-    private void SrvRequester_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         if (InfoText != null)
         {

@@ -425,7 +425,7 @@ public class MSChatGPT : MonoBehaviour
     {
         if (cer.Data != null)
         {
-            SearthVectorData vectorData = new SearthVectorData();
+            SearchVectorData vectorData = new SearchVectorData();
 
             foreach (var data in cer.Data)
             {

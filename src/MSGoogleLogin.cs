@@ -105,9 +105,9 @@ public class MSGoogleLogin : MonoBehaviour
         });
         var result = ServerResRequester.LoginServer(url, data);
         Debugger.Log("Login result received");
-       // JsonUtility fills only fields declared on UserLoingCollction. status is compared as the
+       // JsonUtility fills only fields declared on UserLoginCollection. status is compared as the
        // string "200".
-       UserLoingCollction jsonObject = JsonUtility.FromJson<UserLoingCollction>(result);
+       UserLoginCollection jsonObject = JsonUtility.FromJson<UserLoginCollection>(result);
 
         if (jsonObject != null)
        {

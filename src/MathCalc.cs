@@ -733,7 +733,7 @@ public class MathCalc
     public static Hashtable customTileBounds = new Hashtable();
     public static Hashtable CustomTileBoundsTable = new Hashtable();
     public static List<string> RemovedTiles = new List<string>();
-    public static List<SpwanedCustomBuilidng> spawnedCustomBuildings = new List<SpwanedCustomBuilidng>();
+    public static List<SpawnedCustomBuilding> spawnedCustomBuildings = new List<SpawnedCustomBuilding>();
     public static Dictionary<string, string> SpawnedPrefab = new Dictionary<string, string>();
 
     public static List<TileObjectEntity> TempRemovedTiles = new List<TileObjectEntity>();

@@ -511,7 +511,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         ToolMgr.Ins.SetAllMeetingRoomBricesNodesModelAlpha(
             0.17f);
 
-        EditPromissionUI.Ins.currRoomGroup = roomGroup;
+        EditPermissionUI.Ins.currRoomGroup = roomGroup;
     }
 
     public void SyncBodyPart(BodyPart bodyPart)

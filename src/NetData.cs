@@ -26,7 +26,7 @@ public class NetData
     public static TipTreasureBoxData tipTreasureBoxData = new TipTreasureBoxData();
     public static Treasure treasure = new Treasure();
 
-    public static List<QustionAnswer> serverAnswerQuestList = new List<QustionAnswer>();
+    public static List<QuestionAnswer> serverAnswerQuestList = new List<QuestionAnswer>();
 
     public static KeysData keysData = new KeysData();
 

@@ -28,7 +28,7 @@ public class TrainingVectorData
 }
 
 [Serializable]
-public class SearthVectorData
+public class SearchVectorData
 {
     public long userId;
     public string sessionId;

@@ -394,7 +394,7 @@ public class PlayerCoordinates : MonoBehaviour
                         posStr = "  " + v2.x.ToString() + ", " +  v2.y.ToString();
                     }
 
-                    InfomationEventArgs coordArgs = new InfomationEventArgs(posStr);
+                    InformationEventArgs coordArgs = new InformationEventArgs(posStr);
                     EventMgr.Ins.ExecuteEvent(EventTypes.UpdatePlayerPos, posStr);
                     OnShowUserLocationXYZ(coordArgs);
                     // Subtracting keeps the overshoot, so the 3 s cadence holds. Example: 3.02
@@ -485,8 +485,8 @@ public class PlayerCoordinates : MonoBehaviour
         }
     }
 
-    public event EventHandler<InfomationEventArgs> ShowUserLocationXYZ;
-    public void OnShowUserLocationXYZ(InfomationEventArgs infoArgs)
+    public event EventHandler<InformationEventArgs> ShowUserLocationXYZ;
+    public void OnShowUserLocationXYZ(InformationEventArgs infoArgs)
     {
         if (ShowUserLocationXYZ != null)
         {

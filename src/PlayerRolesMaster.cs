@@ -19,7 +19,7 @@ using Newtonsoft.Json;
 
 public class PlayerRolesMaster : MonoBehaviour
 {
-    public event EventHandler<InfomationEventArgs> ChatMessageReceiver;
+    public event EventHandler<InformationEventArgs> ChatMessageReceiver;
     private float uptoTime = 0.08f;
     private float passedTime;
     private BestHttpController networking;
@@ -286,7 +286,7 @@ public class PlayerRolesMaster : MonoBehaviour
         return true;
     }
 
-    private void ShowPersonPlayer(object sender, InfomationEventArgs arg)
+    private void ShowPersonPlayer(object sender, InformationEventArgs arg)
     {
         if (GameStart.ComeInState == "person")
         {
@@ -2185,7 +2185,7 @@ public class PlayerRolesMaster : MonoBehaviour
     }
 
 
-    public InfomationEventArgs infoArgs = new InfomationEventArgs();
+    public InformationEventArgs infoArgs = new InformationEventArgs();
     public void OnChatMessageReceiver()
     {
         if (ChatMessageReceiver != null)

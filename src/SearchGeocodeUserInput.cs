@@ -20,7 +20,7 @@ using Unity.Mathematics;
 using UnityEngine.Networking;
 
 
-public class SearchGeocodeUserInput : CreateCustomObjets
+public class SearchGeocodeUserInput : CreateCustomObjects
 {
     public Image image;
     public InputField inputFieldAddress;
@@ -250,7 +250,7 @@ public class SearchGeocodeUserInput : CreateCustomObjets
             #endregion
         }
 
-        InfomationEventArgs eventArgs = new InfomationEventArgs("no geocode response");
+        InformationEventArgs eventArgs = new InformationEventArgs("no geocode response");
         OnCustomBuildingLoad(eventArgs);
         Debugger.Log("no geocode response");
     }

@@ -10,7 +10,7 @@ using UnityEngine.Networking;
 
 public class ServerResRequester
 {
-    public event System.EventHandler<InfomationEventArgs> VisitSrvResourceEnd;
+    public event System.EventHandler<InformationEventArgs> VisitSrvResourceEnd;
 
     public IEnumerator GetResources(string serverUrl)
     {
@@ -118,7 +118,7 @@ public class ServerResRequester
                     }
                     MathCalc.IsResRequestFinish = true;
 
-                    InfomationEventArgs args = new InfomationEventArgs();
+                    InformationEventArgs args = new InformationEventArgs();
                     args.VisitResult = result;
                     OnVisitSrvResourceEnd(args);
 
@@ -188,7 +188,7 @@ public class ServerResRequester
                     }
                     MathCalc.IsResRequestFinish = true;
 
-                    InfomationEventArgs args = new InfomationEventArgs();
+                    InformationEventArgs args = new InformationEventArgs();
                     args.VisitResult = result;
                     OnVisitSrvResourceEnd(args);
                 }
@@ -233,7 +233,7 @@ public class ServerResRequester
 
                 taskCompletedCallBack.Invoke(ci);
 
-                InfomationEventArgs args = new InfomationEventArgs();
+                InformationEventArgs args = new InformationEventArgs();
                 args.Information = ci.ImageUrl + " has downloaded.size:"+data.Length +"\r\n";
                 OnVisitSrvResourceEnd(args);
             }
@@ -269,7 +269,7 @@ public class ServerResRequester
 
             taskCompletedCallBack.Invoke();
 
-            InfomationEventArgs args = new InfomationEventArgs();
+            InformationEventArgs args = new InformationEventArgs();
             args.Information = url + " has downloaded.size:"+data.Length +"\r\n";
             OnVisitSrvResourceEnd(args);
         }
@@ -330,7 +330,7 @@ public class ServerResRequester
 
             taskCompletedCallBack.Invoke(csb);
 
-            InfomationEventArgs args = new InfomationEventArgs();
+            InformationEventArgs args = new InformationEventArgs();
             args.Information = csb.GltfUrl + " has downloaded.size:"+data.Length +"\r\n";
             OnVisitSrvResourceEnd(args);
         }
@@ -370,7 +370,7 @@ public class ServerResRequester
 
                 taskCompletedCallBack.Invoke(csb);
                 
-                InfomationEventArgs args = new InfomationEventArgs();
+                InformationEventArgs args = new InformationEventArgs();
                 args.Information = csb.GltfUrl + " has downloaded.size:" + data.Length + "\r\n";
                 OnVisitSrvResourceEnd(args);
 
@@ -679,7 +679,7 @@ public class ServerResRequester
         return result;
     }
 
-    public void OnVisitSrvResourceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitSrvResourceEnd(InformationEventArgs infoArgs)
     {
         if (VisitSrvResourceEnd != null)
         {

@@ -9,7 +9,7 @@ using UnityEngine.Networking;
 
 public class ServerSpaceDataRequester
 {
-    public event EventHandler<InfomationEventArgs> VisitSpaceDataResourceEnd;
+    public event EventHandler<InformationEventArgs> VisitSpaceDataResourceEnd;
     public IEnumerator GetSpaceData(string spaceId, Action<NewSpaceData> GetSpaceDataCallBack, Action GetErrorSpaceDataCallBack)
     {
         UnityWebRequest webRequest = UnityWebRequest.Get("https://www.calrinia.example/api/v1/game/editor/space?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&spaceId=" + spaceId);
@@ -671,7 +671,7 @@ public class ServerSpaceDataRequester
                     SpaceFiles spaceFiles = JsonConvert.DeserializeObject<SpaceFiles>(respText);
                   
                     List<FileData> fileData = spaceFiles.data;
-                    InfomationEventArgs infoArgs;
+                    InformationEventArgs infoArgs;
                     if (fileData.Count > 0)
                     {
                         for (int i = 0; i < fileData.Count; i++)
@@ -688,7 +688,7 @@ public class ServerSpaceDataRequester
                     }
 
                     Debugger.Log(NetData.spaceFiles.data.Count);
-                    infoArgs = new InfomationEventArgs();
+                    infoArgs = new InformationEventArgs();
                     infoArgs.VisitResult = spaceFiles;
                     infoArgs.Information = "GetFilesData";
                     OnVisitSpaceDataResourceEnd(infoArgs);
@@ -908,7 +908,7 @@ public class ServerSpaceDataRequester
             {
                 byte[] detailResults = webRequest.downloadHandler.data;
 
-                InfomationEventArgs infoArgs = new InfomationEventArgs();
+                InformationEventArgs infoArgs = new InformationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 DownloadSpaceFileCallBack(fileType, fileData, id, detailResults);
                 OnVisitSpaceDataResourceEnd(infoArgs);
@@ -950,7 +950,7 @@ public class ServerSpaceDataRequester
             {
                 byte[] detailResults = webRequest.downloadHandler.data;
 
-                InfomationEventArgs infoArgs = new InfomationEventArgs();
+                InformationEventArgs infoArgs = new InformationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 Download3DLibraryFileCallBack(threeDLibraryInfo, detailResults);
                 OnVisitSpaceDataResourceEnd(infoArgs);
@@ -993,7 +993,7 @@ public class ServerSpaceDataRequester
             {
                 byte[] detailResults = webRequest.downloadHandler.data;
 
-                InfomationEventArgs infoArgs = new InfomationEventArgs();
+                InformationEventArgs infoArgs = new InformationEventArgs();
                 infoArgs.Information = "DownloadSpaceFile";
                 DownloadSpaceFileCallBack(calriNiaNFT, detailResults);
                 OnVisitSpaceDataResourceEnd(infoArgs);
@@ -1581,7 +1581,7 @@ public class ServerSpaceDataRequester
         webRequest = null;
     }
 
-    public void OnVisitSpaceDataResourceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitSpaceDataResourceEnd(InformationEventArgs infoArgs)
     {
         if (VisitSpaceDataResourceEnd != null)
         {

@@ -19,7 +19,7 @@ using System.Collections;
 /// Every 3 seconds this publishes the camera's local position as text. Every 15 seconds it
 /// reverse-geocodes a position and writes the place name into the Text on this GameObject.
 /// </summary>
-public class ShowUserLocationInfo : CreateCustomObjets
+public class ShowUserLocationInfo : CreateCustomObjects
 {
     public Transform ParentTarget;
     float uptoTime = 3f;
@@ -101,7 +101,7 @@ public class ShowUserLocationInfo : CreateCustomObjets
                 if (passedTime >= uptoTime)
                 {
                     Transform camTrans = Camera.main.transform;
-                    InfomationEventArgs infomationEventArgs = new InfomationEventArgs("  " + camTrans.localPosition.x + ", " + camTrans.localPosition.y + ", " + camTrans.localPosition.z);
+                    InformationEventArgs infomationEventArgs = new InformationEventArgs("  " + camTrans.localPosition.x + ", " + camTrans.localPosition.y + ", " + camTrans.localPosition.z);
                     OnShowUserLocationXYZ(infomationEventArgs);
 
                     // Converts the camera's world x and z to latitude and longitude using the

@@ -851,7 +851,7 @@ public class SpaceTemplate : MonoBehaviour
 
                         if (unityWebRequest.result == Network.UnityWebRequest.Result.Success)
                         {
-                            SpaceMettingNetData response = JsonConvert.DeserializeObject<SpaceMettingNetData>(unityWebRequest.downloadHandler.text);
+                            SpaceMeetingNetData response = JsonConvert.DeserializeObject<SpaceMeetingNetData>(unityWebRequest.downloadHandler.text);
                             if (response.status == "200")
                             {
                                 if (response.data == true)

@@ -28,7 +28,7 @@ public class TextController : MonoBehaviour
     {
     }
 
-    void CustomBuildings_CustomBuildingLoad(object sender, InfomationEventArgs e)
+    void CustomBuildings_CustomBuildingLoad(object sender, InformationEventArgs e)
     {
         // A "no geocode response" message is not shown but still resets the trim timer.
         if(e.Information != "no geocode response")

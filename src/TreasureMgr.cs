@@ -518,7 +518,7 @@ public class TreasureMgr : Entity
 
 
 
-    private void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    private void SrvRequester1_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         Debugger.Log("start to load TreaureModels");
         MathCalc.IsResRequestFinish = false;

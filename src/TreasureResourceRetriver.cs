@@ -19,7 +19,7 @@ public class TreasureResourceRetriver
     /// The Information string names which request finished, and VisitResult's type differs for
     /// each request, so handlers must switch on Information before casting.
     /// </summary>
-    public event EventHandler<InfomationEventArgs> VisitTreasureResourceEnd;
+    public event EventHandler<InformationEventArgs> VisitTreasureResourceEnd;
 
     /// <summary>
     /// This coroutine must be run with StartCoroutine. lng, lat and distance are concatenated into
@@ -60,7 +60,7 @@ public class TreasureResourceRetriver
                 {
                     TreasureBoxData treasureBoxData = new TreasureBoxData();
                     treasureBoxData = JsonUtility.FromJson<TreasureBoxData>(resultContent);
-                    InfomationEventArgs infoArgs = new InfomationEventArgs();
+                    InformationEventArgs infoArgs = new InformationEventArgs();
                     infoArgs.VisitResult = treasureBoxData;
                     infoArgs.Information = "GetTreasureBoxes";
                     OnVisitTreasureResourceEnd(infoArgs);
@@ -133,7 +133,7 @@ public class TreasureResourceRetriver
                         }
                         OpenTreasureBoxData openTreasureBoxData = new OpenTreasureBoxData();
                         openTreasureBoxData = JsonUtility.FromJson<OpenTreasureBoxData>(resultContent);
-                        InfomationEventArgs infoArgs = new InfomationEventArgs();
+                        InformationEventArgs infoArgs = new InformationEventArgs();
                         infoArgs.VisitResult = openTreasureBoxData;
                         infoArgs.Information = "OpenTreasureBox";
                         // Listeners get the whole body deserialized by JsonUtility, while
@@ -244,7 +244,7 @@ public class TreasureResourceRetriver
                 // listeners and the callback are notified even for limit statuses. They must read
                 // NetData flags to tell the cases apart.
                 tipTreasureBoxData = JsonUtility.FromJson<TipTreasureBoxData>(resultContent);
-                InfomationEventArgs infoArgs = new InfomationEventArgs();
+                InformationEventArgs infoArgs = new InformationEventArgs();
                 infoArgs.VisitResult = tipTreasureBoxData;
                 infoArgs.Information = "TipTreasureBox";
                 OnVisitTreasureResourceEnd(infoArgs);
@@ -301,7 +301,7 @@ public class TreasureResourceRetriver
                             NetData.tipTreasureBoxData = new TipTreasureBoxData();
                             NetData.treasure = new Treasure();
                         }
-                        InfomationEventArgs infoArgs = new InfomationEventArgs();
+                        InformationEventArgs infoArgs = new InformationEventArgs();
                         infoArgs.VisitResult = isSucceed;
                         infoArgs.Information = "PickTreasureBox";
                         // The event fires with a plain bool for any non-2001 200 body, including
@@ -376,7 +376,7 @@ public class TreasureResourceRetriver
                             GetPlayerKeysDataCallBack.Invoke(NetData.keysData);
                             PlayerKeysData playerKeysData = new PlayerKeysData();
                             playerKeysData = JsonUtility.FromJson<PlayerKeysData>(resultContent);
-                            InfomationEventArgs infoArgs = new InfomationEventArgs();
+                            InformationEventArgs infoArgs = new InformationEventArgs();
                             infoArgs.VisitResult = playerKeysData;
                             infoArgs.Information = "QueryKeysFromServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
@@ -439,7 +439,7 @@ public class TreasureResourceRetriver
                         if (playerKeysData.data)
                         {
                             playerKeysData = JsonUtility.FromJson<AddPlayerKeysNumber>(resultContent);
-                            InfomationEventArgs infoArgs = new InfomationEventArgs();
+                            InformationEventArgs infoArgs = new InformationEventArgs();
                             infoArgs.VisitResult = playerKeysData;
                             infoArgs.Information = "AddKeysToServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
@@ -509,7 +509,7 @@ public class TreasureResourceRetriver
                     GetPlayerCoinsDataCallBack.Invoke(NetData.playerCoinsData.data);
                     PlayerCoinsData playerKeysData = new PlayerCoinsData();
                     playerKeysData = JsonUtility.FromJson<PlayerCoinsData>(resultContent);
-                    InfomationEventArgs infoArgs = new InfomationEventArgs();
+                    InformationEventArgs infoArgs = new InformationEventArgs();
                     infoArgs.VisitResult = playerKeysData;
                     infoArgs.Information = "QueryCoinsFromServer";
                     OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托       
@@ -567,7 +567,7 @@ public class TreasureResourceRetriver
                         if (addplayerCoinsData.data)
                         {
                             addplayerCoinsData = JsonUtility.FromJson<AddPlayerCoinsNumber>(resultContent);
-                            InfomationEventArgs infoArgs = new InfomationEventArgs();
+                            InformationEventArgs infoArgs = new InformationEventArgs();
                             infoArgs.VisitResult = addplayerCoinsData;
                             infoArgs.Information = "AddCoinsToServer";
                             OnVisitTreasureResourceEnd(infoArgs);//调用数据返回委托     
@@ -634,7 +634,7 @@ public class TreasureResourceRetriver
                 }
                 // The event fires after any response that arrived, whatever its status. A non-200
                 // body leaves isAlreadyBoughtLandUser at its previous value.
-                InfomationEventArgs infoArgs = new InfomationEventArgs();
+                InformationEventArgs infoArgs = new InformationEventArgs();
                 infoArgs.VisitResult = isLandUser;
                 infoArgs.Information = "QueryIsLandOwner";
                 OnVisitTreasureResourceEnd(infoArgs);
@@ -650,7 +650,7 @@ public class TreasureResourceRetriver
     /// The null check keeps raising from throwing when nobody has subscribed. Handlers run
     /// synchronously, inside the caller's try block.
     /// </summary>
-    public void OnVisitTreasureResourceEnd(InfomationEventArgs infoArgs)
+    public void OnVisitTreasureResourceEnd(InformationEventArgs infoArgs)
     {
         if (VisitTreasureResourceEnd != null)
         {

@@ -111,7 +111,7 @@ public class TreasureSetter : MonoBehaviour
     /// All replies arrive here and are routed by e.Information. IsResRequestFinish is cleared on
     /// every reply, whatever its kind.
     /// </summary>
-    void SrvRequester1_VisitSrvResourceEnd(object sender, InfomationEventArgs e)
+    void SrvRequester1_VisitSrvResourceEnd(object sender, InformationEventArgs e)
     {
         Debugger.Log("start to load TreaureModels");
         MathCalc.IsResRequestFinish = false;

@@ -67,7 +67,7 @@ public class UIAnswerQuestion : UIBase
     {
         // An empty server list creates no items, and the ready button then does nothing because
         // there is no child to pick.
-        List<QustionAnswer> questlist = NetData.serverAnswerQuestList;
+        List<QuestionAnswer> questlist = NetData.serverAnswerQuestList;
         if (questlist.Count > 0) {
 
             string questItemName = "AnswerQuestItem";

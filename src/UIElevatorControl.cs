@@ -12,7 +12,7 @@ public class UIElevatorControl : UIBase
 {
     public Transform elevatorListContent;
     private ToggleGroup floorToggleGroup;
-    private ElevetorCtrl currElevatorCtrl;
+    private ElevatorCtrl currElevatorCtrl;
     protected override void Awake()
     {
         base.Awake();
@@ -46,7 +46,7 @@ public class UIElevatorControl : UIBase
     {
         // The short wait lets the Destroy calls above take effect before new items are added.
         yield return new WaitForSeconds(0.01f);
-        currElevatorCtrl = LocalData.currEnterElevatorObj.GetComponent<ElevetorCtrl>();
+        currElevatorCtrl = LocalData.currEnterElevatorObj.GetComponent<ElevatorCtrl>();
         int floorCount = currElevatorCtrl.floorCount;
         var floorItemName = "ElevatorFloorItem";
         GameObject prefab = null;

@@ -11,7 +11,7 @@ public class UIPictureType : UIBase
     public Toggle[] toggles;
     public Button btnConfirm;
 
-    public PictureTyp pictureTyp;
+    public PictureType pictureTyp;
 
     protected override void Awake()
     {
@@ -27,10 +27,10 @@ public class UIPictureType : UIBase
 
                 if (isOn && toggles[temp].isOn)
                 {
-                    // Toggle names must look like "X_<PictureTyp name>". The part after the first
+                    // Toggle names must look like "X_<PictureType name>". The part after the first
                     // underscore is parsed as the enum value.
                     var tempSplit = toggles[temp].name.Split('_');
-                    pictureTyp = (PictureTyp)System.Enum.Parse(typeof(PictureTyp), tempSplit[1]);
+                    pictureTyp = (PictureType)System.Enum.Parse(typeof(PictureType), tempSplit[1]);
                 }
 
             });
@@ -43,10 +43,10 @@ public class UIPictureType : UIBase
             // Any value other than these two cases leaves currSelectedArtPictType unchanged.
             switch (pictureTyp)
             {
-                case PictureTyp.LocalPicture:
+                case PictureType.LocalPicture:
                     LocalData.currSelectedArtPictType = "LocalPicture";
                     break;
-                case PictureTyp.NFTPicture:
+                case PictureType.NFTPicture:
                     LocalData.currSelectedArtPictType = "NFTPicture";
                     break;
             }

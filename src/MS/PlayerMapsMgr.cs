@@ -130,8 +130,8 @@ namespace MS
 
         #region 显示最新自己的坐标
 
-        public event EventHandler<InfomationEventArgs> ShowUserLocationXYZ;
-        public void OnShowUserLocationXYZ(InfomationEventArgs infoArgs)
+        public event EventHandler<InformationEventArgs> ShowUserLocationXYZ;
+        public void OnShowUserLocationXYZ(InformationEventArgs infoArgs)
         {
             if (ShowUserLocationXYZ != null)
             {
@@ -233,7 +233,7 @@ namespace MS
             maxRefreshCountdown = 0;
         }
 
-        private void ShowUserLocationInfo_CustomBuildingLoad(object sender, InfomationEventArgs e)
+        private void ShowUserLocationInfo_CustomBuildingLoad(object sender, InformationEventArgs e)
         {
             string s = e.Information + "\r\n";
         }
@@ -1450,7 +1450,7 @@ namespace MS
                             passedTime += deltaTime;
                             if (passedTime >= uptoTime)
                             {
-                                InfomationEventArgs infodest = new InfomationEventArgs("  " + Camera.main.transform.localPosition.x + ", " + Camera.main.transform.localPosition.y + ", " + Camera.main.transform.localPosition.z);        //地图坐标 x,y,z
+                                InformationEventArgs infodest = new InformationEventArgs("  " + Camera.main.transform.localPosition.x + ", " + Camera.main.transform.localPosition.y + ", " + Camera.main.transform.localPosition.z);        //地图坐标 x,y,z
                                 OnShowUserLocationXYZ(infodest);
 
                                 // The camera's globe anchor holds its place on the globe; the

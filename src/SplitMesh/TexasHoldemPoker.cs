@@ -42,7 +42,7 @@ namespace SplitMesh
     /// <summary>
     /// As with AllInAction, yes is 0 and therefore the default value.
     /// </summary>
-    public enum Bilnd
+    public enum Blind
     {
         yes,
         no,

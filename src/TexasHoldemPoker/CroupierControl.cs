@@ -567,7 +567,7 @@ namespace TexasHoldemPoker
                 {
                     StartCoroutine(TexasDesk.instance.ChairList[i].PlayerCardPool.CloseNumberText());
                     TexasDesk.instance.ChairList[i].PlayerCardPool.ReturnMainPot(mBettingArea.transform);
-                    PlayerLeaveTexakDeskChipsPool.instance.CollectChips(mBettingArea.transform);
+                    PlayerLeaveTexasDeskChipsPool.instance.CollectChips(mBettingArea.transform);
                 }
             }
             // Waits longer, 2 s, when any seated player still has a bet pending on their stack, so

@@ -1382,8 +1382,8 @@ namespace TexasHoldemPoker
             {
                 for (int i = 0; i < mBetChipPointList.Count; i++)
                 {
-                    mBetChipPointList[i].transform.SetParent(PlayerLeaveTexakDeskChipsPool.instance.transform);
-                    PlayerLeaveTexakDeskChipsPool.instance.BetChipPointList.Add(mBetChipPointList[i]);
+                    mBetChipPointList[i].transform.SetParent(PlayerLeaveTexasDeskChipsPool.instance.transform);
+                    PlayerLeaveTexasDeskChipsPool.instance.BetChipPointList.Add(mBetChipPointList[i]);
                 }
             }
         }

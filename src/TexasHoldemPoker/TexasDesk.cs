@@ -969,7 +969,7 @@ namespace TexasHoldemPoker
             GameBasePanel.instance.SetHighCard(string.Empty);
             GameBasePanel.instance.UpdateCardAction(false);
 
-            PlayerLeaveTexakDeskChipsPool.instance.ClearList();
+            PlayerLeaveTexasDeskChipsPool.instance.ClearList();
             // Marking the hand over here makes LeaveTexasDeskChair send departing players straight
             // out of the room instead of folding them.
             this.GameOverAction = GameOverAction.Yes;

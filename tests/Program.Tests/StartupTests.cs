@@ -63,7 +63,7 @@ namespace StartupAndUi
         {
             Debugger.isShowLog = false;
             LocalData.isGoogleMapsTeleport = false;
-            NetData.serverAnswerQuestList = new System.Collections.Generic.List<QustionAnswer>();
+            NetData.serverAnswerQuestList = new System.Collections.Generic.List<QuestionAnswer>();
             var startup = OpenLoginScene();
             startup.loggerObj.SetActive(false);
             var info = startup.textInfo;

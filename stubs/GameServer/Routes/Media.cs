@@ -168,7 +168,7 @@ public static class Media
                 return Reply.Ok(new JsonArray(Docs(store, request.Query["spaceId"]).Select(d => d.DeepClone()).ToArray()));
         });
 
-        // MSChatGPT: SearthVectorData {userId, sessionId, spaceId, size, searchVector}; the space's `size` texts nearest
+        // MSChatGPT: SearchVectorData {userId, sessionId, spaceId, size, searchVector}; the space's `size` texts nearest
         // to the vector (cosine), nearest first (VectorSearchResult).
         app.MapPost("/api/v1/game/ai/prompt", async (HttpRequest request) =>
         {

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// 编辑权限界面：currRoomGroup 是当前所在的会议室分组。
 /// </summary>
-public class EditPromissionUI : MonoBehaviour
+public class EditPermissionUI : MonoBehaviour
 {
-    public static EditPromissionUI Ins { get; private set; }
+    public static EditPermissionUI Ins { get; private set; }
 
     public RoomGroup currRoomGroup;
 

@@ -7,13 +7,13 @@ namespace TexasHoldemPoker
     /// Holds bet trays left on the table by players who left, so they can be sent to the main pot
     /// or destroyed.
     /// </summary>
-    public class PlayerLeaveTexakDeskChipsPool : MonoBehaviour
+    public class PlayerLeaveTexasDeskChipsPool : MonoBehaviour
     {
         /// <summary>
         /// 赌桌玩家落下的筹码托
         /// </summary>
         private List<GameObject> mBetChipPointList = new List<GameObject>();
-        public static PlayerLeaveTexakDeskChipsPool instance;
+        public static PlayerLeaveTexasDeskChipsPool instance;
 
         public List<GameObject> BetChipPointList { get { return mBetChipPointList; } }
 

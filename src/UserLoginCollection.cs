@@ -1,7 +1,7 @@
 /// <summary>
 /// Login reply envelope. data starts non-null, so it can be read before it is filled.
 /// </summary>
-public class UserLoingCollction
+public class UserLoginCollection
 {
     public string status;
     public string message;

@@ -7,7 +7,7 @@ using DG.Tweening;
 /// Moves the elevator cabin between preset floor positions and carries the local player along by
 /// parenting the player to the cabin while it moves.
 /// </summary>
-public class ElevetorCtrl : MonoBehaviour
+public class ElevatorCtrl : MonoBehaviour
 {
     public List<Vector3> floorPosList = new List<Vector3>();
     private int lastFloor = 1;

@@ -1,12 +1,12 @@
 using CesiumForUnity;
 using UnityEngine;
 
-public class CesiumTerrainMRChangre : MonoBehaviour
+public class CesiumTerrainMRChanger : MonoBehaviour
 {
     /// <summary>
     /// Holds whichever instance ran Awake last.
     /// </summary>
-    public static CesiumTerrainMRChangre Instance;  // Static 'instance' instance
+    public static CesiumTerrainMRChanger Instance;  // Static 'instance' instance
     public Material myMaterial;
 
     // Use this for initialization

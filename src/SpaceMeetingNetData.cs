@@ -1,7 +1,7 @@
 /// <summary>
 /// 会议限制相关数据
 /// </summary>
-public class SpaceMettingNetData
+public class SpaceMeetingNetData
 {
     /// <summary>
     /// 状态

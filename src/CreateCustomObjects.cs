@@ -8,14 +8,14 @@ using Newtonsoft.Json;
 /// Raises map events; each On* method is a no-op while no handler is subscribed, and handlers run
 /// synchronously on the caller's thread.
 /// </summary>
-public class CreateCustomObjets : MonoBehaviour
+public class CreateCustomObjects : MonoBehaviour
 {
-    public event EventHandler<InfomationEventArgs> CustomBuildingLoad;
+    public event EventHandler<InformationEventArgs> CustomBuildingLoad;
 
     /// <summary>
     /// Passes this component as sender so subscribers can tell which map raised the event.
     /// </summary>
-    public void OnCustomBuildingLoad(InfomationEventArgs infoArgs)
+    public void OnCustomBuildingLoad(InformationEventArgs infoArgs)
     {
         if (CustomBuildingLoad != null)
         {
@@ -23,9 +23,9 @@ public class CreateCustomObjets : MonoBehaviour
         }
     }
 
-    public event EventHandler<InfomationEventArgs> ShowUserLocationXYZ;
+    public event EventHandler<InformationEventArgs> ShowUserLocationXYZ;
 
-    public void OnShowUserLocationXYZ(InfomationEventArgs infoArgs)
+    public void OnShowUserLocationXYZ(InformationEventArgs infoArgs)
     {
         if (ShowUserLocationXYZ != null)
         {
@@ -33,13 +33,13 @@ public class CreateCustomObjets : MonoBehaviour
         }
     }
     
-    public event EventHandler<InfomationEventArgs> CustomBuildingLoadFinished;
+    public event EventHandler<InformationEventArgs> CustomBuildingLoadFinished;
     
     /// <summary>
     /// Called once a custom building has finished loading, after any CustomBuildingLoad events for
     /// it.
     /// </summary>
-    public void OnCustomBuildingLoadFinished(InfomationEventArgs infoArgs)
+    public void OnCustomBuildingLoadFinished(InformationEventArgs infoArgs)
     {
         if (CustomBuildingLoadFinished != null)
         {

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 using Newtonsoft.Json.Serialization;
 using OpenAI;
 
-public class FineTurningTrain : MonoBehaviour
+public class FineTuningTrain : MonoBehaviour
 {
     private OpenAIApi openai = new OpenAIApi();
 

@@ -5,7 +5,7 @@ using Mirror;
 /// <summary>
 /// Holds a spawned building's circle area, object name and tile name.
 /// </summary>
-public class SpwanedCustomBuilidng
+public class SpawnedCustomBuilding
 {
     public CircleArea LocalGOCircleArea;
     public string LocalGameObjName;

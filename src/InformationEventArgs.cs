@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Mapbox.Utils;
-public class InfomationEventArgs : EventArgs
+public class InformationEventArgs : EventArgs
 {
     public string Information;
     /// <summary>
@@ -9,11 +9,11 @@ public class InfomationEventArgs : EventArgs
     /// </summary>
     public object VisitResult;
 
-    public InfomationEventArgs(string messageText)
+    public InformationEventArgs(string messageText)
     {
         Information = messageText;
     }
-    public InfomationEventArgs()
+    public InformationEventArgs()
     {
 
     }
