@@ -484,7 +484,7 @@ public class CustomImgItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
                 colliders[i].isTrigger = false;
             }
         }
-        customImgObj.layer = 17;
+        customImgObj.layer = (int)LayerID.ClickableObject;
     }
 
     #endregion

@@ -505,7 +505,7 @@ namespace MS
                 {
                     Ray ray1;
                     ray1 = Camera.main.ScreenPointToRay(Input.mousePosition);
-                    LayerMask layerMask1 = (1 << 17);
+                    LayerMask layerMask1 = (1 << (int)LayerID.ClickableObject);
 
                     if (Physics.Raycast(ray1, out hit, Mathf.Infinity, layerMask1))
                     {   //当点击youtube时
