@@ -275,10 +275,9 @@ public class GameStart : MonoBehaviour
         if (InfoText != null)
         {
             InfoText.text += e.Information + "\r\n";
-            // The count only advances when InfoText is assigned, and GotoNextLevel waits on this
-            // count.
-            downloadCount++;
         }
+        // GotoNextLevel waits on this count, whether or not InfoText is assigned.
+        downloadCount++;
     }
 
     /// <summary>

@@ -448,13 +448,13 @@ public class UIShoppingCart : MS.UIBase
             string platform = null;//平台 1:window，2:android
 
             //获取当前设备为win系统
-                string payMethod = null;//支付类型 1:Matic 2:TH 3:Stripe支付
+                string payMethod = null;//支付类型 同payTypeFlag 32:信用卡 5:MMVR 3:Matic 2:Eth
                 Debugger.Log("openURLAndPayFee  1.1 !");
                 platform = "1";
-                payMethod = "2";
+                payMethod = payTypeFlag.ToString();
                 Debugger.Log("openURLAndPayFee  1.2 !");
 
-                // Every path goes to the browser checkout, with platform "1" and payMethod "2".
+                // Every path goes to the browser checkout, with platform "1" and the chosen payMethod.
                 windowPay(platform, payMethod);
     }
     /// <summary>

@@ -324,10 +324,27 @@ public class ShopTests : IDisposable
 
         var page = PayWindow(before);
         Assert.Contains("/api/v1/game/pay/client/payWindow?" + Me + "&payInvokeGUID=", page);
-        Assert.EndsWith("&expressType=1&addressUUID=" + address + "&payMethod=2&platform=1", page);
+        Assert.EndsWith("&expressType=1&addressUUID=" + address + "&payMethod=32&platform=1", page);   // the card, on at the start
         if (paid) PayAt(page);
         Assert.True(PaymentEnds(ending));
         Assert.False(cart.IsOpen);
+    }
+
+    // The pay method the buyer toggles on goes to the pay window as its payMethod (5 for MMVR); unpaid, it fails.
+    [Fact]
+    public void ThePayWindowCarriesThePayMethodChosen()
+    {
+        Buyer();
+        Call("/api/v1/shopping/cart/add?" + Me + "&productUUID=product-30005&amount=1&bChecked=1");
+        SaveAddress("TW", "Taipei", "Taipei");
+        var cart = Open<UIShoppingCart>(UIType.UIShoppingCart);
+        cart.mmvrToggle.isOn = true;
+        int before = OpenedUrls.Count;
+
+        cart.btnPayBuy.onClick.Invoke();
+
+        Assert.EndsWith("&payMethod=5&platform=1", PayWindow(before));
+        Assert.True(PaymentEnds(" Payment failed !"));
     }
 
     // A cart row's + and - change its amount at the server (never below one) and the total to pay; its delete button
