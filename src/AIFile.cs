@@ -165,9 +165,6 @@ public class AIFile : MonoBehaviour
             file.maxFileTitle = file.fileTitle.Length;
 
             string initialPath = ConstDef.DownloadTempFilePath;
-            // This copies the buffer before the dialog returns, so currfilePath does not hold the
-            // chosen path afterwards.
-            currfilePath = file.file;
             initialPath = initialPath.Replace('/', '\\');//将正斜杠替换为反斜杠
             file.initialDir = initialPath;  //默认路径
             file.title = "Open Project";
@@ -180,6 +177,8 @@ public class AIFile : MonoBehaviour
             if (WindowDll.GetOpenFileName(file))
             {
                 Debugger.Log("Selected file with full path: " + file.file);
+                // The chosen path, which the entry added after the upload takes.
+                currfilePath = file.file;
                 //检查Words数目
                 int wordLength = this.CountWords(file.file);
                 Debugger.Log("word length:" + wordLength.ToString());

@@ -20,12 +20,12 @@ public class FileHelper
             // Path.ChangeExtension accepts the suffix with or without a leading dot; "a/b.txt"
             // with ".jpg" gives "a/b.jpg".
             string fileNameNew = Path.ChangeExtension(fileNewPath, Suffix);
-            if (File.Exists(fileNameNew))
+            // If the path already has this extension, the target is the source itself: it is kept,
+            // and MoveTo onto itself leaves it as it is.
+            if (fileNameNew != fileNewPath && File.Exists(fileNameNew))
             {
                 File.Delete(fileNameNew);
             }
-            // If the path already has this extension, the delete above removes the source itself
-            // and MoveTo then throws, so the method returns null.
             FileInfo fileInfoNew = new FileInfo(fileNewPath);
             fileInfoNew.MoveTo(fileNameNew);
             fileInfoNew.Refresh();
@@ -53,6 +53,11 @@ public class FileHelper
         try
         {
             newPath = folderPath.Substring(0, folderPath.LastIndexOf('/') + 1) + newName;
+            // The new name is the folder's own: it is kept as it is.
+            if (newPath == folderPath)
+            {
+                return true;
+            }
             // An existing folder with the new name is deleted recursively with all its contents
             // before the move.
             if (Directory.Exists(newPath))

@@ -76,9 +76,7 @@ public class UISaveCustomImg : UIBase
                             customImgData.productPrice = objectCtrl[i].productPrice;
                         }
 
-                        // Entries are appended to templateData.customImg without removing earlier
-                        // ones, so saving the same image more than once will add it more than
-                        // once.
+                        // templateData.customImg was cleared above, so each image is in it once.
                         spaceTemplateScript.templateData.customImg.Add(customImgData);
                     }
                 }

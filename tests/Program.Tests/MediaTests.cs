@@ -449,6 +449,29 @@ namespace Media
             Frames.TickUntil(() => false, 500);
             Assert.Equal(new[] { "gallery-guide.txt", "visitor-rules.txt" }, Listed().OrderBy(n => n));
         }
+
+        // The row the upload adds opens the chosen file when clicked: it holds that file's path.
+        [Fact]
+        public void TheRowOfAnUploadedTrainingFileHoldsTheChosenFilesPath()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "stage-rules.txt");
+            File.WriteAllText(file, "The stage opens at eight.");
+            files.Add(file);
+            LocalPlayer("020002");
+            LocalData.currEnterSpaceObj = Space("020002", new TemplateData());
+            LocalData.isCurrSpaceAdministrators = true;
+            var window = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
+            window.transform.Find("Toggles/AITrainingFiles").GetComponent<Toggle>().isOn = true;
+            var content = window.UIAITraingFilesContent;
+            Frames.TickUntil(() => false, 300);   // the list is in
+
+            FileDialogChoice.Set(file);
+            content.transform.GetChild(0).GetComponent<AIFile>().addFileIcon.GetComponent<Button>().onClick.Invoke();
+
+            AIFile row = null;
+            Assert.True(Frames.TickUntil(() => (row = content.fileItemsList.FirstOrDefault(f => f != null && f.fileId == "000")) != null));
+            Assert.Equal(file, row.currfilePath);
+        }
         // ---- a picture's links (ObjUIInfo → UIShowPictDescribeAndUrl → UIUrlRiskWarning) ----
 
         // A picture's info button shows its description and link and, for a picture on sale, the product from the shop

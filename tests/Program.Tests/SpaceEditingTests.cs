@@ -1289,5 +1289,27 @@ namespace SpaceEditing
 
             Assert.Single(layer.GetComponentsInChildren<UISetSpaceInfo>(true).Where(p => p != UIMgr.Ins.GetUI<UISetSpaceInfo>()));
         }
+
+        // ---- the user's cached files (FileHelper) ----
+
+        // A file renamed to the extension it has, or a folder to the name it has, is kept with what it holds.
+        [Fact]
+        public void AFileRenamedToItsOwnExtensionIsKept()
+        {
+            string file = Path.Combine(dir, "chair.glb");
+            File.WriteAllText(file, "model");
+            Assert.Equal(file, FileHelper.RenameFileExtension(file, ".glb"));
+            Assert.Equal("model", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AFolderRenamedToItsOwnNameKeepsItsFiles()
+        {
+            string folder = Path.Combine(dir, "models");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "chair.glb"), "model");
+            Assert.True(FileHelper.ReSetDirectoryName(folder, "models"));
+            Assert.Equal("model", File.ReadAllText(Path.Combine(folder, "chair.glb")));
+        }
     }
 }
