@@ -233,7 +233,10 @@ public class LocalPlayerControl : MonoBehaviour
         {
             UIMgr.Ins.Close(UIType.UIEnterWaterArea);
         }
-        Reset();
+        if (m_collisions.Count == 0)
+        {
+            Reset();
+        }
     }
 
     private void TankUpdate(float v, float h, PlayerCMD cmd)
@@ -338,7 +341,7 @@ public class LocalPlayerControl : MonoBehaviour
             m_currentDirection = Vector3.Slerp(m_currentDirection, direction, Time.deltaTime * m_interpolation);
             transform.rotation = Quaternion.LookRotation(m_currentDirection);
             // The local user integrates its own movement. For any other user, position is a
-            // "x:y:z" string parsed with the current culture and set directly.
+            // "x:y:z" string parsed with the invariant culture it is written in and set directly.
             if (GameStart.CurrentUserId.Equals(currentUserId))
             {
                 transform.position += m_currentDirection * m_moveSpeed * Time.deltaTime;
@@ -346,7 +349,7 @@ public class LocalPlayerControl : MonoBehaviour
             else
             {
                 string[] positionArray = position.Split(":");
-                transform.position = new Vector3(float.Parse(positionArray[0]), float.Parse(positionArray[1]), float.Parse(positionArray[2]));
+                transform.position = new Vector3(float.Parse(positionArray[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[2], System.Globalization.CultureInfo.InvariantCulture));
             }
             m_animator.SetFloat("MoveSpeed", direction.magnitude);
         }
@@ -436,7 +439,7 @@ public class LocalPlayerControl : MonoBehaviour
                     else
                     {
                         string[] positionArray = position.Split(":");
-                        transform.position = new Vector3(float.Parse(positionArray[0]), float.Parse(positionArray[1]), float.Parse(positionArray[2]));
+                        transform.position = new Vector3(float.Parse(positionArray[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
                 else
@@ -448,7 +451,7 @@ public class LocalPlayerControl : MonoBehaviour
                     else
                     {
                         string[] positionArray = position.Split(":");
-                        transform.position = new Vector3(float.Parse(positionArray[0]), float.Parse(positionArray[1]), float.Parse(positionArray[2]));
+                        transform.position = new Vector3(float.Parse(positionArray[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -457,7 +460,7 @@ public class LocalPlayerControl : MonoBehaviour
         else
         {
             string[] positionArray = position.Split(":");
-            transform.position = new Vector3(float.Parse(positionArray[0]), float.Parse(positionArray[1]), float.Parse(positionArray[2]));
+            transform.position = new Vector3(float.Parse(positionArray[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(positionArray[2], System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 

@@ -65,8 +65,8 @@ public partial class MirrorPlayer : NetworkBehaviour
             for (var i = 0; i < aroundSpacesIdList.Count; i++)
             {
                 // Only ids never seen before are fetched and built. Known ids take the else
-                // branch, which only re-enables their camera-view cube and restores their data
-                // entry.
+                // branch, which marks them current, re-enables their camera-view cube and
+                // restores their data entry.
                 if (!LocalData.allAroundSpacesDict.ContainsKey(aroundSpacesIdList[i]))
                 {
                     string url = "https://www.spaces.example/api/v1/game/editor/space?userId=" + GameStart.CurrentUserId +
@@ -673,6 +673,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     //添加当前场景里的numCamViewDetectCubes
                     //支持在GR游戏里观看用编辑器的Camera截取的摄像机视角图(保证Space里只有一个SpaceTempalte脚本组件)
                     deleteAroundSpacesIdList.Add(aroundSpacesIdList[i]);
+                    if (!LocalData.currAroundSpacesIdList.Contains(aroundSpacesIdList[i]))
+                        LocalData.currAroundSpacesIdList.Add(aroundSpacesIdList[i]);
                     // This indexer throws a KeyNotFoundException if the id was removed from the
                     // dictionary while this coroutine was yielding.
                     if (LocalData.allAroundSpacesDict[aroundSpacesIdList[i]] != null)

@@ -621,7 +621,7 @@ public class NetPlayerControl : NetworkBehaviour
                     {
                         string[] posarr = position.Split(":", System.StringSplitOptions.None);
 
-                        transform.position = new Vector3(float.Parse(posarr[0]), float.Parse(posarr[1]), float.Parse(posarr[2]));
+                        transform.position = new Vector3(float.Parse(posarr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
                 else
@@ -633,7 +633,7 @@ public class NetPlayerControl : NetworkBehaviour
                     else
                     {
                         string[] posarr = position.Split(":", System.StringSplitOptions.None);
-                        this.transform.position = new Vector3(float.Parse(posarr[0]), float.Parse(posarr[1]), float.Parse(posarr[2]));
+                        this.transform.position = new Vector3(float.Parse(posarr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -641,7 +641,7 @@ public class NetPlayerControl : NetworkBehaviour
         else
         {
             string[] posarr = position.Split(":", System.StringSplitOptions.None);
-            this.transform.position = new Vector3(float.Parse(posarr[0]), float.Parse(posarr[1]), float.Parse(posarr[2]));
+            this.transform.position = new Vector3(float.Parse(posarr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(posarr[2], System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 

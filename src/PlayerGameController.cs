@@ -411,7 +411,7 @@ public class PlayerGameController : NetworkBehaviour
     public void CmdTakeDamage(float damage, string attackPlayerObjId) //0927  string attackPlayerObjId
     {
         //0802
-        if (isDeath == true) return;
+        if (isDeath == true || damage < 0) return;
 
         //0927
         this.attackPlayerObjId = attackPlayerObjId;
@@ -422,6 +422,8 @@ public class PlayerGameController : NetworkBehaviour
     [Command]
     public void CmdSetPlayerHp(float playerHp)
     {
+        // The game sends 0 when the jet crashes and full health at the start or a reborn after death; nothing else.
+        if (playerHp != 0 && (playerHp != maxHp || this.playerHp > 0)) return;
         NetworkplayerHp = playerHp;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Nodes;
 using CesiumForUnity;
 using MS;
 using Unity.Mathematics;
@@ -7,7 +8,7 @@ using Xunit;
 
 // The jobs that wait on the engine's steps, on the map as the player gets there (GameSession: the seeded account signed
 // in, the map scene's objects, the local player the host spawns): the render step (the current camera, renderers coming
-// into view), the physics step (the wise man's trigger) and MP3 audio downloads.
+// into view, the spaces around the player), the physics step (the wise man's trigger) and MP3 audio downloads.
 public class EngineStepTests : IDisposable
 {
     readonly GameSession session = new GameSession();
@@ -51,6 +52,24 @@ public class EngineStepTests : IDisposable
         camera.longitudeLatitudeHeight = here;
         Assert.True(EngineLoop.RunUntil(() => cube.targetObj.activeSelf, 400));
         Assert.True(cube.isInCamView);
+    }
+
+    // A space deployed near the player after the seeded ones were built: the next search lists them with it, the new one
+    // is built and the market, still around and in view, stays shown.
+    [Fact]
+    public void ASpaceDeployedNearbyLeavesTheSpacesAroundShown()
+    {
+        GameObject market = null, added = null;
+        Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue("020020", out market) && market != null, 30000));
+        var detail = new JsonObject { ["ownerName"] = "Player One", ["templateID"] = "00003", ["templateName"] = "Gallery", ["spaceName"] = "Corner Room" };
+        string spaceId = GameCodeMendTests.SaveSpace((GameStart.CurrentUserId, GameStart.SessionId), detail,
+            new JsonObject { ["status"] = "2", ["posX"] = "121.5645", ["posY"] = "25.0365", ["posZ"] = "0" });
+        try
+        {
+            Assert.True(Frames.TickUntil(() => LocalData.allAroundSpacesDict.TryGetValue(spaceId, out added) && added != null, 30000));
+            Assert.True(market.activeSelf);
+        }
+        finally { GameCodeMendTests.DeleteSpace((GameStart.CurrentUserId, GameStart.SessionId), spaceId); }
     }
 
     // After the landing at a hunt city PlayerMapsMgr loads the wise man, whose probe sets him on the ground; the player

@@ -157,6 +157,21 @@ public class GameplayTests : IDisposable
         Assert.True(Frames.TickUntil(() => IsOpen<UIMain>() && !IsOpen<UIPlayGame>()));
     }
 
+    // The HP command carries what the game sends: full health at the start and at a reborn after death, 0 when the jet
+    // crashes. A living player's own command heals nothing: after a bullet's 5 it keeps 95.
+    [Fact]
+    public void TheHpCommandRestoresFullHealthOnlyAfterDeath()
+    {
+        var pgc = player.GetComponent<PlayerGameController>();
+        Assert.Equal(100f, pgc.playerHp);
+        pgc.CmdTakeDamage(5f, "");
+        pgc.CmdSetPlayerHp(100f);
+        Assert.Equal(95f, pgc.playerHp);
+        pgc.CmdSetPlayerHp(0f);
+        pgc.CmdSetPlayerHp(100f);
+        Assert.Equal(100f, pgc.playerHp);
+    }
+
     // The online team battle: room Online, "Air battle", the battle location Paris (far from Taipei, where the player
     // stands), a flag. The player joins camp 1 and teleports there: the long flight ends in UIPlayGame, which starts the
     // 5:30 battle. When the time is up UIBattleRanking opens; closing it offers to continue or quit, and continuing opens

@@ -51,6 +51,9 @@ namespace Assets.WellaRo.Timer
 
         Transform player = null;
 
+        // The main thread's context: the Unity calls of Run go back to it.
+        private System.Threading.SynchronizationContext mainContext;
+
         public TimerThread(int interval)
         {
             this.interval = interval;
@@ -59,6 +62,7 @@ namespace Assets.WellaRo.Timer
         public void Start()
         {
             isRunning = true;
+            mainContext = System.Threading.SynchronizationContext.Current;
             timerThread = new System.Threading.Thread(Run);
             timerThread.Start();
         }
@@ -78,22 +82,25 @@ namespace Assets.WellaRo.Timer
 
                 if (indexCount % 30 == 0 && LocalData.isMove)
                 {
-                    player = PlayerRolesMaster.Ins.localPlayer;
-                    ToolMgr.Ins.AddIntegralValue((player.GetComponent<MirrorPlayer>().currPlayerState == "Fly") ? "2" : "3");
-                    LocalData.isMove = false;
+                    mainContext.Post(_ =>
+                    {
+                        player = PlayerRolesMaster.Ins.localPlayer;
+                        ToolMgr.Ins.AddIntegralValue((player.GetComponent<MirrorPlayer>().currPlayerState == "Fly") ? "2" : "3");
+                        LocalData.isMove = false;
 
-                    if (player.GetComponent<MirrorPlayer>().currPlayerState == "Fly")
-                    {
-                        Debugger.Log("TimerThread----------------------------------------- User is IsFlyMode ！");
-                    }
-                    if (player.GetComponent<MirrorPlayer>().currPlayerState == "Run")
-                    {
-                        Debugger.Log("TimerThread----------------------------------------- User is Is走路Mode ！");
-                    }
+                        if (player.GetComponent<MirrorPlayer>().currPlayerState == "Fly")
+                        {
+                            Debugger.Log("TimerThread----------------------------------------- User is IsFlyMode ！");
+                        }
+                        if (player.GetComponent<MirrorPlayer>().currPlayerState == "Run")
+                        {
+                            Debugger.Log("TimerThread----------------------------------------- User is Is走路Mode ！");
+                        }
+                    }, null);
                 }
                 if (indexCount % 1800 == 0)
                 {
-                    ToolMgr.Ins.AddIntegralValue("1 ");
+                    mainContext.Post(_ => ToolMgr.Ins.AddIntegralValue("1 "), null);
                 }
 
 
