@@ -226,11 +226,10 @@ public class ArtCtrl : MonoBehaviour
                 {
                     touchObjectCtrlObj = artGo;
                     artGo.GetComponent<ObjectCtrl>().touchArtCtrlObj = this.gameObject;
-                }
-
-                if (this.gameObject.activeSelf)
-                {
-                    this.gameObject.SetActive(false);
+                    if (this.gameObject.activeSelf)
+                    {
+                        this.gameObject.SetActive(false);
+                    }
                 }
             }
         }

@@ -186,9 +186,9 @@ public class CesiumBoxExcluder : CesiumTileExcluder
                 {
                     mer.enabled = false;
                     var tileName = obj.transform.parent.name;
-                    MathCalc.RemovedTiles.Add(tileName);
                     tileName = tileName.Replace("https://tile.googleapis.com/v1/3dtiles/datasets/", "");
                     tileName = tileName.Split("?session=")[0];
+                    MathCalc.RemovedTiles.Add(tileName);
                     Debugger.Log("Remove temp:" + tileName);
                     // Stores the player's coordinates at the moment of removal alongside the
                     // stripped tile name.

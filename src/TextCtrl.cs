@@ -167,11 +167,10 @@ public class TextCtrl : MonoBehaviour
                     touchObjectCtrlObj = otherObj;
 
                     otherObj.GetComponent<ObjectCtrl>().touchArtCtrlObj = gameObject;
+                    // The activeSelf guard avoids redundant SetActive calls while contact persists.
+                    if (gameObject.activeSelf)
+                        gameObject.SetActive(false);
                 }
-
-                // The activeSelf guard avoids redundant SetActive calls while contact persists.
-                if (gameObject.activeSelf)
-                    gameObject.SetActive(false);
             }
         }
         else if (currScene == "EditorSpace")

@@ -241,6 +241,42 @@ public class MapAndEditorMendTests : IClassFixture<WorldMapTests.Map>, IDisposab
         });
     }
 
+    // A gallery of the player's with a painting stood in its middle, saved and deployed near the player: the map places it
+    // with the painting, which touches the art board there (the map's boards, scaled to nothing, stand at the space's
+    // middle). The board's enter passes over a placed "ArtPrefab", and so does its stay: the board is not switched off.
+    [Fact]
+    public void ADeployedSpacesPaintingLeavesItsArtBoardOn()
+    {
+        Settle();
+        var art = new JObject
+        {
+            ["artID"] = "60001", ["artName"] = "Harbour at dawn", ["artType"] = "Painting", ["scale"] = 2,
+            ["posData"] = new JObject { ["posX"] = 0, ["posY"] = 0.4, ["posZ"] = 0 }, ["rotaData"] = new JObject { ["rotaY"] = 90 },
+        };
+        var detail = new JObject { ["templateID"] = "00003", ["templateName"] = "Gallery", ["spaceName"] = "Board room", ["art"] = new JArray(art) };
+        string id = Post("space/save", ("templateId", "3"), ("name", "Board room"), ("detail", Convert.ToBase64String(Encoding.UTF8.GetBytes(detail.ToString()))));
+        Post("space/edit", ("spaceId", id), ("status", "2"), ("posX", CameraPlace.x.ToString()), ("posY", (CameraPlace.y + 0.0015).ToString()), ("posZ", "12"));   // ahead, in view
+        try
+        {
+            SpaceTemplate space = null;
+            Assert.True(Frames.TickUntil(() => (space = UnityEngine.Object.FindObjectsOfType<SpaceTemplate>().FirstOrDefault(s => s.spaceId == id)) != null
+                && space.transform.Find("DrawBoardsRoot/ArtPrefab") != null, 20000));
+            float until = Time.time + 2;
+            Frames.TickUntil(() => Time.time >= until);
+            Assert.True(space.transform.Find("ArtBoards/ArtBoard").gameObject.activeSelf);
+        }
+        finally { Post("space/delete", ("spaceId", id)); }
+    }
+
+    // The stand-in's editor route as the game posts to it (a form with the user's session); the answer's data.
+    string Post(string route, params (string, string)[] fields)
+    {
+        using var http = new HttpClient();
+        var form = fields.ToDictionary(f => f.Item1, f => f.Item2);
+        (form["userId"], form["sessionId"]) = (map.UserId, map.SessionId);
+        return JObject.Parse(http.PostAsync(Server + "/api/v1/game/editor/" + route, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result)["data"]?.ToString();
+    }
+
     // Back in the map from the editor, GameMgr's 5 s check finds only living detection cubes: the spaces the map's unload
     // destroyed took theirs out of its lists, whichever of the two went first.
     [Fact]

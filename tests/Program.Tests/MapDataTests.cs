@@ -193,17 +193,36 @@ public class MapDataTests : IDisposable
         finally { for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetString(keys[i], saved[i]); }
     }
 
-    void RemoveATile(Action atParis)
+    // In the same session the tileset streams the removed tile in anew once the camera rests a kilometre or more away
+    // (the player flown there): it stays hidden, as on the next start.
+    [Fact]
+    public void ARemovedTileStreamedInAgainStaysHidden()
     {
-        SignIn("admin@example.com", "admin-pass");
-        var menu = Panel<UIMain>();
+        string[] keys = { LocalData.currLongitudePre, LocalData.currLatitudePre, LocalData.currHeightPre };
+        var saved = keys.Select(k => PlayerPrefs.GetString(k)).ToArray();
+        foreach (var (key, value) in keys.Zip(new[] { "2.2945", "48.8584", "250" })) PlayerPrefs.SetString(key, value);
+        try
+        {
+            SignIn("admin@example.com", "admin-pass");
+            var tile = RightDoubleClickATile(Panel<UIMain>());
+            var player = PlayerRolesMaster.Ins.localPlayer;
+            player.position += player.forward * 1500f;
+            float until = Time.time + 10;
+            Frames.TickUntil(() => Time.time >= until, 20000);
+            Assert.False(tile.GetComponent<MeshRenderer>().enabled, "the removed tile is shown");
+        }
+        finally { for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetString(keys[i], saved[i]); }
+    }
+
+    static GameObject RightDoubleClickATile(UIMain menu)
+    {
         var tile = GameObject.Find("Tile");
         Vector3[] column = Enumerable.Range(1, 19).Select(j => new Vector3(Screen.width / 2f, Screen.height * j / 20f, 0)).ToArray();
         bool OnTile(Vector3 screen) => Physics.Raycast(Camera.main.ScreenPointToRay(screen), out var hit) && hit.collider.gameObject == tile;
         Assert.True(Frames.TickUntil(() => column.Any(OnTile), 20000));   // the player dropped, the ground in view
         Click(menu.SwitchPlayModeBtn);
         Click(menu.btnEditMap);
-        var save = Panel<UISaveEditMap>();
+        Panel<UISaveEditMap>();
         Start.TextScreen.Run("point Tile");   // as a person aims, at the ground where it is seen
         for (int i = 0; i < 2; i++)
         {
@@ -212,6 +231,15 @@ public class MapDataTests : IDisposable
             Input.Release(KeyCode.Mouse1);
             EngineLoop.Tick();
         }
+        return tile;
+    }
+
+    void RemoveATile(Action atParis)
+    {
+        SignIn("admin@example.com", "admin-pass");
+        var menu = Panel<UIMain>();
+        var tile = RightDoubleClickATile(menu);
+        var save = UIMgr.Ins.GetUI<UISaveEditMap>();
         Assert.False(tile.GetComponent<MeshRenderer>().enabled);
         var removed = Assert.Single(MathCalc.TempRemovedTiles);
         Assert.Equal(("CgA/files/ground.glb", 2.2945), (removed.tileName, Math.Round(double.Parse(removed.lng), 4)));   // where the admin is

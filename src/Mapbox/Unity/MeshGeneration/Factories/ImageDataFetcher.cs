@@ -20,8 +20,8 @@ namespace Mapbox.Unity.MeshGeneration.Factories
     public class ImageDataFetcher : DataFetcher
     {
         /// <summary>
-        /// Builds a raster tile for the parameters' tile and reports the result through
-        /// DataRecieved or FetchingError once the request completes.
+        /// Builds a raster tile for the parameters' tile (without one yet, for their canonicalTileId) and
+        /// reports the result through DataRecieved or FetchingError once the request completes.
         /// </summary>
         public override void FetchData(DataFetcherParameters parameters)
         {
@@ -46,15 +46,15 @@ namespace Mapbox.Unity.MeshGeneration.Factories
                 imageDataParameters.tile.AddTile(rasterTile);
             }
 
-            rasterTile.Initialize(_fileSource, imageDataParameters.tile.CanonicalTileId, imageDataParameters.tilesetId, () =>
+            rasterTile.Initialize(_fileSource, imageDataParameters.tile != null ? imageDataParameters.tile.CanonicalTileId : imageDataParameters.canonicalTileId, imageDataParameters.tilesetId, () =>
             {
                 // The UnityTile may have moved to another tile id while the request was in flight.
                 // A result for an old id is dropped without firing either callback.
-                if (imageDataParameters.tile.CanonicalTileId != rasterTile.Id) { return; }
+                if (imageDataParameters.tile != null && imageDataParameters.tile.CanonicalTileId != rasterTile.Id) { return; }
 
                 if (rasterTile.HasError)
                 {
-                    FetchingError(imageDataParameters.tile, rasterTile, new TileErrorEventArgs(imageDataParameters.tile.CanonicalTileId, rasterTile.GetType(), imageDataParameters.tile, rasterTile.Exceptions));
+                    FetchingError(imageDataParameters.tile, rasterTile, new TileErrorEventArgs(rasterTile.Id, rasterTile.GetType(), imageDataParameters.tile, rasterTile.Exceptions));
                     return;
                 }
                 DataRecieved(imageDataParameters.tile, rasterTile);
