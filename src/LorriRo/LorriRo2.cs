@@ -523,7 +523,7 @@ namespace LorriRo
 		
 		/// <summary>
 		/// A dot of at least AttackDirection means the target is ahead. At 0.5 that is within 60
-		/// degrees of the nose. The method always returns true.
+		/// degrees of the nose. The method returns whether the target is ahead.
 		/// </summary>
 		private bool shootTarget(Vector3 targetPos)
 		{
@@ -614,7 +614,7 @@ namespace LorriRo
 				IWeapons[WeaponsIndex].GetComponent<IWeapon>().fire = false;
 				SpeedUp();
 			}
-			return true;
+			return dot >= AttackDirection;
 		}
 		
 		private void Turn()

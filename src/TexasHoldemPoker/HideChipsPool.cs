@@ -39,21 +39,20 @@ namespace TexasHoldemPoker
         }
 
         /// <summary>
-        /// The build is started but not awaited, so for a new id the lookup below runs before the
-        /// load finishes.
+        /// The build is awaited, so for a new id the lookup below runs after the load finishes.
         /// </summary>
-        public PlayerChipsPool GetPlayerChipsPool(string _id)
+        public async Task<PlayerChipsPool> GetPlayerChipsPool(string _id)
         {
             if (!mPlayerChipsPoolDic.ContainsKey(_id))
             {
-                BuildPlayerChipsPool(_id);
+                await BuildPlayerChipsPool(_id);
                 return DecidePlayerChipsPool(_id);
             }
             else
             {
                 if (mPlayerChipsPoolDic[_id] is null)
                 {
-                    BuildPlayerChipsPool(_id);
+                    await BuildPlayerChipsPool(_id);
                 }
                 return DecidePlayerChipsPool(_id);
             }

@@ -161,10 +161,21 @@ namespace TexasHoldemPoker {
         /// 加载头像
         /// </summary>
         /// <param name="_image"></param>
+        /// <param name="_url"></param>
         /// <returns></returns>
-        public static void LoadImageFromUrl(Image _image)
+        public static async void LoadImageFromUrl(Image _image, string _url)
         {
             _image.sprite = GameObjectConfig.GetPlayerHeadImage;
+            using (UnityWebRequest request = UnityWebRequestTexture.GetTexture(_url))
+            {
+                // On failure the head image above stays.
+                await request.SendWebRequest();
+                if (request.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D texture = DownloadHandlerTexture.GetContent(request);
+                    _image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                }
+            }
         }
 
 
@@ -176,7 +187,7 @@ namespace TexasHoldemPoker {
         /// <param name="_url"></param>
         /// <param name="_outfitGender"></param>
         /// <returns></returns>
-        public static IEnumerator ReadyPlayerMeLoader(string _url, OutfitGender _outfitGender)
+        public static IEnumerator ReadyPlayerMeLoader(string _url, System.Action<OutfitGender> _outfitGender)
         {
             using (UnityWebRequest request = UnityWebRequest.Get(_url))
             {
@@ -185,15 +196,15 @@ namespace TexasHoldemPoker {
                 if (request.result == UnityWebRequest.Result.Success)
                 {
                     ReadyPlayerMeModel defaultAvatar = JsonUtility.FromJson<ReadyPlayerMeModel>(request.downloadHandler.text);
-                    // Other gender values leave _outfitGender unchanged; it is a by-value
-                    // parameter, so the caller never sees the assigned value.
+                    // Other gender values call nothing; the caller gets the gender through the
+                    // _outfitGender callback.
                     switch (defaultAvatar.outfitGender)
                     {
                         case "masculine":
-                            _outfitGender = OutfitGender.Masculinity;
+                            _outfitGender(OutfitGender.Masculinity);
                             break;
                         case "feminine":
-                            _outfitGender = OutfitGender.Femininity;
+                            _outfitGender(OutfitGender.Femininity);
                             break;
                     }
                 }

@@ -465,7 +465,7 @@ namespace TexasHoldemPoker
         {
             mPlayerInfo = _info;
             mUserId = mPlayerInfo.UserId;
-            mPlayerChipsPool = HideChipsPool.instance.GetPlayerChipsPool(_info.UserId);
+            mPlayerChipsPool = await HideChipsPool.instance.GetPlayerChipsPool(_info.UserId);
             misBlind = false;
             mBotChip = 0;
             //加载还在下注池的筹码

@@ -55,7 +55,7 @@ namespace TexasHoldemPoker
 
             if (_Avatar != string.Empty)
             {
-                LoadGameObjectManager.LoadImageFromUrl(mPlayerAvatar);
+                LoadGameObjectManager.LoadImageFromUrl(mPlayerAvatar, _Avatar);
             }
         }
     }

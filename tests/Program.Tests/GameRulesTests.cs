@@ -376,4 +376,34 @@ public class GameRulesTests
         }
         finally { Object.DestroyImmediate(go); }
     }
+
+    // ---- the enemy jet's flight AI (LorriRo2, the J31's; BattleMgr tags the jet "Enemy", the route is the scene's) ----
+
+    // A jet attacking a target behind it, not lined up, breaks off once its break-off time (58 s) has passed: it turns.
+    [Fact]
+    public void AnAttackingJetWithItsTargetBehindBreaksOff()
+    {
+        EngineLoop.RunUntil(() => Time.time > 60f, 100, 1f);
+        var route = new GameObject("EnemyRoute") { tag = "Enemy" };
+        var point = new GameObject("Point");
+        point.transform.SetParent(route.transform);
+        point.transform.position = new Vector3(0f, 500f, 2000f);
+        var jet = new GameObject("J31") { tag = "Enemy" };
+        jet.SetActive(false);
+        var target = new GameObject("Player");
+        try
+        {
+            jet.AddComponent<Rigidbody>().useGravity = false;
+            new GameObject("Gun").AddComponent<LorriRo.IWeapon>().transform.SetParent(jet.transform);
+            var ai = jet.AddComponent<LorriRo.LorriRo2>();
+            (ai.IWeapons, ai.TargetTag, ai.info) = (new LorriRo.IWeapon[0], new string[0], new LorriRo.LorriRo2.Info { Alt = 500f });
+            jet.transform.position = new Vector3(0f, 500f, 0f);      // nose along +z
+            target.transform.position = new Vector3(0f, 500f, -400f); // behind, within its attack range
+            jet.SetActive(true);
+            (ai.info.Target, ai.info.AIstate) = (target, LorriRo.State.Attacking);
+
+            Assert.True(EngineLoop.RunUntil(() => ai.info.AIstate == LorriRo.State.Turn, 10));
+        }
+        finally { Object.DestroyImmediate(jet); Object.DestroyImmediate(target); Object.DestroyImmediate(route); }
+    }
 }

@@ -126,4 +126,18 @@ public class PokerHandTests : IDisposable
         Assert.Contains(NetworkDisconnectionPanel.instance.GetComponentsInChildren<Text>(), t => t.text == "The system connection is lost, please login again.");
         Assert.True(SelectChairPanel.instance == null);
     }
+
+    // The chair panel: a chosen chair's icon shows the picture at the player's avatar URL (here a picture the stand-in
+    // serves; it keeps the avatar sent with the chair and sends it back with the room).
+    [Fact]
+    public void AChosenChairShowsThePictureAtThePlayersAvatarUrl()
+    {
+        SignIn();
+        GameInfoManager.PlayerAvatar = "https://i.seadn.io/s/raw/files/harbour-lights-101.png";
+        Start.SceneBuilders.Build("Texas Poker");
+        Assert.True(Frames.TickUntil(() => SelectChairPanel.instance != null));
+        const string chair = "BaseRoot/SelectChairPanel(Clone)/Chairs/Chair3";
+        Button(chair).onClick.Invoke();   // 98 -> 99
+        Assert.True(Frames.TickUntil(() => GameObject.Find("Texas Poker/Canvas/" + chair + "/Icon/Avatar")?.GetComponent<Image>().sprite?.texture?.name == "harbour-lights-101"));
+    }
 }

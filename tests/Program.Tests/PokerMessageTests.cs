@@ -67,4 +67,25 @@ public class PokerMessageTests
             UnityEngine.Object.DestroyImmediate(sceneObject);
         }
     }
+
+    // The avatar's outfit gender: ReadyPlayerMeLoader reads the avatar's JSON (Ready Player Me's, here from a loopback
+    // server) and hands the gender to its caller, run as a coroutine of the player's PlayerControl.
+    [Fact]
+    public void ReadyPlayerMeLoaderHandsTheAvatarsOutfitGenderToTheCaller()
+    {
+        using var server = new LocalServer("{\"id\":\"avatar-1\",\"outfitGender\":\"feminine\"}");
+        var seat = new GameObject("Seat");
+        seat.SetActive(false);
+        try
+        {
+            var player = seat.AddComponent<TexasHoldemPoker.PlayerControl>();
+            player.enabled = false; // its OnEnable loads the head-up display; the coroutine needs only the active object
+            seat.SetActive(true);
+            bool done = false;
+            player.StartCoroutine(LoadGameObjectManager.ReadyPlayerMeLoader("https://models.readyplayer.me/avatar-1.json", g => { player.OutfitGender = g; done = true; }));
+            Assert.True(Frames.TickUntil(() => done));
+            Assert.Equal(OutfitGender.Femininity, player.OutfitGender);
+        }
+        finally { UnityEngine.Object.DestroyImmediate(seat); }
+    }
 }
