@@ -422,7 +422,8 @@ namespace Media
 
         // The AI training tab of the objects window (UIAddCustomImg, as UIMain opens it) lists the space's training files
         // from ai/docs; its add entry, for the space's owner, takes the file chosen in the dialog, embeds its text and
-        // uploads text, vector and name to ai/train, and the new file joins the list; reopened, the list holds it.
+        // uploads text, vector and name to ai/train, and the new file joins the list with the chosen path; reopened, the list
+        // holds it.
         [Fact]
         public void ATrainingFileChosenInTheDialogIsEmbeddedUploadedAndListed()
         {
@@ -442,7 +443,9 @@ namespace Media
             FileDialogChoice.Set(file);
             content.transform.GetChild(0).GetComponent<AIFile>().addFileIcon.GetComponent<Button>().onClick.Invoke();
 
-            Assert.True(Frames.TickUntil(() => content.fileItemsList.Any(f => f != null && f.fileId == "000" && f.fileName == "visitor-rules.txt")));
+            AIFile row = null;
+            Assert.True(Frames.TickUntil(() => (row = content.fileItemsList.FirstOrDefault(f => f != null && f.fileId == "000" && f.fileName == "visitor-rules.txt")) != null));
+            Assert.Equal(file, row.currfilePath);   // the row opens the chosen file when clicked
             UIMgr.Ins.Close(UIType.UIAddCustomImg);
             Assert.True(Frames.TickUntil(() => !window.gameObject.activeSelf));   // faded out and hidden
             Open<UIAddCustomImg>(UIType.UIAddCustomImg);
@@ -450,28 +453,6 @@ namespace Media
             Assert.Equal(new[] { "gallery-guide.txt", "visitor-rules.txt" }, Listed().OrderBy(n => n));
         }
 
-        // The row the upload adds opens the chosen file when clicked: it holds that file's path.
-        [Fact]
-        public void TheRowOfAnUploadedTrainingFileHoldsTheChosenFilesPath()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "stage-rules.txt");
-            File.WriteAllText(file, "The stage opens at eight.");
-            files.Add(file);
-            LocalPlayer("020002");
-            LocalData.currEnterSpaceObj = Space("020002", new TemplateData());
-            LocalData.isCurrSpaceAdministrators = true;
-            var window = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
-            window.transform.Find("Toggles/AITrainingFiles").GetComponent<Toggle>().isOn = true;
-            var content = window.UIAITraingFilesContent;
-            Frames.TickUntil(() => false, 300);   // the list is in
-
-            FileDialogChoice.Set(file);
-            content.transform.GetChild(0).GetComponent<AIFile>().addFileIcon.GetComponent<Button>().onClick.Invoke();
-
-            AIFile row = null;
-            Assert.True(Frames.TickUntil(() => (row = content.fileItemsList.FirstOrDefault(f => f != null && f.fileId == "000")) != null));
-            Assert.Equal(file, row.currfilePath);
-        }
         // ---- a picture's links (ObjUIInfo → UIShowPictDescribeAndUrl → UIUrlRiskWarning) ----
 
         // A picture's info button shows its description and link and, for a picture on sale, the product from the shop
