@@ -101,13 +101,14 @@ public class FileHelper
             targetFilePath = folderPath + "/" + fileName;
             newPath = targetFilePath;
             FileInfo fi = new FileInfo(sourceName);
-            // A missing source still returns true with newPath set, so the caller cannot tell from
-            // the result that nothing was copied.
+            // A missing source returns false with newPath empty, as a failed copy does.
             if (fi.Exists)
             {
                 fi.CopyTo(targetFilePath, true);
+                return true;
             }
-            return true;
+            newPath = "";
+            return false;
         }
         catch (Exception e)
         {
@@ -125,7 +126,7 @@ public class FileHelper
     /// <returns></returns>
     public static bool CopyFileWithFile(string sourceName, string targetFilePath)
     {
-        // Unlike the overload above, this one returns false when the source does not exist. An
+        // Like the overload above, this one returns false when the source does not exist. An
         // existing target is overwritten.
         try
         {
@@ -328,9 +329,12 @@ public class FileHelper
                         result = false;
                         return 0;
                     }
-                    // Each recursive call overwrites result, and a cancelled or failed subfolder
-                    // only adds 0, so this level still ends with result true and a short total.
+                    // A cancelled or failed subfolder fails this level too.
                     dirSize += GetDirectorySize(subDirs[i].FullName, ref cancel, out result);
+                    if (!result)
+                    {
+                        return 0;
+                    }
                 }
             }
             Debugger.Log(string.Format("FileHelper：计算文件夹总大小成功，大小为：{0} ！", dirSize));

@@ -195,10 +195,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 loadHandle = YooAssets.LoadAssetAsync<GameObject>(loadObjName);
                                 yield return loadHandle;
                                 // 检查资源是否获取成功
-                                if (!AssetMgr.Ins.assetObjsDict.ContainsKey(loadObjName))
+                                if (loadHandle.AssetObject != null && !AssetMgr.Ins.assetObjsDict.ContainsKey(loadObjName))
                                 {
-                                    // The guard matters because another coroutine may have cached
-                                    // the same asset while this one was waiting on the load.
+                                    // Only a loaded asset is cached, so a failed load is tried again
+                                    // by the next venue. The key check matters because another
+                                    // coroutine may have cached the same asset while this one waited.
                                     AssetMgr.Ins.assetObjsDict.Add(loadObjName, loadHandle.AssetObject);
                                 }
 
@@ -250,7 +251,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 loadHandle = YooAssets.LoadAssetAsync<GameObject>(templateName);
                                 yield return loadHandle;
                                 // 检查资源是否获取成功
-                                if (!AssetMgr.Ins.assetObjsDict.ContainsKey(templateName))
+                                if (loadHandle.AssetObject != null && !AssetMgr.Ins.assetObjsDict.ContainsKey(templateName))
                                 {
                                     AssetMgr.Ins.assetObjsDict.Add(templateName, loadHandle.AssetObject);
                                 }

@@ -163,14 +163,21 @@ using Dorsalin;
 
             DownloadFile file = new DownloadFile(item.file.url, filePath);
             downloadMgr.AddDownloadFile(file);
-            // A successful download is always handed to OnCreateModelFromDisk_5, including on
-            // pico. On a later call, though, that same "_AB" file is treated as an asset bundle.
+            // A successful download takes the loader a later call takes for the same file: on
+            // pico the "_AB" file is an asset bundle, elsewhere a model.
             file.Start((downloadResult) =>
             {
                 if (downloadResult)
                 {
                     Debugger.Log("3.加载---------httpClient下载文件成功!");
-                    OnCreateModelFromDisk_5(item, filePath, bly);
+                    if (LocalData.ReadyModelLoadDevice == "pico")
+                    {
+                        OnDownLoadAssetBundleToLocalDisk_4(item, filePath, item.file.fileName, bly);
+                    }
+                    else
+                    {
+                        OnCreateModelFromDisk_5(item, filePath, bly);
+                    }
                     // The key is the file name without extension and the value is the full name.
                     // Within this file the marker is only written, never read.
                     PlayerPrefs.SetString(Path.GetFileNameWithoutExtension(item.file.fileName), item.file.fileName);

@@ -117,10 +117,9 @@ public class ModelPrefabsCachePool
         if (!PrefabsCachePool.ContainsKey(model3DPrefabData.id))//防止重复添加
         {
             PrefabsCachePool.Add(model3DPrefabData.id, model3DPrefabData);
+            // Only a newly added entry counts its size; a duplicate add leaves the total as it is.
+            currentPoolCapacity += model3DPrefabData.size;//增加池子里占用的总容量
         }
-        // Size is added even when the id was already present, so a duplicate add counts its size
-        // twice.
-        currentPoolCapacity += model3DPrefabData.size;//增加池子里占用的总容量
     }
 
     /// <summary>
@@ -134,8 +133,8 @@ public class ModelPrefabsCachePool
         if (!PrefabsCachePool.ContainsKey(model3DPrefabData.id))//防止重复添加
         {
             PrefabsCachePool.Add(model3DPrefabData.id, model3DPrefabData);
+            currentPoolCapacity += model3DPrefabData.size;//增加池子里占用的总容量
         }
-        currentPoolCapacity += model3DPrefabData.size;//增加池子里占用的总容量
 
     }
 

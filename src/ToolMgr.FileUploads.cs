@@ -325,6 +325,7 @@ public partial class ToolMgr : Entity
                     if (videoSize > videoBenchmarkSize)
                     {
                         Debugger.Log("The video file size exceeds 60mb");
+                        UIMgr.Ins.Close(UIType.UIOperateWaitHint);
                         UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Sorry, we cannot upload videos with file sizes exceeding 60mb. Please choose another video and try again.");
                     }
                     else
@@ -463,11 +464,15 @@ public partial class ToolMgr : Entity
             else
             {
                 Debugger.Log(materialResponse);
+                UIMgr.Ins.Close(UIType.UIOperateWaitHint);
+                UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Upload video failed!");
             }
         }
         catch (Exception e)
         {
             Debugger.Log("SaveAndUpPhotoFrame  error ! error:"+ e);
+            UIMgr.Ins.Close(UIType.UIOperateWaitHint);
+            UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Upload video failed!");
         }
 
         Debugger.Log("SaveAndUpPhotoFrame  end !");

@@ -694,14 +694,14 @@ namespace TexasHoldemPoker
             GameObject panelObj;
 
             // Panels that are already loaded are reused and brought to the front. If the object
-            // was destroyed elsewhere, its stale entry is removed and nothing is shown. A second
-            // call then creates the panel again.
+            // was destroyed elsewhere, its stale entry is removed and the panel is created again.
             if (LoadedPanelDic.ContainsKey(name))//判断是否已加载过
             {
                 panelObj = LoadedPanelDic[name];
                 if (panelObj == null)
                 {
                     LoadedPanelDic.Remove(name);
+                    ShowUIPanel(name);
                     return;
                 }
                 panelObj.transform.SetAsLastSibling();

@@ -136,10 +136,10 @@ namespace TexasHoldemPoker
                 List<Layout> layoutCardList = mLayoutCardList;
                 for (int i = 0; i < layoutCardList.Count; i++)
                 {
-                    // Stops at the first taken card, so entries after it in key order are kept.
+                    // A taken card (null) is skipped; the cards after it are still destroyed.
                     if (mCardPrefabDic[layoutCardList[i]] is null)
                     {
-                        return;
+                        continue;
                     }
                     Destroy(mCardPrefabDic[layoutCardList[i]]);
                     mCardPrefabDic.Remove(layoutCardList[i]);

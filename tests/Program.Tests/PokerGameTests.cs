@@ -325,6 +325,35 @@ public class PokerGameTests
         finally { Object.DestroyImmediate(go); }
     }
 
+    // A player's card pool cleared while one of its cards is out (in the player's hand) destroys the cards still in it,
+    // those after the taken one too, and leaves the taken card alone.
+    [Fact]
+    public void ClearingAPlayersCardPoolDestroysItsCardsPastATakenOne()
+    {
+        var go = new GameObject("PlayerCardPool");
+        try
+        {
+            var pool = go.AddComponent<PlayerCounterfeitCardPool>();
+            var cards = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                cards[i] = new GameObject("Card" + i);
+                cards[i].AddComponent<Animator>();
+                cards[i].AddComponent<CardPrefab>().PublicCard(new Card { CardIndex = i + 1 }, false, go.transform);
+                pool.PutPlayerCounterfeitCard(cards[i]);
+            }
+            var taken = pool.TakeOutPlayerCard(new PlayerCardInfo { mCard = new Card { CardIndex = 2 } }).Result;
+            Assert.Same(cards[1], taken);
+
+            pool.DicCounterfeitCardPool();
+            EngineLoop.Tick();
+
+            Assert.True(cards[0] == null && cards[2] == null, "a pooled card was left");
+            Assert.True(cards[1] != null);
+        }
+        finally { Object.DestroyImmediate(go); }
+    }
+
     // Heartbeat: on a quiet link whose server speaks only to answer the client's heartbeat, the manager sends its
     // heartbeat each interval, gets the ack, and keeps the link alive past the timeout.
     [Fact]

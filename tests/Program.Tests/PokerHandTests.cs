@@ -115,6 +115,22 @@ public class PokerHandTests : IDisposable
         Assert.Null(MessageSendScript.Controller._webSocket);
     }
 
+    // A panel whose object was destroyed elsewhere (its loaded entry left behind) is made again and shown by the first
+    // call that shows it.
+    [Fact]
+    public void APanelDestroyedElsewhereIsShownAgainAtOnce()
+    {
+        SignIn();
+        Start.SceneBuilders.Build("Texas Poker");
+        Assert.True(Frames.TickUntil(() => SelectChairPanel.instance != null));
+        Object.DestroyImmediate(SelectChairPanel.instance.gameObject);
+
+        GameUIManage.ShowUIPanel(PanelName.SelectChairPanel);
+
+        Assert.True(SelectChairPanel.instance != null, "the chairs are not shown");
+        Assert.NotNull(GameObject.Find("Texas Poker/Canvas/BaseRoot/SelectChairPanel(Clone)/Chairs/Chair3"));
+    }
+
     // Error path: the poker server asks for a session the account server opened; with another one the player's state
     // (119) comes back as the code's "not logged in" error and the notice to log in again shows instead of the chairs.
     [Fact]

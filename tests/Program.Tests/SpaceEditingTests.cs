@@ -1177,6 +1177,24 @@ namespace SpaceEditing
             Assert.Null(other.transform.parent);
         }
 
+        // The model cache counts a model's size once: the same model added again (a 3D library row dragged out a second
+        // time, or a library prefab added again) leaves the room it had, so the next model evicts nothing.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AModelAddedAgainIsCountedOnceInTheCache(bool libraryPrefab)
+        {
+            var pool = new ModelPrefabsCachePool(150);
+            var lamp = new Model3DPrefabData { id = "60101", size = 60, creationTime = DateTime.Now, prefab = new GameObject("Lamp.glb") };
+            Action<Model3DPrefabData> add = libraryPrefab ? pool.Add3DLibraryPrefab : pool.AddModelPrefab;
+            add(lamp);
+            add(lamp);
+            pool.AddModelPrefab(new Model3DPrefabData { id = "60102", size = 40, creationTime = DateTime.Now, prefab = new GameObject("Boat.glb") });
+
+            Assert.True(pool.Contains("60101"), "the lamp was evicted");
+            Assert.True(pool.Contains("60102"));
+        }
+
         [Theory]
         [InlineData("chair.obj", Obj, "chair")]
         [InlineData("empty.obj", "", null)]
@@ -1311,5 +1329,35 @@ namespace SpaceEditing
             Assert.True(FileHelper.ReSetDirectoryName(folder, "models"));
             Assert.Equal("model", File.ReadAllText(Path.Combine(folder, "chair.glb")));
         }
+
+        // A copy from a file that is not there fails and names no copy.
+        [Fact]
+        public void ACopyOfAMissingFileFails()
+        {
+            Assert.False(FileHelper.CopyFileWithFile(Path.Combine(dir, "chair.glb"), dir, out string copy));
+            Assert.Equal("", copy);
+        }
+
+        // A folder whose subfolder cannot be read (its name in Latin-1, as an old archive unpacks it) has no size: the
+        // count fails instead of giving the other files' total as the folder's.
+        [Fact]
+        public void AFolderWithAnUnreadableSubfolderHasNoSize()
+        {
+            string folder = Path.Combine(dir, "models");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "chair.glb"), "model");
+            byte[] sub = Encoding.UTF8.GetBytes(folder + "/caf").Concat(new byte[] { 0xE9, 0 }).ToArray();   // "café"
+            Assert.Equal(0, mkdir(sub, Convert.ToUInt32("755", 8)));
+            try
+            {
+                bool cancel = false;
+                Assert.Equal(0UL, FileHelper.GetDirectorySize(folder, ref cancel, out bool result));
+                Assert.False(result);
+            }
+            finally { rmdir(sub); }
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int mkdir(byte[] path, uint mode);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int rmdir(byte[] path);
     }
 }
