@@ -615,14 +615,15 @@ public partial class ToolMgr : Entity
                         byte[] buffer = Constant.musicMemoryStreamDict[musicModels[i].MusicId];
                         if (musicModels[i].MusicExtensions == "ogg")
                         {
-                            // An "ogg" extension is treated as raw 16-bit PCM here. The bytes are
-                            // split into floats without going through a decoder.
-                            float[] f = bytesToFloat(buffer);
-                            // The clip is always 160000 samples long, mono, at 16000 Hz, which is
-                            // 10 seconds however long the track is. SetData writes the converted
-                            // samples starting at sample 0.
-                            audioClip = AudioClip.Create("audioClip", 160000, 1, 16000, false);
-                            audioClip.SetData(f, 0);
+                            // An "ogg" extension is decoded as Ogg Vorbis into a clip of the track's own
+                            // length, channels and rate; SetData takes the interleaved samples.
+                            using (var vorbis = new NVorbis.VorbisReader(new System.IO.MemoryStream(buffer), true))
+                            {
+                                float[] f = new float[vorbis.TotalSamples * vorbis.Channels];
+                                vorbis.ReadSamples(f, 0, f.Length);
+                                audioClip = AudioClip.Create("audioClip", (int)vorbis.TotalSamples, vorbis.Channels, vorbis.SampleRate, false);
+                                audioClip.SetData(f, 0);
+                            }
                         }
                         else
                         {

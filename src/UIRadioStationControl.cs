@@ -294,8 +294,8 @@ public class UIRadioStationControl:UIBase
         Debugger.Log("getAudioSource start   ! time:" + dateTime1);
 
         // The short wait moves the rest of the work out of the click handler into a later frame.
-        // The GetResponse call and stream reads below are still synchronous and block the main
-        // thread until the read loop ends.
+        // The response and the stream reads below run off the main thread; the coroutine waits
+        // for them, so frames go on while a live stream's head arrives.
         yield return new WaitForSeconds(0.01f);
 
         Debugger.Log("getAudioSource start  !");
@@ -312,7 +312,9 @@ public class UIRadioStationControl:UIBase
         }
 
         lastUrl = url;
-        var responseFromServer = WebRequest.Create(lastUrl).GetResponse();
+        var responseTask = WebRequest.Create(lastUrl).GetResponseAsync();
+        yield return new WaitUntil(() => responseTask.IsCompleted);
+        var responseFromServer = responseTask.GetAwaiter().GetResult();
         var memoryStream = new MemoryStream();  
         // ContentType is read only to test for a non-empty header. A response with no content type
         // skips the whole load, and a null ContentType would throw before this branch.
@@ -324,18 +326,23 @@ public class UIRadioStationControl:UIBase
                 Debugger.Log("getAudioSource 2.1  !");
                 byte[] buffer = new byte[1024];
                 var bytesRead = 0;
-                // The loop stops after musicleng reads (128 by default) or at end of stream. Each
-                // Read can return fewer than 1024 bytes, so the chunk is at most 128 * 1024 =
-                // 131072 bytes but can be smaller.
-                while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
+                // The loop runs on a pool thread and stops after musicleng reads (128 by default) or
+                // at end of stream. Each Read can return fewer than 1024 bytes, so the chunk is at
+                // most 128 * 1024 = 131072 bytes but can be smaller.
+                var readTask = Task.Run(() =>
                 {
-                    num++;
-                    memoryStream.Write(buffer, 0, bytesRead);
-                    if (num == musicleng)
+                    while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
-                        break;
+                        num++;
+                        memoryStream.Write(buffer, 0, bytesRead);
+                        if (num == musicleng)
+                        {
+                            break;
+                        }
                     }
-                }
+                });
+                yield return new WaitUntil(() => readTask.IsCompleted);
+                readTask.GetAwaiter().GetResult();
                 Debugger.Log("getAudioSource 2.2  !");
             }
             Debugger.Log("getAudioSource 2.3  !");

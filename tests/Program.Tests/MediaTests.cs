@@ -315,6 +315,61 @@ namespace Media
             }
             finally { (LocalData.currTemplateData, LocalData.currSpaceId) = (currTemplate, currSpaceId); }
         }
+        // A space's tracks fetched together (ToolMgr.DownloadSpaceAllMusics, as MirrorPlayer's CmdDownloadSpaceAllMusics asks
+        // for them): a track uploaded as Ogg Vorbis (three seconds of a tone, 8 kHz) and bound to the space comes back as a
+        // clip of its own length and rate, holding the tone.
+        [Fact]
+        public void AnOggTrackOfTheSpaceBecomesAClipOfItsOwnLength()
+        {
+            var tone = new float[3 * 8000];
+            for (int i = 0; i < tone.Length; i++) tone[i] = 0.5f * (float)Math.Sin(2 * Math.PI * 440 * i / 8000);
+            string server = Environment.GetEnvironmentVariable("PROGRAM_SERVER"), who = $"userId={GameStart.CurrentUserId}&sessionId={GameStart.SessionId}";
+            using var http = new HttpClient();
+            var form = new MultipartFormDataContent
+            {
+                { new StringContent(GameStart.CurrentUserId), "\"userId\"" }, { new StringContent(GameStart.SessionId), "\"sessionId\"" },
+                { new StringContent("Harbour Tone"), "\"name\"" }, { new StringContent("00:03"), "\"duration\"" },
+                { new ByteArrayContent(OggVorbis(tone, 8000)), "\"file\"", "\"harbour-tone.ogg\"" },
+            };
+            string musicId = (string)JObject.Parse(http.PostAsync(server + "/api/v1/game/music", form).Result.Content.ReadAsStringAsync().Result)["data"]["id"];
+            try
+            {
+                string list = $"{{\"userId\":\"{GameStart.CurrentUserId}\",\"sessionId\":\"{GameStart.SessionId}\",\"name\":\"Tones\",\"playlistMusics\":[{{\"musicId\":\"{musicId}\",\"orderNumber\":1}}]}}";
+                string playlistId = (string)JObject.Parse(http.PostAsync(server + "/api/v1/game/music/playlist", new StringContent(list, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result)["data"];
+                http.PostAsync($"{server}/api/v1/game/editor/space/playlist?{who}&spaceId=020002&playlistId={playlistId}", null).Result.EnsureSuccessStatusCode();
+
+                Dictionary<string, AudioClip> clips = null;
+                ToolMgr.Ins.DownloadSpaceAllMusics(new List<MusicModel> { new MusicModel { MusicId = musicId, MusicName = "Harbour Tone", MusicLength = "00:03", MusicExtensions = "ogg" } },
+                    "020002", dict => clips = dict);
+                Assert.True(Frames.TickUntil(() => clips != null));
+                var clip = clips[musicId];
+                Assert.Equal((8000, 1), (clip.frequency, clip.channels));
+                Assert.InRange(clip.length, 2.9f, 3f);
+                var samples = new float[clip.samples];
+                clip.GetData(samples, 0);
+                Assert.InRange(samples.Skip(1000).Take(8000).Max(), 0.45f, 0.55f);
+            }
+            finally { http.PostAsync($"{server}/api/v1/game/music/delete?{who}&id={musicId}", null).Result.EnsureSuccessStatusCode(); }   // the player's list as it was
+        }
+
+        // Mono samples as an Ogg Vorbis file.
+        static byte[] OggVorbis(float[] samples, int rate)
+        {
+            var info = OggVorbisEncoder.VorbisInfo.InitVariableBitRate(1, rate, 0.5f);
+            var ogg = new OggVorbisEncoder.OggStream(1);
+            var output = new MemoryStream();
+            void Flush(bool force) { while (ogg.PageOut(out var page, force)) { output.Write(page.Header); output.Write(page.Body); } }
+            ogg.PacketIn(OggVorbisEncoder.HeaderPacketBuilder.BuildInfoPacket(info));
+            ogg.PacketIn(OggVorbisEncoder.HeaderPacketBuilder.BuildCommentsPacket(new OggVorbisEncoder.Comments()));
+            ogg.PacketIn(OggVorbisEncoder.HeaderPacketBuilder.BuildBooksPacket(info));
+            Flush(true);
+            var state = OggVorbisEncoder.ProcessingState.Create(info);
+            state.WriteData(new[] { samples }, samples.Length, 0);
+            state.WriteEndOfStream();
+            while (!ogg.Finished && state.PacketOut(out var packet)) { ogg.PacketIn(packet); Flush(false); }
+            Flush(true);
+            return output.ToArray();
+        }
         // ---- radio (UIEditorSpace's radio toggle opens UIRadioStationControl; UIPlaySpaceRadio in a space) ----
 
         // A preset station's button puts its address in the field; loading reads the head of the stream into a clip that
@@ -366,6 +421,50 @@ namespace Media
 
             Assert.True(Frames.TickUntil(() => radio.music.clip != first && radio.music.isPlaying));
             Assert.DoesNotContain(radio.music.clip, queued);
+            editor.toggleRadioStation.isOn = false;
+            Assert.True(Frames.TickUntil(() => radio.music.volume == 0f));
+        }
+        // A live station sends its stream as it plays (here the stand-in's station over and over, a KB every 25 ms, from a
+        // server of its own on this machine): while Load reads the head of it, the game's frames go on; then the head plays.
+        [Fact]
+        public void LoadingALiveStationLetsTheFramesGoOn()
+        {
+            using var http = new HttpClient();
+            byte[] mp3 = http.GetByteArrayAsync("https://sluchaj.link:5443/popradio").Result;
+            using var station = new System.Net.HttpListener();
+            int port = LocalServer.FreePort();
+            station.Prefixes.Add($"http://127.0.0.1:{port}/");
+            station.Start();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    var context = station.GetContext();
+                    (context.Response.ContentType, context.Response.SendChunked) = ("audio/mpeg", true);
+                    for (int pos = 0; ; pos = (pos + 1024) % (mp3.Length - 1024))
+                    {
+                        context.Response.OutputStream.Write(mp3, pos, 1024);
+                        System.Threading.Thread.Sleep(25);
+                    }
+                }
+                catch (Exception) { }   // the station closes with the test
+            });
+            var editor = Open<UIEditorSpace>(UIType.UIEditorSpace);
+            editor.toggleRadioStation.isOn = true;
+            Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIRadioStationControl>() is UIRadioStationControl r && r.IsOpen));
+            var radio = UIMgr.Ins.GetUI<UIRadioStationControl>();
+            radio.inputRadioUrl.text = $"http://127.0.0.1:{port}/live";
+            radio.btn_LoadAudioRadio.onClick.Invoke();
+
+            var frame = System.Diagnostics.Stopwatch.StartNew();
+            double longest = 0;
+            Assert.True(Frames.TickUntil(() =>
+            {
+                longest = Math.Max(longest, frame.Elapsed.TotalSeconds);
+                frame.Restart();
+                return radio.music.clip != null && radio.music.isPlaying;
+            }));
+            Assert.True(longest < 1.5, $"a frame took {longest:0.00} s");
             editor.toggleRadioStation.isOn = false;
             Assert.True(Frames.TickUntil(() => radio.music.volume == 0f));
         }
