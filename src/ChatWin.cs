@@ -38,7 +38,7 @@ public class ChatWin : NetworkBehaviour
 
         if (!connNames.ContainsKey(sender))
         {
-            connNames.Add(sender, GameStart.username);
+            connNames.Add(sender, ((string)sender.authenticationData).Split('_')[0]);
             Debug.Log("connNamesCunt=====" + connNames.Count);
         }
 

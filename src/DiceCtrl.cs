@@ -41,8 +41,8 @@ public class DiceCtrl : MonoBehaviour
 
             if (currTime >= timeInterval)
             {
-                // lastPos is refreshed every step, so this compares the last two physics steps,
-                // not positions a full second apart.
+                // lastPos is refreshed once per interval, so this compares positions a full
+                // interval apart.
                 if (Vector3.Distance(currPos, lastPos) <= minMoveDistance)
                 {
                     isStartDetect = false;
@@ -50,9 +50,8 @@ public class DiceCtrl : MonoBehaviour
                     Debugger.Log("upSideIndex====" + upSideIndex + "    " + transform.localPosition.ToString());
                 }
                 currTime = 0;
+                lastPos = currPos;
             }
-
-            lastPos = currPos;
         }
     }
     public int GetUpSide()

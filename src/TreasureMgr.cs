@@ -305,10 +305,9 @@ public class TreasureMgr : Entity
             {
                 if (LocalData.isStartAnswerQuest==false)
                 {
-                    float currDis = Vector3.Distance(transform.position, oldManObj.gameObject.transform.position);
+                    float currDis = Vector3.Distance(LocalData.currPlayer.position, oldManObj.gameObject.transform.position);
                     // Counts up as the player nears the guide: 50 at distance 0, 0 at 50, and
-                    // negative beyond that. The distance is measured from this manager's
-                    // transform.
+                    // negative beyond that.
                     float currDistance = 50f - currDis;
 
 
@@ -775,7 +774,7 @@ public class TreasureMgr : Entity
     {
         Transform centerPos = null;
         // The spawn ring centres on the box when it exists, falling back to the coin parent.
-        if (NetData.serverTreasureBoxObj.transform)
+        if (NetData.serverTreasureBoxObj)
         {
             centerPos = NetData.serverTreasureBoxObj.transform;
         }

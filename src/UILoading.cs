@@ -45,7 +45,9 @@ public class UILoading : UIBase
     {
         base.OnDisable();
         currLoadingTime = 0f;
-        if (isFirstLoading)
+        // Once a loading has closed, later ones are other loadings, also when its first timeout
+        // already cleared isFirstLoading.
+        if (!isOtherLoading)
         {
             isOtherLoading = true;
         }

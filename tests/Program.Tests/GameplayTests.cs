@@ -406,6 +406,34 @@ public class TreasureGameTests : IDisposable
         }
     }
 
+    // UIDirectTip's lamp blinks the faster the nearer the player is to the wise man (from 50 m in): 5 m off it goes from
+    // lit to dark in some 1.1 s.
+    [Fact]
+    public void TheDirectTipsLampBlinksAsThePlayerNearsTheWiseMan()
+    {
+        (LocalData.currLocationAddress, LocalData.isLookForNPC_WiseMan) = ("Athens Greece", true);
+        TreasureMgr.Ins.LoadOldMan();
+        Assert.True(Frames.TickUntil(() => GameObject.Find("OldMan") is GameObject man && !man.GetComponent<SetBornPos>().isStartSetPos, 20000));
+        var lamp = Panel<UIDirectTip>().imgTipDeng.GetComponent<CanvasGroup>();
+        Click(ui.GetUI<UIMain>().btnRun);   // on foot
+        EngineLoop.Run(60);
+
+        player.transform.position = GameObject.Find("OldMan").transform.position + new Vector3(5f, 1f, 0f);
+        float least = 1f;
+        for (int i = 0; i < 120; i++) { EngineLoop.Tick(); least = Math.Min(least, lamp.alpha); }
+        Assert.True(least < 0.5f, "the lamp did not blink: " + least);
+    }
+
+    // Coins loaded while no chest is there (none hidden yet, or the last one opened) ring the coins' own parent.
+    [Fact]
+    public void CoinsLoadedWithoutAChestRingTheirParent()
+    {
+        NetData.serverTreasureBoxObj = null;
+        NetData.currOpenTreasBoxTimes = 0;   // 5 coins
+        TreasureMgr.Ins.LoadCoins();
+        Assert.True(Frames.TickUntil(() => TreasureMgr.Ins.coinsParObj.GetComponentsInChildren<CoinItem>().Length == 5));
+    }
+
     // The opened chest shows the reward model of its type (1 gold, 2 silver, 3 diamond, 4 ruby), one copy per treasure
     // the server gave, the template hidden. With the lid up the copies rise into a row 0.9 apart centred on the reward
     // spot, turned over.
@@ -643,6 +671,23 @@ public class WeaponAndDiceTests : IDisposable
         Assert.True(dice.isStartDetect && dice.GetComponent<Rigidbody>().velocity.z > 1f);
         Assert.True(EngineLoop.RunUntil(() => !dice.isStartDetect, 240, 0.05f));
         Assert.Equal(3, dice.GetUpSide());
+    }
+
+    // A die that rolls on and only slows for a moment (the top of a bounce) as the second's check comes is still moving
+    // over that second: it is not read then.
+    [Fact]
+    public void ADieSlowingForAMomentAtTheSecondsCheckIsNotRead()
+    {
+        var die = Make("Dice").AddComponent<DiceCtrl>();
+        die.sides = new[] { Make("1", die.transform).transform };
+        Time.fixedDeltaTime = 0.05f; // one physics step a frame
+        die.InitDice();
+        for (int step = 0; step < 22; step++)
+        {
+            die.transform.position += Vector3.forward * (step < 17 ? 0.5f : 0.001f);
+            EngineLoop.Tick(0.05f);
+        }
+        Assert.True(die.isStartDetect);
     }
 }
 

@@ -104,4 +104,29 @@ public class MainMenuTests : IDisposable
         // The tip's asset loads over frames.
         Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip?.StartsWith("Due to unstable network") == true));
     }
+
+    // A loading that Init makes a first one (entering a space or a room: the player loading) only restarts its timer
+    // when it runs past MaxLoadingTime; once it has closed, a later loading that runs past it tells of the network and
+    // closes.
+    [Fact]
+    public void ALoadingAfterAFirstOneThatTimedOutTimesOut()
+    {
+        SignIn();
+        Assert.True(Frames.TickUntil(() => !(UIMgr.Ins.GetUI<UILoading>() is UILoading l && l.IsOpen) && !LocalData.isLoading, 60000));
+        var player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+        player.CmdSetLoadingBool(true);
+        UIMgr.Ins.Open2DUI(UIType.UILoading, "DisplayBG");
+        var loading = UIMgr.Ins.GetUI<UILoading>();
+        loading.Init();
+        EngineLoop.Run(700, 0.1f);
+        Assert.True(loading.IsOpen);
+        UIMgr.Ins.Close(UIType.UILoading);
+        EngineLoop.Run(60);
+
+        UIMgr.Ins.Open2DUI(UIType.UILoading, "HideBG");
+        EngineLoop.Run(610, 0.1f);
+
+        Assert.False(loading.IsOpen);
+        Assert.True(Frames.TickUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.tip?.StartsWith("Due to unstable network") == true));
+    }
 }

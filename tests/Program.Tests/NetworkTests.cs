@@ -181,6 +181,37 @@ public class NetworkTests
         Assert.False(main.imgMessageReminder.gameObject.activeSelf);
     }
 
+    // Mirror's chat window (ChatWin) names a message by its sender: a client's first message, which reaches the server
+    // as CmdSend from that client's connection, shows under the name the client authenticated with ("name_skin_time").
+    [Fact]
+    public void AChatWinMessageShowsUnderItsSendersName()
+    {
+        var window = new GameObject("ChatWin");
+        window.SetActive(false);
+        var chat = window.AddComponent<ChatWin>();
+        var history = new GameObject("chatHistory").AddComponent<Text>();
+        foreach (var (field, value) in new (string, Component)[] { ("chatHistory", history),
+            ("scrollbar", new GameObject("scrollbar").AddComponent<Scrollbar>()),
+            ("chatMessage", new GameObject("chatMessage").AddComponent<InputField>()),
+            ("sendButton", new GameObject("sendButton").AddComponent<Button>()) })
+        {
+            typeof(ChatWin).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chat, value);
+            value.transform.SetParent(window.transform);
+        }
+        window.SetActive(true);
+        var client = new NetworkConnectionToClient(7) { authenticationData = "Ann_AthleticGirl_Female_2024" };
+        try
+        {
+            typeof(ChatWin).GetMethod("CmdSend", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chat, new object[] { "hi", client });
+            Assert.Equal("<color=blue>Ann:</color> hi\n", history.text);
+        }
+        finally
+        {
+            ChatWin.connNames.Clear();
+            Object.DestroyImmediate(window);
+        }
+    }
+
     // GameMgr reads the emoji names from Resources/emoji.txt; UIChat makes an EmojiItem per emoji sprite; the emoji
     // button opens the picker and an item writes its text into the message and closes the picker.
     [Fact]
