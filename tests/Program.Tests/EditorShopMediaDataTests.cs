@@ -312,45 +312,26 @@ namespace EditorShopMedia
                 .Any(i => i.artType == ArtType.YoutubeVideo && i.txtFileName.text == "https://www.youtube.com/watch?v=harbour" && i.fileId == id)));
         }
 
-        // A video over 60 MB chosen at the art board's AddVideo entry is refused with the tip, and the wait hint the entry
-        // opened closes with it: the editor is not left waiting for an upload that never starts.
-        [Fact]
-        public void AVideoOver60MBIsRefusedAndTheWaitHintCloses()
+        // A video the art board's AddVideo entry refuses (over 60 MB) or the server refuses (the session has ended: "user
+        // not login") is told of with its tip, and the wait hint the entry opened closes with it, not left to its own 10 s.
+        [Theory]
+        [InlineData(61L * 1024 * 1024, false, "Sorry, we cannot upload videos with file sizes exceeding 60mb. Please choose another video and try again.")]
+        [InlineData(4096L, true, "Upload video failed!")]
+        public void ARefusedVideoIsToldOfAndTheWaitHintCloses(long size, bool sessionEnded, string tip)
         {
             ClickInScene(Editor().Find("ArtBoards/ArtBoard").gameObject);
             var info = Panel<UISetSpaceInfo>();
             info.transform.Find("ArtInfo/Toggles/toggleVideo").GetComponent<Toggle>().isOn = true;
             string video = Path.Combine(Path.GetTempPath(), "market-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".mp4");
-            using (var f = File.Create(video)) f.SetLength(61L * 1024 * 1024);
+            using (var f = File.Create(video)) f.SetLength(size);
             try
             {
+                if (sessionEnded) GameStart.SessionId = "ended";
                 FileDialogChoice.Set(video);
                 Click(info.uIArtVideoContent.GetComponentsInChildren<ArtItem>().Single(i => i.artType == ArtType.AddVideo).imgArtIcon);
 
-                Assert.True(Frames.TickUntil(() => Tip() == "Sorry, we cannot upload videos with file sizes exceeding 60mb. Please choose another video and try again."));
-                Assert.False(UIMgr.Ins.GetUI<UIOperateWaitHint>().IsOpen, "the wait hint stayed open");   // not left to its own 10 s
-            }
-            finally { File.Delete(video); }
-        }
-
-        // A video the server refuses (the session has ended: "user not login") is reported as failed and the wait hint
-        // closes with the tip.
-        [Fact]
-        public void AVideoTheServerRefusesIsReportedAndTheWaitHintCloses()
-        {
-            ClickInScene(Editor().Find("ArtBoards/ArtBoard").gameObject);
-            var info = Panel<UISetSpaceInfo>();
-            info.transform.Find("ArtInfo/Toggles/toggleVideo").GetComponent<Toggle>().isOn = true;
-            string video = Path.Combine(Path.GetTempPath(), "market-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".mp4");
-            File.WriteAllBytes(video, new byte[4096]);
-            try
-            {
-                GameStart.SessionId = "ended";
-                FileDialogChoice.Set(video);
-                Click(info.uIArtVideoContent.GetComponentsInChildren<ArtItem>().Single(i => i.artType == ArtType.AddVideo).imgArtIcon);
-
-                Assert.True(Frames.TickUntil(() => Tip() == "Upload video failed!"));
-                Assert.False(UIMgr.Ins.GetUI<UIOperateWaitHint>().IsOpen, "the wait hint stayed open");   // not left to its own 10 s
+                Assert.True(Frames.TickUntil(() => Tip() == tip));
+                Assert.False(UIMgr.Ins.GetUI<UIOperateWaitHint>().IsOpen, "the wait hint stayed open");
             }
             finally { File.Delete(video); }
         }
